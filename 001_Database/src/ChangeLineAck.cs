@@ -1,0 +1,8 @@
+public enum ChangeLineAck
+{
+    /// <summary>
+    /// Same values as ChangeLineRequest.
+    /// </summary>
+    CHANGELINE = 0,
+    CANCELCHANGELINE = 1,
+}

@@ -1,0 +1,2 @@
+using GwGameData;
+using UnityEngine;

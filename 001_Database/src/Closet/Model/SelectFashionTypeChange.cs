@@ -1,0 +1,7 @@
+namespace Closet.Model
+{
+	/// <summary>
+	/// The newly selected type is passed to the handler.
+	/// </summary>
+	internal delegate void SelectFashionTypeChange(eFashionType type);
+}

@@ -1,0 +1,12 @@
+namespace Closet.UI
+{
+	internal enum eLabelState
+	{
+		/// <summary>
+		/// Lock is 0, so a default label is locked.
+		/// </summary>
+		Lock,
+		UnLock,
+		Selected
+	}
+}

@@ -1,0 +1,6 @@
+using Common;
+using UnityEngine;
+
+namespace Database
+{
+} // Database

@@ -1,0 +1,11 @@
+namespace Database
+{
+	public enum TDropType
+	{
+		/// <summary>
+		/// Item is 0 and is the default.
+		/// </summary>
+		Item,
+		DropPackage
+	}
+}

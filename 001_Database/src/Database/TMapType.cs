@@ -1,0 +1,15 @@
+namespace Database
+{
+	public enum TMapType
+	{
+		/// <summary>
+		/// Map is 0 and is the default.
+		/// </summary>
+		Map,
+		Copy,
+		Planes,
+		PlayMap,
+		NoUse,
+		GuildCopy
+	}
+}

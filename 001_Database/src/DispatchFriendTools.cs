@@ -1,0 +1,4 @@
+using UnityEngine;
+using Common.ResourcePath;
+using GwData;
+using Locale;

@@ -1,0 +1,4 @@
+/// <summary>
+/// 装备信息回调
+/// </summary>
+public delegate void EquipInfoDel(Goods.EquipInfo info);

@@ -1,0 +1,15 @@
+namespace EquipmentDefine
+{
+	public enum EquipAttribute
+	{
+		/// <summary>
+		/// Starts at 1; Count is 11, not the number of members.
+		/// </summary>
+		BaseAttribute = 1,
+		AddAttribute,
+		NoRecastAttribute,
+		RecastAttribute,
+		EquipSkill = 10,
+		Count = 11
+	}
+}

@@ -1,0 +1,14 @@
+namespace Furniture
+{
+	public enum FurnitureFunctionType
+	{
+		/// <summary>
+		/// General is 0 and is the default.
+		/// </summary>
+		General,
+		SingleInteraction,
+		MultiplayerInteraction,
+		Feed,
+		Plant
+	}
+}

@@ -1,0 +1,125 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Common;
+using Network.Messages;
+using Locale;
+using Common.CommonHelper;
+
+/// <summary>
+/// Checks queued notices about once a second, and only while the current scene is in the world
+/// state.
+/// </summary>
+public class GameNoticeDataTicker : MonoBehaviour
+{
+    private bool m_started = false;
+    Clocks m_tickerTimer = new Clocks(1.0f, false);
+    public void StartTicker()
+    {
+        m_started = true;
+        m_tickerTimer.SetAlarm();
+    }
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+        if (m_started)
+        {
+            if (m_tickerTimer.OverTime())
+            {
+                Common.GameManager.IGameScene currentScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
+                if (currentScene != null)
+                {
+                    GameState state = currentScene.GetCurrentState();
+                    if (state != null && state is WorldState)
+                    {
+                        CheckNoticeDatas();
+                    }
+                }
+                // The clock is re-armed after each tick, so the intervals drift by frame time.
+                m_tickerTimer.SetAlarm();
+            }
+        }
+    }
+
+    void CheckNoticeDatas()
+    {
+        GameNoticeData GameNoticeDataInstance = Singleton<GameNoticeData>.Instance;
+
+        //check once orderly
+        float time = Time.time;
+        List<long> list1 = GameNoticeDataInstance.noticeIDList_once_LS;
+        Dictionary<long, GameNoticeData.PlayStruct> dic1 = GameNoticeDataInstance.notices_once_LS;
+        if (list1 != null)
+        {
+            for (int i = 0;i < list1.Count;i++)
+            {
+                GameNoticeData.PlayStruct value = null;
+                if (dic1.TryGetValue(list1[i], out value))
+                {
+                    // Due once-notices are always removed. They are shown only if no more than
+                    // duration plus 1 second has passed since their start, so a notice missed
+                    // while outside the world is dropped.
+                    if (time >= value.startTmie)
+                    {
+                        if (time <= value.startTmie + value.noticeInfo.m_duration + 1f)
+                        {
+                            GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
+                        }
+                        GameNoticeDataInstance.RemoveData_Once_Normal(value.noticeInfo.m_id);
+                        // Removal shifts the list down by one, so the index is stepped back to
+                        // avoid skipping the next id.
+                        i--;
+                    }
+                }
+            }
+        }
+
+        //check repeat orderly
+        List<long> list2 = GameNoticeDataInstance.noticeIDList_repeat_LS;
+        Dictionary<long, GameNoticeData.PlayStruct> dic2 = GameNoticeDataInstance.notices_repeat_LS;
+        if (list2 != null)
+        {
+            for (int i = 0; i < list2.Count; i++)
+            {
+                GameNoticeData.PlayStruct value = null;
+                if (dic2.TryGetValue(list2[i], out value))
+                {
+                    float startTime = value.startTmie;
+                    if (time >= startTime)
+                    {
+                        float different = time - startTime;
+                        // A 0.1 second window treats the first tick after the start as the first
+                        // showing.
+                        if (different <= 0.1f)//use 0.1 sould pass new AnnounceNotice not in complicated caculation
+                        {
+                            GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
+                        }
+                        else
+                        {
+                            float progress = different / value.noticeInfo.m_interval;
+                            // Shows when the elapsed time is within 0.1 seconds past a whole
+                            // interval. With a 1 second tick this can miss or double up, e.g.
+                            // interval 10 shows at 20.05 but not at 20.3.
+                            if (progress >= 1.0f && Mathf.Abs(progress - Mathf.Floor(progress)) <= 0.1f / value.noticeInfo.m_interval)
+                            {
+                                GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
+                            }
+                        }
+                    }
+                    
+                    // Expires at start plus duration. The list removal shifts the indexes, hence
+                    // the step back.
+                    if (time >= (value.startTmie + value.noticeInfo.m_duration))
+                    {
+                        GameNoticeDataInstance.RemoveData_Normal(list2[i]);
+                        i--;
+                    }
+                }
+            }
+        }
+    }
+
+}

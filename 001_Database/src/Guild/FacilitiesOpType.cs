@@ -1,0 +1,12 @@
+namespace Guild
+{
+	public enum FacilitiesOpType
+	{
+		/// <summary>
+		/// Starts at 1.
+		/// </summary>
+		On = 1,
+		Off,
+		Upgrade
+	}
+}

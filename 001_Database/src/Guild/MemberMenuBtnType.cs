@@ -1,0 +1,13 @@
+namespace Guild
+{
+	internal enum MemberMenuBtnType
+	{
+		/// <summary>
+		/// Up is 0.
+		/// </summary>
+		Up,
+		Down,
+		AddFriend,
+		Out
+	}
+}

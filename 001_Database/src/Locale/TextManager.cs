@@ -1,0 +1,66 @@
+using Database;
+
+namespace Locale
+{
+    /// <summary>
+    /// Looks up localized interface text by numeric id or TextDef key through Dataset.
+    /// </summary>
+    public class TextManager : UI.Singleton<TextManager>
+    {
+        public static string GetText_S(int id)
+        {
+            return UI.Singleton<TextManager>.Instance.GetText(id);
+        }
+
+        public static string GetText_S(TextDef key)
+        {
+            return UI.Singleton<TextManager>.Instance.GetText(key);
+        }
+
+        public string GetText(TextDef key)
+        {
+            return GetText((int)key);
+        }
+
+        public string GetText(int id)
+        {
+            return Dataset.LocalizeString(id);
+        }
+
+        public string GetTextConfirm()
+        {
+            return GetText(TextDef.C_4);
+        }
+
+        public string GetTextCancel()
+        {
+            return GetText(TextDef.D_4);
+        }
+        /// <summary>
+        /// Maps a weapon type id to its display name; any unknown type gets the generic weapon
+        /// text.
+        /// </summary>
+        public string GetWeaponTextByType(int type)
+        {
+            switch (type)
+            {
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BIG_SWORD:
+                    return GetText(TextDef.bussy_weapon_heavy_sword);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_MIDDLE_SWORD:
+                    return GetText(TextDef.bussy_weapon_light_sword);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_CLAW:
+                    return GetText(TextDef.bussy_weapon_sowrd_shield);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_SHORT_KNIFE:
+                    return GetText(TextDef.dagger);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BOW:
+                    return GetText(TextDef.bow);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_STICK:
+                    return GetText(TextDef.bussy_weapon_wand);
+                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BIG_STICK:
+                    return GetText(TextDef.bussy_weapon_truncheon);
+                default:
+                    return GetText(TextDef.goods_weapon);
+            }
+        }
+    }
+}

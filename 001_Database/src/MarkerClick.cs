@@ -1,0 +1,4 @@
+/// <summary>
+/// 地图角色标记点击回调
+/// </summary>
+public delegate void MarkerClick(string name);

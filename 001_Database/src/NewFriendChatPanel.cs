@@ -1,0 +1,1660 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using Common;
+using Database;
+using Friends;
+using GameCmd;
+using Goods;
+using Locale;
+using MoPhoGames.USpeak.Core;
+using Network.Messages;
+using UnityEngine;
+
+public class NewFriendChatPanel : UIScene
+{
+	/// <summary>
+	/// A voice clip for one chat. m_count is the number of chunks sent, m_len is the recorded
+	/// length in seconds, and m_time is the send time.
+	/// </summary>
+	public class NewChatAudio
+	{
+		public byte[] m_data;
+
+		public byte m_count;
+
+		public byte m_index;
+
+		public byte m_cur;
+
+		public float m_len;
+
+		public ulong senderID;
+
+		public ulong receiverID;
+
+		public uint m_time;
+	}
+
+	/// <summary>
+	/// Links a sender id to a bubble so its head picture can be updated after download.
+	/// </summary>
+	public class ChatInfoTrans
+	{
+		public ulong sendId;
+
+		public Transform trans;
+
+		public ChatInfoTrans(ulong sendId, Transform trans)
+		{
+			this.sendId = sendId;
+			this.trans = trans;
+		}
+	}
+
+	public List<ChatNode> m_chatContent = new List<ChatNode>();
+
+	public List<ChatInfoTrans> m_ChatInfoList = new List<ChatInfoTrans>();
+
+	private Transform mTran;
+
+	private GameObject sendBtn;
+
+	private GameObject insertBtn;
+
+	private GameObject voiceBtn;
+
+	private UIInput uiInput;
+
+	private UIScrollView scrollView;
+
+	private GameObject gridTmp;
+
+	private GameObject otherTmp;
+
+	private GameObject meTmp;
+
+	private UIInput m_input;
+
+	private float m_voiceIconWidth = 50f;
+
+	private Vector2 m_move = Vector2.zero;
+
+	private float ChatNodeHeight = 0f;
+
+	private const float ChatNodeInterval = 20f;
+
+	private const float ChatNodeDefault = 80f;
+
+	private ulong currentChatID = 0uL;
+
+	private int maxHistoryCount = 0;
+
+	private int KVoiceInternal = 10;
+
+	private UISprite[] m_voiceCD = new UISprite[4];
+
+	private Dictionary<string, NewChatAudio> currentSendVoice = new Dictionary<string, NewChatAudio>();
+
+	private float s_voiceCD;
+
+	private AudioRecordPanel m_arpState;
+
+	private AudioClip m_audioClip;
+
+	private bool m_isRecording;
+
+	private const int KMaxVoiceLen = 12;
+
+	private float m_recordStartTime;
+
+	private const int KMinVoiceLen = 2;
+
+	private int timerIdStartRecord;
+
+	private float oldBgMusicVolume = 0f;
+
+	private float oldOtherMusicVolume = 0f;
+
+	private const int KMaxLenOfVoiceData = 10240;
+
+	private float m_lastMaxWorldTipsTime = 0f;
+
+	private int KMaxInsertItems = 3;
+
+	private int KMaxMsg = 50;
+
+	public void ClearCurrentChat()
+	{
+		// 0 marks no open conversation. ClickSend and SendAudio refuse to send while it holds.
+		currentChatID = 0uL;
+	}
+
+	public void InitObjs()
+	{
+		// Config limits replace the field defaults. Only the first array element is used.
+		KMaxInsertItems = Cfgglobalsetup.GetIntArray("friend2_ExpressionLimit")[0];
+		KMaxMsg = Cfgglobalsetup.GetIntArray("friend2_ChatWordLimit")[0];
+		maxHistoryCount = Cfgglobalsetup.GetInt("kmaxhistorymsg");
+		mTran = base.transform;
+		sendBtn = mTran.Find("Input/Button-Send").gameObject;
+		UIEventListener.Get(sendBtn).onClick = ClickSend;
+		insertBtn = mTran.Find("Input/Button-Insert").gameObject;
+		voiceBtn = mTran.Find("Input/Voice").gameObject;
+		UIEventListener uIEventListener = UIEventListener.Get(voiceBtn);
+		// Combined rather than assigned, so handlers already on the voice button are kept.
+		uIEventListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(uIEventListener.onPress, new UIEventListener.BoolDelegate(OnPressVoice));
+		uIEventListener.onDrag = (UIEventListener.VectorDelegate)Delegate.Combine(uIEventListener.onDrag, new UIEventListener.VectorDelegate(OnMove));
+		UISprite component = voiceBtn.GetComponent<UISprite>();
+		// The cancel distance is 80 % of the voice button sprite's width, so a 100 px button gives
+		// 80. Without the sprite it stays at 50.
+		m_voiceIconWidth = ((component == null) ? m_voiceIconWidth : ((float)component.width * 0.8f));
+		uiInput = mTran.Find("Input/Input").GetComponent<UIInput>();
+		m_input = uiInput;
+		scrollView = mTran.Find("panel").GetComponent<UIScrollView>();
+		gridTmp = mTran.Find("panel/grid").gameObject;
+		otherTmp = mTran.Find("otherTmp").gameObject;
+		meTmp = mTran.Find("meTmp").gameObject;
+		UIEventListener.Get(insertBtn).onClick = OnInsertPanel;
+		EventDelegate.Add(uiInput.onSubmit, OnEditSubmit);
+		EventDelegate.Add(uiInput.onChange, OnInputChange);
+		// Both subscriptions are removed in OnPreDestroy.
+		Singleton<FriendsManager>.Instance.onUpdateChat += CreatChat2;
+		Singleton<RoleHeadPicManager>.Instance.onPicDownload += OnPicDownloadHandler;
+	}
+
+	public void InitChatGrid(Friend2InfoFormal chat)
+	{
+		scrollView.ResetPosition();
+		if (chat != null)
+		{
+			currentChatID = chat.m_base.m_simple.m_id;
+		}
+		// Each conversation has its own grid child named by the friend id. All others are hidden.
+		// A null chat hides everything and keeps currentChatID.
+		for (int i = 0; i < scrollView.transform.childCount; i++)
+		{
+			scrollView.transform.GetChild(i).gameObject.SetActive(value: false);
+		}
+		if (chat == null)
+		{
+			return;
+		}
+		Transform transform = scrollView.transform.Find(currentChatID.ToString());
+		if ((bool)transform)
+		{
+			transform.gameObject.SetActive(value: true);
+		}
+		else
+		{
+			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			transform.gameObject.SetActive(value: true);
+			transform.localPosition = gridTmp.transform.localPosition;
+			transform.name = currentChatID.ToString();
+		}
+		// Only the formal friend variant requests charm data.
+		Singleton<FriendsManager>.Instance.ReqestFriendForCharm(currentChatID);
+	}
+
+	public void InitChatGrid(Friend2InfoCross chat)
+	{
+		scrollView.ResetPosition();
+		if (chat != null)
+		{
+			currentChatID = chat.m_id;
+		}
+		for (int i = 0; i < scrollView.transform.childCount; i++)
+		{
+			scrollView.transform.GetChild(i).gameObject.SetActive(value: false);
+		}
+		if (chat == null)
+		{
+			return;
+		}
+		Transform transform = scrollView.transform.Find(currentChatID.ToString());
+		if ((bool)transform)
+		{
+			transform.gameObject.SetActive(value: true);
+		}
+		else
+		{
+			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			transform.gameObject.SetActive(value: true);
+			transform.localPosition = gridTmp.transform.localPosition;
+			transform.name = currentChatID.ToString();
+		}
+	}
+
+	public void UpdateCharm(GS2U_Friend2ForLook_Ack msg)
+	{
+	}
+
+	private void CompareTime(int i, uint chatTime, List<NewChatInfo> chats, ref bool isShowTime, ref bool isShowMonth)
+	{
+		if (i == 0)
+		{
+			uint getCurTime = (uint)GameTime.GetCurTime;
+			// The first entry is compared with the current time, later ones with the entry before.
+			// A gap of 30 whole minutes or more shows the time: 1799 s gives 29 and is hidden,
+			// 1800 s gives 30 and is shown.
+			isShowTime = (getCurTime - chatTime) / 60 >= 30;
+			DateTime dateTime = GameTime.beginAt.AddSeconds(getCurTime);
+			DateTime dateTime2 = GameTime.beginAt.AddSeconds(chatTime);
+			isShowMonth = dateTime.Year > dateTime2.Year || dateTime.Month > dateTime2.Month || (dateTime.Year == dateTime2.Year && dateTime.Month == dateTime2.Month && dateTime.Day > dateTime2.Day);
+			return;
+		}
+		uint num = 0u;
+		// An earlier entry with neither text nor voice counts as time 0, so this entry gets a
+		// stamp.
+		if (chats[i - 1].strChat != null)
+		{
+			num = chats[i - 1].strChat.m_time;
+		}
+		else if (chats[i - 1].voiceChat != null)
+		{
+			num = chats[i - 1].voiceChat.m_time;
+		}
+		isShowTime = (chatTime - num) / 60 >= 30;
+		DateTime dateTime3 = GameTime.beginAt.AddSeconds(num);
+		DateTime dateTime4 = GameTime.beginAt.AddSeconds(chatTime);
+		isShowMonth = dateTime4.Year > dateTime3.Year || dateTime4.Month > dateTime3.Month || (dateTime3.Year == dateTime4.Year && dateTime3.Month == dateTime4.Month && dateTime4.Day > dateTime3.Day);
+	}
+
+	public void HideAllChat()
+	{
+		for (int i = 0; i < scrollView.transform.childCount; i++)
+		{
+			scrollView.transform.GetChild(i).gameObject.SetActive(value: false);
+		}
+	}
+
+	public void InitChatGrid2(Friend2InfoFormal chat, bool isShow)
+	{
+		Transform transform = scrollView.transform.Find(chat.m_base.m_simple.m_id.ToString());
+		if (isShow)
+		{
+			for (int i = 0; i < scrollView.transform.childCount; i++)
+			{
+				scrollView.transform.GetChild(i).gameObject.SetActive(value: false);
+			}
+			if (chat != null)
+			{
+				currentChatID = chat.m_base.m_simple.m_id;
+			}
+		}
+		// A grid that already exists is only shown or hidden. History is replayed into a grid only
+		// when it is first created.
+		if (transform != null)
+		{
+			transform.gameObject.SetActive(isShow);
+			return;
+		}
+		scrollView.ResetPosition();
+		if (transform == null)
+		{
+			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			transform.gameObject.SetActive(isShow);
+			transform.localPosition = gridTmp.transform.localPosition;
+			transform.name = chat.m_base.m_simple.m_id.ToString();
+			transform.gameObject.SetActive(isShow);
+		}
+		// A conversation may be cached under either id order, so both keys are tried and key wins
+		// when both exist. Opening it marks it read.
+		string key = PelnoTra.LPersistentData.lpRoleId + chat.m_base.m_simple.m_id;
+		string key2 = chat.m_base.m_simple.m_id + PelnoTra.LPersistentData.lpRoleId;
+		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
+		{
+			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[key].isRead = true;
+			for (int j = 0; j < chatInfo.Count; j++)
+			{
+				uint num = 0u;
+				if (chatInfo[j].strChat != null)
+				{
+					num = chatInfo[j].strChat.m_time;
+				}
+				else if (chatInfo[j].voiceChat != null)
+				{
+					num = chatInfo[j].voiceChat.m_time;
+				}
+				bool isShowTime = false;
+				bool isShowMonth = false;
+				// Entries with time 0 never get a time stamp.
+				if (num > 0)
+				{
+					CompareTime(j, num, chatInfo, ref isShowTime, ref isShowMonth);
+				}
+				if (chatInfo[j].strChat != null)
+				{
+					CreatChat2(chatInfo[j].strChat, isShowTime, isShowMonth);
+				}
+				else if (chatInfo[j].voiceChat != null)
+				{
+					CreatVoice(chatInfo[j].voiceChat, isShowTime, isShowMonth);
+				}
+			}
+		}
+		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+		{
+			List<NewChatInfo> chatInfo2 = Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
+			for (int k = 0; k < chatInfo2.Count; k++)
+			{
+				uint num2 = 0u;
+				if (chatInfo2[k].strChat != null)
+				{
+					num2 = chatInfo2[k].strChat.m_time;
+				}
+				else if (chatInfo2[k].voiceChat != null)
+				{
+					num2 = chatInfo2[k].voiceChat.m_time;
+				}
+				bool isShowTime2 = false;
+				bool isShowMonth2 = false;
+				if (num2 > 0)
+				{
+					CompareTime(k, num2, chatInfo2, ref isShowTime2, ref isShowMonth2);
+				}
+				if (chatInfo2[k].strChat != null)
+				{
+					CreatChat2(chatInfo2[k].strChat, isShowTime2, isShowMonth2);
+				}
+				else if (chatInfo2[k].voiceChat != null)
+				{
+					CreatVoice(chatInfo2[k].voiceChat, isShowTime2, isShowMonth2);
+				}
+			}
+		}
+		InitRoleHead();
+	}
+
+	/// <summary>
+	/// Waits two end-of-frame points so the widgets just added are in the bounds before
+	/// isVerticallyFits is read.
+	/// </summary>
+	private IEnumerator SetScrollAmount(UIScrollView scroll)
+	{
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		if (scroll != null)
+		{
+			if (scroll.isVerticallyFits)
+			{
+				scroll.SetDragAmount(0f, 1f, updateScrollbars: false);
+			}
+			else
+			{
+				scroll.SetDragAmount(0f, 0f, updateScrollbars: false);
+			}
+		}
+		scroll.UpdateScrollbars();
+	}
+
+	public void InitChatGrid2(Friend2InfoCross chat, bool isShow)
+	{
+		Transform transform = scrollView.transform.Find(chat.m_id.ToString());
+		if (isShow)
+		{
+			for (int i = 0; i < scrollView.transform.childCount; i++)
+			{
+				scrollView.transform.GetChild(i).gameObject.SetActive(value: false);
+			}
+			if (chat != null)
+			{
+				currentChatID = chat.m_id;
+			}
+		}
+		if (transform != null)
+		{
+			transform.gameObject.SetActive(isShow);
+			return;
+		}
+		scrollView.ResetPosition();
+		if (transform == null)
+		{
+			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			transform.gameObject.SetActive(isShow);
+			transform.localPosition = gridTmp.transform.localPosition;
+			transform.name = chat.m_id.ToString();
+			transform.gameObject.SetActive(isShow);
+		}
+		string key = PelnoTra.LPersistentData.lpRoleId + chat.m_id;
+		string key2 = chat.m_id + PelnoTra.LPersistentData.lpRoleId;
+		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
+		{
+			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[key].isRead = true;
+			for (int j = 0; j < chatInfo.Count; j++)
+			{
+				uint num = 0u;
+				if (chatInfo[j].strChat != null)
+				{
+					num = chatInfo[j].strChat.m_time;
+				}
+				else if (chatInfo[j].voiceChat != null)
+				{
+					num = chatInfo[j].voiceChat.m_time;
+				}
+				bool isShowTime = false;
+				bool isShowMonth = false;
+				if (num > 0)
+				{
+					CompareTime(j, num, chatInfo, ref isShowTime, ref isShowMonth);
+				}
+				if (chatInfo[j].strChat != null)
+				{
+					CreatChat2(chatInfo[j].strChat, isShowTime, isShowMonth);
+				}
+				else if (chatInfo[j].voiceChat != null)
+				{
+					CreatVoice(chatInfo[j].voiceChat, isShowTime, isShowMonth);
+				}
+			}
+		}
+		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+		{
+			List<NewChatInfo> chatInfo2 = Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
+			for (int k = 0; k < chatInfo2.Count; k++)
+			{
+				uint num2 = 0u;
+				if (chatInfo2[k].strChat != null)
+				{
+					num2 = chatInfo2[k].strChat.m_time;
+				}
+				else if (chatInfo2[k].voiceChat != null)
+				{
+					num2 = chatInfo2[k].voiceChat.m_time;
+				}
+				bool isShowTime2 = false;
+				bool isShowMonth2 = false;
+				if (num2 > 0)
+				{
+					CompareTime(k, num2, chatInfo2, ref isShowTime2, ref isShowMonth2);
+				}
+				if (chatInfo2[k].strChat != null)
+				{
+					CreatChat2(chatInfo2[k].strChat, isShowTime2, isShowMonth2);
+				}
+				else if (chatInfo2[k].voiceChat != null)
+				{
+					CreatVoice(chatInfo2[k].voiceChat, isShowTime2, isShowMonth2);
+				}
+			}
+		}
+		InitRoleHead();
+	}
+
+	private void ClickSend(GameObject obj)
+	{
+		// 0 means no conversation is selected, so nothing is sent.
+		if (currentChatID == 0L)
+		{
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.friend_13), null, null);
+			return;
+		}
+		string value = uiInput.value;
+		if (value == "")
+		{
+			return;
+		}
+		if (Cfgoffstringingame.IsContainsSensitiveWord(value))
+		{
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.pet_rename_has_invalid_word), null, null);
+			return;
+		}
+		// Sends the transfer text built from the nodes, not the input's display text.
+		string transferContent = GetTransferContent(m_chatContent);
+		if (ValidInputLenght(0))
+		{
+			// Input and node list are cleared only after a send request goes out.
+			Singleton<FriendsManager>.Instance.RequestSendFriendChat(currentChatID, transferContent, (uint)GameTime.GetCurTime);
+			uiInput.value = "";
+			m_input.value = "";
+			m_chatContent.Clear();
+		}
+	}
+
+	private void OnInsertPanel(GameObject obj)
+	{
+		InsertPanel insertPanel = InsertPanel.Open();
+		if (insertPanel != null)
+		{
+			insertPanel.OnClickText = InsertText;
+			insertPanel.OnClickNode = InsertNode;
+			insertPanel.SetHistorys(Singleton<FriendsManager>.Instance.historyChat);
+			insertPanel.OnClickHistory = OnAddHistory;
+			insertPanel.ResetDeleget();
+		}
+	}
+
+	private void InsertNode(ChatNode node, string text)
+	{
+		// Caps linked items at KMaxInsertItems, counted by GetObjectCount.
+		if (GetObjectCount(m_chatContent) >= KMaxInsertItems)
+		{
+			InputItemsCountError();
+		}
+		else if (ValidInputLenght(text.Length))
+		{
+			m_chatContent.Add(node);
+			m_input.value += node.GetDisplayText();
+		}
+	}
+
+	private void InsertText(string text)
+	{
+		if (ValidInputLenght(text.Length))
+		{
+			// Reuses a trailing text node (type 0) instead of adding a second one.
+			ChatNode chatNode = ((m_chatContent.Count == 0) ? null : ((m_chatContent[m_chatContent.Count - 1].m_type != 0) ? null : m_chatContent[m_chatContent.Count - 1]));
+			if (chatNode == null)
+			{
+				chatNode = Singleton<ChatManager>.Instance.GetTextNode("");
+				m_chatContent.Add(chatNode);
+			}
+			chatNode.m_param1 = text;
+			m_input.value += chatNode.GetDisplayText();
+		}
+	}
+
+	private string GetTransferContent(List<ChatNode> msg)
+	{
+		string text = "";
+		for (int i = 0; i < msg.Count; i++)
+		{
+			text += msg[i].GetTransferText();
+		}
+		return text;
+	}
+
+	public void OnPressVoice(GameObject go, bool state)
+	{
+		if (state)
+		{
+			// While the cooldown is above 0, a press only shows the wait prompt.
+			if (s_voiceCD > 0f)
+			{
+				string text = TextManager.GetText_S(TextDef.chat_audio_cd);
+				text = text + KVoiceInternal + TextManager.GetText_S(TextDef.B_4);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text, null, null);
+			}
+			else if (PlatformHelper.DeviceSetting.hasAudioRecordPermission(""))
+			{
+				PauseSound(pause: true);
+				// Recording starts 0.5 s after press. EndAudio removes this timer if the press
+				// ends first.
+				timerIdStartRecord = TimerUtil.SetTimeOut(0.5f, StartRecord);
+			}
+		}
+		else
+		{
+			EndAudio();
+		}
+	}
+
+	private void StartRecord()
+	{
+		m_isRecording = true;
+		string[] devices = Microphone.devices;
+		foreach (string value in devices)
+		{
+			ULogFile.sharedInstance.Log(value);
+		}
+		m_audioClip = null;
+		// Default device, no looping, 12 s at 16000 Hz. The 12 matches the clamp in EndAudio and
+		// the panel length below.
+		m_audioClip = Microphone.Start("", loop: false, 12, 16000);
+		m_recordStartTime = Time.time;
+		m_move = Vector2.zero;
+		m_arpState = AudioRecordPanel.Open(12f);
+	}
+
+	public void OnMove(GameObject go, Vector2 delta)
+	{
+		// Zero drag deltas are ignored.
+		if (Vector2.Distance(delta, Vector2.zero) != 0f)
+		{
+			m_move += delta;
+			if ((bool)m_arpState)
+			{
+				m_arpState.state = ((!(m_move.magnitude > m_voiceIconWidth)) ? AudioRecordPanel.TState.Normal : AudioRecordPanel.TState.Cancel);
+			}
+		}
+	}
+
+	private void PauseSound(bool pause)
+	{
+		if (pause)
+		{
+			// Saves the current volumes so the release can restore them. Music stays muted while
+			// recording.
+			oldBgMusicVolume = SoundSystem.bgMusicVolume;
+			oldOtherMusicVolume = SoundSystem.otherMusicVolume;
+			SoundSystem.bgMusicVolume = 0f;
+			SoundSystem.otherMusicVolume = 0f;
+		}
+		else
+		{
+			SoundSystem.bgMusicVolume = oldBgMusicVolume;
+			SoundSystem.otherMusicVolume = oldOtherMusicVolume;
+		}
+	}
+
+	private void EndAudio()
+	{
+		// Releasing within the 0.5 s delay cancels the pending StartRecord. Volumes are restored
+		// whether or not recording began.
+		TimerUtil.RemoveTimeOut(timerIdStartRecord);
+		PauseSound(pause: false);
+		if (!(m_audioClip != null) || !m_isRecording)
+		{
+			return;
+		}
+		Microphone.End("");
+		m_isRecording = false;
+		float num = Time.time - m_recordStartTime;
+		// Clamped to 12 s, the same length as the clip given to Microphone.Start. Only clips
+		// longer than 2 s are sent.
+		num = ((!(num > 12f)) ? num : 12f);
+		if (num > 2f)
+		{
+			// Dragging farther than m_voiceIconWidth since recording began cancels the send. This
+			// is the same threshold OnMove uses to show the cancel state.
+			if (m_move.magnitude > m_voiceIconWidth)
+			{
+				string text = TextManager.GetText_S(TextDef.chat_audio_cancel);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text, null, null);
+			}
+			else
+			{
+				int num2 = 0;
+				byte[] data = USpeakAudioClipCompressor.CompressAudioClip(m_audioClip, ref num2, BandMode.Wide);
+				SendAudio(ref data, num);
+			}
+			AudioRecordPanel.Close();
+		}
+		else
+		{
+			string text2 = TextManager.GetText_S(TextDef.chat_audio_record_too_short);
+			text2 = string.Format(text2, 2);
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text2, null, null);
+			if ((bool)m_arpState)
+			{
+				m_arpState.state = AudioRecordPanel.TState.Failed;
+			}
+		}
+		m_audioClip = null;
+		m_arpState = null;
+	}
+
+	private void SendAudio(ref byte[] data, float len)
+	{
+		if (currentChatID == 0L)
+		{
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.friend_13), null, null);
+			return;
+		}
+		uint curTime = (uint)GameTime.GetCurTime;
+		ulong num = currentChatID;
+		List<byte> list = null;
+		byte count = 0;
+		byte cur = 0;
+		// Splits the compressed clip into chunks of at most 10240 bytes. The count rounds up:
+		// 25000 bytes gives 2 full chunks plus one of 4520, so 3 chunks with cur running 1..3.
+		byte b = (byte)(data.Length / 10240);
+		if (data.Length % 10240 != 0)
+		{
+			b++;
+		}
+		while (count < b)
+		{
+			int num2 = count * 10240;
+			int num3 = 10240;
+			if (num2 + num3 > data.Length)
+			{
+				num3 = data.Length - num2;
+			}
+			cur = (byte)(count + 1);
+			list = new List<byte>(num3);
+			for (int i = num2; i < num2 + num3; i++)
+			{
+				list.Add(data[i]);
+			}
+			if (list != null)
+			{
+				// Every chunk writes the same key, so one entry per clip remains. It holds the
+				// whole data array rather than the chunk, which lets the sender's own bubble play
+				// the clip without reassembly.
+				string key = PelnoTra.LPersistentData.lpRoleId + num + curTime;
+				NewChatAudio value = new NewChatAudio
+				{
+					m_count = b,
+					receiverID = num,
+					senderID = PelnoTra.LPersistentData.lpRoleId,
+					m_time = curTime,
+					m_data = data,
+					m_len = len
+				};
+				if (currentSendVoice.ContainsKey(key))
+				{
+					currentSendVoice[key] = value;
+				}
+				else
+				{
+					currentSendVoice.Add(key, value);
+				}
+				Singleton<FriendsManager>.Instance.RequestSendFriendVoice(num, curTime, b, cur, list, len);
+			}
+			count++;
+		}
+	}
+
+	public bool ValidInputLenght(int add)
+	{
+		int num = KMaxMsg;
+		// The current input length plus the text about to be added must not exceed KMaxMsg. With a
+		// limit of 50, 48 plus 3 is rejected. ClickSend passes 0, so it only rejects input already
+		// over the limit.
+		if (m_input.value.Length + add > num)
+		{
+			InputMoreThanValidChar(num);
+			return false;
+		}
+		return true;
+	}
+
+	private void InputMoreThanValidChar(int max)
+	{
+		// The limit prompt shows at most once every 3 s.
+		if (Time.time - m_lastMaxWorldTipsTime > 3f)
+		{
+			m_lastMaxWorldTipsTime = Time.time;
+			string text = Singleton<TextManager>.Instance.GetText(TextDef.B_11);
+			text = string.Format(text, max);
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text, null, null);
+		}
+	}
+
+	private int GetObjectCount(List<ChatNode> msgs)
+	{
+		// 548 sets bits 2, 5 and 9, so only nodes of type 2, 5 or 9 are counted. These are the
+		// item, equipment and rune links built in CreatChat2. Bit 0 of 548 is clear, so the num2
+		// test never matches for this mask.
+		int mask = 548;
+		return GetChatNodeCount(msgs, mask);
+	}
+
+	private int GetChatNodeCount(List<ChatNode> msgs, int mask)
+	{
+		int num = 0;
+		int num2 = 1;
+		for (int i = 0; i < msgs.Count; i++)
+		{
+			int num3 = 1 << msgs[i].m_type;
+			if ((mask & num2) != 0 || (mask & num3) != 0)
+			{
+				num++;
+			}
+		}
+		return num;
+	}
+
+	private void InputItemsCountError()
+	{
+		string text = Singleton<TextManager>.Instance.GetText(TextDef.C_11);
+		text = string.Format(text, KMaxInsertItems);
+		Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text, null, null);
+	}
+
+	public void OnEditSubmit()
+	{
+		m_input.isSelected = false;
+	}
+
+	public void OnInputChange()
+	{
+		try
+		{
+			bool flag = false;
+			if (m_chatContent.Count == 0)
+			{
+				if (m_input.value.Length > 0)
+				{
+					ChatNode textNode = Singleton<ChatManager>.Instance.GetTextNode(m_input.value);
+					m_chatContent.Add(textNode);
+				}
+			}
+			else if (m_input.value.Length == 0)
+			{
+				m_chatContent.Clear();
+			}
+			else
+			{
+				// Re-splits the edited input into nodes. num is the offset where the current node
+				// should start. Link nodes must keep their exact display text, so a partial edit
+				// of a link removes the whole link. Any structural change sets flag, and the input
+				// is then rebuilt from the nodes.
+				string value = m_input.value;
+				int num = 0;
+				int num2 = 0;
+				int num3 = 0;
+				for (int i = 0; i < m_chatContent.Count; i++)
+				{
+					ChatNode chatNode = m_chatContent[i];
+					ChatNode chatNode2 = ((i + 1 < m_chatContent.Count) ? m_chatContent[i + 1] : null);
+					string displayText = chatNode.GetDisplayText();
+					// A text node (type 0), or a node whose display text no longer sits at offset
+					// num, ends where the next node's display text is found after num, or at the
+					// end of the input. A node whose display text still matches ends right after
+					// it.
+					num3 = ((chatNode.m_type == 0 || num + displayText.Length > value.Length || value.Substring(num, displayText.Length) != displayText) ? ((chatNode2 == null || num + 1 >= value.Length) ? value.Length : value.IndexOf(chatNode2.GetDisplayText(), num + 1)) : (num + displayText.Length));
+					if (num3 >= 0)
+					{
+						if (num3 - num != displayText.Length)
+						{
+							if (chatNode.m_type == 0)
+							{
+								chatNode.m_param1 = value.Substring(num, num3 - num);
+								if (chatNode.m_param1.Length == 0)
+								{
+									m_chatContent.Remove(chatNode);
+								}
+								num = num3;
+								flag = true;
+								break;
+							}
+							// The link's text was found elsewhere in the input. Text typed before
+							// it becomes a new text node ahead of it, otherwise text after it
+							// becomes one behind it.
+							num2 = value.IndexOf(displayText, num);
+							if (num2 < 0)
+							{
+								m_chatContent.Remove(chatNode);
+								flag = true;
+								break;
+							}
+							ChatNode textNode2 = Singleton<ChatManager>.Instance.GetTextNode("");
+							if (num2 > num)
+							{
+								textNode2.m_param1 = value.Substring(num, num2 - num);
+								m_chatContent.Insert(i, textNode2);
+							}
+							else if (num3 - num2 - displayText.Length > 0)
+							{
+								textNode2.m_param1 = value.Substring(num2 + displayText.Length, num3 - num2 - displayText.Length);
+								m_chatContent.Insert(i + 1, textNode2);
+							}
+							flag = true;
+							break;
+						}
+						if (chatNode.m_type == 0)
+						{
+							chatNode.m_param1 = value.Substring(num, num3 - num);
+						}
+					}
+					num += displayText.Length;
+				}
+				// Text typed after a trailing link becomes a new text node. A trailing text node
+				// was already widened in the loop.
+				if (!flag && num < value.Length)
+				{
+					int num4 = m_chatContent.Count - 1;
+					if (m_chatContent[num4].m_type != 0)
+					{
+						ChatNode textNode3 = Singleton<ChatManager>.Instance.GetTextNode(value.Substring(num));
+						m_chatContent.Add(textNode3);
+					}
+				}
+			}
+			if (flag)
+			{
+				ResetInputValue();
+			}
+		}
+		catch (Exception)
+		{
+		}
+	}
+
+	public void ResetInputValue()
+	{
+		StringBuilder newStringBuilder = StringUtils.newStringBuilder;
+		for (int i = 0; i < m_chatContent.Count; i++)
+		{
+			newStringBuilder.Append(m_chatContent[i].GetDisplayText());
+		}
+		m_input.value = newStringBuilder.ToString();
+	}
+
+	private void SetHeadAndLV(Transform tran, ulong id, bool isMe)
+	{
+		// Registers the bubble for head picture updates, then applies any picture already
+		// downloaded.
+		ChatInfoTrans item = new ChatInfoTrans(id, tran);
+		if (!m_ChatInfoList.Contains(item))
+		{
+			m_ChatInfoList.Add(item);
+		}
+		OnPicDownloadHandler(id);
+		if (isMe)
+		{
+			int baseProp = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Race);
+			int baseProp2 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Sex);
+			int baseProp3 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
+			int baseProp4 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BaseHeadID);
+			int baseProp5 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level);
+			PlayerCareer.SetHeadIcon(baseProp, baseProp2, baseProp3, baseProp4, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+			tran.Find("lv").GetComponent<UILabel>().text = baseProp5.ToString();
+			return;
+		}
+		// Other senders are looked up in the formal friends, then temporary friends, then
+		// cross-server friends. The first match sets head and level; with no match the template
+		// values stay.
+		if (Singleton<FriendsManager>.Instance.friendListInfo != null && Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo != null)
+		{
+			for (int i = 0; i < Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo.Count; i++)
+			{
+				Friend2InfoSimple m_simple = Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo[i].m_base.m_simple;
+				if (id == m_simple.m_id)
+				{
+					PlayerCareer.SetHeadIcon(m_simple.m_race, m_simple.m_sex, (int)m_simple.m_career, m_simple.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+					tran.Find("lv").GetComponent<UILabel>().text = m_simple.m_level.ToString();
+					return;
+				}
+			}
+		}
+		if (Singleton<FriendsManager>.Instance.tempFriendListInfo != null && Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo != null)
+		{
+			for (int j = 0; j < Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo.Count; j++)
+			{
+				Friend2InfoSimple m_simple2 = Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo[j].m_simple;
+				if (id == m_simple2.m_id)
+				{
+					PlayerCareer.SetHeadIcon(m_simple2.m_race, m_simple2.m_sex, (int)m_simple2.m_career, m_simple2.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+					tran.Find("lv").GetComponent<UILabel>().text = m_simple2.m_level.ToString();
+					return;
+				}
+			}
+		}
+		if (Singleton<FriendsManager>.Instance.crossFriendListInfo == null)
+		{
+			return;
+		}
+		for (int k = 0; k < Singleton<FriendsManager>.Instance.crossFriendListInfo.Count; k++)
+		{
+			Friend2InfoCross friend2InfoCross = Singleton<FriendsManager>.Instance.crossFriendListInfo[k];
+			if (id == friend2InfoCross.m_id)
+			{
+				PlayerCareer.SetHeadIcon(friend2InfoCross.m_race, friend2InfoCross.m_sex, (int)friend2InfoCross.m_career, friend2InfoCross.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+				tran.Find("lv").GetComponent<UILabel>().text = friend2InfoCross.m_level.ToString();
+				break;
+			}
+		}
+	}
+
+	public void CreatVoice(NewChatAudio audio, bool showTime = false, bool showMonth = false)
+	{
+		bool flag = audio.senderID == PelnoTra.LPersistentData.lpRoleId;
+		GameObject original = (flag ? meTmp : otherTmp);
+		// Found by receiver id first, then sender id, as in CreatChat2. Without a grid the clip is
+		// not shown.
+		Transform transform = scrollView.transform.Find(audio.receiverID.ToString());
+		if (transform == null)
+		{
+			transform = scrollView.transform.Find(audio.senderID.ToString());
+		}
+		if (transform == null)
+		{
+			return;
+		}
+		GameObject gameObject = NGUITools.AddChild(transform.gameObject, original);
+		gameObject.SetActive(value: true);
+		if (showTime)
+		{
+			ChatNodeHeight -= 20f;
+		}
+		gameObject.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
+		ChatNodeHeight -= 100f;
+		SetHeadAndLV(gameObject.transform, audio.senderID, flag);
+		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, audio.m_time);
+		GameObject gameObject2 = gameObject.transform.Find("voiceTmp").gameObject;
+		gameObject2.SetActive(value: true);
+		UIEventListener.Get(gameObject2).onClick = PlayVoice;
+		UICustomDataHolder.Get(gameObject2).data = audio;
+		StartCoroutine(SetScrollAmount(scrollView));
+	}
+
+	public void CreatMyVoice(string key, string key1, string key2, bool showTime = false, bool showMonth = false)
+	{
+		// Shows one of this panel's own sent clips, then files it in the cache. key1 and key2 are
+		// the two id orders, and a new list is made under key1 when neither exists.
+		if (!currentSendVoice.ContainsKey(key))
+		{
+			return;
+		}
+		NewChatAudio newChatAudio = currentSendVoice[key];
+		if (newChatAudio != null)
+		{
+			CreatVoice(newChatAudio, showTime, showMonth);
+			currentSendVoice.Remove(key);
+			NewChatInfo newChatInfo = new NewChatInfo();
+			newChatInfo.voiceChat = newChatAudio;
+			if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key1))
+			{
+				Singleton<FriendsManager>.Instance.cashAllChats[key1].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[key1].isRead = true;
+			}
+			else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+			{
+				Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
+			}
+			else
+			{
+				Singleton<FriendsManager>.Instance.cashAllChats.Add(key1, new NewChatList());
+				Singleton<FriendsManager>.Instance.cashAllChats[key1].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[key1].isRead = true;
+			}
+		}
+	}
+
+	private void PlayVoice(GameObject obj)
+	{
+		NewChatAudio newChatAudio = UICustomDataHolder.Get(obj).data as NewChatAudio;
+		Debug.LogError("-------" + newChatAudio.senderID);
+		// Clips without data are ignored. The rest are decompressed as wide band, the mode used
+		// when they were compressed.
+		if (newChatAudio.m_data == null)
+		{
+			return;
+		}
+		if (newChatAudio.m_data.Length == 0)
+		{
+			return;
+		}
+		AudioPlayPanel.Open(regenerateAudioClipAudio: USpeakAudioClipCompressor.DecompressAudioClip(newChatAudio.m_data, 0, 1, isAlaw: false, BandMode.Wide), duration: newChatAudio.m_len, ctrParent: base.transform.parent.gameObject);
+	}
+
+	private void SetTime(UILabel label, bool showTime, bool showMonth, uint time)
+	{
+		DateTime dateTime = GameTime.beginAt.AddSeconds(time);
+		// The month stamp wins over the plain time. With neither flag the label keeps its template
+		// state.
+		if (showMonth)
+		{
+			label.text = string.Format(TextManager.GetText_S(TextDef.friend_14), dateTime.Month, dateTime.Day) + " " + dateTime.Hour + ":" + dateTime.Minute;
+			label.gameObject.SetActive(value: true);
+		}
+		else if (showTime)
+		{
+			label.text = dateTime.Hour + ":" + dateTime.Minute;
+			label.gameObject.SetActive(value: true);
+		}
+	}
+
+	private void CreatChat2(GS2U_Friend2FormalChat_Ack msg, bool showTime = false, bool showMonth = false)
+	{
+		// If no text colour comes from the content, ChatManager's current colour is used.
+		List<ChatNode> list = HTMLUtilities.ParseContent(msg.m_content);
+		string colorName = "000000";
+		Singleton<ChatManager>.Instance.CheckTextColor(list, out colorName);
+		if (string.IsNullOrEmpty(colorName))
+		{
+			colorName = Singleton<ChatManager>.Instance.curColor;
+		}
+		bool flag = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
+		CheckHistory(flag, list);
+		GameObject original = (flag ? meTmp : otherTmp);
+		// The grid is found by receiver id first, then sender id, so both sent and received
+		// messages reach the friend's grid. With neither grid present nothing is drawn.
+		Transform transform = scrollView.transform.Find(msg.m_receiverID.ToString());
+		if (transform == null)
+		{
+			transform = scrollView.transform.Find(msg.m_senderID.ToString());
+		}
+		if (transform == null)
+		{
+			return;
+		}
+		GameObject gameObject = NGUITools.AddChild(transform.gameObject, original);
+		gameObject.SetActive(value: true);
+		SetHeadAndLV(gameObject.transform, msg.m_senderID, flag);
+		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, msg.m_time);
+		Transform transform2 = gameObject.transform.Find("content").transform;
+		GameObject original2 = gameObject.transform.Find("imageTmp").gameObject;
+		GameObject original3 = gameObject.transform.Find("wordTmp").gameObject;
+		GameObject original4 = gameObject.transform.Find("clickWordTmp").gameObject;
+		UISprite component = gameObject.transform.Find("chatBg").GetComponent<UISprite>();
+		// Layout state: num is the y of the current line, num2 its height, num3 the x cursor and
+		// num4 the running total height. The last three grow negative downward.
+		float num = 0f;
+		float num2 = 0f;
+		float num3 = 0f;
+		// The "chat" label of the template supplies the wrap width for every node.
+		int width = gameObject.transform.Find("chat").GetComponent<UILabel>().width;
+		float num4 = 0f;
+		List<GameObject> objlist = new List<GameObject>();
+		for (int i = 0; i < list.Count; i++)
+		{
+			if (list[i].m_type == 6)
+			{
+				continue;
+			}
+			GameObject gameObject2 = null;
+			ChatNode chatNode = list[i];
+			switch ((TNodeType)chatNode.m_type)
+			{
+			case TNodeType.Image:
+			{
+				// The image does not fit on this line, so a new line is started and i-- retries
+				// the same node there.
+				if (num3 + chatNode.displayWidth > (float)width)
+				{
+					num3 = 0f;
+					gameObject2 = null;
+					num4 -= num2;
+					num -= num2;
+					num2 = 0f;
+					i--;
+					objlist.Clear();
+					break;
+				}
+				gameObject2 = NGUITools.AddChild(transform2.gameObject, original2);
+				gameObject2.SetActive(value: true);
+				gameObject2.name = i.ToString();
+				UISprite component2 = gameObject2.GetComponent<UISprite>();
+				component2.atlas = UIResourPath.expression;
+				int.TryParse(chatNode.m_param2, out var result);
+				int.TryParse(chatNode.m_param3, out var result2);
+				if (result > 0)
+				{
+					UISpriteAnimation uISpriteAnimation = component2.gameObject.AddComponent<UISpriteAnimation>();
+					uISpriteAnimation.enabled = true;
+					uISpriteAnimation.framesPerSecond = result;
+					uISpriteAnimation.loop = result2;
+					List<string> value = null;
+					if (HTMLUtilities.prefixSprs.TryGetValue(chatNode.m_param1, out value))
+					{
+						uISpriteAnimation.SetSprites(value);
+					}
+				}
+				else
+				{
+					component2.spriteName = chatNode.m_param1;
+				}
+				component2.transform.localPosition = new Vector3(num3 + chatNode.displayWidth / 2f, num - chatNode.displayHeight / 2f, -1f);
+				num3 += chatNode.displayWidth;
+				num2 = chatNode.displayHeight;
+				if (num2 < (float)component2.height)
+				{
+					num2 = component2.height;
+				}
+				objlist.Add(gameObject2);
+				UpdatePos(ref objlist);
+				break;
+			}
+			case TNodeType.Text:
+			{
+				int num5 = 0;
+				int num6 = 1;
+				int num7 = 0;
+				float num8 = 0f;
+				// Cuts the text into one label per line. The substring grows a character at a time
+				// while it still fits with one font size of margin. A newline ends the line early.
+				while (num5 < chatNode.m_param1.Length)
+				{
+					num8 = 0f;
+					gameObject2 = new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel));
+					gameObject2.SetActive(value: true);
+					UILabel uILabel = gameObject2.GetComponent<UILabel>();
+					uILabel.bitmapFont = UIResourPath.GetNormalFont();
+					uILabel.overflowMethod = UILabel.Overflow.ResizeFreely;
+					uILabel.keepCrispWhenShrunk = UILabel.Crispness.Never;
+					gameObject2.layer = transform2.gameObject.layer;
+					gameObject2.transform.parent = transform2;
+					uILabel.depth = 40;
+					uILabel.transform.localScale = Vector3.one;
+					uILabel.transform.localRotation = Quaternion.identity;
+					objlist.Add(gameObject2);
+					string text = "";
+					int num9 = 0;
+					while (num6 <= chatNode.m_param1.Length)
+					{
+						text = chatNode.m_param1.Substring(num5, num6 - num5);
+						num9 = text.Length - 1;
+						if (text[num9] == '\n')
+						{
+							text = text.Replace("\n", "");
+							if (num3 > 0f || text.Length > 0)
+							{
+								uILabel.text = text;
+								num8 = ((text.Length == 0) ? 0 : uILabel.width);
+								break;
+							}
+							num6++;
+						}
+						else
+						{
+							text = text.Replace("\n", "");
+							uILabel.text = text;
+							num8 = uILabel.width;
+							if (num3 + num8 + (float)uILabel.fontSize <= (float)width)
+							{
+								num6++;
+								continue;
+							}
+							if (text.Length == 0)
+							{
+								num5 = num6++;
+								continue;
+							}
+							if (text.Length != chatNode.m_param1.Length)
+							{
+								break;
+							}
+							num3 = 0f;
+							num4 -= num2;
+							num -= num2;
+							num2 = 0f;
+							objlist.Clear();
+							break;
+						}
+					}
+					uILabel.color = Color.white;
+					gameObject2.transform.localPosition = new Vector3(num3 + num8 / 2f, num - chatNode.displayHeight / 2f, -1f);
+					UpdatePos(ref objlist);
+					num5 = num6++;
+					if (num2 < chatNode.displayHeight)
+					{
+						num2 = chatNode.displayHeight;
+					}
+					num3 += num8;
+					// More text remains, or the text ended on a newline, so the next label starts
+					// a new line.
+					if (num5 < chatNode.m_param1.Length || (num5 == chatNode.m_param1.Length && num5 > num7 + text.Length))
+					{
+						gameObject2 = null;
+						num3 = 0f;
+						num4 -= num2;
+						num -= num2;
+						num2 = 0f;
+						num7 = num5;
+						UpdatePos(ref objlist);
+						objlist.Clear();
+					}
+				}
+				break;
+			}
+			case TNodeType.Audio:
+				break;
+			case TNodeType.TextEx:
+			case TNodeType.ImageEx:
+				break;
+			default:
+			{
+				gameObject2 = ((chatNode.m_type != 105) ? new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel), typeof(BoxCollider), typeof(UIButtonColor), typeof(UIEventListener)) : new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel)));
+				UILabel uILabel2 = gameObject2.GetComponent<UILabel>();
+				uILabel2.bitmapFont = UIResourPath.GetNormalFont();
+				uILabel2.overflowMethod = UILabel.Overflow.ResizeFreely;
+				uILabel2.keepCrispWhenShrunk = UILabel.Crispness.Never;
+				gameObject2.layer = transform2.gameObject.layer;
+				gameObject2.transform.parent = transform2;
+				uILabel2.depth = 40;
+				uILabel2.transform.localScale = Vector3.one;
+				uILabel2.transform.localRotation = Quaternion.identity;
+				int qualityType = 0;
+				if (chatNode.m_type == 5)
+				{
+					Cfgequipment cfgequipment = Cfgequipment.Get(int.Parse(chatNode.m_param1));
+					if (cfgequipment != null)
+					{
+						qualityType = cfgequipment.QualityType;
+						uILabel2.text = "[" + cfgequipment.Name + "]";
+						ulong.TryParse(chatNode.m_param2, out var result3);
+						UIEventListener.Get(gameObject2).onClick = delegate(GameObject o)
+						{
+							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(result3, chatNode.m_ownerCode, o);
+						};
+					}
+				}
+				else if (chatNode.m_type == 2)
+				{
+					Cfgitem cfgitem = Cfgitem.Get(int.Parse(chatNode.m_param1));
+					if (cfgitem != null)
+					{
+						qualityType = cfgitem.quality;
+						uILabel2.text = "[" + cfgitem.name + "]";
+						ulong.TryParse(chatNode.m_param2, out var result5);
+						UIEventListener.Get(gameObject2).onClick = delegate
+						{
+							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)result5, gameObject2);
+						};
+					}
+				}
+				else if (chatNode.m_type == 9)
+				{
+					Cfgitem cfgitem2 = Cfgitem.Get(int.Parse(chatNode.m_param1));
+					if (cfgitem2 != null)
+					{
+						qualityType = cfgitem2.quality;
+						uILabel2.text = "[" + cfgitem2.name + "]";
+						ulong.TryParse(chatNode.m_param2, out var result4);
+						UIEventListener.Get(gameObject2).onClick = delegate(GameObject o)
+						{
+							Singleton<UICommon.BaseTips>.Instance.RuneTipsShow(o, result4);
+						};
+					}
+				}
+				// The collider matches the label's size, so only the visible link text is
+				// clickable.
+				gameObject2.GetComponent<BoxCollider>().size = (Vector3)uILabel2.localSize;
+				Color color = GoodsValue.GetColor(qualityType);
+				uILabel2.color = color;
+				UIButtonColor component3 = gameObject2.GetComponent<UIButtonColor>();
+				component3.tweenTarget = gameObject2;
+				component3.hover = Color.red;
+				// Pressed state is the quality colour at 60 % brightness. Alpha is kept.
+				component3.pressed = new Color(uILabel2.color.r * 0.6f, uILabel2.color.g * 0.6f, uILabel2.color.b * 0.6f, uILabel2.color.a);
+				component3.defaultColor = uILabel2.color;
+				component3.duration = 0f;
+				int displayTextWidth = chatNode.GetDisplayTextWidth(uILabel2);
+				if (num3 + (float)displayTextWidth > (float)width)
+				{
+					num3 = 0f;
+					num4 -= num2;
+					num -= num2;
+					num2 = 0f;
+					objlist.Clear();
+				}
+				objlist.Add(gameObject2);
+				uILabel2.transform.localPosition = new Vector3(num3 + (float)(displayTextWidth / 2), num - chatNode.displayHeight / 2f, -1f);
+				num3 += (float)displayTextWidth;
+				UpdatePos(ref objlist);
+				// Type 105 is recoloured after its width is measured, so the colour tag does not
+				// count toward the layout.
+				if (chatNode.m_type == 105 && !string.IsNullOrEmpty(colorName))
+				{
+					uILabel2.text = $"[{colorName}]{uILabel2.text}[-]";
+				}
+				break;
+			}
+			}
+			UpdatePos(ref objlist);
+		}
+		num4 -= num2;
+		component.gameObject.SetActive(value: true);
+		// Background grows to the content height plus 8 but never shrinks below the template. Two
+		// 30-high lines give num4 = -60 and a height of 68.
+		component.height = ((-(int)num4 > component.height) ? (-(int)num4 + 8) : component.height);
+		component.width = 390;
+		if (showTime)
+		{
+			ChatNodeHeight -= 20f;
+		}
+		// ChatNodeHeight is one running y offset for the panel. Each bubble is placed there and
+		// moves it down by its height plus 20, or by 100 for voice, with 20 more when a time label
+		// shows.
+		gameObject.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
+		ChatNodeHeight -= (float)component.height + 20f;
+		StartCoroutine(SetScrollAmount(scrollView));
+	}
+
+	/// <summary>
+	/// Vertically centres every object on the current line against the tallest one. With the
+	/// tallest 40 high at y -20, a 20-high label moves to y -30. Objects named "Image" or "ImageEx"
+	/// keep their own y.
+	/// </summary>
+	private static void UpdatePos(ref List<GameObject> objlist)
+	{
+		float num = 0f;
+		Transform transform = null;
+		for (int i = 0; i < objlist.Count; i++)
+		{
+			if (num < (float)objlist[i].GetComponent<UIWidget>().height)
+			{
+				transform = objlist[i].transform;
+				num = objlist[i].GetComponent<UIWidget>().height;
+			}
+		}
+		for (int j = 0; j < objlist.Count; j++)
+		{
+			if (!(objlist[j].name == "Image") && !(objlist[j].name == "ImageEx"))
+			{
+				objlist[j].transform.localPosition = new Vector3(objlist[j].transform.localPosition.x, transform.transform.localPosition.y - (num - (float)objlist[j].GetComponent<UIWidget>().height) / 2f, objlist[j].transform.localPosition.z);
+			}
+		}
+	}
+
+	private void RestChatDetail(Transform contentParent, float labelStartX, float spriteStartX)
+	{
+		// Children are named "0", "1", ... in order. A single label is set top-left, clamped at
+		// 380 by 80.
+		Transform transform = contentParent.Find("0");
+		UILabel component = transform.GetComponent<UILabel>();
+		UISprite component2 = transform.GetComponent<UISprite>();
+		float num = 0f;
+		if ((bool)component)
+		{
+			if (contentParent.childCount == 1)
+			{
+				component.pivot = UIWidget.Pivot.TopLeft;
+				transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
+				component.overflowMethod = UILabel.Overflow.ClampContent;
+				component.width = 380;
+				component.height = 80;
+				component.spacingY = 15;
+				return;
+			}
+			component.pivot = UIWidget.Pivot.Left;
+			transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
+			num = 0f - labelStartX;
+		}
+		else
+		{
+			transform.localPosition = new Vector3(0f - spriteStartX, transform.localPosition.y, transform.localPosition.z);
+			num = 0f - spriteStartX;
+		}
+		int num2 = 0;
+		if (component != null)
+		{
+			num2 = component.width;
+		}
+		if (component2 != null)
+		{
+			num2 = component2.width;
+		}
+		float num3 = 0f;
+		for (int i = 1; i < contentParent.childCount; i++)
+		{
+			Transform transform2 = contentParent.Find(i.ToString());
+			UILabel component3 = transform2.GetComponent<UILabel>();
+			if ((bool)component3)
+			{
+				component3.pivot = UIWidget.Pivot.Left;
+			}
+			UISprite component4 = transform2.GetComponent<UISprite>();
+			int num4 = 0;
+			if (component3 != null)
+			{
+				num4 = num2 + component3.width;
+			}
+			else if (component4 != null)
+			{
+				num4 = num2 + component4.width;
+			}
+			// A row wider than 404 wraps the child to y -32 at the row start.
+			if (num4 > 404)
+			{
+				num3 = -32f;
+				if (component3 != null)
+				{
+					num2 = component3.width;
+					num = 0f - labelStartX;
+				}
+				if (component4 != null)
+				{
+					num2 = component4.width;
+					num = 0f - spriteStartX;
+				}
+				transform2.localPosition = new Vector3(num, num3, 0f);
+				continue;
+			}
+			transform2.localPosition = new Vector3(num + (float)num2, num3, 0f);
+			if (component3 != null)
+			{
+				num2 += component3.width;
+			}
+			else if (component4 != null)
+			{
+				num2 += component4.width;
+			}
+		}
+	}
+
+	private void OnAddHistory(List<ChatNode> msg)
+	{
+		if (msg == null)
+		{
+			return;
+		}
+		// The linked-item count of the input and the history entry together must stay within
+		// KMaxInsertItems.
+		int objectCount = GetObjectCount(m_chatContent);
+		int objectCount2 = GetObjectCount(msg);
+		if (objectCount + objectCount2 > KMaxInsertItems)
+		{
+			InputItemsCountError();
+		}
+		else if (ValidInputLenght(StringUtils.ByteLength(Singleton<ChatManager>.Instance.GetDisplayContent(msg))))
+		{
+			for (int i = 0; i < msg.Count; i++)
+			{
+				// Adjacent text nodes are merged. Other nodes are not added themselves; a node
+				// from GetEmptyNode is filled from each one.
+				if (msg[i].m_type == 0 && m_chatContent.Count > 0 && m_chatContent[m_chatContent.Count - 1].m_type == 0)
+				{
+					m_chatContent[m_chatContent.Count - 1].m_param1 += msg[i].m_param1;
+					continue;
+				}
+				ChatNode emptyNode = Singleton<ChatManager>.Instance.GetEmptyNode();
+				emptyNode.Set(msg[i]);
+				m_chatContent.Add(emptyNode);
+			}
+			ResetInputValue();
+		}
+	}
+
+	private void CheckHistory(bool isMe, List<ChatNode> content)
+	{
+		// Messages are compared by the concatenated m_param1 of their nodes.
+		string text = "";
+		for (int i = 0; i < content.Count; i++)
+		{
+			text += content[i].m_param1;
+		}
+		if (!isMe)
+		{
+			return;
+		}
+		bool flag = true;
+		for (int j = 0; j < Singleton<FriendsManager>.Instance.historyChat.Count; j++)
+		{
+			string text2 = "";
+			List<ChatNode> list = Singleton<FriendsManager>.Instance.historyChat[j];
+			for (int k = 0; k < list.Count; k++)
+			{
+				text2 += list[k].m_param1;
+			}
+			if (text == text2)
+			{
+				flag = false;
+				break;
+			}
+		}
+		if (flag)
+		{
+			// Only the player's own messages are kept, and only new ones. At most 5 are kept,
+			// dropping the oldest. The content list itself is stored.
+			if (Singleton<FriendsManager>.Instance.historyChat.Count == 5)
+			{
+				Singleton<FriendsManager>.Instance.historyChat.RemoveAt(0);
+				Singleton<FriendsManager>.Instance.historyChat.Add(content);
+			}
+			else if (Singleton<FriendsManager>.Instance.historyChat.Count < 5)
+			{
+				Singleton<FriendsManager>.Instance.historyChat.Add(content);
+			}
+		}
+	}
+
+	private void OnPicDownloadHandler(ulong id)
+	{
+		if (m_ChatInfoList.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < m_ChatInfoList.Count; i++)
+		{
+			if (id != m_ChatInfoList[i].sendId)
+			{
+				continue;
+			}
+			Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(m_ChatInfoList[i].sendId);
+			UITexture component = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
+			GameObject gameObject = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
+			// A downloaded picture replaces the sprite icon; otherwise the sprite icon shows.
+			if (roleHeadPic != null && component != null)
+			{
+				gameObject.SetActive(value: false);
+				component.gameObject.SetActive(value: true);
+				component.mainTexture = roleHeadPic;
+			}
+			else
+			{
+				gameObject.SetActive(value: true);
+				component.gameObject.SetActive(value: false);
+			}
+		}
+	}
+
+	private void InitRoleHead()
+	{
+		if (m_ChatInfoList.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < m_ChatInfoList.Count; i++)
+		{
+			Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(m_ChatInfoList[i].sendId);
+			UITexture component = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
+			GameObject gameObject = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
+			if (roleHeadPic != null && component != null)
+			{
+				gameObject.SetActive(value: false);
+				component.gameObject.SetActive(value: true);
+				component.mainTexture = roleHeadPic;
+			}
+			else
+			{
+				gameObject.SetActive(value: true);
+				component.gameObject.SetActive(value: false);
+			}
+		}
+	}
+
+	protected override void OnPreDestroy()
+	{
+		if (Singleton<FriendsManager>.Instance != null)
+		{
+			// Unsubscribes the handlers added in InitObjs and cancels any pending record start.
+			Singleton<FriendsManager>.Instance.onUpdateChat -= CreatChat2;
+		}
+		if (Singleton<RoleHeadPicManager>.Instance != null)
+		{
+			Singleton<RoleHeadPicManager>.Instance.onPicDownload -= OnPicDownloadHandler;
+		}
+		TimerUtil.RemoveTimeOut(timerIdStartRecord);
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// 超时回调
+/// </summary>
+public delegate void OnTimeout();

@@ -1,0 +1,4 @@
+/// <summary>
+/// 选择改变回调
+/// </summary>
+public delegate void OnchangeSelect(int Index, UnityEngine.GameObject obj);

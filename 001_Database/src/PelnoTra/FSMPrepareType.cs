@@ -1,0 +1,14 @@
+namespace PelnoTra
+{
+	public enum FSMPrepareType
+	{
+		/// <summary>
+		/// COUNT is 4.
+		/// </summary>
+		UNKNOW,
+		USESKILL,
+		USEITEM,
+		COLLECT,
+		COUNT
+	}
+}

@@ -1,0 +1,12 @@
+namespace PelnoTra
+{
+	public enum PetType
+	{
+		/// <summary>
+		/// UnDefine is -1.
+		/// </summary>
+		UnDefine = -1,
+		SystemPet,
+		SkillPet
+	}
+}

@@ -1,0 +1,13 @@
+namespace PelroTo
+{
+    public enum PhysicsState
+    {
+		/// <summary>
+		/// UnDefine is -1, so a default zero value is InAir; Any is 255.
+		/// </summary>
+		UnDefine = -1,
+		InAir,     //in air
+		OnGround,  //on ground
+        Any = 255
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+namespace Selrifen.Core.Framework
+{
+	public class IOSIPV6
+	{
+		[DllImport("__Internal")]
+		private static extern string IOSGetAddressInfo(string host);
+		/// <summary>
+		/// The native result is '|'-separated; "ipv6"/"ipv4" tokens set the address family, and the
+		/// last such token wins.
+		/// </summary>
+		public static IPAddress[] ResolveIOSAddress(string host, out AddressFamily af)
+		{
+			af = AddressFamily.InterNetwork;
+			string text = IOSIPV6.IOSGetAddressInfo(host);
+			UnityEngine.Debug.Log("IOSGetAddressInfo: " + text);
+			Common.ULogFile.sharedInstance.LogEx("SocketClient", "IOSGetAddressInfo  {0}  host{1}", text, host);
+			// A result starting with "ERROR" returns null rather than an empty array.
+			if (text.StartsWith("ERROR"))
+			{
+				return null;
+			}
+			string[] array = text.Split(new char[]
+			{
+				'|'
+			});
+			List<IPAddress> list = new List<IPAddress>();
+			for (int i = 0; i < array.Length; i++)
+			{
+				string text2 = array[i];
+				if (!string.IsNullOrEmpty(text2.Trim()))
+				{
+					switch (text2)
+					{
+					case "ipv6":
+						af = AddressFamily.InterNetworkV6;
+						continue;
+					case "ipv4":
+						af = AddressFamily.InterNetwork;
+						continue;
+					}
+					// Any token that is neither a family marker nor a valid address makes
+					// IPAddress.Parse throw.
+					list.Add(IPAddress.Parse(text2));
+				}
+			}
+			return list.ToArray();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+public enum StartBG
+{
+    /// <summary>
+    /// START is 0.
+    /// </summary>
+    START,
+    SELECT,
+    CREATE
+}

@@ -1,0 +1,9 @@
+public enum TweenType
+{
+	/// <summary>
+	/// Undefine is 0, so an unset tween has no motion type.
+	/// </summary>
+	Undefine,
+	MoveLine,
+	MoveArc
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// This enum is internal, so it is visible only inside its own assembly.
+/// </summary>
+internal enum skillicon
+{
+	undefine,
+	Appear,
+	Disappear
+}
