@@ -105,6 +105,20 @@ public class UIWidget : UIRect
 		if (onChange != null) onChange();
 	}
 
+	/// <summary>The part of the widget drawn (left, bottom, right, top as 0..1).</summary>
+	public Vector4 drawRegion
+	{
+		get { return mDrawRegion; }
+		set
+		{
+			if (mDrawRegion != value)
+			{
+				mDrawRegion = value;
+				MarkAsChanged();
+			}
+		}
+	}
+
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
 	/// <summary>Changing the pivot keeps the widget where it is on screen: the transform moves.</summary>
