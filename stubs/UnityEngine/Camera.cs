@@ -16,7 +16,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_Enabled = new List<Camera>();
+        // Every camera made; destroyed ones are dropped when the list is read.
+        static readonly List<Camera> s_All = new List<Camera>();
 
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
@@ -35,23 +36,29 @@ namespace UnityEngine
 
         float m_Aspect = -1f;
 
-        void OnEnable() { if (!s_Enabled.Contains(this)) s_Enabled.Add(this); }
-        void OnDisable() { s_Enabled.Remove(this); }
-        void OnDestroy() { s_Enabled.Remove(this); }
+        public Camera() { s_All.Add(this); }
 
-        /// <summary>The first enabled camera tagged "MainCamera", or null.</summary>
+        /// <summary>The first enabled camera on an active object tagged "MainCamera", or null.</summary>
         public static Camera main
         {
             get
             {
-                foreach (Camera camera in s_Enabled)
-                    if (camera != null && camera.gameObject.tag == "MainCamera")
+                foreach (Camera camera in allCameras)
+                    if (camera.gameObject.tag == "MainCamera")
                         return camera;
                 return null;
             }
         }
 
-        public static Camera[] allCameras { get { return s_Enabled.ToArray(); } }
+        /// <summary>The enabled cameras on active objects.</summary>
+        public static Camera[] allCameras
+        {
+            get
+            {
+                s_All.RemoveAll(c => c == null);
+                return s_All.FindAll(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy).ToArray();
+            }
+        }
 
         /// <summary>The pixel rectangle the camera draws into (its target texture's, else the screen's).</summary>
         public Rect pixelRect

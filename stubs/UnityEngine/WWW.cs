@@ -19,7 +19,7 @@ namespace UnityEngine
         internal HttpContent ToContent() { return new FormUrlEncodedContent(m_Fields); }
     }
 
-    public class WWW : IEnumerator, IDisposable
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient();
 
@@ -92,10 +92,8 @@ namespace UnityEngine
 
         public void Dispose() { }
 
-        // A coroutine that yields this object waits until the load is done.
-        object IEnumerator.Current { get { return null; } }
-        bool IEnumerator.MoveNext() { return !isDone; }
-        void IEnumerator.Reset() { }
+        /// <summary>A coroutine that yields this object waits until the load is done.</summary>
+        public override bool keepWaiting { get { return !isDone; } }
     }
 }
 
