@@ -270,3 +270,9 @@ namespace UnityEngine
         #endregion
     }
 }
+
+namespace UnityEngine
+{
+    // The engine's Transform of UI layout elements (named by UnityEngine.UI.LayoutRebuilder); no layout here.
+    public sealed class RectTransform : Transform { }
+}
