@@ -10,6 +10,7 @@ namespace UnityEngine
         MeshTopology m_Topology = MeshTopology.Triangles;
 
         public Vector2[] uv = new Vector2[0];
+        public Color[] colors = new Color[0];
         public Bounds bounds;
 
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; } }
@@ -24,6 +25,7 @@ namespace UnityEngine
             m_Vertices = new Vector3[0];
             m_Indices = new int[0];
             uv = new Vector2[0];
+            colors = new Color[0];
             bounds = new Bounds();
         }
 

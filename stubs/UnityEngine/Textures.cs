@@ -263,6 +263,12 @@ namespace UnityEngine
 
         public static void ReleaseTemporary(RenderTexture temp) { }
 
+        /// <summary>Makes the texture's storage: plain memory here, so there is nothing that can fail.</summary>
+        public bool Create() { return true; }
+
+        /// <summary>The engine's hint that a restore is expected; nothing to do here.</summary>
+        public void MarkRestoreExpected() { }
+
     }
 
     public class Sprite : Object
