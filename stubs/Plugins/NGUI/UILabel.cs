@@ -80,6 +80,13 @@ public class UILabel : UIWidget
 		}
 	}
 
+	/// <summary>Older name of bitmapFont.</summary>
+	public UIFont font
+	{
+		get { return bitmapFont; }
+		set { bitmapFont = value; }
+	}
+
 	public Font trueTypeFont
 	{
 		get { return mTrueTypeFont != null ? mTrueTypeFont : (mFont != null ? mFont.dynamicFont : null); }

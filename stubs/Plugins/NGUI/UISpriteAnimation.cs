@@ -17,6 +17,8 @@ public class UISpriteAnimation : MonoBehaviour
 	protected bool mActive = true;
 	protected List<string> mSpriteNames = new List<string>();
 	bool mListGiven = false;
+	int mLoopCount = 0;
+	int mPasses = 0;
 
 	public int frames { get { return mSpriteNames.Count; } }
 
@@ -40,10 +42,11 @@ public class UISpriteAnimation : MonoBehaviour
 		}
 	}
 
-	public bool loop
+	/// <summary>How many passes to play before stopping; 0 leaves it to isLoop.</summary>
+	public int loop
 	{
-		get { return mLoop; }
-		set { mLoop = value; }
+		get { return mLoopCount; }
+		set { mLoopCount = value; mPasses = 0; }
 	}
 
 	public bool isLoop
@@ -86,7 +89,8 @@ public class UISpriteAnimation : MonoBehaviour
 				if (++mIndex >= mSpriteNames.Count)
 				{
 					mIndex = 0;
-					mActive = mLoop;
+					++mPasses;
+					mActive = mLoopCount > 0 ? mPasses < mLoopCount : mLoop;
 				}
 				if (mActive && mSprite != null)
 				{
@@ -122,6 +126,7 @@ public class UISpriteAnimation : MonoBehaviour
 	public void ResetToBeginning()
 	{
 		mActive = true;
+		mPasses = 0;
 		mIndex = 0;
 		mDelta = 0f;
 		if (mSprite != null && mSpriteNames.Count > 0)
