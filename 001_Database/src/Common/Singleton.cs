@@ -1,0 +1,99 @@
+namespace Common
+{
+	/// <summary>
+	/// Lazy singleton for plain classes: Instance creates on first use, Create builds it ahead of
+	/// time, Destroy lets it go, and Reset asks a live instance to reload itself. Every live
+	/// instance is listed in SingletonReg until it is destroyed.
+	/// </summary>
+	public class Singleton<T> where T : class, new()
+	{
+		private static T s_instance = null;
+
+		public static T Instance
+		{
+			get
+			{
+				if (s_instance == null)
+				{
+					Create();
+				}
+				return s_instance;
+			}
+		}
+
+		/// <summary>
+		/// True while an instance exists; reading it never creates one.
+		/// </summary>
+		public static bool valid
+		{
+			get { return s_instance != null; }
+		}
+
+		/// <summary>
+		/// Creates the instance if there is none. The instance is stored before Initialize runs,
+		/// so Initialize may read Instance without building a second one.
+		/// </summary>
+		public static T Create()
+		{
+			if (s_instance == null)
+			{
+				s_instance = new T();
+				SingletonReg.Register(typeof(T));
+				Singleton<T> singleton = s_instance as Singleton<T>;
+				if (singleton != null)
+				{
+					singleton.Initialize();
+				}
+			}
+			return s_instance;
+		}
+
+		/// <summary>
+		/// Uninitializes and drops the instance; the next Instance builds a fresh one. Does
+		/// nothing when there is no instance.
+		/// </summary>
+		public static void Destroy()
+		{
+			if (s_instance == null)
+			{
+				return;
+			}
+			Singleton<T> singleton = s_instance as Singleton<T>;
+			s_instance = null;
+			SingletonReg.Unregister(typeof(T));
+			if (singleton != null)
+			{
+				singleton.Uninitialize();
+			}
+		}
+
+		/// <summary>
+		/// A live instance gets OnReset; without one, the instance is created.
+		/// </summary>
+		public static void Reset()
+		{
+			if (s_instance == null)
+			{
+				Create();
+				return;
+			}
+			Singleton<T> singleton = s_instance as Singleton<T>;
+			if (singleton != null)
+			{
+				singleton.OnReset();
+			}
+		}
+
+		public virtual void Initialize()
+		{
+		}
+
+		public virtual void Uninitialize()
+		{
+		}
+
+		protected virtual void OnReset()
+		{
+		}
+	}
+}
