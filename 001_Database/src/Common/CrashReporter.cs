@@ -8,7 +8,7 @@ namespace Common
 {
 	/// <summary>
 	/// Collects error reports (exceptions, uploaded logs) from any thread and writes them, on
-	/// the main thread in Update, to WritablePath/Crash, one file per report. No report server
+	/// the main thread in Update, to persistentDataPath/Crash, one file per report. No report server
 	/// is configured here, so the files are where reports end up.
 	/// </summary>
 	public static class CrashReporter
@@ -75,7 +75,7 @@ namespace Common
 				entries = s_pending.ToArray();
 				s_pending.Clear();
 			}
-			string folder = FileUtils.WritablePath + "Crash";
+			string folder = Application.persistentDataPath + "/Crash";
 			try
 			{
 				if (!Directory.Exists(folder))

@@ -66,7 +66,11 @@ namespace Common
 			}
 			if (s_coro == null)
 			{
-				s_coro = UnityUtils.RequireComponent<RootBehaviour>(s_node);
+				s_coro = s_node.GetComponent<RootBehaviour>();
+				if (s_coro == null)
+				{
+					s_coro = s_node.AddComponent<RootBehaviour>();
+				}
 			}
 		}
 

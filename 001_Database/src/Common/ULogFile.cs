@@ -29,7 +29,8 @@ namespace Common
 		{
 			if (UnityLogFile.static_logger == null)
 			{
-				string folder = FileUtils.WritablePath + "Log/" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
+				// The folder LogReportPanel and LogUploader list: FileUtils.WritablePath + "Log".
+				string folder = UnityEngine.Application.persistentDataPath + "/Log/" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
 				UnityLogFile.static_logger = new UnityLogFile(folder);
 			}
 		}

@@ -6,7 +6,7 @@ using System.Text;
 namespace Common
 {
 	/// <summary>
-	/// Writes log lines to files in one folder per run, WritablePath/Log/yyyyMMdd_HHmmss, one
+	/// Writes log lines to files in one folder per run, persistentDataPath/Log/yyyyMMdd_HHmmss, one
 	/// file per channel ("&lt;channel&gt;.log"). The uploader closes the streams before reading the
 	/// files; the next write opens them again in append mode.
 	/// </summary>
