@@ -5,11 +5,11 @@ namespace Common
 {
 	/// <summary>
 	/// Reads message fields from a stream: little-endian numbers and UTF-8 strings, as
-	/// BinaryReader does; the stream stays open when the reader is disposed.
+	/// BinaryReader does, from a fixed buffer that a writer may share.
 	/// </summary>
 	public class FastestBinaryReader : BinaryReader
 	{
-		public FastestBinaryReader(Stream input) : base(input, Encoding.UTF8, true)
+		public FastestBinaryReader(byte[] buffer) : base(new MemoryStream(buffer, false), Encoding.UTF8)
 		{
 		}
 	}

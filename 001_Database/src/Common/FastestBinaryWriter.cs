@@ -5,11 +5,11 @@ namespace Common
 {
 	/// <summary>
 	/// Writes message fields to a stream: little-endian numbers and UTF-8 strings, as
-	/// BinaryWriter does; the stream stays open when the writer is disposed.
+	/// BinaryWriter does, into a fixed buffer that a reader may share.
 	/// </summary>
 	public class FastestBinaryWriter : BinaryWriter
 	{
-		public FastestBinaryWriter(Stream output) : base(output, Encoding.UTF8, true)
+		public FastestBinaryWriter(byte[] buffer) : base(new MemoryStream(buffer, true), Encoding.UTF8)
 		{
 		}
 	}
