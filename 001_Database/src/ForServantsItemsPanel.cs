@@ -53,7 +53,7 @@ public class ForServantsItemsPanel : UIScene
         base.OnStart();
         // The callback looks the panel up again because it may have been closed before the load
         // finished; if it is gone, the texture is unloaded here so it is not leaked.
-        Common.Utils.TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
+        TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
         {
             var gui = UIManager.Instance.FindUISceneByType<ForServantsItemsPanel>();
             Texture2D tex = retObject as Texture2D;

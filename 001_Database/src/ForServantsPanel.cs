@@ -95,7 +95,7 @@ public class ForServantsPanel : UIScene
     {
         base.OnStart();
 
-        Common.Utils.TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
+        TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
         {
             var gui = UIManager.Instance.FindUISceneByType<ForServantsPanel>();
             Texture2D tex = retObject as Texture2D;

@@ -105,7 +105,7 @@ public class ForServantsSituationPanel : UIScene
     protected override void OnStart()
     {
         base.OnStart();
-        Common.Utils.TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
+        TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
         {
             var gui = UIManager.Instance.FindUISceneByType<ForServantsSituationPanel>();
             Texture2D tex = retObject as Texture2D;
