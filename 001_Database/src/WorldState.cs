@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Common;
 using Common.GameManager;
-using DataTable;
 using PelnoTra;
 using Network;
 using Network.Messages;

@@ -1,5 +1,4 @@
 using Common;
-using DataTable;
 using HUD;
 using UnityEngine;
 using Battle.SceneViewSystem.HUD;
