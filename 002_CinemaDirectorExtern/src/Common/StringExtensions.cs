@@ -1,0 +1,13 @@
+namespace Common
+{
+	public static class StringExtensions
+	{
+		/// <summary>
+		/// The parts joined with separator between them.
+		/// </summary>
+		public static string Join(string separator, params string[] parts)
+		{
+			return string.Join(separator, parts);
+		}
+	}
+}
