@@ -3,7 +3,6 @@ using Common;
 using Common.CommonHelper;
 using Common.CommonHelper.UICommon;
 using Common.Recharge;
-using Common.ResNew;
 using Common.ShopHelper;
 using Common.Utils;
 using System;

@@ -298,7 +298,7 @@ public class ArenaRewardSubPanel : MonoBehaviour
             RewardResData resData = null;
             if (ms_arenaRankShow != null && ms_arenaRankShow.TryGetValue(arenaRankIndex, out resData) && resData != null)
             {
-                UIResourPath.SetAllSprite(Common.ResNew.ResourceType.Public, indexSprite, resData.m_spriteName);
+                UIResourPath.SetAllSprite(ResourceType.Public, indexSprite, resData.m_spriteName);
                 WriteLabel(indexLabel, resData.m_rankName, Color.white);
             }
             else

@@ -8,7 +8,6 @@ using Daily;
 using Config;
 using Game.Devlp;
 using Config.Battle;
-using Common.ResMgr;
 using Test;
 
 /// <summary>
