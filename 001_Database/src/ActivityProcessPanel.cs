@@ -5,7 +5,6 @@ using Database;
 using Network;
 using Common;
 using Locale;
-using Protocol;
 using Res;
 using System;
 using Friends;

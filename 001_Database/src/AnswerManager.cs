@@ -1,8 +1,6 @@
 using Common;
 using Common.CommonHelper;
-using Common.Manager;
 using Database;
-using GUIDE;
 using PelnoTra;
 using Locale;
 using Network;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Network.Messages;
-using NetWork;
 
 
 public class ArenaInfoPanel : UIScene

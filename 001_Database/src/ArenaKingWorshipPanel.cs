@@ -3,10 +3,8 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using Common.UIAnimation;
 using GameLogic;
 using Locale;
-using Effect;
 using Network.Messages;
 using PelroTo;
 

@@ -1,29 +1,16 @@
 using Database;
 using Common;
 using Common.CommonHelper;
-using Common.CommonHelper.UICommon;
-using Common.Recharge;
 using Common.ResNew;
-using Common.ShopHelper;
 using Common.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UICommon;
-using Common.ExtendComponent;
 using Network;
 using Network.Messages;
 using Locale;
-using Common.Procedure;
-using Common.CustomTypeParse;
-using Common.Vocation;
-using Common.Guide;
-using Common.Month;
-using Hotfix;
-using Hotfix.Patcher;
-using Hotfix.Patcher.CommonAssets;
 using Game;
-using Common.Data;
 using UICommon;
 
 public partial class ArenaPanelManager : Singleton<ArenaPanelManager> 

@@ -1,7 +1,4 @@
-using UIPacket;
 using Database;
-using Equipt;
-using Equipt;
 using Goods;
 using UICommon;
 using UnityEngine;

@@ -1,12 +1,8 @@
-using Account;
 using Common;
 using Network;
 using System;
 using System.Collections.Generic;
 using Database;
-using ProtoTable;
-using Common.Data;
-using Utility;
 using UnityEngine;
 
 /// <summary>

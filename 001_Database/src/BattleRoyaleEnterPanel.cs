@@ -2,7 +2,6 @@ using UnityEngine;
 using Locale;
 using Common;
 using Database;
-using DataContract;
 using Network.Messages;
 using Network;
 using Goods;

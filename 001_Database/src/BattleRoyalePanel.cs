@@ -3,7 +3,6 @@ using Common;
 using PelroTo;
 using Friends;
 using Locale;
-using Locale.Text;
 using Race = Const.P_Race;
 using Sex = Const.P_Sex;
 using Career = Const.PlayerCareer;

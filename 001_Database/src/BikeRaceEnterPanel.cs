@@ -4,13 +4,10 @@ using Network.Messages;
 using Database;
 using Mono.Data.SqliteClient ;
 using Common;
-using Common.UIAssist;
 using UICommon;
-using KampfArena;
 using Database;
 using Friends;
 using PelnoTra;
-using Hello.PVP;
 
 
 /// <summary>

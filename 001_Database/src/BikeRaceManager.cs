@@ -7,7 +7,6 @@ using Network.Messages;
 using PelroTo;
 using PelnoTra;
 using Database;
-using Foundation;
 
 //赛车比赛系统
 public class BikeRaceManager : Singleton<BikeRaceManager>

@@ -1,11 +1,8 @@
 using UnityEngine;
 using Database;
 using UICommon;
-using Battle;
 using Common;
 using Network.Messages;
-using Core;
-using ECommon;
 
 /// <summary>
 /// Shows one market entry; the row's UIEventListener parameter picks the source (trade listing,

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Network;
 using Network.Messages;
 using Database;
-using Core;
 
 /// <summary>
 /// Forwards market replies from the server to signals or callbacks, and builds the market requests.

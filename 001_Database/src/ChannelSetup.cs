@@ -1,2 +1,1 @@
-using GwGameData;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GwDefine;
-using GwClient;
 using Network;
 
 public class NewChatList

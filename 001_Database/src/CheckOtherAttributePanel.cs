@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using System.Text;
 using Common;
-using Equipment;
 using PelnoTra;
 using Locale;
 using Network.Messages;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Battle;
 using Network;
 using Network.Messages;
-using DataCenter;
-using DataCenter.Bag;
-using GameRes;
 using Database;
 using Locale;
 

@@ -1,17 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
 using EquipmentDefine;
-using SPELL;
 using Common.CommonHelper;
 using Network.Messages;
-using TableConfig;
 using Database;
-using ClientResource;
 using Network;
 using Common;
-using CutsceneSystem;
 using Fashion;
-using Topping_DataDefine;
 
 /// <summary>
 /// Inspect panel for another player's outfits. It shows their 3D model, the complete outfit sets

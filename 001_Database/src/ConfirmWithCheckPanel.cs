@@ -1,7 +1,6 @@
 using UnityEngine;
 using Common;
 using Locale;
-using GF.Hotfix;
 
 public class ConfirmWithCheckPanel : UIScene
 {

@@ -7,7 +7,6 @@ using Network.Messages;
 using Game;
 using GameLogic;
 using Database.Copy;
-using Common.ToolTip;
 
 public class CopyManager : Singleton<CopyManager>
 {

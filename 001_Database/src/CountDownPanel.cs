@@ -1,8 +1,6 @@
 using Common;
-using IClient;
 using UnityEngine;
 using Locale;
-using Pk;
 
 /// <summary>
 /// Duel countdown and result display. The state and timing live in CountDownPanelLogic.

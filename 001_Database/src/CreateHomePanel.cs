@@ -3,7 +3,6 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using Common;
-using Session;
 using Locale;
 using Database;
 using Goods;

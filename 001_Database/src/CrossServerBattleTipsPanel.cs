@@ -3,9 +3,7 @@ using Common;
 
 using Network;
 using Network.Messages;
-using Network.PVP;
 using System;
-using DataAll;
 using PelnoTra;
 using Database;
 

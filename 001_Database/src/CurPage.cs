@@ -1,4 +1,3 @@
-using GwMisc;
 using PelnoTra;
 using Locale;
 using UnityEngine;

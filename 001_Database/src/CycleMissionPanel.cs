@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Common;
 using Database;
 using Locale;
-using UI.DialogPanel;
 using UnityEngine;
 
 public class CycleMissionPanel : UIScene

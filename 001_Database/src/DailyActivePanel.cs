@@ -10,7 +10,6 @@ using Network.Messages;
 using UICommon;
 using PelroTo;
 using UnityEngine;
-using UniVFX;
 
 public class DailyActivePanel : UIScene
 {

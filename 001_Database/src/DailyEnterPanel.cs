@@ -1,6 +1,5 @@
 using Common;
 using Database;
-using Engine.Utility;
 using Locale;
 using Network;
 using Network.Messages;

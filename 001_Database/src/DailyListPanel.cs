@@ -6,16 +6,9 @@ using UICommon;
 using Network;
 using Network.ServerConfig;
 using GCGame;
-using GCGame.Table;
-using GCGame.Ini;
-using Network.Packets;
-using Vip;
 using Network.Messages;
 using Daily;
 using Welfare;
-using Protocol;
-using GCGame.TableData;
-using UnityUtil;
 
 public class DailyListPanel : UIScene 
 {

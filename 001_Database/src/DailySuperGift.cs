@@ -8,13 +8,9 @@ using Network.Messages;
 using OperationActivity;
 using System.Collections.Generic;
 using UI;
-using UI.BossBattle;
-using UI.CashShop;
-using UI.MainInterface.Chat;
 using UICommon;
 using UnityEngine;
 using Welfare;
-using Cashshop.Buy;
 
 /// <summary>
 /// Page listing the daily paid gift packs with per-day purchase limits, plus a free daily gold box.

@@ -5,12 +5,9 @@ using Network.Messages;
 using Common;
 using Locale;
 using Database;
-using GwData;
 using Client;
 using UnityEngine;
-using WXB;
 using PelnoTra;
-using DALGenScripts;
 
 
 /// <summary>

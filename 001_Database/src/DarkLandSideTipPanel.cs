@@ -1,16 +1,13 @@
 using UnityEngine;
 using UIWidgets;
 using Locale;
-using DALGenScripts;
 using Database;
 using Network;
 using Network.Messages;
 using Common;
 using Daily;
 using Game;
-using GwData;
 using Client;
-using WXB;
 using PelnoTra;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UIWidgets;
 using Locale;
-using DALGenScripts;
 using Database;
 using Network;
 using Network.Messages;
@@ -10,8 +9,6 @@ using Daily;
 using Game;
 using Client;
 using PathologicalGames;
-using GwData;
-using WXB;
 
 
 /// <summary>

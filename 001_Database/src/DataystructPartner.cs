@@ -5,11 +5,9 @@ using UnityEngine;
 
 using Locale;                        //读技能和法术服的文字表有用
 using Database;
-using Property;
 using Common;
 using Network.Messages;
 using GuildRelationAttr = Network.Messages.GuildRelationAttribute;
-using Extension;
 
 /// <summary>
 /// Client-side record of a partner team, filled from server messages.

@@ -8,9 +8,7 @@ using Network;
 using FloatCountdown;
 using PelroTo;
 using PelroTo.VFX;
-using Numeric;
 using System;
-using LPropertys;
 using Common;
 using Database;
 

@@ -8,7 +8,6 @@ using Common.CommonHelper;
 using PelnoTra;
 using FloatCountdown;
 using Locale;
-using Entites;
 using Database;
 using Network;
 using PelroTo;

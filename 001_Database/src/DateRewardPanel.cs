@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Network;
-using Network.Packets;
-using Network.S2CMessages;
 using Network.Messages;
 using Locale;
 

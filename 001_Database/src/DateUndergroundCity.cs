@@ -5,8 +5,6 @@ using Locale;
 using Database;
 using Daily;
 using Network;
-using Network.Packets;
-using Network.S2CMessages;
 using Network.Messages;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using GwJson;
 using PelnoTra;
 using Network;
 using Network.Messages;

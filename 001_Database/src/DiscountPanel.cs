@@ -1,4 +1,3 @@
-using GWNetwork;
 using UnityEngine;
 using Common;
 using System;
@@ -9,7 +8,6 @@ using Google.ProtocolBuffers;
 using PelnoTra;
 using Locale;
 using UICommon;
-using OperationActivity.Protocol;
 using OperationActivity;
 
 public class DiscountPanel : UIScene

@@ -1,4 +1,2 @@
 using UnityEngine;
-using Common.ResourcePath;
-using GwData;
 using Locale;

@@ -6,7 +6,6 @@ using Common.CommonHelper;
 using FloatCountdown;
 using Locale;
 using Network.Messages;
-using Network.packets;
 using PelroTo;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using Common;
 using PelnoTra;
 using UnityEngine.UI;
-using RoleBagData;
 using Database;
 using UICommon;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using Goods;
 using UICommon;
 using Database;
-using Module.Log;
 using Common;
 using Network;
 using Network.Messages;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Locale;
-using Protocol;
 using UICommon;
 using Goods;
 using Database;

@@ -8,7 +8,6 @@ using Locale;
 using Network.Messages;
 using UICommon;
 using UnityEngine;
-using UnityExtend;
 
 public partial class EquipStartImpro : UIScene
 {

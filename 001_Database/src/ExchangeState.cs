@@ -1,7 +1,4 @@
 using System.Runtime.InteropServices.ComTypes;
-using Common.ResourcePath;
-using GwData;
-using GwMisc;
 using UnityEngine;
 
 enum ExchangeState

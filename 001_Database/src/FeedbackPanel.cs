@@ -1,7 +1,6 @@
 using UnityEngine;
 using Common;
 using System.Collections.Generic;
-using Music;
 using Locale;
 
 // 反馈界面

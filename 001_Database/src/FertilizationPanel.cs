@@ -5,7 +5,6 @@ using Goods;
 using Locale;
 using Network;
 using Network.Messages;
-using Session;
 using UICommon;
 using UnityEngine;
 

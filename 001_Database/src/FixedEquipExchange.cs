@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Network;
 using UnityEngine;
-using DataCenter;
 using Common;
 using Network.Messages;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using Common;
 
-using Network.Socket.Impl;
 using Database;
 using PelnoTra;
 using JsonFx;
@@ -12,7 +11,6 @@ using Network;
 using Network.Messages;
 using UICommon;
 using Locale;
-using ItemDefine;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GwConfig;
 
 /// <summary>
 /// 好友详细信息界面

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GwConfig;
-using GwDefine;
 
 public class FriendsListComponent : MonoBehaviour
 {

@@ -10,11 +10,7 @@ using HUDSys;
 using PelroTo;
 using Common;
 using Game;
-using ChatSystem;
 using Game.SigDef;
-using QAModule;
-using UI.NewChatSystem;
-using UI.NewChatSystem.ChatHistoryPanel;
 using Daily;
 public class FriendsManager : Singleton<FriendsManager>
 {

@@ -1,5 +1,4 @@
 using Common;
-using Main;
 using UnityEngine;
 using DayNightSwitch;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Common;
-using Logic;
 using Locale;
 using UnityEngine;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using GameLogic;
 
 using Common;
 
-using XmdsUnitySys;
 
 public class GameScene : Common.GameManager.IGameScene
 {

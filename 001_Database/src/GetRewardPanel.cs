@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Obnotro.Util;
 using Common;
 using Locale;
 using Database;
-using Obnotro.GuiFramework;
 
 /// <summary>
 /// 成功或失败界面

@@ -1,13 +1,9 @@
-using Main;
 using PelnoTra;
-using GwData;
 using UnityEngine;
-using Cmd;
 using Common;
 using Network;
 using Network.Messages;
 using Locale;
-using Package;
 using Role;
 
 /// <summary>

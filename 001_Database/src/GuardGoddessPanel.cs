@@ -1,4 +1,3 @@
-using Common.Serialize;
 using Database;
 using Daily;
 using Locale;

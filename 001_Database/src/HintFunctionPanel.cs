@@ -2,12 +2,8 @@ using UnityEngine;
 using Common;
 using Game;
 using PelroTo;
-using com.game.Public.Confirm;
-using com.game.module.Test;
 using Database;
-using com.game.Public.Message;
 using PelnoTra;
-using Mobile;
 
 public class HintFunctionPanel : UIScene
 {

@@ -1,7 +1,5 @@
 using Common;
-using Engine;
 using Fashion;
-using GCGame.Table;
 using Goods;
 using Locale;
 using Network.Messages;

@@ -3,7 +3,6 @@ using Database;
 using Goods;
 using Locale;
 using Network.Messages;
-using Session;
 using UnityEngine;
 using System.Collections.Generic;
 

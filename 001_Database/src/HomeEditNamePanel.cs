@@ -1,6 +1,5 @@
 using Common;
 using Locale;
-using Session;
 using UnityEngine;
 using Database;
 using Network;

@@ -7,7 +7,6 @@ using Res;
 using PelroTo;
 
 using Network.Messages;
-using Common.Pathfinding;
 using UnityEngine;
 
 

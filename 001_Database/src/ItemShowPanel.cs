@@ -5,8 +5,6 @@ using Goods;
 using Database;
 using Common;
 using System;
-using Module.Log;
-using Module.Packet;
 
 public class ItemShowPanel : UIScene
 {

@@ -3,9 +3,6 @@ using Goods;
 using Database;
 using Game;
 using PelnoTra;
-using Protocol;
-using NetMessages;
-using Battle;
 using PelroTo;
 /// <summary>
 /// 道具使用按钮UI

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Common;
-using Logic;
 using Network;
 using Locale;
 using Network.Messages;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ActivityData;
 using Friends;
 using System.Collections.Generic;
 using Network.Messages;

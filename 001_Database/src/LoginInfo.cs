@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.YQTipSystem;
 using Network.Messages;
-using YQ2D;
 
 public class ReConnectGameServerData
 {

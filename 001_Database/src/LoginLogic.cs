@@ -12,7 +12,6 @@ using SimpleJSON;
 using Network.Messages;
 using System.Threading;
 using Common.GameManager;
-using Common.State;
 using PlatformHelper;
 
 public partial class LoginLogic : Singleton<LoginLogic>

@@ -2,14 +2,8 @@ using System;
 using System.Text;
 using System.Threading;
 using Common;
-using Common.MessageManager;
-using Common.Structs;
-using Common.ProtoData;
-using Common.ClientConfig;
 
 using UnityEngine;
-using DataMgr;
-using DataCenter;
 using GameLogic;
 
 using Common.GameManager;

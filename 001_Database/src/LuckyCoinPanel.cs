@@ -5,8 +5,6 @@ using Locale;
 using Database;
 using Network;
 using Network.Messages;
-using Network.ServerConfigDefine;
-using Common.ScriptSystem;
 
 public class LuckyCoinPanel : UIScene
 {

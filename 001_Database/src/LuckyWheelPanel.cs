@@ -8,7 +8,6 @@ using Database;
 using UICommon;
 using Goods;
 using Locale;
-using Log;
 using MountAndPet;
 using Closet.Model;
 

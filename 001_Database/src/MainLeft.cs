@@ -1,9 +1,7 @@
 using Common;
 using PelnoTra;
 using UnityEngine;
-using Invitation;
 using Goods;
-using Battle;
 using Database;
 using UnityEngine.Rendering;
 

@@ -7,11 +7,9 @@ using PelroTo;
 using GameLogic;
 using Skill;
 using Database;
-using Const;
 using Network;
 using Network.Messages;
 using GuideSys;
-using Main;
 
 /*
  * 女神头像脚本

@@ -1,10 +1,7 @@
 using UnityEngine;
 using AId = Config.EMoneyType;
-using Numeric;
 using Common;
 using Database;
-using Constants;
-using GameFrame.FakeObject;
 using PelroTo;
 using PelnoTra;
 

@@ -1,7 +1,6 @@
 using Daily;
 using Locale;
 using UnityEngine;
-using Newbie;
 using UICommon;
 
 /// <summary>

@@ -4,7 +4,6 @@ using JsonFx.Json;
 using System;
 using Network;
 using Network.Messages;
-using GwClientAuthenticate;
 using Res;
 using Locale;
 using Database;

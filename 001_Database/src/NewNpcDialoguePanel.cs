@@ -2,7 +2,6 @@ using UnityEngine;
 using PelnoTra;
 using Common;
 using PelroTo;
-using Obnotro.GuiFramework;
 
 /// <summary>
 /// New NPC 对话界面的View部分

@@ -5,7 +5,6 @@ using Common;
 using Locale;
 using Network;
 using Network.Messages;
-using StateMachine;
 using Database;
 
 public class NewTeamInvitationPanel : UIScene

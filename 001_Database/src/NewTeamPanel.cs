@@ -1,9 +1,7 @@
 using Common;
 using Daily;
 using Database;
-using Framework.ECS;
 using Friends;
-using PelnoTra.Ability;
 using JsonFx.Json;
 using Locale;
 using Network.Messages;
@@ -11,7 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Utopia;
 using Welfare;
 
 public class NewTeamPanel : MaximizeBasePanel

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Modules;
 using PelnoTra;
 using PelroTo;
 using Locale;

@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using PelnoTra;
-using GwControl;
-using GwActors;
 using Common;
 using Database;
-using Rescoure;
-using SkilEffect;
 using PelroTo;
 using FX = Rescoure.Effects;
 using Locale;

@@ -3,7 +3,6 @@ using Database;
 using Common;
 using UnityEngine;
 using Goods;
-using Module.Log;
 
 
 public static class PriceMath

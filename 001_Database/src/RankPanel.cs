@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Common;
 using Database;
 using Friends;
-using MainMenu;
 using MountAndPet;
 using MessageBox;
 using PelnoTra;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using Common;
 using Database;
-using Database.DbContextExtension;
 using Locale;
 using GameSetting;
 using Network;

@@ -8,7 +8,6 @@ using Goods;
 using PelroTo;
 using Network.Messages;
 using UnityEngine;
-using Email;
 
 public class RedEnvelopePanel : UIScene
 {

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Common;
-using Device;
 using Database;
 using Goods;
-using Module.Log;
-using GCGame.Table;
 using GCGame;
 
 using Network;

@@ -1,7 +1,6 @@
 using PelnoTra;
 using Common;
 using Game;
-using Server;
 using UnityEngine;
 using UICommon;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Text;
-using GwGameData;
-using Common.ResourcePath;
 
 /// <summary>
 /// 资源类型。

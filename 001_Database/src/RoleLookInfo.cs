@@ -6,31 +6,9 @@ using Common;
 using Math = System.Math;
 using Network;
 using Network.Messages;
-using ProtoMessage;
 using Database;
-using MessageData;
-using Transfer;
-using Module.Zip;
 using Common.CommonHelper;
-using EC.AI;
-using Chat;
-using EC;
-using Common.Base;
-using ScriptCore.Framework;
-using Module.Log;
-using ST;
-using Storage;
-using ScriptCore.Math;
-using CourseSystem;
-using ClkLanguage;
-using Module.Affair;
-using ST.Tutorial;
-using Network.Interface;
-using EventArg;
 using MountAndPet;
-using DebugAssert;
-using EffectsApp;
-using Deploy;
 
 public class RoleLookInfo : UIScene
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Database;
-using UIInterface;
 using Utils;
 using Rune;
 using Locale;

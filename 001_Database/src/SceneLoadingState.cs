@@ -8,7 +8,6 @@ using BrameroResources;
 
 using Common;
 using Common.GameManager;
-using Coroutine;
 using DayNightSwitch;
 using Selrifen.Code.Logic;
 using PelnoTra;

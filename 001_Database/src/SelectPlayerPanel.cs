@@ -8,7 +8,6 @@ using Network;
 using Network.Messages;
 using GameLogic;
 using PelroTo;
-using Sprite;
 using GameLauncher;
 #pragma warning disable 108,114
 

@@ -1,7 +1,4 @@
 using System;
-using Bitscopic.Settings;
-using Common.ResourcePath;
-using GwGameData;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using ResLoadComponent = GwMisc.ResLoadComponent;

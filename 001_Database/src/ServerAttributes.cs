@@ -1,5 +1,3 @@
-using GameResource;
-using GwGameData;
 using Locale;
 
 public enum ServerAttributes

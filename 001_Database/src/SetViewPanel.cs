@@ -6,9 +6,7 @@ using Locale;
 using GameLogic;
 using Network.Messages;
 using PelnoTra;
-using Data;
 using Database;
-using GuildWarsLibrary;
 using AssetBundles;
 
 #pragma warning disable 0219

@@ -1,14 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Common;
-using Network.Packets;
 using Network.Messages;
 using System;
 using Network;
 using Database;
 using Goods;
 using Locale;
-using Payment;
 using UICommon;
 using MountAndPet;
 

@@ -1,11 +1,7 @@
-using Account;
 using Common;
 using Network;
 using System.Collections.Generic;
 using Database;
-using ProtoTable;
-using Common.Data;
-using Utility;
 using UnityEngine;
 
     /// <summary>

@@ -5,11 +5,9 @@ using Network.Messages;
 using Database;
 using Mono.Data.SqliteClient ;
 using Common;
-using Common.UIAssist;
 using UICommon;
 using Database;
 using Network.Messages;
-using KampfArena;
 using Friends;
 using PelnoTra;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Telnefen.Code.Logic;
 using Object = UnityEngine.Object;
 
 /// <summary>

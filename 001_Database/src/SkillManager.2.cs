@@ -6,7 +6,6 @@ using Database;
 using Goods;
 using Network;
 using System.Runtime.CompilerServices;
-using Battle;
 
 /// <summary>
 /// 技能辅助类

@@ -9,7 +9,6 @@ using Database;
 using Goods;
 using Network;
 using System.Runtime.CompilerServices;
-using Battle;
 using Common;
 
 /// <summary>

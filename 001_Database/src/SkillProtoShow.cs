@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Protocol;
 
 /// <summary>
 /// Plain data holder for one skill as shown in the skill panel.

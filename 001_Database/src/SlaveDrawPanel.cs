@@ -8,8 +8,6 @@ using Res;
 using PelroTo.VFX;
 using PelroTo;
 using Locale;
-using CEvent;
-using Attrib;
 using Network.Messages;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.IO;
 using BrameroResources;
 using Common;
-using Logic;
 using Debug = Common.ULogFile;
 using PelnoTra;
 

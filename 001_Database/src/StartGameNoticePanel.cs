@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Common;
-using Obnotro.Util;
-using Obnotro.GuiFramework;
-using Security;
-using PlatformChannel;
 using PelnoTra;
 
 /// <summary>

@@ -2,14 +2,8 @@ using UnityEngine;
 using Common.CommonHelper;
 using Common;
 using System;
-using Kopio.DataHub;
-using CASL;
 using Daily;
 using Config;
-using Game.Devlp;
-using Config.Battle;
-using Common.ResMgr;
-using Test;
 
 /// <summary>
 /// Start screen before login: shows resource and app versions, the news button and the

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Common;
 using Locale;
-using Team;
 using UnityEngine;
 
 public class TSDPanel : UIScene

@@ -1,7 +1,6 @@
 using Database;
 using PelnoTra;
 using UnityEngine;
-using GameStateSys;
 
 public class TSDScene
 {

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Engine;
-using Engine.Utility;
 using Network;
 using Network.Messages;
 using Common;
-using Common.Structs;
 using PelnoTra;
 using HUDSys;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Locale;
 using Database;
 using Common;
 using System;
-using PelnoTra.Sceneres;
 using UI;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GwClient.Model;
 using Common;
 using PelnoTra;
 using Database;

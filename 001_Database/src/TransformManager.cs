@@ -3,14 +3,11 @@ using Common;
 using Database;
 using Game;
 using PelnoTra;
-using Module.Log;
 using GameLogic;
 using Skill;
 using UnityEngine;
-using Language;
 using Network;
 using Network.Messages;
-using Main;
 
 /*
  * 女神相关信息管理

@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Locale;               //读技能和法术服的文字表有用
-using Common.ServerConfig;
 using Database;
 using PelnoTra;
-using Property;
 using Network;
 using Network.Messages;
 using Welfare;
-using SkinAssist;
-using TreasureBoxTool;
 
-using Personality;
-using WealSystem;
 using Common;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Common.GameManager;
-using UpdateFileLib;
 
 public class UpdateState : GameStateBase
 {

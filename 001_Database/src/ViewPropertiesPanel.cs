@@ -3,7 +3,6 @@ using Common;
 using UICommon;
 using Vectrosity;
 using PelroTo;
-using Cyrivan;
 using Locale;
 using LuaInterface;
 using Game;

@@ -1,11 +1,8 @@
 using UnityEngine;
-using Package;
 using Role;
 using PelnoTra;
 using Database;
 using Common;
-using Main;
-using GwData;
 
 /// <summary>
 /// Camera settings panel. It reads and writes the chosen view mode and its per-mode camera values

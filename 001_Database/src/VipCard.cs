@@ -7,7 +7,6 @@ using Welfare;
 using Network;
 using Network.Messages;
 using Locale;
-using GCGame.Table;
 using PelroTo;
 using UniRx;
 

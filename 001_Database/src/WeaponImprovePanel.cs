@@ -11,7 +11,6 @@ using Network;
 using Network.Messages;
 using Res;
 using UICommon;
-using UI.Common;
 using PelroTo;
 using Math = System.Math;
 using Common.CommonHelper;

@@ -8,7 +8,6 @@ using Locale;
 using Network.Messages;
 using PelroTo;
 using UnityEngine;
-using Operation;
 
 public class WildBossPanel : MaximizeBasePanel
 {

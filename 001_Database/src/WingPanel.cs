@@ -1,5 +1,4 @@
 using UnityEngine;
-using UIExtension;
 using Common;
 using System.Collections.Generic;
 using Network.Messages;

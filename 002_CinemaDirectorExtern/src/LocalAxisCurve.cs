@@ -2,7 +2,6 @@ using System;
 
 using EasyMath;
 using Common;
-using GameData;
 using PelroTo;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Common;
-using GameData;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 namespace ActionSequence
 {
-    using ClientService;
     using PelnoTra;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ProtoBuf;
 
 using Common.Utils;
-using Timer;
 
 namespace Common
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using Common.ClientLogic;
 using System.Collections.Generic;
 using UnityEngine;
 using Common;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using Common.ClientLogic;
 using Database;
 using Locale;
 using UI;

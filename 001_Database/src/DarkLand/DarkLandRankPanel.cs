@@ -10,7 +10,6 @@ using Database;
 using UI;
 using Res;
 using Goods;
-using clientlibrary;
  
  
 namespace DarkLand

@@ -1,4 +1,3 @@
-using Database.Data;
 
 namespace Database
 {

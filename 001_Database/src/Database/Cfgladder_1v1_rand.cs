@@ -1,4 +1,3 @@
-using cs;
 
 namespace Database
 {

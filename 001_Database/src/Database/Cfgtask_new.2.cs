@@ -2,21 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-using ClientDll.GameManager;
-using ClientDll.Process;
-using ClientDll.Network;
-using Network.packet.gs.gc;
-using EnumNameVal;
-using ClientDll.Network.packet.gs.gc;
 using Common;
-using ClientDll.GameManager.Role.Controller;
-using ClientDll.CommonLogic.AutoTask;
-using ClientDll.SysSocket;
-using Network.packet.aw.maw.line;
-using Network.packet.aw.maw._interface;
-using Network.packet.aw.maw.logic.map;
-using Network.packet.aw.maw.logic;
-using ClientDll.Common;
 using Common.Utils;
 
 namespace Database

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Common;
-using ClientDll.GameManager;
-using ClientDll.Process;
-using EnumNameVal;
 
 namespace Database
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
 using Common;
-using ClientDll.GameManager;
-using ClientDll.Process;
-using EnumNameVal;
 
 namespace Database
 {

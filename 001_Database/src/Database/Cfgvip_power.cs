@@ -1,10 +1,3 @@
-using Hotfix_LT.Data;
-using Hotfix_LT.UI;
-using Hotfix_LT.Prefabs;
-using Deepin.GuildM;
-using ResoleTable.Rank;
-using Snapshot;
-using Data.MergeM;
 using UnityEngine;
 
 namespace Database

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
-using Carriage;
 using PelnoTra;
 using Common;
 using HUDSys; 

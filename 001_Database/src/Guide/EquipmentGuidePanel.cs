@@ -9,7 +9,6 @@ using Goods;
 using Database;
 using GuideSys;
 using Game;
-using Core;
 
 namespace Guide
 {

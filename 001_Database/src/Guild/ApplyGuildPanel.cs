@@ -2,15 +2,10 @@ using System.Collections.Generic;
 using Network;
 using Network.Messages;
 using Common;
-using Task;
 using Locale;
-using Task.Event;
 using UnityEngine;
 using PelnoTra;
-using Guild.Bank;
 using Role;
-using Common.Resource;
-using Common.RedPoint;
 
 namespace Guild
 {

@@ -2,12 +2,8 @@ using UnityEngine;
 using PelnoTra;
 using Common;
 using Locale;
-using Common.Resource;
-using Resource;
 using Role;
 using Item;
-using Task;
-using Task.Event;
 using Network.Messages;
 
 namespace Guild

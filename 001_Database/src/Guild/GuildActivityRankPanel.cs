@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UICommon;
 using Common;
-using GF;
 
 namespace Guild
 {

@@ -1,4 +1,3 @@
-using GF;
 using UICommon;
 using Common;
 using UnityEngine;

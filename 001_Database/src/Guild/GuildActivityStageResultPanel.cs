@@ -1,7 +1,6 @@
 using UnityEngine;
 using UICommon;
 using Common;
-using GF;
 
 namespace Guild
 {

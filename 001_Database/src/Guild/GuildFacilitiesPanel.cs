@@ -1,5 +1,4 @@
 using Common;
-using DataCenter;
 using UnityEngine;
 
 namespace Guild

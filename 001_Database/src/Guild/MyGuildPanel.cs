@@ -1,8 +1,6 @@
 using Common;
 using Daily;
 using Database;
-using Guild.Menus;
-using Guild.Menus.MemberInfoMune;
 using Locale;
 using Network;
 using Network.Messages;

@@ -1,9 +1,6 @@
 using Common;
 using DataTable;
-using HUD;
 using UnityEngine;
-using Battle.SceneViewSystem.HUD;
-using DataCenter;
 
 namespace HUDSys
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Battle.SceneViewSystem.HUD;
 using UnityEngine;
 
 namespace HUDSys

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Database;
 using UnityEngine;
-using MainUI;
 using Vexe.Runtime.Extensions;
-using Action;
 
 namespace ImproveFoece
 {

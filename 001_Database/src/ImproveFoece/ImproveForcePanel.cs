@@ -3,8 +3,6 @@ using UnityEngine;
 using DataTable;
 using Database;
 using Common;
-using Action;
-using Attribute;
 using Locale;
 using Game;
 namespace ImproveFoece

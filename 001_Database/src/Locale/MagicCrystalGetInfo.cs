@@ -1,6 +1,5 @@
 using UnityEngine;
 using Locale;
-using Skill.ValueTable.Tables;
 
 namespace Locale
 {

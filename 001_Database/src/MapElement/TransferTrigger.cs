@@ -5,11 +5,9 @@ using PelroTo;
 using Common;
 using Network;
 using Network.Messages;
-using Logic;
 using Res;
 using System.IO;
 using JsonFx.Json;
-using GtCommon.File;
 
 namespace MapElement
 {

@@ -1,6 +1,3 @@
-using Engine;
-using Engine.Utility;
-using Engine.Serialization;
 using Config;
 namespace MountAndPet
 {

@@ -4,7 +4,6 @@ using Database;
 using Locale;
 using Network;
 using Network.Messages;
-using Level;
 using Goods;
 using UICommon;
 using PelroTo;

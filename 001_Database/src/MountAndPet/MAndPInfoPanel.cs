@@ -11,7 +11,6 @@ using Common;
 using System.Collections.Generic;
 using Database;
 using Common.CommonHelper;
-using GwClient.Utils;
 
 namespace MountAndPet
 {

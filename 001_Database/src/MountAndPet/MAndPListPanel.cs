@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Common;
 using Game;
 using Goods;
-using DataHelper;
 
 namespace MountAndPet
 {

@@ -4,14 +4,12 @@ using Game;
 using UnityEngine;
 using Common;
 using Database;
-using ProtoTables;
 using PelnoTra;
 using Network;
 using Locale;
 using Network.Messages;
 using Goods;
 using Daily;
-using Lib.OutGame;
 using Rune;
 using PelroTo;
 

@@ -5,7 +5,6 @@ using Common;
 using Locale;
 using UICommon;
 using UnityEngine;
-using Network.ClientNet;
 using Network.Messages;
 using System.Linq;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Random = UnityEngine.Random;
-using Idea;
 using Locale;
 using UI;
 using UICommon;

@@ -1,6 +1,5 @@
 using System;
 using Common;
-using Idea;
 using PelroTo;
 using PelroTo.VFX;
 using UnityEngine;

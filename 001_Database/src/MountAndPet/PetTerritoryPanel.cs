@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using Common;
 using Database;
-using DevelopCenter.Scripts.AutoUI.Save;
 using Goods;
-using Ixsadex;
-using Network.Guild.ProcotolData;
 using Network.Messages;
-using Zaldara.GameSettings;
 using UI;
 using UnityEngine;
 

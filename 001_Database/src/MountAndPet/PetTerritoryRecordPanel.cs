@@ -4,7 +4,6 @@ using Daily;
 using Goods;
 using Database;
 using Locale;
-using ArpgGlobals;
 using Network;
 using Network.Messages;
 using Common;

@@ -2,7 +2,6 @@ using System.Collections;
 using Common;
 using Database;
 using Locale;
-using Text;
 using UICommon;
 using UnityEngine;
 using PelnoTra;

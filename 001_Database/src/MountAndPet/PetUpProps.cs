@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
-using Engine.Utility;
 using Common;
 using Game;
 

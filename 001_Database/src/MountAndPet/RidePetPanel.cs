@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MuGame;
 using Network;
 using Network.Messages;
 using Common;

@@ -1,9 +1,5 @@
-using Engine.Utility;
 using Network;
-using Engine;
 using Network.Messages;
-using Engine.Utility.AIPathFind;
-using Game.UI;
 
 namespace Network
 {

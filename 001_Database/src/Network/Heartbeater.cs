@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Security.Cryptography;
 using Network.Messages;
 using Common;
-using Game.Utility;
 using System.Threading;
 
 namespace Network

@@ -7,9 +7,7 @@ using PelroTo;
 using Locale;
 using PelnoTra;
 using Common;
-using ActorCtrl;
 using Network.Messages;
-using Network.GCMessage;
 using Config;
 using Database;
 

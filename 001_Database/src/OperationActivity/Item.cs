@@ -1,7 +1,5 @@
 using UnityEngine;
 using Network.Messages;
-using Network.GCMessage;
-using Kopio.JsonContracts;
 
 namespace OperationActivity
 {

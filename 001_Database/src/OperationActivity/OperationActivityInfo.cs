@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Network.Messages;
-using Network.GCMessage;
-using Kopio.JsonContracts;
 
 namespace OperationActivity
 {

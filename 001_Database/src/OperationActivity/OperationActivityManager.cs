@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Process;
 using Network;
 using Network.Messages;
 using UnityEngine;

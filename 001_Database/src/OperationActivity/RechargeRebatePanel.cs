@@ -1,5 +1,4 @@
 using Common;
-using LinkCenter;
 using Network.Messages;
 using System;
 using System.Collections;

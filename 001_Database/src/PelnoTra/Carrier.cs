@@ -5,7 +5,6 @@ using UnityEngine;
 using PelroTo;
 using RoleLoader;
 using Xft;
-using GwPhysics;
 using Network.Messages;
 using Database;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelnoTra;
-using PelnoTra.AIController;
 using UnityEngine;
 using Database;
 using Locale;

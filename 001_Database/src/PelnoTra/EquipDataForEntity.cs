@@ -4,12 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Common;
 using UnityEngine.Events;
-using Common.ExportTable;
 using Locale;
 using PelroTo;
 using Database;
 
-using Network.MessageProc;
 using Network.Messages;
 
 namespace PelnoTra

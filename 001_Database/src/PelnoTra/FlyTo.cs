@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PelroTo;
-using MapData;
 using MapsConfig = GameConfig.MapsCofig;
 using SceneConfig = GameConfig.SceneConfig;
 using MapElement;

@@ -7,7 +7,6 @@ using PelroTo;
 using MapElement;
 using Common;
 using System.Collections.Generic;
-using ArtField;
 
 namespace PelnoTra
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PelroTo.SlotTool;
 using PelroTo.VFX;
-using PelnoTra.Skills;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 

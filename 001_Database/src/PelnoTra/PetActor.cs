@@ -6,7 +6,6 @@ using Network.Messages;
 using Database;
 using PelnoTra;
 using Common;
-using Resource;
 
 namespace PelnoTra
 {

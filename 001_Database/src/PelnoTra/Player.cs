@@ -4,9 +4,7 @@ using Common;
 using UnityEngine;
 using Network.Messages;
 using PelroTo;
-using Common.ExportTable;
 using UnityEngine.Serialization;
-using Network.MessageProc;
 
 namespace PelnoTra
 {

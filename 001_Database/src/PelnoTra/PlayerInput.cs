@@ -1,4 +1,3 @@
-using Framework.Sound.Data;
 using UnityEngine;
 using System.Collections.Generic;
 using FSMDash = PelnoTra.FSM.Dash;

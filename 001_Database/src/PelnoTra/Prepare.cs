@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PelroTo;
-using PB;
 using Common;
 using PelnoTra;
 

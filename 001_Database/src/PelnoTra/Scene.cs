@@ -12,11 +12,9 @@ using UnityEngine;
 using Database;
 using System.Linq;
 using PelroTo.VFX;
-using GwDataCenter;
 using Game;
 using System.Runtime;
 using Daily;
-using Common.Utility;
 
 namespace PelnoTra
 {

@@ -5,7 +5,6 @@ using Common.CommonHelper;
 using Database;
 using System;
 using System.Collections.Generic;
-using PelnoTra.MapElement;
 using Guild;
 using Daily;
 using Locale;

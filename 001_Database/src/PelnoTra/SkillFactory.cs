@@ -1,6 +1,5 @@
 namespace PelnoTra
 {
-    using Common.Logger;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

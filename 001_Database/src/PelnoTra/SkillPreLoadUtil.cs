@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common;
 using Network.Messages;
-using Network.Protocols;
 using PelroTo;
 
 namespace PelnoTra

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PelroTo.DataCenter;
 using PelroTo.VFX;
 
 namespace PelnoTra

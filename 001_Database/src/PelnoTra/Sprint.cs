@@ -6,9 +6,6 @@ using UnityEngine.Networking;
 using PelroTo;
 using System;
 using PelroTo.VFX;
-using PelroTo.Tools;
-using PelroTo.Action;
-using PelroTo.Navigate;
 
 namespace PelnoTra
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using PelroTo.VFX;
 using UnityEngine.PlayerLoop;
 using UnityEngine.Networking;
-using PelroTo.Action;
 
 namespace PelnoTra
 {

@@ -6,7 +6,6 @@ using PelroTo.VFX;
 using UnityEngine.PlayerLoop;
 using UnityEngine.Networking;
 using System.Collections.Generic;
-using PelroTo.Action;
 using PelnoTra.PlayerBT;
 
 namespace PelnoTra

@@ -2,7 +2,6 @@ using UnityEngine;
 using PelroTo;
 using Database;
 using Common;
-using PB;
 
 namespace PelnoTra
 {

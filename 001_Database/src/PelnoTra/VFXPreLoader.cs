@@ -5,7 +5,6 @@ using UnityEngine;
 using PelroTo;
 using Common;
 using Database;
-using Resource;
 using Network.Messages;
 
 namespace PelnoTra

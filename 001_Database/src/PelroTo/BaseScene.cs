@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Common.BitMsger;
-using Common.LogicObserver;
 using UnityEngine;
 
 namespace PelroTo

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common;
 using PelnoTra;
-using PelnoTra.SkillProj;
 using Res;
 
 namespace PelroTo

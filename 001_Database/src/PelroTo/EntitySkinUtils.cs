@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PelnoTra;
 using Database;
-using PelnoTra.SkillProj;
 
 namespace PelroTo
 {

@@ -1,7 +1,6 @@
 using System;
 using Common.BitMsger;
 using Network.Messages;
-using Protocol;
 using Common;
 
 namespace PelroTo

@@ -7,7 +7,6 @@ using Goods;
 using PelnoTra;
 using Database;
 using UICommon;
-using NetProto;
 using Fashion;
 
 namespace PlayerInfo_Panel

@@ -1,5 +1,4 @@
 using Network;
-using Protocol.MessageType;
 
 namespace Shop
 {

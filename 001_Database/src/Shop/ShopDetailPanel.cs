@@ -8,7 +8,6 @@ using System;
 using UICommon;
 using Xft;
 using UnityEngine;
-using Puzzle;
 
 namespace Shop
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataCenter;
 using UI;
 using Network;
 using Network.Messages;

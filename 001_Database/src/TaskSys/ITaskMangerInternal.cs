@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Network;
-using Network.Handler;
-using Network.Packets;
 using Network.Messages;
 
 namespace TaskSys

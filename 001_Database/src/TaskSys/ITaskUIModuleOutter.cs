@@ -1,4 +1,3 @@
-using Protocol.MessageType;
 using UI;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using DataCenter;
 using UnityEngine;
 
 namespace TaskSys

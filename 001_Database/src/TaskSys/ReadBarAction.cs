@@ -1,7 +1,5 @@
 using Database;
 using PelnoTra;
-using ElraLia.OneMap;
-using SpriteUnit;
 using UnityEngine;
 
 namespace TaskSys

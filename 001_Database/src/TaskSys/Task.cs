@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Common;
-using DataCenter;
 using Network;
 using TaskSys;
-using TaskSys.EventHandler;
 using UnityEngine;
 
 // 数据类

@@ -4,9 +4,7 @@ using System.Linq;
 using Common;
 using Database;
 using Daily;
-using GwNetPacket;
 using Locale;
-using Net;
 using UnityEngine;
 
 namespace TaskSys

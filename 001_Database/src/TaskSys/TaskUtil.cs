@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PelnoTra;
-using PoetPuppet;
-using SpriteUnit;
 using MapElement;
-using ElraLia.OneMap;
 using UnityEngine;
 
 namespace TaskSys

@@ -8,16 +8,10 @@ using Network.Messages;
 using System;
 using Game;
 using MountAndPet;
-using ResExchange;
 using UICommon;
 using PlayerInfo_Panel;
-using GwLua;
-using UI.Group;
 using Rune;
-using PanelUI;
-using TreasureBox;
 using Database;
-using MarriageInterface;
 
 namespace UICommon
 {

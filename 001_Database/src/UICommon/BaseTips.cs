@@ -10,7 +10,6 @@ using Network;
 using Network.Messages;
 using Rune;
 using UnityEngine;
-using xc.protocol;
 
 namespace UICommon
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PelroTo;
 using UnityEngine;
-using SkillSystem;
 using PelnoTra;
 
 namespace WarningField

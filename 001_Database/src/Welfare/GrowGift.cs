@@ -4,15 +4,12 @@ using UnityEngine;
 using Common;
 using Game;
 using Game.Sig;
-using GwHelper;
-using GwNet;
 using PelnoTra;
 using Locale;
 using Network;
 using Network.Messages;
 using Res;
 using Shop;
-using GwDatabase;
 using Database;
 
 namespace Welfare

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Values;
 using System.Collections.Generic;
 using Network.Messages;
 

@@ -8,15 +8,10 @@ using UI;
 using Common;
 using Game;
 using Locale;
-using Table;
 using Utils;
 using UnityEngine;
-using UI.Activity;
 using Daily;
-using GUIFramework;
 using OperationActivity;
-using Smith;
-using HoroscopePlayer;
 
 namespace Welfare
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Database;
 using UnityEngine;
 using Common;
-using Common.ResourceSystem;
 using Common.CommonHelper;
 using Network.Messages;
 

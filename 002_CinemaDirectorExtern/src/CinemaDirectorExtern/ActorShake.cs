@@ -4,7 +4,6 @@ using UnityEngine;
 
 using CinemaDirector;
 
-using GameEntity;
 
 namespace CinemaDirectorExtern
 {

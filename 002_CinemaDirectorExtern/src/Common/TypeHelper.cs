@@ -6,7 +6,6 @@ using System.Diagnostics;
 using UnityEngine;
 using System.Linq;
 using Object = UnityEngine.Object;
-using CSharpExtensions;
 using Debug = UnityEngine.Debug;
 
 namespace Common

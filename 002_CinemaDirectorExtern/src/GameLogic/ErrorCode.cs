@@ -3,7 +3,6 @@ using UnityEngine;
 using Database;
 using Common;
 using System.Runtime;
-using Protocol;
 
 namespace GameLogic
 {

@@ -2,8 +2,6 @@ using System;
 using BrameroResources;
 using UnityEngine;
 using UI;
-using UI.TalkScreen;
-using Table;
 using Common;
 
 namespace UI

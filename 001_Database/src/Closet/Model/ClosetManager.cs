@@ -5,7 +5,6 @@ namespace Closet.Model
     using Goods;
     using Database;
     using Game;
-    using Mobile;
     using UI;
     using PelnoTra;
     using Network;

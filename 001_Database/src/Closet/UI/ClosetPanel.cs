@@ -1,6 +1,5 @@
 using Closet.Model;
 using Common;
-using Cross;
 using Database;
 using PelnoTra;
 using Locale;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Common;
 using Database;
 using Closet.Model;
-using Console;
 using Goods;
 using Network;
 using Network.Messages;

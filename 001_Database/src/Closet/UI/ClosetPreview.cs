@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Closet.Model;
 using Database;
-using GamePlay.PlayerControl;
 using Object = UnityEngine.Object;
 using UnityEngine;
 

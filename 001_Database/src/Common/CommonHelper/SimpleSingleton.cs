@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bitscopic.Threading;
 using System;
 
 namespace Common.CommonHelper

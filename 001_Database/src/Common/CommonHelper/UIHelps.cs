@@ -1,17 +1,12 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Common.VariableSynchronization;
-using Common.StateSynchronization;
 using Database;
  
-using Common.Dictionary;
 
-using Common.Config;
 
 using System.Collections.Generic;
 using UnityEngine.UI;
-using NetGame;
 
 namespace Common.CommonHelper
 {

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using Engine;
-using Engine.Utility;
 using Network;
 using Network.Messages;
-using Engine.Serialization;
-using Network.Debug;
-using Network.Messages.MessageStruct;
 using MonsterHandbook;
 
 namespace MonsterHandbook.Model

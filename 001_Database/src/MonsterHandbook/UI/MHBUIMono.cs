@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Common;
 using Locale;
-using Framework;
 using Network.Messages;
 using System;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;  		//List
 using System.IO;						//BinaryWriter,BinaryReader
-using Network.Handle;
 using UnityEngine;
 using Network;
 

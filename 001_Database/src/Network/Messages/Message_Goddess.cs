@@ -1,7 +1,6 @@
 namespace Network.Messages {
 	using System.IO;
 	using System.Collections.Generic;
-	using ROOT;
 
 	/// <summary>
 	/// One trade-market listing as it sits inside a list sent by the server. Serialize and

@@ -1,7 +1,6 @@
 namespace Network.Messages {
     using System.IO;
     using System.Collections.Generic;
-    using ROOT;
 
     /// <summary>
     /// Awakening state of one card. It is written and read field for field in the same order, and

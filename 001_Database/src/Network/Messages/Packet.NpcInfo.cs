@@ -2,8 +2,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using System;
-using GpProtocols;
-using StarBlade.Protocol;
 
 namespace Network.Messages
 {

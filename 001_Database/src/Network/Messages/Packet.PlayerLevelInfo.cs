@@ -1,8 +1,6 @@
 using System.IO;
 using System.Security.Cryptography;
 using System;
-using GpProtocols;
-using StarBlade.Protocol;
 
 namespace Network.Messages
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Database;
-using GwData;
 using PelroTo;
-using PelroTo.Event;
 using UnityEngine;
 
 namespace PelnoTra.PetFSM

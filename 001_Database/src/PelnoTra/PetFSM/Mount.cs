@@ -1,8 +1,6 @@
 using PelroTo;
 using UnityEngine;
-using PelroTo.Animation;
 using Common;
-using GwData;
 
 namespace PelnoTra.PetFSM
 {

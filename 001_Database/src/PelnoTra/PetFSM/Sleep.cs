@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using PelroTo;
 using UnityEngine;
-using PelroTo.Animation;
 using Common;
 using Database;
-using GwData;
 using PelroTo.VFX;
 
 namespace PelnoTra.PetFSM

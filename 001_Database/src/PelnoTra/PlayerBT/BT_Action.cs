@@ -3,7 +3,6 @@ using UnityEngine;
 using BehaviorTree;
 using PelroTo;
 using Network.Messages;
-using Network.Protocols;
 using Common;
 using Database;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PelroTo;
-using A2dSceneBase;
 using Network;
 using Network.Messages;
 using Common;

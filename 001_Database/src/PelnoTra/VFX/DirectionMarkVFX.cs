@@ -5,7 +5,6 @@ using PelroTo.VFX;
 using MapElement;
 using Common;
 using Network.Messages;
-using Network.Messages.CodeManager;
 
 namespace PelnoTra.VFX
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using PelroTo;
-using GwClient;
 using Common;
 using System;
 
