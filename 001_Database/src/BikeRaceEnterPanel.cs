@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Network.Messages;
 using Database;
-using Mono.Data.SqliteClient ;
 using Common;
 using UICommon;
 using Database;

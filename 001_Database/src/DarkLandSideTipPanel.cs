@@ -1,5 +1,4 @@
 using UnityEngine;
-using UIWidgets;
 using Locale;
 using Database;
 using Network;

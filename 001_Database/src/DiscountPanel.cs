@@ -3,8 +3,6 @@ using Common;
 using System;
 using Config;
 using Database;
-using Google.ProtocolBuffers.Collections;
-using Google.ProtocolBuffers;
 using PelnoTra;
 using Locale;
 using UICommon;

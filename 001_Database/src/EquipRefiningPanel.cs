@@ -6,7 +6,6 @@ using UnityEngine;
 using UICommon;
 using Goods;
 using Common;
-using UIWidgets;
 using PelnoTra;
 using Network.Messages;
 using Database;

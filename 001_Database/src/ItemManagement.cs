@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using SRDebugger;
 using Locale;
 using UI;
 using UnityEngine.Profiling;

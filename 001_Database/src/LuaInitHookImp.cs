@@ -1,6 +1,5 @@
 using Common.GameManager;
 using PelnoTra;
-using LitJson;
 using Network;
 using Network.Messages;
 using PelroTo;

@@ -8,7 +8,6 @@ using Res;
 using Locale;
 using Database;
 using Common;
-using ProtoBuf;
 
 /// <summary>
 /// Social panel with friends, cross-server, temporary and blocked lists, a profile and chat pane,

@@ -7,7 +7,6 @@ using GameLogic;
 using Network.Messages;
 using PelnoTra;
 using Database;
-using AssetBundles;
 
 #pragma warning disable 0219
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Network.Messages;
 using Database;
-using Mono.Data.SqliteClient ;
 using Common;
 using UICommon;
 using Database;

@@ -1,10 +1,8 @@
 using UnityEngine;
 using Common;
 using UICommon;
-using Vectrosity;
 using PelroTo;
 using Locale;
-using LuaInterface;
 using Game;
 
 /// <summary>

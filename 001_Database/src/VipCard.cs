@@ -8,7 +8,6 @@ using Network;
 using Network.Messages;
 using Locale;
 using PelroTo;
-using UniRx;
 
 /// <summary>
 /// Panel with the three membership cards. Slot i (0..2) maps to config id 50001+i, expiry attribute

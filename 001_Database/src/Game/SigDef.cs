@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pomelo.DotNetClient;
 using JsonFx.Json;
 
 namespace Game{

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Database;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 namespace ImproveFoece
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using PelroTo.SlotTool;
 using PelroTo.VFX;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 
 namespace PelnoTra
 {

@@ -1,4 +1,3 @@
-using HLODSystem;
 using Res;
 using Common;
 using UnityEngine;

@@ -12,7 +12,6 @@ using Goods;
 using UI;
 using TaskSys;
 using UnityEngine;
-using Spine.Unity;
 using RoleDefine = Role.RoleDefine;
 using Role;
 using IRole = Role.IRole;

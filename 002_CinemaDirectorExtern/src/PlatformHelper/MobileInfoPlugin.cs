@@ -5,7 +5,6 @@ using Common;
 using Object = UnityEngine.Object;
 using System.Security.Cryptography;
 using System.Collections.Generic;
-using Ionic.Zlib;
 
 namespace PlatformHelper
 {

@@ -1,7 +1,6 @@
 namespace Common.BitMsger
 {
     using System;
-    using ProtoBuf;
     using Network.Messages;
     using UnityEngine;
 
