@@ -6,7 +6,7 @@ using Network;
 using Network.Messages;
 using System.Collections.Generic;
 using Database;
-using GameSetting;
+using static GameSetting;
 using UICommon;
 using PelnoTra;
 /// <summary>

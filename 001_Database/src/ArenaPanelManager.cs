@@ -2,7 +2,7 @@ using Database;
 using Common;
 using Common.CommonHelper;
 using Common.ResNew;
-using Common.Utils;
+using static Common.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -164,7 +164,7 @@ public class BikeRaceEnterPanel : UIScene
                 itemGo = NGUITools.AddChild(typeGrid.gameObject, typeTmp).transform;
                 itemGo.gameObject.SetActive(true);
 
-                UIResourPath.SetAllIcon(Common.ResourceType.Skill, itemGo.Find("icon").GetComponent<UISprite>(), cfg.icon.ToString());
+                UIResourPath.SetAllIcon(ResourceType.Skill, itemGo.Find("icon").GetComponent<UISprite>(), cfg.icon.ToString());
                 itemGo.Find("name").GetComponent<UILabel>().text = cfg.name;
                 itemGo.Find("label").GetComponent<UILabel>().text = cfg.text;
             }
@@ -236,7 +236,7 @@ public class BikeRaceEnterPanel : UIScene
         // A zero count hides the number label.
         go.Find("Num").gameObject.SetActive(item.m_count != 0);
         go.Find("Bind").gameObject.SetActive(item.isBind);
-        UIResourPath.SetAllIcon(Common.ResourceType.Item, go.Find("Icon").GetComponent<UISprite>(), cfg.iconPath.ToString());
+        UIResourPath.SetAllIcon(ResourceType.Item, go.Find("Icon").GetComponent<UISprite>(), cfg.iconPath.ToString());
         // Quality backgrounds exist only for qualities 0 to 5. Others keep the template
         // background.
         if (cfg.quality >= 0 && cfg.quality <= 5)

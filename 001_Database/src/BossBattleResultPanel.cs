@@ -105,15 +105,15 @@ public class BossBattleResultPanel : UIScene
         SetList(m_familyList, mResult.m_guildrankList);
         PelnoTra.RolePropertyComponent mProps = PelnoTra.LPersistentData.props;
         m_self.Find("Rank").GetComponent<UILabel>().text = Daily.BossBattleRankPanel.m_myRank.ToString();
-        m_self.Find("Name").GetComponent<UILabel>().text = mProps.GetBaseProp<string>(PelnoTra.RolebaseAttribute.Name);
+        m_self.Find("Name").GetComponent<UILabel>().text = mProps.GetBaseProp<string>(RolebaseAttribute.Name);
         m_self.Find("Value").GetComponent<UILabel>().text = UIData.FormatNum(Daily.BossBattleRankPanel.m_myHurt, 2);
 
         // A GuildID of 0 means the player has no guild. In that case only the name label changes,
         // and rank and value keep whatever the prefab shows.
-        if (mProps.GetBaseProp<int>(PelnoTra.RolebaseAttribute.GuildID) != 0)
+        if (mProps.GetBaseProp<int>(RolebaseAttribute.GuildID) != 0)
         {
             m_family.Find("Rank").GetComponent<UILabel>().text = Daily.BossBattleRankPanel.m_myFamilyRank.ToString();
-            m_family.Find("Name").GetComponent<UILabel>().text = mProps.GetBaseProp<string>(PelnoTra.RolebaseAttribute.GuildName);
+            m_family.Find("Name").GetComponent<UILabel>().text = mProps.GetBaseProp<string>(RolebaseAttribute.GuildName);
             m_family.Find("Value").GetComponent<UILabel>().text = UIData.FormatNum(Daily.BossBattleRankPanel.m_myFamilyHurt, 2);
         }
         else

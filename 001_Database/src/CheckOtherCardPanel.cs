@@ -181,7 +181,7 @@ public class CheckOtherCardPanel : UIScene
         ButtonInformation bi1 = new ButtonInformation();
         bi1.buttonName = TextManager.Instance.GetTextCancel();
         bi1.buttonFunc = null;
-        SinglePanelMgr.Instance.MessagePanel(Locale.MsgType.SystemMsg,
+        SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg,
             String.Format(Locale.TextManager.GetText_S(Locale.TextDef.head_Report_1), roleInfo.m_roleName),
              bi, bi1, 0, MsgPriority.Low, true);
     }

@@ -7,7 +7,7 @@ using Locale;
 using Common;
 using Network;
 using Network.Messages;
-using Utils;
+using static Common.Utils;
 using PelroTo;
 using PelnoTra;
 using CommonTools;
@@ -1293,15 +1293,15 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     private void SetUniqueVFXByCareer()
     {
         int career = Database.Cfgplayer_desc.GetBaseCareer(LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
-        if(career == (int)PelnoTra.Career.GuanDao)
+        if(career == (int)Career.GuanDao)
         {
             m_VFXPath = "ui/vfx_25_93";
         }
-        else if(career == (int)PelnoTra.Career.DuanJian)
+        else if(career == (int)Career.DuanJian)
         {
             m_VFXPath = "ui/vfx_25_89";
         }
-        else if(career == (int)PelnoTra.Career.XinYao)
+        else if(career == (int)Career.XinYao)
         {
             m_VFXPath = "ui/vfx_25_94";
         }
@@ -1574,7 +1574,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
         {
             // Skills count as usable only when the icon flag is on and the first equipment slot is
             // filled.
-            bool canUseSkill = localPlayer.skills.getShowSkillIcon && localPlayer.props.GetBaseProp<int>(PelnoTra.RolebaseAttribute.__EquipmentIDBegin) != 0;
+            bool canUseSkill = localPlayer.skills.getShowSkillIcon && localPlayer.props.GetBaseProp<int>(RolebaseAttribute.__EquipmentIDBegin) != 0;
             return canUseSkill;
         }
         return false;

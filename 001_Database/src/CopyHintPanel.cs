@@ -380,16 +380,16 @@ public class CopyHintPanel : UIScene
             Monster obj = monster as Monster;
             if (obj.m_monsterType == MonsterType.Boss)
             {
-                PelnoTra.UIResourPath.SetTragetHead(TargetDefine.Boss, uiSprite);
+                UIResourPath.SetTragetHead(TargetDefine.Boss, uiSprite);
             }
             else if (obj.m_monsterType == MonsterType.Normal)
             {
-                PelnoTra.UIResourPath.SetTragetHead(TargetDefine.Monster, uiSprite);
+                UIResourPath.SetTragetHead(TargetDefine.Monster, uiSprite);
             }
         }
         else if (monster is MissionObject)
         {
-            PelnoTra.UIResourPath.SetTragetHead(TargetDefine.Atcion, uiSprite);
+            UIResourPath.SetTragetHead(TargetDefine.Atcion, uiSprite);
         }
 
         var temp1 = new EntityImg(monster.code, image, monster, m_curSchedule);

@@ -170,7 +170,7 @@ internal class CopyPanel : MaximizeBasePanel
     void UpdateDiffLevel(int GroupId, int Diff = 0)
     {
 
-        int level = PelnoTra.WorldState.activeScene.GetLocalPlayer().GetProp_Level();
+        int level = WorldState.activeScene.GetLocalPlayer().GetProp_Level();
         List<Copy.CopyData> diffs = Copy.GetCopyDiffs(GroupId);
         // Sorts by subtype descending, then by difficulty descending. The comparer never returns
         // 0, so a tie on both keys is reported as less-than in both directions and the order of
@@ -290,7 +290,7 @@ internal class CopyPanel : MaximizeBasePanel
             return;
         }
 
-        var p = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+        var p = WorldState.activeScene.GetLocalPlayer();
         int needDiamond = GetBuyTimesCostByTimes(curUse + 1); //标识砖石是否足够。
         int diamond = p.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
         int bindDiamond = p.props.GetBaseProp<int>(RolebaseAttribute.BindDiamond);
@@ -393,7 +393,7 @@ internal class CopyPanel : MaximizeBasePanel
             }
             return 1;
         });
-        PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+        PelnoTra.Scene scene = WorldState.activeScene;
         if (scene != null)
         {
             PelnoTra.Player player = scene.GetLocalPlayer();
@@ -500,7 +500,7 @@ internal class CopyPanel : MaximizeBasePanel
             // it survives the panel being closed.
             m_defaultCopyID[m_selectCopy.m_map.id] = m_selectCopy.m_map.subtype;
             {
-                PelnoTra.Player player = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+                PelnoTra.Player player = WorldState.activeScene.GetLocalPlayer();
                 int playerLevel = player.props.GetBaseProp<int>(RolebaseAttribute.Level);
                 bool lockCopy = m_selectCopy.m_map.playerEnter_MinLevel > playerLevel || m_selectCopy.m_map.playerEnter_MaxLevel < playerLevel;
                 UnityEngine.Transform levelT = m_panelOffset.FindChild("Copy/PrevBG/ShowInfo/Level");
@@ -830,7 +830,7 @@ internal class CopyPanel : MaximizeBasePanel
         isUnlock = false;
         if (cond != null)
         {
-            int level = PelnoTra.WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Level);
+            int level = WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Level);
             int[] diffTxts = { 
                               LanguageKey.difficult1,
                               LanguageKey.difficult2,
@@ -907,7 +907,7 @@ internal class CopyPanel : MaximizeBasePanel
 
     public void AddActionPoint(GameObject go = null)
     {
-        var s = PelnoTra.WorldState.activeScene;
+        var s = WorldState.activeScene;
         var p = s.GetLocalPlayer();
 
         int needDiamond = Singleton<CopyManager>.Instance.GetBuyVitCostByTimes(Copy.buyTimes + 1); //标识砖石是否足够。
@@ -1036,7 +1036,7 @@ internal class CopyPanel : MaximizeBasePanel
 
     private void UserAcceptEnterCopyMap(GameObject go)
     {
-        PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+        PelnoTra.Scene scene = WorldState.activeScene;
         if (scene != null)
         {
             PelroTo.ActionCmdController ctrl = scene.GetLocalPlayerController();
@@ -1103,7 +1103,7 @@ internal class CopyPanel : MaximizeBasePanel
     }
     private void EnterCopy()
     {
-        PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+        PelnoTra.Scene scene = WorldState.activeScene;
         if (scene != null)
         {
             PelnoTra.LocalPlayer player = scene.GetLocalPlayer();

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameLogic;
 using Locale;
-using Global;
+using static Common.Global;
 
 
 public class CreatePlayerState : GameStateBase

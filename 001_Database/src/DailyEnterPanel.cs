@@ -398,7 +398,7 @@ public class DailyEnterPanel : MaximizeBasePanel
 
 
             }
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemMsg, ctnt, opBtn, cancelBtn, 40, MsgPriority.Low, true, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, ctnt, opBtn, cancelBtn, 40, MsgPriority.Low, true, true);
 
         }
 
@@ -537,7 +537,7 @@ public class DailyEnterPanel : MaximizeBasePanel
                 }
                 else
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
                 }
             }
         }
@@ -575,7 +575,7 @@ public class DailyEnterPanel : MaximizeBasePanel
             }
             else
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
             }
         }
     }

@@ -5,7 +5,7 @@ using Network.Messages;
 using Common;
 using Locale;
 using Database;
-using Client;
+using static Client;
 using UnityEngine;
 using PelnoTra;
 

@@ -6,7 +6,7 @@ using Network.Messages;
 using Common;
 using Daily;
 using Game;
-using Client;
+using static Client;
 using PelnoTra;
 
 /// <summary>

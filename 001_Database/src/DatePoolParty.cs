@@ -408,7 +408,7 @@ public class DatePoolParty : UIScene
 		
 		if (m_lstNpcs == null)
 		{
-			m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+			m_lstNpcs = WorldState.activeScene.entities.listNpc;
 		}
 		// Replaces the previous round's positions before the NPCs are staged again.
 		m_NpcIndexList = msg.m_listPoolShootingPosIndex;
@@ -448,7 +448,7 @@ public class DatePoolParty : UIScene
 	{
 		if (m_lstNpcs == null)
 		{
-			m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+			m_lstNpcs = WorldState.activeScene.entities.listNpc;
 		}
 
 		m_IndexCount = 0;

@@ -486,7 +486,7 @@ public class DatePushBoxPanel : UIScene
     private IEnumerator InitBoxNpc()
     {
         yield return new WaitForSeconds(1f);
-        m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+        m_lstNpcs = WorldState.activeScene.entities.listNpc;
 
         if (playerTran == null && EntityHelps.GetLP() != null)
         {
@@ -523,7 +523,7 @@ public class DatePushBoxPanel : UIScene
     private IEnumerator CreateEffect()
     {
         yield return new WaitForSeconds(1f);
-        m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+        m_lstNpcs = WorldState.activeScene.entities.listNpc;
         m_arrowDic = new Dictionary<PelnoTra.Npc, Transform>();
         for (int i = 0; i < m_lstNpcs.Count; i++)
         {

@@ -929,7 +929,7 @@ public partial class EliminatePanel : UIScene
             }
             // A point in a gap or outside the board gives isIn false and index 0. Callers must not
             // use index - 1 from this result.
-            return (new EliminatePanel.RET() { isIn = false, index = 0 });
+            return (new RET() { isIn = false, index = 0 });
         }
     }
 

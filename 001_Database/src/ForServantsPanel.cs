@@ -1,5 +1,5 @@
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
 using Game.Sig;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
 using Game.Sig;

@@ -7,7 +7,7 @@ using Database;
 using PelroTo;
 using MountAndPet;
 using Goods;
-using Global;
+using static Common.Global;
 using PelnoTra;
 
 /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections.Generic;
 using Locale;
-using Global;
+using static Common.Global;
 using Network;
 using Network.Messages;
 using PelroTo;
@@ -406,7 +406,7 @@ public class GameScene : Common.GameManager.IGameScene
 
         // Runs even when msg is null, so name display is refreshed after every variant info
         // message.
-        GameLogic.GameSetting.SetPlayerAndPetNameShow();
+        GameSetting.SetPlayerAndPetNameShow();
     }
 
     private void OnNetMessage(Any_UpdateVariant msg)

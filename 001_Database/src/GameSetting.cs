@@ -701,7 +701,7 @@ public class GameSetting : MaximizeBasePanel
             Singleton<LoginLogic>.Instance.loginInfo.isSelRole = true;
             Singleton<LoginLogic>.Instance.loginInfo.useDefaultServer = true;
             Singleton<LoginLogic>.Instance.loginInfo.autoLogin = true;
-            LoginLogic.QuitToStartGame_NoticeServer(Network.Messages.LogoutReason.Logout_MainPanel);
+            LoginLogic.QuitToStartGame_NoticeServer(LogoutReason.Logout_MainPanel);
         };
 
         btn2.buttonName = TextManager.Instance.GetTextCancel();
@@ -774,7 +774,7 @@ public class GameSetting : MaximizeBasePanel
             ForServantsPanel.DailySubType_Lottery_GoldFreeNumber = 0;
 
             // 发送QuitGame消息
-            LoginLogic.QuitToStartGame_NoticeServer(Network.Messages.LogoutReason.Logout_MainPanel);
+            LoginLogic.QuitToStartGame_NoticeServer(LogoutReason.Logout_MainPanel);
         };
 
         btn2.buttonName = TextManager.Instance.GetTextCancel();
@@ -1269,9 +1269,9 @@ public class GameSetting : MaximizeBasePanel
 		
 		lbl_Server.text = LoginLogic.Instance.loginInfo.selectedLSInfo.name;
         lbl_UID.text = FriendsManager.getShortUID(
-            getProps.GetBaseProp<uint>(Network.Messages.RolebaseAttribute.RoleID)
+            getProps.GetBaseProp<uint>(RolebaseAttribute.RoleID)
             ).ToString();
-		lbl_Name.text = getProps.GetBaseProp<string>(Network.Messages.RolebaseAttribute.Name);
+		lbl_Name.text = getProps.GetBaseProp<string>(RolebaseAttribute.Name);
 
         int raceType = getProps.GetBaseProp<int>(RolebaseAttribute.Race);
         int sexType = getProps.GetBaseProp<int>(RolebaseAttribute.Sex);
@@ -1292,7 +1292,7 @@ public class GameSetting : MaximizeBasePanel
         //昵称更改绑定
         UIEventListener.Get(m_headoffset.transform.FindChild("ChangeName").gameObject).onClick += (_go) => 
         {
-            ReNamePanel.Open(getProps.GetBaseProp<ulong>(Network.Messages.RolebaseAttribute.RoleID));    
+            ReNamePanel.Open(getProps.GetBaseProp<ulong>(RolebaseAttribute.RoleID));    
         };
         
 	}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Common.CommonHelper;
 using Common;
 using Game;
-using GameLauncher;
+using static GameLauncher;
 using PlatformHelper;
 using Database;
 using PelnoTra;

@@ -4,7 +4,6 @@ using Common;
 using Network;
 using Network.Messages;
 using Locale;
-using Role;
 
 /// <summary>
 /// Dungeon result screen with a quit button whose label counts down the map's finish time.

@@ -5,7 +5,6 @@ using Common;
 using UICommon;
 using Database;
 using Goods;
-using Pet;
 
 /// <summary>
 /// 道具格子

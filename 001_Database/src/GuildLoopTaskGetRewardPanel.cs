@@ -96,7 +96,7 @@ public class GuildLoopTaskGetRewardPanel : UICommon.UIScene
             UICustomDataHolder.Get(item).data = info;
             UIEventListener.Get(item).onClick = ClickItem;
 
-            UIResourPath.SetAllIcon(Goods.ResourceType.Item, t.Find("item/icon").GetComponent<UISprite>(), "" + cfg.iconPath);
+            UIResourPath.SetAllIcon(ResourceType.Item, t.Find("item/icon").GetComponent<UISprite>(), "" + cfg.iconPath);
             t.Find("item/num").GetComponent<UILabel>().text = rewardCount.ToString();
         }
 

@@ -374,7 +374,7 @@ public class HomeInfoPanel : UIScene
 			item = Singleton<HomeManager>.Instance.listVisitRecord[i];
 			// Timestamps are seconds counted from GameTime.beginAt. Minutes are not zero-padded,
 			// so 9:05 shows as "9:5".
-			System.DateTime dt = PelnoTra.GameTime.beginAt.AddSeconds(item.m_timestamp);
+			System.DateTime dt = GameTime.beginAt.AddSeconds(item.m_timestamp);
 
 			string strTime = dt.Hour.ToString ()+":"+ dt.Minute.ToString ();
 
@@ -610,7 +610,7 @@ public class HomeInfoPanel : UIScene
 	string GetShowString(VisitRecord visitRecord,out bool isShowBtn)
 	{
 		string str="";
-		System.DateTime dt = PelnoTra.GameTime.beginAt.AddSeconds(visitRecord.m_timestamp);
+		System.DateTime dt = GameTime.beginAt.AddSeconds(visitRecord.m_timestamp);
 		// Month/day and time are not zero-padded.
 		string strTime = dt.Month + "/" + dt.Day +" "+ dt.Hour + ":" + dt.Minute;
 		Cfghome_plants cfgPlant = null;

@@ -4,9 +4,7 @@ using Network;
 using System;
 using Goods;
 using System.Text;
-using Pet;
 using MountAndPet;
-using Role;
 using Database;
 using Locale;
 

@@ -296,7 +296,7 @@ public class ItemTips : UIScene
         }
         else
         {
-            SetMoneyIcon(Goods.WealthType.Gold, sprite);
+            SetMoneyIcon(WealthType.Gold, sprite);
         }
         
         float spriteHeight = m_money.FindChild("Bg").GetComponent<UISprite>().height;

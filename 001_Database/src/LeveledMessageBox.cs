@@ -1,4 +1,4 @@
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

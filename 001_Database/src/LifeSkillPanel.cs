@@ -202,7 +202,7 @@ public class LifeSkillPanel : MaximizeBasePanel
             {
                 // The request goes out once, when the bar fills. Clearing m_begingMaking on the
                 // next line stops it from being sent again on later frames.
-                Singleton<PelnoTra.LifeSkillManager>.Instance.UseLifeSkill(m_curPage, 0, m_selectInfo.poolid, m_curNum);
+                Singleton<LifeSkillManager>.Instance.UseLifeSkill(m_curPage, 0, m_selectInfo.poolid, m_curNum);
                 m_begingMaking = false;
                 m_waitingMsg = true;
                 m_waitTime = 0;
@@ -656,8 +656,8 @@ public class LifeSkillPanel : MaximizeBasePanel
 
     void SetRedPoint()
     {
-        m_cookRedPoint.SetActive(Singleton<PelnoTra.LifeSkillManager>.Instance.CheckCanOutput(LifeSkillType.Cooking));
-        m_makeRedPoint.SetActive(Singleton<PelnoTra.LifeSkillManager>.Instance.CheckCanOutput(LifeSkillType.Making));
+        m_cookRedPoint.SetActive(Singleton<LifeSkillManager>.Instance.CheckCanOutput(LifeSkillType.Cooking));
+        m_makeRedPoint.SetActive(Singleton<LifeSkillManager>.Instance.CheckCanOutput(LifeSkillType.Making));
     }
 
     void OnGiveReword(GS2U_GiveRewardAck msg)
@@ -695,7 +695,7 @@ public class LifeSkillPanel : MaximizeBasePanel
         }
     }
 
-    void OnUpdateUseingCount(PelnoTra.LifeSkillType type)
+    void OnUpdateUseingCount(LifeSkillType type)
     {
         if (!hasLoaded)
             return;

@@ -9,7 +9,7 @@ using GameLogic;
 using Common.GameManager;
 
 using JsonFx.Json;
-using Common.Utils;
+using static Common.Utils;
 
 
 public class LoginModule

@@ -5,7 +5,7 @@ using Game;
 using PelnoTra;
 using PelroTo;
 using GameLogic;
-using Skill;
+using static PelnoTra.Skill;
 using Database;
 using Network;
 using Network.Messages;

@@ -388,7 +388,7 @@ public   class NpcShowTwoPanel : UIScene
             if (m_leftIsPlayer)
             {
                 m_playerSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PlayerSkin>(0, PelroTo.LayerUtils.UIRole, false);
-                m_playerSkin.SetBaseInfo((Race)m_leftPlayerModel.race, (PelnoTra.Sex)m_leftPlayerModel.sex, (Career)m_leftPlayerModel.career);
+                m_playerSkin.SetBaseInfo((Race)m_leftPlayerModel.race, (Sex)m_leftPlayerModel.sex, (Career)m_leftPlayerModel.career);
                 m_playerSkin.equipDataForEntity.SetNormalEquip(new List<int>(){m_leftPlayerModel.weapon, m_leftPlayerModel.body, m_leftPlayerModel.head});
                 m_playerSkin.SetSkinPath(EntitySkinUtils.GetSkinPath(m_playerSkin.equipDataForEntity), true);
 
@@ -424,7 +424,7 @@ public   class NpcShowTwoPanel : UIScene
             if (m_rightIsPlayer)
             {
                 m_playerSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PlayerSkin>(0, PelroTo.LayerUtils.UIRole, false);
-                m_playerSkin.SetBaseInfo((Race)m_rightPlayerModel.race, (PelnoTra.Sex)m_rightPlayerModel.sex, (Career)m_rightPlayerModel.career);
+                m_playerSkin.SetBaseInfo((Race)m_rightPlayerModel.race, (Sex)m_rightPlayerModel.sex, (Career)m_rightPlayerModel.career);
                 m_playerSkin.equipDataForEntity.SetNormalEquip(new List<int>() { m_rightPlayerModel.weapon, m_rightPlayerModel.body, m_rightPlayerModel.head });
                 m_playerSkin.SetSkinPath(EntitySkinUtils.GetSkinPath(m_playerSkin.equipDataForEntity), true);
                 root = m_playerSkin.root;

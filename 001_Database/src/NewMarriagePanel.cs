@@ -510,7 +510,7 @@ public class NewMarriagePanel : UIScene
         {
             // Recovery is flat HP recovery plus the per-second rate times max HP. Example: 10 +
             // 0.02 × 1000 = 30.
-            return UIData.GetAttributrInfo(0, props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_HPRecover) + props.GetBattleProp(PelnoTra.AllBattleProp.Hppersec) * props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_HP), false);
+            return UIData.GetAttributrInfo(0, props.GetBattleProp(AllBattleProp.PriProp_HPRecover) + props.GetBattleProp(AllBattleProp.Hppersec) * props.GetBattleProp(AllBattleProp.PriProp_HP), false);
         }
         return string.Empty;
     }

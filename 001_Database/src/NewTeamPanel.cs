@@ -136,7 +136,7 @@ public class NewTeamPanel : MaximizeBasePanel
         {
             if (!mgr.IsLeader())
             {
-                Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
                 return;
             }
             copyPanel.SetActive(!copyPanel.activeSelf);

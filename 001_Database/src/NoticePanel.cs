@@ -10,7 +10,7 @@ using Network;
 using Network.Messages;
 using UICommon;
 using SimpleJSON;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using Database;
 using JsonFx.Json;
 using Common.CommonHelper;

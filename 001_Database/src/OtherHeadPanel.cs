@@ -661,7 +661,7 @@ public class OtherHeadPanel : UIScene {
 
         // The initial fill is set without the damage animation.
         ChangeBlood(hpPerecent, false, false);
-        Common.UIResourPath.SetTragetHead(role, m_headsprite, character);
+        UIResourPath.SetTragetHead(role, m_headsprite, character);
         if (role == TargetDefine.Boss) {
             SetBossShow(true, ms_target_boss);
         }
@@ -923,8 +923,8 @@ public class OtherHeadPanel : UIScene {
             UISprite sprite = newBuff.FindChild("bufficon/buffFront").GetComponent<UISprite>();
             UISprite sprite2 = newBuff.FindChild("bufficon/buffIcon").GetComponent<UISprite>();
 
-            UIResourPath.SetAllIcon(Common.ResourceType.Skill, sprite2, cbuff.BuffICON.ToString());
-            UIResourPath.SetAllIcon(Common.ResourceType.Skill, sprite, cbuff.BuffICON.ToString());
+            UIResourPath.SetAllIcon(ResourceType.Skill, sprite2, cbuff.BuffICON.ToString());
+            UIResourPath.SetAllIcon(ResourceType.Skill, sprite, cbuff.BuffICON.ToString());
             PelnoTra.Buff retBuff = m_character.buffCache.FindBuffByID(bIcon.m_id);
             if (retBuff == null)
             {
@@ -978,8 +978,8 @@ public class OtherHeadPanel : UIScene {
                 UISprite iconSprite = tf.FindChild("Icon").GetComponent<UISprite>();
                 UISprite bgsprite = tf.FindChild("BG").GetComponent<UISprite>();
 
-                UIResourPath.SetAllIcon(Common.ResourceType.Skill, bgsprite, cbuff.BuffICON.ToString());
-                UIResourPath.SetAllIcon(Common.ResourceType.Skill, iconSprite, cbuff.BuffICON.ToString());
+                UIResourPath.SetAllIcon(ResourceType.Skill, bgsprite, cbuff.BuffICON.ToString());
+                UIResourPath.SetAllIcon(ResourceType.Skill, iconSprite, cbuff.BuffICON.ToString());
 
                 PelnoTra.Buff retBuff = m_character.buffCache.FindBuffByID(bIcon.m_id);
                 double allprogress = (cbuff.BuffDuration[0] + (double)cbuff.BuffDuration[1] * (retBuff.m_level - 1)) / 1000;

@@ -48,7 +48,7 @@ public class OtherRoomPanel : UIScene
     protected override void OnUIResLoaded()
     {
         // Hides the shared UI mask for the whole visit; OnPreDestroy sets it back to false.
-        Common.UIMask.forceHide = true;
+        UIMask.forceHide = true;
         mgr = Singleton<HomeManager>.Instance;
 
         mTran = rootTransform.Find("Anchor");
@@ -283,7 +283,7 @@ public class OtherRoomPanel : UIScene
 
     protected override void OnPreDestroy()
     {
-        Common.UIMask.forceHide = false;
+        UIMask.forceHide = false;
         TimerUtil.RemoveTimeOut(timeID);
         TimerUtil.RemoveTimeOut(timeID2);
         TimerUtil.RemoveTimeOut(timeID3);

@@ -238,9 +238,9 @@ public class PartnerPanelLogic : Singleton<PartnerPanelLogic>
         member.m_weekActive = msgMember.m_all_lively;
         member.m_todayMaxActive = msgMember.m_max_lively;
         member.m_leaveTime = msgMember.m_offlinetime;
-        member.m_career = (Database.Career)(int)msgMember.m_career;
-        member.m_race = (Database.Race)msgMember.m_race;
-        member.m_sex = (Database.Sex)msgMember.m_sex;
+        member.m_career = (Career)(int)msgMember.m_career;
+        member.m_race = (Race)msgMember.m_race;
+        member.m_sex = (Sex)msgMember.m_sex;
         member.m_head = (int)msgMember.m_head;
         member.m_onlineTimeEnough = msgMember.m_onlineTimeEnough;
         // A map id is kept only for online members. Offline members always get 0.

@@ -90,7 +90,7 @@ public class PlantOpMenuPanel : UIScene
                 {
                     // Elapsed minutes since planting. For example, growtime {30,45} and 20 minutes
                     // elapsed leave 55 minutes.
-                    int tCur = (int)((PelnoTra.GameTime.GetCurTime - plant.m_time) / 60);
+                    int tCur = (int)((GameTime.GetCurTime - plant.m_time) / 60);
                     t = cfg.growtime[0] + cfg.growtime[1] - tCur;
                 }
                 t = t < 1 ? 1 : t;
@@ -163,7 +163,7 @@ public class PlantOpMenuPanel : UIScene
             return 0;
         }
 
-        long t = (long)PelnoTra.GameTime.GetCurTime - plant.m_time;
+        long t = (long)GameTime.GetCurTime - plant.m_time;
         int id = 0;
         for (int i = 0; i < 3; i++)
         {

@@ -1,7 +1,7 @@
 using Locale;
 using SimpleJSON;
 using UnityEngine;
-using GameLauncher;
+using static GameLauncher;
 
 /// <summary>
 /// Static handlers wired to the native platform bridge by Reg.

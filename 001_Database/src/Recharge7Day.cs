@@ -4,7 +4,7 @@ using System.Collections;
 using Common;
 using Database;
 using Locale;
-using GameSetting;
+using static GameSetting;
 using Network;
 using Network.Messages;
 using PelnoTra;

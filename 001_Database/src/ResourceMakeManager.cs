@@ -1,5 +1,5 @@
 using Database;
-using Global;
+using static Common.Global;
 using Network;
 using Network.Messages;
 using PelroTo;

@@ -1,7 +1,7 @@
 using Common;
 using UnityEngine;
 using Database;
-using Global;
+using static Common.Global;
 using Network;
 using PelroTo;
 

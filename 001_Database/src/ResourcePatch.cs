@@ -57,7 +57,7 @@ public class ResourcePatch
             bSkip = false;
             g_updateToNewResLeve = true;
             Game.Sig.scene.slot_ExitGame += ExitSceneFunc;
-            Logic.LoginLogic.QuitToStartGame(true);
+            LoginLogic.QuitToStartGame(true);
         };
 
         ButtonInformation button2 = new ButtonInformation();

@@ -154,7 +154,7 @@ public class RoleIDCard : MonoBehaviour
         {
             curtime = 0;
 
-            reportSTime = PelnoTra.LPersistentData.props.GetBaseProp<long>(PelnoTra.RolebaseAttribute.PriProp_Report_Time);
+            reportSTime = PelnoTra.LPersistentData.props.GetBaseProp<long>(RolebaseAttribute.PriProp_Report_Time);
 
             // Both sides are server seconds; a report time at or before now means no cooldown and
             // the label is cleared.
@@ -236,12 +236,12 @@ public class RoleIDCard : MonoBehaviour
         cardPlayerLikeCount.text = p.m_like.ToString();
         // Career icon, sex, name and level come from the local role properties, while the career
         // label uses the card's own m_career, so the two can differ if they disagree.
-        cardPlayerCarrer.spriteName = PlayerCareer.GetCareerIcon(prop.GetBaseProp<int>(global::PelnoTra.RolebaseAttribute.Career), true);
+        cardPlayerCarrer.spriteName = PlayerCareer.GetCareerIcon(prop.GetBaseProp<int>(global::RolebaseAttribute.Career), true);
         cardPlayerCareerLabel.text = Cfgplayer_desc.Get((int)p.m_career).name;
-        cardPlayerSexSprite.spriteName = PlayerCareer.GetSexIcon(prop.GetBaseProp<int>(global::PelnoTra.RolebaseAttribute.Sex));
-        cardPlayerName.text = prop.GetBaseProp<string>(global::PelnoTra.RolebaseAttribute.Name);
-        cardPlayerLv.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.equip_refining_level), prop.GetBaseProp<int>(global::PelnoTra.RolebaseAttribute.Level));
-        cardPlayerSex.spriteName = "Button_" + ((Sex)prop.GetBaseProp<int>(global::PelnoTra.RolebaseAttribute.Sex)).ToString();
+        cardPlayerSexSprite.spriteName = PlayerCareer.GetSexIcon(prop.GetBaseProp<int>(global::RolebaseAttribute.Sex));
+        cardPlayerName.text = prop.GetBaseProp<string>(global::RolebaseAttribute.Name);
+        cardPlayerLv.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.equip_refining_level), prop.GetBaseProp<int>(global::RolebaseAttribute.Level));
+        cardPlayerSex.spriteName = "Button_" + ((Sex)prop.GetBaseProp<int>(global::RolebaseAttribute.Sex)).ToString();
         
         cardID.text = FriendsManager.getShortUID((long)p.m_id).ToString();
         cardHometown.text = Singleton<FriendsManager>.Instance.GetProvinceAndCity(p.m_idi_hometown1, p.m_idi_hometown2);
@@ -252,14 +252,14 @@ public class RoleIDCard : MonoBehaviour
         cardConstellation.text = p.m_idi_zodiac ==0?"":Cfgidentity_zodiac.Get(p.m_idi_zodiac).name;
         cardBirthMonth.text = p.m_idi_birthmonth == 0?"":p.m_idi_birthmonth.ToString();
         cardBirthDay.text = p.m_idi_birthday == 0?"":p.m_idi_birthday.ToString();
-        cardFamily.text = prop.GetBaseProp<string>(global::PelnoTra.RolebaseAttribute.GuildName);
+        cardFamily.text = prop.GetBaseProp<string>(global::RolebaseAttribute.GuildName);
         cardBlood.text = p.m_idi_bloodType == 0 ? "":Singleton<FriendsManager>.Instance.GetBloodName(p.m_idi_bloodType);
 
         InitTab(p.m_idi_listTag);
         signLabel.text = p.m_idi_sign;
 
         // Reuses the download handler to show the head picture already cached for the local role.
-        OnPicDownloadHandler(prop.GetBaseProp<ulong>(PelnoTra.RolebaseAttribute.RoleID));
+        OnPicDownloadHandler(prop.GetBaseProp<ulong>(RolebaseAttribute.RoleID));
     }
 
     private void OpenCardSelectPanel(GameObject obj)
@@ -348,7 +348,7 @@ public class RoleIDCard : MonoBehaviour
             return;
         }
 
-        reportSTime = PelnoTra.LPersistentData.props.GetBaseProp<long>(PelnoTra.RolebaseAttribute.PriProp_Report_Time);
+        reportSTime = PelnoTra.LPersistentData.props.GetBaseProp<long>(RolebaseAttribute.PriProp_Report_Time);
 
         // While the report cooldown is running no photo can be uploaded; this is checked after the
         // permission grant, so the user is always asked for permission first.
@@ -717,7 +717,7 @@ public class RoleIDCard : MonoBehaviour
 	{
 		// Only the local role's head picture is shown, since downloads for other roles also raise
 		// this event.
-		if(roleId == PelnoTra.LPersistentData.props.GetBaseProp<ulong>(global::PelnoTra.RolebaseAttribute.RoleID))
+		if(roleId == PelnoTra.LPersistentData.props.GetBaseProp<ulong>(global::RolebaseAttribute.RoleID))
 		{
 			mTexture.mainTexture = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(roleId, false, true);
 		}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Database;
-using Utils;
+using static Common.Utils;
 using Rune;
 using Locale;
 using Common;

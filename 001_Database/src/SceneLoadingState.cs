@@ -97,7 +97,7 @@ public class SceneLoadingState : GameStateBase
 
         //清理
         VFXManager.Instance.Sweep();                                    //清理特效
-        PelnoTra.GameAssetsLoader.Sweep(false);                          //清空老的prefab
+        PelroTo.GameAssetsLoader.Sweep(false);                          //清空老的prefab
         UniSoundBufferEx.SetGCEnabled(true);                            //打开声音GC
         SoundBank.CheckAndUnloadBufferClip();
         TextureLoader.Sweep();

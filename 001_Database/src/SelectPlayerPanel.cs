@@ -8,7 +8,7 @@ using Network;
 using Network.Messages;
 using GameLogic;
 using PelroTo;
-using GameLauncher;
+using static GameLauncher;
 #pragma warning disable 108,114
 
 	/// <summary>

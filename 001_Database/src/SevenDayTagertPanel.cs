@@ -166,7 +166,7 @@ public class SevenDayTagertPanel : ClientDLL.UIScene
             m_curDay = (int)days1 + 1;
         }
 
-        PelnoTra.LocalPlayer localPlayer = Common.WorldState.activeScene == null ? null : Common.WorldState.activeScene.GetLocalPlayer();
+        PelnoTra.LocalPlayer localPlayer = WorldState.activeScene == null ? null : WorldState.activeScene.GetLocalPlayer();
         // Without a local player the level fields stay 0 and the day list is never built.
         if (localPlayer == null)
         {
@@ -668,10 +668,10 @@ public class SevenDayTagertPanel : ClientDLL.UIScene
                             if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[k].m_type == 201)
                             {
                                 int count = 0;
-                                for (int i_k = 0; i_k < Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos.Length; i_k++)
+                                for (int i_k = 0; i_k < Singleton<EquipUpStarManager>.Instance.equipStarInfos.Length; i_k++)
                                 {
-                                    if (Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos[i_k] != null
-                                        && Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos[i_k].m_level >= aa.args3[0])
+                                    if (Singleton<EquipUpStarManager>.Instance.equipStarInfos[i_k] != null
+                                        && Singleton<EquipUpStarManager>.Instance.equipStarInfos[i_k].m_level >= aa.args3[0])
                                         count++;
                                 }
                                 if (count >= aa.args3[1])
@@ -1063,10 +1063,10 @@ public class SevenDayTagertPanel : ClientDLL.UIScene
                     if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == 201)
                     {
                         int count = 0;
-                        for (int i = 0; i < Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos.Length; i++)
+                        for (int i = 0; i < Singleton<EquipUpStarManager>.Instance.equipStarInfos.Length; i++)
                         {
-                            if (Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos[i] != null
-                                && Singleton<MountAndPet.EquipUpStarManager>.Instance.equipStarInfos[i].m_level >= aim.args3[0])
+                            if (Singleton<EquipUpStarManager>.Instance.equipStarInfos[i] != null
+                                && Singleton<EquipUpStarManager>.Instance.equipStarInfos[i].m_level >= aim.args3[0])
                                 count++;
                         }
                         if (count >= aim.args3[1])

@@ -16,7 +16,7 @@ using PelnoTra;
 /// </summary>
 public class ShowHeadPanel : UIScene 
 {
-	private UnityEngine.Camera m_camera = PelnoTra.WorldState.activeScene.camera;
+	private UnityEngine.Camera m_camera = WorldState.activeScene.camera;
     float m_screenHalfWidth = ScreenTool.width / 2 - 20 ;
     float m_screenHalfHeight = ScreenTool.height / 2 - 20;
     static List<AliveRolePos> mRoles;

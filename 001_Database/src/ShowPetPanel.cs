@@ -99,7 +99,7 @@ public class ShowPetPanel : UIScene
         //创建一个模型
         m_roleSkinUi = EntitySkinManager.Instance.NewEntitySkin<EntitySkin>(0, LayerUtils.UIRole);
         // Uses the pet model when showmodel equals Pet, otherwise the mount model.
-        string modelPath = cfgPet.showmodel == (int)Pet.ShowModel.Pet ? cfgPet.modelPath : cfgPet.mountModelPath;
+        string modelPath = cfgPet.showmodel == (int)PelnoTra.Pet.ShowModel.Pet ? cfgPet.modelPath : cfgPet.mountModelPath;
         if (cfgPet != null)
         {
             m_roleSkinUi.SetSkinPath(SkinComponentsType.Body, modelPath);

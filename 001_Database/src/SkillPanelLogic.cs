@@ -198,9 +198,9 @@ class SkillPanelLogic : Singleton<SkillPanelLogic>
 
     private void ReadSkillPrefs()
     {
-        if (PelnoTra.WorldState.activeScene != null)
+        if (WorldState.activeScene != null)
         {
-            PelnoTra.LocalPlayer lp = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            PelnoTra.LocalPlayer lp = WorldState.activeScene.GetLocalPlayer();
             if (lp != null)
             {
                 ReadSkillPrefs(lp);
@@ -329,9 +329,9 @@ class SkillPanelLogic : Singleton<SkillPanelLogic>
             }
         }
 
-        if (PelnoTra.WorldState.activeScene != null)
+        if (WorldState.activeScene != null)
         {
-            PelnoTra.LocalPlayer lp = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            PelnoTra.LocalPlayer lp = WorldState.activeScene.GetLocalPlayer();
             if (lp != null)
             {
                 string skillPrefsRole = lp.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
@@ -1104,9 +1104,9 @@ class SkillPanelLogic : Singleton<SkillPanelLogic>
 
     public static string ReplaceString(string descString)
     {
-        if (PelnoTra.WorldState.activeScene != null)
+        if (WorldState.activeScene != null)
         {
-            PelnoTra.LocalPlayer lp = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            PelnoTra.LocalPlayer lp = WorldState.activeScene.GetLocalPlayer();
             if (lp != null)
             {
                 return ReplaceString(descString, lp);

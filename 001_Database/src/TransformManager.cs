@@ -4,7 +4,7 @@ using Database;
 using Game;
 using PelnoTra;
 using GameLogic;
-using Skill;
+using static PelnoTra.Skill;
 using UnityEngine;
 using Network;
 using Network.Messages;

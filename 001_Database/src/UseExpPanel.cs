@@ -215,21 +215,21 @@ public class UseExpPanel : UIScene
             // text.
             if (mallitem == null)
             {
-                UIResourPath.SetMoneyIcon(Database.WealthType.Diamond,CostType);
+                UIResourPath.SetMoneyIcon(WealthType.Diamond,CostType);
             }
             else if (mallitem.gold > 0 && mallitem.bind_gold > 0)
             {
-                UIResourPath.SetMoneyIcon(Database.WealthType.BindDiamond, CostType);
+                UIResourPath.SetMoneyIcon(WealthType.BindDiamond, CostType);
                 CostLabel.text = mallitem.bind_gold.ToString();
             }
             else if (mallitem.gold > 0)
             {
-                UIResourPath.SetMoneyIcon(Database.WealthType.Diamond, CostType);
+                UIResourPath.SetMoneyIcon(WealthType.Diamond, CostType);
                 CostLabel.text = mallitem.gold.ToString();
             }
             else
             {
-                UIResourPath.SetMoneyIcon(Database.WealthType.BindDiamond, CostType);
+                UIResourPath.SetMoneyIcon(WealthType.BindDiamond, CostType);
                 CostLabel.text = mallitem.bind_gold.ToString();
             }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Role;
 using PelnoTra;
 using Database;
 using Common;

@@ -41,7 +41,7 @@ public class WeaponImproveManager : Singleton<WeaponImproveManager>
 	/// skillIDs[2]. Returns 0 with no scene, player, props, or too short an array.
 	/// </summary>
 	public static int getSkillIDFromSkillIDs (int[] skillIDs){
-		PelnoTra.Scene activeScene = PelnoTra.WorldState.activeScene;
+		PelnoTra.Scene activeScene = WorldState.activeScene;
 		if(activeScene == null){
 			return 0;
 		}

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Client;
+using static Client;
 using PelnoTra;
 using Common;
 using Database;

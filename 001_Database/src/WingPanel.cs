@@ -902,7 +902,7 @@ public class WingPanel : UIScene
             }
             // The preloaded instance is unloaded at once and the effect is played by path at the
             // slot. Only that id is kept, so the previous level effect is unloaded first.
-            PelroTo.VFXManager.Instance.LoadVFX<PelroTo.VFXffect>("ui/vfx_25_68", true, (vfx, arr)=>{
+            PelroTo.VFXManager.Instance.LoadVFX<VFXffect>("ui/vfx_25_68", true, (vfx, arr)=>{
                 if (vfx != null) {
                     PelroTo.VFXManager.Instance.Unload(vfx);
                 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Common.Utils;
+using static Common.Utils;
 
 namespace Common
 {

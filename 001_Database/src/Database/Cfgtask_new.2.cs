@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using Common;
-using Common.Utils;
+using static Common.Utils;
 
 namespace Database
    

@@ -5,7 +5,6 @@ using Common;
 using Locale;
 using UnityEngine;
 using PelnoTra;
-using Role;
 
 namespace Guild
 {

@@ -782,12 +782,12 @@ namespace MountAndPet
 
                 // Property key 18 uses a dedicated label instead of the config description.
                 trans.Find("Label").GetComponent<UILabel>().text = pro.key == 18 ? TextManager.GetText_S(TextDef.attribute_life_show) : cfg.desc;
-                trans.Find("From").GetComponent<UILabel>().text = Common.UIData.GetAttributrInfo(1, (int)pro.value, false);
+                trans.Find("From").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, (int)pro.value, false);
                 if (m_curEquip.m_equipLv < CfgpetEquipmentLevel.maxLevel)
                 {
                     // propListNext[i] assumes the next-level list has the same keys in the same
                     // order as the current one.
-                    trans.Find("To").GetComponent<UILabel>().text = Common.UIData.GetAttributrInfo(1, (int)propListNext[i].value, false);
+                    trans.Find("To").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, (int)propListNext[i].value, false);
                 }
                 else
                 {

@@ -474,13 +474,13 @@ namespace OperationActivity
                 case (int)OperationActivityType.GrowthFundGet:
                     // Both fund message types recompute one shared state under GrowthFundGet,
                     // because CRS_GrowMoney needs both player infos.
-                    ResetState(PelnoTra.OperationActivityType.GrowthFundGet, RedPointType.GrowMoney, CRS_GrowMoney());
+                    ResetState(OperationActivity.OperationActivityType.GrowthFundGet, RedPointType.GrowMoney, CRS_GrowMoney());
                     break;
                 case (int)OperationActivityType.CumulativeRecharge:
-                    ResetState(PelnoTra.OperationActivityType.CumulativeRecharge, RedPointType.CumulativeRecharge, CRS_CumulativeRecharge());
+                    ResetState(OperationActivity.OperationActivityType.CumulativeRecharge, RedPointType.CumulativeRecharge, CRS_CumulativeRecharge());
                     break;
                 case (int)OperationActivityType.RechargeRebate:
-                    ResetState(PelnoTra.OperationActivityType.RechargeRebate, RedPointType.RechargeRebate, CRS_RechargeRebate());
+                    ResetState(OperationActivity.OperationActivityType.RechargeRebate, RedPointType.RechargeRebate, CRS_RechargeRebate());
                     break;
                 case (int)OperationActivityType.GloryPraise:
                     GloryPraisePanel.m_curPlayerInfo = msg;

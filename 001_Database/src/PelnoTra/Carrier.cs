@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Common;
 using UnityEngine;
 using PelroTo;
-using RoleLoader;
+using static PelnoTra.RoleLoader;
 using Xft;
 using Network.Messages;
 using Database;

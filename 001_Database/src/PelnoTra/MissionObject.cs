@@ -149,7 +149,7 @@ namespace PelnoTra
         /// </summary>
         private void CheckCrashCollect()
         {
-            Scene scene = PelnoTra.WorldState.activeScene;
+            Scene scene = WorldState.activeScene;
             LocalPlayer player = scene.GetLocalPlayer();
             if (player != null)
             {

@@ -20,6 +20,13 @@ namespace PelnoTra
     /// </summary>
     public class Pet : Character
     {
+        /// <summary>
+        /// Which model Cfgpet.showmodel picks for the show panel: Pet the pet model, else the mount model.
+        /// </summary>
+        public enum ShowModel
+        {
+            Pet = 1,
+        }
         public const int PosYMark = 5;
         /// <summary>
         /// Base sideways spacing between formation slots; realInterval adds the pet's body radius
@@ -1414,11 +1421,11 @@ namespace PelnoTra
             m_fsm.AddState(new Idle());
             m_fsm.AddState(new Wait());
             m_fsm.AddState(new PelnoTra.PetFSM.Move());
-            m_fsm.AddState(new PelnoTra.PetFSM.BeAttacked());
+            m_fsm.AddState(new PelnoTra.BeAttacked());
             m_fsm.AddState(new Casting());
-            m_fsm.AddState(new PelnoTra.PetFSM.UseSkill());
+            m_fsm.AddState(new PelnoTra.UseSkill());
             m_fsm.AddState(new PelnoTra.PetFSM.Dead());
-            m_fsm.AddState(new PelnoTra.PetFSM.OutControl());
+            m_fsm.AddState(new PelnoTra.OutControl());
             m_fsm.AddState(new Prepare());
             m_fsm.AddState(new ComboCheck());
             m_fsm.AddState(new Rest());

@@ -435,7 +435,7 @@ namespace PelnoTra
                 {
                     // Any change in the equipment bag marks the equipment red points, whether or
                     // not the sort id is an equip slot.
-                    Singleton<Common.RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
+                    Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
                 }
             }
         }

@@ -12,9 +12,6 @@ using Goods;
 using UI;
 using TaskSys;
 using UnityEngine;
-using RoleDefine = Role.RoleDefine;
-using Role;
-using IRole = Role.IRole;
 using Game.Sig;
 using PelroTo;
 using UnityEngine.Rendering;
@@ -325,7 +322,7 @@ namespace PelnoTra
                                 // Each money type is mapped to its base attribute through
                                 // RoleDefine. This path shows no prompts and fires no events,
                                 // unlike GS2U_PlayerChangedWealth.
-                                Role.RolebaseAttribute atrName = Role.RoleDefine.GetRoleBaseAtrByWealthy((Role.WealthType)init.m_moneyType);
+                                RolebaseAttribute atrName = RoleDefine.GetRoleBaseAtrByWealthy((WealthType)init.m_moneyType);
                                 pPlayer.props.SetBaseProp(atrName, (int)init.m_value);
                             }
                         }
@@ -688,7 +685,7 @@ namespace PelnoTra
 
                 Game.Sig.player.emit_PlayerRevived(localPlayer);
 
-                Common.MessageBoxManager.Instance.CloseDeadBox();
+                MessageBoxManager.Instance.CloseDeadBox();
 
                 if(Database.MapUtil.MapIsWorldGuard(WorldState.activeScene.mapId))
                 {

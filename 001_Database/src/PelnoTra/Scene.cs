@@ -3,7 +3,7 @@ using Selrifen.Code.Logic;
 using PelnoTra;
 using Network;
 using Network.Messages;
-using UniLuax.LuaTasker;
+using static UniLuax.LuaTasker;
 using PelroTo;
 using Selrifen.Code.Scene;
 using System;
@@ -808,7 +808,7 @@ namespace PelnoTra
                 // finish_time.
                 if (m_deadthtime > m_deadthmaxtime)
                 {
-                    UIManager.Instance.FindUISceneByType<Selrifen.Code.Logic.GoddessCopyResultPanel>(false).QuitGoddessCFCopy(new GameObject());
+                    UIManager.Instance.FindUISceneByType<GoddessCopyResultPanel>(false).QuitGoddessCFCopy(new GameObject());
                     m_Isdeadedgoddess = false;
                 }
                 m_deadthtime += Time.deltaTime;

@@ -306,7 +306,7 @@ namespace PelnoTra
 
                     if ( playerController != null && playerController.blackboard != null && playerController.blackboard.autoAttack )
                     {
-                        SinglePanelMgr.Instance.MessagePanel( Network.Messages.MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.D_4 ) + Locale.TextManager.GetText_S( Locale.TextDef.skill_hang ) );
+                        SinglePanelMgr.Instance.MessagePanel( MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.D_4 ) + Locale.TextManager.GetText_S( Locale.TextDef.skill_hang ) );
                         playerController.blackboard.Erase_AutoAttack();
                     }
 
@@ -401,7 +401,7 @@ namespace PelnoTra
                     if ( curSelectedTarget != null && curDisapperEntity.entityId == curSelectedTarget.entityId )
                     {
                         controller.blackboard.IsHandlingMissObj = false;
-                        SinglePanelMgr.Instance.MessagePanel( Network.Messages.MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.guild_battle_yicaiji1 ) );
+                        SinglePanelMgr.Instance.MessagePanel( MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.guild_battle_yicaiji1 ) );
                     }
                 }
 

@@ -1138,7 +1138,7 @@ namespace PelnoTra
                 // Each sound kind uses its own channel tag. Other casters are capped at three
                 // concurrent sounds per tag, while the local owner and bosses always play.
                 if(SoundSystem.Instance.GetTaggedChannelCount(2) < 3 
-                    || owner.IsLocal() || (owner is PelnoTra.Monster && (owner as PelnoTra.Monster).m_monsterType == PelnoTra.MonsterType.Boss))
+                    || owner.IsLocal() || (owner is PelnoTra.Monster && (owner as PelnoTra.Monster).m_monsterType == MonsterType.Boss))
                 {
                     Vector3 position = owner.transform.position;
                     return SoundSystem.Instance.PlayFight(skillDef.m_baseData.ActionSound, position, skillDef.m_baseData.ActionDelay * 0.001f, 2) > 0;

@@ -121,7 +121,7 @@ namespace PelnoTra
         {
             var skill_ID = (int)skillId;
 
-            SkillProtoClient skillProto = Game.SkillManager.Instance.GetSkillProto(skillId);
+            SkillProtoClient skillProto = SkillManager.Instance.GetSkillProto(skillId);
             if(skillProto != null && GetSkillCD((int)skillId) > 0)
             {
                 if (m_secondSkillCD.Contains((int)skillId, DataType.Double))
@@ -1793,7 +1793,7 @@ namespace PelnoTra
 
             InitNewSkill(skillInfo);
 
-            Game.SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(skillId);
+            SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(skillId);
             if (skillProto != null)
             {
                 if (skillProto.m_skillClass == SkillClass.TransformSkill)

@@ -123,7 +123,7 @@ namespace PelnoTra
         protected Npc GetRemotePlayerNearestNPC(Player player)
         {
             Npc result = null;
-            System.Collections.Generic.List<Npc> npcList = PelnoTra.WorldState.activeScene.entities.listNpc;
+            System.Collections.Generic.List<Npc> npcList = WorldState.activeScene.entities.listNpc;
             float tempDistance = float.MaxValue;
             Vector2 pos = player.position2d;
             for (int index = 0; index < npcList.Count; ++index)

@@ -1,7 +1,7 @@
 using Goods;
 using Database;
 using Game;
-using ItemSet;
+using static ItemSet;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -923,7 +923,7 @@ namespace Rune
                         listRuneInfo.Add(msg.m_runeList[i]);
                         // Only runes not seen before reach the guide, so updates to known runes
                         // don't show again.
-                        Rune.Guide.EquipmentGuidePanel.AddRuneInfo(msg.m_runeList[i]);
+                        Guide.EquipmentGuidePanel.AddRuneInfo(msg.m_runeList[i]);
                     }
                 }
             }
@@ -1102,7 +1102,7 @@ namespace Rune
                 panel.UpdateUI();
             }
 
-            Rune.Guide.EquipmentGuidePanel.AddRuneInfo(msg.m_runeInfo);
+            Guide.EquipmentGuidePanel.AddRuneInfo(msg.m_runeInfo);
 
             Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.RunePlayer,RedPointType.RunePet);
         }

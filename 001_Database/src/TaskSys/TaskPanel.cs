@@ -740,7 +740,7 @@ namespace TaskSys
         //刷新顶部十奖励
         private void RefrashTopReward()
         {
-            PelnoTra.Scene s = PelnoTra.WorldState.activeScene;
+            PelnoTra.Scene s = WorldState.activeScene;
             bool noReward = false;
             if (s != null)
             {

@@ -89,7 +89,7 @@ namespace Welfare
                         int costPrice = originPrice * m_mallInfo.m_rebate / 100;
                         costPrice = Math.Max(costPrice, 1);
 
-                        Scene scene = PelnoTra.WorldState.activeScene;
+                        Scene scene = WorldState.activeScene;
                         LocalPlayer player = scene == null ? null : scene.GetLocalPlayer();
                         // The balance that is checked matches the currency the price is in.
                         var needWealthType = wealthType == WealthType.BindDiamond ? RolebaseAttribute.BindGold : RolebaseAttribute.Gold;

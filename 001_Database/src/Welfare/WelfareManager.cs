@@ -8,7 +8,7 @@ using UI;
 using Common;
 using Game;
 using Locale;
-using Utils;
+using static Common.Utils;
 using UnityEngine;
 using Daily;
 using OperationActivity;

@@ -64,8 +64,8 @@ namespace Closet.UI
 			Game.Sig.property.slot_BattleProp += Property_slot_BattleProp;
 			// The level comes first so the stat rows are filled in before RefrashScore decides
 			// whether the level-up controls stay visible.
-			RefrashLevel(mLP.props.GetBaseProp<uint>(PelnoTra.RolebaseAttribute.PriProp_ClosetLevel));
-			RefrashScore(mLP.props.GetBaseProp<int>(PelnoTra.RolebaseAttribute.PriProp_ClosetScore));
+			RefrashLevel(mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel));
+			RefrashScore(mLP.props.GetBaseProp<int>(RolebaseAttribute.PriProp_ClosetScore));
 		}
 
 		protected override void Release()
@@ -91,32 +91,32 @@ namespace Closet.UI
 			RefrashLevel(level);
 		}
 
-		private void Property_slot_AttributeChange_int(PelnoTra.Character owner, PelnoTra.RolebaseAttribute type, int value, bool relativeValue)
+		private void Property_slot_AttributeChange_int(PelnoTra.Character owner, RolebaseAttribute type, int value, bool relativeValue)
 		{
 			// Attribute changes for other characters arrive on the same signal and are ignored.
 			if (owner != mLP)
 			{
 				return;
 			}
-			if (type == PelnoTra.RolebaseAttribute.PriProp_ClosetScore)
+			if (type == RolebaseAttribute.PriProp_ClosetScore)
 			{
 				RefrashScore(value);
 			}
-			if (type == PelnoTra.RolebaseAttribute.PriProp_ClosetLevel)
+			if (type == RolebaseAttribute.PriProp_ClosetLevel)
 			{
 				RefrashLevel((uint)value);
 				// A level change alters the required experience, so the score text is rebuilt
 				// against the new level's Exp.
-				RefrashScore((int)mLP.props.GetBaseProp<uint>(PelnoTra.RolebaseAttribute.PriProp_ClosetScore));
+				RefrashScore((int)mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetScore));
 			}
 		}
 
-		private void Property_slot_BattleProp(PelnoTra.Character owner, PelnoTra.AllBattleProp type, float value)
+		private void Property_slot_BattleProp(PelnoTra.Character owner, AllBattleProp type, float value)
 		{
 			// Any of the five displayed stats changing redraws the before and after columns.
-			if (type == PelnoTra.AllBattleProp.PriProp_HP || type == PelnoTra.AllBattleProp.PriProp_PhysicalAttack || type == PelnoTra.AllBattleProp.PriProp_MagicAttack || type == PelnoTra.AllBattleProp.PriProp_PhysicalDefence || type == PelnoTra.AllBattleProp.PriProp_MagicDefence)
+			if (type == AllBattleProp.PriProp_HP || type == AllBattleProp.PriProp_PhysicalAttack || type == AllBattleProp.PriProp_MagicAttack || type == AllBattleProp.PriProp_PhysicalDefence || type == AllBattleProp.PriProp_MagicDefence)
 			{
-				RefrashLevel(mLP.props.GetBaseProp<uint>(PelnoTra.RolebaseAttribute.PriProp_ClosetLevel));
+				RefrashLevel(mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel));
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace Closet.UI
 		{
 			// The level is clamped into 0..mMaxLevel before the config lookup. For example, with
 			// mMaxLevel 10 and a stored level of 12, num is 10 and level 10's Exp is used.
-			int num = Mathf.Clamp((int)mLP.props.GetBaseProp<uint>(PelnoTra.RolebaseAttribute.PriProp_ClosetLevel), 0, mMaxLevel);
+			int num = Mathf.Clamp((int)mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel), 0, mMaxLevel);
 			if (num >= mMaxLevel)
 			{
 				// At the maximum level the score and button are hidden and the tips shown. Nothing
@@ -179,28 +179,28 @@ namespace Closet.UI
 		{
 			// The row for the current level holds the gains shown as "after". Each after value is
 			// the live stat plus that row's bonus.
-			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get((int)mLP.props.GetBaseProp<uint>(PelnoTra.RolebaseAttribute.PriProp_ClosetLevel));
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/before").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_HP)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/before").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalAttack)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/before").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicAttack)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/before").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalDefence)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/before").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicDefence)).ToString();
+			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get((int)mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel));
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/before").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_HP)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/before").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalAttack)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/before").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicAttack)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/before").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalDefence)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/before").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicDefence)).ToString();
 			// 135 to 139 are attribute ids matched against the first column of the config
 			// Attribute pairs. Each id pairs with the stat on the same row. A missing id adds 0.
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/after").text = ((int)(mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_HP) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 135f))).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/after").text = ((int)(mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalAttack) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 136f))).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/after").text = ((int)(mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicAttack) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 137f))).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/after").text = ((int)(mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalDefence) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 138f))).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/after").text = ((int)(mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicDefence) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 139f))).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/after").text = ((int)(mLP.props.GetBattleProp(AllBattleProp.PriProp_HP) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 135f))).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/after").text = ((int)(mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalAttack) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 136f))).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/after").text = ((int)(mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicAttack) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 137f))).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/after").text = ((int)(mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalDefence) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 138f))).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/after").text = ((int)(mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicDefence) + GetCfgAtt(cfgfashionCollectionLevel.Attribute, 139f))).ToString();
 		}
 
 		private void ShowNow()
 		{
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/after").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_HP)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/after").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalAttack)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/after").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicAttack)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/after").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_PhysicalDefence)).ToString();
-			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/after").text = ((int)mLP.props.GetBattleProp(PelnoTra.AllBattleProp.PriProp_MagicDefence)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/after").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_HP)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemB/after").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalAttack)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemC/after").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicAttack)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemD/after").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_PhysicalDefence)).ToString();
+			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemE/after").text = ((int)mLP.props.GetBattleProp(AllBattleProp.PriProp_MagicDefence)).ToString();
 			// At the maximum level only the current values stay visible. The before labels and the
 			// arrow sprites are hidden.
 			GameUtil.GetComponent<UILabel>(mRoot, "backB/ItemA/before").gameObject.SetActive(false);
