@@ -462,7 +462,7 @@ public class ArenaPanel : MaximizeBasePanel
         for (int i = 0; i < m_bgTextures.Count; i++)
         {
             UITexture tex = m_bgTextures[i];
-            CommonHelper.UIHelps.UnloadTexture(ref tex); 
+            Common.CommonHelper.UIHelps.UnloadTexture(ref tex); 
         }
 
         for (int i = 0; i < m_playerSkins.Count; ++i )
@@ -504,7 +504,7 @@ public class ArenaPanel : MaximizeBasePanel
             if (costType == WealthType.BindDiamond) { costType = WealthType.Diamond; };
             costName = RoleDefine.GetNameOfWealthyType((int)costType);
             costValue = info.m_money.ToString();
-            msg = string.Format(TextManager.GetText_S(TextDef.common_Arena_ChallengeCostConfirm), CommonHelper.UIHelps.GetUILabelColorStr(costValue, Color.green), costName);
+            msg = string.Format(TextManager.GetText_S(TextDef.common_Arena_ChallengeCostConfirm), Common.CommonHelper.UIHelps.GetUILabelColorStr(costValue, Color.green), costName);
         }
 
         ButtonInformation leftHandler = new ButtonInformation();

@@ -76,7 +76,7 @@ public static class BackgroundRunner
                 if (!_resLODlower)
                 {
                     _resLODlower = true;
-                    CommonHelper.QualitySettingsEx.SetQualitySettings("BrameroEighth");
+                    Common.CommonHelper.QualitySettingsEx.SetQualitySettings("BrameroEighth");
                 }
 
                 // The free-memory prompt is shown only in developer builds.

@@ -61,7 +61,7 @@ public class Bloom : MonoBehaviour
 	private Material ms_downSampleMaterial = null;
 	private Material ms_gaussianBlurMaterial = null;
 	private Material ms_compositeMaterial = null;
-	CommonHelper.Clocks m_intensityTimer = null;
+	Common.CommonHelper.Clocks m_intensityTimer = null;
 	float m_intensitySet;
 
 	/// <summary>

@@ -564,7 +564,7 @@ public class BraveTrialsPanel : MaximizeBasePanel
 			m_monsterSkinUI.root.localScale = Vector3.one;
 			m_monsterSkinUI.root.localRotation = Quaternion.Euler(0, 180, 0);
 			float h = m_monsterSkinUI.body.gameObject.GetComponent<CharacterController>().height;
-			m_monsterSkinUI.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
+			m_monsterSkinUI.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
 			m_monsterSkinUI.Play("idle", WrapMode.Loop, true, 0.2f, 1f);
 			if (m_monsterSkinUI.mainAnimationPlayer != null)
 				m_monsterSkinUI.mainAnimationPlayer.cullingType = AnimationCullingType.BasedOnRenderers;

@@ -24,7 +24,7 @@ public class CameraMotion : MonoBehaviour
 
 	private System.Action<MotionBlurd> switchedFunc;
 
-	private CommonHelper.Clocks m_camClock;
+	private Common.CommonHelper.Clocks m_camClock;
 
 	private float m_elapsedTime_cam = 0f;
 
@@ -241,11 +241,11 @@ public class CameraMotion : MonoBehaviour
 		}
 	}
 
-	private void SetClock(ref CommonHelper.Clocks clocks, float time, System.Action callBack = null)
+	private void SetClock(ref Common.CommonHelper.Clocks clocks, float time, System.Action callBack = null)
 	{
 		if (clocks == null)
 		{
-			clocks = new CommonHelper.Clocks(time, true, null, callBack);
+			clocks = new Common.CommonHelper.Clocks(time, true, null, callBack);
 		}
 		if (clocks != null)
 		{

@@ -282,7 +282,7 @@ public class CameraSetting : UIScene
 
 	private void InitPanel()
 	{
-		float activeScale = CommonHelper.UIHelps.activeScale;
+		float activeScale = Common.CommonHelper.UIHelps.activeScale;
 		BoxCollider component = base.rootGameObject.transform.FindChild("Background").GetComponent<BoxCollider>();
 		if (component != null)
 		{

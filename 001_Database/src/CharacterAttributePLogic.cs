@@ -152,7 +152,7 @@ class CharacterAttributePLogic : Singleton<CharacterAttributePLogic>
                     m_prePK = flag;
                     if (m_showPKModeChangedMsg == true)
                     {
-                        string msg = string.Format(TextManager.GetText_S(TextDef.skill_pkTransTip), CommonHelper.EntityHelps.FlagStrToCN(flag));
+                        string msg = string.Format(TextManager.GetText_S(TextDef.skill_pkTransTip), Common.CommonHelper.EntityHelps.FlagStrToCN(flag));
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, msg);
                         // Cleared so one request shows one prompt.
                         m_showPKModeChangedMsg = false;
@@ -162,7 +162,7 @@ class CharacterAttributePLogic : Singleton<CharacterAttributePLogic>
                     MainPanel mp = UIManager.Instance.FindUISceneByType<MainPanel>(false);
                     if (mp != null && mp.m_roleAttribute != null)
                     {
-                        mp.m_roleAttribute.AdjustPKModeUIByFlag(CommonHelper.EntityHelps.GetLocalPlayerPKMode());
+                        mp.m_roleAttribute.AdjustPKModeUIByFlag(Common.CommonHelper.EntityHelps.GetLocalPlayerPKMode());
                     }
                 }
             }

@@ -34,7 +34,7 @@ public class ChooseTargetPanel : UIScene
                 // A code of 0 marks a hidden, unused row, so clicking it does nothing.
                 if (code != 0)
                 {
-                    PlayerBT.Blackboard bb = PelnoTra.LPersistentData.backboard;
+                    PelnoTra.PlayerBT.Blackboard bb = PelnoTra.LPersistentData.backboard;
                     // The old target is erased before the new one is written, so exactly one
                     // attack target is kept.
                     bb.Erase_AttackTarget();

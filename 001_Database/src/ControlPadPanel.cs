@@ -102,7 +102,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     //unique skill
     private bool isInitUniqueSkill = false;
     private SkillProtoClient m_uniqueSkill;
-    private BindVFXContainer m_vfxCont = null;
+    private PelroTo.VFX.BindVFXContainer m_vfxCont = null;
     private uint m_uniqueVFXId = 0;
     /// <summary>
     /// Setting a non-zero id sends that effect to render order -2. Setting 0 puts the effect under
@@ -134,7 +134,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     //技能按钮特效
     private const int SkillEffectDepth = 12;
 
-    private CommonHelper.ContainerUtils.CacheDataByCommand<GameObject> m_cacheSkillRingVFXPrefab;
+    private Common.CommonHelper.ContainerUtils.CacheDataByCommand<GameObject> m_cacheSkillRingVFXPrefab;
 
     private int m_timerId;
 
@@ -393,7 +393,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
 
         if (m_vfxCont == null)
         {
-            m_vfxCont = new BindVFXContainer();
+            m_vfxCont = new PelroTo.VFX.BindVFXContainer();
             m_vfxCont.Bind(rootTransform);
         }
 
@@ -569,7 +569,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
 
         if (m_vfxCont == null)
         {
-            m_vfxCont = new BindVFXContainer();
+            m_vfxCont = new PelroTo.VFX.BindVFXContainer();
             m_vfxCont.Bind(rootTransform);
         }
 

@@ -353,13 +353,13 @@ public class CopyResultPanel : UIScene
         m_playerWhirl = pastTrs.FindChild("Player/Whirl").gameObject;
         rolePosTrs = pastTrs.FindChild("Player/RolePos");
 
-        m_modelPos = CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(rolePosTrs.position);
+        m_modelPos = Common.CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(rolePosTrs.position);
         m_playerRole.localScale = m_modelScale;
 
         m_goddessRole = pastTrs.FindChild("PlayerGodsess/RoleGoddess");
         goddessPosTrs = pastTrs.FindChild("PlayerGodsess/RoleGoddessPos");
         m_goddessWhirl = pastTrs.FindChild("PlayerGodsess/RoleWhirl").gameObject;
-        m_goddessPos = CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(goddessPosTrs.position);
+        m_goddessPos = Common.CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(goddessPosTrs.position);
 
         UIEventListener.Get(m_goddessWhirl).onDrag = delegate (GameObject _go, Vector2 delta)
         {

@@ -355,7 +355,7 @@ public class DailyActiveManager : Singleton<DailyActiveManager>
     public int NeverShopExp
     {
         // Stored per role in PlayerPrefs under the role id plus "NSE"; the default is 1.
-        get { return PlayerPrefs.GetInt(LPersistentData.props.GetBaseProp<string>(RolebaseAttribute.RoleID) + "NSE", 1); }
-        set { PlayerPrefs.SetInt(LPersistentData.props.GetBaseProp<string>(RolebaseAttribute.RoleID) + "NSE", value); }
+        get { return PlayerPrefs.GetInt(PelnoTra.LPersistentData.props.GetBaseProp<string>(RolebaseAttribute.RoleID) + "NSE", 1); }
+        set { PlayerPrefs.SetInt(PelnoTra.LPersistentData.props.GetBaseProp<string>(RolebaseAttribute.RoleID) + "NSE", value); }
     }
 }

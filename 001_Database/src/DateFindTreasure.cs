@@ -338,7 +338,7 @@ public class DateFindTreasure : UIScene
             {
                 playerTran = EntityHelps.GetLP();
                 m_curPlayerPos = playerTran.position2d;
-                this.m_mainCamera = CommonHelper.EntityHelps.getMainCamera;
+                this.m_mainCamera = Common.CommonHelper.EntityHelps.getMainCamera;
                 mUiCamera = UIManager.Instance.camera;
 
                 //播放初始动画

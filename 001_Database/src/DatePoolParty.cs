@@ -118,7 +118,7 @@ public class DatePoolParty : UIScene
 		m_beginTime = rootTransform.Find("Anchor/beginTime");
 		m_beginTime.gameObject.SetActive(false);
 		m_beginCountdownSp = m_beginTime.Find("beginCountdown").GetComponent<UISprite>();
-		BoxCollider bc = CommonHelper.UIHelps.CreateMaskCollider(CommonHelper.UIHelps.GetGameObject(m_beginTime, "Bg"));
+		BoxCollider bc = Common.CommonHelper.UIHelps.CreateMaskCollider(Common.CommonHelper.UIHelps.GetGameObject(m_beginTime, "Bg"));
 		if (bc != null) {
 			bc.enabled = true;
 		}

@@ -351,8 +351,8 @@ public class DialogueManager:Singleton<DialogueManager>
         public bool mSelfBeAttacked = false;//自身被攻击 信号
         public bool mSelfBeDie = false;//自身死亡 信号
         public bool mSelfBRunning = false;//自身奔跑中
-        CommonHelper.Clocks mClocks;//cd计时器
-        CommonHelper.Clocks mShowClocks;//显示计时器
+        Common.CommonHelper.Clocks mClocks;//cd计时器
+        Common.CommonHelper.Clocks mShowClocks;//显示计时器
 
         string mContent = "";
 
@@ -390,14 +390,14 @@ public class DialogueManager:Singleton<DialogueManager>
             {
                 // Cooldown timer: on end it clears the cooldown flag and every pending trigger, so
                 // events seen during cooldown are dropped.
-                mClocks = new CommonHelper.Clocks(mCD, true,delegate { mIsCD = true; }, delegate { mIsCD = false; Reset();});
+                mClocks = new Common.CommonHelper.Clocks(mCD, true,delegate { mIsCD = true; }, delegate { mIsCD = false; Reset();});
             }
             float showTime =mMonsterDialogCfg.time;
             if (mShowClocks == null)
             {
                 // Display timer: on end it starts the cooldown and clears the bubble or emote that
                 // was shown.
-                mShowClocks = new CommonHelper.Clocks(showTime, true, delegate { mIsCD = true;mIsShowing = true; }, delegate
+                mShowClocks = new Common.CommonHelper.Clocks(showTime, true, delegate { mIsCD = true;mIsShowing = true; }, delegate
                 {
                     if (mClocks != null)
                     {

@@ -240,7 +240,7 @@ public class FurniturePanel : UIScene
             return;
         if (fur.id!=(int)Furniture.FurnitureServerType.Floor&&fur.id!=(int)Furniture.FurnitureServerType.Wall)
         {
-            int total = (int)Goods.BackpackInfoManager.GetItemNum((int)GoodsType.GOODSTYPE_HOUSE, fur.id, false);
+            int total = (int)Goods.BackpackInfoManager.GetItemNum((int)Bussiness.GoodsType.GOODSTYPE_HOUSE, fur.id, false);
             int temp = 0;
             for (int i = 0; i < m_dataManager.m_tmpAddList.Count; i++)
             {

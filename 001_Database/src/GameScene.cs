@@ -179,7 +179,7 @@ public class GameScene : Common.GameManager.IGameScene
 		return false;
 	}
 
-	private bool GameMessageDefaultHandler(BitMsger.BaseMessage _msg)
+	private bool GameMessageDefaultHandler(Common.BitMsger.BaseMessage _msg)
 	{
 		PelroTo.Message msg = _msg as PelroTo.Message;
 		if (msg != null)

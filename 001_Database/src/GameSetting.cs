@@ -853,7 +853,7 @@ public class GameSetting : MaximizeBasePanel
 			GameObject imgObj1 = go.transform.FindChild("Detail/Label_Font").gameObject;
 			if (imgObj1 != null)
 			{
-				CommonHelper.UIHelps.WriteLabelUIFont(imgObj1, null, txt);
+				Common.CommonHelper.UIHelps.WriteLabelUIFont(imgObj1, null, txt);
 			}
 			
 		}
@@ -1201,7 +1201,7 @@ public class GameSetting : MaximizeBasePanel
     {
         if (m_GameSettingPanel_Anchor_Offset_Other_Btn_PersonalUseRegulations_Btn_GameObject != null)
         {
-            CommonHelper.UIHelps.SetUIEventVoidDelegate(
+            Common.CommonHelper.UIHelps.SetUIEventVoidDelegate(
                 m_GameSettingPanel_Anchor_Offset_Other_Btn_PersonalUseRegulations_Btn_GameObject,
                 (_go) =>
                 {
@@ -1211,7 +1211,7 @@ public class GameSetting : MaximizeBasePanel
         }
         if (m_GameSettingPanel_Anchor_Offset_Other_Btn_UseRegulations_Btn_GameObject != null)
         {
-            CommonHelper.UIHelps.SetUIEventVoidDelegate(
+            Common.CommonHelper.UIHelps.SetUIEventVoidDelegate(
                 m_GameSettingPanel_Anchor_Offset_Other_Btn_UseRegulations_Btn_GameObject,
                 (_go) =>
                 {

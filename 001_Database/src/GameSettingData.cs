@@ -812,7 +812,7 @@ public class GameSettingData : Singleton<GameSettingData>
 
     public void UpdateFPSInfo(float fps)
     {
-        Camera cam = CommonHelper.EntityHelps.getMainCamera;
+        Camera cam = Common.CommonHelper.EntityHelps.getMainCamera;
         if (cam != null && m_layerCullCameraSetting != null)
         {
             LayerCullDistancesInfo val = null;

@@ -185,7 +185,7 @@ public class GameUpdateModule : LoginModule
 
     public void UnLoadStatedUIPanel()
     {
-        CommonHelper.UIHelps.CloseOpenedUIPanel<LoadingPanel>();
+        Common.CommonHelper.UIHelps.CloseOpenedUIPanel<LoadingPanel>();
     }
 
     public static void LogToFile(string msg)

@@ -144,7 +144,7 @@ public class GuardGoddessPanel : MaximizeBasePanel
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.UI_copy_times_buymax), null, null, 0, MsgPriority.Low, true, true);
             return;
         }
-        Player localPlayer = WorldState.activeScene.GetLocalPlayer();
+        PelnoTra.Player localPlayer = WorldState.activeScene.GetLocalPlayer();
         // The next purchase is try number curTimes + 1, so the price tier is looked up for that
         // count.
         int[] costGroup = GetBuyTimesCostByTimes(curTimes + 1);

@@ -250,7 +250,7 @@ public class ItemTips : UIScene
         }
 
         string str = item.desc;
-        if (item.itemType == (int)ItemType.dress_ride)
+        if (item.itemType == (int)UICommon.ItemType.dress_ride)
         {
             //骑乘有使用时间
             int leftTime = m.itemInfo == null ? 0 : Singleton<Guild.GuildManager>.Instance.GetRideItemLeftTime(m.itemInfo.m_uid);
@@ -289,7 +289,7 @@ public class ItemTips : UIScene
     void SetMoneyNum(Database.Cfgitem item, int num, ButtonInformation buttonOne, ButtonInformation buttonTwo)
     {
         UISprite sprite = m_money.FindChild("Icon").GetComponent<UISprite>();
-        if (item.itemType == (int)ItemType.PetFeed)
+        if (item.itemType == (int)UICommon.ItemType.PetFeed)
         {
             Database.Cfgitem cfg = Database.Cfgitem.Get(petCoinItemID);
             UIResourPath.SetAllIcon(ResourceType.Item, sprite, cfg != null ? cfg.iconPath.ToString() : "");
@@ -307,7 +307,7 @@ public class ItemTips : UIScene
         // bg y drops by 60.
         y -= (spriteHeight + space + spriteHeight/1.5f);
         
-        if (item.itemType == (int)ItemType.PetFeed)
+        if (item.itemType == (int)UICommon.ItemType.PetFeed)
         {
             // Pet feed is priced from its exchange shop entry; the icon is the pet coin item's
             // icon, or empty when that config is missing.
@@ -327,7 +327,7 @@ public class ItemTips : UIScene
         // used.
         y+= item.price > 0 ? 0 : spriteHeight + spriteHeight/1.5f;
         //如果可以使用的个数大于1 且 有按钮的情况 才会显示现象数量框
-        if (maxNum <= 1 || (buttonOne == null && buttonTwo == null) || (item.itemType == (int)Database.ItemType.MatPieceType))
+        if (maxNum <= 1 || (buttonOne == null && buttonTwo == null) || (item.itemType == (int)UICommon.ItemType.MatPieceType))
         {
             m_useNum.gameObject.SetActive(false);
             return;

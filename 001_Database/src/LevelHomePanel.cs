@@ -58,7 +58,7 @@ using Goods;
         {
             // Reads the cost of the current level, not the next one; with no config row the panel
             // stays empty.
-            Cfghome_level lvCfg = Cfghome_level.Get((int)HomeManager.Instance.GetMyHomeInfo().m_homeLvl);
+            Database.Cfghome_level lvCfg = Database.Cfghome_level.Get((int)HomeManager.Instance.GetMyHomeInfo().m_homeLvl);
             if (lvCfg == null)
             {
                 return;
@@ -89,7 +89,7 @@ using Goods;
                 for (int i = 0; i < item.Value.Count; i++)
                 {
                     GameObject line = NGUITools.AddChild(m_LineTrans.gameObject, m_LineClone.gameObject);
-                    Cfgitem itemCfg = Cfgitem.Get(item.Value[i].m_itemID);
+                    Database.Cfgitem itemCfg = Database.Cfgitem.Get(item.Value[i].m_itemID);
                     line.transform.FindChild("Label").GetComponent<UILabel>().text = Locale.TextManager.GetText_S(Locale.TextDef.home_upgradetype) + sortIndex.ToString();
                     line.transform.FindChild("material").GetComponent<UILabel>().text = itemCfg.name;
                     // The colour and the button sprite only show whether the player has enough;

@@ -101,7 +101,7 @@ public class LoginFunc
                 {
                     case GameStateId.Login:
                         {
-                            CommonHelper.UIHelps.CloseOpenedUIPanel<LoadingPanel>();
+                            Common.CommonHelper.UIHelps.CloseOpenedUIPanel<LoadingPanel>();
                             if (ResourcePatch.canUpdateToNextRes())
                             {
                                 GameSceneManager.sharedInstance.GetCurrentTickScene().ChangeToState<GameStateId>(

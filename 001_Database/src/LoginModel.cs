@@ -418,7 +418,7 @@ public class LoginModel
 	private void OnMessage(LS2U_LoginQue msg)
 	{
 		Log(string.Format("LS2U_LoginQue : {0}", msg.m_currentNumber));
-		CommonHelper.UIHelps.CloseOpenedUIPanel<MessageBoxPanel>();
+		Common.CommonHelper.UIHelps.CloseOpenedUIPanel<MessageBoxPanel>();
 		LeveledMessageBox.Get(588, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.login_queueToLoginLS), msg.m_currentNumber), Locale.TextManager.GetText_S(Locale.TextDef.D_4),
 			delegate (UnityEngine.GameObject _go) { 	OnProgressFinish(null); });
 	}

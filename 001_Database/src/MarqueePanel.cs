@@ -479,7 +479,7 @@ public class MessageBoxPanel : UIScene
 
         m_informationBackground.width = m_informationText.width + 34;
         int height = m_informationText.height + 30;
-        int maxHeight = (int)(ScreenTool.height * CommonHelper.UIHelps.activeScale - 10f);
+        int maxHeight = (int)(ScreenTool.height * Common.CommonHelper.UIHelps.activeScale - 10f);
         height = height > maxHeight ? maxHeight : height;
         m_informationBackground.height = height > 80 ? height : 80;
     }

@@ -103,7 +103,7 @@ public class MaterialCopyManager : Singleton<MaterialCopyManager>
 		m_tipsBtnYesDelegate.buttonDelegate = delegate(GameObject obj)
 		{
 			PlayerController pc = lp.actionCmdController as PlayerController;
-			PlayerBT.Blackboard blackboard = (pc == null) ? null : pc.blackboard;
+			PelnoTra.PlayerBT.Blackboard blackboard = (pc == null) ? null : pc.blackboard;
 			if (blackboard != null)
 			{
 				blackboard.EraseAll();

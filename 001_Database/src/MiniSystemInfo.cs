@@ -40,14 +40,14 @@ public class MiniSystemInfo : UIScene
     /// <summary>
     /// Despite the ms_ prefix this is an instance field, so each instance creates its own timer.
     /// </summary>
-    private CommonHelper.Clocks ms_miniSystemTimer;
+    private Common.CommonHelper.Clocks ms_miniSystemTimer;
     //--------系统功能设施----------------
     protected override void OnStart()
     {
         m_Netstate = rootTransform.FindChild("Netstate").GetComponent<UISprite>();
         //电池
-        m_batteryCharging_sprite = CommonHelper.UIHelps.GetComponentInChild<UISprite>(rootGameObject, "BatteryInfo/Battery_Charging");
-        m_batteryCharging2_sprite = CommonHelper.UIHelps.GetComponentInChild<UISprite>(rootGameObject, "BatteryInfo/Battery_Charging2");
+        m_batteryCharging_sprite = Common.CommonHelper.UIHelps.GetComponentInChild<UISprite>(rootGameObject, "BatteryInfo/Battery_Charging");
+        m_batteryCharging2_sprite = Common.CommonHelper.UIHelps.GetComponentInChild<UISprite>(rootGameObject, "BatteryInfo/Battery_Charging2");
         //服务器时间
         m_serverTime_tran = rootTransform.FindChild("ServerTmeInfo/TimeInfo_Label");
         if (m_serverTime_tran != null)
@@ -66,7 +66,7 @@ public class MiniSystemInfo : UIScene
         {
             // SynchronousData runs once immediately, and after that the clock calls it every 10
             // seconds.
-            ms_miniSystemTimer = new CommonHelper.Clocks(ms_timerInterval, true, null, SynchronousData);
+            ms_miniSystemTimer = new Common.CommonHelper.Clocks(ms_timerInterval, true, null, SynchronousData);
         }
         if (ms_miniSystemTimer != null)
         {

@@ -542,11 +542,11 @@ internal class NewFriendInfoPanel : UIScene
         // target.
         if (Singleton<NewTeamManager>.Instance.myTeamInfo != null)
         {
-            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TTeamOpType.ETeamOpType_Invite, m_data.m_base.m_simple.m_id, 0);
+            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TeamManager.TTeamOpType.ETeamOpType_Invite, m_data.m_base.m_simple.m_id, 0);
         }
         else
         {
-            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TTeamOpType.ETeamOpType_FastJionTeam, m_data.m_base.m_simple.m_id, 0);
+            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TeamManager.TTeamOpType.ETeamOpType_FastJionTeam, m_data.m_base.m_simple.m_id, 0);
         }
         OnClose();
     }

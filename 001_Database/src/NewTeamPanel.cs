@@ -888,11 +888,11 @@ public class NewTeamPanel : MaximizeBasePanel
                     Cfgequipment cfgEquip = Cfgequipment.GetFromDict((int)equip.m_equipID);
                     if (cfgEquip != null)
                     {
-                        if (cfgEquip.Type == (int)(EquipmentType.Wing))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Wing))
                         {
                             wingID = cfgEquip.ID;
                         }
-                        if (cfgEquip.Type == (int)(EquipmentType.Weapon))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Weapon))
                         {
                             weaponID = cfgEquip.ID;
                         }

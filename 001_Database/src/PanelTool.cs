@@ -19,7 +19,7 @@ public static class PanelTool
     {
         // Scales 20% beyond the active UI scale, plus a margin, so the background overfills the
         // screen.
-        float giveRatio = CommonHelper.UIHelps.activeScale + 0.2f;
+        float giveRatio = Common.CommonHelper.UIHelps.activeScale + 0.2f;
         if (null != Bg)
         {
             float h_w = (float)Bg.height / (float)Bg.width;

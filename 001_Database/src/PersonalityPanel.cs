@@ -349,7 +349,7 @@ public class PersonalityPanel : UIScene
         {
             ButtonInformation confirm = new ButtonInformation();
             ButtonInformation cancel = new ButtonInformation();
-            CommonHelper.UIHelps.ShowConfirmMessageBox(ref confirm, Locale.TextManager.GetText_S(Locale.TextDef.C_4), (GameObject _go) => { CreatPicChoose(false); }, ref cancel, Locale.TextManager.GetText_S(Locale.TextDef.D_4), (GameObject _go) => { });
+            Common.CommonHelper.UIHelps.ShowConfirmMessageBox(ref confirm, Locale.TextManager.GetText_S(Locale.TextDef.C_4), (GameObject _go) => { CreatPicChoose(false); }, ref cancel, Locale.TextManager.GetText_S(Locale.TextDef.D_4), (GameObject _go) => { });
            
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.PersonalityPanel_Tips1), confirm, cancel);
             return;

@@ -329,7 +329,7 @@ public class PhotoSelectPanel : UIScene
         {
             ButtonInformation _yWaitConfirmInfo = new ButtonInformation();
             ButtonInformation _noWaitConfirmInfo = new ButtonInformation();
-            CommonHelper.UIHelps.ShowConfirmMessageBox(ref _yWaitConfirmInfo, TextManager.GetText_S(TextDef.C_4), delegate(GameObject _go)
+            Common.CommonHelper.UIHelps.ShowConfirmMessageBox(ref _yWaitConfirmInfo, TextManager.GetText_S(TextDef.C_4), delegate(GameObject _go)
             {
                 CreatPicChoose(addTexture, obj, false);
             }, ref _noWaitConfirmInfo, TextManager.GetText_S(TextDef.D_4), delegate (GameObject _go) { });

@@ -433,7 +433,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
             {
                 // The world position comes from the parent's position and the model height. The
                 // height falls back to ModelHeight (4.4) when no body is loaded yet.
-                skin.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_point.transform.position, height);
+                skin.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_point.transform.position, height);
             }
 
             // The normal animation loop starts only when nothing is already playing, so a running

@@ -167,7 +167,7 @@ public class PlunderPanel : UIScene
         GoodGrid sysgood = null;
         // Ids below LargePack are the only ones looked up; for any other id sysgood stays null and
         // the next lines throw.
-        bool isMoney = itemid < (int)ItemType.LargePack;
+        bool isMoney = itemid < (int)UICommon.ItemType.LargePack;
         if (isMoney)
         {
             nItem = Database.Cfgitem.GetFromDict(itemid);

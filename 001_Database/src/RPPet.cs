@@ -218,7 +218,7 @@ public class RPPet : UIScene
     void AddModel(Database.Cfgpet petDb, int reBorn)
     {
         Transform pos = rootTransform.FindChild("RoleEquipment/RolePos");
-        m_modelPos = CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(pos.position);
+        m_modelPos = Common.CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(pos.position);
         m_modelParent = rootTransform.FindChild("RoleEquipment/Role");
         // The model is created on the UI role layer and then placed at the world point that
         // matches the RolePos UI anchor.

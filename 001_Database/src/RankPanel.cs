@@ -1154,11 +1154,11 @@ class RankPanel : MaximizeBasePanel
                     Database.Cfgequipment eq = Database.Cfgequipment.GetFromDict((int)props.props[i].m_equipID);
                     if (eq != null)
                     {
-                        if (eq.Type == (int)EquipType.EQUIPTYPE_CLOTH)
+                        if (eq.Type == (int)EQUIPTYPE.EQUIPTYPE_CLOTH)
                         {
                             cloth = eq.ID;
                         }
-                        else if (eq.Type == (int)EquipType.EQUIPTYPE_WEAPON)
+                        else if (eq.Type == (int)EQUIPTYPE.EQUIPTYPE_WEAPON)
                         {
                             wep = eq.ID;
                         }

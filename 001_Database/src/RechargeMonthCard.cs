@@ -180,7 +180,7 @@ public class RechargeMonthCard : UIScene
             {
                 GameObject go = _roleTransform.gameObject;
                 Vector3 toPos = new Vector3(500, -300, 7000);
-                toPos = CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(trans.position);
+                toPos = Common.CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(trans.position);
                 // Applied recursively so every child of the model renders on the UIRole layer.
                 ModifyModelLayer(go.transform, LayerMask.NameToLayer("UIRole"));
                 go.name = "effect";

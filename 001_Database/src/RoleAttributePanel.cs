@@ -1078,12 +1078,12 @@ public class RoleAttributePanel : UIScene
     /// <summary>
     /// Static, so the timer is created once and shared by every instance of the panel.
     /// </summary>
-    static CommonHelper.Clocks m_playermode_button_timer = null;
+    static Common.CommonHelper.Clocks m_playermode_button_timer = null;
     void InitPKModeUI()
     {
         if (m_playermode_button_timer == null)
         {
-            m_playermode_button_timer = new CommonHelper.Clocks(1, false);
+            m_playermode_button_timer = new Common.CommonHelper.Clocks(1, false);
             m_playermode_button_timer.SetAlarm();//正常刷新模式按钮
         }
         playermode_button = rootTransform.FindChild("SwitchNode/playermode_button");

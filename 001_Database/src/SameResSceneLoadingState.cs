@@ -52,7 +52,7 @@ public class SameResSceneLoadingState : GameStateBase
             return;
         }
 
-        PlayerBT.Blackboard bBoard = LPersistentData.backboard;
+        PelnoTra.PlayerBT.Blackboard bBoard = LPersistentData.backboard;
         if (bBoard != null)
         {
             bBoard.TerminateLockedPos();

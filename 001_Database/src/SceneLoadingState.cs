@@ -463,7 +463,7 @@ public class SceneLoadingState : GameStateBase
             }
             if (mapSetting != null)
             {
-                LocalPlayer lp = CommonHelper.EntityHelps.GetLP();
+                LocalPlayer lp = Common.CommonHelper.EntityHelps.GetLP();
                 if (lp != null)
                 {
                     lp.ResetDirection(mapSetting.role_direction);

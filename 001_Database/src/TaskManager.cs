@@ -398,7 +398,7 @@ public class TaskManager : Singleton<TaskManager>, TaskSys.ITaskManager, TaskSys
     {
         TaskManager.GetInstance().ClearTaskRunningData();
         LocalPlayer player = GameUtil.GetLocalPlayer();
-        PlayerBT.Blackboard backboard = LPersistentData.backboard;
+        PelnoTra.PlayerBT.Blackboard backboard = LPersistentData.backboard;
 
         if (player != null && backboard != null)
         {

@@ -692,7 +692,7 @@ public class TransformPanel : UIScene
                 var adjustDepth = 2.0f;
                 // Places the model at the drag area's position, adjusted for UI size at a depth of
                 // 2.
-                transModel.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(transModelRoot.position, adjustDepth);
+                transModel.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(transModelRoot.position, adjustDepth);
 
                 PlayModelIdle();
             }

@@ -6,14 +6,14 @@ using PelroTo;
 /// </summary>
 public class VFXPlayer : MonoBehaviour
 {
-    VFX.BindVFXContainer m_player;
+    PelroTo.VFX.BindVFXContainer m_player;
     void Awake()
     {
-        m_player = new VFX.BindVFXContainer();
+        m_player = new PelroTo.VFX.BindVFXContainer();
         m_player.Bind(transform);
     }
 
-    public VFX.BindVFXContainer player
+    public PelroTo.VFX.BindVFXContainer player
     {
         get { return m_player; }
     }
@@ -21,7 +21,7 @@ public class VFXPlayer : MonoBehaviour
     /// <summary>
     /// Throws NullReferenceException when _this is null.
     /// </summary>
-    public static implicit operator VFX.BindVFXContainer(VFXPlayer _this)
+    public static implicit operator PelroTo.VFX.BindVFXContainer(VFXPlayer _this)
     {
         return _this.m_player;
     }
@@ -33,7 +33,7 @@ public class VFXPlayer : MonoBehaviour
     {
         if (null != transform)
         {
-            m_player = new VFX.BindVFXContainer();
+            m_player = new PelroTo.VFX.BindVFXContainer();
             m_player.Bind(transform);
         }
     }

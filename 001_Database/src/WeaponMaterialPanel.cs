@@ -99,7 +99,7 @@ public class WeaponMaterialPanel : UIScene
         {
             ScenePlayer player = WorldState.activeScene.GetLocalPlayer();
             PlayerController playerController = player.actionCmdController as PlayerController;
-            PlayerBT.Blackboard blackboard = playerController == null ? null : playerController.blackboard;
+            PelnoTra.PlayerBT.Blackboard blackboard = playerController == null ? null : playerController.blackboard;
             if (blackboard != null)
             {
                 blackboard.EraseAll();

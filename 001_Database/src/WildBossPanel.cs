@@ -133,7 +133,7 @@ public class WildBossPanel : MaximizeBasePanel
                     ButtonInformation _btn = new ButtonInformation();
                     ButtonInformation _btnCancel = new ButtonInformation();
                     _btnCancel.buttonName = TextManager.GetText_S(TextDef.D_4);
-                    CommonHelper.UIHelps.ShowConfirmMessageBox(ref _btn, TextManager.GetText_S(TextDef.C_4), delegate(GameObject _goto)
+                    Common.CommonHelper.UIHelps.ShowConfirmMessageBox(ref _btn, TextManager.GetText_S(TextDef.C_4), delegate(GameObject _goto)
                     {
                         SendEnterMsg();
                         UIManager.Instance.CloseScene(this);
@@ -387,7 +387,7 @@ public class WildBossPanel : MaximizeBasePanel
         m_monsterSkinUI.root.localScale = Vector3.one * 300;
         m_monsterSkinUI.root.localRotation = Quaternion.Euler(0, -150, 0);
         float bodyHeight = m_monsterSkinUI.body.height;
-        m_monsterSkinUI.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_modelParent.position, bodyHeight);
+        m_monsterSkinUI.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_modelParent.position, bodyHeight);
     }
     void LoadModel(int monsterID)
     {

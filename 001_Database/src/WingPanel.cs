@@ -730,7 +730,7 @@ public class WingPanel : UIScene
 
     void WingPos()
     {
-        m_wingModelPos = CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(m_wingModelPoint.position); 
+        m_wingModelPos = Common.CommonHelper.UIHelps.GetPositionFromUICameraTo3DCamera(m_wingModelPoint.position); 
     }
     #region InitUI
 

@@ -139,8 +139,8 @@ public class WorldMap : UIScene
 	private const int m_commonModLowerLevel = 2;
 	private const int m_commonModHigherLevel = 4;
 	//更新位置
-	private CommonHelper.Clocks m_monsterTracetimer = null;
-	public static CommonHelper.Clocks ms_teleportCDShowTimer = null;
+	private Common.CommonHelper.Clocks m_monsterTracetimer = null;
+	public static Common.CommonHelper.Clocks ms_teleportCDShowTimer = null;
 	#endregion
     #region 寻路坐标点组
     //怪物分组距离
@@ -155,9 +155,9 @@ public class WorldMap : UIScene
     private List<ModInfo> m_collectionInfoList = new List<ModInfo>();           //采集物的坐标组
     private List<ModInfo> m_useObjInfoList = new List<ModInfo>();               //可交互物体
     #endregion
-    private CommonHelper.ContainerUtils.DictionaryOptimised<ulong, GameObject> m_monsterMovableList = null;      //可以变动的怪物key:Pelnotra里怪物code,value:在MiniMap上显示的对象
+    private Common.CommonHelper.ContainerUtils.DictionaryOptimised<ulong, GameObject> m_monsterMovableList = null;      //可以变动的怪物key:Pelnotra里怪物code,value:在MiniMap上显示的对象
     private MapElement.MapInfoData.MapBody m_mapObjs = null;
-    private CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo> m_playerInfoList = new CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo>();		//玩家列表的信息
+    private Common.CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo> m_playerInfoList = new Common.CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo>();		//玩家列表的信息
 
     private static PelnoTra.Scene tempMainScene = null;
     private ulong myCode;
@@ -286,7 +286,7 @@ public class WorldMap : UIScene
 		{
 			if (ms_teleportCDShowTimer == null)
 			{
-				ms_teleportCDShowTimer = new CommonHelper.Clocks(1f, false, null, null);
+				ms_teleportCDShowTimer = new Common.CommonHelper.Clocks(1f, false, null, null);
 				ms_teleportCDShowTimer.SetAlarm();
 			}
 			if (ms_teleportCDShowTimer != null)
@@ -385,7 +385,7 @@ public class WorldMap : UIScene
 						// DictionaryAdd's behaviour on a repeated map id is defined by
 						// ContainerUtils, so it decides whether a second row for the same map
 						// replaces the first.
-						CommonHelper.ContainerUtils.DictionaryAdd(ms_canTeleportMapIDs, _key.MapId, permission);
+						Common.CommonHelper.ContainerUtils.DictionaryAdd(ms_canTeleportMapIDs, _key.MapId, permission);
 					}
 					else if (condition == MapTeleportOpencondition.QUEST)
 					{
@@ -395,7 +395,7 @@ public class WorldMap : UIScene
 						permission.conveyType = MapTeleportIsConvey.ALLOW;
 						permission.conditionType = MapTeleportOpencondition.QUEST;
 						permission.data = questID;
-						CommonHelper.ContainerUtils.DictionaryAdd(ms_canTeleportMapIDs, _key.MapId, permission);
+						Common.CommonHelper.ContainerUtils.DictionaryAdd(ms_canTeleportMapIDs, _key.MapId, permission);
 					}
 				}
 			}
@@ -412,7 +412,7 @@ public class WorldMap : UIScene
         InitPlayerTeleportInfo();
         if (ms_teleportCDShowTimer == null)
         {
-            ms_teleportCDShowTimer = new CommonHelper.Clocks(1f, false, null, null);
+            ms_teleportCDShowTimer = new Common.CommonHelper.Clocks(1f, false, null, null);
             ms_teleportCDShowTimer.SetAlarm();
         }
     }
@@ -575,7 +575,7 @@ public class WorldMap : UIScene
         }
         if(m_isInInstance || m_isInPhase)
         {
-            m_monsterTracetimer = new CommonHelper.Clocks(0.1f, false, null, null);
+            m_monsterTracetimer = new Common.CommonHelper.Clocks(0.1f, false, null, null);
         }
 
         CheckPopShow();
@@ -617,7 +617,7 @@ public class WorldMap : UIScene
         ClearPlayerList();
         if (m_playerInfoList == null)
         {
-            m_playerInfoList = new CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo>();
+            m_playerInfoList = new Common.CommonHelper.ContainerUtils.DictionaryOptimised_NormalType<ulong, ModInfo>();
         }
 
         if (!SameCurrentMap())
@@ -674,7 +674,7 @@ public class WorldMap : UIScene
         {
             if (m_isInPhase || m_isInInstance)
             {
-                m_monsterMovableList = new CommonHelper.ContainerUtils.DictionaryOptimised<ulong, GameObject>();
+                m_monsterMovableList = new Common.CommonHelper.ContainerUtils.DictionaryOptimised<ulong, GameObject>();
                 List<PelnoTra.Monster> m_monsterList = GetMainScene().entities.listMonster;
                 if(m_monsterList!=null)
                 for (int i = 0,mlen = m_monsterList.Count; i < mlen; i++)
@@ -2184,7 +2184,7 @@ void DrawCurrentMap_SyncComponent()
     void Auto_ClosePanel()
     {
         MessageBoxManager.Instance.CloseMessageBox();
-        CommonHelper.UIHelps.CloseOpenedUIPanel<WorldMap>();
+        Common.CommonHelper.UIHelps.CloseOpenedUIPanel<WorldMap>();
     }
 
     public void OnTeamMemberChanged(List<TeamMemberInfo> teamInfos)

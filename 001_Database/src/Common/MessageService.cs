@@ -19,7 +19,7 @@ namespace Common
             }
         }
 
-        private Dictionary<int, MessagePublisherBase> m_publisherTable = new Dictionary<int, MessagePublisherBase>();
+        private Dictionary<int, BitMsger.MessagePublisherBase> m_publisherTable = new Dictionary<int, BitMsger.MessagePublisherBase>();
 
 
         /// <summary>
@@ -27,12 +27,12 @@ namespace Common
         /// </summary>
         /// <param name="msgPublisher"></param>
         /// <returns></returns>
-        public bool AddPublisher(MessagePublisherBase msgPublisher)
+        public bool AddPublisher(BitMsger.MessagePublisherBase msgPublisher)
         {
             if (msgPublisher == null)
                 return false;
             int idx = msgPublisher.GetMessageTypeId();
-            MessagePublisherBase pp = null;
+            BitMsger.MessagePublisherBase pp = null;
             // Only one publisher per message type id; a second one for the same id is refused and
             // false is returned.
             if (m_publisherTable.TryGetValue(idx, out pp) == false)
@@ -46,7 +46,7 @@ namespace Common
             }
         }
 
-        public bool RemovePublisher(MessagePublisherBase msgPublisher)
+        public bool RemovePublisher(BitMsger.MessagePublisherBase msgPublisher)
         {
             if (msgPublisher == null)
                 return false;
@@ -59,7 +59,7 @@ namespace Common
         /// </summary>
         public bool RemovePublisher(int msgId)
         {
-            MessagePublisherBase pp = null;
+            BitMsger.MessagePublisherBase pp = null;
             if (m_publisherTable.TryGetValue(msgId, out pp))
             {
                 m_publisherTable.Remove(msgId);
@@ -69,9 +69,9 @@ namespace Common
                 return false;
         }
 
-        public MessagePublisherBase GetMessagePublisher(int msgId)
+        public BitMsger.MessagePublisherBase GetMessagePublisher(int msgId)
         {
-            MessagePublisherBase pp = null;
+            BitMsger.MessagePublisherBase pp = null;
             if (m_publisherTable.TryGetValue(msgId, out pp))
                 return pp;
             else

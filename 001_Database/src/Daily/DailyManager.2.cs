@@ -1516,9 +1516,9 @@ namespace Daily
                     BikeRaceManager.Instance.ShowOnMainPanel();
                     // The guide arrow is looked up under the local player's parent transform and
                     // destroyed if it exists.
-                    if (CommonHelper.EntityHelps.GetLP() != null && CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
+                    if (Common.CommonHelper.EntityHelps.GetLP() != null && Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
                     {
-                        UnityEngine.Object.Destroy(CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
+                        UnityEngine.Object.Destroy(Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
                     }
                 }
                 else if (Database.MapUtil.MapIsBattleRoyale(currentMap))

@@ -56,7 +56,7 @@ namespace FloatCountdown
 			}
 			// Clock set with 2 on each label update. Its second callback hides and clears the top
 			// label only; the bottom label is not hidden by it.
-			mClocks = new CommonHelper.Clocks( 2, false,
+			mClocks = new Common.CommonHelper.Clocks( 2, false,
 			                                  () =>
 			                                  {
 			

@@ -82,7 +82,7 @@ namespace Furniture
             else 
             {
                 // With no plant, only the owner, in their own home, may plant.
-                if (m_roleId == LPersistentData.lpRoleId)
+                if (m_roleId == PelnoTra.LPersistentData.lpRoleId)
                 {
                     if (HomeManager.Instance.isMyHomeMap)
                     {

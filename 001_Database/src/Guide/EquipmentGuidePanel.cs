@@ -348,7 +348,7 @@ namespace Guide
                 if (WorldState.activeScene != null)
                 {
                     var player = WorldState.activeScene.GetLocalPlayer();
-                    if (player != null && player.CheckWeaponType() != 1 && cfg.Type == EquipType.Weapon && player.CheckWeapon(cfg.SubType))
+                    if (player != null && player.CheckWeaponType() != 1 && cfg.Type == (int)EquipmentDefine.EquipmentType.Weapon && player.CheckWeapon(cfg.SubType))
                     {
                         isAutoUpdateWeapon = true;
                     }

@@ -14,7 +14,7 @@ namespace GuideSys
     class GuideArrowTipAction:GuideUIAction
     {
         /// <summary>计员</summary>
-        private CommonHelper.Clocks mClocks;
+        private Common.CommonHelper.Clocks mClocks;
         /// <summary>闪烁vfx</summary>
         public VFXffect mVfxNormal;
         /// <summary>提示vfx </summary>
@@ -33,7 +33,7 @@ namespace GuideSys
 
         /// <summary>提示与控件的距离</summary>
         private float mDistance = 160;
-        /// <summary>箭头的位置,默认是左上，参见CommonHelper.PositionType</summary>
+        /// <summary>箭头的位置,默认是左上，参见Common.CommonHelper.PositionType</summary>
         private int mArrowLocation = (int)PositionType.lt;
         /// <summary>箭头的样式</summary>
         private string mArrow = "vfx_25_75";
@@ -177,7 +177,7 @@ namespace GuideSys
         /// </summary>
         public void Twinkle()
         {
-            mClocks = new CommonHelper.Clocks(1.0f, false, () =>
+            mClocks = new Common.CommonHelper.Clocks(1.0f, false, () =>
             {
                 if (mVfxSpecial != null)
                 {

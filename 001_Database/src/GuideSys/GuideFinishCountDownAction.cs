@@ -10,7 +10,7 @@ namespace GuideSys
     internal class GuideFinishCountDownAction : GuideFinishAction
     {
         private float mCountDown;
-        private CommonHelper.Clocks mClocks;
+        private Common.CommonHelper.Clocks mClocks;
         private UIEventListener mEventListener;
 
         public GuideFinishCountDownAction(BoxCollider uitarget, int counttime = 5) : base(uitarget)
@@ -62,7 +62,7 @@ namespace GuideSys
         public override void Start()
         {
             base.Start();
-            this.mClocks = new CommonHelper.Clocks(this.mCountDown, true, null, delegate {
+            this.mClocks = new Common.CommonHelper.Clocks(this.mCountDown, true, null, delegate {
                 this.mIsFinished = true;
                 if (this.mEventListener != null)
                 {

@@ -17,7 +17,7 @@ namespace GuideSys
 
         protected bool mIsWaiting = false;
 
-        private CommonHelper.Clocks mWaitingClock;
+        private Common.CommonHelper.Clocks mWaitingClock;
 
         private GameObject mWaitingUIObj;
 

@@ -476,7 +476,7 @@ namespace MountAndPet
                 {
                     height = m_petSkinUi.body.height;
                 }
-                m_petSkinUi.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(
+                m_petSkinUi.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(
                                             m_model.position, height);
                 m_petSkinUi.Play("idle", WrapMode.Loop, true, 0.2f, 1f, 0f);
 

@@ -326,7 +326,7 @@ namespace MountAndPet
                 {
                     height = m_petSkinUi.body.height;
                 }
-                m_petSkinUi.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, height);
+                m_petSkinUi.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, height);
                 m_petSkinUi.Play("idle", WrapMode.Loop, true, 0.2f, 1.0f, 0);
             }
         }

@@ -769,7 +769,7 @@ namespace MountAndPet
 				{
 					h = m_petSkinUi.body.height;
 				}
-				m_petSkinUi.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
+				m_petSkinUi.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
 				m_petSkinUi.Play("idle", WrapMode.Loop);
 
                 if (type != (int)PelroTo.EntitySkin.SkinChangeType.StopAll)

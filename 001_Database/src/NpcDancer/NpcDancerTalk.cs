@@ -19,7 +19,7 @@ namespace NpcDancer
         protected int mTrigger;
         protected float mTalkStartPoint;
         private int mTalkIndex;
-        private CommonHelper.Clocks mTalkClocks;
+        private Common.CommonHelper.Clocks mTalkClocks;
         protected List<string> mContentList = new List<string>();
         protected List<string> mNpcOrderList = new List<string>();
         //NPC序列号&对象挂接

@@ -492,7 +492,7 @@ namespace PelnoTra
                     if ( local != null )
                     {
                         Vector3 pos = local.position;
-                        WayPointNode pt = GetNearestWayPoint( ref pos );
+                        MapElement.WayPointNode pt = GetNearestWayPoint( ref pos );
                         if ( pt != null )
                         {
                             if ( pt.forward != Vector3.zero )
@@ -812,7 +812,7 @@ namespace PelnoTra
         /// </summary>
         void GS2UBlockStatusChange( BlockStatusChange msg )
         {
-            DynamicBlocker blocker = FindDynamicBlockerByName( msg.m_blockName );
+            MapElement.DynamicBlocker blocker = FindDynamicBlockerByName( msg.m_blockName );
 
             if ( blocker != null )
             {

@@ -60,21 +60,21 @@ namespace PlayerInfo_Panel
             m_equip = equip.GetComponent<ItemStorage>();
 
             if (m_equip == null) { m_equip = equip.gameObject.AddComponent<ItemStorage>(); }
-            m_equip.Init(5, 85, 85, ContainerType.Item_Location_Equip_Bag, DressShowPageType.UnDefine, false);
+            m_equip.Init(5, 85, 85, ContainerType.Item_Location_Equip_Bag, ItemSet.DressShowPageType.UnDefine, false);
             Transform item = transform.Find("ItemPackage/Panel/Sprite");
             m_item = item.GetComponent<ItemStorage>();
 
             if (m_item == null) { m_item = item.gameObject.AddComponent<ItemStorage>(); }
-            m_item.Init(5, 85, 85, ContainerType.Item_Location_Bag, DressShowPageType.UnDefine, false);
+            m_item.Init(5, 85, 85, ContainerType.Item_Location_Bag, ItemSet.DressShowPageType.UnDefine, false);
             Transform pet = transform.Find("PetPackage/Panel/Sprite");
             m_pet = pet.GetComponent<ItemStorage>();
             if (m_pet == null) { m_pet = pet.gameObject.AddComponent<ItemStorage>(); }
-            m_pet.Init(5, 85, 85, ContainerType.Item_Location_Pet_Bag, DressShowPageType.UnDefine, false);
+            m_pet.Init(5, 85, 85, ContainerType.Item_Location_Pet_Bag, ItemSet.DressShowPageType.UnDefine, false);
             Transform material = transform.Find("MaterialPackage/Panel/Sprite");
             m_material = material.GetComponent<ItemStorage>();
 
             if (m_material == null) { m_material = material.gameObject.AddComponent<ItemStorage>(); }
-            m_material.Init(5, 85, 85, ContainerType.Item_Location_Material_Bag, DressShowPageType.UnDefine, false);
+            m_material.Init(5, 85, 85, ContainerType.Item_Location_Material_Bag, ItemSet.DressShowPageType.UnDefine, false);
             m_sortBtnSpr = transform.Find("Sort").GetComponent<UISprite>();
             equipScroll = transform.FindChild("EquipPackage/Panel").GetComponent<UIScrollView>();
             itemScroll = transform.FindChild("ItemPackage/Panel").GetComponent<UIScrollView>();

@@ -518,7 +518,7 @@ namespace TaskSys
                         {
                             if (playerController.blackboard != null)
                             {
-                                PlayerBT.Blackboard backboard = playerController.blackboard;
+                                PelnoTra.PlayerBT.Blackboard backboard = playerController.blackboard;
                                 playerController.StopAction();
                                 playerController.Clear();
                                 // The current position becomes the locked position so auto-combat

@@ -133,7 +133,7 @@ namespace TaskSys
 
         public void ClearAllState()
         {
-            PlayerBT.Blackboard b = LPersistentData.backboard;
+            PelnoTra.PlayerBT.Blackboard b = LPersistentData.backboard;
             if (b != null)
             {
                 b.EraseAll();

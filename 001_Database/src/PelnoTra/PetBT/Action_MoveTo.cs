@@ -29,7 +29,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new FPrecondition(
+                pred = new PelnoTra.PlayerBT.FPrecondition(
                     (o) => { return CalBattleCurPos(o); },
                     "Precondition Action_MoveTo");
                 this.SetPrecondition(pred);

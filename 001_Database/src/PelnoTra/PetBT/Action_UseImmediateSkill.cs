@@ -17,7 +17,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new FPrecondition(
+                pred = new PelnoTra.PlayerBT.FPrecondition(
                     (o) =>
                     {
                         return true;
