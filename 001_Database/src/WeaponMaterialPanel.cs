@@ -109,10 +109,10 @@ public class WeaponMaterialPanel : UIScene
             Networker.Instance.SendMessage(msg);
         };
 
-        winStr = TextManager.GetText_S(TextDef.common_PetBattle_Win);
-        passStr = TextManager.GetText_S(TextDef.spiritarea_completed);
-        nextStr = TextManager.GetText_S(TextDef.spiritarea_next);
-        levelStr = TextManager.GetText_S(TextDef.common_leave);
+        winStr = Locale.TextManager.GetText_S(Locale.TextDef.common_PetBattle_Win);
+        passStr = Locale.TextManager.GetText_S(Locale.TextDef.spiritarea_completed);
+        nextStr = Locale.TextManager.GetText_S(Locale.TextDef.spiritarea_next);
+        levelStr = Locale.TextManager.GetText_S(Locale.TextDef.common_leave);
         noAwardTips = mTrans.Find("Anchor/result/noAwardTips").gameObject;
 
         UpdatePanel(info);
@@ -242,7 +242,7 @@ public class WeaponMaterialPanel : UIScene
 
     public void ShowStart()
     {
-        beginText.text = TextManager.GetText_S(TextDef.luckDraw_start);
+        beginText.text = Locale.TextManager.GetText_S(Locale.TextDef.luckDraw_start);
         if (!beginText.gameObject.activeSelf)
             beginText.gameObject.SetActive(true);
         if (coutDown.gameObject.activeSelf)
@@ -308,7 +308,7 @@ public class WeaponMaterialPanel : UIScene
             ItemInfo itemInfo = new ItemInfo();
             itemInfo.m_id = (uint)rewards[i][0];
             itemInfo.m_count = (uint)rewards[i][1];
-            UICustomDataHolder.Get(item1.gameObject).data = itemInfo;
+            Common.UICustomDataHolder.Get(item1.gameObject).data = itemInfo;
             UIEventListener.Get(item1.gameObject).onClick = ClickItem;
         }
         grid.repositionNow = true;
@@ -316,7 +316,7 @@ public class WeaponMaterialPanel : UIScene
 
     void ClickItem(GameObject obj)
     {
-        GoodsInfoBase info = UICustomDataHolder.Get(obj).data as GoodsInfoBase;
+        GoodsInfoBase info = Common.UICustomDataHolder.Get(obj).data as GoodsInfoBase;
         if (info != null)
         {
             Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)info.m_id, obj);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using Common;
 using Common.Collections.Generic;
 

@@ -10,6 +10,7 @@ using Selrifen.UpdateForm.Center;
 using Selrifen.UpdateForm.Hardware;
 using UnityEngine;
 using Common;
+using PlatformType = BrameroResources.PlatformType;
 
 namespace Selrifen.UpdateForm.Form
 {
