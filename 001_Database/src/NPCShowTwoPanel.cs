@@ -8,18 +8,6 @@ using Database;
 using System;
 
 /// <summary>
-/// The states run in order Typing, TypeDone, Delaying, DelayDone. Draw sets the state back to
-/// Typing for the next line.
-/// </summary>
-public enum TypeWriterState
-{
-    Typing = 1,
-    TypeDone,
-    Delaying,
-    DelayDone,
-}
-
-/// <summary>
 /// Plays a list of dialogue lines one at a time. The speaker's model and name show on their own
 /// side, and the text types out. After the last line the panel fades out and closes itself.
 /// </summary>

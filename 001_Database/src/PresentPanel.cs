@@ -519,23 +519,3 @@ public class PresentPanel : UIScene
         RoleHeadPicManager.Instance.onPicDownload -= OnPicDownloadHandler;
     }
 }
-
-
-
-public class TPayData
-{
-    public TRechargeType m_type;
-    public int id;
-    public ulong start_date;
-    public ulong end_date;
-    public string price;
-    public float discount_price;
-    public int amount;
-    public bool hasGift;
-    public string name;
-    public string item;
-    public string category;
-    public string description;
-    public string item_code;
-    public string currency;
-}

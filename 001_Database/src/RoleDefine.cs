@@ -2,21 +2,6 @@ using UnityEngine;
 using Locale;
 
 
-//角色的类型
-public enum RoleType
-{
-    Human,//人类角色
-    Pet,
-    Monster,//怪物
-    IntelligentItem,
-    NPC,//NPC
-    EctypeMonster,//副本怪物
-    Collect,//采集怪（1801）
-    FlyPet, //飞宠
-    GuildShield, //帮会盾牌
-    Count
-};
-
 public enum AnimationLodLevel
 {
     Level_0 = 0,

@@ -171,7 +171,7 @@ namespace Friends
 
             UnityEngine.Debug.LogError("裁剪屏幕上传作为头像：size=" + waitUploadHeadPicData.Length);
 
-            MD5 md5 = new MD5CryptoServiceProvider();
+            System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider();
             Network.Messages.U2GS_IdentityPicUploadBegin_Request msg = new Network.Messages.U2GS_IdentityPicUploadBegin_Request();
             msg.m_md5 = new List<byte>(md5.ComputeHash(waitUploadHeadPicData));
             msg.m_size = (uint)waitUploadHeadPicData.Length;

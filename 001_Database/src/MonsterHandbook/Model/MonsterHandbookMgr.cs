@@ -11,7 +11,6 @@ using MonsterHandbook.UI;
 
 namespace MonsterHandbook.Model
 {
-    public delegate void UnLock(int id);
     /// <summary>
     /// Singleton that keeps the player's monster encyclopedia state in sync with the server.
     /// Monster records come only from server acks, and the map-to-monster grouping is rebuilt on
