@@ -5,6 +5,7 @@ using Network;
 using Network.Messages;
 using PelroTo;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class NPCShopContainerPanel : UIScene
 {
