@@ -1326,7 +1326,7 @@ public class CreatePlayerPanel : UIScene
             }
 
             PanelLogicManager.Instance.EnterToLoginInitData();
-            PlayerSetting.SavePlayerSettings(GamePlayerSettings.CreatePlayerCarrer, m_selectCareer);
+            PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_Class, m_selectCareer);
             SceneLoadingState.SetfirstTimeToMap(true, 0, (int)gMsg.m_mapId);
         }
     }

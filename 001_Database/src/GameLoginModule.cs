@@ -362,10 +362,10 @@ public class GameLoginModule : LoginModule
 				else
 				{
 					bool flag = true;
-					string defaultServerId = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.DefaultServerId);
+					string defaultServerId = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
 					if (Singleton<LoginLogic>.Instance.loginInfo.autoLogin && Singleton<LoginLogic>.Instance.loginInfo.isSelRole)
 					{
-						string s_ip = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastLoginLs_Ip);
+						string s_ip = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSIP);
 						if (!string.IsNullOrEmpty(s_ip) && !string.IsNullOrEmpty(defaultServerId))
 						{
 							for (int i = 0; i < lsInfos.Count; i++)

@@ -2011,7 +2011,7 @@ public class GameSettingData : Singleton<GameSettingData>
                 ServerListLauncher.LSInfo serverInfo = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo;
                 // Without a selected server entry, the test server ID from player settings is
                 // reported.
-                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.TestServerId) : serverInfo.serverid;
+                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID) : serverInfo.serverid;
                 TalkingDataInterface.tdgaSetGameServer(serverInfo == null ? serverId : string.Format("{0}_{1}", serverId, serverInfo.name));
 
                 if (serverInfo != null)

@@ -194,7 +194,7 @@ public class LoginFunc
 
         if (Singleton<LoginLogic>.Instance.loginInfo.isSelRole)
         {
-            LoginModuleEx.OnPlatformLogin(PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.RecentLoginAccount));
+            LoginModuleEx.OnPlatformLogin(PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_Account));
             GameLoginModule.DoLoadLoginServerList();
             GameSceneManager.sharedInstance.GetCurrentTickScene()
                 .ChangeToState<GameStateId>(
@@ -216,8 +216,8 @@ public class LoginFunc
         }
         else
         {
-            m_newIP = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastServerIP);
-            m_newPort = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastServerPort);
+            m_newIP = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSIP);
+            m_newPort = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSPort);
         }
 
         int temp;

@@ -29,7 +29,7 @@ public class LoginFuncMobile : LoginFunc
 
             PlatformUserInfo user = Singleton<LoginLogic>.Instance.platformUserInfo;
             #region LogRecord
-            PlayerSetting.SavePlayerSettings(GamePlayerSettings.RecentLoginAccount, user.m_userID?? "");
+            PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, user.m_userID?? "");
             TestinCrashHelper.SetUserInfo(PlatformHelper.SoftID.id); //Record Account
             #endregion
 

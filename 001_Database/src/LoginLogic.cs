@@ -546,8 +546,8 @@ public partial class LoginLogic : Singleton<LoginLogic>
         Singleton<LoginLogic>.Instance.loginInfo.m_ChangeType = ChangeLineType.CHANGELOGIN;
 
         //--替换上次登陆服务器为本次登陆服务器
-        PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerID, loginInfo.gameServerList.m_gameServers[lineindex].m_lineid.ToString());
-        PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.GS_LineID, loginInfo.gameServerList.m_gameServers[lineindex].m_lineid.ToString());
+        PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, loginInfo.gameServerList.m_gameServers[lineindex].m_lineid.ToString());
+        PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_string_LastLoginGSID, loginInfo.gameServerList.m_gameServers[lineindex].m_lineid.ToString());
 
         AccessGameServer(loginInfo.gameServerList.m_gameServers[lineindex]);
     }
@@ -587,7 +587,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
                         return;
                     }
                 }
-                string lastLineData = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.ServerID);
+                string lastLineData = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginGSID);
                 if (Singleton<LoginLogic>.Instance.loginInfo.isReConnToGS)
                 {
                     // Counts attempts against msr_connectRetryMaxTime. It is reset to 0 when a
@@ -616,8 +616,8 @@ public partial class LoginLogic : Singleton<LoginLogic>
                                 loginInfo.m_CurLineIndex = index;
                                 getAccessbileServer = true;
 
-                                PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerID, gameServerList[index].m_lineid.ToString());
-                                PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.GS_LineID, gameServerList[index].m_lineid.ToString());
+                                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, gameServerList[index].m_lineid.ToString());
+                                PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_string_LastLoginGSID, gameServerList[index].m_lineid.ToString());
 
                                 AccessGameServer(gameServerList[index]);
 
@@ -635,8 +635,8 @@ public partial class LoginLogic : Singleton<LoginLogic>
                         loginInfo.m_CurLineIndex = index;
                         getAccessbileServer = true;
 
-                        PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerID, gameServerList[index].m_lineid.ToString());
-                        PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.GS_LineID, gameServerList[index].m_lineid.ToString());
+                        PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, gameServerList[index].m_lineid.ToString());
+                        PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_string_LastLoginGSID, gameServerList[index].m_lineid.ToString());
 
                         AccessGameServer(gameServerList[index]);
 
@@ -988,7 +988,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
             if (loginInfo.isChangeGSLine)
             {
                 // The new line id is saved as the last server so later reconnects use it.
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID);
 
                 PelnoTra.Scene curActiveScene = WorldState.activeScene;
                 // The scene is reloaded only when the new map is the current active map; otherwise
@@ -1196,7 +1196,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
 
                 if (btnArray != null)
                 {
-                    string lineid = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.ServerID);
+                    string lineid = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginGSID);
                     for (int count = 0; count < btnArray.Count && count < serverList.Count; count++)
                     {
                         GameServerInfo serverInfo = serverList[count];

@@ -145,11 +145,11 @@ public class LoginModel
                 Singleton<LoginLogic>.Instance.loginInfo.identity = m_loginResult.m_identity;
                 Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo = m_curServer.lsInfo;
 
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.LineID, m_gsInfo.m_lineid.ToString());
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerIP, m_curServer.ip);
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.ServerPort, m_curServer.port);
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.GameServerID, m_curServer.serverid);
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.GameServerName, m_curServer.name);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, m_gsInfo.m_lineid.ToString());
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSIP, m_curServer.ip);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSPort, m_curServer.port);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, m_curServer.serverid);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_CurServerName, m_curServer.name);
                 Singleton<LoginLogic>.Instance.loginInfo.tempUserPlayerList = msg;
 
                 List<UInt64> roleids = new List<UInt64>();
@@ -270,7 +270,7 @@ public class LoginModel
 		{
 			PlatformUserInfo info = Singleton<LoginLogic>.Instance.platformUserInfo;
 			Singleton<LoginLogic>.Instance.loginInfo.accountName = info.m_userName;
-			PlayerSetting.SavePlayerSettings(GamePlayerSettings.Name, info.m_userName != null ? info.m_userName : "");
+			PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, info.m_userName != null ? info.m_userName : "");
 			
 			var deviceId = PlatformHelper.SoftID.id;
 			TestinCrashHelper.SetUserInfo(deviceId);

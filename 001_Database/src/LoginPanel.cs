@@ -81,7 +81,7 @@ public class LoginPanel : UIScene
     {
         if (m_inputUsername != null)
         {
-            var _fLastLoginAccountName = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LOGIN_ACC);
+            var _fLastLoginAccountName = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_Account);
             if (!string.IsNullOrEmpty(_fLastLoginAccountName))
             {
                 hasLocal = true;
@@ -90,7 +90,7 @@ public class LoginPanel : UIScene
         }
         if (m_uiToggle_savePassword != null)
         {
-            var _fSavePassword = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.SAVE_PWD);
+            var _fSavePassword = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_bool_SavePassWord);
             if (!string.IsNullOrEmpty(_fSavePassword))
             {
                 // Any stored value other than "true", including "True", counts as off.
@@ -99,7 +99,7 @@ public class LoginPanel : UIScene
                     m_uiToggle_savePassword.value = true;
                     if (m_inputPassword != null)
                     {
-                        var _fLastLoginPassword = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LOGIN_PWD);
+                        var _fLastLoginPassword = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_PassWord);
                         if (!string.IsNullOrEmpty(_fLastLoginPassword))
                         {
                             m_inputPassword.value = _fLastLoginPassword;
@@ -182,26 +182,26 @@ public class LoginPanel : UIScene
     {
         if (m_inputUsername != null)
         {
-            PlayerSetting.SavePlayerSettings(GamePlayerSettings.LOGIN_ACC, m_inputUsername.value);
+            PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, m_inputUsername.value);
         }
         if (m_uiToggle_savePassword != null)
         {
             if (m_uiToggle_savePassword.value == true)
             {
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.SAVE_PWD, "true");
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_bool_SavePassWord, "true");
 
                 if (m_inputPassword != null)
                 {
-                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.LOGIN_PWD, m_inputPassword.value);
+                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_PassWord, m_inputPassword.value);
                 }
             }
             else
             {
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.SAVE_PWD, "false");
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_bool_SavePassWord, "false");
 
                 if (m_inputPassword != null)
                 {
-                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.LOGIN_PWD, string.Empty);
+                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_PassWord, string.Empty);
                 }
             }
         }

@@ -528,8 +528,8 @@ public class LoginTicker : MonoBehaviour
                     LoginLogic.DoNetConnected();
                     // The new line ID is saved only after the connection succeeds, so a failed
                     // change keeps the old default.
-                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.DEFAULT_GAMESERVER_ID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
-                    PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.CUR_GAMESERVER_ID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
+                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
+                    PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_string_LastLoginGSID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
                     Singleton<LoginLogic>.Instance.SendChangeLineLoginRequest();
                 });
                 return retSystem;
@@ -572,8 +572,8 @@ public class LoginTicker : MonoBehaviour
                 retSystem.AddFuncToLoop(delegate()
                 {
                     LoginLogic.DoNetConnected();
-                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.DEFAULT_GAMESERVER_ID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
-                    PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.CUR_GAMESERVER_ID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
+                    PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
+                    PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_string_LastLoginGSID, Singleton<LoginLogic>.Instance.loginInfo.GSLineID.ToString());
                     SendReconnectLoginRequest();
                 });
                 return retSystem;

@@ -256,7 +256,7 @@ public static class PanelTool
     public static string BuildPreRoleIDStr()
     {
         StringBuilder sb = StringUtils.newStringBuilder;
-        sb.Append(PlayerPrefs.GetString(GamePlayerSettings.userName.ToString()));
+        sb.Append(PlayerPrefs.GetString(GamePlayerSettings.Player_string_Account.ToString()));
         sb.Append("PreID");
         return sb.ToString();
     }

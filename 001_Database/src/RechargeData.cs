@@ -398,7 +398,7 @@ public class RechargeData
             string roleid = tt == null ? "0" : tt.GetBaseProp<UInt64>(RolebaseAttribute.RoleID).ToString();
             string rolelvl = tt == null ? "0" : tt.GetBaseProp<int>(RolebaseAttribute.Level).ToString();
             string rolename = tt == null ? "0" : tt.GetBaseProp<string>(RolebaseAttribute.Name);
-            string server_id = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.SERVER_ID);
+            string server_id = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
             string servername = tt == null ? "0" : tt.GetBaseProp<string>(RolebaseAttribute.ServerName);
             string vip = tt == null ? "0" : tt.GetBaseProp<int>(RolebaseAttribute.Vip).ToString();
             PlatformInterface.Pay(data.item, data.name, data.category, data.amount, data.discount_price, data.currency,

@@ -583,7 +583,7 @@ using static GameLauncher;
                     }
                 }
                 PanelLogicManager.Instance.EnterToLoginInitData();
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.lastSelectePlayerRace, (float)m_playerInfoList[m_selectPlayerIndex].m_career);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_Class, (float)m_playerInfoList[m_selectPlayerIndex].m_career);
                 PelnoTra.LPersistentData.lpRoleId = m_playerInfoList[m_selectPlayerIndex].m_roleID;
                 SceneLoadingState.SetfirstTimeToMap(false, 0, (int)response.m_mapId, m_playerInfoList[m_selectPlayerIndex].m_level);
             }

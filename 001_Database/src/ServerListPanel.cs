@@ -142,7 +142,7 @@ public class ServerListPanel : UIScene
     {
         SortServer(m_servers);
 
-        string idStr = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.selectedServerID);
+        string idStr = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
         int id = 0;
         // If parsing fails, id stays 0, and no default server is set unless some server has id 0.
         int.TryParse(idStr, out id);
@@ -286,7 +286,7 @@ public class ServerListPanel : UIScene
                 int lasetSelectId = 0;
                 // Then the last selected server is moved to index 0. If the saved value does not
                 // parse, that step is skipped.
-                if (int.TryParse(PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.selectedServerID), out lasetSelectId))
+                if (int.TryParse(PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID), out lasetSelectId))
                 {
                     for (int i = 0; i < servers.Count; i++)
                     {
@@ -525,9 +525,9 @@ public class ServerListPanel : UIScene
             {
                 // The address and ID are saved before LoginLS so that the choice is remembered for
                 // the next launch.
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.LastLSIP, m_selected.ip);
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.LastLSPort, m_selected.port);
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.selectedServerID, m_selected.serverid);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSIP, m_selected.ip);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSPort, m_selected.port);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, m_selected.serverid);
                 LoginLogic.Instance.loginInfo.selectedLSInfo = m_selected.lsInfo;
                 LoginLogic.Instance.LoginLS();
                 UIManager.Instance.CloseScene(this);

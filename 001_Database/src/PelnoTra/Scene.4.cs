@@ -143,7 +143,7 @@ namespace PelnoTra
 
                     // for analysis
                     RolePropertyComponent inst = chr.props;
-                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastLSID);
+                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
                     string roleID = inst == null ? "0" : inst.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
                     string roleName = inst == null ? "" : inst.GetBaseProp<string>(RolebaseAttribute.Name);
                     string serverId = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo.name;

@@ -326,6 +326,7 @@ public enum GamePlayerSettings
     Player_string_LastLoginLSID,
     Player_enterWorld_Promotion,
     Player_CurServerName,
+    KEY_LOGIN_PLATFORM_OPER_ID,
 };
 
 public enum SendBehavior
