@@ -201,15 +201,15 @@ public class CameraSetting : UIScene
 
 	private void SetDefaultCheck()
 	{
-		if (Global.LoadMode == BrameroResources.GAMELOADMODE.GAMELOADMODE_DOWNLOAD)
+		if (Global.LoadMode == BrameroResources.GAMELOADMODE.DOWNLOAD)
 		{
 			SetCheckTrue(m_downSwitch);
 		}
-		else if (Global.LoadMode == BrameroResources.GAMELOADMODE.GAMELOADMODE_RESOURCES)
+		else if (Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
 		{
 			SetCheckTrue(m_resourcesSwitch);
 		}
-		else if (Global.LoadMode == BrameroResources.GAMELOADMODE.GAMELOADMODE_BUNDLE)
+		else if (Global.LoadMode == BrameroResources.GAMELOADMODE.BUNDLELOAD)
 		{
 			SetCheckTrue(m_bundleSwitch);
 		}
@@ -238,19 +238,19 @@ public class CameraSetting : UIScene
 	private void OnClickDownCheck(GameObject go)
 	{
 		SetCheckTrue(go);
-		Global.LoadMode = BrameroResources.GAMELOADMODE.GAMELOADMODE_DOWNLOAD;
+		Global.LoadMode = BrameroResources.GAMELOADMODE.DOWNLOAD;
 	}
 
 	private void OnClickResCheck(GameObject go)
 	{
 		SetCheckTrue(go);
-		Global.LoadMode = BrameroResources.GAMELOADMODE.GAMELOADMODE_RESOURCES;
+		Global.LoadMode = BrameroResources.GAMELOADMODE.RESOURCESLOAD;
 	}
 
 	private void OnClickBundleCheck(GameObject go)
 	{
 		SetCheckTrue(go);
-		Global.LoadMode = BrameroResources.GAMELOADMODE.GAMELOADMODE_BUNDLE;
+		Global.LoadMode = BrameroResources.GAMELOADMODE.BUNDLELOAD;
 	}
 
 	private void OnClickSkillHurtShowCheck(GameObject go)

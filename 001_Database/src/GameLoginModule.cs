@@ -69,7 +69,7 @@ public class GameLoginModule : LoginModule
 		}
 		// Outside official load mode the shared UI atlas, font and skin bundles are loaded from
 		// persistent data before the start panel is shown.
-		if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.OFFICIAL && UIScene.atlasAndFontBundle == null)
+		if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.RESOURCESLOAD && UIScene.atlasAndFontBundle == null)
 		{
 			this.LoadAtlasAndFont();
 			return;

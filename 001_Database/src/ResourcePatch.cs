@@ -21,7 +21,7 @@ public class ResourcePatch
     /// </summary>
     public static  bool CheckSceneAssetFile(int mapId, string levelName)
     {
-        if (Global.LoadMode == GAMELOADMODE.RESOURCE)
+        if (Global.LoadMode == GAMELOADMODE.RESOURCESLOAD)
             return true;
 
         string levelAssetName = Common.FileUtils.GetAssetRoot() + "/ab/scenes/output/" + levelName + ".upg";

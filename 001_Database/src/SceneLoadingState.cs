@@ -289,7 +289,7 @@ public class SceneLoadingState : GameStateBase
             }
             );
 
-            if (Global.LoadMode == GAMELOADMODE.GLM_BUNDLE)
+            if (Global.LoadMode == GAMELOADMODE.BUNDLELOAD)
                 loadedCB(null, "", null);
             else
                 ResManager.Instance.LoadBundle("scenes/output/" + args.mapSetting.GetLevelName(),

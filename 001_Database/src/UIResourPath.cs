@@ -59,7 +59,7 @@ public class UIResourPath
                 Font font = null;
                 // Release mode loads from Resources; any other mode reads from the bundle, and
                 // when that bundle is null the font stays null.
-                if (Common.Global.LoadMode == BrameroResources.GAMELOADMODE.GAMELOADMODE_RELEASE)
+                if (Common.Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
                 {
                     font = Resources.Load("UI/Font/DynamicFont", typeof(Font)) as Font;
                 }

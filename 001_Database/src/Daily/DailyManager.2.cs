@@ -2793,7 +2793,7 @@ namespace Daily
                 {
                     if (null == teamMgr.myTeamInfo)
                     {
-                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.kLocalMode)
+                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
                             SendEnterCopyMessage(mapId);
                         else
                         {

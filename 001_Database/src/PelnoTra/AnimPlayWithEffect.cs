@@ -288,9 +288,9 @@ namespace PelnoTra
 				if (newHp <= 0 && fsm != null)
 				{
 					EntityFState state = fsm.GetCurrentState();
-					if ( state == null || state.GetId() != (uint)EntityState.Dying)
+					if ( state == null || state.GetId() != (uint)EntityState.Dead)
 					{
-						fsm.TransTo((uint)EntityState.Dying);
+						fsm.TransTo((uint)EntityState.Dead);
 						fsm.Update(0.0f);
 					}
 				}

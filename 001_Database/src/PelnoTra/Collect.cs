@@ -72,7 +72,7 @@ namespace PelnoTra
                         blackboard.IsHandlingMissObj = false;
                     }
                 }
-                return (uint)PelroTo.EntityState.Normal;
+                return (uint)PelroTo.EntityState.Idle;
             }
             else if (m_readTime >= (m_maxReadTime * 0.8f))
             {
@@ -85,9 +85,9 @@ namespace PelnoTra
                     sendMsg = true;
                 }
 
-                return (uint)(PelroTo.EntityState.CollectLoop);
+                return (uint)(PelroTo.EntityState.Collect);
             }
-            return (uint)PelroTo.EntityState.CollectLoop;
+            return (uint)PelroTo.EntityState.Collect;
         }
 
     }

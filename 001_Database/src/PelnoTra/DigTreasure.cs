@@ -36,9 +36,9 @@ namespace PelnoTra
                 pak.m_itemUID = m_uid;
                 pak.m_useNum = 1;
                 Network.Networker.Instance.SendMessage(pak);
-                return (uint)PelroTo.EntityState.Normal;
+                return (uint)PelroTo.EntityState.Idle;
             }
-            return (uint)PelroTo.EntityState.DigTreasureLoop;
+            return (uint)PelroTo.EntityState.DigTreasure;
         }
         /// <summary>
         /// This field is static, so every DigTreasure constructor overwrites the one shared label.

@@ -193,7 +193,7 @@ namespace PelnoTra
         protected override uint CheckTransImp(float _dt)
 		{
             if (outToIdleState)
-                return (uint)EntityState._Idling;
+                return (uint)EntityState.Idle;
             else
                 return m_id;
 		}

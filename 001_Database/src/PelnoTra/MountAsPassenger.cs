@@ -153,7 +153,7 @@ namespace PelnoTra
 		{
 			if(outToMoutState)
 			{
-				return (uint)EntityState._Idling;
+				return (uint)EntityState.Idle;
 			}
 			return m_id;
 		}

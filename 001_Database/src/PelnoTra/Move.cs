@@ -306,7 +306,7 @@ namespace PelnoTra
             if (!m_canMove || (cmdid != PelroTo.ActionCmdId.Move
                 && cmdid != PelroTo.ActionCmdId.MoveTo))
             {
-                return (uint)EntityState._Idling;
+                return (uint)EntityState.Idle;
             }
             return m_id;
         }

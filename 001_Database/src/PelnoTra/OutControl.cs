@@ -45,7 +45,7 @@ namespace PelnoTra
 		public override bool IsTransAble(uint dest)
 		{
 			if (m_host.pfsm.IsExistState((uint)EntityState.Move, 
-				(uint)EntityState.Skill,
+				(uint)EntityState.UseSkill,
 				(uint)EntityState.Point,
 				(uint)EntityState.MovePoint
 

@@ -208,7 +208,7 @@ namespace PelnoTra
 			}
 			else if(m_skill.currState == null || m_skill.IsSpellState() == true)
 			{
-				dest = (uint)EntityState.Spell;
+				dest = (uint)EntityState.Casting;
 			}
 			else
 			{

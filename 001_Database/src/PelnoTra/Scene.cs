@@ -613,7 +613,7 @@ namespace PelnoTra
                                     }
                                     else
                                     {
-                                        if (Global.LoadMode == BrameroResources.GAMELOADMODE.ASSETBUNDLES)
+                                        if (Global.LoadMode == BrameroResources.GAMELOADMODE.BUNDLELOAD)
                                         {
                                             NetChangeMap(mapInfo, wayPointName);
                                         }

@@ -77,7 +77,7 @@ namespace PelnoTra
 				return (uint)EntityState.Idle;
 			}
 			
-			return (uint)EntityState.ReadBar;
+			return (uint)EntityState.UseableObj;
 		}
 
         private void ChangeModelIfRefreshTimeIsZero(int id, ulong code)

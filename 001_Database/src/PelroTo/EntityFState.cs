@@ -240,7 +240,7 @@ namespace PelroTo
         /// </summary>
         protected override uint CheckTransImp(float _dt)
         {
-            if (m_transTime <= .0f && m_destState != EntityState.Invalid)
+            if (m_transTime <= .0f && m_destState != EntityState.Undefined)
                 return (uint)m_destState;
             m_transTime -= _dt;
             return this.m_id;

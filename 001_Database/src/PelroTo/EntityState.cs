@@ -72,8 +72,26 @@ namespace PelroTo
 
         UseFurniture,                           //使用家具
 
+        Meditation,
+
+        Amble,
+
+        MountAttack,
+
+        SkillCharge,
+
+        Falling,
+
+        BackStep,
+
+        RideAway,
+
+        Point,
+
+        MovePoint,
+
         /// <summary>
-        /// Num is 34, one past UseFurniture, counting Undefined; add new states above it.
+        /// Num is 43, one past MovePoint, counting Undefined; add new states above it.
         /// </summary>
         Num,                                    //state总数量
     }          

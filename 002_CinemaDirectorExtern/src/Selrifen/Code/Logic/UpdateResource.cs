@@ -64,7 +64,7 @@ namespace Selrifen.Code.Logic
         public void InitialBackDownload()//实际是每次挂机开始时，必须先调用此函数
         {
             // In ResourceMode there is no background download.
-            if (Common.Global.LoadMode == Common.Global.UpdateMode.ResourceMode)
+            if (Common.Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
             {
                 return;
             }
@@ -139,7 +139,7 @@ namespace Selrifen.Code.Logic
 
             // In ResourceMode, or before InitialBackDownload, the scene counts as present and the
             // callback runs right away.
-            if (Common.Global.LoadMode != Common.Global.UpdateMode.ResourceMode && _initialize)
+            if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.RESOURCESLOAD && _initialize)
             {
                 isExist = UpdateManager.Instance.IsExist(sceneAbsPath, out isCache);
                 if (isExist == false && isCache == false)
