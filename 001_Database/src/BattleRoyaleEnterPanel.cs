@@ -59,7 +59,7 @@ public class BattleRoyaleEnterPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.ALWAYS_HIDE_OTHERS; }
+        get { return UISceneType.Maximize; }
     }
 
     /// <summary>

@@ -83,7 +83,7 @@ public class BikeRaceEnterPanel : UIScene
     {
         get
         {
-            return UISceneType.Common;
+            return UISceneType.Normal;
         }
     }
 

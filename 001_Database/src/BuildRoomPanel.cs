@@ -167,7 +167,7 @@ public class BuildRoomPanel : UIScene
 	{
 		get
 		{
-			return UISceneType.PopupPanel;
+			return UISceneType.PopUp;
 		}
 	}
 

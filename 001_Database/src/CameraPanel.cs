@@ -39,7 +39,7 @@ public class CameraPanel : UIScene
 
 	public override UISceneType sceneType
 	{
-		get { return UISceneType.UIST_POPUP_WINDOW; }
+		get { return UISceneType.PopUp; }
 	}
 
 	private string path = "";

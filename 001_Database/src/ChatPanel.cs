@@ -111,7 +111,7 @@ public class ChatPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.MAIN; }
+        get { return UISceneType.MainMenu; }
     }
 
     private float m_chat_CD_Level

@@ -30,7 +30,7 @@ public class CollectFontPanel : MaximizeBasePanel
 
 	public override UISceneType sceneType
 	{
-		get { return UISceneType.FullScreen; }
+		get { return UISceneType.Maximize; }
 	}
 
 	protected override void OnUIResLoaded()

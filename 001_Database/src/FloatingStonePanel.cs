@@ -98,7 +98,7 @@ public class FloatingStonePanel : UIScene{
     {
         get
         {
-            return UISceneType.Dialog;
+            return UISceneType.PopUp;
         }
     }
 

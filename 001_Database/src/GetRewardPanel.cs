@@ -28,7 +28,7 @@ public class GetRewardPanel : UIScene
     {
         get
         {
-            return UISceneType.POPUP;
+            return UISceneType.PopUp;
         }
     }
 

@@ -55,7 +55,7 @@ public class GoddessCopyResultPanel : UIScene
     {
         get
         {
-            return UISceneType.eUILoadingSceneType;
+            return UISceneType.Loading;
         }
     }
 

@@ -38,7 +38,7 @@ public abstract class MaximizeBasePanel : UIScene
     private const int SubToggleSpace = 57;
     private const int ToggleListDepth = 6;
     
-    public override UISceneType sceneType { get { return UISceneType.MaximizeScene; } }
+    public override UISceneType sceneType { get { return UISceneType.Maximize; } }
 
     protected GameObject m_addGoldBtn;            // 金币可否获得
 

@@ -79,7 +79,7 @@ public class NewNpcDialoguePanel : UIScene
     {
         get
         {
-            return UISceneType.POPUP;
+            return UISceneType.PopUp;
         }
     }
 

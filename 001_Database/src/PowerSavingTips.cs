@@ -5,7 +5,7 @@ using PelroTo;
 class PowerSavingTips : UIScene
 {
     public static bool m_isOpenPowerSaving = true;
-    public override UISceneType sceneType { get { return UISceneType.InvalidType; } }
+    public override UISceneType sceneType { get { return UISceneType.Normal; } }
 
     UISprite m_frame;
 

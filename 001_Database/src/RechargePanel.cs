@@ -12,7 +12,7 @@ class RechargePanel : MaximizeBasePanel
 {
     public override UISceneType sceneType
     {
-        get { return UISceneType.POPUP; }
+        get { return UISceneType.PopUp; }
     }
 
     private RCItem m_selectRC = null;

@@ -66,7 +66,7 @@ public class RevivalPanel : UIScene
     {
         get
         {
-            return UISceneType.SubUI;
+            return UISceneType.Normal;
         }
     }
 

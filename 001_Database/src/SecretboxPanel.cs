@@ -69,7 +69,7 @@ public class SecretboxPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.WindowScene; }
+        get { return UISceneType.Normal; }
     }
 
     protected override void OnUIResLoaded()

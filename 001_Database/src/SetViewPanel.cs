@@ -66,7 +66,7 @@ public class SetViewPanel : UIScene
         m_CloseAction = null;
     }
 
-    public override UISceneType sceneType { get { return UISceneType.UST_POPUP_WINDOW; } }
+    public override UISceneType sceneType { get { return UISceneType.PopUp; } }
 
     protected override void OnUIResLoaded()
     {

@@ -72,7 +72,7 @@ public class SevenDayTagertPanel : ClientDLL.UIScene
         return thePanel;
     }
 
-    public override ClientDLL.UISceneType sceneType { get { return ClientDLL.UISceneType.UI_SCENE_STALL; } }
+    public override UISceneType sceneType { get { return UISceneType.Normal; } }
 
     protected override void OnUIResLoaded()
     {

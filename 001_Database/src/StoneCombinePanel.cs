@@ -67,7 +67,7 @@ public class StoneCombinePanel : UIScene
 
 	public override UISceneType sceneType
 	{
-		get { return UISceneType.Desktop; }
+		get { return UISceneType.MainMenu; }
 	}
 
 	protected override void OnUIResLoaded()

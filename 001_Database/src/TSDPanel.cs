@@ -70,7 +70,7 @@ public class TSDPanel : UIScene
     {
         get
         {
-            return UISceneType.UISCENE_GAME_DEFAULT;
+            return UISceneType.Normal;
         }
     }
 

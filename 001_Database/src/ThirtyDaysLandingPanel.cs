@@ -61,7 +61,7 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
     {
         get
         {
-            return UISceneType.ShowActorNone;
+            return UISceneType.Normal;
         }
     }
 

@@ -65,7 +65,7 @@ public class TransferPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.UI_MainMenu; }
+        get { return UISceneType.MainMenu; }
     }
 
     private Vector3 prePos = Vector3.zero;

@@ -44,7 +44,7 @@ namespace Guide
         {
             get
             {
-                return UISceneType.ST_TOP_TIPS;
+                return UISceneType.TopLayer;
             }
         }
 

@@ -60,7 +60,7 @@ namespace Guild
 
         public override UISceneType sceneType
         {
-            get { return UISceneType.Panel; }
+            get { return UISceneType.Normal; }
         }
 
         protected override void OnUIResLoaded()

@@ -86,7 +86,7 @@ namespace Guild
 		{
 			get
 			{
-				return UISceneType.Content;
+				return UISceneType.Normal;
 			}
 		}
 

@@ -73,7 +73,7 @@ namespace OperationActivity
         {
             get
             {
-                return UISceneType.None;
+                return UISceneType.Normal;
             }
         }
 

@@ -81,7 +81,7 @@ namespace OperationActivity
 
         public override UISceneType sceneType
         {
-            get { return UISceneType.UISceneType_ModulePanel; }
+            get { return UISceneType.Normal; }
         }
 
         protected override void OnUIResLoaded()

@@ -54,7 +54,7 @@ namespace TaskSys
         {
             get
             {
-                return UISceneType.Popup;
+                return UISceneType.PopUp;
             }
         }
 

@@ -56,7 +56,7 @@ namespace TaskSys
         {
             get
             {
-                return UISceneType.Popup;
+                return UISceneType.PopUp;
             }
         }
 

@@ -111,7 +111,7 @@ namespace TaskSys
 
         public override UISceneType sceneType
         {
-            get { return UISceneType.SubPanel; }
+            get { return UISceneType.Normal; }
         }
 
         protected override void OnUIResLoaded()

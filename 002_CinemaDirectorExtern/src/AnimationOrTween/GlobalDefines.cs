@@ -35,6 +35,24 @@ public enum SkillType
     DeadTouch,			//targetDead
     BuffCall,			//mylittleone
     KillTouch,			//allkill
+    AIActive,
+    Active,
+    Combo,
+    InitiativeStorage,
+    Intercept,
+    Predict,
+    PublicSkill,
+    Response,
+    ST_Continue,
+    ST_ContinueDelay,
+    Select,
+    SelfDash,
+    SkillType_Active_Aimed,
+    SpellFly,
+    SubSkill,
+    Target,
+    Trigger,
+    TriggerToCallSkill,
     End,
 
 };
@@ -131,6 +149,43 @@ public enum TargetSearchType
     EnemyPosCircleAOE,  // 固定某个目标为中心点的圆形范围 (中心点，半径，固定目标)
     EnemyPosLineSectorAOE, // 固定某个目标为起始点的扇形范围 (起始点，半径，朝向，弧度，固定目标)
     EnemyCrossRectAOE, // 十字矩形范围
+    Around,
+    Beat,
+    CenterGroundWithTarget,
+    CenterGroundWithoutTarget,
+    Cross,
+    FAN_PENETRATE,
+    FaceArroundFan,
+    FaceArroundFrame,
+    FaceFan,
+    FaceFrame,
+    ID,
+    NO_TARGET,
+    OneBuidlWithTarget,
+    OneWithTarget,
+    RECT_PENETRATE,
+    SINGLE_CHARAC,
+    SelfGround,
+    Space,
+    SpecialWeapon,
+    TargetGroundWithTarget,
+    TargetGroundWithoutTarget,
+    Type_Aoe,
+    Type_BomCrossFour,
+    Type_BomRightOnePath,
+    Type_BomSelfOnePath,
+    Type_BomSelfOnePathOBB,
+    Type_BomShadowBomb,
+    Type_Client_20140101_1,
+    Type_Client_20140211_1,
+    Type_Client_20140211_2,
+    Type_Client_20140212,
+    Type_Near,
+    Type_OBB,
+    Type_RectangleStep,
+    Type_SearchTarget,
+    Type_Sector,
+    End,
 };
 public enum DamageType
 {
@@ -347,6 +402,13 @@ public enum UISceneType
     Maximize,
     Variable,
     Cache,
+    PopUp,
+    TopLayer,
+    MainMenu,
+    Loading,
+    Notice,
+    AutoClosePush,
+    Debug,
 }
 
 namespace AnimationOrTween

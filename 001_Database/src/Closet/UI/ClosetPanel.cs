@@ -43,7 +43,7 @@ namespace Closet.UI
 		{
 			get
 			{
-				return UISceneType.SCENE_MAXIMIZABLE;
+				return UISceneType.Maximize;
 			}
 		}
 

@@ -61,7 +61,7 @@ namespace MonsterHandbook.UI
 
 		#region overrides
 
-		public override UISceneType sceneType { get { return UISceneType.WindowPanel; } }
+		public override UISceneType sceneType { get { return UISceneType.Normal; } }
 
 		/// <summary>
 		/// 设置UI初始化
