@@ -17,4 +17,7 @@ public enum ChatChannel
     END,
     COUNT           = 7,
     CONSOLE         = 8,//请帮我打印一下控制台的命令,GM专用
+    CURRENT         = 9,
+    C_TMP           = 10,
+    GM              = 11,
 }

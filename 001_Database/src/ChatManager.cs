@@ -919,7 +919,7 @@ public class ChatManager : Singleton<ChatManager>
     {
         // A sender link is made only for world, team, guild and current channels with a non-empty
         // name. Otherwise the result is null, and callers must allow for that.
-        bool hasSender = ch == ChatChannel.WORLD || ch == ChatChannel.TEAM || ch == ChatChannel.GUILD || ch == ChatChannel.CURRENT;
+        bool hasSender = ch == ChatChannel.WORLD || ch == ChatChannel.TEAM || ch == ChatChannel.CLIQUE || ch == ChatChannel.CURRENT;
         if (hasSender && playerName.Length > 0)
         {
             ChatNode node = CreateNode();

@@ -9,7 +9,7 @@ public class EquipUpStarManager : Singleton<EquipUpStarManager>
 {
     #region Declares
     //部件字典
-    public Network.Messages.EquipUpStarInfo[] equipStarInfos = new Network.Messages.EquipUpStarInfo[(int)EquipmentDefine.EquipmentType.BodyArmor + 1];
+    public Network.Messages.EquipUpStarInfo[] equipStarInfos = new Network.Messages.EquipUpStarInfo[(int)EquipmentDefine.EquipmentType.Boot + 1];
     #endregion
     //消息注册
     private Network.NetMessageReg m_msgReg;
@@ -192,12 +192,12 @@ public class EquipUpStarManager : Singleton<EquipUpStarManager>
         Database.Cfgequipstar star = null;
         // The All case uses the table's part-0 row and reads allImproInfo without a null check,
         // unlike the per-slot branch.
-        if (type == (int)EquipmentDefine.EquipmentType.All)
+        if (type == (int)EquipmentDefine.EquipmentType.AllCount)
         {
             star = Database.Cfgequipstar.GetStarByLvAndPart(level, 0);
             return star.allImproInfo;
         }
-        else if (type >= (int)EquipmentDefine.EquipmentType.MeleeWeapon && type <= (int)EquipmentDefine.EquipmentType.BodyArmor)
+        else if (type >= (int)EquipmentDefine.EquipmentType.Weapon && type <= (int)EquipmentDefine.EquipmentType.Boot)
         {
             star = Database.Cfgequipstar.GetStarByLvAndPart(level, type);
             if (star != null)
@@ -269,7 +269,7 @@ public class EquipUpStarManager : Singleton<EquipUpStarManager>
         int level = rPC == null ? 0 : rPC.GetBaseProp<int>(RolebaseAttribute.Level);
         // Returns true at the first equipped slot whose current row's level limit is met, whose
         // next star level exists, and whose costs can be paid.
-        for (int i = 0; i < (int)EquipmentDefine.EquipmentType.End; i++)
+        for (int i = 0; i < (int)EquipmentDefine.EquipmentType.EquipCount; i++)
         {
             if (Singleton<Goods.BackpackInfoManager>.Instance.GetEquipIDByType((EquipmentDefine.EquipmentType)i) != 0)
             {

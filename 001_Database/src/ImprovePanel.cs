@@ -73,7 +73,7 @@ public class ImprovePanel : UIScene
     {
         // Only backpack and equipped-item changes reach the reroll tab; other containers are
         // ignored.
-        if (bagType == (byte)Goods.ContainerType.Item_Location_Bag || bagType == (byte)Goods.ContainerType.EquipSystem)
+        if (bagType == (byte)Goods.ContainerType.Item_Location_Bag || bagType == (byte)Goods.ContainerType.Item_Location_Dress)
         {
             // The cast gives null for non-equipment goods, and that null is still passed on to the
             // reroll tab.

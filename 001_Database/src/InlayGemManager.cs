@@ -79,7 +79,7 @@ public class InlayGemManager : Singleton<InlayGemManager>
     {
         m_gemInfos = new Dictionary<int, GemInfo[]>();
         // Covers slots from MeleeWeapon up to, but not including, End.
-        for (int i = (int)EquipmentDefine.EquipmentType.MeleeWeapon; i < (int)EquipmentDefine.EquipmentType.End; i++)//无坐骑槽位
+        for (int i = (int)EquipmentDefine.EquipmentType.Weapon; i < (int)EquipmentDefine.EquipmentType.EquipCount; i++)//无坐骑槽位
         {
             // Every entry is filled in, so lookups within range never meet a null GemInfo.
             GemInfo[] info = new GemInfo[5 + 1];
@@ -196,11 +196,11 @@ public class InlayGemManager : Singleton<InlayGemManager>
         }
         GemInfo[] gems = null;
         //获取装备
-        EquipInfo[] equipInfos = new EquipInfo[(int)(EquipmentDefine.EquipmentType.BodyArmor - EquipmentDefine.EquipmentType.MeleeWeapon) + 1];//装备位置
+        EquipInfo[] equipInfos = new EquipInfo[(int)(EquipmentDefine.EquipmentType.Boot - EquipmentDefine.EquipmentType.Weapon) + 1];//装备位置
         bool haveEquip = false;
-        for (int i = 0; i <= (EquipmentDefine.EquipmentType.BodyArmor - EquipmentDefine.EquipmentType.MeleeWeapon); i++)
+        for (int i = 0; i <= (EquipmentDefine.EquipmentType.Boot - EquipmentDefine.EquipmentType.Weapon); i++)
         {
-            equipInfos[i] = Singleton<BackpackInfoManager>.Instance.GetEquipInfoByType((EquipmentDefine.EquipmentType)(EquipmentDefine.EquipmentType.MeleeWeapon + i)) as EquipInfo;
+            equipInfos[i] = Singleton<BackpackInfoManager>.Instance.GetEquipInfoByType((EquipmentDefine.EquipmentType)(EquipmentDefine.EquipmentType.Weapon + i)) as EquipInfo;
             if (equipInfos[i] != null)
                 haveEquip = true;
         }

@@ -302,7 +302,7 @@ public class ItemJumpPanel : UIScene
                             // since the panel was built.
                             if (MainMenuPanel.IsActiveMenuActive(info[index, 0], info[index, 1]))
                             {
-                                if (info[index, 0] == (int)TMenuType.TMENU_SHOP)  //商店
+                                if (info[index, 0] == (int)TMenuType.Shop)  //商店
                                 {
                                     if (info[index, 1] == (int)MenuNormalType.NORMAL_SHOP)
                                     {
@@ -317,7 +317,7 @@ public class ItemJumpPanel : UIScene
                                     // doesn't preselect a stale item.
                                     m_itemID = 0;
                                 }
-                                else if (info[index, 0] == (int)TMenuType.TMENU_COLLECT)  //资源交换
+                                else if (info[index, 0] == (int)TMenuType.ResExchange)  //资源交换
                                 {
                                     ResExchangePanel.m_openSelectItemID = m_itemID;
                                     m_itemID = 0;

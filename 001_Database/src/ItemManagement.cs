@@ -475,7 +475,7 @@ public class ItemSet
 
     /// <summary>
     /// Gem sockets are shown only when a slot index is given and gem info exists. part is an offset
-    /// from EquipmentType.Weapons, so the equipment currently worn in that slot decides which
+    /// from EquipmentType.Weapon, so the equipment currently worn in that slot decides which
     /// sockets are open.
     /// </summary>
     private static void SetGems(int part, Transform parent, InlayGemManager.GemInfo[] info)
@@ -486,7 +486,7 @@ public class ItemSet
         {
             return;
         }
-        Goods.EquipInfo equip = Goods.BackpackInfoManager.Instance.GetEquipInfoByType(EquipmentDefine.EquipmentType.Weapons + part) as Goods.EquipInfo;
+        Goods.EquipInfo equip = Goods.BackpackInfoManager.Instance.GetEquipInfoByType(EquipmentDefine.EquipmentType.Weapon + part) as Goods.EquipInfo;
         Database.Cfgequipment cfg = equip == null ? null : Database.Cfgequipment.GetFromDict((int)equip.m_id);
 
         // The grid has five socket children. Child i reads socket number i+1 from both the gembox

@@ -343,7 +343,7 @@ public class PartnerPanelLogic : Singleton<PartnerPanelLogic>
                 PlayerEquipLevel level = new PlayerEquipLevel();
             
                 level.m_level = (byte)PelnoTra.LPersistentData.props.GetBaseProp<int>(att);
-                level.m_type =(byte)( att - RolebaseAttribute.__EquipReinforceEnd);
+                level.m_type =(byte)( att - RolebaseAttribute.__EquipRefiningBegin);
             }
         }
     }

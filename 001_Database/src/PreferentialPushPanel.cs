@@ -621,7 +621,7 @@ public class PreferentialPushPanel : UIScene
             int mywealth = 0;
             if (player != null)
             {
-                mywealth = player.props.GetBaseProp<int>(wType == WealthType.BindDiamond ? RolebaseAttribute.RoleBaseAttr_BindDiamond : RolebaseAttribute.RoleBaseAttr_Diamond);
+                mywealth = player.props.GetBaseProp<int>(wType == WealthType.BindDiamond ? RolebaseAttribute.BindDiamond : RolebaseAttribute.Diamond);
             }
             if (mywealth >= curPrice)
             {

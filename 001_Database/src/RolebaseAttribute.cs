@@ -172,5 +172,8 @@ public enum RolebaseAttribute
     GoddessLevel = 20073,
     GoddessShapeId = 20074,
     __RoleGoddessInfoEnd = 20075, //角色当前女神信息
-    Count = 20076,
+    CrossFlagingChanged = 20076,
+    PubProp_BreakIsCntSpd = 20077,
+    PubProp_SkillImerSpd = 20078,
+    Count = 20079,
 }

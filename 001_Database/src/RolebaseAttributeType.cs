@@ -171,6 +171,9 @@ public class RolebaseAttributeType
         typeDict[RolebaseAttribute.GoddessId] = typeof(int);
         typeDict[RolebaseAttribute.GoddessLevel] = typeof(int);
         typeDict[RolebaseAttribute.GoddessShapeId] = typeof(int);
+        typeDict[RolebaseAttribute.CrossFlagingChanged] = typeof(int);
+        typeDict[RolebaseAttribute.PubProp_BreakIsCntSpd] = typeof(float);
+        typeDict[RolebaseAttribute.PubProp_SkillImerSpd] = typeof(float);
         // Count closes the table as a marker and holds no per-character value.
         typeDict[RolebaseAttribute.Count] = typeof(int);
     }

@@ -618,7 +618,7 @@ public class SimpleChatPanel : MonoBehaviour
 
         m_lastMsgKey = ik;
 
-        if (msg.m_channel == (uint)ChatChannel.GUILD)
+        if (msg.m_channel == (uint)ChatChannel.CLIQUE)
         {
             // Guild messages are also forwarded to ChatMessagePanel. This happens before the nodes
             // are released below.

@@ -93,8 +93,9 @@ public enum TMenuType
 	Recharge = 80,
 	Collectword,
 	/// <summary>
-	/// Count is 82, not the number of members, because of the gaps above and the entries after it.
+	/// Count is 83, not the number of members, because of the gaps above and the entries after it.
 	/// </summary>
+	PetPackage,
 	Count,
 	/// <summary>
 	/// Members from 100 upward are outside the range that Count bounds.

@@ -913,7 +913,7 @@ public class WorldMap : UIScene
             Vector2 vect = new Vector2(setting.WorldMapx * ms_worldmap_scale, setting.WorldMapy * ms_worldmap_scale);
 
             //对于特殊地图进行处理
-            if ((int)(setting.GetMapType()) == (int)Database.TMapType.Maintown && setting.subtype == 0)	//男主城写死0，暂时取出男主城。
+            if ((int)(setting.GetMapType()) == (int)Database.TMapType.Map && setting.subtype == 0)	//男主城写死0，暂时取出男主城。
             {
                 m_allSceneUIDs.Add(setting.id);
                 m_allSceneAtWorldMapPos.Add(vect);

@@ -1663,7 +1663,7 @@ namespace Daily
         /// </summary>
         public bool IsBattleField(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.Allfieldofbattle;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.Allfieldofbattle;
         }
 
         public bool IsMaterialCopy(Cfgmapsetting map)
@@ -1713,7 +1713,7 @@ namespace Daily
 
         public bool IsGuildFacilitiesMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.ESCORT_FOLKS;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.ESCORT_FOLKS;
         }
 
         public bool IsWeaponMaterialMap(Cfgmapsetting map)
@@ -1724,27 +1724,27 @@ namespace Daily
 
         public bool IsDarkLand(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && (map.subtype == (int)TCopyMap.DarkTerritory || map.subtype == (int)TCopyMap.JusticeLeague);
+            return map.type == (int)TMapType.Copy && (map.subtype == (int)TCopyMap.DarkTerritory || map.subtype == (int)TCopyMap.JusticeLeague);
         }
 
         public bool IsCrossServerBattle(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.CrossServerBattle;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.CrossServerBattle;
         }
 
         public bool IsCrossServerArena(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.CrossServerArena;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.CrossServerArena;
         }
 
         public bool IsDisorderedWorld(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.DisorderedWorld;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.DisorderedWorld;
         }
 
         public bool IsBikeRaceMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.BikeRace;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.BikeRace;
         }
 
         public bool IsPetTerritoryMap(Cfgmapsetting map)
@@ -1755,12 +1755,12 @@ namespace Daily
 
         public bool IsDateMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.DateUndergroundCity;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.DateUndergroundCity;
         }
 
         public bool IsGuildBoss(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.GuildBoss;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.GuildBoss;
         }
 
         public bool IsGoldCopyMap(Cfgmapsetting map)
@@ -3371,7 +3371,7 @@ namespace Daily
             if (scene != null)
             {
                 Cfgmapsetting cfgmapsetting = Cfgmapsetting.Get(scene.mapId);
-                if (cfgmapsetting != null && cfgmapsetting.type == (int)TMapType.Copymap && cfgmapsetting.subtype == (int)TCopyMap.CrossServerBattle)
+                if (cfgmapsetting != null && cfgmapsetting.type == (int)TMapType.Copy && cfgmapsetting.subtype == (int)TCopyMap.CrossServerBattle)
                 {
                     ret = true;
                 }

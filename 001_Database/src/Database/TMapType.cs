@@ -10,6 +10,9 @@ namespace Database
 		Planes,
 		PlayMap,
 		NoUse,
-		GuildCopy
+		GuildCopy,
+		NONE = -1,
+		PersonalCity = 6,
+		StartingPoint = 7,
 	}
 }

@@ -111,7 +111,7 @@ namespace Goods
         /// </summary>
         public GoodsInfoBase GetGoodsByUID(ulong uid)
         {
-            for (int i = 0, max = (int)ContainerType.Max; i < max; ++i)
+            for (int i = 0, max = (int)ContainerType.Item_Location_Count; i < max; ++i)
             {
                 var goodsInfo = GetGoodsByUID((ContainerType) i, uid);
                 if (goodsInfo != null)
@@ -128,7 +128,7 @@ namespace Goods
         /// </summary>
         public ContainerType GetContainerByUID(ulong uid)
         {
-            for (int i = 0, max = (int) ContainerType.Max; i < max; ++i)
+            for (int i = 0, max = (int) ContainerType.Item_Location_Count; i < max; ++i)
             {
                 if (GetGoodsByUID((ContainerType) i, uid) != null)
                 {
@@ -697,7 +697,7 @@ namespace Goods
 
             // Slot table index is type - 1: the first container built here reads m_slots[0], so
             // the server list is taken to start at that container and run in enum order up to Max.
-            for (byte type = (byte)ContainerType.Item_Location_Bag; type < (byte)ContainerType.Max; type++)
+            for (byte type = (byte)ContainerType.Item_Location_Bag; type < (byte)ContainerType.Item_Location_Count; type++)
             {
                 BackpackInfo info = new BackpackInfo();
                 info.m_allCount = msg.m_slots[type - 1].m_max;

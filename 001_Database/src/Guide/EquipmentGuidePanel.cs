@@ -264,7 +264,7 @@ namespace Guide
                         var msg = new Network.Messages.MoveGoods();
                         msg.m_itemUID = curEquipInfo.m_uid;
                         msg.m_source = (byte)ContainerType.Item_Location_Equip_Bag;
-                        msg.m_target = (byte)ContainerType.Item_Location_Equip;
+                        msg.m_target = (byte)ContainerType.Item_Location_Dress;
                         Network.Networker.Instance.SendMessage(msg);
                     }
 

@@ -50,6 +50,11 @@ public enum eHUDDataType : int
     Monster = 1 << 3,
     MonsterBoss = 1 << 4,
     Pet = 1 << 5,
+    Attack = 1 << 6,
+    Crit = 1 << 7,
+    Magic = 1 << 8,
+    Message = 1 << 9,
+    Name = 1 << 10,
 
     Self = 1 << 11,
     Friend = 1 << 12,
@@ -58,8 +63,16 @@ public enum eHUDDataType : int
     Stranger = 1 << 15,
     Lover = 1 << 16,
     Killer = 1 << 17,
+    Member = 1 << 18,
+    Hate = 1 << 19,
 
-    Plant = 1 << 20
+    Plant = 1 << 20,
+    Foreign = 1 << 21,
+    PetAttack = 1 << 22,
+    PetCrit = 1 << 23,
+    PetMagic = 1 << 24,
+    PetMessage = 1 << 25,
+    PetName = 1 << 26,
 }
 
 /// <summary>

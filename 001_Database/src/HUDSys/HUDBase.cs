@@ -173,7 +173,7 @@ namespace HUDSys {
                         // Monsters flagged as boss, or with MonsterType 6, get the Boss style;
                         // Cfgmonster.Get must find the monster id, since its result is used
                         // without a null check.
-                        dataType = dataType | ((monster.IsBoss() || monster.MonsterType == 6) ? eHUDDataType.Boss : eHUDDataType.Monster);
+                        dataType = dataType | ((monster.IsBoss() || monster.MonsterType == 6) ? eHUDDataType.MonsterBoss : eHUDDataType.Monster);
                         break;
                     }
                 case RoleType.Pet:

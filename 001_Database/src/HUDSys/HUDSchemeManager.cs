@@ -77,7 +77,7 @@ namespace HUDSys
             scheme3.Add(new HUDUnitScheme(eHUDUnit.AcceptTeamName, eHUDUnitColor.FamilyColor));
             scheme3.Add(new HUDUnitScheme(eHUDUnit.Title));
             scheme3.Add(new HUDUnitScheme(eHUDUnit.Talk));
-            HUDObjectScheme scheme4 = new HUDObjectScheme("fplayer", eHUDDataType.Player | eHUDDataType.Friendly);
+            HUDObjectScheme scheme4 = new HUDObjectScheme("fplayer", eHUDDataType.Player | eHUDDataType.Friend);
             scheme4.Add(new HUDUnitScheme(eHUDUnit.Name, eHUDUnitColor.FriendNameColor, eHUDDataType.Player));
             scheme4.Add(new HUDUnitScheme(eHUDUnit.AcceptTeamName, eHUDUnitColor.FamilyColor));
             scheme4.Add(new HUDUnitScheme(eHUDUnit.Title));
@@ -107,7 +107,7 @@ namespace HUDSys
             scheme8.Add(new HUDUnitScheme(eHUDUnit.Title));
             scheme8.Add(new HUDUnitScheme(eHUDUnit.Talk));
             scheme8.Add(new HUDUnitScheme(eHUDUnit.Combat));
-            HUDObjectScheme scheme9 = new HUDObjectScheme("fmonster", eHUDDataType.Monster | eHUDDataType.Friendly);
+            HUDObjectScheme scheme9 = new HUDObjectScheme("fmonster", eHUDDataType.Monster | eHUDDataType.Friend);
             scheme9.Add(new HUDUnitScheme(eHUDUnit.Name, eHUDUnitColor.StrangerNameColor));
             scheme9.Add(new HUDUnitScheme(eHUDUnit.Talk));
             scheme9.Add(new HUDUnitScheme(eHUDUnit.DialogBox));
@@ -120,7 +120,7 @@ namespace HUDSys
             scheme10.Add(new HUDUnitScheme(eHUDUnit.Combat));
             // Bosses carry Enemy|Boss with no Monster flag, so they get their own layout and use
             // BossName instead of the plain name and health bar.
-            HUDObjectScheme scheme11 = new HUDObjectScheme("emonsterBoss", eHUDDataType.Enemy | eHUDDataType.Boss);
+            HUDObjectScheme scheme11 = new HUDObjectScheme("emonsterBoss", eHUDDataType.Enemy | eHUDDataType.MonsterBoss);
             scheme11.Add(new HUDUnitScheme(eHUDUnit.BossName, eHUDUnitColor.StrangerNameColor));
             scheme11.Add(new HUDUnitScheme(eHUDUnit.Talk));
             scheme11.Add(new HUDUnitScheme(eHUDUnit.DialogBox));
@@ -136,7 +136,7 @@ namespace HUDSys
             HUDObjectScheme scheme14 = new HUDObjectScheme("epet", eHUDDataType.Pet | eHUDDataType.Enemy);
             scheme14.Add(new HUDUnitScheme(eHUDUnit.Name));
             scheme14.Add(new HUDUnitScheme(eHUDUnit.Combat));
-            HUDObjectScheme scheme15 = new HUDObjectScheme("fpet", eHUDDataType.Pet | eHUDDataType.Friendly);
+            HUDObjectScheme scheme15 = new HUDObjectScheme("fpet", eHUDDataType.Pet | eHUDDataType.Friend);
             scheme15.Add(new HUDUnitScheme(eHUDUnit.Name));
             scheme15.Add(new HUDUnitScheme(eHUDUnit.Combat));
             HUDObjectScheme scheme16 = new HUDObjectScheme("strangerpet", eHUDDataType.Pet | eHUDDataType.Stranger);

@@ -45,7 +45,7 @@ namespace ImproveFoece
 
                 // ralation_ui holds a menu type at index 0 and a sub-type at index 1; both indices
                 // are read, so every row needs at least two entries.
-                if (cfgExpInfo.ralation_ui[0] == (int)TMenuType.NowDailyPanel)
+                if (cfgExpInfo.ralation_ui[0] == (int)TMenuType.Daily)
                 {
                     dailyCfgInfo = CfgDailyInterface.Get(cfgExpInfo.ralation_ui[1]);
                     dailyInfo = DailyManager.Instance.GetDailyInfo((DailyType)cfgExpInfo.ralation_ui[1]);

@@ -229,7 +229,7 @@ namespace ImproveFoece
             {
                 // Mount and pet screens return before openPanelName is recorded, so closing them
                 // does not trigger OnClosePanel's refresh.
-                if (type == TMenuType.MountPet || type == TMenuType.PetPackage)
+                if (type == TMenuType.Mount || type == TMenuType.PetPackage)
                 {
                     Singleton<MountAndPet.MAndPManager>.Instance.RequestQueryTerritoryInfo(true);
                     return;

@@ -209,7 +209,7 @@ namespace MountAndPet
 		/// </summary>
 		private void OnPetDormancy(PelnoTra.Pet pet)
 		{
-			if (pet != null && pet.IsLocal() && pet.petType == PelnoTra.PetType.System)
+			if (pet != null && pet.IsLocal() && pet.petType == PelnoTra.PetType.SystemPet)
 			{
 				MAPNode temp = m_data;
 				m_data = null;

@@ -179,7 +179,7 @@ namespace PelnoTra
                         p.Uninitialize();
                         m_petList.Remove(p);
                     }
-                    else if (p.petType == PetType.System)
+                    else if (p.petType == PetType.SystemPet)
                     {
                         sys_pet = p;
                         break;

@@ -373,7 +373,7 @@ namespace PelnoTra
         static List<Character> MatchSecondlyTargetList(Character user, Character mainlyTarget, uint skillID)
         {
             SkillProtoClient skill = SkillManager.Instance.GetSkillProto(skillID);
-            if (skill != null && skill.m_isAoe != AOEType.Type_NoAOE)
+            if (skill != null && skill.m_isAoe != AOEType.None)
             {
                 return GetSecondlyTargetList(user.scene.entities.listCharacter, user, mainlyTarget, skillID);
             }

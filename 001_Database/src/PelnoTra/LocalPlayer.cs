@@ -332,7 +332,7 @@ namespace PelnoTra
                     {
                         // The refine type is an offset from StrengthenLevel_ArmorHead, so refine
                         // type values must follow that enum block in order.
-                        RolebaseAttribute attr = (RolebaseAttribute)(RolebaseAttribute.StrengthenLevel_ArmorHead + initInfo.m_refine_levels[i].m_type);
+                        RolebaseAttribute attr = (RolebaseAttribute)(RolebaseAttribute.__EquipRefiningBegin + initInfo.m_refine_levels[i].m_type);
                         props.SetBaseProp(attr, (int)initInfo.m_refine_levels[i].m_level);
                     }
                 }

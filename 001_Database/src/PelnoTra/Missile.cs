@@ -167,7 +167,7 @@ namespace PelnoTra
 			
 			// A single-target skill whose target is gone or dead ends the owner's UseSkill state
 			// and unloads the first effect in the list.
-			if(skill.skillDef.m_isAoe == AOEType.Single)
+			if(skill.skillDef.m_isAoe == AOEType.None)
 			{
 				if(skill.target == null)
 				{

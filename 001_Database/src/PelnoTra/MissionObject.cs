@@ -59,7 +59,7 @@ namespace PelnoTra
             {
                 Common.UnityUtils.Reset(model);
 
-				PelroTo.GameAssetsLoader.InitCommonWithLayer(model, PelroTo.LayerUtils.UnselectableObj, (PelroTo.ModelComponent)(PelroTo.ModelComponent.drawers | PelroTo.ModelComponent.colliders));
+				PelroTo.GameAssetsLoader.InitCommonWithLayer(model, PelroTo.LayerUtils.UnselectableObj, (PelroTo.ModelComponent)(PelroTo.ModelComponent.drawers | PelroTo.ModelComponent.Collider));
             }
         }
 

@@ -30,7 +30,7 @@ namespace PelnoTra
                         LayerUtils.Role,
                         ModelComponent.Animation
                         | ModelComponent.Collider
-                        | ModelComponent.VFX);
+                        | ModelComponent.VFXPlayer);
                 }
             }
 

@@ -7,6 +7,9 @@ namespace PelnoTra
 		/// </summary>
 		UnDefine = -1,
 		SystemPet,
-		SkillPet
+		SkillPet,
+		PT_FIGHT,
+		PT_WILD,
+		Novice,
 	}
 }

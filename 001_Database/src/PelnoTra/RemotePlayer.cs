@@ -121,7 +121,7 @@ namespace PelnoTra
                     {
                         // m_type is an offset from CPPos1Refine, so slot type 2 sets the third
                         // refine attribute after CPPos1Refine.
-                        RolebaseAttribute enumType = (RolebaseAttribute)((int)RolebaseAttribute.CPPos1Refine + initInfo.m_refine_levels[i].m_type);
+                        RolebaseAttribute enumType = (RolebaseAttribute)((int)RolebaseAttribute.__EquipRefiningBegin + initInfo.m_refine_levels[i].m_type);
                         props.SetBaseProp(enumType, (int)initInfo.m_refine_levels[i].m_level);
                     }
                 }

@@ -411,7 +411,7 @@ namespace PelnoTra
         void OnGoodsUpdateOne(byte bagType, byte sortId)
         {
             var localPlayer = this.GetLocalPlayer();
-            if (localPlayer != null && localPlayer.props != null && bagType == (byte)Goods.ContainerType.BAG_EQUIPMENT && Character.CheckNeedEquipType(sortId))
+            if (localPlayer != null && localPlayer.props != null && bagType == (byte)Goods.ContainerType.Item_Location_Equip_Bag && Character.CheckNeedEquipType(sortId))
             {
                 // 装备
                 var goodsInfo = Singleton<Goods.BackpackInfoManager>.Instance.GetGoodsByIndex((Goods.ContainerType)bagType, (byte)sortId);
@@ -431,7 +431,7 @@ namespace PelnoTra
 
             if (localPlayer != null && localPlayer.props != null)
             {
-                if (bagType == (byte)Goods.ContainerType.BAG_EQUIPMENT)
+                if (bagType == (byte)Goods.ContainerType.Item_Location_Equip_Bag)
                 {
                     // Any change in the equipment bag marks the equipment red points, whether or
                     // not the sort id is an equip slot.

@@ -10,6 +10,14 @@ namespace PelroTo
         Shadow = 0x10,//	0001 0000
         VFXPlayer = 0x20,//0010 0000
         HitGrass = 0x40,
+        Animation = 0x80,
+        ArtField = 0x100,
+        BatchValid = 0x200,
+        CheckMateriel = 0x400,
+        CombineMesh = 0x800,
+        OutLine = 0x1000,
+        Script = 0x2000,
+        drawers = 0x4000,
 
         /// <summary>
         /// Default equals 0x07 and All equals 0x0F, the lowest four bits.

@@ -215,7 +215,7 @@ namespace Shop
                 m_itemContent.text = cfgItem.desc;
                 // Only mounts and outfits get a preview; useParam1 is read as the pet config id
                 // passed to PreviewModel.
-                if (cfgItem.itemType == (int)ItemType.Mount || cfgItem.itemType == (int)ItemType.Cloth)
+                if (cfgItem.itemType == (int)ItemType.Mount || cfgItem.itemType == (int)ItemType.Fashion)
                 {
                     m_modelID = cfgItem.useParam1;
                 }

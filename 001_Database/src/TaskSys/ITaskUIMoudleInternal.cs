@@ -48,6 +48,8 @@ namespace TaskSys
         Flying,                                 //进行中
         Completed,                              //完成
         NotInTheQuene,                          //任务没有被执行
+        Uncompleted,
+        OK,
     }
 
     /// <summary>

@@ -492,7 +492,7 @@ namespace TaskSys
                     task.Execute();
                 }
             }));
-            if (task.TaskState == eTaskState.UnComlete)
+            if (task.TaskState == eTaskState.Uncompleted)
             {
                 flying.SetActive(true);
                 completed.SetActive(false);

@@ -1006,7 +1006,7 @@ namespace UICommon
                 mg.m_source = (byte)m_type;
                 // Selling is sent as a move into the NULL container, taken from the container the
                 // item was viewed in.
-                mg.m_target = (byte)ContainerType.Item_Location_NULL;
+                mg.m_target = (byte)ContainerType.UnDefine;
                 Networker.Instance.SendMessage(mg);
 
                 EventSound.play(EventSound.TEvent.Sold);

@@ -72,8 +72,17 @@ namespace UICommon
         Rune,	       //符文
         Furniture,	   //家具
         /// <summary>
-        /// Count equals 5, the number of item kinds above; keep it last so it stays correct.
+        /// Count equals 5, the number of item kinds above; the kinds after it are numbered on from 6
+        /// so that Count stays 5.
         /// </summary>
         Count,
+        Mount = 6,
+        PET_SHARD = 7,
+        const_item_type_pet = 8,
+        const_item_type_secretchest = 9,
+        dress_ride = 10,
+        PetFeed = 11,
+        MatPieceType = 12,
+        LargePack = 13,
     }
 }

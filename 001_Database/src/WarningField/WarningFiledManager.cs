@@ -290,7 +290,7 @@ namespace WarningField
             if (monster != null || player != null)
             {
                 // 服务端处理主动技能（伤害类的技能，并且是aoe的）  才有显示出范围指示器
-                if (skillInfo != null && skillInfo.m_isAoe == AOEType.Yes)
+                if (skillInfo != null && skillInfo.m_isAoe == AOEType.Aoe)
                 {
                     WarningFieldShape shapeType = WarningFieldShape.RectangleFrame;
                     float paramters1 = 0;

@@ -344,7 +344,7 @@ namespace PelnoTra.PetBT
                 }
             }
 
-            return result ? RunningStatus.Done : RunningStatus.Executing;
+            return result ? RunningStatus.Finish : RunningStatus.Executing;
         }
 
         protected override void DoExit(object input, RunningStatus exitId)

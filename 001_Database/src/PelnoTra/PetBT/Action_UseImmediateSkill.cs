@@ -72,7 +72,7 @@ namespace PelnoTra.PetBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Done;
+            return RunningStatus.Finish;
         }
     }
 

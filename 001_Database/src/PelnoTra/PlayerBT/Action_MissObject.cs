@@ -84,10 +84,10 @@ namespace PelnoTra.PlayerBT
             if (board.controller.IsActionExecuting() == true)
             {
                 // 执行中
-                return RunningStatus.Running;
+                return RunningStatus.Executing;
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         protected virtual void DoWhenEnter<T>(object input, ActionCmdId actId) where T : MissionObject

@@ -61,7 +61,7 @@ namespace PelnoTra.PlayerBT
                 // node ends at once with Success.
                 if (!Furniture.FurnitureManager.Instance.IsCanMoveHutMap(ref sceneDir))
                 {
-                    return RunningStatus.Success;
+                    return RunningStatus.Finish;
                 }
 
                 // The move command is rewritten every tick while dragging, so it always carries
@@ -78,7 +78,7 @@ namespace PelnoTra.PlayerBT
                 // 清除键盘输入
                 board.Erase_JoystickCmd();
 
-                return RunningStatus.Running;
+                return RunningStatus.Executing;
             }
             else
             {
@@ -86,7 +86,7 @@ namespace PelnoTra.PlayerBT
                 board.Erase_JoystickCmdEnd();
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         /// <summary>

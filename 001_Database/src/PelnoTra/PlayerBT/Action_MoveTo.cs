@@ -108,7 +108,7 @@ namespace PelnoTra.PlayerBT
                                 if (lp.actionCmdController.IsActionExecuting())
                                 {
                                     board.Write_MoveToFlag();
-                                    return RunningStatus.Running;
+                                    return RunningStatus.Executing;
                                 }
                             }
                         }
@@ -117,14 +117,14 @@ namespace PelnoTra.PlayerBT
                             if (lp.actionCmdController.IsActionExecuting())
                             {
                                 board.Write_MoveToFlag();
-                                return RunningStatus.Running;
+                                return RunningStatus.Executing;
                             }
                         }
                     }
                 }
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         protected override void DoExit(object input, RunningStatus exitId)

@@ -104,10 +104,10 @@ namespace PelnoTra.PlayerBT
 
             if (lp.actionCmdController.IsActionExecuting())
             {
-                return RunningStatus.Running;
+                return RunningStatus.Executing;
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         /// <summary>

@@ -38,10 +38,10 @@ namespace PelnoTra.PlayerBT
             // Running lasts as long as the movement command executes.
             if (lp.actionCmdController.IsActionExecuting())
             {
-                return RunningStatus.Running;
+                return RunningStatus.Executing;
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         protected override void DoExit(object input, RunningStatus exitId)

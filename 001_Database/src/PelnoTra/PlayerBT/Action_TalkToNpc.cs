@@ -53,7 +53,7 @@ namespace PelnoTra.PlayerBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         protected override void DoEnter(object input)

@@ -74,7 +74,7 @@ namespace PelnoTra.PlayerBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
     }
 }

@@ -179,7 +179,7 @@ namespace PelnoTra.PlayerBT
                 o.Erase_AttackTarget();
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
     };
 
@@ -210,9 +210,9 @@ namespace PelnoTra.PlayerBT
             // A waitTime of zero or less succeeds on the first tick.
             if (m_currentTime < m_maxWaitTime)
             {
-                return RunningStatus.Running;
+                return RunningStatus.Executing;
             }
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
 
         private float m_maxWaitTime;
