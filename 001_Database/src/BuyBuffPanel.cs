@@ -248,12 +248,12 @@ public class BuyBuffPanel : UIScene
         {
             if (m_isDefender)
             {
-                Messages.U2GS_KingBattleBuyDeffenderBuff msg = new Messages.U2GS_KingBattleBuyDeffenderBuff();
+                Network.Messages.U2GS_KingBattleBuyDeffenderBuff msg = new Network.Messages.U2GS_KingBattleBuyDeffenderBuff();
                 Networker.Instance.SendMessage(msg);
             }
             else
             {
-                Messages.U2GS_KingBattleBuyAttackerBuff msg = new Messages.U2GS_KingBattleBuyAttackerBuff();
+                Network.Messages.U2GS_KingBattleBuyAttackerBuff msg = new Network.Messages.U2GS_KingBattleBuyAttackerBuff();
                 Networker.Instance.SendMessage(msg);
             }
             // The purchase sound plays as soon as the request is sent, before any reply arrives.
@@ -274,12 +274,12 @@ public class BuyBuffPanel : UIScene
         {
             if (m_isDefender)
             {
-                Messages.U2GS_KingBattleBuyDeffenderBuffOneKey msg = new Messages.U2GS_KingBattleBuyDeffenderBuffOneKey();
+                Network.Messages.U2GS_KingBattleBuyDeffenderBuffOneKey msg = new Network.Messages.U2GS_KingBattleBuyDeffenderBuffOneKey();
                 Networker.Instance.SendMessage(msg);
             }
             else
             {
-                Messages.U2GS_KingBattleBuyAttackerBuffOneKey msg = new Messages.U2GS_KingBattleBuyAttackerBuffOneKey();
+                Network.Messages.U2GS_KingBattleBuyAttackerBuffOneKey msg = new Network.Messages.U2GS_KingBattleBuyAttackerBuffOneKey();
                 Networker.Instance.SendMessage(msg);
             }
             EventSound.play(EventSound.Sound.purchase);
@@ -294,7 +294,7 @@ public class BuyBuffPanel : UIScene
         // Mirror purchases play no success sound, unlike the self purchases.
         if (m_oneMirrorEnough)
         {
-            Messages.U2GS_KingBattleBuyMirrorBuff msg = new Messages.U2GS_KingBattleBuyMirrorBuff();
+            Network.Messages.U2GS_KingBattleBuyMirrorBuff msg = new Network.Messages.U2GS_KingBattleBuyMirrorBuff();
             Networker.Instance.SendMessage(msg);
         }
         else
@@ -307,7 +307,7 @@ public class BuyBuffPanel : UIScene
     {
         if (m_allMirrorEnough)
         {
-            Messages.U2GS_KingBattleBuyMirrorBuffOneKey msg = new Messages.U2GS_KingBattleBuyMirrorBuffOneKey();
+            Network.Messages.U2GS_KingBattleBuyMirrorBuffOneKey msg = new Network.Messages.U2GS_KingBattleBuyMirrorBuffOneKey();
             Networker.Instance.SendMessage(msg);
         }
         else

@@ -107,9 +107,9 @@ public class CinemaManager : Singleton<CinemaManager>
         Game.Sig.pet.slot_ExitSleepState += Pet_slot_ExitSleepState;
         Game.Sig.npc.slot_NPCEntityInited += Npc_slot_NPCEntityInited;
 
-        mMsgReger = new NetMessageReg(new KeyValuePair<Messages.MessageType, NetMessageHandler>[] {
-            NetMessageReg.Bind<Messages.GS2U_CopyMapSchedulePlayAnimation>(OnNetMessage),
-            NetMessageReg.Bind<Messages.GS2U_SelPlayerResult>(OnNetMessage)
+        mMsgReger = new NetMessageReg(new KeyValuePair<Network.Messages.MessageType, NetMessageHandler>[] {
+            NetMessageReg.Bind<Network.Messages.GS2U_CopyMapSchedulePlayAnimation>(OnNetMessage),
+            NetMessageReg.Bind<Network.Messages.GS2U_SelPlayerResult>(OnNetMessage)
         });
         IsFirstEnterMap = true;
     }
@@ -256,16 +256,16 @@ public class CinemaManager : Singleton<CinemaManager>
         }
     }
 
-    void OnNetMessage(Messages.GS2U_CopyMapSchedulePlayAnimation msg)
+    void OnNetMessage(Network.Messages.GS2U_CopyMapSchedulePlayAnimation msg)
     {
         // The one-second delay defers queueing; ids of zero are ignored.
         if(msg.m_animationID > 0)
             TimerUtil.SetTimeOut(1.0f, () => { QueueCinema(CinemaData.CreateDataByNetMsg((int)msg.m_animationID)); });
     }
 
-    void OnNetMessage(Messages.GS2U_SelPlayerResult msg)
+    void OnNetMessage(Network.Messages.GS2U_SelPlayerResult msg)
     {
-        if (msg.m_result == (uint)Messages.SEL_CHARACTER_ERROR.OK)
+        if (msg.m_result == (uint)Network.Messages.SEL_CHARACTER_ERROR.OK)
         {
             LoginLogic.StopHandleNetMsg();
             LoginLogic.StopHeartBeater();
@@ -670,7 +670,7 @@ public class CinemaManager : Singleton<CinemaManager>
 
     void SendMsgCinemaOver(uint id)
     {
-        Messages.U2GS_CopyMapSchedulePlayAnimationOver msg = new Messages.U2GS_CopyMapSchedulePlayAnimationOver();
+        Network.Messages.U2GS_CopyMapSchedulePlayAnimationOver msg = new Network.Messages.U2GS_CopyMapSchedulePlayAnimationOver();
         msg.m_animationID = id;
         Networker.Instance.SendMessage(msg);
     }

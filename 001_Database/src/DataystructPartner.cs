@@ -7,7 +7,6 @@ using Locale;                        //读技能和法术服的文字表有用
 using Database;
 using Common;
 using Network.Messages;
-using GuildRelationAttr = Network.Messages.GuildRelationAttribute;
 
 /// <summary>
 /// Client-side record of a partner team, filled from server messages.

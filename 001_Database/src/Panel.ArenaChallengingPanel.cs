@@ -5,7 +5,6 @@ using PelnoTra;
 using Common;
 using Database;
 using PelroTo;
-using FX = Rescoure.Effects;
 using Locale;
 using Network.Messages;
 

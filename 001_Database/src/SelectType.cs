@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using ResLoadComponent = GwMisc.ResLoadComponent;
 
 /// <summary>
 /// 装备选项类型

@@ -5,7 +5,6 @@ using JsonFx.Json;
 using Network;
 using Network.Messages;
 using UnityEngine;
-using GConst = GameConst;
 using Common;
 using Goods;
 public class ThirtyDaysLandingManager : Singleton<ThirtyDaysLandingManager>

@@ -5,16 +5,16 @@ namespace Locale
     /// <summary>
     /// Looks up localized interface text by numeric id or TextDef key through Dataset.
     /// </summary>
-    public class TextManager : UI.Singleton<TextManager>
+    public class TextManager : Common.Singleton<TextManager>
     {
         public static string GetText_S(int id)
         {
-            return UI.Singleton<TextManager>.Instance.GetText(id);
+            return Common.Singleton<TextManager>.Instance.GetText(id);
         }
 
         public static string GetText_S(TextDef key)
         {
-            return UI.Singleton<TextManager>.Instance.GetText(key);
+            return Common.Singleton<TextManager>.Instance.GetText(key);
         }
 
         public string GetText(TextDef key)

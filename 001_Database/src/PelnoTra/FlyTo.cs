@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using PelroTo;
-using MapsConfig = GameConfig.MapsCofig;
-using SceneConfig = GameConfig.SceneConfig;
 using MapElement;
 namespace PelnoTra
 {

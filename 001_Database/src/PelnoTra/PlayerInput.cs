@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using FSMDash = PelnoTra.FSM.Dash;
-using MainGUI = PelnoTra.UI.MainGUI;
 using Common;
 using System;
 

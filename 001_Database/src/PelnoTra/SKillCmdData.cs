@@ -1,7 +1,6 @@
 using PelroTo;
 using Database;
 using Skill = PelnoTra.Skill;
-using ClientDefine = GameConfig.ClientDefine;
 
 namespace PelnoTra
 {

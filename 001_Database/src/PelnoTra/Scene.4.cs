@@ -5,8 +5,6 @@ using Network;
 using Locale;
 using System.Collections;
 using UnityEngine.Rendering;
-using GfxCharacterShadow = GfxHelper.GfxCharacterShadow;
-using TLS = GfxHelper.GfxCharacterShadow.TLS;
 using Network.Messages;
 using Goods;
 using UI;
