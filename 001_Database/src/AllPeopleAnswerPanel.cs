@@ -437,14 +437,14 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		this.m_move += delta;
 		if (this.m_audioRecordPanel != null)
 		{
-			this.m_audioRecordPanel.state = ((this.m_move.magnitude >= this.m_voiceIconWidth) ? AudioRecordPanel.TState.Option : AudioRecordPanel.TState.Normal);
+			this.m_audioRecordPanel.state = ((this.m_move.magnitude >= this.m_voiceIconWidth) ? AudioRecordPanel.TState.Option : AudioRecordPanel.TState.Recording);
 		}
 	}
 
 	private void EndAudio()
 	{
 		AllPeopleAnswerPanel.Log("这里判断state来是否发送！" + this.m_audioRecordPanel.state);
-		if (this.m_audioRecordPanel.state == AudioRecordPanel.TState.Normal)
+		if (this.m_audioRecordPanel.state == AudioRecordPanel.TState.Recording)
 		{
 			AllPeopleAnswerPanel.Log("调用VoicePlugin发送！下文应有 发成功失败log！！！！");
 			VoicePlugin.Interface.EndSpeak_ChatChannel(delegate(string audio, string str, int time, bool bol)

@@ -238,7 +238,7 @@ public class ArenaPreparePanel : UIScene
 
     //添加好友回调
     void OnAdd(ulong friendID, TFriendType type) {
-        if (type == TFriendType.FT_Friend) {
+        if (type == TFriendType.EFriendType_Friend) {
             Network.Messages.Friend2InfoFormal info = FriendsManager.Instance.GetFriendInfo(friendID);
             if(info != null)
                 AddFriendItem(info);
@@ -247,7 +247,7 @@ public class ArenaPreparePanel : UIScene
 
     //删除好友回调
     void OnRemove(ulong friendID, TFriendType type) {
-        if (type == TFriendType.FT_Friend) {
+        if (type == TFriendType.EFriendType_Friend) {
             DeleteFriendItem(friendID);
         }
     }

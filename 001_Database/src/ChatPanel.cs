@@ -942,7 +942,7 @@ public class ChatPanel : UIScene
         for (int i = 0; i < content.Count; i++)
         {
             ChatNode node = content[i];
-            if (node.m_type == (int)TNodeType.Voice)
+            if (node.m_type == (int)TNodeType.Audio)
             {
                 ulong roleID = 0;
                 uint length = 0;
@@ -1126,7 +1126,7 @@ public class ChatPanel : UIScene
             for (int i = 0; i < content.Count; i++)
             {
                 ChatNode node = content[i];
-                if (node.m_type == (int)TNodeType.Voice)
+                if (node.m_type == (int)TNodeType.Audio)
                 {
                     ulong roleID = 0;
                     uint length = 0;

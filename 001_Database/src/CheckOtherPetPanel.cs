@@ -98,8 +98,8 @@ public class CheckOtherPetPanel : UIScene
         //先找出出战宠
         for (int i = 0; i < petInfo.m_petInfoList.Count; i++)
         {
-            if (petInfo.m_petInfoList[i].m_status == (int)TState.Fight ||
-                petInfo.m_petInfoList[i].m_status == (int)TState.FightAndAssist)
+            if (petInfo.m_petInfoList[i].m_status == (int)TState.BattleIn ||
+                petInfo.m_petInfoList[i].m_status == (int)TState.BattleOut)
             {
                 item = petInfo.m_petInfoList[i];
                 break;

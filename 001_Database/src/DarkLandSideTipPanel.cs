@@ -214,7 +214,7 @@ public class DarkLandSideTipPanel : UIScene
                 PlayerDailyCount info = iMsg.m_playerDailyCountList[i];
                 // Only the entry whose id and type both match the zone's daily type is used; the
                 // first match wins.
-                if (info.m_dailyID == (uint)DailyType.Dark && info.m_dailyType == (uint)DailyType.Dark)
+                if (info.m_dailyID == (uint)DailyType.DarkLand && info.m_dailyType == (uint)DailyType.DarkLand)
                 {
                     m_getCount.text = string.Format("{0}/{1}", info.m_dailyValue, m_GetCountMaxDay);
                     break;

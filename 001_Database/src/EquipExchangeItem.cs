@@ -156,7 +156,7 @@ public class EquipExchangeItem : MonoBehaviour
 		}
 		// Fills in the template row and then clones it, so each clone takes a copy of the values
 		// that were set just before it.
-		UIResourPath.SetAllIcon(ResourceType.ItemIcon, picIcon, fromDict.iconPath.ToString());
+		UIResourPath.SetAllIcon(ResourceType.Item, picIcon, fromDict.iconPath.ToString());
 		string text = $"[76EE00]{fromDict.name}:[-]{fromDict.desc}";
 		WordwrapUtil.WrappedUILabel(describe, text);
 		List<Network.Messages.PayItemOfExchange> payItem = info.m_payItem;

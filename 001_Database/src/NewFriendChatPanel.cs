@@ -619,7 +619,7 @@ public class NewFriendChatPanel : UIScene
 			m_move += delta;
 			if ((bool)m_arpState)
 			{
-				m_arpState.state = ((!(m_move.magnitude > m_voiceIconWidth)) ? AudioRecordPanel.TState.Normal : AudioRecordPanel.TState.Cancel);
+				m_arpState.state = ((!(m_move.magnitude > m_voiceIconWidth)) ? AudioRecordPanel.TState.Recording : AudioRecordPanel.TState.Option);
 			}
 		}
 	}

@@ -22,5 +22,6 @@ public enum ResourceType : int
     Guild,
     Monster,
     BubbleExpression,
+    Acquaintance,
     Count,
 };

@@ -23,5 +23,9 @@ public enum TNodeType
 	ImageEx,
 	ChannelEx,
 	TextColor,
-	Word
+	Word,
+	Custom,
+	Expression,
+	Friend,
+	LineFeed,
 }

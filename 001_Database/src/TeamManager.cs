@@ -320,7 +320,7 @@ public class TeamManager : Singleton<TeamManager>
     #region 好友事件
     protected void OnDelOneFriend(ulong id, TFriendType type)
     {
-        if (type == TFriendType.EFriendType_RunTime)
+        if (type == TFriendType.EFriendType_Temp)
         {
             TJoinTimer joinTime = null;
             if (m_joinTeamTime.TryGetValue(id, out joinTime))
@@ -333,7 +333,7 @@ public class TeamManager : Singleton<TeamManager>
 
     protected void OnAddOneFriend(ulong id, TFriendType type)
     {
-        if (type == TFriendType.EFriendType_RunTime)
+        if (type == TFriendType.EFriendType_Temp)
         {
             m_joinTeamTime.Remove(id);
         }

@@ -20,7 +20,8 @@ public class VFXEffectTraction : VFXffect
         None = 0,
         Penetrate = 1,
         Unpenetrate = 2,
-        Capture = 3
+        Capture = 3,
+        Flexible,
     }
 
     public GameObject m_tractionLine;

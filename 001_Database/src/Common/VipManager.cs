@@ -139,7 +139,7 @@ namespace Common
             {
                 // Reward bits are laid out one per level from VipLevelReward onward: level 1 maps
                 // to VipLevelReward itself, and level 3 to VipLevelReward + 2.
-                GameSettingData.GameSettingType searchType = GameSettingData.GameSettingType.VipLevelReward + level - 1;
+                GameSettingData.GameSettingType searchType = GameSettingData.GameSettingType.PlayerBitVarReadOnly_GetVipRewardByLV1 + level - 1;
                 for (int i = 0; i < m_rewardFlagList.Count; i++)
                 {
                     SwitchVariantInfo saveInfo = m_rewardFlagList[i];

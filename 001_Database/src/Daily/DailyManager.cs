@@ -87,7 +87,7 @@ public class ChallengePanelTemplate : UIScene
 
         // Only these two types get the text rebuilt with open time and level in front of the
         // description. isAwake gates later calls to SetKingworldNumer.
-        if (m_type == (byte)DailyType.DailyType_Worldboss || m_type == (byte)DailyType.DailyType_act5000)
+        if (m_type == (byte)DailyType.WildBoss || m_type == (byte)DailyType.DailyType_act5000)
         {
             isAwake = true;
             SetKingworldNumer();
@@ -388,7 +388,7 @@ public class ChallengePanelTemplate : UIScene
                 m_content.text = contentString.ToString();
             }
 
-            if (type == (byte)(DailyType.DailyType_Worldboss) && Singleton<DailyManager>.Instance.m_QueueNumber != null)
+            if (type == (byte)(DailyType.WildBoss) && Singleton<DailyManager>.Instance.m_QueueNumber != null)
             {
                 // The labels' initial texts are kept as format templates before being overwritten,
                 // so later refreshes can format into them again.
@@ -598,7 +598,7 @@ public class ChallengePanelTemplate : UIScene
             m_content.text = contentString.ToString();
         }
 
-        if (m_type == (byte)(DailyType.DailyType_Worldboss) && Singleton<DailyManager>.Instance.m_QueueNumber != null)
+        if (m_type == (byte)(DailyType.WildBoss) && Singleton<DailyManager>.Instance.m_QueueNumber != null)
         {
             m_QueueNumberObj.SetActive(true);
             string ack = String.Format(Singleton<DailyManager>.Instance.m_QueueNumber.m_isIMApply ? TextManager.GetText_S(TextDef.attack_3) : TextManager.GetText_S(TextDef.attack_4));

@@ -52,6 +52,10 @@ namespace Daily
 		ChatLabaSendCount = 82,
 		PetPVEBuyCount,
 		PetPVPBuyCount = 84,
+		DailyType_GVGBoss = 95,
+		DailyType_act5000,
+		DailyType_k2p,
+		DailyType_FZQD,
 		/// <summary>
 		/// SquareDance and Guild_Count share the value 103.
 		/// </summary>

@@ -238,7 +238,7 @@ namespace Furniture
                 m_functionType = value;
                 switch (m_functionType)
                 {
-                    case FurnitureFunctionType.COMMON:
+                    case FurnitureFunctionType.General:
                         m_isInteractive = false;
                         break;
                     case FurnitureFunctionType.DESK:
@@ -594,7 +594,7 @@ namespace Furniture
             int layer = 0;
             switch (furniture.m_functionType)
             {
-                case FurnitureFunctionType.COMMON:
+                case FurnitureFunctionType.General:
                     layer = PelroTo.LayerUtils.SceneObject;
                     break;
                 case FurnitureFunctionType.DESK:

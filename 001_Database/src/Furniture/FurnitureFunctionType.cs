@@ -9,6 +9,12 @@ namespace Furniture
 		SingleInteraction,
 		MultiplayerInteraction,
 		Feed,
-		Plant
+		Plant,
+		CARPET,
+		DESK,
+		SOFA,
+		MISSON,
+		HangingPictureFrame,
+		IndependentAndGrounding,
 	}
 }

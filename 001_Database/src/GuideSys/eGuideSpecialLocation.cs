@@ -13,6 +13,7 @@ namespace GuideSys
 		ButtomLeft,
 		ButtomRight,
 		LeftMid,
-		RightMid
+		RightMid,
+		Task,
 	}
 }

@@ -117,7 +117,7 @@ namespace MountAndPet
 				}
 				for (int j = 0; j < mApetList.Count; j++)
 				{
-					if (mApetList[j].Status == TState.Wait && mApetList[j].IsLight)
+					if (mApetList[j].Status == TState.Rest && mApetList[j].IsLight)
 					{
 						list.Add(mApetList[j]);
 					}
@@ -435,7 +435,7 @@ namespace MountAndPet
 			component.color = (pet.IsLight ? Color.white : Color.gray);
 			// Battle and higher statuses share one marker; the comparisons rely on the TState
 			// ordering.
-			item.Find("Battle").gameObject.SetActive(pet.Status >= TState.Battle);
+			item.Find("Battle").gameObject.SetActive(pet.Status >= TState.BattleIn);
 			UICustomDataHolder.Get(item.gameObject).data = pet;
 			UIEventListener.Get(item.gameObject).parameter = pet.ID;
 			UIEventListener.Get(item.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnItemClick);
@@ -473,12 +473,12 @@ namespace MountAndPet
 					this.SendPetAssistMsg(mAPNode.ID, (byte)Singleton<MAndPManager>.Instance.GetSlotByPetID(mAPNode.ID), 0);
 				}
 			}
-			else if (mAPNode.Status >= TState.Battle)
+			else if (mAPNode.Status >= TState.BattleIn)
 			{
 				EventSound.play(22);
 				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.pet_assistant_unbattle), null, null, 0, MsgPriority.Low, true, true);
 			}
-			else if (mAPNode.Status == TState.Wait)
+			else if (mAPNode.Status == TState.Rest)
 			{
 				if (mAPNode.IsLight)
 				{
@@ -514,7 +514,7 @@ namespace MountAndPet
 			{
 				// If several pets report Battle or higher, the last one in the list becomes
 				// battlePet. battlePet is not reset between calls.
-				if (mAPetList[i].Status >= TState.Battle)
+				if (mAPetList[i].Status >= TState.BattleIn)
 				{
 					this.battlePet = mAPetList[i];
 				}
@@ -577,7 +577,7 @@ namespace MountAndPet
 					UIResourPath.SetAllIcon(ResourceType.Item, component2, pet.Icon.ToString());
 				}
 				component2.color = (pet.IsLight ? Color.white : Color.gray);
-				item.Find("Battle").gameObject.SetActive(pet.Status >= TState.Battle);
+				item.Find("Battle").gameObject.SetActive(pet.Status >= TState.BattleIn);
 				Transform star = item.transform.Find("Star").gameObject.transform;
 				int star2;
 				if (pet == null)
@@ -648,7 +648,7 @@ namespace MountAndPet
 				}
 				else if (index <= this.m_curMaxAssist && mAPNode != null)
 				{
-					if (mAPNode.Status >= TState.Battle)
+					if (mAPNode.Status >= TState.BattleIn)
 					{
 						EventSound.play(22);
 						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.pet_assistant_unwear), null, null, 0, MsgPriority.Low, true, true);
@@ -658,7 +658,7 @@ namespace MountAndPet
 						EventSound.play(14);
 						// Status 1 requests assigning the pet and 0 requests releasing it; the
 						// server applies the change and notifies through slot_OnUpdateOne.
-						this.SendPetAssistMsg(mAPNode.ID, (byte)index, (mAPNode.Status == TState.Wait) ? (byte)1 : (byte)0);
+						this.SendPetAssistMsg(mAPNode.ID, (byte)index, (mAPNode.Status == TState.Rest) ? (byte)1 : (byte)0);
 					}
 				}
 			}

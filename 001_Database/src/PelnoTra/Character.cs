@@ -1944,7 +1944,7 @@ namespace PelnoTra
                 if (enemyChar.props != null)
                 {
                     SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(result.result.m_skillId);
-                    if (skillProto != null && skillProto.m_damageType != DamageType.TreatmentMagic && skillProto.m_damageType != DamageType.TreatmentPhysical)
+                    if (skillProto != null && skillProto.m_damageType != DamageType.Cure && skillProto.m_damageType != DamageType.Cure)
                     {
                         enemyChar.props.EmitHpMesg(damageHp);
                     }

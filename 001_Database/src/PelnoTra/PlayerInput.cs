@@ -1000,7 +1000,7 @@ namespace PelnoTra {
 
         bool IsDragCanInput(int nowType)
         {
-            return nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Default ||
+            return nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Normal ||
                    nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.HoldDrag ||
                    nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Joystick;
 

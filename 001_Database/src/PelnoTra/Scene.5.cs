@@ -362,7 +362,7 @@ namespace PelnoTra
                 }
                    
                 var skillProto = Singleton<SkillManager>.Instance.GetSkillProto((uint)msg.m_skillId);
-                if (skillProto != null && skillProto.m_damageType != DamageType.Heal && skillProto.m_damageType != DamageType.Revive)
+                if (skillProto != null && skillProto.m_damageType != DamageType.Cure && skillProto.m_damageType != DamageType.Revive)
                 {
                     if (target != null)
                     {

@@ -796,7 +796,7 @@ namespace PelnoTra
 
         bool IsUseSKillCanInput(Blackboard.InputPriorityType nowType)
         {
-            return nowType == Blackboard.InputPriorityType.Normal || nowType == Blackboard.InputPriorityType.Default || nowType == Blackboard.InputPriorityType.UseSkill;
+            return nowType == Blackboard.InputPriorityType.Normal || nowType == Blackboard.InputPriorityType.Normal || nowType == Blackboard.InputPriorityType.UseSkill;
         }
 
         void SetKey()
@@ -1411,7 +1411,7 @@ namespace PelnoTra
             int career = owner.props.GetBaseProp<int>(RolebaseAttribute.Career);
             // Skills of the owner's career and the shared talent, transform and general classes
             // are accepted. Other careers' skills are dropped.
-            return career == (int)skillClass || skillClass == SkillClass.InitiativeTalent || skillClass == SkillClass.PassiveTalent || skillClass == SkillClass.TransformSkill || skillClass == SkillClass.GeneralSkill;
+            return career == (int)skillClass || skillClass == SkillClass.InitiativeTalent || skillClass == SkillClass.PassiveTalent || skillClass == SkillClass.Transform || skillClass == SkillClass.GeneralSkill;
         }
 
         private int GetSkillByAutoSkillCondition(Character skillTarget = null)
@@ -1796,7 +1796,7 @@ namespace PelnoTra
             SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(skillId);
             if (skillProto != null)
             {
-                if (skillProto.m_skillClass == SkillClass.TransformSkill)
+                if (skillProto.m_skillClass == SkillClass.Transform)
                 {
                     Singleton<SkillPanelLogic>.Instance.AddTransformSkill(skillId);
                 }

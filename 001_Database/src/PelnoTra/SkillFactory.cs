@@ -197,7 +197,7 @@ namespace PelnoTra
                 var skillState = GetSkillState<Melee>(ret);
                 ret.InsertState(skillState);
             }
-            else if (skillDef.m_skillClass == SkillClass.ESKILL_CLASS_GODDESS)
+            else if (skillDef.m_skillClass == SkillClass.GoddessSkill)
             {
                 var skillState = GetSkillState<GoddessSkillState>(ret);
                 ret.InsertState(skillState);

@@ -121,7 +121,7 @@ namespace PelnoTra
 
             if (m_vfxTraction != null)
             {
-                m_vfxTraction.SetTractionType(VFXEffectTraction.TractionType.UnPenetrate);
+                m_vfxTraction.SetTractionType(VFXEffectTraction.TractionType.Unpenetrate);
 
                 if (target != null && target.transform != null && owner != null && owner.transform!=null)
                 {

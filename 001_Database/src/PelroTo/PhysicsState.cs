@@ -8,6 +8,10 @@ namespace PelroTo
 		UnDefine = -1,
 		InAir,     //in air
 		OnGround,  //on ground
+		ForceMove,
+		OnGroundFly,
+		OnGroundFly_Slow,
+		StrandedMove,
         Any = 255
 	}
 }

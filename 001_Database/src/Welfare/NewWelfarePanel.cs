@@ -46,7 +46,7 @@ namespace Welfare
                 vfxObj = btnTrs.FindChild("Vfx").gameObject;
                 highSpr = btnTrs.Find("Check").GetComponent<UISprite>();
                 //按钮是否开启
-                isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.ShowOnly;
+                isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.ShowNoVfx;
 
                 switch (type)
                 {

@@ -61,7 +61,7 @@ namespace Welfare
 
 				// A tab shows only when its open conditions hold and its showType is not NotShow;
 				// seven-day and mobile-bind each add one more check on top of that.
-				isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.NotShow;
+				isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.NoShow;
 				switch (info.type) {
 					case WelfareType.SevenDay:
 						if (isShow) {

@@ -103,7 +103,11 @@ public enum SkillClass
 	Diamond = (int)eCharacterClass.DIRAMOND,
 	GodWeapon = (int)eCharacterClass.GODWEAPON,
 
-	GoddessSkill = (int)eCharacterClass.GODDESS
+	GoddessSkill = (int)eCharacterClass.GODDESS,
+	NormalSkill,
+	GeneralSkill,
+	InitiativeTalent,
+	PassiveTalent,
 }
 
 public enum SkillSchool

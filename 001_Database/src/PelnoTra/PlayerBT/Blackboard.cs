@@ -18,6 +18,8 @@ namespace PelnoTra.PlayerBT
             Normal,
             Move,
             UseSkill,
+            HoldDrag,
+            Joystick,
         }
 
         public const int Flag_Nil = -1;
