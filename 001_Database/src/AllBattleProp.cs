@@ -236,10 +236,16 @@ public enum AllBattleProp
     /// </summary>
     Prop_ArmorPenetrationProb = 163,
 
+    Attack = 164,
+    Defence = 165,
+    Hit = 166,
+    Magicdamage = 167,
+    Mountspeed = 168,
+
     /// <summary>
-    /// Max and Count are sentinels above the last real value 163; new values go below Max with both
+    /// Max and Count are sentinels above the last real value 168; new values go below Max with both
     /// moved up.
     /// </summary>
-    Max = 164,
-    Count = 165,
+    Max = 169,
+    Count = 170,
 }

@@ -225,7 +225,7 @@ public class CountDownPanelLogic : Singleton<CountDownPanelLogic>
                 CountDownPanel panel = SinglePanelMgr.Instance.TryGetCountDownPanel();
                 if (panel != null)
                 {
-                    if (m_countDownState == DuelCountDownState.StartDuel)
+                    if (m_countDownState == DuelCountDownState.Start)
                     {
                         EventSound.play(EventSound.TEvent.CombatStart);
                     }

@@ -179,7 +179,7 @@ public class FurniturePanel : UIScene
         {
             // Types marked None are not listed. Each button carries its config row as its
             // parameter for OnFurnItemClick.
-            if (arr[i].type != (int)Furniture.FurniturePutType.None)
+            if (arr[i].type != (int)Furniture.FurniturePutType.Default)
             {
                 GameObject backPack = NGUITools.AddChild(m_panel.gameObject, m_clone.gameObject);
                 backPack.name = arr[i].id.ToString();

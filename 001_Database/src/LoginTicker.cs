@@ -255,7 +255,7 @@ public class LoginTicker : MonoBehaviour
                 canChange = true;
             }
             else
-                if (Singleton<LoginLogic>.Instance.loginInfo.m_ChangeType == ChangeLineType.CHANGELINE)
+                if (Singleton<LoginLogic>.Instance.loginInfo.m_ChangeType == ChangeLineType.CHANGEWORLD)
                 {
                     Singleton<LoginLogic>.Instance.ChangeNextLine();
                     canChange = false;

@@ -645,7 +645,7 @@ public class PetRoundBattlePanel : UIScene {
 
     #region Func_PVP
     public void SetPlayerHeadShow(Career career, string name) {
-        if (Career.None == career) career = Career.Warrior;
+        if (Career.Undefine == career) career = Career.Warrior;
         WriteLabel(m_opponentlayerNameLabel, name, Color.white);
     }
     public void SetPlayerHp() {

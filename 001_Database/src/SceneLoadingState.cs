@@ -188,7 +188,7 @@ public class SceneLoadingState : GameStateBase
             GameStateBase gameStateBase = cue.nextState as GameStateBase;
             if (gameStateBase != null && cue.state != null)
             {
-                if (gameStateBase.GetStateId() == GameStateId.Login || gameStateBase.GetStateId() == GameStateId.DEFAULT)
+                if (gameStateBase.GetStateId() == GameStateId.Login || gameStateBase.GetStateId() == GameStateId.Default)
                 {
                     OnLogout();
                 }

@@ -196,7 +196,7 @@ public static class UITextLocalize
             // eng and enu share the ENU folder; any unlisted value falls back to CHS.
             case LanguageType.cht:
                 return "CHT";
-            case LanguageType.eng:
+            case LanguageType.en:
                 return "ENU";
             case LanguageType.tha:
                 return "THA";

@@ -30,7 +30,7 @@ namespace Common
         /// <summary>
         /// 面板互斥查找表
         /// </summary>
-        private static bool[,] m_exlusionTable = new bool[(int)UIPanelName.End, (int)UIPanelName.End];
+        private static bool[,] m_exlusionTable = new bool[(int)UIPanelName.Num, (int)UIPanelName.Num];
 
         /// <summary>
         /// 面板类型的id查找表
@@ -78,9 +78,9 @@ namespace Common
         /// <param name="exceptTypes"></param>
         private static void CloseAllWhenOpenAllExcept(params UIPanelName[] exceptTypes)
         {
-            for (int i = 0; i < (int)UIPanelName.End; i++)
+            for (int i = 0; i < (int)UIPanelName.Num; i++)
             {
-                for (int j = 0; j < (int)UIPanelName.End; j++)
+                for (int j = 0; j < (int)UIPanelName.Num; j++)
                 {
                     //排除同一界面
                     bool open = (j == i) ? false : true;
@@ -106,7 +106,7 @@ namespace Common
         /// <param name="exceptTypes"></param>
         private static void WhenOpenTypeDontClose(UIPanelName type, params UIPanelName[] exceptTypes)
         {
-            for (int i = 0; i < (int)UIPanelName.End; i++)
+            for (int i = 0; i < (int)UIPanelName.Num; i++)
             {
                 // The loop only locates the row for type; it returns after the first match, so
                 // each call touches a single row.
@@ -131,7 +131,7 @@ namespace Common
         /// <param name="exceptTypes"></param>
         private static void DontCloseWhenOpenType(UIPanelName type, params UIPanelName[] exceptTypes)
         {
-            for (int i = 0; i < (int)UIPanelName.End; i++)
+            for (int i = 0; i < (int)UIPanelName.Num; i++)
             {
                 if (i != (int)type)
                 {
@@ -157,7 +157,7 @@ namespace Common
         {
             for (int i = 0; i < types.Length; i++)
             {
-                for (int j = 0; j < (int)UIPanelName.End; j++)
+                for (int j = 0; j < (int)UIPanelName.Num; j++)
                 {
                     // Clears the whole row, so opening one of these panels closes nothing.
                     m_exlusionTable[(int)types[i], j] = false;
@@ -172,7 +172,7 @@ namespace Common
         /// <param name="types"></param>
         private static void WhenOpenAllDontClose(params UIPanelName[] types)
         {
-            for (int i = 0; i < (int)UIPanelName.End; i++)
+            for (int i = 0; i < (int)UIPanelName.Num; i++)
             {
                 for (int j = 0; j < types.Length; j++)
                 {
@@ -194,7 +194,7 @@ namespace Common
             // The flag is set before the table is filled; a failure partway through would leave a
             // half-built table that is never rebuilt.
             hasInit = true;
-            for (int i = 0; i < (int)UIPanelName.End; i++)
+            for (int i = 0; i < (int)UIPanelName.Num; i++)
             {
                 UIPanelName panelName = (UIPanelName)i;
                 string type = panelName.ToString();

@@ -21,8 +21,10 @@ namespace Daily
 		SquareDance = 22,
 		GuildBoss = 24,
 		BattleRoyale,
+		BossBattle,
+		KingWarWorld,
 		/// <summary>
-		/// Count is 26 only because it follows BattleRoyale at 25; it is not the number of members.
+		/// Count is 28 only because it follows KingWarWorld at 27; it is not the number of members.
 		/// </summary>
 		Count
 	}

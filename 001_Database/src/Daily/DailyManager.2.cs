@@ -3264,7 +3264,7 @@ namespace Daily
         }
 
         /// <summary>
-        /// The array has one slot per activity id up to ActivityType.Max. Ids at or above that size
+        /// The array has one slot per activity id up to ActivityType.Count. Ids at or above that size
         /// are dropped silently. The first message for an id is stored as-is. Later ones copy map
         /// and phase into that stored object, so existing references to it see the update.
         /// </summary>
@@ -3272,7 +3272,7 @@ namespace Daily
         {
             if (null == m_activityStateList)
             {
-                m_activityStateList = new GS2U_ActivityState[(int)ActivityType.Max];
+                m_activityStateList = new GS2U_ActivityState[(int)ActivityType.Count];
             }
             if (msg != null && m_activityStateList.Length > msg.m_activityID)
             {

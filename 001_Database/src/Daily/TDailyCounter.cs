@@ -60,8 +60,9 @@ namespace Daily
 		/// </summary>
 		DailySuperGiftAwardCount = 84,
 		GoddessLiveness,
+		EnterCopyMap_Friend,
 		/// <summary>
-		/// Fixed at 90, leaving 86 to 89 unused.
+		/// Fixed at 90, leaving 87 to 89 unused.
 		/// </summary>
 		DailyType_WildBossEveryDay = 90,
 		ExpmapEffectTime,

@@ -9,6 +9,10 @@ namespace EquipmentDefine
 		AddAttribute,
 		NoRecastAttribute,
 		RecastAttribute,
+		PrimordialLock = 5,
+		FoundryLock = 6,
+		RefineLock = 7,
+		DEF = 8,
 		EquipSkill = 10,
 		Count = 11
 	}

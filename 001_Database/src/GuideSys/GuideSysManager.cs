@@ -771,7 +771,7 @@ namespace GuideSys
 
     void PushGuideAction(eGuideTriggerType tiggerType, int triggerValue)
     {
-      if (tiggerType == eGuideTriggerType.NullTrigger)
+      if (tiggerType == eGuideTriggerType.Undfine)
       {
         return;
       }
@@ -813,7 +813,7 @@ namespace GuideSys
 
     void PushGuideAction(eGuideTriggerType tiggerType, string triggerValue, bool ignoreSpeacialRule = false)
     {
-      if (tiggerType == eGuideTriggerType.NullTrigger)
+      if (tiggerType == eGuideTriggerType.Undfine)
       {
         return;
       }

@@ -12,5 +12,12 @@ namespace Database
 		cht,
 		en,
 		third_party,
+		enu,
+		tha,
+		rus,
+		kor,
+		jpn,
+		vietnam,
+		version,
 	}
 }

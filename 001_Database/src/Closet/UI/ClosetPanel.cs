@@ -166,7 +166,7 @@ namespace Closet.UI
 			UITexture component = m_publicUI.Find("BG/BGTexture").GetComponent<UITexture>();
 			_LoadTexture(component, "Textures/UI/Base_Bg_10");
 			// This applies a selection that Open stored before the views existed.
-			if (m_openItem != 0 && m_openType != eFashionType.Invalid)
+			if (m_openItem != 0 && m_openType != eFashionType.None)
 			{
 				mClosetPanelLeft.ChangeSelectType(m_openType);
 				mClosetPanelRight.SetOpenItem(m_openItem);

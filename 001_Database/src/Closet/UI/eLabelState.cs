@@ -7,6 +7,7 @@ namespace Closet.UI
 		/// </summary>
 		Lock,
 		UnLock,
-		Selected
+		Selected,
+		UnSelected,
 	}
 }
