@@ -643,7 +643,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
         {
             GameObject slotBtn = null;
             GameObject lockNode = null;
-            if (type == SkillTypeMark.SkillType_Active)
+            if (type == SkillTypeMark.Active)
             {
                 slotBtn = m_skillButtons[slotIndex - 1];
                 lockNode = m_skillLockNodes[slotIndex - 1];

@@ -314,6 +314,8 @@ public class ItemSet
         NoLock,
         CanOpenLock,
         CanNotOpenLock,
+        Lock,
+        LockAndNoHiden,
     }
 
 

@@ -576,7 +576,7 @@ public class ItemStorage : ItemManagement
             {
                 ShowMessage(sortId,go);
             }
-            else if (m_type == ContainerType.Item_Location_Dress && (m_showPage != ItemSet.DressShowPageType.RoleBaseInfo || m_showPage != ItemSet.DressShowPageType.None))
+            else if (m_type == ContainerType.Item_Location_Dress && (m_showPage != ItemSet.DressShowPageType.RoleBaseInfo || m_showPage != ItemSet.DressShowPageType.UnDefine))
             {
                 if (OnSelectChanged != null)
                 {

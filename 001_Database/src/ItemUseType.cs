@@ -34,4 +34,5 @@ public enum ItemUseType
     ItemUse_ReduceKillValue = 25, //减少PK值
     ItemUse_ModifyRoleName = 26,//角色改名道具
     ItemUse_AddRingExp = 32,//戒灵经验道具
+    ib_BagUse_Pet,
 }

@@ -77,7 +77,7 @@ public class LifeSkillBuyPanel : UIScene {
         // All rows are hidden first so that rows from an earlier type never remain when the new
         // list is shorter.
         PanelTool.HideAllChild(m_list);
-        if (m_openType == LifeSkillType.None)
+        if (m_openType == LifeSkillType.UnDefine)
         {
             return;
         }

@@ -1018,7 +1018,7 @@ public class NewTeamPanel : MaximizeBasePanel
         GameObject obj = NGUITools.AddChild(copyRightGrid.gameObject, copyTmp);
         obj.SetActive(true);
 
-        if (type == (int)TeamCopyType.Date)
+        if (type == (int)TeamCopyType.Dates)
         {
             var appointment = Singleton<DateUndergroundManager>.Instance.GetAppointmentDataInfoByMap(map.id);
             obj.transform.Find("lock").gameObject.SetActive(appointment == null || appointment.valid != 1);
@@ -1110,7 +1110,7 @@ public class NewTeamPanel : MaximizeBasePanel
 
     void CreatDailyForDate(int vipEffect, int mRequestMapID, int level)
     {
-        int copyType = (int)TeamCopyType.Date;
+        int copyType = (int)TeamCopyType.Dates;
         List<DateUndergroundManager.AppointmentDataInfo> appointmentInfos = Singleton<DateUndergroundManager>.Instance.AppointmentDateInfos;
         for (int i = 0; i < appointmentInfos.Count; ++i)
         {
@@ -1217,7 +1217,7 @@ public class NewTeamPanel : MaximizeBasePanel
 
         // An invalid date appointment shows its required params joined by "、" and stops here, so
         // the selection does not change.
-        if (tci!=null && tci.copyType == (int)TeamCopyType.Date) // 约会地下城
+        if (tci!=null && tci.copyType == (int)TeamCopyType.Dates) // 约会地下城
         {
             DateUndergroundManager.AppointmentDataInfo appointmentInfo = Singleton<DateUndergroundManager>.Instance.GetAppointmentDataInfoByMap(tci.mapID);
             if (appointmentInfo != null && appointmentInfo.valid == 0)

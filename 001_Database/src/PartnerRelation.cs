@@ -10,4 +10,5 @@ public enum PartnerRelation
     Member = 0,
     Self = 1,
     TeamLeader = 9,
+    Partner,
 }

@@ -11,4 +11,5 @@ public enum PetState
     Follow = 2,
     NONE = 3,
     Count = 4,
+    Action_1_1,
 }

@@ -8,5 +8,6 @@ public enum TRechargeType
 	packs,
 	card,
 	ad,
-	all
+	all,
+	other,
 }

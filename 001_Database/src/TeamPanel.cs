@@ -851,7 +851,7 @@ public class TeamPanel : UIScene
                 uint opt = (uint)( isFriend ? 0 : (uint)MutualPanel.TOption.AddFriend );
                 opt |= (uint)MutualPanel.TOption.SendMail;
                 opt |= (uint)MutualPanel.TOption.Chat;
-                opt |= (uint)MutualPanel.TOption.ViewInfo;
+                opt |= (uint)MutualPanel.TOption.CheckInfo;
                 opt |= (uint)MutualPanel.TOption.Ex;
                 MutualPanel panel = MutualPanel.Open( info.m_playerName, ownerID, info.m_code, opt, go, m_optEx );
                 panel.onOption = OnMutualOption;

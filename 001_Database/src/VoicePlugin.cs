@@ -358,7 +358,7 @@ public class VoicePlugin : Common.CommonHelper.SimpleSingleton<VoicePlugin>,IVoi
             // Only room and private messages reach subscribers; the type is taken from ChatType.
             if (message.ChatType == ChatType.RoomChat || message.ChatType == ChatType.PrivateChat)
             {
-                Common.Root.coro.StartCoroutine(DownloadAudio((message.ChatType == ChatType.RoomChat) ? eVoiceMsgType.VOICE_MSGTYPE_CHANNEL : eVoiceMsgType.VOICE_MSGTYPE_PRIVATE, strSavePath, vm.Text, vm.Duration, vm.SenderID));
+                Common.Root.coro.StartCoroutine(DownloadAudio((message.ChatType == ChatType.RoomChat) ? eVoiceMsgType.Room : eVoiceMsgType.Private, strSavePath, vm.Text, vm.Duration, vm.SenderID));
             }
         }
     }

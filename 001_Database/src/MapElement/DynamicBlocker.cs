@@ -134,7 +134,7 @@ public class DynamicBlocker : SceneObject, ITriggerBehavior {
 	{
 		if (m_pathBlockerId == 0)
 		{
-			if(m_type != DyBlockType.INVAILD && scene != null)
+			if(m_type != DyBlockType.None && scene != null)
 			{
 				Vector2 center = transform.position.ToVector2_XOZ();
 				switch (m_type) 

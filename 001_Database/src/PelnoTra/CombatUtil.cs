@@ -624,8 +624,8 @@ namespace PelnoTra
                 {
                     // A skill restricted to players or to monsters rejects other character kinds
                     // before any faction or PK check.
-                    if ((skillDef.m_targetType == TargetType.Type_Player && (!(target is Player)))
-                        || skillDef.m_targetType == TargetType.Type_Monster && (!(target is Monster))) return result;
+                    if ((skillDef.m_targetType == TargetType.Player && (!(target is Player)))
+                        || skillDef.m_targetType == TargetType.Monster && (!(target is Monster))) return result;
                     if (AttackConditionCheck(user, target, CannotRepeatCharacter, isMainTarget))
                     {
                         result = true;
@@ -1824,7 +1824,7 @@ namespace PelnoTra
                     result = false;
                 }
 
-                if (user.pfsm.IsExistState(FSMStateDef.Silence_6) && skillProto.m_school == SkillSchool.Type_Magic)
+                if (user.pfsm.IsExistState(FSMStateDef.Silence_6) && skillProto.m_school == SkillSchool.Magic)
                 {
                     m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_silence);
                     result = false;

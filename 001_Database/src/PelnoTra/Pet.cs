@@ -398,7 +398,7 @@ namespace PelnoTra
                 host.InsertOwnPet(this);
                 m_local = host.IsLocal();
                 // Pets of remote hosts get low-detail effects.
-                m_vfxLODLevel = (m_local ? VFXLODLevel.Default : VFXLODLevel.Low);
+                m_vfxLODLevel = (m_local ? VFXLODLevel.Default : VFXLODLevel.ShowIfYouCan);
             }
         }
 

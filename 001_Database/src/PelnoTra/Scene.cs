@@ -291,7 +291,7 @@ namespace PelnoTra
             // An effect already running keeps its type; only the sound follows isIn.
             if (ripple.enabled == false)
             {
-                ripple.m_type = isIn ? RippleGen.Type.RippleIn : RippleGen.Type.RippleOut;
+                ripple.m_type = isIn ? RippleGen.Type.In : RippleGen.Type.Out;
                 ripple.enabled = true;
             }
 

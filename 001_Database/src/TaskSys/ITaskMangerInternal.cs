@@ -107,5 +107,7 @@ namespace TaskSys
         Six = 6,
         Seven = 7,
         Eighth = 8,
+        Main,
+        Poetry,
     };
 }

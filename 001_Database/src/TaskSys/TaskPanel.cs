@@ -874,7 +874,7 @@ namespace TaskSys
             //捐献
             m_donateObj.SetActive(false);
             if (Guild.GuildManager.Instance.CanLoopTaskGet(tableInfo)
-                && taskState.mTaskState == eGuildTaskState.UnComplated)
+                && taskState.mTaskState == eGuildTaskState.Doing)
             {
                 m_donateObj.SetActive(true);
                 UIEventListener.Get(m_donateGetBtn).onClick = o => {
@@ -894,7 +894,7 @@ namespace TaskSys
             m_HonorLab.text = tableInfo.name;
             m_TaskTarget.text = GameUtil.StringFormat("{0}({1})", taskState.mTask.ProcessInfo, taskState.mTask.RateOfProcessStr);
             m_TaskContent.text = taskState.mTask.Desc;
-            m_TaskStatus.gameObject.SetActive(taskState.mTaskState != eGuildTaskState.UnComplated);
+            m_TaskStatus.gameObject.SetActive(taskState.mTaskState != eGuildTaskState.Doing);
             m_TaskStatus.spriteName = taskState.mTaskState == eGuildTaskState.Complated ? "Complete" : "Give_Up";
             var localPosition = m_TaskStatus.transform.localPosition;
             // The status mark sits at a different height for completed tasks than for abandoned
@@ -1044,7 +1044,7 @@ namespace TaskSys
             };
 
             //公会任务 完成 或者失败 部分按钮不显示奖励不显示
-            if (taskState.mTaskState != eGuildTaskState.UnComplated)
+            if (taskState.mTaskState != eGuildTaskState.Doing)
             {
                 m_RefrashBtn.gameObject.SetActive(false);
                 m_LevelUpBtn.gameObject.SetActive(false);

@@ -218,7 +218,7 @@ namespace Welfare
 
         private int GetCheckStateNum(CheckState type)
         {
-            if (type == CheckState.CanCheck)
+            if (type == CheckState.Check)
                 return 1;
             else if (type == CheckState.UnCheck)
                 return 2;

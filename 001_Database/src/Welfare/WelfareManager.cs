@@ -412,7 +412,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null && m_checkInInfo[i].m_signState == (byte)state)
                     {
@@ -427,7 +427,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null)
                     {
@@ -473,7 +473,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null && m_checkInInfo[i].m_signState == (byte)CheckState.UnCheck)
                     {
@@ -494,7 +494,7 @@ namespace Welfare
                 int dailySigninRewards = propertyLocal.GetBaseProp<int>(RolebaseAttribute.PriProp_DailySignInReward);
                 int signininDay, addSignInDay;
                 NewEveryDayPanel.SignState state = NewEveryDayPanel.GetSignState(dailySignin, out signininDay, out addSignInDay);
-                if (state == NewEveryDayPanel.SignState.DailySignIn)
+                if (state == NewEveryDayPanel.SignState.CanSign)
                 {
                     ret = WelfareShowType.ShowAndVfx;
                     return ret;

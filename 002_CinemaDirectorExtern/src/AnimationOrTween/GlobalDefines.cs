@@ -365,6 +365,7 @@ public enum WeaponType
     /// array size.
     /// </summary>
     Count,
+    ALL_WEAPON,
 };
 
 /// <summary>
