@@ -773,7 +773,7 @@ public class GameSettingData : Singleton<GameSettingData>
     {
         // Device tier comes from how long the config binary took to load: under 100 ms is High,
         // under 260 ms is Normal, and anything slower is Low.
-        float cfgLoadTS = ConfigManager.timeOfLoadCfgBinary * 1000;//转毫秒
+        float cfgLoadTS = Database.ConfigManager.timeOfLoadCfgBinary * 1000;//转毫秒
         if (cfgLoadTS < 100)
         {
             return MobileDetailSettingLevelPermits.High;
@@ -2138,6 +2138,8 @@ public class GameSettingData : Singleton<GameSettingData>
         PlayerVarReadOnly_AccLoginDayAll = 25021,//累计登陆天数
         PlayerVarReadOnly_CrossActivityAlive_Time = 25022, //最后领取奖励时间
         PlayerVarReadOnly_CrossActivityAlive_Count = 25023, // 这周期的领取次数
+        SGST_HongDianRechargeMoney = 25024,
+        SGST_HongDianDaysBitMap = 25025,
 
         PlayerVarReadOnly_End = 30000,
         

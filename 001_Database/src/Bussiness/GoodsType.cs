@@ -6,6 +6,7 @@ namespace Bussiness
 		/// Starts at 1, so 0 names no goods type.
 		/// </summary>
 		GoodsTypeEquip = 1,
-		GoodsTypeItem
+		GoodsTypeItem,
+		GOODSTYPE_HOUSE,
 	}
 }
