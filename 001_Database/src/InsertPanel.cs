@@ -316,7 +316,7 @@ public class InsertPanel : UIScene
         spr.height = h;
         spr.color = color;
         //动画的发挥创建和设置
-        if (face.m_type != HTMLUtilities.TFaceEffect.E_NORMAL)
+        if (face.m_type != HTMLUtilities.TFaceType.Frame)
         {
             UISpriteAnimation sprani = obj.AddComponent<UISpriteAnimation>();
             

@@ -300,7 +300,7 @@ public class MailInsertPanel : MonoBehaviour
         sp.width = w;
         sp.height = h;
         sp.color = color;
-        if (face.m_type != HTMLUtilities.EFaceType.eUnknow)
+        if (face.m_type != HTMLUtilities.TFaceType.None)
         {
             UISpriteAnimation anim = go.AddComponent<UISpriteAnimation>();
             Dictionary<string, List<string>> prefixSprs = HTMLUtilities.prefixSprs;   
