@@ -2,6 +2,7 @@ using System;
 using Common.BitMsger;
 using Network.Messages;
 using Common;
+using BaseMessage = Common.BitMsger.BaseMessage;
 
 namespace PelroTo
 {
