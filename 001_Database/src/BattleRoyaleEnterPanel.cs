@@ -2,7 +2,6 @@ using UnityEngine;
 using Locale;
 using Common;
 using Database;
-using DataContract;
 using Network.Messages;
 using Network;
 using Goods;
@@ -60,7 +59,7 @@ public class BattleRoyaleEnterPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.ALWAYS_HIDE_OTHERS; }
+        get { return UISceneType.Maximize; }
     }
 
     /// <summary>

@@ -5,13 +5,11 @@ using Game;
 using PelnoTra;
 using PelroTo;
 using GameLogic;
-using Skill;
+using static PelnoTra.Skill;
 using Database;
-using Const;
 using Network;
 using Network.Messages;
 using GuideSys;
-using Main;
 
 /*
  * 女神头像脚本

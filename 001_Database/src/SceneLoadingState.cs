@@ -8,7 +8,6 @@ using BrameroResources;
 
 using Common;
 using Common.GameManager;
-using Coroutine;
 using DayNightSwitch;
 using Selrifen.Code.Logic;
 using PelnoTra;
@@ -98,7 +97,7 @@ public class SceneLoadingState : GameStateBase
 
         //清理
         VFXManager.Instance.Sweep();                                    //清理特效
-        PelnoTra.GameAssetsLoader.Sweep(false);                          //清空老的prefab
+        PelroTo.GameAssetsLoader.Sweep(false);                          //清空老的prefab
         UniSoundBufferEx.SetGCEnabled(true);                            //打开声音GC
         SoundBank.CheckAndUnloadBufferClip();
         TextureLoader.Sweep();
@@ -189,7 +188,7 @@ public class SceneLoadingState : GameStateBase
             GameStateBase gameStateBase = cue.nextState as GameStateBase;
             if (gameStateBase != null && cue.state != null)
             {
-                if (gameStateBase.GetStateId() == GameStateId.Login || gameStateBase.GetStateId() == GameStateId.DEFAULT)
+                if (gameStateBase.GetStateId() == GameStateId.Login || gameStateBase.GetStateId() == GameStateId.Default)
                 {
                     OnLogout();
                 }
@@ -290,7 +289,7 @@ public class SceneLoadingState : GameStateBase
             }
             );
 
-            if (Global.LoadMode == GAMELOADMODE.GLM_BUNDLE)
+            if (Global.LoadMode == GAMELOADMODE.BUNDLELOAD)
                 loadedCB(null, "", null);
             else
                 ResManager.Instance.LoadBundle("scenes/output/" + args.mapSetting.GetLevelName(),
@@ -464,7 +463,7 @@ public class SceneLoadingState : GameStateBase
             }
             if (mapSetting != null)
             {
-                LocalPlayer lp = CommonHelper.EntityHelps.GetLP();
+                LocalPlayer lp = Common.CommonHelper.EntityHelps.GetLP();
                 if (lp != null)
                 {
                     lp.ResetDirection(mapSetting.role_direction);

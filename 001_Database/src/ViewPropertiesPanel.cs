@@ -1,11 +1,8 @@
 using UnityEngine;
 using Common;
 using UICommon;
-using Vectrosity;
 using PelroTo;
-using Cyrivan;
 using Locale;
-using LuaInterface;
 using Game;
 
 /// <summary>

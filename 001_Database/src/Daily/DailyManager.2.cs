@@ -2,11 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using Daily.Action;
-using Daily.ImproveFoece;
-using Daily.MountAndPet;
-using Daily.OperationActivity;
-using Daily.Sanguo;
 using Database;
 using DarkLand;
 using Selrifen.Code.Logic;
@@ -17,7 +12,6 @@ using MapElement;
 using MountAndPet;
 using Network;
 using Network.Messages;
-using Newbie;
 using OperationActivity;
 using TaskSys;
 using PelroTo;
@@ -1522,9 +1516,9 @@ namespace Daily
                     BikeRaceManager.Instance.ShowOnMainPanel();
                     // The guide arrow is looked up under the local player's parent transform and
                     // destroyed if it exists.
-                    if (CommonHelper.EntityHelps.GetLP() != null && CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
+                    if (Common.CommonHelper.EntityHelps.GetLP() != null && Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
                     {
-                        UnityEngine.Object.Destroy(CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
+                        UnityEngine.Object.Destroy(Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
                     }
                 }
                 else if (Database.MapUtil.MapIsBattleRoyale(currentMap))
@@ -1669,7 +1663,7 @@ namespace Daily
         /// </summary>
         public bool IsBattleField(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.Allfieldofbattle;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.Allfieldofbattle;
         }
 
         public bool IsMaterialCopy(Cfgmapsetting map)
@@ -1719,7 +1713,7 @@ namespace Daily
 
         public bool IsGuildFacilitiesMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.ESCORT_FOLKS;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.ESCORT_FOLKS;
         }
 
         public bool IsWeaponMaterialMap(Cfgmapsetting map)
@@ -1730,27 +1724,27 @@ namespace Daily
 
         public bool IsDarkLand(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && (map.subtype == (int)TCopyMap.DarkTerritory || map.subtype == (int)TCopyMap.JusticeLeague);
+            return map.type == (int)TMapType.Copy && (map.subtype == (int)TCopyMap.DarkTerritory || map.subtype == (int)TCopyMap.JusticeLeague);
         }
 
         public bool IsCrossServerBattle(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.CrossServerBattle;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.CrossServerBattle;
         }
 
         public bool IsCrossServerArena(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.CrossServerArena;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.CrossServerArena;
         }
 
         public bool IsDisorderedWorld(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.DisorderedWorld;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.DisorderedWorld;
         }
 
         public bool IsBikeRaceMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.BikeRace;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.BikeRace;
         }
 
         public bool IsPetTerritoryMap(Cfgmapsetting map)
@@ -1761,12 +1755,12 @@ namespace Daily
 
         public bool IsDateMap(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.DateUndergroundCity;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.DateUndergroundCity;
         }
 
         public bool IsGuildBoss(Cfgmapsetting map)
         {
-            return map.type == (int)TMapType.Copymap && map.subtype == (int)TCopyMap.GuildBoss;
+            return map.type == (int)TMapType.Copy && map.subtype == (int)TCopyMap.GuildBoss;
         }
 
         public bool IsGoldCopyMap(Cfgmapsetting map)
@@ -2799,7 +2793,7 @@ namespace Daily
                 {
                     if (null == teamMgr.myTeamInfo)
                     {
-                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.kLocalMode)
+                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
                             SendEnterCopyMessage(mapId);
                         else
                         {
@@ -3270,7 +3264,7 @@ namespace Daily
         }
 
         /// <summary>
-        /// The array has one slot per activity id up to ActivityType.Max. Ids at or above that size
+        /// The array has one slot per activity id up to ActivityType.Count. Ids at or above that size
         /// are dropped silently. The first message for an id is stored as-is. Later ones copy map
         /// and phase into that stored object, so existing references to it see the update.
         /// </summary>
@@ -3278,7 +3272,7 @@ namespace Daily
         {
             if (null == m_activityStateList)
             {
-                m_activityStateList = new GS2U_ActivityState[(int)ActivityType.Max];
+                m_activityStateList = new GS2U_ActivityState[(int)ActivityType.Count];
             }
             if (msg != null && m_activityStateList.Length > msg.m_activityID)
             {
@@ -3377,7 +3371,7 @@ namespace Daily
             if (scene != null)
             {
                 Cfgmapsetting cfgmapsetting = Cfgmapsetting.Get(scene.mapId);
-                if (cfgmapsetting != null && cfgmapsetting.type == (int)TMapType.Copymap && cfgmapsetting.subtype == (int)TCopyMap.CrossServerBattle)
+                if (cfgmapsetting != null && cfgmapsetting.type == (int)TMapType.Copy && cfgmapsetting.subtype == (int)TCopyMap.CrossServerBattle)
                 {
                     ret = true;
                 }

@@ -9,7 +9,6 @@ using Goods;
 using Database;
 using GuideSys;
 using Game;
-using Core;
 
 namespace Guide
 {
@@ -265,7 +264,7 @@ namespace Guide
                         var msg = new Network.Messages.MoveGoods();
                         msg.m_itemUID = curEquipInfo.m_uid;
                         msg.m_source = (byte)ContainerType.Item_Location_Equip_Bag;
-                        msg.m_target = (byte)ContainerType.Item_Location_Equip;
+                        msg.m_target = (byte)ContainerType.Item_Location_Dress;
                         Network.Networker.Instance.SendMessage(msg);
                     }
 
@@ -349,7 +348,7 @@ namespace Guide
                 if (WorldState.activeScene != null)
                 {
                     var player = WorldState.activeScene.GetLocalPlayer();
-                    if (player != null && player.CheckWeaponType() != 1 && cfg.Type == EquipType.Weapon && player.CheckWeapon(cfg.SubType))
+                    if (player != null && player.CheckWeaponType() != 1 && cfg.Type == (int)EquipmentDefine.EquipmentType.Weapon && player.CheckWeapon(cfg.SubType))
                     {
                         isAutoUpdateWeapon = true;
                     }

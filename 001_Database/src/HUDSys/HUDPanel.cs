@@ -1,8 +1,5 @@
 using Common;
-using HUD;
 using UnityEngine;
-using Battle.SceneViewSystem.HUD;
-using DataCenter;
 
 namespace HUDSys
 {

@@ -4,32 +4,19 @@ using Common;
 using Network;
 using Locale;
 using System.Collections;
-using Base.Failable;
-using Module.AIHandler;
 using UnityEngine.Rendering;
-using GfxCharacterShadow = GfxHelper.GfxCharacterShadow;
-using TLS = GfxHelper.GfxCharacterShadow.TLS;
-using land;
 using Network.Messages;
 using Goods;
 using UI;
 using TaskSys;
 using UnityEngine;
-using Spine.Unity;
-using ClientDataModel;
-using RoleDefine = Role.RoleDefine;
-using Role;
-using IRole = Role.IRole;
 using Game.Sig;
-using UniCommon;
 using PelroTo;
 using UnityEngine.Rendering;
 using Game.Sig;
 using JsonFx.Json;
 using Game.Sig;
-using mython;
 using Database;
-using GameResMgr;
 using UI;
 
 namespace PelnoTra
@@ -154,7 +141,7 @@ namespace PelnoTra
 
                     // for analysis
                     RolePropertyComponent inst = chr.props;
-                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastLSID);
+                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
                     string roleID = inst == null ? "0" : inst.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
                     string roleName = inst == null ? "" : inst.GetBaseProp<string>(RolebaseAttribute.Name);
                     string serverId = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo.name;
@@ -333,7 +320,7 @@ namespace PelnoTra
                                 // Each money type is mapped to its base attribute through
                                 // RoleDefine. This path shows no prompts and fires no events,
                                 // unlike GS2U_PlayerChangedWealth.
-                                Role.RolebaseAttribute atrName = Role.RoleDefine.GetRoleBaseAtrByWealthy((Role.WealthType)init.m_moneyType);
+                                RolebaseAttribute atrName = RoleDefine.GetRoleBaseAtrByWealthy((WealthType)init.m_moneyType);
                                 pPlayer.props.SetBaseProp(atrName, (int)init.m_value);
                             }
                         }
@@ -696,7 +683,7 @@ namespace PelnoTra
 
                 Game.Sig.player.emit_PlayerRevived(localPlayer);
 
-                Common.MessageBoxManager.Instance.CloseDeadBox();
+                MessageBoxManager.Instance.CloseDeadBox();
 
                 if(Database.MapUtil.MapIsWorldGuard(WorldState.activeScene.mapId))
                 {

@@ -8,16 +8,10 @@ using Network.Messages;
 using System;
 using Game;
 using MountAndPet;
-using ResExchange;
 using UICommon;
 using PlayerInfo_Panel;
-using GwLua;
-using UI.Group;
 using Rune;
-using PanelUI;
-using TreasureBox;
 using Database;
-using MarriageInterface;
 
 namespace UICommon
 {
@@ -1012,7 +1006,7 @@ namespace UICommon
                 mg.m_source = (byte)m_type;
                 // Selling is sent as a move into the NULL container, taken from the container the
                 // item was viewed in.
-                mg.m_target = (byte)ContainerType.Item_Location_NULL;
+                mg.m_target = (byte)ContainerType.UnDefine;
                 Networker.Instance.SendMessage(mg);
 
                 EventSound.play(EventSound.TEvent.Sold);
