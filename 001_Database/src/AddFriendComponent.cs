@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Game.Sig;
 
 
 public class AddFriendComponent : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Common;
 using Locale;
-using Game.Sig;
+using static Game.Sig;
 
 public class BlackComponent : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network.Messages;
 using Locale;
 using System.Collections.Generic;

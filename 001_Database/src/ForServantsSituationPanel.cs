@@ -3,7 +3,6 @@ using UnityEngine;
 using Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network.Messages;
 using Locale;
 using System.Collections.Generic;

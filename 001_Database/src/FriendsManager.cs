@@ -11,7 +11,7 @@ using PelroTo;
 using Common;
 using Game;
 using ChatSystem;
-using Game.SigDef;
+using static Game.SigDef;
 using QAModule;
 using UI.NewChatSystem;
 using UI.NewChatSystem.ChatHistoryPanel;

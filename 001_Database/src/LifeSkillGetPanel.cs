@@ -4,7 +4,7 @@ using Network.Messages;
 using System.Collections.Generic;
 using Common.CommonHelper;
 using Config;
-using Game.Sig;
+using static Game.Sig;
 using PelnoTra;
 using PelroTo;
 

@@ -20,13 +20,10 @@ using ClientDataModel;
 using RoleDefine = Role.RoleDefine;
 using Role;
 using IRole = Role.IRole;
-using Game.Sig;
 using UniCommon;
 using PelroTo;
 using UnityEngine.Rendering;
-using Game.Sig;
 using JsonFx.Json;
-using Game.Sig;
 using mython;
 using Database;
 using GameResMgr;
@@ -285,7 +282,7 @@ namespace PelnoTra
                     // Emit player money change event
                     if (atrName == RolebaseAttribute.Diamond)
                     {
-                        GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
+                        Game.Sig.GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
                     }
 
                     //new add currency to statistics
@@ -309,7 +306,7 @@ namespace PelnoTra
                         info.Add(msg.m_reason.ToString(), (int)(msg.m_wealth - curWealth));
                         string strInfo = JsonFx.Json.JsonWriter.Serialize(info);
 
-                        CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
+                        Game.Sig.CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
                     }
                 }
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common;
 using Game;
-using Game.Sig;
+using static Game.Sig;
 using GwHelper;
 using GwNet;
 using PelnoTra;
