@@ -1,8 +1,4 @@
 using UnityEngine;
-using Pomelo.DotNetClient;
-using Stage.Logics;
-using Common.ClientConfig;
-using GSConfig;
 using JsonFx.Json;
 
 namespace Game{
