@@ -90,7 +90,7 @@ namespace UnityEngine
                 try
                 {
                     foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                        if (Runs(b)) Messages.Send(b, "FixedUpdate", null);
+                        if (Runs(b)) Messages.SendEvent(b, "FixedUpdate");
                     ResumeCoroutines(Coroutine.Phase.FixedUpdate);
                 }
                 finally
@@ -100,7 +100,7 @@ namespace UnityEngine
             }
 
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                if (Runs(b) && b.m_Started) Messages.Send(b, "Update", null);
+                if (Runs(b) && b.m_Started) Messages.SendEvent(b, "Update");
 
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 if (!b.m_Destroyed) b.RunInvokes();
@@ -108,7 +108,7 @@ namespace UnityEngine
 
             RunStarts();
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                if (Runs(b) && b.m_Started) Messages.Send(b, "LateUpdate", null);
+                if (Runs(b) && b.m_Started) Messages.SendEvent(b, "LateUpdate");
 
             ResumeCoroutines(Coroutine.Phase.EndOfFrame);
             RunPendingDestroys();
@@ -118,7 +118,7 @@ namespace UnityEngine
             {
                 s_QuitSent = true;
                 foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                    if (!b.m_Destroyed) Messages.Send(b, "OnApplicationQuit", null);
+                    if (!b.m_Destroyed) Messages.SendEvent(b, "OnApplicationQuit");
                 PlayerPrefs.Save();
             }
         }
@@ -129,7 +129,7 @@ namespace UnityEngine
             {
                 if (b.m_Started || !Runs(b)) continue;
                 b.m_Started = true;
-                Messages.Send(b, "Start", null);
+                Messages.SendEvent(b, "Start");
             }
         }
 

@@ -9,25 +9,35 @@ namespace UnityEngine
 {
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Cache = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal static MethodInfo Find(Type type, string name)
+        // The method of that name taking at most maxParameters (the fewest wins), searched from the most derived class.
+        internal static MethodInfo Find(Type type, string name) => Find(type, name, 1);
+
+        internal static MethodInfo Find(Type type, string name, int maxParameters)
         {
             lock (s_Cache)
             {
-                if (s_Cache.TryGetValue((type, name), out MethodInfo found)) return found;
+                if (s_Cache.TryGetValue((type, name, maxParameters), out MethodInfo found)) return found;
                 for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (m.Name != name || m.IsGenericMethodDefinition || m.GetParameters().Length > 1) continue;
+                        if (m.Name != name || m.IsGenericMethodDefinition || m.GetParameters().Length > maxParameters) continue;
                         if (found == null || m.GetParameters().Length < found.GetParameters().Length) found = m;
                     }
                     if (found != null) break;
                 }
-                s_Cache[(type, name)] = found;
+                s_Cache[(type, name, maxParameters)] = found;
                 return found;
             }
+        }
+
+        // An engine message without argument (Awake, Start, Update, OnDestroy...).
+        internal static void SendEvent(MonoBehaviour target, string name)
+        {
+            MethodInfo method = Find(target.GetType(), name, 0);
+            if (method != null) Call(target, method, null);
         }
 
         // Calls the message if the behaviour has it; true if it had it.

@@ -39,7 +39,7 @@ namespace UnityEngine
             {
                 m_Awoken = true;
                 EngineLoop.Register(this);
-                Messages.Send(this, "Awake", null);
+                Messages.SendEvent(this, "Awake");
                 if (m_Destroyed || m_GameObject == null) return;
                 active = go.activeInHierarchy;
             }
@@ -47,12 +47,12 @@ namespace UnityEngine
             if (shouldBeEnabled && !m_OnEnableCalled)
             {
                 m_OnEnableCalled = true;
-                Messages.Send(this, "OnEnable", null);
+                Messages.SendEvent(this, "OnEnable");
             }
             else if (!shouldBeEnabled && m_OnEnableCalled)
             {
                 m_OnEnableCalled = false;
-                Messages.Send(this, "OnDisable", null);
+                Messages.SendEvent(this, "OnDisable");
             }
             if (!active) StopAllCoroutines();
         }
@@ -61,14 +61,14 @@ namespace UnityEngine
         {
             if (!m_OnEnableCalled) return;
             m_OnEnableCalled = false;
-            Messages.Send(this, "OnDisable", null);
+            Messages.SendEvent(this, "OnDisable");
         }
 
         internal void SendDestroy()
         {
             StopAllCoroutines();
             m_Invokes.Clear();
-            if (m_Awoken) Messages.Send(this, "OnDestroy", null);
+            if (m_Awoken) Messages.SendEvent(this, "OnDestroy");
             EngineLoop.Unregister(this);
         }
 
@@ -177,13 +177,13 @@ namespace UnityEngine
                 if (entry.time > Time.time || !m_Invokes.Contains(entry)) continue;
                 if (entry.repeatRate > 0f) entry.time += entry.repeatRate;
                 else m_Invokes.Remove(entry);
-                MethodInfo method = Messages.Find(GetType(), entry.method);
+                MethodInfo method = Messages.Find(GetType(), entry.method, 0);
                 if (method == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + entry.method + " couldn't be called.");
                     continue;
                 }
-                Messages.Call(this, method, method.GetParameters().Length == 0 ? null : new object[] { null });
+                Messages.Call(this, method, null);
             }
         }
 
