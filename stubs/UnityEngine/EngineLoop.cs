@@ -57,7 +57,7 @@ namespace UnityEngine
             if (!s_Behaviours.Contains(behaviour)) s_Behaviours.Add(behaviour);
         }
 
-        internal static void Unregister(MonoBehaviour behaviour) => s_Behaviours.Remove(behaviour);
+        internal static void Unregister(MonoBehaviour behaviour) => s_Behaviours.RemoveAll(b => ReferenceEquals(b, behaviour));
 
         internal static void ScheduleDestroy(Object obj, float delay)
         {

@@ -335,11 +335,11 @@ namespace UnityEngine
                 c.m_Destroyed = true;
             }
             transform.DetachFromParent();
-            s_SceneObjects.Remove(this);
+            s_SceneObjects.RemoveAll(go => ReferenceEquals(go, this));
             m_Destroyed = true;
         }
 
-        internal void RemoveComponent(Component c) => m_Components.Remove(c);
+        internal void RemoveComponent(Component c) => m_Components.RemoveAll(x => ReferenceEquals(x, c));
 
         #endregion
     }

@@ -71,7 +71,8 @@ namespace UnityEngine
 
         internal void DetachFromParent()
         {
-            m_Parent?.m_Children.Remove(this);
+            // By reference: a destroyed object equals every other destroyed one.
+            m_Parent?.m_Children.RemoveAll(c => ReferenceEquals(c, this));
             m_Parent = null;
         }
 
