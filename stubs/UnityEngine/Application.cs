@@ -56,9 +56,10 @@ namespace UnityEngine
         }
 
         public static string dataPath => Path.Combine(EngineLoop.DataFolder, "Data");
-        public static string persistentDataPath => Path.Combine(EngineLoop.DataFolder, "Persistent");
+        // The engine makes sure the writable folders exist.
+        public static string persistentDataPath => Directory.CreateDirectory(Path.Combine(EngineLoop.DataFolder, "Persistent")).FullName;
         public static string streamingAssetsPath => Path.Combine(EngineLoop.DataFolder, "Data", "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(EngineLoop.DataFolder, "Cache");
+        public static string temporaryCachePath => Directory.CreateDirectory(Path.Combine(EngineLoop.DataFolder, "Cache")).FullName;
 
         public static RuntimePlatform platform
         {
