@@ -40,7 +40,7 @@ namespace PelroTo
                     PrefabPool prefabList = null;
                     if (option == AssetLoadOption.InstantiatePrefab)
                     {
-                        prefab = pool.Spawn(prefabTemplate, out prefabList);
+                        prefab = pool.Spawn(prefabTemplate, ref prefabList);
                     }
                     else
                     {
