@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DataUtils;
 using Game;
 using Locale;
 using Common;
 using Network;
 using Network.Messages;
-using Utils;
-using ProtoTable;
-using StateTable;
+using static Common.Utils;
 using PelroTo;
 using PelnoTra;
 using CommonTools;
@@ -105,7 +102,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     //unique skill
     private bool isInitUniqueSkill = false;
     private SkillProtoClient m_uniqueSkill;
-    private BindVFXContainer m_vfxCont = null;
+    private PelroTo.VFX.BindVFXContainer m_vfxCont = null;
     private uint m_uniqueVFXId = 0;
     /// <summary>
     /// Setting a non-zero id sends that effect to render order -2. Setting 0 puts the effect under
@@ -137,7 +134,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     //技能按钮特效
     private const int SkillEffectDepth = 12;
 
-    private CommonHelper.ContainerUtils.CacheDataByCommand<GameObject> m_cacheSkillRingVFXPrefab;
+    private Common.CommonHelper.ContainerUtils.CacheDataByCommand<GameObject> m_cacheSkillRingVFXPrefab;
 
     private int m_timerId;
 
@@ -396,7 +393,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
 
         if (m_vfxCont == null)
         {
-            m_vfxCont = new BindVFXContainer();
+            m_vfxCont = new PelroTo.VFX.BindVFXContainer();
             m_vfxCont.Bind(rootTransform);
         }
 
@@ -572,7 +569,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
 
         if (m_vfxCont == null)
         {
-            m_vfxCont = new BindVFXContainer();
+            m_vfxCont = new PelroTo.VFX.BindVFXContainer();
             m_vfxCont.Bind(rootTransform);
         }
 
@@ -1296,15 +1293,15 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     private void SetUniqueVFXByCareer()
     {
         int career = Database.Cfgplayer_desc.GetBaseCareer(LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
-        if(career == (int)PelnoTra.Career.GuanDao)
+        if(career == (int)Career.GuanDao)
         {
             m_VFXPath = "ui/vfx_25_93";
         }
-        else if(career == (int)PelnoTra.Career.DuanJian)
+        else if(career == (int)Career.DuanJian)
         {
             m_VFXPath = "ui/vfx_25_89";
         }
-        else if(career == (int)PelnoTra.Career.XinYao)
+        else if(career == (int)Career.XinYao)
         {
             m_VFXPath = "ui/vfx_25_94";
         }
@@ -1577,7 +1574,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
         {
             // Skills count as usable only when the icon flag is on and the first equipment slot is
             // filled.
-            bool canUseSkill = localPlayer.skills.getShowSkillIcon && localPlayer.props.GetBaseProp<int>(PelnoTra.RolebaseAttribute.__EquipmentIDBegin) != 0;
+            bool canUseSkill = localPlayer.skills.getShowSkillIcon && localPlayer.props.GetBaseProp<int>(RolebaseAttribute.__EquipmentIDBegin) != 0;
             return canUseSkill;
         }
         return false;

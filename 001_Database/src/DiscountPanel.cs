@@ -1,15 +1,11 @@
-using GWNetwork;
 using UnityEngine;
 using Common;
 using System;
 using Config;
 using Database;
-using Google.ProtocolBuffers.Collections;
-using Google.ProtocolBuffers;
 using PelnoTra;
 using Locale;
 using UICommon;
-using OperationActivity.Protocol;
 using OperationActivity;
 
 public class DiscountPanel : UIScene

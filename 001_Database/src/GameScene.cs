@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections.Generic;
 using Locale;
-using Global;
+using static Common.Global;
 using Network;
 using Network.Messages;
 using PelroTo;
@@ -11,7 +11,6 @@ using GameLogic;
 
 using Common;
 
-using XmdsUnitySys;
 
 public class GameScene : Common.GameManager.IGameScene
 {
@@ -180,7 +179,7 @@ public class GameScene : Common.GameManager.IGameScene
 		return false;
 	}
 
-	private bool GameMessageDefaultHandler(BitMsger.BaseMessage _msg)
+	private bool GameMessageDefaultHandler(Common.BitMsger.BaseMessage _msg)
 	{
 		PelroTo.Message msg = _msg as PelroTo.Message;
 		if (msg != null)
@@ -407,7 +406,7 @@ public class GameScene : Common.GameManager.IGameScene
 
         // Runs even when msg is null, so name display is refreshed after every variant info
         // message.
-        GameLogic.GameSetting.SetPlayerAndPetNameShow();
+        GameSetting.SetPlayerAndPetNameShow();
     }
 
     private void OnNetMessage(Any_UpdateVariant msg)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Common.CommonHelper;
 using Common;
 using Game;
-using GameLauncher;
+using static GameLauncher;
 using PlatformHelper;
 using Database;
 using PelnoTra;
@@ -812,7 +812,7 @@ public class GameSettingData : Singleton<GameSettingData>
 
     public void UpdateFPSInfo(float fps)
     {
-        Camera cam = CommonHelper.EntityHelps.getMainCamera;
+        Camera cam = Common.CommonHelper.EntityHelps.getMainCamera;
         if (cam != null && m_layerCullCameraSetting != null)
         {
             LayerCullDistancesInfo val = null;
@@ -2011,7 +2011,7 @@ public class GameSettingData : Singleton<GameSettingData>
                 ServerListLauncher.LSInfo serverInfo = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo;
                 // Without a selected server entry, the test server ID from player settings is
                 // reported.
-                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.TestServerId) : serverInfo.serverid;
+                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID) : serverInfo.serverid;
                 TalkingDataInterface.tdgaSetGameServer(serverInfo == null ? serverId : string.Format("{0}_{1}", serverId, serverInfo.name));
 
                 if (serverInfo != null)

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Obnotro.Util;
 using Common;
 using Locale;
 using Database;
-using Obnotro.GuiFramework;
 
 /// <summary>
 /// 成功或失败界面
@@ -30,7 +28,7 @@ public class GetRewardPanel : UIScene
     {
         get
         {
-            return UISceneType.POPUP;
+            return UISceneType.PopUp;
         }
     }
 

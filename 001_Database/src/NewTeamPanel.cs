@@ -1,9 +1,7 @@
 using Common;
 using Daily;
 using Database;
-using Framework.ECS;
 using Friends;
-using PelnoTra.Ability;
 using JsonFx.Json;
 using Locale;
 using Network.Messages;
@@ -11,7 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Utopia;
 using Welfare;
 
 public class NewTeamPanel : MaximizeBasePanel
@@ -139,7 +136,7 @@ public class NewTeamPanel : MaximizeBasePanel
         {
             if (!mgr.IsLeader())
             {
-                Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
                 return;
             }
             copyPanel.SetActive(!copyPanel.activeSelf);
@@ -891,11 +888,11 @@ public class NewTeamPanel : MaximizeBasePanel
                     Cfgequipment cfgEquip = Cfgequipment.GetFromDict((int)equip.m_equipID);
                     if (cfgEquip != null)
                     {
-                        if (cfgEquip.Type == (int)(EquipmentType.Wing))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Wing))
                         {
                             wingID = cfgEquip.ID;
                         }
-                        if (cfgEquip.Type == (int)(EquipmentType.Weapon))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Weapon))
                         {
                             weaponID = cfgEquip.ID;
                         }

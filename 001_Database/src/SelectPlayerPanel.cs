@@ -8,8 +8,7 @@ using Network;
 using Network.Messages;
 using GameLogic;
 using PelroTo;
-using Sprite;
-using GameLauncher;
+using static GameLauncher;
 #pragma warning disable 108,114
 
 	/// <summary>
@@ -584,7 +583,7 @@ using GameLauncher;
                     }
                 }
                 PanelLogicManager.Instance.EnterToLoginInitData();
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.lastSelectePlayerRace, (float)m_playerInfoList[m_selectPlayerIndex].m_career);
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_Class, (float)m_playerInfoList[m_selectPlayerIndex].m_career);
                 PelnoTra.LPersistentData.lpRoleId = m_playerInfoList[m_selectPlayerIndex].m_roleID;
                 SceneLoadingState.SetfirstTimeToMap(false, 0, (int)response.m_mapId, m_playerInfoList[m_selectPlayerIndex].m_level);
             }

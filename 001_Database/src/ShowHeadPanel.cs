@@ -3,13 +3,10 @@ using System;
 using System.Collections.Generic;
 using Network.Messages;
 using Database;
-using Mono.Data.SqliteClient ;
 using Common;
-using Common.UIAssist;
 using UICommon;
 using Database;
 using Network.Messages;
-using KampfArena;
 using Friends;
 using PelnoTra;
 
@@ -19,7 +16,7 @@ using PelnoTra;
 /// </summary>
 public class ShowHeadPanel : UIScene 
 {
-	private UnityEngine.Camera m_camera = PelnoTra.WorldState.activeScene.camera;
+	private UnityEngine.Camera m_camera = WorldState.activeScene.camera;
     float m_screenHalfWidth = ScreenTool.width / 2 - 20 ;
     float m_screenHalfHeight = ScreenTool.height / 2 - 20;
     static List<AliveRolePos> mRoles;

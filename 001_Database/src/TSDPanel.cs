@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Common;
 using Locale;
-using Team;
 using UnityEngine;
 
 public class TSDPanel : UIScene
@@ -71,7 +70,7 @@ public class TSDPanel : UIScene
     {
         get
         {
-            return UISceneType.UISCENE_GAME_DEFAULT;
+            return UISceneType.Normal;
         }
     }
 

@@ -2,11 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using Daily.Action;
-using Daily.ImproveFoece;
-using Daily.MountAndPet;
-using Daily.OperationActivity;
-using Daily.Sanguo;
 using Database;
 using DarkLand;
 using Selrifen.Code.Logic;
@@ -17,7 +12,6 @@ using MapElement;
 using MountAndPet;
 using Network;
 using Network.Messages;
-using Newbie;
 using OperationActivity;
 using TaskSys;
 using PelroTo;
@@ -1522,9 +1516,9 @@ namespace Daily
                     BikeRaceManager.Instance.ShowOnMainPanel();
                     // The guide arrow is looked up under the local player's parent transform and
                     // destroyed if it exists.
-                    if (CommonHelper.EntityHelps.GetLP() != null && CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
+                    if (Common.CommonHelper.EntityHelps.GetLP() != null && Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow") != null)
                     {
-                        UnityEngine.Object.Destroy(CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
+                        UnityEngine.Object.Destroy(Common.CommonHelper.EntityHelps.GetLP().transform.parent.Find("arrow").gameObject);
                     }
                 }
                 else if (Database.MapUtil.MapIsBattleRoyale(currentMap))
@@ -2799,7 +2793,7 @@ namespace Daily
                 {
                     if (null == teamMgr.myTeamInfo)
                     {
-                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.kLocalMode)
+                        if(Common.Global.LoadMode == BrameroResources.GAMELOADMODE.RESOURCESLOAD)
                             SendEnterCopyMessage(mapId);
                         else
                         {

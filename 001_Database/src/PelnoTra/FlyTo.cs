@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PelroTo;
-using MapData;
 using MapsConfig = GameConfig.MapsCofig;
 using SceneConfig = GameConfig.SceneConfig;
 using MapElement;
@@ -194,7 +193,7 @@ namespace PelnoTra
         protected override uint CheckTransImp(float _dt)
 		{
             if (outToIdleState)
-                return (uint)EntityState._Idling;
+                return (uint)EntityState.Idle;
             else
                 return m_id;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PelroTo;
-using PB;
 using Common;
 using PelnoTra;
 
@@ -209,7 +208,7 @@ namespace PelnoTra
 			}
 			else if(m_skill.currState == null || m_skill.IsSpellState() == true)
 			{
-				dest = (uint)EntityState.Spell;
+				dest = (uint)EntityState.Casting;
 			}
 			else
 			{

@@ -7,15 +7,15 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using PelnoTra.PFSM;
-using Entity = RoleLoader.EntityInfo;
-using LocalPlayerInfo = RoleLoader.LocalPlayerInitInfo;
-using NpcInfo = RoleLoader.NpcInitInfo;
-using PlayerInfo = RoleLoader.PlayerInitInfo;
-using MonsterInfo = RoleLoader.MonsterInitInfo;
-using PetInfo = RoleLoader.PetInitInfo;
-using CarrierInfo = RoleLoader.CarrierInitInfo;
-using CollectionInfo = RoleLoader.CollectionInfo;
-using MapObjectInfo = RoleLoader.UseableObjInfo;
+using Entity = PelnoTra.RoleLoader.EntityInfo;
+using LocalPlayerInfo = PelnoTra.RoleLoader.LocalPlayerInitInfo;
+using NpcInfo = PelnoTra.RoleLoader.NpcInitInfo;
+using PlayerInfo = PelnoTra.RoleLoader.PlayerInitInfo;
+using MonsterInfo = PelnoTra.RoleLoader.MonsterInitInfo;
+using PetInfo = PelnoTra.RoleLoader.PetInitInfo;
+using CarrierInfo = PelnoTra.RoleLoader.CarrierInitInfo;
+using CollectionInfo = PelnoTra.RoleLoader.CollectionInfo;
+using MapObjectInfo = PelnoTra.RoleLoader.UseableObjInfo;
 
 using Action = System.Action<uint>;
 using Action_flo = System.Action<float>;
@@ -435,7 +435,7 @@ namespace PelnoTra
                 {
                     // Any change in the equipment bag marks the equipment red points, whether or
                     // not the sort id is an equip slot.
-                    Singleton<Common.RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
+                    Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
                 }
             }
         }

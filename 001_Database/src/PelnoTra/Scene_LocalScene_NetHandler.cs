@@ -5,7 +5,6 @@ using Common.CommonHelper;
 using Database;
 using System;
 using System.Collections.Generic;
-using PelnoTra.MapElement;
 using Guild;
 using Daily;
 using Locale;
@@ -307,7 +306,7 @@ namespace PelnoTra
 
                     if ( playerController != null && playerController.blackboard != null && playerController.blackboard.autoAttack )
                     {
-                        SinglePanelMgr.Instance.MessagePanel( Network.Messages.MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.D_4 ) + Locale.TextManager.GetText_S( Locale.TextDef.skill_hang ) );
+                        SinglePanelMgr.Instance.MessagePanel( MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.D_4 ) + Locale.TextManager.GetText_S( Locale.TextDef.skill_hang ) );
                         playerController.blackboard.Erase_AutoAttack();
                     }
 
@@ -402,7 +401,7 @@ namespace PelnoTra
                     if ( curSelectedTarget != null && curDisapperEntity.entityId == curSelectedTarget.entityId )
                     {
                         controller.blackboard.IsHandlingMissObj = false;
-                        SinglePanelMgr.Instance.MessagePanel( Network.Messages.MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.guild_battle_yicaiji1 ) );
+                        SinglePanelMgr.Instance.MessagePanel( MsgType.SystemPrompt, Locale.TextManager.GetText_S( Locale.TextDef.guild_battle_yicaiji1 ) );
                     }
                 }
 
@@ -493,7 +492,7 @@ namespace PelnoTra
                     if ( local != null )
                     {
                         Vector3 pos = local.position;
-                        WayPointNode pt = GetNearestWayPoint( ref pos );
+                        MapElement.WayPointNode pt = GetNearestWayPoint( ref pos );
                         if ( pt != null )
                         {
                             if ( pt.forward != Vector3.zero )
@@ -813,7 +812,7 @@ namespace PelnoTra
         /// </summary>
         void GS2UBlockStatusChange( BlockStatusChange msg )
         {
-            DynamicBlocker blocker = FindDynamicBlockerByName( msg.m_blockName );
+            MapElement.DynamicBlocker blocker = FindDynamicBlockerByName( msg.m_blockName );
 
             if ( blocker != null )
             {

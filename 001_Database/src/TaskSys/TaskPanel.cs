@@ -4,9 +4,7 @@ using System.Linq;
 using Common;
 using Database;
 using Daily;
-using GwNetPacket;
 using Locale;
-using Net;
 using UnityEngine;
 
 namespace TaskSys
@@ -113,7 +111,7 @@ namespace TaskSys
 
         public override UISceneType sceneType
         {
-            get { return UISceneType.SubPanel; }
+            get { return UISceneType.Normal; }
         }
 
         protected override void OnUIResLoaded()
@@ -742,7 +740,7 @@ namespace TaskSys
         //刷新顶部十奖励
         private void RefrashTopReward()
         {
-            PelnoTra.Scene s = PelnoTra.WorldState.activeScene;
+            PelnoTra.Scene s = WorldState.activeScene;
             bool noReward = false;
             if (s != null)
             {

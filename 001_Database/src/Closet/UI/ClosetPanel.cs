@@ -1,6 +1,5 @@
 using Closet.Model;
 using Common;
-using Cross;
 using Database;
 using PelnoTra;
 using Locale;
@@ -44,7 +43,7 @@ namespace Closet.UI
 		{
 			get
 			{
-				return UISceneType.SCENE_MAXIMIZABLE;
+				return UISceneType.Maximize;
 			}
 		}
 
