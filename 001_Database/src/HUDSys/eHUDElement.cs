@@ -1,0 +1,19 @@
+namespace HUDSys
+{
+/// <summary>
+/// HUD元素: the pieces inside a HUD unit that a value is written to (a label, a sprite, a bar).
+/// </summary>
+public enum eHUDElement : int
+{
+    nameplate = 0,
+    title,
+    Title,
+    guildName,
+    bloodBar,
+    skinBar,
+    HUDPic,
+    Combat,
+    eHUDElement_Dialogue,
+    eHUDElement_Pliz,
+}
+}
