@@ -1,7 +1,6 @@
 using Database;
 using Common;
 using Common.CommonHelper;
-using Common.ResNew;
 using static Common.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Common;
-using DataTable;
 using UnityEngine;
 
 namespace HUDSys
