@@ -10,7 +10,7 @@ using HUDSys;
 using PelroTo;
 using Common;
 using Game;
-using Game.SigDef;
+using static Game.SigDef;
 using Daily;
 public class FriendsManager : Singleton<FriendsManager>
 {

@@ -10,12 +10,9 @@ using Goods;
 using UI;
 using TaskSys;
 using UnityEngine;
-using Game.Sig;
 using PelroTo;
 using UnityEngine.Rendering;
-using Game.Sig;
 using JsonFx.Json;
-using Game.Sig;
 using Database;
 using UI;
 
@@ -272,7 +269,7 @@ namespace PelnoTra
                     // Emit player money change event
                     if (atrName == RolebaseAttribute.Diamond)
                     {
-                        GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
+                        Game.Sig.GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
                     }
 
                     //new add currency to statistics
@@ -296,7 +293,7 @@ namespace PelnoTra
                         info.Add(msg.m_reason.ToString(), (int)(msg.m_wealth - curWealth));
                         string strInfo = JsonFx.Json.JsonWriter.Serialize(info);
 
-                        CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
+                        Game.Sig.CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
                     }
                 }
             }
