@@ -891,7 +891,7 @@ new NameFuncPair("UIEventListener_Remove_onKey", UIEventListener_Remove_onKey),
 		/// </summary>
 		public static void Initialize()
 		{
-			LuaState L = LuaTasker.GetLuaMainThread();
+			ILuaState L = LuaTasker.GetLuaMainThread();
 			L.L_RequireF(LIB_NAME, OpenLib, true);
 		}
 
