@@ -24,23 +24,86 @@ namespace UniLua
             public readonly Dictionary<Coroutine, LuaState> Threads = new Dictionary<Coroutine, LuaState>();
             public readonly ConditionalWeakTable<object, DynValue> UserData = new ConditionalWeakTable<object, DynValue>();
             public readonly ConditionalWeakTable<Table, LuaTable> Tables = new ConditionalWeakTable<Table, LuaTable>();
+            public readonly ConditionalWeakTable<object, Table> MetaTables = new ConditionalWeakTable<object, Table>();
+            public LightUserDataDescriptor Descriptor;
             public DynValue IndexHelper;
             public DynValue NewIndexHelper;
             public DynValue LenHelper;
             public DynValue YieldHelper;
         }
 
-        /// <summary>Light userdata: a C# object with no members seen from Lua.</summary>
+        /// <summary>
+        /// Light userdata: a C# object seen from Lua only through the metatable set on it
+        /// (__index, __newindex and the other metamethods), as UniLua lets each object have one.
+        /// </summary>
         private class LightUserDataDescriptor : IUserDataDescriptor
         {
-            public static readonly LightUserDataDescriptor Instance = new LightUserDataDescriptor();
+            private readonly Shared shared;
+
+            public LightUserDataDescriptor(Shared shared)
+            {
+                this.shared = shared;
+            }
+
             public string Name { get { return "userdata"; } }
             public Type Type { get { return typeof(object); } }
-            public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing) { return null; }
-            public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing) { return false; }
+
+            private Table MetaOf(object obj)
+            {
+                Table meta;
+                return shared.MetaTables.TryGetValue(obj, out meta) ? meta : null;
+            }
+
+            public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing)
+            {
+                Table meta = MetaOf(obj);
+                DynValue handler = meta == null ? null : meta.RawGet("__index");
+                if (handler == null || handler.IsNil())
+                {
+                    return null;
+                }
+                if (handler.Type == DataType.Table)
+                {
+                    return First(script.Call(shared.IndexHelper, handler, index));
+                }
+                return First(script.Call(handler, shared.UserData.GetValue(obj, o => null), index));
+            }
+
+            public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing)
+            {
+                Table meta = MetaOf(obj);
+                DynValue handler = meta == null ? null : meta.RawGet("__newindex");
+                if (handler == null || handler.IsNil())
+                {
+                    return false;
+                }
+                if (handler.Type == DataType.Table)
+                {
+                    script.Call(shared.NewIndexHelper, handler, index, value);
+                }
+                else
+                {
+                    script.Call(handler, shared.UserData.GetValue(obj, o => null), index, value);
+                }
+                return true;
+            }
+
             public string AsString(object obj) { return "userdata: " + obj; }
-            public DynValue MetaIndex(Script script, object obj, string metaname) { return null; }
+
+            public DynValue MetaIndex(Script script, object obj, string metaname)
+            {
+                Table meta = MetaOf(obj);
+                DynValue value = meta == null ? null : meta.RawGet(metaname);
+                return value == null || value.IsNil() ? null : value;
+            }
+
             public bool IsTypeCompatible(Type type, object obj) { return type.IsInstanceOfType(obj); }
+
+            private static DynValue First(DynValue result)
+            {
+                List<DynValue> values = Flatten(result);
+                return values.Count > 0 ? values[0] : DynValue.Nil;
+            }
         }
 
         private readonly Shared shared;
@@ -67,6 +130,7 @@ namespace UniLua
             shared = new Shared();
             shared.Main = this;
             shared.Script = new Script(CoreModules.None);
+            shared.Descriptor = new LightUserDataDescriptor(shared);
             shared.Registry = new Table(shared.Script);
             shared.Registry.Set(LuaDef.LUA_RIDX_MAINTHREAD, UserDataOf(this));
             shared.Registry.Set(LuaDef.LUA_RIDX_GLOBALS, DynValue.NewTable(shared.Script.Globals));
@@ -90,7 +154,7 @@ namespace UniLua
 
         private DynValue UserDataOf(object o)
         {
-            return shared.UserData.GetValue(o, key => MoonSharp.Interpreter.UserData.Create(key, LightUserDataDescriptor.Instance));
+            return shared.UserData.GetValue(o, key => MoonSharp.Interpreter.UserData.Create(key, shared.Descriptor));
         }
 
         private static bool IsPseudo(int index)
@@ -656,12 +720,21 @@ namespace UniLua
         public bool GetMetaTable(int index)
         {
             DynValue value = Get(index);
-            if (value != null && value.Type == DataType.Table && value.Table.MetaTable != null)
+            Table meta = null;
+            if (value != null && value.Type == DataType.Table)
             {
-                Push(DynValue.NewTable(value.Table.MetaTable));
-                return true;
+                meta = value.Table.MetaTable;
             }
-            return false;
+            else if (value != null && value.Type == DataType.UserData)
+            {
+                shared.MetaTables.TryGetValue(value.UserData.Object, out meta);
+            }
+            if (meta == null)
+            {
+                return false;
+            }
+            Push(DynValue.NewTable(meta));
+            return true;
         }
 
         public void SetMetaTable(int index)
@@ -671,6 +744,14 @@ namespace UniLua
             if (target != null && target.Type == DataType.Table)
             {
                 target.Table.MetaTable = meta.Type == DataType.Table ? meta.Table : null;
+            }
+            else if (target != null && target.Type == DataType.UserData)
+            {
+                shared.MetaTables.Remove(target.UserData.Object);
+                if (meta.Type == DataType.Table)
+                {
+                    shared.MetaTables.Add(target.UserData.Object, meta.Table);
+                }
             }
         }
 
