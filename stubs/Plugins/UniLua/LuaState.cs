@@ -26,6 +26,8 @@ namespace UniLua
             public readonly ConditionalWeakTable<Table, LuaTable> Tables = new ConditionalWeakTable<Table, LuaTable>();
             public readonly ConditionalWeakTable<object, Table> MetaTables = new ConditionalWeakTable<object, Table>();
             public LightUserDataDescriptor Descriptor;
+            /// <summary>The context of the innermost C# function running, on any state.</summary>
+            public ScriptExecutionContext CurrentContext;
             public DynValue IndexHelper;
             public DynValue NewIndexHelper;
             public DynValue LenHelper;
@@ -119,6 +121,7 @@ namespace UniLua
         private CSharpFunctionDelegate yieldContinuation;
         private CSharpFunctionDelegate pendingContinuation;
         private CSharpFunctionDelegate finishContinuation;
+        private int finishContext;
         private int context;
         /// <summary>How many values the last yield from C# gave (MoonSharp reports none as one nil); -1 when Lua yielded.</summary>
         private int cSharpYieldCount = -1;
@@ -329,9 +332,10 @@ namespace UniLua
         /// <summary>Calls a Lua value from C#: inside a running C# function through its context, else through the script.</summary>
         private DynValue CallValue(DynValue function, params DynValue[] args)
         {
-            if (executionContext != null)
+            ScriptExecutionContext ctx = executionContext ?? shared.CurrentContext;
+            if (ctx != null)
             {
-                return executionContext.Call(function, args);
+                return ctx.Call(function, args);
             }
             return shared.Script.Call(function, args);
         }
@@ -367,7 +371,7 @@ namespace UniLua
         /// <summary>Runs a C# function called from Lua, on the state of the coroutine that called it.</summary>
         private DynValue Invoke(LuaCsClosureValue closure, ScriptExecutionContext ctx, CallbackArguments args, bool asContinuation)
         {
-            LuaState L = this;
+            LuaState L = shared.Main;
             Coroutine caller = ctx.GetCallingCoroutine();
             LuaState owner;
             if (caller != null && shared.Threads.TryGetValue(caller, out owner))
@@ -378,6 +382,8 @@ namespace UniLua
             LuaCsClosureValue savedClosure = L.currentClosure;
             ScriptExecutionContext savedContext = L.executionContext;
             bool savedInContinuation = L.inContinuation;
+            ScriptExecutionContext savedCurrent = shared.CurrentContext;
+            shared.CurrentContext = ctx;
             L.stack = new List<DynValue>(args.GetArray());
             L.currentClosure = closure;
             L.executionContext = ctx;
@@ -408,6 +414,7 @@ namespace UniLua
                 L.currentClosure = savedClosure;
                 L.executionContext = savedContext;
                 L.inContinuation = savedInContinuation;
+                shared.CurrentContext = savedCurrent;
             }
         }
 
@@ -852,7 +859,7 @@ namespace UniLua
                 return PCall(numArgs, numResults, errFunc);
             }
             DynValue handler = errFunc != 0 ? Get(errFunc) : null;
-            this.context = context;
+            finishContext = context;
             finishContinuation = continueFunc;
             ThreadStatus result = Resume(null, numArgs);
             if (result == ThreadStatus.LUA_YIELD || result == ThreadStatus.LUA_OK)
@@ -921,13 +928,12 @@ namespace UniLua
                 coroutine = shared.Script.CreateCoroutine(function).Coroutine;
                 shared.Threads[coroutine] = this;
             }
-            LuaState fromState = from as LuaState;
             DynValue result;
             try
             {
-                if (fromState != null && fromState.executionContext != null && fromState != this)
+                if (shared.CurrentContext != null)
                 {
-                    result = coroutine.Resume(fromState.executionContext, args);
+                    result = coroutine.Resume(shared.CurrentContext, args);
                 }
                 else
                 {
@@ -955,6 +961,7 @@ namespace UniLua
             {
                 CSharpFunctionDelegate k = finishContinuation;
                 finishContinuation = null;
+                this.context = finishContext;
                 RunContinuation(k, new DynValue[0]);
             }
             return status;
