@@ -28,12 +28,6 @@ namespace CinemaDirector
 
         public event CutsceneHandler CutsceneFinished;
 
-        public float Duration
-        {
-            get { return duration; }
-            set { duration = value; }
-        }
-
         public TrackGroup[] TrackGroups
         {
             get { return GetComponentsInChildren<TrackGroup>(); }

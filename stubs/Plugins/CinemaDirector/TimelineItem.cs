@@ -13,7 +13,6 @@ namespace CinemaDirector
         public float Firetime
         {
             get { return firetime; }
-            set { firetime = value; }
         }
 
         public TimelineTrack TimelineTrack
@@ -71,10 +70,9 @@ namespace CinemaDirector
         public float Duration
         {
             get { return duration; }
-            set { duration = value; }
         }
 
-        public float EndTime
+        private float EndTime
         {
             get { return firetime + duration; }
         }

@@ -16,7 +16,6 @@ namespace CinemaDirector
         public int Ordinal
         {
             get { return ordinal; }
-            set { ordinal = value; }
         }
 
         public TrackGroup TrackGroup

@@ -12,7 +12,6 @@ namespace CinemaDirector
         public int Ordinal
         {
             get { return ordinal; }
-            set { ordinal = value; }
         }
 
         public Cutscene Cutscene
@@ -70,13 +69,11 @@ namespace CinemaDirector
         public eActorType ActorType
         {
             get { return actorType; }
-            set { actorType = value; }
         }
 
         public eActorCareer ActorCareer
         {
             get { return actorCareer; }
-            set { actorCareer = value; }
         }
     }
 }
