@@ -1039,7 +1039,6 @@ namespace UniLua
             if (location != null)
             {
                 ar.Source = shared.Script.GetSourceCode(location.SourceIdx).Name;
-                ar.ShortSrc = ar.Source;
                 ar.CurrentLine = location.FromLine;
             }
             return true;

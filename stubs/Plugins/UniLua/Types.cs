@@ -79,14 +79,10 @@ namespace UniLua
     public class LuaDebug
     {
         public string Name;
-        public string NameWhat;
-        public string What;
         public string Source;
-        public string ShortSrc;
         public int CurrentLine = -1;
-        public int LineDefined = -1;
+        /// <summary>MoonSharp does not tell where a function's text ends, so this stays -1.</summary>
         public int LastLineDefined = -1;
-        public int NumUps;
         internal int Level;
     }
 
