@@ -23,8 +23,6 @@ namespace SimpleJSON
 
         public void Add(JSONNode item) { Add(null, item); }
 
-        public virtual JSONNode Remove(string key) { return null; }
-
         public override string ToString()
         {
             StringBuilder builder = new StringBuilder();
@@ -39,11 +37,6 @@ namespace SimpleJSON
         public static implicit operator string(JSONNode node)
         {
             return node == null ? null : node.Value;
-        }
-
-        public static implicit operator JSONNode(string text)
-        {
-            return text == null ? null : new JSONData(text);
         }
 
         public static bool operator ==(JSONNode a, object b)
@@ -126,15 +119,6 @@ namespace SimpleJSON
             this[key] = item;
         }
 
-        public override JSONNode Remove(string key)
-        {
-            int i = IndexOf(key);
-            if (i < 0) return null;
-            JSONNode removed = items[i].Value;
-            items.RemoveAt(i);
-            return removed;
-        }
-
         internal override void Write(StringBuilder builder)
         {
             builder.Append('{');
@@ -195,9 +179,6 @@ namespace SimpleJSON
 
         public JSONData(string value) { data = value; quoted = true; }
         public JSONData(float value) { data = value.ToString("R", CultureInfo.InvariantCulture); }
-        public JSONData(double value) { data = value.ToString("R", CultureInfo.InvariantCulture); }
-        public JSONData(int value) { data = value.ToString(CultureInfo.InvariantCulture); }
-        public JSONData(bool value) { data = value ? "true" : "false"; }
 
         internal static JSONData Bare(string token)
         {
