@@ -24,23 +24,88 @@ namespace UniLua
             public readonly Dictionary<Coroutine, LuaState> Threads = new Dictionary<Coroutine, LuaState>();
             public readonly ConditionalWeakTable<object, DynValue> UserData = new ConditionalWeakTable<object, DynValue>();
             public readonly ConditionalWeakTable<Table, LuaTable> Tables = new ConditionalWeakTable<Table, LuaTable>();
+            public readonly ConditionalWeakTable<object, Table> MetaTables = new ConditionalWeakTable<object, Table>();
+            public LightUserDataDescriptor Descriptor;
+            /// <summary>The context of the innermost C# function running, on any state.</summary>
+            public ScriptExecutionContext CurrentContext;
             public DynValue IndexHelper;
             public DynValue NewIndexHelper;
             public DynValue LenHelper;
             public DynValue YieldHelper;
         }
 
-        /// <summary>Light userdata: a C# object with no members seen from Lua.</summary>
+        /// <summary>
+        /// Light userdata: a C# object seen from Lua only through the metatable set on it
+        /// (__index, __newindex and the other metamethods), as UniLua lets each object have one.
+        /// </summary>
         private class LightUserDataDescriptor : IUserDataDescriptor
         {
-            public static readonly LightUserDataDescriptor Instance = new LightUserDataDescriptor();
+            private readonly Shared shared;
+
+            public LightUserDataDescriptor(Shared shared)
+            {
+                this.shared = shared;
+            }
+
             public string Name { get { return "userdata"; } }
             public Type Type { get { return typeof(object); } }
-            public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing) { return null; }
-            public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing) { return false; }
+
+            private Table MetaOf(object obj)
+            {
+                Table meta;
+                return shared.MetaTables.TryGetValue(obj, out meta) ? meta : null;
+            }
+
+            public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing)
+            {
+                Table meta = MetaOf(obj);
+                DynValue handler = meta == null ? null : meta.RawGet("__index");
+                if (handler == null || handler.IsNil())
+                {
+                    return null;
+                }
+                if (handler.Type == DataType.Table)
+                {
+                    return First(script.Call(shared.IndexHelper, handler, index));
+                }
+                return First(script.Call(handler, shared.UserData.GetValue(obj, o => null), index));
+            }
+
+            public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing)
+            {
+                Table meta = MetaOf(obj);
+                DynValue handler = meta == null ? null : meta.RawGet("__newindex");
+                if (handler == null || handler.IsNil())
+                {
+                    return false;
+                }
+                if (handler.Type == DataType.Table)
+                {
+                    script.Call(shared.NewIndexHelper, handler, index, value);
+                }
+                else
+                {
+                    script.Call(handler, shared.UserData.GetValue(obj, o => null), index, value);
+                }
+                return true;
+            }
+
             public string AsString(object obj) { return "userdata: " + obj; }
-            public DynValue MetaIndex(Script script, object obj, string metaname) { return null; }
+
+            public DynValue MetaIndex(Script script, object obj, string metaname)
+            {
+                Table meta = MetaOf(obj);
+                DynValue value = meta == null ? null : meta.RawGet(metaname);
+                return value == null || value.IsNil() ? null : value;
+            }
+
             public bool IsTypeCompatible(Type type, object obj) { return type.IsInstanceOfType(obj); }
+
+            private static DynValue First(DynValue result)
+            {
+                List<DynValue> values = Flatten(result);
+                return values.Count > 0 ? values[0] : DynValue.Nil;
+            }
         }
 
         private readonly Shared shared;
@@ -56,6 +121,7 @@ namespace UniLua
         private CSharpFunctionDelegate yieldContinuation;
         private CSharpFunctionDelegate pendingContinuation;
         private CSharpFunctionDelegate finishContinuation;
+        private int finishContext;
         private int context;
         /// <summary>How many values the last yield from C# gave (MoonSharp reports none as one nil); -1 when Lua yielded.</summary>
         private int cSharpYieldCount = -1;
@@ -67,6 +133,7 @@ namespace UniLua
             shared = new Shared();
             shared.Main = this;
             shared.Script = new Script(CoreModules.None);
+            shared.Descriptor = new LightUserDataDescriptor(shared);
             shared.Registry = new Table(shared.Script);
             shared.Registry.Set(LuaDef.LUA_RIDX_MAINTHREAD, UserDataOf(this));
             shared.Registry.Set(LuaDef.LUA_RIDX_GLOBALS, DynValue.NewTable(shared.Script.Globals));
@@ -90,7 +157,7 @@ namespace UniLua
 
         private DynValue UserDataOf(object o)
         {
-            return shared.UserData.GetValue(o, key => MoonSharp.Interpreter.UserData.Create(key, LightUserDataDescriptor.Instance));
+            return shared.UserData.GetValue(o, key => MoonSharp.Interpreter.UserData.Create(key, shared.Descriptor));
         }
 
         private static bool IsPseudo(int index)
@@ -265,9 +332,10 @@ namespace UniLua
         /// <summary>Calls a Lua value from C#: inside a running C# function through its context, else through the script.</summary>
         private DynValue CallValue(DynValue function, params DynValue[] args)
         {
-            if (executionContext != null)
+            ScriptExecutionContext ctx = executionContext ?? shared.CurrentContext;
+            if (ctx != null)
             {
-                return executionContext.Call(function, args);
+                return ctx.Call(function, args);
             }
             return shared.Script.Call(function, args);
         }
@@ -303,7 +371,7 @@ namespace UniLua
         /// <summary>Runs a C# function called from Lua, on the state of the coroutine that called it.</summary>
         private DynValue Invoke(LuaCsClosureValue closure, ScriptExecutionContext ctx, CallbackArguments args, bool asContinuation)
         {
-            LuaState L = this;
+            LuaState L = shared.Main;
             Coroutine caller = ctx.GetCallingCoroutine();
             LuaState owner;
             if (caller != null && shared.Threads.TryGetValue(caller, out owner))
@@ -314,6 +382,8 @@ namespace UniLua
             LuaCsClosureValue savedClosure = L.currentClosure;
             ScriptExecutionContext savedContext = L.executionContext;
             bool savedInContinuation = L.inContinuation;
+            ScriptExecutionContext savedCurrent = shared.CurrentContext;
+            shared.CurrentContext = ctx;
             L.stack = new List<DynValue>(args.GetArray());
             L.currentClosure = closure;
             L.executionContext = ctx;
@@ -344,6 +414,7 @@ namespace UniLua
                 L.currentClosure = savedClosure;
                 L.executionContext = savedContext;
                 L.inContinuation = savedInContinuation;
+                shared.CurrentContext = savedCurrent;
             }
         }
 
@@ -656,12 +727,21 @@ namespace UniLua
         public bool GetMetaTable(int index)
         {
             DynValue value = Get(index);
-            if (value != null && value.Type == DataType.Table && value.Table.MetaTable != null)
+            Table meta = null;
+            if (value != null && value.Type == DataType.Table)
             {
-                Push(DynValue.NewTable(value.Table.MetaTable));
-                return true;
+                meta = value.Table.MetaTable;
             }
-            return false;
+            else if (value != null && value.Type == DataType.UserData)
+            {
+                shared.MetaTables.TryGetValue(value.UserData.Object, out meta);
+            }
+            if (meta == null)
+            {
+                return false;
+            }
+            Push(DynValue.NewTable(meta));
+            return true;
         }
 
         public void SetMetaTable(int index)
@@ -671,6 +751,14 @@ namespace UniLua
             if (target != null && target.Type == DataType.Table)
             {
                 target.Table.MetaTable = meta.Type == DataType.Table ? meta.Table : null;
+            }
+            else if (target != null && target.Type == DataType.UserData)
+            {
+                shared.MetaTables.Remove(target.UserData.Object);
+                if (meta.Type == DataType.Table)
+                {
+                    shared.MetaTables.Add(target.UserData.Object, meta.Table);
+                }
             }
         }
 
@@ -771,7 +859,7 @@ namespace UniLua
                 return PCall(numArgs, numResults, errFunc);
             }
             DynValue handler = errFunc != 0 ? Get(errFunc) : null;
-            this.context = context;
+            finishContext = context;
             finishContinuation = continueFunc;
             ThreadStatus result = Resume(null, numArgs);
             if (result == ThreadStatus.LUA_YIELD || result == ThreadStatus.LUA_OK)
@@ -840,13 +928,12 @@ namespace UniLua
                 coroutine = shared.Script.CreateCoroutine(function).Coroutine;
                 shared.Threads[coroutine] = this;
             }
-            LuaState fromState = from as LuaState;
             DynValue result;
             try
             {
-                if (fromState != null && fromState.executionContext != null && fromState != this)
+                if (shared.CurrentContext != null)
                 {
-                    result = coroutine.Resume(fromState.executionContext, args);
+                    result = coroutine.Resume(shared.CurrentContext, args);
                 }
                 else
                 {
@@ -874,6 +961,7 @@ namespace UniLua
             {
                 CSharpFunctionDelegate k = finishContinuation;
                 finishContinuation = null;
+                this.context = finishContext;
                 RunContinuation(k, new DynValue[0]);
             }
             return status;
@@ -951,7 +1039,6 @@ namespace UniLua
             if (location != null)
             {
                 ar.Source = shared.Script.GetSourceCode(location.SourceIdx).Name;
-                ar.ShortSrc = ar.Source;
                 ar.CurrentLine = location.FromLine;
             }
             return true;
