@@ -3,6 +3,7 @@ using UnityEngine;
 using System.IO;
 using System.Xml;
 using System.Security;
+using Common;
 
 /// <summary>
 /// Singleton holding the local version record; each lazy getter reloads the whole file from the

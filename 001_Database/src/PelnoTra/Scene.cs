@@ -5,7 +5,6 @@ using Network;
 using Network.Messages;
 using UniLuax.LuaTasker;
 using PelroTo;
-using Selrifen.Code.Scene;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -450,6 +450,9 @@ namespace BrameroResources
     {
         common = 0,
         Liulian,
+        Windows,
+        Android,
+        IOS,
     }
     #endregion
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Selrifen.Update.Manager;
 using Selrifen.Update.Platform;
+using Common;
 
 namespace Selrifen.UpdateForm.Form
 {

@@ -1,0 +1,4 @@
+namespace Selrifen.Update.Log
+{
+    public delegate void ErrorLog(string log);
+}

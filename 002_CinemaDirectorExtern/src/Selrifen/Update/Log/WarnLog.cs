@@ -1,0 +1,4 @@
+namespace Selrifen.Update.Log
+{
+    public delegate void WarnLog(string log);
+}

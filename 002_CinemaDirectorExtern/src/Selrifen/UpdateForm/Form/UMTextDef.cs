@@ -1,0 +1,52 @@
+namespace Selrifen.UpdateForm.Form
+{
+    /// <summary>
+    /// Index into UMTextLocalize's text table: the order must follow that table.
+    /// </summary>
+    public enum UMTextDef
+    {
+        exit_game,
+        ok,
+        cancel,
+        not_wifi_tips,
+        go_on,
+        exit,
+        no_net_tips,
+        trans_res,
+        init_res,
+        update_client,
+        download_base_res,
+        release_res,
+        check_res,
+        update_res,
+        res_loading,
+        trans_which_res,
+        begin_preload_res,
+        init_res_failed,
+        retry_conn_net,
+        retry,
+        net_ex,
+        download_map_failed,
+        download_rxml_failed,
+        net_instability,
+        no_lxml,
+        map_md5_err,
+        parse_lxml_err,
+        parse_map_err,
+        parse_rxml_err,
+        rxml_md5_err,
+        no_rxml,
+        rxml_path_err,
+        save_lxml_err,
+        trans_res_failed,
+        unzip_res_failed,
+        abort,
+        download_client_err,
+        res_need_update,
+        need_playing_update,
+        not_wifi_download,
+        download_for_enter,
+        download,
+        client_need_update,
+    }
+}
