@@ -334,7 +334,7 @@ public class VoicePlugin : Common.CommonHelper.SimpleSingleton<VoicePlugin>,IVoi
         Log("OnRecvMessage!");
         if (message.MessageType == MessageBodyType.Voice)
         {
-            VoiceMessage vm = (VoiceMessage)message;
+            YIMEngine.VoiceMessage vm = (YIMEngine.VoiceMessage)message;
             Log("OnRecvMessage: " + vm.Text);
             // Each received voice file gets a new name from a counter that restarts at 0 per
             // session, e.g. voicepluginrevmsg0.wav, then voicepluginrevmsg1.wav.
@@ -353,7 +353,7 @@ public class VoicePlugin : Common.CommonHelper.SimpleSingleton<VoicePlugin>,IVoi
         }
         if (message.MessageType == MessageBodyType.Voice)
         {
-            VoiceMessage vm = (VoiceMessage)message;
+            YIMEngine.VoiceMessage vm = (YIMEngine.VoiceMessage)message;
             Log("Start play " + strSavePath);
             // Only room and private messages reach subscribers; the type is taken from ChatType.
             if (message.ChatType == ChatType.RoomChat || message.ChatType == ChatType.PrivateChat)
