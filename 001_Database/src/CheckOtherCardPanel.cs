@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Battle;
 using Network;
 using Network.Messages;
-using DataCenter;
-using DataCenter.Bag;
-using GameRes;
 using Database;
 using Locale;
 
@@ -185,7 +181,7 @@ public class CheckOtherCardPanel : UIScene
         ButtonInformation bi1 = new ButtonInformation();
         bi1.buttonName = TextManager.Instance.GetTextCancel();
         bi1.buttonFunc = null;
-        SinglePanelMgr.Instance.MessagePanel(Locale.MsgType.SystemMsg,
+        SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg,
             String.Format(Locale.TextManager.GetText_S(Locale.TextDef.head_Report_1), roleInfo.m_roleName),
              bi, bi1, 0, MsgPriority.Low, true);
     }

@@ -1,8 +1,6 @@
 using Common;
-using IClient;
 using UnityEngine;
 using Locale;
-using Pk;
 
 /// <summary>
 /// Duel countdown and result display. The state and timing live in CountDownPanelLogic.
@@ -89,7 +87,7 @@ public class CountDownPanel : UIScene
         {
             var map = Database.Cfgmapsetting.Get(WorldState.activeScene.mapId);
             if (map != null && map.GetMapType() == Database.TMapType.Planes)
-                Common.UIManager.Instance.FindUISceneByType<MainPanel>().ShowPlanesTips(map.subtype == (int)TMapSubType.EMST_TeamPlanes);
+                Common.UIManager.Instance.FindUISceneByType<MainPanel>().ShowPlanesTips(map.subtype == (int)Database.TMapSubType.EMST_TeamPlanes);
         }
     }
 }
@@ -227,7 +225,7 @@ public class CountDownPanelLogic : Singleton<CountDownPanelLogic>
                 CountDownPanel panel = SinglePanelMgr.Instance.TryGetCountDownPanel();
                 if (panel != null)
                 {
-                    if (m_countDownState == DuelCountDownState.StartDuel)
+                    if (m_countDownState == DuelCountDownState.Start)
                     {
                         EventSound.play(EventSound.TEvent.CombatStart);
                     }

@@ -1,17 +1,13 @@
 using UnityEngine;
-using UIWidgets;
 using Locale;
-using DALGenScripts;
 using Database;
 using Network;
 using Network.Messages;
 using Common;
 using Daily;
 using Game;
-using Client;
+using static Client;
 using PathologicalGames;
-using GwData;
-using WXB;
 
 
 /// <summary>

@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network.Messages;
 using Locale;
 using System.Collections.Generic;
@@ -105,7 +104,7 @@ public class ForServantsSituationPanel : UIScene
     protected override void OnStart()
     {
         base.OnStart();
-        Common.Utils.TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
+        TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
         {
             var gui = UIManager.Instance.FindUISceneByType<ForServantsSituationPanel>();
             Texture2D tex = retObject as Texture2D;

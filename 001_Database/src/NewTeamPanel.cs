@@ -1,9 +1,7 @@
 using Common;
 using Daily;
 using Database;
-using Framework.ECS;
 using Friends;
-using PelnoTra.Ability;
 using JsonFx.Json;
 using Locale;
 using Network.Messages;
@@ -11,7 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Utopia;
 using Welfare;
 
 public class NewTeamPanel : MaximizeBasePanel
@@ -139,7 +136,7 @@ public class NewTeamPanel : MaximizeBasePanel
         {
             if (!mgr.IsLeader())
             {
-                Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.team_string_11));
                 return;
             }
             copyPanel.SetActive(!copyPanel.activeSelf);
@@ -891,11 +888,11 @@ public class NewTeamPanel : MaximizeBasePanel
                     Cfgequipment cfgEquip = Cfgequipment.GetFromDict((int)equip.m_equipID);
                     if (cfgEquip != null)
                     {
-                        if (cfgEquip.Type == (int)(EquipmentType.Wing))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Wing))
                         {
                             wingID = cfgEquip.ID;
                         }
-                        if (cfgEquip.Type == (int)(EquipmentType.Weapon))
+                        if (cfgEquip.Type == (int)(EquipmentDefine.EquipmentType.Weapon))
                         {
                             weaponID = cfgEquip.ID;
                         }
@@ -1021,7 +1018,7 @@ public class NewTeamPanel : MaximizeBasePanel
         GameObject obj = NGUITools.AddChild(copyRightGrid.gameObject, copyTmp);
         obj.SetActive(true);
 
-        if (type == (int)TeamCopyType.Date)
+        if (type == (int)TeamCopyType.Dates)
         {
             var appointment = Singleton<DateUndergroundManager>.Instance.GetAppointmentDataInfoByMap(map.id);
             obj.transform.Find("lock").gameObject.SetActive(appointment == null || appointment.valid != 1);
@@ -1113,7 +1110,7 @@ public class NewTeamPanel : MaximizeBasePanel
 
     void CreatDailyForDate(int vipEffect, int mRequestMapID, int level)
     {
-        int copyType = (int)TeamCopyType.Date;
+        int copyType = (int)TeamCopyType.Dates;
         List<DateUndergroundManager.AppointmentDataInfo> appointmentInfos = Singleton<DateUndergroundManager>.Instance.AppointmentDateInfos;
         for (int i = 0; i < appointmentInfos.Count; ++i)
         {
@@ -1220,7 +1217,7 @@ public class NewTeamPanel : MaximizeBasePanel
 
         // An invalid date appointment shows its required params joined by "、" and stops here, so
         // the selection does not change.
-        if (tci!=null && tci.copyType == (int)TeamCopyType.Date) // 约会地下城
+        if (tci!=null && tci.copyType == (int)TeamCopyType.Dates) // 约会地下城
         {
             DateUndergroundManager.AppointmentDataInfo appointmentInfo = Singleton<DateUndergroundManager>.Instance.GetAppointmentDataInfoByMap(tci.mapID);
             if (appointmentInfo != null && appointmentInfo.valid == 0)

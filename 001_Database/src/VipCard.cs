@@ -7,9 +7,7 @@ using Welfare;
 using Network;
 using Network.Messages;
 using Locale;
-using GCGame.Table;
 using PelroTo;
-using UniRx;
 
 /// <summary>
 /// Panel with the three membership cards. Slot i (0..2) maps to config id 50001+i, expiry attribute

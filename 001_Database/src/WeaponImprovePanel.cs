@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Client;
+using static Client;
 using PelnoTra;
 using Common;
 using Database;
@@ -11,7 +11,6 @@ using Network;
 using Network.Messages;
 using Res;
 using UICommon;
-using UI.Common;
 using PelroTo;
 using Math = System.Math;
 using Common.CommonHelper;

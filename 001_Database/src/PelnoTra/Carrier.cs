@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using Common;
 using UnityEngine;
 using PelroTo;
-using RoleLoader;
+using static PelnoTra.RoleLoader;
 using Xft;
-using GwPhysics;
 using Network.Messages;
 using Database;
 
@@ -345,7 +344,7 @@ namespace PelnoTra
             }
             netMsgCache.ClearAll();
             // Moves to None first so the Dead transition below starts from a neutral state.
-            fsm.TransTo(EntityState.None);
+            fsm.TransTo(EntityState.Undefined);
 
             if (m_effectSystems != null)
             {

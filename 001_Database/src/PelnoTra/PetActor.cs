@@ -6,7 +6,6 @@ using Network.Messages;
 using Database;
 using PelnoTra;
 using Common;
-using Resource;
 
 namespace PelnoTra
 {
@@ -31,7 +30,7 @@ namespace PelnoTra
                         LayerUtils.Role,
                         ModelComponent.Animation
                         | ModelComponent.Collider
-                        | ModelComponent.VFX);
+                        | ModelComponent.VFXPlayer);
                 }
             }
 

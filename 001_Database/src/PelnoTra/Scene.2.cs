@@ -7,15 +7,15 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using PelnoTra.PFSM;
-using Entity = RoleLoader.EntityInfo;
-using LocalPlayerInfo = RoleLoader.LocalPlayerInitInfo;
-using NpcInfo = RoleLoader.NpcInitInfo;
-using PlayerInfo = RoleLoader.PlayerInitInfo;
-using MonsterInfo = RoleLoader.MonsterInitInfo;
-using PetInfo = RoleLoader.PetInitInfo;
-using CarrierInfo = RoleLoader.CarrierInitInfo;
-using CollectionInfo = RoleLoader.CollectionInfo;
-using MapObjectInfo = RoleLoader.UseableObjInfo;
+using Entity = PelnoTra.RoleLoader.EntityInfo;
+using LocalPlayerInfo = PelnoTra.RoleLoader.LocalPlayerInitInfo;
+using NpcInfo = PelnoTra.RoleLoader.NpcInitInfo;
+using PlayerInfo = PelnoTra.RoleLoader.PlayerInitInfo;
+using MonsterInfo = PelnoTra.RoleLoader.MonsterInitInfo;
+using PetInfo = PelnoTra.RoleLoader.PetInitInfo;
+using CarrierInfo = PelnoTra.RoleLoader.CarrierInitInfo;
+using CollectionInfo = PelnoTra.RoleLoader.CollectionInfo;
+using MapObjectInfo = PelnoTra.RoleLoader.UseableObjInfo;
 
 using Action = System.Action<uint>;
 using Action_flo = System.Action<float>;
@@ -411,7 +411,7 @@ namespace PelnoTra
         void OnGoodsUpdateOne(byte bagType, byte sortId)
         {
             var localPlayer = this.GetLocalPlayer();
-            if (localPlayer != null && localPlayer.props != null && bagType == (byte)Goods.ContainerType.BAG_EQUIPMENT && Character.CheckNeedEquipType(sortId))
+            if (localPlayer != null && localPlayer.props != null && bagType == (byte)Goods.ContainerType.Item_Location_Equip_Bag && Character.CheckNeedEquipType(sortId))
             {
                 // 装备
                 var goodsInfo = Singleton<Goods.BackpackInfoManager>.Instance.GetGoodsByIndex((Goods.ContainerType)bagType, (byte)sortId);
@@ -431,11 +431,11 @@ namespace PelnoTra
 
             if (localPlayer != null && localPlayer.props != null)
             {
-                if (bagType == (byte)Goods.ContainerType.BAG_EQUIPMENT)
+                if (bagType == (byte)Goods.ContainerType.Item_Location_Equip_Bag)
                 {
                     // Any change in the equipment bag marks the equipment red points, whether or
                     // not the sort id is an equip slot.
-                    Singleton<Common.RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
+                    Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.EquipRefining, RedPointType.EquipUpStar, RedPointType.EquipInlay, RedPointType.EquipSmelt, RedPointType.EquipRecast);
                 }
             }
         }

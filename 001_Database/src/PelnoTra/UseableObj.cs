@@ -2,7 +2,6 @@ using UnityEngine;
 using PelroTo;
 using Database;
 using Common;
-using PB;
 using PelnoTra;
 using Locale;
 
@@ -78,7 +77,7 @@ namespace PelnoTra
 				return (uint)EntityState.Idle;
 			}
 			
-			return (uint)EntityState.ReadBar;
+			return (uint)EntityState.UseableObj;
 		}
 
         private void ChangeModelIfRefreshTimeIsZero(int id, ulong code)

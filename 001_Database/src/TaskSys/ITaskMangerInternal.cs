@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Network;
-using Network.Handler;
-using Network.Packets;
 using Network.Messages;
 
 namespace TaskSys
@@ -109,5 +107,7 @@ namespace TaskSys
         Six = 6,
         Seven = 7,
         Eighth = 8,
+        Main,
+        Poetry,
     };
 }

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PelnoTra;
-using PoetPuppet;
-using SpriteUnit;
 using MapElement;
-using ElraLia.OneMap;
 using UnityEngine;
 
 namespace TaskSys
@@ -136,7 +133,7 @@ namespace TaskSys
 
         public void ClearAllState()
         {
-            PlayerBT.Blackboard b = LPersistentData.backboard;
+            PelnoTra.PlayerBT.Blackboard b = LPersistentData.backboard;
             if (b != null)
             {
                 b.EraseAll();

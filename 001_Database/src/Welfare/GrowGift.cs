@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common;
 using Game;
-using Game.Sig;
-using GwHelper;
-using GwNet;
+using static Game.Sig;
 using PelnoTra;
 using Locale;
 using Network;
 using Network.Messages;
 using Res;
 using Shop;
-using GwDatabase;
 using Database;
 
 namespace Welfare
@@ -92,7 +89,7 @@ namespace Welfare
                         int costPrice = originPrice * m_mallInfo.m_rebate / 100;
                         costPrice = Math.Max(costPrice, 1);
 
-                        Scene scene = PelnoTra.WorldState.activeScene;
+                        Scene scene = WorldState.activeScene;
                         LocalPlayer player = scene == null ? null : scene.GetLocalPlayer();
                         // The balance that is checked matches the currency the price is in.
                         var needWealthType = wealthType == WealthType.BindDiamond ? RolebaseAttribute.BindGold : RolebaseAttribute.Gold;

@@ -17,7 +17,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new FPrecondition(
+                pred = new PelnoTra.PlayerBT.FPrecondition(
                     (o) =>
                     {
                         return true;
@@ -72,7 +72,7 @@ namespace PelnoTra.PetBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Done;
+            return RunningStatus.Finish;
         }
     }
 
