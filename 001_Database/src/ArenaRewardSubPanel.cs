@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Locale;
 using Common.CommonHelper;
+using Common;
 
 public class ArenaRewardSubPanel : MonoBehaviour 
 {

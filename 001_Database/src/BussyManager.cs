@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Network;
 using Network.Messages;
 using Database;
+using Common;
 
 /// <summary>
 /// Forwards market replies from the server to signals or callbacks, and builds the market requests.

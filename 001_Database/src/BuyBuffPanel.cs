@@ -1,5 +1,6 @@
 using UnityEngine;
 using Network;
+using Common;
 
 /// <summary>
 /// This panel lets the player buy battle buffs. Attackers buy for themselves. Defenders buy for

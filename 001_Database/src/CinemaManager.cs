@@ -6,6 +6,7 @@ using CinemaDirectorExtern;
 using CinemaDirector;
 using Network;
 using Database;
+using Common;
 
 public class CinemaData
 {

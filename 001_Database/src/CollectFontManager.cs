@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
+using Common;
 
 /// <summary>
 /// Client state for the collect-items exchange event: sync data from the server, reward

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Full-screen panel listing the exchange rewards. Rows are built once, then refreshed after each

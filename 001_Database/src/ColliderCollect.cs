@@ -3,6 +3,7 @@ using Common.CommonHelper;
 using Network.Messages;
 using Network;
 using PelroTo;
+using Common;
 
 
 /// <summary>

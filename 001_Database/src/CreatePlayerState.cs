@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using GameLogic;
 using Locale;
 using static Common.Global;
+using Common;
 
 
 public class CreatePlayerState : GameStateBase

@@ -7,6 +7,7 @@ using Network.Messages;
 using Daily;
 using Database;
 using Locale;
+using Common;
 
 /// <summary>
 /// Client-side state for the cross-server arena team. It holds up to m_maxArenaCount members,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Goods;
 using Network.Messages;
 using MountAndPet;
+using Common;
 
 public class DataUtil
 {

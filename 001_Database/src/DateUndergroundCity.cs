@@ -6,6 +6,7 @@ using Database;
 using Daily;
 using Network;
 using Network.Messages;
+using Common;
 
 
 

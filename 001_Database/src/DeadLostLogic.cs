@@ -3,6 +3,7 @@ using PelnoTra;
 using Network.Messages;
 using UnityEngine;
 using Locale;
+using Common;
 
 
 /// <summary>

@@ -3,6 +3,7 @@ using PelnoTra;
 using Locale;
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Death and revival dialog. Normal mode shows a revive button that unlocks after a cooldown and

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// One scrolling shop list. A template row is filled in for each resource and cloned, and each

@@ -6,6 +6,7 @@ using PelnoTra;
 using Locale;
 using Network;
 using Network.Messages;
+using Common;
 
 
 public class EquipRecastManager : Singleton<EquipRecastManager>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Database;
 using Goods;
+using Common;
 
 
 /// <summary>

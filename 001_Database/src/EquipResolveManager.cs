@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Database;
+using Common;
 
 //装备分解全局数据管理器
 public class EquipResolveManager : Singleton<EquipResolveManager>

@@ -6,6 +6,7 @@ using UICommon;
 using Goods;
 using Database;
 using Network.Messages;
+using Common;
 
 //装备分解界面
 

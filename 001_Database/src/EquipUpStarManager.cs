@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Client-side cache of each gear slot's star level, filled from server messages, plus the checks

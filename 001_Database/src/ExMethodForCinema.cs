@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CinemaDirectorExtern;
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Supplies the cinema library with client-side callbacks, so the cutscene code never references

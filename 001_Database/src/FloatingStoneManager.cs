@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Network.Messages;
 using Goods;
 using Database;
+using Common;
 
 public class FloatingStoneManager : Singleton<FloatingStoneManager>
 {

@@ -3,6 +3,7 @@ using Game;
 using Database;
 using System.Collections.Generic;
 using Furniture;
+using Common;
 
 /// <summary>
 /// Placement preview that shows one skin per occupied cell, and marks each cell as placeable or

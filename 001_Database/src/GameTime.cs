@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Database;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Keeps server-synced time and runs scheduled daily and weekly actions, checked every waitTickTime

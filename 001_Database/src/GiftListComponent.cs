@@ -1,6 +1,7 @@
 using Game;
 using UnityEngine;
 using Database;
+using Common;
 
 /// <summary>
 /// Gift list row handlers; the friend id is read from the clicked button's listener parameter.

@@ -5,6 +5,7 @@ using Goods;
 using Network;
 using Network.Messages;
 using System;
+using Common;
 
 /// <summary>
 /// 奇遇副本

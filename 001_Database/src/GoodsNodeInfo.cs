@@ -1,6 +1,7 @@
 using PelnoTra;
 using UI;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// 该Goods Widget结构需要有Icon, Num, Quality, Bind, Selected节点

@@ -4,6 +4,7 @@ using Locale;
 using System.Collections.Generic;
 using UICommon;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Panel listing the guardian-goddess dungeon by difficulty; the open button enters the selected

@@ -4,6 +4,7 @@ using Network.Messages;
 using System.Collections.Generic;
 using Locale;
 using Friends;
+using Common;
 
 public class HomeFriendListPanel : MonoBehaviour
 {

@@ -7,6 +7,7 @@ using System.Text;
 using MountAndPet;
 using Database;
 using Locale;
+using Common;
 
 
 /// <summary>

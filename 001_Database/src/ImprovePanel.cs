@@ -1,5 +1,6 @@
 using UnityEngine;
 using Network.Messages;
+using Common;
 
 /// <summary>
 /// 装备强化（强化、升星、洗练）管理界面

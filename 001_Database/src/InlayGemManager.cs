@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Network.Messages;
 using Goods;
 using Database;
+using Common;
 
 /// <summary>
 /// Client-side cache of the gem sockets on each gear slot, plus checks for the inlay red point and

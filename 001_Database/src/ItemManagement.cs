@@ -4,6 +4,7 @@ using System;
 using Locale;
 using UI;
 using UnityEngine.Profiling;
+using Common;
 
 public class ItemManagement : MonoBehaviour
 {

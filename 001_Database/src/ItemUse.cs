@@ -4,6 +4,7 @@ using Database;
 using Game;
 using PelnoTra;
 using PelroTo;
+using Common;
 /// <summary>
 /// 道具使用按钮UI
 /// </summary>

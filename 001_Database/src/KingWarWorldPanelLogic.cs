@@ -6,6 +6,7 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using Locale;
+using Common;
 
 public partial class KingWarWorldPanelLogic : Singleton<KingWarWorldPanelLogic>
 {

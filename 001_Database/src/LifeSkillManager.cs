@@ -1,3 +1,4 @@
+using Common;
 /// <summary>
 /// 生活技能模块相关管理器
 /// </summary>

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Text;
+using Common;
 
 
 class LogReportPanel : UIScene

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using SimpleJSON;
 using UnityEngine;
+using Common;
 
 class LoginModuleEx
 {

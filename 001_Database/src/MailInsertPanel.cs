@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TFace = HTMLUtilities.TFace;
+using Common;
 
 public class MailInsertPanel : MonoBehaviour
 {

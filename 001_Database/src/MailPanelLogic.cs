@@ -3,6 +3,7 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using Locale;
+using Common;
 
 /// <summary>
 /// Holds the mailbox data apart from the panel: the merged mail list, capped near maxReadMailNum,

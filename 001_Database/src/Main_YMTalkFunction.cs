@@ -1,5 +1,6 @@
 using UnityEngine;
 using PelnoTra;
+using Common;
 
 /// <summary>
 /// Main panel voice widget: a button opens a channel list, and picking an entry switches

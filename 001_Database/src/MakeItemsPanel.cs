@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 
 /// <summary>
 /// Crafting screen built on MakeResTemp; adds the quantity input, +/- and max buttons, and the

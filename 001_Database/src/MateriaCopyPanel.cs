@@ -6,6 +6,7 @@ using Network;
 using Network.Messages;
 using System;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Panel for a running material dungeon: wave title, kill count, base health and the three

@@ -5,6 +5,7 @@ using Network.Messages;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Routes material and gold dungeon server messages to their panels and shows the gold dungeon

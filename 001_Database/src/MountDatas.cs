@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Object = UnityEngine.Object;
 using Network;
+using Common;
 
 class MountDatas
 {

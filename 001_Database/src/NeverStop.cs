@@ -2,6 +2,7 @@ using Daily;
 using Locale;
 using UnityEngine;
 using UICommon;
+using Common;
 
 /// <summary>
 /// Shows today's gained experience against its cap and sends the player toward a random monster

@@ -6,6 +6,7 @@ using Database;
 using Locale;
 using Object = UnityEngine.Object;
 using PelnoTra;
+using Common;
 
 internal class NewFriendInfoPanel : UIScene
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Common;
 
 /// <summary>
 /// Compact chat box that polls the public channel once a second, appends new lines and keeps only

@@ -1,5 +1,6 @@
 using Friends;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Receives the chosen photo path through the method name and passes it to head-picture upload.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Per-operation cooldown keyed by a byte; the stored time is Unity's Time.time, in seconds since

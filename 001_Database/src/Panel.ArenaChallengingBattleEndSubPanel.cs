@@ -5,6 +5,7 @@ using Locale;
 using Network;
 using System.Collections.Generic;
 using Common.CommonHelper;
+using Common;
 
 /// <summary>
 /// Result panel shown after a ranked one-on-one match ends; it counts down from leaveTime seconds,

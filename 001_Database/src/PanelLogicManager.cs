@@ -2,6 +2,7 @@ using PelnoTra;
 using Network;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Drives the lifecycle of the game's feature modules: registration, per-frame ticks, login data

@@ -6,6 +6,7 @@ using Network;
 using Network.Messages;
 using Goods;
 using Locale;
+using Common;
 
 public class PartnerPanelLogic : Singleton<PartnerPanelLogic>
 {

@@ -5,6 +5,7 @@ using Locale;
 using System;
 
 using System.Linq;
+using Common;
 
 public class PersonalityPanelLogic : Singleton<PersonalityPanelLogic>
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Locale;
 using MountAndPet;
+using Common;
 
 
 /// <summary>

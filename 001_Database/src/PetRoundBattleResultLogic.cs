@@ -1,6 +1,7 @@
 using Network.Messages;
 using MountAndPet;
 using Network;
+using Common;
 
 /// <summary>
 /// Pairs two events that can arrive in either order, the battle-over signal and the server result

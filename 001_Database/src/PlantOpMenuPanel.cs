@@ -4,6 +4,7 @@ using UnityEngine;
 using Network;
 using Network.Messages;
 using Database;
+using Common;
 
 /// <summary>
 /// Action menu for one plant. Buttons 1–5 map to operations; option 2 toggles the fertiliser list.

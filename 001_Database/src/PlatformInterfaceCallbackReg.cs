@@ -2,6 +2,7 @@ using Locale;
 using SimpleJSON;
 using UnityEngine;
 using static GameLauncher;
+using Common;
 
 /// <summary>
 /// Static handlers wired to the native platform bridge by Reg.

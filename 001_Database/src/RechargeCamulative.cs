@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 public class RechargeCamulative : MonoBehaviour
 {

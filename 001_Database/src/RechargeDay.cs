@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Common;
 
 /// <summary>
 /// Lists the day's recharge tiers as rows cloned from a "Clone" template under Rewards/List/Grid,

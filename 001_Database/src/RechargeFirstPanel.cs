@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using Common;
 
 /// <summary>
 /// Shows the first-purchase reward, the remaining time, and 3D previews of the player's character

@@ -5,6 +5,7 @@ using PelnoTra;
 using Locale;
 using Network;
 using Network.Messages;
+using Common;
 
 /// <summary>
 /// Panel that promotes first and accumulated top-ups. It fills the reward lists for the local

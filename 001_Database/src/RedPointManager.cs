@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PelnoTra;
+using Common;
 
 // 红点管理器
 public class RedPointManager : Singleton<RedPointManager>

@@ -5,6 +5,7 @@ using Network;
 using Network.Messages;
 using Database;
 using Locale;
+using Common;
 
 /// <summary>
 /// Profile tab of another player's info window: shows the photo assembled from sections, praise

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// NGUI panel that lists the player's skills by kind, shows the selected skill's detail and upgrade

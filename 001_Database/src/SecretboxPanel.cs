@@ -6,6 +6,7 @@ using Locale;
 using Goods;
 using System;
 using PelnoTra;
+using Common;
 /// <summary>
 /// Screen for opening boxes (item 23000) with keys (item 23001), once or up to ten per
 /// confirmation, with up to three rotatable outfit previews.

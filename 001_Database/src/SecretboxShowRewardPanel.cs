@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Database;
+using Common;
 
 /// <summary>
 /// Shows up to 10 sample items from each of the four reward pools (jackpot values 1-4) in a shared

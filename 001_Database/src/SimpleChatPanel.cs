@@ -4,6 +4,7 @@ using Object = UnityEngine.Object;
 using Locale;
 using Network;
 using System.Collections.Generic;
+using Common;
 
 public class SimpleChatPanel : MonoBehaviour
 {

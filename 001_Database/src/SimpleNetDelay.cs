@@ -3,6 +3,7 @@ using System;
 
 using Game;
 using Network;
+using Common;
 
 /// <summary>
 /// 简易网络延时方案

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Common;
 
 /// <summary>
 /// 单面板管理器

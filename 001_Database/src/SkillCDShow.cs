@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Cooldown overlay for a skill button; times are in milliseconds, since Update subtracts deltaTime

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Network;
 using Network.Messages;
+using Common;
 
 /// <summary>
 /// Routes special server events: it opens the event panel or fires the wake skill for the local

@@ -11,6 +11,7 @@ using Guild;
 using JsonFx.Json;
 using Game;
 using TaskSys;
+using Common;
 
 public class TaskManager : Singleton<TaskManager>, TaskSys.ITaskManager, TaskSys.ITaskMangerInternal
 {

@@ -1,5 +1,6 @@
 using Game;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Recent-contact row; its add request uses the ulong id stored in the listener parameter.

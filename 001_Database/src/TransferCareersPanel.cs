@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Database;
 using Locale;
+using Common;
 
 public class TransferCareersPanel : UIScene
 {

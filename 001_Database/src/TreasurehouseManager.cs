@@ -1,6 +1,7 @@
 using Network;
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// 聚宝盆系统管理类

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Replays turn-based battle reports as per-actor command queues. Reports are fetched from the

@@ -1,4 +1,5 @@
 using Common.GameManager;
+using Common;
 
 public class UpdateState : GameStateBase
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
 using Xft;
+using Common;
 
 /// <summary>
 /// Drives a dropped-item effect along three curves: a rise from the character, a fall to the ground

@@ -4,6 +4,7 @@ using Network;
 using Network.Messages;
 using UnityEngine;
 using MoPhoGames.USpeak.Core;
+using Common;
 
 /// <summary>
 /// Caches voice clips by "roleID_key", queues local recordings for sending, puts received chunks

@@ -3,6 +3,7 @@ using Database;
 using PelroTo;
 using PelnoTra;
 using Game;
+using Common;
 
 /// <summary>
 /// Keeps per-weapon state from server messages, checks upgrade costs against the bag and plays

@@ -6,6 +6,7 @@ using Goods;
 using PelnoTra;
 using Network;
 using Database;
+using Common;
 
 /// <summary>
 /// Overlay for the wave dungeon: start countdown, per-wave result, final result with rewards and a

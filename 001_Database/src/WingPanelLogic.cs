@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Goods;
+using Common;
 
 /// <summary>
 /// Tracks the local player's closet level and dress level, keeps the list of items that grant wing

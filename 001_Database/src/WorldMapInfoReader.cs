@@ -5,6 +5,7 @@ using System.Security;
 using Mono.Xml;
 using SimpleJSON;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Caches per-map sizes and camera positions read from the minimap XML file, and copies one map's

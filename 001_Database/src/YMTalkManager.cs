@@ -3,6 +3,7 @@ using Network.Messages;
 using System.Collections.Generic;
 using PelnoTra;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Tracks the voice channel and talk room, the broadcaster role list from the server, and the

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using Database;
 using Locale;
+using Common;
 
 namespace Bussiness
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Database;
+using Common;
 
 namespace Bussiness
 {

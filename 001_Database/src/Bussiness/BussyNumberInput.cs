@@ -1,5 +1,6 @@
 using UnityEngine;
 using Locale;
+using Common;
 
 namespace Bussiness
 {

@@ -5,6 +5,7 @@ using Locale;
 using Network.Messages;
 using Welfare;
 using Game;
+using Common;
 
 
 namespace Bussiness

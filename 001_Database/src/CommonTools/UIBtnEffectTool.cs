@@ -1,6 +1,7 @@
 using Common.CommonHelper;
 using Res;
 using UnityEngine;
+using Common;
 
 namespace CommonTools
 {

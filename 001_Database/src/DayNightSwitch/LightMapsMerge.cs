@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System;
 using System.Linq;
+using Common;
 
 namespace DayNightSwitch
 {

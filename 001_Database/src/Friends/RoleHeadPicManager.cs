@@ -5,6 +5,7 @@ using UnityEngine;
 using System.Security.Cryptography;
 using Network;
 using Network.Messages;
+using Common;
 
 namespace Friends
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Network.Messages;
 using Network;
+using Common;
 
 namespace Furniture
 {

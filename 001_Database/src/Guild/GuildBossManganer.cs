@@ -1,4 +1,5 @@
 using Database;
+using Common;
 
 namespace Guild
 {

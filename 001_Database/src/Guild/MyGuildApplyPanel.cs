@@ -5,6 +5,7 @@ using Locale;
 
 using Network.Messages;
 using Network;
+using Common;
 
 
 namespace Guild

@@ -2,6 +2,7 @@ using PelnoTra;
 using Database;
 
 using UnityEngine;
+using Common;
 
 namespace HUDSys
 {

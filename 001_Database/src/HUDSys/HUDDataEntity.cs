@@ -1,5 +1,6 @@
 using UnityEngine;
 using PelroTo;
+using Common;
 
 namespace HUDSys
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 
 namespace HUDSys
 {

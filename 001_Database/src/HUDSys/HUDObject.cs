@@ -1,3 +1,4 @@
+using Common;
 namespace HUDSys
 {
     using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using Object = UnityEngine.Object;
+using Common;
 
 namespace HUDSys
 {

@@ -8,6 +8,7 @@ using MountAndPet;
 using Fashion;
 using Closet.Model;
 using PelnoTra;
+using Common;
 
 namespace ImproveFoece
 {

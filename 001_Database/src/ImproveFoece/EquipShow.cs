@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Goods;
 using Database;
+using Common;
 
 namespace ImproveFoece
 {

@@ -1,3 +1,4 @@
+using Common;
 namespace MountAndPet
 {
     using UnityEngine;

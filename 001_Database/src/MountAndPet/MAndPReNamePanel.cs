@@ -1,6 +1,7 @@
 using System;
 using Database;
 using UnityEngine;
+using Common;
 
 namespace MountAndPet 
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Database;
 using Game;
+using Common;
 
 namespace MountAndPet
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using PelroTo;
 using Network.Messages;
 using PelroTo.VFX;
+using Common;
 
 namespace PelnoTra
 {

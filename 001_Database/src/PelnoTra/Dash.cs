@@ -2,6 +2,7 @@ using UnityEngine;
 using PelroTo;
 using PelroTo.VFX;
 using PelnoTra.FSM.Dash;
+using Common;
 
 namespace PelnoTra
 {

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using PelroTo;
 using MapElement;
+using Common;
 namespace PelnoTra
 {
 	/// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
+using Common;
 
 namespace PelnoTra
 {

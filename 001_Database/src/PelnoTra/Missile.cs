@@ -6,6 +6,7 @@ using PelroTo.SlotTool;
 using PelroTo.VFX;
 using PelnoTra;
 using Network.Messages;
+using Common;
 
 namespace PelnoTra
 {

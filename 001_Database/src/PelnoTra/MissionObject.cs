@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using PelroTo;
+using Common;
 
 namespace PelnoTra
 {

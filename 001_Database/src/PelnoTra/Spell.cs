@@ -2,6 +2,7 @@ using PelnoTra;
 using UnityEngine;
 using PelroTo.VFX;
 using WarningField;
+using Common;
 
 namespace PelnoTra
 {

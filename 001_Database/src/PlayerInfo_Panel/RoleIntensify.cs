@@ -5,6 +5,7 @@ using static ItemSet;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 namespace PlayerInfo_Panel
 {

@@ -6,6 +6,7 @@ using Network.Messages;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 namespace PlayerInfo_Panel
 {

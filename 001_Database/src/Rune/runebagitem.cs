@@ -1,5 +1,6 @@
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 namespace Rune
 {

@@ -3,6 +3,7 @@ using Database;
 using Network;
 using Network.Messages;
 using UnityEngine;
+using Common;
 
 //
 // \brief   神秘商店

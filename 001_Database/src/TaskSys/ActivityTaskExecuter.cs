@@ -1,3 +1,4 @@
+using Common;
 namespace TaskSys
 {
     using System.Collections.Generic;

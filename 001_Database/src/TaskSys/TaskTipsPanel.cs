@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GuideSys;
 using Database;
+using Common;
 
 /// <summary>
 /// TaskTipsPanel.

@@ -12,6 +12,7 @@ using UICommon;
 using PlayerInfo_Panel;
 using Rune;
 using Database;
+using Common;
 
 namespace UICommon
 {

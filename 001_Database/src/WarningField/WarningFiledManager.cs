@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using PelroTo;
 using UnityEngine;
 using PelnoTra;
+using Common;
 
 namespace WarningField
 {

@@ -3,6 +3,7 @@ using Locale;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 namespace Welfare
 {
     public class NewEveryDayPanel : UIScene

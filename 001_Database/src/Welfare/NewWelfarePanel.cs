@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Network.Messages;
+using Common;
 
 namespace Welfare
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Network.Messages;
+using Common;
 
 namespace Welfare
 {

@@ -1,3 +1,4 @@
+using Common;
 namespace Closet.Model
 {
     using System.Collections.Generic;

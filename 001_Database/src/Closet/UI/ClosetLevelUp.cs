@@ -1,6 +1,7 @@
 using Closet.Model;
 using Locale;
 using UnityEngine;
+using Common;
 
 namespace Closet.UI
 {

@@ -5,6 +5,7 @@ using Closet.Model;
 using Network.Messages;
 using Database;
 using System.Text.RegularExpressions;
+using Common;
 
 
 namespace Closet.UI

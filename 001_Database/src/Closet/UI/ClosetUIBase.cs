@@ -3,6 +3,7 @@ using PelnoTra;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 namespace Closet.UI
 {

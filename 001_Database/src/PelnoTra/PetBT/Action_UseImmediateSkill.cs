@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BehaviorTree;
 using UnityEngine;
 using PelroTo;
+using Common;
 
 namespace PelnoTra.PetBT
 {

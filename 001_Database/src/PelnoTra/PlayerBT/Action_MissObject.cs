@@ -1,5 +1,6 @@
 using PelroTo;
 using BehaviorTree;
+using Common;
 
 namespace PelnoTra.PlayerBT
 {

@@ -1,6 +1,7 @@
 using PelroTo;
 using BehaviorTree;
 using UnityEngine;
+using Common;
 
 namespace PelnoTra.PlayerBT
 {

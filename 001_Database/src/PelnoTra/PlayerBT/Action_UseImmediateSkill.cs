@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BehaviorTree;
 using Game;
+using Common;
 
 namespace PelnoTra.PlayerBT
 {
