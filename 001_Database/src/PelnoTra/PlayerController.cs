@@ -1,0 +1,58 @@
+namespace PelnoTra
+{
+    /// <summary>
+    /// 本地玩家的行为控制器：the player's input (through the blackboard the behaviour tree reads)
+    /// becomes queued actions; FreezeInput shuts the input out for a while.
+    /// </summary>
+    public class PlayerController : QActionCmdController
+    {
+        private float m_freezeTime = 0f;
+
+        public PlayerController(LocalPlayer host)
+            : base(host)
+        {
+        }
+
+        public PlayerBT.Blackboard blackboard
+        {
+            get { return LPersistentData.backboard; }
+        }
+
+        public bool isFreezed
+        {
+            get { return m_freezeTime > 0f; }
+        }
+
+        /// <summary>
+        /// Shuts the player's input out for period seconds; 0 lets it in again at once.
+        /// </summary>
+        public void FreezeInput(float period)
+        {
+            m_freezeTime = period > 0f ? period : 0f;
+        }
+
+        /// <summary>
+        /// The control command the input wrote last frame is dropped before this frame's input,
+        /// unless an action wrote it.
+        /// </summary>
+        public void ClearCtrlCmd()
+        {
+            if (!IsActionExecuting())
+                m_cmd.Clear();
+        }
+
+        public override bool QueueAction(PelroTo.ActionCmd act)
+        {
+            if (isFreezed)
+                return false;
+            return base.QueueAction(act);
+        }
+
+        public override bool Update(float deltaTime)
+        {
+            if (m_freezeTime > 0f && m_freezeTime != float.MaxValue)
+                m_freezeTime -= deltaTime;
+            return base.Update(deltaTime);
+        }
+    }
+}
