@@ -11,6 +11,7 @@ namespace PelnoTra
         public PlayerController(LocalPlayer host)
             : base(host)
         {
+            SetActionCmdTranslator(host);
         }
 
         public PlayerBT.Blackboard blackboard
