@@ -1,0 +1,23 @@
+namespace PelnoTra.PFSM
+{
+    /// <summary>
+    /// 眩晕状态：held while the buff that gives it lasts; the role's checks read that it is there.
+    /// </summary>
+    public class StateDizzy : StateBase
+    {
+        public StateDizzy(uint id)
+            : base(id)
+        {
+        }
+
+        /// <summary>
+        /// The role can do nothing more: what it was doing stops.
+        /// </summary>
+        protected override bool OnEnter()
+        {
+            if (Host != null && Host.actionCmdController != null)
+                Host.actionCmdController.StopAction();
+            return true;
+        }
+    }
+}
