@@ -1,0 +1,10 @@
+namespace PelnoTra.PetFSM
+{
+    /// <summary>
+    /// 宠物状态下的形体
+    /// </summary>
+    public enum PetStateBodyType
+    {
+        PSBT_Normal,
+    }
+}
