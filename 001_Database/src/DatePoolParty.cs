@@ -8,9 +8,7 @@ using Network;
 using FloatCountdown;
 using PelroTo;
 using PelroTo.VFX;
-using Numeric;
 using System;
-using LPropertys;
 using Common;
 using Database;
 
@@ -120,7 +118,7 @@ public class DatePoolParty : UIScene
 		m_beginTime = rootTransform.Find("Anchor/beginTime");
 		m_beginTime.gameObject.SetActive(false);
 		m_beginCountdownSp = m_beginTime.Find("beginCountdown").GetComponent<UISprite>();
-		BoxCollider bc = CommonHelper.UIHelps.CreateMaskCollider(CommonHelper.UIHelps.GetGameObject(m_beginTime, "Bg"));
+		BoxCollider bc = Common.CommonHelper.UIHelps.CreateMaskCollider(Common.CommonHelper.UIHelps.GetGameObject(m_beginTime, "Bg"));
 		if (bc != null) {
 			bc.enabled = true;
 		}
@@ -410,7 +408,7 @@ public class DatePoolParty : UIScene
 		
 		if (m_lstNpcs == null)
 		{
-			m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+			m_lstNpcs = WorldState.activeScene.entities.listNpc;
 		}
 		// Replaces the previous round's positions before the NPCs are staged again.
 		m_NpcIndexList = msg.m_listPoolShootingPosIndex;
@@ -450,7 +448,7 @@ public class DatePoolParty : UIScene
 	{
 		if (m_lstNpcs == null)
 		{
-			m_lstNpcs = PelnoTra.WorldState.activeScene.entities.listNpc;
+			m_lstNpcs = WorldState.activeScene.entities.listNpc;
 		}
 
 		m_IndexCount = 0;

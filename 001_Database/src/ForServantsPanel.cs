@@ -1,8 +1,7 @@
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network;
 using Network.Messages;
 using Locale;
@@ -95,7 +94,7 @@ public class ForServantsPanel : UIScene
     {
         base.OnStart();
 
-        Common.Utils.TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
+        TextureLoader.AsyncLoadTexture("Textures/UI/BG_Diamond", (retObject) =>
         {
             var gui = UIManager.Instance.FindUISceneByType<ForServantsPanel>();
             Texture2D tex = retObject as Texture2D;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Common.CommonHelper;
 using Common;
 using Game;
-using GameLauncher;
+using static GameLauncher;
 using PlatformHelper;
 using Database;
 using PelnoTra;
@@ -773,7 +773,7 @@ public class GameSettingData : Singleton<GameSettingData>
     {
         // Device tier comes from how long the config binary took to load: under 100 ms is High,
         // under 260 ms is Normal, and anything slower is Low.
-        float cfgLoadTS = ConfigManager.timeOfLoadCfgBinary * 1000;//转毫秒
+        float cfgLoadTS = Database.ConfigManager.timeOfLoadCfgBinary * 1000;//转毫秒
         if (cfgLoadTS < 100)
         {
             return MobileDetailSettingLevelPermits.High;
@@ -812,7 +812,7 @@ public class GameSettingData : Singleton<GameSettingData>
 
     public void UpdateFPSInfo(float fps)
     {
-        Camera cam = CommonHelper.EntityHelps.getMainCamera;
+        Camera cam = Common.CommonHelper.EntityHelps.getMainCamera;
         if (cam != null && m_layerCullCameraSetting != null)
         {
             LayerCullDistancesInfo val = null;
@@ -2011,7 +2011,7 @@ public class GameSettingData : Singleton<GameSettingData>
                 ServerListLauncher.LSInfo serverInfo = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo;
                 // Without a selected server entry, the test server ID from player settings is
                 // reported.
-                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.TestServerId) : serverInfo.serverid;
+                string serverId = serverInfo == null ? PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID) : serverInfo.serverid;
                 TalkingDataInterface.tdgaSetGameServer(serverInfo == null ? serverId : string.Format("{0}_{1}", serverId, serverInfo.name));
 
                 if (serverInfo != null)
@@ -2138,6 +2138,8 @@ public class GameSettingData : Singleton<GameSettingData>
         PlayerVarReadOnly_AccLoginDayAll = 25021,//累计登陆天数
         PlayerVarReadOnly_CrossActivityAlive_Time = 25022, //最后领取奖励时间
         PlayerVarReadOnly_CrossActivityAlive_Count = 25023, // 这周期的领取次数
+        SGST_HongDianRechargeMoney = 25024,
+        SGST_HongDianDaysBitMap = 25025,
 
         PlayerVarReadOnly_End = 30000,
         

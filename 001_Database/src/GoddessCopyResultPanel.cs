@@ -1,14 +1,9 @@
-using Main;
 using PelnoTra;
-using GwData;
 using UnityEngine;
-using Cmd;
 using Common;
 using Network;
 using Network.Messages;
 using Locale;
-using Package;
-using Role;
 
 /// <summary>
 /// Dungeon result screen with a quit button whose label counts down the map's finish time.
@@ -60,7 +55,7 @@ public class GoddessCopyResultPanel : UIScene
     {
         get
         {
-            return UISceneType.eUILoadingSceneType;
+            return UISceneType.Loading;
         }
     }
 

@@ -8,18 +8,6 @@ using Database;
 using System;
 
 /// <summary>
-/// The states run in order Typing, TypeDone, Delaying, DelayDone. Draw sets the state back to
-/// Typing for the next line.
-/// </summary>
-public enum TypeWriterState
-{
-    Typing = 1,
-    TypeDone,
-    Delaying,
-    DelayDone,
-}
-
-/// <summary>
 /// Plays a list of dialogue lines one at a time. The speaker's model and name show on their own
 /// side, and the text types out. After the last line the panel fades out and closes itself.
 /// </summary>
@@ -388,7 +376,7 @@ public   class NpcShowTwoPanel : UIScene
             if (m_leftIsPlayer)
             {
                 m_playerSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PlayerSkin>(0, PelroTo.LayerUtils.UIRole, false);
-                m_playerSkin.SetBaseInfo((Race)m_leftPlayerModel.race, (PelnoTra.Sex)m_leftPlayerModel.sex, (Career)m_leftPlayerModel.career);
+                m_playerSkin.SetBaseInfo((Race)m_leftPlayerModel.race, (Sex)m_leftPlayerModel.sex, (Career)m_leftPlayerModel.career);
                 m_playerSkin.equipDataForEntity.SetNormalEquip(new List<int>(){m_leftPlayerModel.weapon, m_leftPlayerModel.body, m_leftPlayerModel.head});
                 m_playerSkin.SetSkinPath(EntitySkinUtils.GetSkinPath(m_playerSkin.equipDataForEntity), true);
 
@@ -424,7 +412,7 @@ public   class NpcShowTwoPanel : UIScene
             if (m_rightIsPlayer)
             {
                 m_playerSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PlayerSkin>(0, PelroTo.LayerUtils.UIRole, false);
-                m_playerSkin.SetBaseInfo((Race)m_rightPlayerModel.race, (PelnoTra.Sex)m_rightPlayerModel.sex, (Career)m_rightPlayerModel.career);
+                m_playerSkin.SetBaseInfo((Race)m_rightPlayerModel.race, (Sex)m_rightPlayerModel.sex, (Career)m_rightPlayerModel.career);
                 m_playerSkin.equipDataForEntity.SetNormalEquip(new List<int>() { m_rightPlayerModel.weapon, m_rightPlayerModel.body, m_rightPlayerModel.head });
                 m_playerSkin.SetSkinPath(EntitySkinUtils.GetSkinPath(m_playerSkin.equipDataForEntity), true);
                 root = m_playerSkin.root;

@@ -4,12 +4,10 @@ using JsonFx.Json;
 using System;
 using Network;
 using Network.Messages;
-using GwClientAuthenticate;
 using Res;
 using Locale;
 using Database;
 using Common;
-using ProtoBuf;
 
 /// <summary>
 /// Social panel with friends, cross-server, temporary and blocked lists, a profile and chat pane,

@@ -2,7 +2,6 @@ using UnityEngine;
 using PelnoTra;
 using Common;
 using PelroTo;
-using Obnotro.GuiFramework;
 
 /// <summary>
 /// New NPC 对话界面的View部分
@@ -80,7 +79,7 @@ public class NewNpcDialoguePanel : UIScene
     {
         get
         {
-            return UISceneType.POPUP;
+            return UISceneType.PopUp;
         }
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Database;
-using UIInterface;
-using Utils;
+using static Common.Utils;
 using Rune;
 using Locale;
 using Common;

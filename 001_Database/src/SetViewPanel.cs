@@ -6,10 +6,7 @@ using Locale;
 using GameLogic;
 using Network.Messages;
 using PelnoTra;
-using Data;
 using Database;
-using GuildWarsLibrary;
-using AssetBundles;
 
 #pragma warning disable 0219
 
@@ -69,7 +66,7 @@ public class SetViewPanel : UIScene
         m_CloseAction = null;
     }
 
-    public override UISceneType sceneType { get { return UISceneType.UST_POPUP_WINDOW; } }
+    public override UISceneType sceneType { get { return UISceneType.PopUp; } }
 
     protected override void OnUIResLoaded()
     {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Db = Database;
 using JsonFx.Json;
-using DataCenter;
 using Network;
 using Network.Messages;
 using UnityEngine;
-using GameSettings;
-using GConst = GameConst;
 using Common;
 using Goods;
 public class ThirtyDaysLandingManager : Singleton<ThirtyDaysLandingManager>

@@ -179,7 +179,7 @@ namespace PelnoTra
                         p.Uninitialize();
                         m_petList.Remove(p);
                     }
-                    else if (p.petType == PetType.System)
+                    else if (p.petType == PetType.SystemPet)
                     {
                         sys_pet = p;
                         break;
@@ -1944,7 +1944,7 @@ namespace PelnoTra
                 if (enemyChar.props != null)
                 {
                     SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(result.result.m_skillId);
-                    if (skillProto != null && skillProto.m_damageType != DamageType.TreatmentMagic && skillProto.m_damageType != DamageType.TreatmentPhysical)
+                    if (skillProto != null && skillProto.m_damageType != DamageType.Cure && skillProto.m_damageType != DamageType.Cure)
                     {
                         enemyChar.props.EmitHpMesg(damageHp);
                     }

@@ -59,7 +59,7 @@ namespace PelnoTra
             {
                 Common.UnityUtils.Reset(model);
 
-				PelroTo.GameAssetsLoader.InitCommonWithLayer(model, PelroTo.LayerUtils.UnselectableObj, (PelroTo.ModelComponent)(PelroTo.ModelComponent.drawers | PelroTo.ModelComponent.colliders));
+				PelroTo.GameAssetsLoader.InitCommonWithLayer(model, PelroTo.LayerUtils.UnselectableObj, (PelroTo.ModelComponent)(PelroTo.ModelComponent.drawers | PelroTo.ModelComponent.Collider));
             }
         }
 
@@ -149,7 +149,7 @@ namespace PelnoTra
         /// </summary>
         private void CheckCrashCollect()
         {
-            Scene scene = PelnoTra.WorldState.activeScene;
+            Scene scene = WorldState.activeScene;
             LocalPlayer player = scene.GetLocalPlayer();
             if (player != null)
             {

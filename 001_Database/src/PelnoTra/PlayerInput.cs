@@ -1,8 +1,6 @@
-using Framework.Sound.Data;
 using UnityEngine;
 using System.Collections.Generic;
 using FSMDash = PelnoTra.FSM.Dash;
-using MainGUI = PelnoTra.UI.MainGUI;
 using Common;
 using System;
 
@@ -1002,7 +1000,7 @@ namespace PelnoTra {
 
         bool IsDragCanInput(int nowType)
         {
-            return nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Default ||
+            return nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Normal ||
                    nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.HoldDrag ||
                    nowType == (int)PelnoTra.PlayerBT.Blackboard.InputPriorityType.Joystick;
 

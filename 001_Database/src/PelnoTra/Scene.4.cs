@@ -4,32 +4,16 @@ using Common;
 using Network;
 using Locale;
 using System.Collections;
-using Base.Failable;
-using Module.AIHandler;
 using UnityEngine.Rendering;
-using GfxCharacterShadow = GfxHelper.GfxCharacterShadow;
-using TLS = GfxHelper.GfxCharacterShadow.TLS;
-using land;
 using Network.Messages;
 using Goods;
 using UI;
 using TaskSys;
 using UnityEngine;
-using Spine.Unity;
-using ClientDataModel;
-using RoleDefine = Role.RoleDefine;
-using Role;
-using IRole = Role.IRole;
-using Game.Sig;
-using UniCommon;
 using PelroTo;
 using UnityEngine.Rendering;
-using Game.Sig;
 using JsonFx.Json;
-using Game.Sig;
-using mython;
 using Database;
-using GameResMgr;
 using UI;
 
 namespace PelnoTra
@@ -154,7 +138,7 @@ namespace PelnoTra
 
                     // for analysis
                     RolePropertyComponent inst = chr.props;
-                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastLSID);
+                    string zoneID = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
                     string roleID = inst == null ? "0" : inst.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
                     string roleName = inst == null ? "" : inst.GetBaseProp<string>(RolebaseAttribute.Name);
                     string serverId = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo.name;
@@ -285,7 +269,7 @@ namespace PelnoTra
                     // Emit player money change event
                     if (atrName == RolebaseAttribute.Diamond)
                     {
-                        GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
+                        Game.Sig.GameAnalysis.emit_DiamondChanged.Invoke(localPlayer, RolebaseAttribute.Diamond, (int)(msg.m_wealth - curWealth), msg.m_reason);
                     }
 
                     //new add currency to statistics
@@ -309,7 +293,7 @@ namespace PelnoTra
                         info.Add(msg.m_reason.ToString(), (int)(msg.m_wealth - curWealth));
                         string strInfo = JsonFx.Json.JsonWriter.Serialize(info);
 
-                        CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
+                        Game.Sig.CustomEvent.emit_Currency_Statistics.Invoke(strGasName, strInfo);
                     }
                 }
             }
@@ -333,7 +317,7 @@ namespace PelnoTra
                                 // Each money type is mapped to its base attribute through
                                 // RoleDefine. This path shows no prompts and fires no events,
                                 // unlike GS2U_PlayerChangedWealth.
-                                Role.RolebaseAttribute atrName = Role.RoleDefine.GetRoleBaseAtrByWealthy((Role.WealthType)init.m_moneyType);
+                                RolebaseAttribute atrName = RoleDefine.GetRoleBaseAtrByWealthy((WealthType)init.m_moneyType);
                                 pPlayer.props.SetBaseProp(atrName, (int)init.m_value);
                             }
                         }
@@ -696,7 +680,7 @@ namespace PelnoTra
 
                 Game.Sig.player.emit_PlayerRevived(localPlayer);
 
-                Common.MessageBoxManager.Instance.CloseDeadBox();
+                MessageBoxManager.Instance.CloseDeadBox();
 
                 if(Database.MapUtil.MapIsWorldGuard(WorldState.activeScene.mapId))
                 {

@@ -3,7 +3,7 @@ using Selrifen.Code.Logic;
 using PelnoTra;
 using Network;
 using Network.Messages;
-using UniLuax.LuaTasker;
+using static UniLuax.LuaTasker;
 using PelroTo;
 using Selrifen.Code.Scene;
 using System;
@@ -12,11 +12,9 @@ using UnityEngine;
 using Database;
 using System.Linq;
 using PelroTo.VFX;
-using GwDataCenter;
 using Game;
 using System.Runtime;
 using Daily;
-using Common.Utility;
 
 namespace PelnoTra
 {
@@ -293,7 +291,7 @@ namespace PelnoTra
             // An effect already running keeps its type; only the sound follows isIn.
             if (ripple.enabled == false)
             {
-                ripple.m_type = isIn ? RippleGen.Type.RippleIn : RippleGen.Type.RippleOut;
+                ripple.m_type = isIn ? RippleGen.Type.In : RippleGen.Type.Out;
                 ripple.enabled = true;
             }
 
@@ -615,7 +613,7 @@ namespace PelnoTra
                                     }
                                     else
                                     {
-                                        if (Global.LoadMode == BrameroResources.GAMELOADMODE.ASSETBUNDLES)
+                                        if (Global.LoadMode == BrameroResources.GAMELOADMODE.BUNDLELOAD)
                                         {
                                             NetChangeMap(mapInfo, wayPointName);
                                         }
@@ -810,7 +808,7 @@ namespace PelnoTra
                 // finish_time.
                 if (m_deadthtime > m_deadthmaxtime)
                 {
-                    UIManager.Instance.FindUISceneByType<Selrifen.Code.Logic.GoddessCopyResultPanel>(false).QuitGoddessCFCopy(new GameObject());
+                    UIManager.Instance.FindUISceneByType<GoddessCopyResultPanel>(false).QuitGoddessCFCopy(new GameObject());
                     m_Isdeadedgoddess = false;
                 }
                 m_deadthtime += Time.deltaTime;

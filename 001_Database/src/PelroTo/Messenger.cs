@@ -1,8 +1,8 @@
 using System;
 using Common.BitMsger;
 using Network.Messages;
-using Protocol;
 using Common;
+using BaseMessage = Common.BitMsger.BaseMessage;
 
 namespace PelroTo
 {

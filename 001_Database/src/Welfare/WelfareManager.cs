@@ -8,15 +8,10 @@ using UI;
 using Common;
 using Game;
 using Locale;
-using Table;
-using Utils;
+using static Common.Utils;
 using UnityEngine;
-using UI.Activity;
 using Daily;
-using GUIFramework;
 using OperationActivity;
-using Smith;
-using HoroscopePlayer;
 
 namespace Welfare
 {
@@ -417,7 +412,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null && m_checkInInfo[i].m_signState == (byte)state)
                     {
@@ -432,7 +427,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null)
                     {
@@ -478,7 +473,7 @@ namespace Welfare
         {
             if (m_checkInInfo != null)
             {
-                for (int i = (int)CheckType.Seven1, len = (int)CheckType.Seven7; i <= len; ++i)
+                for (int i = (int)CheckType.SevenDayOne, len = (int)CheckType.SevenDaySeven; i <= len; ++i)
                 {
                     if (m_checkInInfo[i] != null && m_checkInInfo[i].m_signState == (byte)CheckState.UnCheck)
                     {
@@ -499,7 +494,7 @@ namespace Welfare
                 int dailySigninRewards = propertyLocal.GetBaseProp<int>(RolebaseAttribute.PriProp_DailySignInReward);
                 int signininDay, addSignInDay;
                 NewEveryDayPanel.SignState state = NewEveryDayPanel.GetSignState(dailySignin, out signininDay, out addSignInDay);
-                if (state == NewEveryDayPanel.SignState.DailySignIn)
+                if (state == NewEveryDayPanel.SignState.CanSign)
                 {
                     ret = WelfareShowType.ShowAndVfx;
                     return ret;
