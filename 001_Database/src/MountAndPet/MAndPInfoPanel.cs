@@ -3,7 +3,7 @@ using GameCmd;
 using UnityEngine;
 using PelnoTra;
 using PelroTo;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using Network;
 using Network.Messages;
 using UICommon;

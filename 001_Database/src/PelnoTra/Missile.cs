@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using PelroTo.VFX;
 using PelnoTra;
 using Network.Messages;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using Common;
 using PelroTo;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using System.Collections.Generic;
 using GameLogic;
 using Database;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using PelroTo.VFX;
 using PelnoTra;
 

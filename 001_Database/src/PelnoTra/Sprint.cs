@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using System.Collections.Generic;
 using UnityEngine.PlayerLoop;
 using UnityEngine.Networking;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using PelroTo;
 using System;
 using System.Collections.Generic;
