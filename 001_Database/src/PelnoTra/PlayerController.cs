@@ -6,6 +6,9 @@ namespace PelnoTra
     /// </summary>
     public class PlayerController : QActionCmdController
     {
+        // The selection ring shown under the role the player has selected (one at a time).
+        public static uint selectedVfxId = 0;
+
         private float m_freezeTime = 0f;
 
         public PlayerController(LocalPlayer host)

@@ -34,7 +34,9 @@ namespace PelroTo
             Custom1,
             VFXPetRebornHit,
 
-            // The names callers also use for the same slots.
+            // The names callers also use for the same slots. Undefined (-1) stands for the model's
+            // root.
+            SLT_ROOT = Undefined,
             FACE = Face,
             head = Head,
             eye = Eye,
