@@ -20,6 +20,14 @@ namespace PelnoTra
         }
 
         /// <summary>
+        /// The npc's table id.
+        /// </summary>
+        public int id
+        {
+            get { return entityId; }
+        }
+
+        /// <summary>
         /// An npc with a table row answers clicks.
         /// </summary>
         public bool CanClick
@@ -72,6 +80,14 @@ namespace PelnoTra
             }
             m_originalDir = initInfo.GetDirection();
             SetToOriginalDir();
+        }
+
+        /// <summary>
+        /// Turns to face a position (the player it talks to).
+        /// </summary>
+        public void LookAt(Vector3 position)
+        {
+            LookAtPosition(position);
         }
 
         public void SetToOriginalDir()

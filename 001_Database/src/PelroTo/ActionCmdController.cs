@@ -1,4 +1,5 @@
 using System;
+using Common;
 
 namespace PelroTo
 {
@@ -8,6 +9,8 @@ namespace PelroTo
     /// </summary>
     public class ActionCmdController
     {
+        public const int PreloadCount = 16;
+
         protected CtrCmd m_cmd = new CtrCmd();
         protected IActionCmdTranslator m_translator;
         protected ActionCmdControllerImp m_imp;
@@ -16,6 +19,23 @@ namespace PelroTo
         {
             m_cmd.isPooled = false;
             m_imp = new ActionCmdControllerImp(null, m_cmd);
+        }
+
+        /// <summary>
+        /// Fills the command pools before the first scene, so the first actions make no garbage.
+        /// </summary>
+        public static void PreloadPools()
+        {
+            ActionCmd[] actions = new ActionCmd[PreloadCount];
+            CtrCmd[] ctrs = new CtrCmd[PreloadCount];
+            for (int i = 0; i < PreloadCount; ++i) {
+                actions[i] = SimplePool<ActionCmd>.sharedInstance.Allocate();
+                ctrs[i] = CtrCmd.CtrCmdPool.Allocate();
+            }
+            for (int i = 0; i < PreloadCount; ++i) {
+                SimplePool<ActionCmd>.sharedInstance.Free(ref actions[i]);
+                CtrCmd.CtrCmdPool.Free(ref ctrs[i]);
+            }
         }
 
         public ActionCmdControllerImp imp

@@ -6,7 +6,7 @@ namespace PelroTo
     public abstract class EntityInitInfo
     {
         public ulong m_code;
-        public ulong m_id;
+        public uint m_id;
         public float m_x;
         public float m_z;
 
