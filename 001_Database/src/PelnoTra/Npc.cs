@@ -67,7 +67,7 @@ namespace PelnoTra
         {
             if (props != null)
             {
-                props.SetBaseProp(RolebaseAttribute.RoleID, initInfo.m_id);
+                props.SetBaseProp(RolebaseAttribute.RoleID, (ulong)initInfo.m_id);
                 props.SetBaseProp(RolebaseAttribute.Name, initInfo.m_name);
                 // The title is shown where a role's guild name is.
                 props.SetBaseProp(RolebaseAttribute.GuildName, initInfo.m_title);
