@@ -1,6 +1,5 @@
 using Common;
 using Database;
-using Engine.Utility;
 using Locale;
 using Network;
 using Network.Messages;
@@ -399,7 +398,7 @@ public class DailyEnterPanel : MaximizeBasePanel
 
 
             }
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemMsg, ctnt, opBtn, cancelBtn, 40, MsgPriority.Low, true, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, ctnt, opBtn, cancelBtn, 40, MsgPriority.Low, true, true);
 
         }
 
@@ -538,7 +537,7 @@ public class DailyEnterPanel : MaximizeBasePanel
                 }
                 else
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
                 }
             }
         }
@@ -576,7 +575,7 @@ public class DailyEnterPanel : MaximizeBasePanel
             }
             else
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(Common.MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.UI_into_copy_level), map.playerEnter_MinLevel), null, null, 0, MsgPriority.Low, true, true);
             }
         }
     }

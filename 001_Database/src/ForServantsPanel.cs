@@ -1,8 +1,7 @@
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network;
 using Network.Messages;
 using Locale;

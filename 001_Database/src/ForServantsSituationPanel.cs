@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using Common.Utils;
+using static Common.Utils;
 using Common;
 using Database;
-using Game.Sig;
 using Network.Messages;
 using Locale;
 using System.Collections.Generic;

@@ -179,7 +179,7 @@ public class FurniturePanel : UIScene
         {
             // Types marked None are not listed. Each button carries its config row as its
             // parameter for OnFurnItemClick.
-            if (arr[i].type != (int)Furniture.FurniturePutType.None)
+            if (arr[i].type != (int)Furniture.FurniturePutType.Default)
             {
                 GameObject backPack = NGUITools.AddChild(m_panel.gameObject, m_clone.gameObject);
                 backPack.name = arr[i].id.ToString();
@@ -240,7 +240,7 @@ public class FurniturePanel : UIScene
             return;
         if (fur.id!=(int)Furniture.FurnitureServerType.Floor&&fur.id!=(int)Furniture.FurnitureServerType.Wall)
         {
-            int total = (int)Goods.BackpackInfoManager.GetItemNum((int)GoodsType.GOODSTYPE_HOUSE, fur.id, false);
+            int total = (int)Goods.BackpackInfoManager.GetItemNum((int)Bussiness.GoodsType.GOODSTYPE_HOUSE, fur.id, false);
             int temp = 0;
             for (int i = 0; i < m_dataManager.m_tmpAddList.Count; i++)
             {

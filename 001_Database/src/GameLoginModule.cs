@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Common;
-using Logic;
 using Locale;
 using UnityEngine;
 using System.Collections.Generic;
@@ -70,7 +69,7 @@ public class GameLoginModule : LoginModule
 		}
 		// Outside official load mode the shared UI atlas, font and skin bundles are loaded from
 		// persistent data before the start panel is shown.
-		if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.OFFICIAL && UIScene.atlasAndFontBundle == null)
+		if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.RESOURCESLOAD && UIScene.atlasAndFontBundle == null)
 		{
 			this.LoadAtlasAndFont();
 			return;
@@ -363,10 +362,10 @@ public class GameLoginModule : LoginModule
 				else
 				{
 					bool flag = true;
-					string defaultServerId = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.DefaultServerId);
+					string defaultServerId = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
 					if (Singleton<LoginLogic>.Instance.loginInfo.autoLogin && Singleton<LoginLogic>.Instance.loginInfo.isSelRole)
 					{
-						string s_ip = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.LastLoginLs_Ip);
+						string s_ip = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSIP);
 						if (!string.IsNullOrEmpty(s_ip) && !string.IsNullOrEmpty(defaultServerId))
 						{
 							for (int i = 0; i < lsInfos.Count; i++)

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelnoTra;
-using GwResource;
 using Goods;
 using Network.Messages;
 using Network;
 using Locale;
 using UnityEngine;
 using Res;
-using Misc;
 using Common;
 using Database;
 using HUDSys;
@@ -703,7 +701,7 @@ public class GameSetting : MaximizeBasePanel
             Singleton<LoginLogic>.Instance.loginInfo.isSelRole = true;
             Singleton<LoginLogic>.Instance.loginInfo.useDefaultServer = true;
             Singleton<LoginLogic>.Instance.loginInfo.autoLogin = true;
-            LoginLogic.QuitToStartGame_NoticeServer(Network.Messages.LogoutReason.Logout_MainPanel);
+            LoginLogic.QuitToStartGame_NoticeServer(LogoutReason.Logout_MainPanel);
         };
 
         btn2.buttonName = TextManager.Instance.GetTextCancel();
@@ -776,7 +774,7 @@ public class GameSetting : MaximizeBasePanel
             ForServantsPanel.DailySubType_Lottery_GoldFreeNumber = 0;
 
             // 发送QuitGame消息
-            LoginLogic.QuitToStartGame_NoticeServer(Network.Messages.LogoutReason.Logout_MainPanel);
+            LoginLogic.QuitToStartGame_NoticeServer(LogoutReason.Logout_MainPanel);
         };
 
         btn2.buttonName = TextManager.Instance.GetTextCancel();
@@ -855,7 +853,7 @@ public class GameSetting : MaximizeBasePanel
 			GameObject imgObj1 = go.transform.FindChild("Detail/Label_Font").gameObject;
 			if (imgObj1 != null)
 			{
-				CommonHelper.UIHelps.WriteLabelUIFont(imgObj1, null, txt);
+				Common.CommonHelper.UIHelps.WriteLabelUIFont(imgObj1, null, txt);
 			}
 			
 		}
@@ -1203,7 +1201,7 @@ public class GameSetting : MaximizeBasePanel
     {
         if (m_GameSettingPanel_Anchor_Offset_Other_Btn_PersonalUseRegulations_Btn_GameObject != null)
         {
-            CommonHelper.UIHelps.SetUIEventVoidDelegate(
+            Common.CommonHelper.UIHelps.SetUIEventVoidDelegate(
                 m_GameSettingPanel_Anchor_Offset_Other_Btn_PersonalUseRegulations_Btn_GameObject,
                 (_go) =>
                 {
@@ -1213,7 +1211,7 @@ public class GameSetting : MaximizeBasePanel
         }
         if (m_GameSettingPanel_Anchor_Offset_Other_Btn_UseRegulations_Btn_GameObject != null)
         {
-            CommonHelper.UIHelps.SetUIEventVoidDelegate(
+            Common.CommonHelper.UIHelps.SetUIEventVoidDelegate(
                 m_GameSettingPanel_Anchor_Offset_Other_Btn_UseRegulations_Btn_GameObject,
                 (_go) =>
                 {
@@ -1271,9 +1269,9 @@ public class GameSetting : MaximizeBasePanel
 		
 		lbl_Server.text = LoginLogic.Instance.loginInfo.selectedLSInfo.name;
         lbl_UID.text = FriendsManager.getShortUID(
-            getProps.GetBaseProp<uint>(Network.Messages.RolebaseAttribute.RoleID)
+            getProps.GetBaseProp<uint>(RolebaseAttribute.RoleID)
             ).ToString();
-		lbl_Name.text = getProps.GetBaseProp<string>(Network.Messages.RolebaseAttribute.Name);
+		lbl_Name.text = getProps.GetBaseProp<string>(RolebaseAttribute.Name);
 
         int raceType = getProps.GetBaseProp<int>(RolebaseAttribute.Race);
         int sexType = getProps.GetBaseProp<int>(RolebaseAttribute.Sex);
@@ -1294,7 +1292,7 @@ public class GameSetting : MaximizeBasePanel
         //昵称更改绑定
         UIEventListener.Get(m_headoffset.transform.FindChild("ChangeName").gameObject).onClick += (_go) => 
         {
-            ReNamePanel.Open(getProps.GetBaseProp<ulong>(Network.Messages.RolebaseAttribute.RoleID));    
+            ReNamePanel.Open(getProps.GetBaseProp<ulong>(RolebaseAttribute.RoleID));    
         };
         
 	}

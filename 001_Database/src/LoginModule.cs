@@ -2,20 +2,14 @@ using System;
 using System.Text;
 using System.Threading;
 using Common;
-using Common.MessageManager;
-using Common.Structs;
-using Common.ProtoData;
-using Common.ClientConfig;
 
 using UnityEngine;
-using DataMgr;
-using DataCenter;
 using GameLogic;
 
 using Common.GameManager;
 
 using JsonFx.Json;
-using Common.Utils;
+using static Common.Utils;
 
 
 public class LoginModule

@@ -21,7 +21,7 @@ public class ResourcePatch
     /// </summary>
     public static  bool CheckSceneAssetFile(int mapId, string levelName)
     {
-        if (Global.LoadMode == GAMELOADMODE.RESOURCE)
+        if (Global.LoadMode == GAMELOADMODE.RESOURCESLOAD)
             return true;
 
         string levelAssetName = Common.FileUtils.GetAssetRoot() + "/ab/scenes/output/" + levelName + ".upg";
@@ -57,7 +57,7 @@ public class ResourcePatch
             bSkip = false;
             g_updateToNewResLeve = true;
             Game.Sig.scene.slot_ExitGame += ExitSceneFunc;
-            Logic.LoginLogic.QuitToStartGame(true);
+            LoginLogic.QuitToStartGame(true);
         };
 
         ButtonInformation button2 = new ButtonInformation();

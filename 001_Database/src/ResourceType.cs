@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Text;
-using GwGameData;
-using Common.ResourcePath;
 
 /// <summary>
 /// 资源类型。
@@ -24,5 +22,6 @@ public enum ResourceType : int
     Guild,
     Monster,
     BubbleExpression,
+    Acquaintance,
     Count,
 };

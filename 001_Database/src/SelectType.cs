@@ -1,10 +1,6 @@
 using System;
-using Bitscopic.Settings;
-using Common.ResourcePath;
-using GwGameData;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using ResLoadComponent = GwMisc.ResLoadComponent;
 
 /// <summary>
 /// 装备选项类型

@@ -6,9 +6,7 @@ using UnityEngine;
 using Locale;
 using PelnoTra;
 using Database;
-using GameCamera;
 using MapElement;
-using Ghost.Utils;
 using Guild;
 using JsonFx.Json;
 using Game;
@@ -400,7 +398,7 @@ public class TaskManager : Singleton<TaskManager>, TaskSys.ITaskManager, TaskSys
     {
         TaskManager.GetInstance().ClearTaskRunningData();
         LocalPlayer player = GameUtil.GetLocalPlayer();
-        PlayerBT.Blackboard backboard = LPersistentData.backboard;
+        PelnoTra.PlayerBT.Blackboard backboard = LPersistentData.backboard;
 
         if (player != null && backboard != null)
         {

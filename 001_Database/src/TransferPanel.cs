@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GwClient.Model;
 using Common;
 using PelnoTra;
 using Database;
@@ -66,7 +65,7 @@ public class TransferPanel : UIScene
 
     public override UISceneType sceneType
     {
-        get { return UISceneType.UI_MainMenu; }
+        get { return UISceneType.MainMenu; }
     }
 
     private Vector3 prePos = Vector3.zero;

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using Database;
 using Common;
-using Action;
-using Attribute;
 using Locale;
 using Game;
 namespace ImproveFoece
@@ -230,7 +228,7 @@ namespace ImproveFoece
             {
                 // Mount and pet screens return before openPanelName is recorded, so closing them
                 // does not trigger OnClosePanel's refresh.
-                if (type == TMenuType.MountPet || type == TMenuType.PetPackage)
+                if (type == TMenuType.Mount || type == TMenuType.PetPackage)
                 {
                     Singleton<MountAndPet.MAndPManager>.Instance.RequestQueryTerritoryInfo(true);
                     return;

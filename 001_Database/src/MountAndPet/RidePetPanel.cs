@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MuGame;
 using Network;
 using Network.Messages;
 using Common;
@@ -210,7 +209,7 @@ namespace MountAndPet
 		/// </summary>
 		private void OnPetDormancy(PelnoTra.Pet pet)
 		{
-			if (pet != null && pet.IsLocal() && pet.petType == PelnoTra.PetType.System)
+			if (pet != null && pet.IsLocal() && pet.petType == PelnoTra.PetType.SystemPet)
 			{
 				MAPNode temp = m_data;
 				m_data = null;
@@ -770,7 +769,7 @@ namespace MountAndPet
 				{
 					h = m_petSkinUi.body.height;
 				}
-				m_petSkinUi.root.position = CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
+				m_petSkinUi.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
 				m_petSkinUi.Play("idle", WrapMode.Loop);
 
                 if (type != (int)PelroTo.EntitySkin.SkinChangeType.StopAll)

@@ -7,9 +7,7 @@ using PelroTo;
 using Locale;
 using PelnoTra;
 using Common;
-using ActorCtrl;
 using Network.Messages;
-using Network.GCMessage;
 using Config;
 using Database;
 
@@ -83,7 +81,7 @@ namespace OperationActivity
 
         public override UISceneType sceneType
         {
-            get { return UISceneType.UISceneType_ModulePanel; }
+            get { return UISceneType.Normal; }
         }
 
         protected override void OnUIResLoaded()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelnoTra;
-using PelnoTra.AIController;
 using UnityEngine;
 using Database;
 using Locale;
@@ -374,7 +373,7 @@ namespace PelnoTra
         static List<Character> MatchSecondlyTargetList(Character user, Character mainlyTarget, uint skillID)
         {
             SkillProtoClient skill = SkillManager.Instance.GetSkillProto(skillID);
-            if (skill != null && skill.m_isAoe != AOEType.Type_NoAOE)
+            if (skill != null && skill.m_isAoe != AOEType.None)
             {
                 return GetSecondlyTargetList(user.scene.entities.listCharacter, user, mainlyTarget, skillID);
             }
@@ -625,8 +624,8 @@ namespace PelnoTra
                 {
                     // A skill restricted to players or to monsters rejects other character kinds
                     // before any faction or PK check.
-                    if ((skillDef.m_targetType == TargetType.Type_Player && (!(target is Player)))
-                        || skillDef.m_targetType == TargetType.Type_Monster && (!(target is Monster))) return result;
+                    if ((skillDef.m_targetType == TargetType.Player && (!(target is Player)))
+                        || skillDef.m_targetType == TargetType.Monster && (!(target is Monster))) return result;
                     if (AttackConditionCheck(user, target, CannotRepeatCharacter, isMainTarget))
                     {
                         result = true;
@@ -1825,7 +1824,7 @@ namespace PelnoTra
                     result = false;
                 }
 
-                if (user.pfsm.IsExistState(FSMStateDef.Silence_6) && skillProto.m_school == SkillSchool.Type_Magic)
+                if (user.pfsm.IsExistState(FSMStateDef.Silence_6) && skillProto.m_school == SkillSchool.Magic)
                 {
                     m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_silence);
                     result = false;

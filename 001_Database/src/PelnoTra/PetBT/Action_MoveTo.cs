@@ -29,7 +29,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new FPrecondition(
+                pred = new PelnoTra.PlayerBT.FPrecondition(
                     (o) => { return CalBattleCurPos(o); },
                     "Precondition Action_MoveTo");
                 this.SetPrecondition(pred);
@@ -344,7 +344,7 @@ namespace PelnoTra.PetBT
                 }
             }
 
-            return result ? RunningStatus.Done : RunningStatus.Executing;
+            return result ? RunningStatus.Finish : RunningStatus.Executing;
         }
 
         protected override void DoExit(object input, RunningStatus exitId)
