@@ -1,0 +1,137 @@
+using System;
+using UniLua;
+
+namespace UniLuax
+{
+    /// <summary>
+    /// Holds a Lua function in the registry so C# can call it later: taken from a stack slot, or
+    /// by name from a signature such as "void OnOk( UnityEngine.GameObject )". Dispose lets the
+    /// function go. A call runs protected; a Lua error is reported through LuaTinker.OnError.
+    /// </summary>
+    public class LuaFunctor : IDisposable
+    {
+        private ILuaState L;
+        private int _ref = LuaDef.LUA_NOREF;
+
+        /// <summary>
+        /// The function at the stack slot index; with pop the slot is popped (it must be the top).
+        /// </summary>
+        public LuaFunctor(ILuaState L, int index, bool pop = false)
+        {
+            this.L = L;
+            L.PushValue(index);
+            _ref = L.L_Ref(LuaDef.LUA_REGISTRYINDEX);
+            if (pop)
+            {
+                L.Pop(1);
+            }
+        }
+
+        /// <summary>
+        /// The global function that the signature names (the word before the parenthesis).
+        /// </summary>
+        public LuaFunctor(ILuaState L, string signature)
+        {
+            this.L = L;
+            int open = signature.IndexOf('(');
+            string head = (open < 0 ? signature : signature.Substring(0, open)).Trim();
+            int space = head.LastIndexOf(' ');
+            string name = space < 0 ? head : head.Substring(space + 1);
+            L.GetGlobal(name);
+            if (L.IsFunction(-1))
+            {
+                _ref = L.L_Ref(LuaDef.LUA_REGISTRYINDEX);
+            }
+            else
+            {
+                L.Pop(1);
+                LuaTinker.Print("LuaFunctor: no function \"{0}\"", name);
+            }
+        }
+
+        ~LuaFunctor()
+        {
+            Dispose();
+        }
+
+        public bool IsValid
+        {
+            get { return L != null && _ref != LuaDef.LUA_NOREF && _ref != LuaDef.LUA_REFNIL; }
+        }
+
+        public void PushToStack()
+        {
+            if (IsValid)
+            {
+                L.RawGetI(LuaDef.LUA_REGISTRYINDEX, _ref);
+            }
+            else
+            {
+                L.PushNil();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (IsValid)
+            {
+                L.L_Unref(LuaDef.LUA_REGISTRYINDEX, _ref);
+            }
+            _ref = LuaDef.LUA_NOREF;
+            GC.SuppressFinalize(this);
+        }
+
+        #region Invoke
+        public void Invoke()
+        {
+            int top = Begin();
+            if (top >= 0)
+            {
+                End(top, 0);
+            }
+        }
+
+        public void Invoke<T1>(T1 a1)
+        {
+            int top = Begin();
+            if (top >= 0)
+            {
+                LuaTinker.GPush<T1>.Invoke(L, a1);
+                End(top, 1);
+            }
+        }
+
+        public void Invoke<T1, T2>(T1 a1, T2 a2)
+        {
+            int top = Begin();
+            if (top >= 0)
+            {
+                LuaTinker.GPush<T1>.Invoke(L, a1);
+                LuaTinker.GPush<T2>.Invoke(L, a2);
+                End(top, 2);
+            }
+        }
+
+        /// <summary>
+        /// Pushes the error handler and the function; -1 when there is no function.
+        /// </summary>
+        private int Begin()
+        {
+            if (!IsValid)
+            {
+                return -1;
+            }
+            int top = L.GetTop();
+            L.PushCSharpClosure(LuaTinker.OnError, 0);
+            PushToStack();
+            return top;
+        }
+
+        private void End(int top, int argCount)
+        {
+            L.PCall(argCount, 0, top + 1);
+            L.SetTop(top);
+        }
+        #endregion
+    }
+}
