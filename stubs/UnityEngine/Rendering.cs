@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's renderers, materials and shaders (Renderer, MeshRenderer, SkinnedMeshRenderer,
-// LineRenderer, TrailRenderer, Material, MaterialPropertyBlock, Shader): their state is kept, nothing is drawn.
+// LineRenderer, TrailRenderer, Material, MaterialPropertyBlock, Shader, StaticBatchingUtility): their state is kept, nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -119,6 +119,7 @@ namespace UnityEngine
         readonly MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
 
         public bool enabled = true;
+        public int sortingOrder;
 
         /// <summary>Never true: nothing is drawn, so no renderer is seen by a camera.</summary>
         public bool isVisible { get { return false; } }
@@ -185,5 +186,11 @@ namespace UnityEngine
 
         /// <summary>Forgets the trail's points: there are none, as nothing moves a trail here.</summary>
         public void Clear() { }
+    }
+
+    public static class StaticBatchingUtility
+    {
+        /// <summary>Nothing is drawn, so there are no meshes to merge under the root.</summary>
+        public static void Combine(GameObject staticBatchRoot) { }
     }
 }
