@@ -77,7 +77,7 @@ public class DataUtil
 	/// <param name="quliaty">Quliaty.</param>
 	public static int EquipQuliaty(int quliaty)
 	{
-		Common.Collections.Generic.List<EquipInfo> infosInDressBag = new Common.Collections.Generic.List<EquipInfo>();
+		List<EquipInfo> infosInDressBag = new List<EquipInfo>();
 		BackpackInfo dressInfo = Singleton<BackpackInfoManager>.Instance.GetBackpackInfoByType(ContainerType.Item_Location_Dress);
 		if (dressInfo != null && dressInfo.m_goodsOfUid != null) {
 			foreach (var info in dressInfo.m_goodsOfUid.Values) {

@@ -174,7 +174,7 @@ public class HomeManager : Singleton<HomeManager>
             // Uses the zoo area level of the home currently shown, not necessarily my own.
             // GetAreaLevel returns -1 when no home matches or the zoo area is missing, and that
             // value is passed straight to the table lookup.
-            return Cfghome_zoo.Get(GetAreaLevel((int)ConstDefine.AreaID.Zoo)).pet_num;
+            return Cfghome_zoo.Get(GetAreaLevel((int)Network.ServerConfig.AreaType.Eden)).pet_num;
         }
     }
 

@@ -1130,7 +1130,7 @@ public class NoticePanel : UIScene
                 int _colorVal = 0;
                 if (int.TryParse(_colorContent, out _colorVal))
                 {
-                    // The color field, when numeric, is passed as a key to decode the text;
+                    // The color field, when numeric, is the colour the text is shown in;
                     // otherwise the text is used as is.
                     return EasyMath.DecodeUInt32ToString(_content, _colorVal);
                 }

@@ -1,6 +1,5 @@
 using System;
 
-using EasyMath;
 using Common;
 using PelroTo;
 

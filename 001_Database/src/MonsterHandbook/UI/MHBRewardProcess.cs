@@ -101,6 +101,6 @@ namespace MonsterHandbook.UI
 		GameObject mItemTem;
 		Transform mNode;
 		UIGrid mGrid;
-		Common.Collections.Generic.List<GameObject> mItemList = new Common.Collections.Generic.List<GameObject>();
+		List<GameObject> mItemList = new List<GameObject>();
 	}
 }
