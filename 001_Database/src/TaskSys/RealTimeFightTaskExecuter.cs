@@ -1,3 +1,4 @@
+using Common;
 using Daily;
 using Database;
 using PelnoTra;

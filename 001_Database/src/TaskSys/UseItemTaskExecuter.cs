@@ -1,3 +1,4 @@
+using Common;
 using Database;
 using Goods;
 using MapElement;
