@@ -6,7 +6,7 @@ namespace Common
 	/// Helpers shared by the panels and the world: child lookups, colours for NGUI text, and
 	/// positions that mark "none" (far outside any map or screen).
 	/// </summary>
-	public static class GameUtil
+	public static partial class GameUtil
 	{
 		public static readonly Vector2 Impossible_2DPosition = new Vector2(-99999f, -99999f);
 		public static readonly Vector3 Impossible_3DPosition = new Vector3(-99999f, -99999f, -99999f);
