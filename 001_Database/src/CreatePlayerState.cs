@@ -4,6 +4,7 @@ using GameLogic;
 using Locale;
 using static Common.Global;
 using Common;
+using GameManager = Common.GameManager;
 
 
 public class CreatePlayerState : GameStateBase

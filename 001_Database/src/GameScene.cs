@@ -10,6 +10,7 @@ using PelroTo;
 using GameLogic;
 
 using Common;
+using GameManager = Common.GameManager;
 
 
 public class GameScene : Common.GameManager.IGameScene

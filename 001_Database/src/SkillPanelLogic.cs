@@ -9,6 +9,7 @@ using System.Text;
 using System.Reflection;
 using Network;
 using Common;
+using GameManager = Common.GameManager;
 
 class SkillPanelLogic : Singleton<SkillPanelLogic>
 {
