@@ -218,7 +218,7 @@ namespace Network.Messages
 		/// Reinterprets 16 raw bytes as a Vector4 (four consecutive floats x, y, z, w) in the
 		/// machine's native byte order. Both ends must share the same float layout and endianness.
 		/// </summary>
-		public unsafe static Vector4 Read_Vector4(global::Common.FastestBinaryReader reader)
+		public unsafe static Vector4 Read_Vector4(BinaryReader reader)
 		{
 			// The static ___binary_temp_buffer is shared by every Read_/Write_ vector method here.
 			// It must hold at least 16 bytes, and calls must not overlap across threads, or one
@@ -237,7 +237,7 @@ namespace Network.Messages
 		/// <summary>
 		/// A Vector3 is three floats, so 3 * 4 = 12 bytes are read rather than 16.
 		/// </summary>
-		public unsafe static Vector3 Read_Vector3(global::Common.FastestBinaryReader reader)
+		public unsafe static Vector3 Read_Vector3(BinaryReader reader)
 		{
 			// Only the first 12 bytes of the shared buffer are filled. The cast at the next step
 			// reads exactly those 12.
@@ -253,7 +253,7 @@ namespace Network.Messages
 		/// <summary>
 		/// A Quaternion is four floats, 16 bytes, taken in Unity's field order x, y, z, w.
 		/// </summary>
-		public unsafe static Quaternion Read_Quaternion(global::Common.FastestBinaryReader reader)
+		public unsafe static Quaternion Read_Quaternion(BinaryReader reader)
 		{
 			reader.Read(MessageSerializer.___binary_temp_buffer, 0, 16);
 			Quaternion result;
@@ -267,7 +267,7 @@ namespace Network.Messages
 		/// <summary>
 		/// A Vector2 is two floats, 2 * 4 = 8 bytes.
 		/// </summary>
-		public unsafe static Vector2 Read_Vector2(global::Common.FastestBinaryReader reader)
+		public unsafe static Vector2 Read_Vector2(BinaryReader reader)
 		{
 			reader.Read(MessageSerializer.___binary_temp_buffer, 0, 8);
 			Vector2 result;
@@ -282,7 +282,7 @@ namespace Network.Messages
 		/// Mirror of Read_Quaternion. The value is copied into the shared buffer, then exactly 16
 		/// bytes are written, so the wire order is x, y, z, w.
 		/// </summary>
-		public unsafe static void Write_Quaternion(global::Common.FastestBinaryWriter writer, Quaternion value)
+		public unsafe static void Write_Quaternion(BinaryWriter writer, Quaternion value)
 		{
 			fixed (byte* ptr = MessageSerializer.___binary_temp_buffer)
 			{
@@ -297,7 +297,7 @@ namespace Network.Messages
 		/// Copies the Vector4 bytes into the shared buffer and sends 16 bytes. This must stay
 		/// byte-compatible with Read_Vector4.
 		/// </summary>
-		public unsafe static void Write_Vector4(global::Common.FastestBinaryWriter writer, Vector4 value)
+		public unsafe static void Write_Vector4(BinaryWriter writer, Vector4 value)
 		{
 			fixed (byte* ptr = MessageSerializer.___binary_temp_buffer)
 			{
@@ -310,7 +310,7 @@ namespace Network.Messages
 		/// Only 12 bytes are sent for a Vector3. Any bytes left in the buffer past offset 12 from
 		/// earlier calls are not transmitted.
 		/// </summary>
-		public unsafe static void Write_Vector3(global::Common.FastestBinaryWriter writer, Vector3 value)
+		public unsafe static void Write_Vector3(BinaryWriter writer, Vector3 value)
 		{
 			fixed (byte* ptr = MessageSerializer.___binary_temp_buffer)
 			{
@@ -322,7 +322,7 @@ namespace Network.Messages
 		/// <summary>
 		/// Only 8 bytes are sent for a Vector2, matching Read_Vector2.
 		/// </summary>
-		public unsafe static void Write_Vector2(global::Common.FastestBinaryWriter writer, Vector2 value)
+		public unsafe static void Write_Vector2(BinaryWriter writer, Vector2 value)
 		{
 			fixed (byte* ptr = MessageSerializer.___binary_temp_buffer)
 			{
