@@ -6,8 +6,11 @@ namespace UnityEngine
 {
     public class AssetBundle : Object
     {
+        readonly string m_Path;
+
         internal AssetBundle(string path)
         {
+            m_Path = path;
             name = path != null ? Path.GetFileName(path) : "";
         }
 
@@ -26,6 +29,24 @@ namespace UnityEngine
 
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
+
+        /// <summary>The bundle's asset: the one whose path is the bundle file's path under ".../resources/" (else its
+        /// file name), extension dropped; empty when the resources folder has no such asset.</summary>
+        public Object[] LoadAllAssets()
+        {
+            string path = m_Path.Replace('\\', '/');
+            int under = path.LastIndexOf("/resources/", System.StringComparison.OrdinalIgnoreCase);
+            path = under >= 0 ? path.Substring(under + "/resources/".Length) : Path.GetFileName(path);
+            int dot = path.LastIndexOf('.');
+            Object asset = Resources.Load(dot > 0 ? path.Substring(0, dot) : path);
+            return asset != null ? new Object[] { asset } : new Object[0];
+        }
+
+        public AssetBundleRequest LoadAllAssetsAsync()
+        {
+            Object[] all = LoadAllAssets();
+            return new AssetBundleRequest(all.Length > 0 ? all[0] : null);
+        }
 
         public void Unload(bool unloadAllLoadedObjects) { }
     }

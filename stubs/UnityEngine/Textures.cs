@@ -181,6 +181,30 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The texture's pixels as a JPEG file of that quality (1-100); alpha is dropped.</summary>
+        public byte[] EncodeToJPG(int quality)
+        {
+            var rows = new BitMiracle.LibJpeg.SampleRow[m_Height];
+            for (int y = 0; y < m_Height; y++)
+            {
+                byte[] row = new byte[m_Width * 3];
+                for (int x = 0; x < m_Width; x++)
+                {
+                    Color c = m_Pixels[(m_Height - 1 - y) * m_Width + x];
+                    row[x * 3] = ToByte(c.r);
+                    row[x * 3 + 1] = ToByte(c.g);
+                    row[x * 3 + 2] = ToByte(c.b);
+                }
+                rows[y] = new BitMiracle.LibJpeg.SampleRow(row, m_Width, 8, 3);
+            }
+            using (var ms = new MemoryStream())
+            {
+                var image = new BitMiracle.LibJpeg.JpegImage(rows, BitMiracle.LibJpeg.Colorspace.RGB);
+                image.WriteJpeg(ms, new BitMiracle.LibJpeg.CompressionParameters { Quality = Math.Max(1, Math.Min(100, quality)) });
+                return ms.ToArray();
+            }
+        }
+
         static byte ToByte(float v) { return (byte)Math.Round(Math.Max(0f, Math.Min(1f, v)) * 255f); }
 
         static void WriteInt(byte[] b, int at, int v)
@@ -262,6 +286,9 @@ namespace UnityEngine
         }
 
         public static void ReleaseTemporary(RenderTexture temp) { }
+
+        /// <summary>Frees the texture's memory on the graphics card: there is none.</summary>
+        public void Release() { }
 
         /// <summary>Makes the texture's storage: plain memory here, so there is nothing that can fail.</summary>
         public bool Create() { return true; }
