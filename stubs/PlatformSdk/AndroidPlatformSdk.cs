@@ -1,0 +1,154 @@
+// Stand-in for the Android platform SDK (the game activity's sign-in and platform services) that
+// PlatformInterface calls through AndroidJavaClass("com.unity3d.player.UnityPlayer").currentActivity.
+// It answers from its settings (PlatformSdk.json beside it, or the file PLATFORM_SDK_SETTINGS names)
+// and sends its callbacks the way the SDK does, with UnitySendMessage to SDK_Object, delivered on the
+// main thread by DeliverMessages. The game's own utility plugin (MemoryUtils) answers beside it.
+// There is no account service here: doLogin answers nothing; payments answer unpaid.
+using System;
+using System.Collections.Generic;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.IO;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+namespace PlatformSdk
+{
+    public static class AndroidPlatformSdk
+    {
+        const string UnityPlayerClass = "com.unity3d.player.UnityPlayer";
+        const string ActivityClass = "com.unity3d.player.UnityPlayerActivity";
+
+        static JsonObject s_Settings = new JsonObject();
+        static AndroidJavaHandler s_Next;
+        static readonly Stopwatch s_Splash = new Stopwatch();
+        static readonly Queue<KeyValuePair<string, string>> s_Messages = new Queue<KeyValuePair<string, string>>();
+        static readonly List<string> s_LogMarks = new List<string>();
+
+        /// <summary>Installs the SDK as the Java side of the bridge; calls to other Java classes go to the handler set before.</summary>
+        public static void Install(string settingsPath = null)
+        {
+            settingsPath = settingsPath ?? Environment.GetEnvironmentVariable("PLATFORM_SDK_SETTINGS")
+                ?? Path.Combine(AppContext.BaseDirectory, "PlatformSdk.json");
+            s_Settings = JsonNode.Parse(File.ReadAllText(settingsPath)).AsObject();
+            lock (s_Messages) s_Messages.Clear();
+            s_LogMarks.Clear();
+            if (AndroidJavaObject.handler != Handle) s_Next = AndroidJavaObject.handler;
+            AndroidJavaObject.handler = Handle;
+            s_Splash.Restart();
+        }
+
+        /// <summary>The marks the game reported (doLogMark), in order.</summary>
+        public static IList<string> LogMarks => s_LogMarks;
+
+        /// <summary>UnitySendMessage: hands the queued callbacks to SDK_Object, as the engine does once a frame.</summary>
+        public static void DeliverMessages()
+        {
+            while (true)
+            {
+                KeyValuePair<string, string> message;
+                lock (s_Messages)
+                {
+                    if (s_Messages.Count == 0) return;
+                    message = s_Messages.Dequeue();
+                }
+                GameObject target = GameObject.Find("SDK_Object");
+                if (target == null)
+                {
+                    Debug.LogWarning("PlatformSdk: no SDK_Object for " + message.Key);
+                    continue;
+                }
+                target.SendMessage(message.Key, message.Value, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        static void UnitySendMessage(string method, string arg)
+        {
+            lock (s_Messages) s_Messages.Enqueue(new KeyValuePair<string, string>(method, arg));
+        }
+
+        static string Setting(string name) => s_Settings[name]?.ToString() ?? string.Empty;
+
+        static object Handle(AndroidJavaObject target, string kind, string member, Type returnType, object[] args)
+        {
+            if (target.className == UnityPlayerClass && kind == "GetStatic" && member == "currentActivity")
+                return new AndroidJavaObject(ActivityClass);
+            if (target.className == MemoryUtils.ClassName && kind == "CallStatic")
+                return MemoryUtils.Answer(member, args);
+            if (target.className != ActivityClass)
+                return s_Next != null ? s_Next(target, kind, member, returnType, args) : null;
+            if (kind != "Call")
+                return null;
+            return Answer(member, args);
+        }
+
+        static object Answer(string method, object[] args)
+        {
+            switch (method)
+            {
+                case "CustomSplashGetLiveTime":
+                    return (float)s_Splash.Elapsed.TotalSeconds;
+                case "CustomSplashFinish":
+                    s_Splash.Stop();
+                    return null;
+                case "doGetPlatformType":
+                    return Setting("platformName");
+                case "doGetPlatformID":
+                    return Setting("platformId");
+                case "doGetClientId":
+                    return Setting("clientId");
+                case "doGetEveData":
+                    return s_Settings["eveData"]?.ToJsonString() ?? string.Empty;
+                case "doLogMark":
+                    s_LogMarks.Add(Convert.ToString(args[0]));
+                    return 1;
+                case "GetExitUI":
+                    // The SDK has no exit screen of its own: the game shows its own.
+                    return 0;
+                case "doExit":
+                    Application.Quit();
+                    return null;
+                case "doGetNotice":
+                    {
+                        string type = Convert.ToString(args[0]);
+                        string content = s_Settings["notices"]?[type]?.ToString();
+                        if (content == null)
+                        {
+                            UnitySendMessage("onGetNoticeFailed", "no " + type + " notice");
+                            return null;
+                        }
+                        JsonObject notice = new JsonObject { ["type"] = type, ["content"] = content };
+                        UnitySendMessage("onGetNoticeSuccess", new JsonObject { ["message"] = "success", ["data"] = new JsonArray(notice) }.ToJsonString());
+                        return null;
+                    }
+                case "doGetServerList":
+                    {
+                        JsonNode list = s_Settings["serverList"];
+                        if (list == null)
+                            UnitySendMessage("onGetServerListFail", string.Empty);
+                        else
+                            UnitySendMessage("onGetServerListSuccess", list.ToJsonString());
+                        return null;
+                    }
+                case "doLogin":
+                    Debug.LogWarning("PlatformSdk: no account service here, doLogin is not answered");
+                    return null;
+                case "doLogout":
+                    UnitySendMessage("onLogout", string.Empty);
+                    return null;
+                case "doGetPayList":
+                    UnitySendMessage("onGetPayListFail", "no store here");
+                    return null;
+                case "doPay":
+                    UnitySendMessage("onFail", "unpaid");
+                    return null;
+                case "RequestPermission":
+                    UnitySendMessage("OnPermissionRequest", args[0] + "|true|" + args[1]);
+                    return null;
+                default:
+                    // Statistics, role events and the like: the SDK records them and answers nothing.
+                    Debug.Log("PlatformSdk: " + method + "(" + string.Join(", ", args) + ")");
+                    return null;
+            }
+        }
+    }
+}
