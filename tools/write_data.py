@@ -1,0 +1,129 @@
+#!/usr/bin/env python3
+"""Writes the binary data files of the start path from their plain text sources.
+
+  Data/Source/config.txt      -> Data/StreamingAssets/Database/CHT/config.bt
+  Data/Source/_LocaleText.txt -> Data/StreamingAssets/Database/CHT/_LocaleText.bt
+
+Layouts are those read by ConfigManager.LoadCfgBinary with the Cfg*.FillBinary/ReadRow readers,
+and by Dataset.LoadStringBank, with ByteArray's primitives (little-endian int32/float32; a string is
+an int32 byte count and its UTF-8 bytes).
+
+config.txt: "table <name> <column type>..." starts a table; each following line is a row, tab
+separated: the id, then one value per column. Column types: int, float, string (kept in the
+table's string pool), localize (inline text), int[], float[], string[] (values split by ","),
+int[][], float[][] (inner arrays split by ";"). Lines starting with "#" are comments.
+_LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids not listed are empty.
+"""
+import os
+import struct
+import sys
+
+ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+SOURCE = os.path.join(ROOT, "Data", "Source")
+TARGET = os.path.join(ROOT, "Data", "StreamingAssets", "Database", "CHT")
+
+
+def i32(v):
+    return struct.pack("<i", int(v))
+
+
+def f32(v):
+    return struct.pack("<f", float(v))
+
+
+def text(s):
+    b = s.encode("utf-8")
+    return i32(len(b)) + b
+
+
+def array(values, write):
+    return i32(len(values)) + b"".join(write(v) for v in values)
+
+
+def split(value, sep):
+    return [v for v in value.split(sep) if v != ""]
+
+
+def cell(kind, value, pool):
+    if kind == "int":
+        return i32(value or 0)
+    if kind == "float":
+        return f32(value or 0)
+    if kind == "localize":
+        return text(value)
+    if kind == "string":
+        if value == "":
+            return i32(-1)
+        offset = len(pool)
+        pool += text(value)
+        return i32(offset)
+    if kind == "int[]":
+        return array(split(value, ","), i32)
+    if kind == "float[]":
+        return array(split(value, ","), f32)
+    if kind == "string[]":
+        return array(split(value, ","), text)
+    if kind == "int[][]":
+        return array(split(value, ";"), lambda inner: array(split(inner, ","), i32))
+    if kind == "float[][]":
+        return array(split(value, ";"), lambda inner: array(split(inner, ","), f32))
+    raise ValueError("unknown column type " + kind)
+
+
+def table(name, kinds, rows):
+    pool = bytearray()
+    index = b""
+    data = b""
+    for row in rows:
+        values = row + [""] * (len(kinds) + 1 - len(row))
+        index += i32(values[0]) + i32(len(data))
+        data += b"".join(cell(kind, value, pool) for kind, value in zip(kinds, values[1:]))
+    payload = i32(len(rows)) + i32(len(pool)) + bytes(pool) + i32(1) + i32(len(index)) + index + i32(len(data)) + data
+    body = text(name) + payload
+    return i32(4 + len(body)) + body
+
+
+def write_config():
+    sections = []
+    current = None
+    with open(os.path.join(SOURCE, "config.txt"), encoding="utf-8") as f:
+        for line in f.read().splitlines():
+            if line.strip() == "" or line.startswith("#"):
+                continue
+            if line.startswith("table "):
+                words = line.split()
+                current = (words[1], words[2:], [])
+                sections.append(current)
+            else:
+                current[2].append(line.split("\t"))
+    return b"".join(table(*section) for section in sections)
+
+
+def write_strings():
+    strings = {}
+    with open(os.path.join(SOURCE, "_LocaleText.txt"), encoding="utf-8") as f:
+        for line in f.read().splitlines():
+            if line.strip() == "" or line.startswith("#"):
+                continue
+            key, value = line.split("\t", 1)
+            strings[int(key)] = value
+    count = max(strings) + 1 if strings else 0
+    positions = b""
+    pool = b""
+    for i in range(count):
+        positions += i32(len(pool))
+        pool += text(strings.get(i, ""))
+    key_start = 8 + len(positions)
+    return i32(count) + i32(key_start) + positions + i32(count) + pool
+
+
+def main():
+    os.makedirs(TARGET, exist_ok=True)
+    with open(os.path.join(TARGET, "config.bt"), "wb") as f:
+        f.write(write_config())
+    with open(os.path.join(TARGET, "_LocaleText.bt"), "wb") as f:
+        f.write(write_strings())
+
+
+if __name__ == "__main__":
+    sys.exit(main())
