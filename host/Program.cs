@@ -92,15 +92,16 @@ static class Program
     }
 
     /// <summary>
-    /// The active panels (UIScene objects, and the children of a UI root that hold the client's own
-    /// components) with the text of their visible labels.
+    /// The active root objects, then the active panels (UIScene objects, and the children of a UI
+    /// root that hold the client's own components) with the text of their visible labels.
     /// </summary>
     static string Screen()
     {
-        StringBuilder text = new StringBuilder();
-        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+        Transform[] roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToArray();
+        StringBuilder text = new StringBuilder("roots: " + string.Join(", ", roots.Select(t => t.name)) + "\n");
+        foreach (Transform root in roots)
             Walk(root, root.GetComponent<UIRoot>() != null, null, text);
-        return text.Length == 0 ? "(no panel)\n" : text.ToString();
+        return text.ToString();
     }
 
     static void Walk(Transform node, bool underUIRoot, Transform panel, StringBuilder text)

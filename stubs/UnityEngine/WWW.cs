@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a real HTTP GET (POST with a form) through System.Net.Http to the
-// address the code passes; "file://" addresses read the local file. A coroutine waits on it until it is done.
+// address the code passes; "file://" addresses read the local file, "jar:file://...!/assets/<file>" (a file packed
+// in the Android application) the file under streamingAssetsPath. A coroutine waits on it until it is done.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,13 @@ namespace UnityEngine
         {
             try
             {
+                // On Android "jar:file://<dataPath>!/assets/<file>" is a file packed in the application: here, under streamingAssetsPath.
+                int packed = url != null && url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase) ? url.IndexOf("!/assets/", StringComparison.Ordinal) : -1;
+                if (packed >= 0)
+                {
+                    m_Bytes = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, url.Substring(packed + "!/assets/".Length)));
+                    return;
+                }
                 if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
                     m_Bytes = File.ReadAllBytes(new Uri(url).LocalPath);
