@@ -20,9 +20,19 @@ namespace UnityEngine
         }
 
         /// <summary>The asset of that name (a view or text under the resources folder); null when there is none.</summary>
-        public Object LoadAsset(string name) { return Resources.Load(name); }
-        public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(name); }
-        public Object LoadAsset(string name, System.Type type) { return Resources.Load(name, type); }
+        public Object LoadAsset(string name) { return Resources.Load(ResourceName(name)); }
+        public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(ResourceName(name)); }
+        public Object LoadAsset(string name, System.Type type) { return Resources.Load(ResourceName(name), type); }
+
+        /// <summary>A bundle names its assets by their project path, "Assets/Resources/&lt;path&gt;.&lt;ext&gt;": that is the resource &lt;path&gt;.</summary>
+        static string ResourceName(string name)
+        {
+            const string prefix = "Assets/Resources/";
+            if (name == null || !name.StartsWith(prefix)) return name;
+            name = name.Substring(prefix.Length);
+            string extension = Path.GetExtension(name);
+            return extension.Length > 0 ? name.Substring(0, name.Length - extension.Length) : name;
+        }
 
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
