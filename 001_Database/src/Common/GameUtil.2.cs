@@ -11,7 +11,7 @@ namespace Common
 {
 	/// <summary>
 	/// The world's side of GameUtil: the local player and the entities of the active scene, the
-	/// maps, the auto attack, the role models the panels show, and the UI's size.
+	/// maps, the auto attack, the role models the panels show, and texts of the tables.
 	/// </summary>
 	public static partial class GameUtil
 	{
@@ -242,37 +242,7 @@ namespace Common
 		}
 		#endregion
 
-		#region UI
-		/// <summary>
-		/// The screen's height in UI units (the UI root's active height).
-		/// </summary>
-		public static int GetUIScreenHeight()
-		{
-			UIRoot uiRoot = UIManager.Instance.root != null ? UIManager.Instance.root.GetComponent<UIRoot>() : null;
-			return uiRoot != null ? uiRoot.activeHeight : Screen.height;
-		}
-
-		/// <summary>
-		/// The screen's width in UI units (the UI height scaled by the screen's aspect).
-		/// </summary>
-		public static int GetUIScreenWidth()
-		{
-			return Mathf.RoundToInt(GetUIScreenHeight() * (float)Screen.width / Screen.height);
-		}
-
-		/// <summary>
-		/// Has the open panel of that type show its data again (it is disabled and enabled).
-		/// </summary>
-		public static void RefrashUIScene(string typeName)
-		{
-			UIScene scene = UIManager.Instance.FindScene(typeName);
-			if (scene != null && scene.gameObject.activeSelf)
-			{
-				scene.gameObject.SetActive(false);
-				scene.gameObject.SetActive(true);
-			}
-		}
-
+		#region texts
 		public static string GetText(TextDef key)
 		{
 			return TextManager.GetText_S(key);

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Common
 {
 	/// <summary>
-	/// Helpers shared by the panels and the world: child lookups, colours for NGUI text, and
-	/// positions that mark "none" (far outside any map or screen).
+	/// Helpers shared by the panels and the world: child lookups, colours for NGUI text,
+	/// positions that mark "none" (far outside any map or screen) and the UI's size.
 	/// </summary>
 	public static partial class GameUtil
 	{
@@ -71,6 +71,36 @@ namespace Common
 		public static string StringFormat(string format, params object[] args)
 		{
 			return string.Format(format, args);
+		}
+
+		/// <summary>
+		/// The screen's height in UI units (the UI root's active height).
+		/// </summary>
+		public static int GetUIScreenHeight()
+		{
+			UIRoot uiRoot = UIManager.Instance.root != null ? UIManager.Instance.root.GetComponent<UIRoot>() : null;
+			return uiRoot != null ? uiRoot.activeHeight : Screen.height;
+		}
+
+		/// <summary>
+		/// The screen's width in UI units (the UI height scaled by the screen's aspect).
+		/// </summary>
+		public static int GetUIScreenWidth()
+		{
+			return Mathf.RoundToInt(GetUIScreenHeight() * (float)Screen.width / Screen.height);
+		}
+
+		/// <summary>
+		/// Has the open panel of that type show its data again (it is disabled and enabled).
+		/// </summary>
+		public static void RefrashUIScene(string typeName)
+		{
+			UIScene scene = UIManager.Instance.FindScene(typeName);
+			if (scene != null && scene.gameObject.activeSelf)
+			{
+				scene.gameObject.SetActive(false);
+				scene.gameObject.SetActive(true);
+			}
 		}
 	}
 }
