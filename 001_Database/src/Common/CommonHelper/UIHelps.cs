@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace Common.CommonHelper
 {
 
-	public class UIHelps
+	public static class UIHelps
 	{
 		public static readonly string[] defaultUIAtlasAssets = new string[]{"public_0","public_1"};
 
@@ -130,7 +130,7 @@ namespace Common.CommonHelper
 			return null;
 		}
 
-		public static T GetComponentInChild<T>(GameObject parent, string path) where T : Component
+		public static T GetComponentInChild<T>(this GameObject parent, string path) where T : Component
 		{
 			if(null != parent)
 			{
@@ -140,7 +140,7 @@ namespace Common.CommonHelper
 				return default(T);
 		}
 
-		public static T GetComponentInChild<T>(Transform parent, string path) where T : Component
+		public static T GetComponentInChild<T>(this Transform parent, string path) where T : Component
 		{
 			return NGUITools.FindChildComponent<T>(parent, path);
 
@@ -226,7 +226,7 @@ namespace Common.CommonHelper
 		/// <summary>
 		/// create a uibox collider (covering the whole screen) to help event response
 		/// </summary>
-		public static BoxCollider CreateMaskCollider(GameObject go)
+		public static BoxCollider CreateMaskCollider(this GameObject go)
 		{
 			if(null != go)
 			{
@@ -457,7 +457,7 @@ namespace Common.CommonHelper
 			return null;
 		}
 
-		public static void DrawTexture_Async(GameObject textureObj, 
+		public static void DrawTexture_Async(this GameObject textureObj, 
 		                                     string resourcePath, 
 		                                     int? depth = null, 
 		                                     Action<UnityEngine.Object> callBack = null,
@@ -710,7 +710,7 @@ namespace Common.CommonHelper
 			return 0;
 		}
 
-		public static void WriteLabel(GameObject parent, string path, string newMsg)
+		public static void WriteLabel(this GameObject parent, string path, string newMsg)
 		{
 			if(null != parent)
 			{
