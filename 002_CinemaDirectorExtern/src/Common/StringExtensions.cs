@@ -9,5 +9,10 @@ namespace Common
 		{
 			return string.Join(separator, parts);
 		}
+
+		public static bool IsNullOrWhiteSpace(this string value)
+		{
+			return string.IsNullOrWhiteSpace(value);
+		}
 	}
 }
