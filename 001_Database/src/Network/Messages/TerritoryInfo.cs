@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace Network.Messages
 {
     /// <summary>
-    /// One pet territory: its number, the reward table row and the two reward counts, and when
-    /// its search and its exploit end (server seconds).
+    /// One pet territory: its number, the reward table row and the two reward counts, when its
+    /// search and its exploit end, when it was last refreshed and until when it is protected from
+    /// raids (server seconds; 0: not protected).
     /// </summary>
     public class TerritoryInfo : SerializeAble
     {
@@ -15,6 +16,8 @@ namespace Network.Messages
     public uint m_rewardCount2;
     public uint m_timeSearch;
     public uint m_timeEnd;
+    public uint m_timeFresh;
+    public uint m_timeSafe;
     public override int Serialize(BinaryWriter writer)
     {
     		long startPosition = writer.BaseStream.Position;
@@ -24,6 +27,8 @@ namespace Network.Messages
         		MessageSerializer.Write_UInt32(writer,m_rewardCount2);
         		MessageSerializer.Write_UInt32(writer,m_timeSearch);
         		MessageSerializer.Write_UInt32(writer,m_timeEnd);
+        		MessageSerializer.Write_UInt32(writer,m_timeFresh);
+        		MessageSerializer.Write_UInt32(writer,m_timeSafe);
 		return (int)(writer.BaseStream.Position - startPosition);
     }
 
@@ -36,6 +41,8 @@ namespace Network.Messages
         		m_rewardCount2 = MessageSerializer.Read_UInt32(reader);
         		m_timeSearch = MessageSerializer.Read_UInt32(reader);
         		m_timeEnd = MessageSerializer.Read_UInt32(reader);
+        		m_timeFresh = MessageSerializer.Read_UInt32(reader);
+        		m_timeSafe = MessageSerializer.Read_UInt32(reader);
 		return (int)(reader.BaseStream.Position - startPosition);
     }
 }
