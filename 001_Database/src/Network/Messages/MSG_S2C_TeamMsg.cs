@@ -15,7 +15,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_ReceiveNotice;
+            return MessageType.MSG_GS2U_ReceiveNotice;
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_MyTeamInfo;
+            return MessageType.MSG_GS2U_MyTeamInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -310,7 +310,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_UpdateTeamInfo;
+            return MessageType.MSG_GS2U_UpdateTeamInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -340,7 +340,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_UpdateMemberExInfo;
+            return MessageType.MSG_GS2U_UpdateMemberExInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -369,7 +369,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_NewMemberJoin;
+            return MessageType.MSG_GS2U_NewMemberJoin;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -399,7 +399,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamMemberOnlineState;
+            return MessageType.MSG_GS2U_TeamMemberOnlineState;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -432,7 +432,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_QueryTeamListThisLine;
+            return MessageType.MSG_U2GS_QueryTeamListThisLine;
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_QueryTeamList;
+            return MessageType.MSG_U2GS_QueryTeamList;
         }
 
         /// <summary>
@@ -566,7 +566,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_QueryTeamListAck;
+            return MessageType.MSG_GS2U_QueryTeamListAck;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -597,7 +597,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_QueryRoleList;
+            return MessageType.MSG_U2GS_QueryRoleList;
         }
 
         public override int Serialize(BinaryWriter writer)
@@ -684,7 +684,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_QueryRoleListAck;
+            return MessageType.MSG_GS2U_QueryRoleListAck;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -713,7 +713,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamMemberExtInfo;
+            return MessageType.MSG_GS2U_TeamMemberExtInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -749,7 +749,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_OperateTeam;
+            return MessageType.MSG_U2GS_OperateTeam;
         }
 
         public byte m_teamType;
@@ -779,7 +779,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_BeenInviteTeam;
+            return MessageType.MSG_GS2U_BeenInviteTeam;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -815,7 +815,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_AckInviteTeam;
+            return MessageType.MSG_U2GS_AckInviteTeam;
         }
 
         public byte m_teamType;
@@ -847,7 +847,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamMemberOffline;
+            return MessageType.MSG_GS2U_TeamMemberOffline;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -878,7 +878,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamMemberOnline;
+            return MessageType.MSG_GS2U_TeamMemberOnline;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -914,7 +914,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamInfo;
+            return MessageType.MSG_GS2U_TeamInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -955,7 +955,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_AddTeamMemberInfo;
+            return MessageType.MSG_GS2U_AddTeamMemberInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -985,7 +985,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_DelTeammateInfo;
+            return MessageType.MSG_GS2U_DelTeammateInfo;
         }
 
         public static BaseMessage Create(BinaryReader s)
@@ -1017,7 +1017,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_KickOutByLeader;
+            return MessageType.MSG_GS2U_KickOutByLeader;
         }
         
         public static BaseMessage Create(BinaryReader s)
@@ -1046,7 +1046,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_GS2U_TeamDisbanded;
+            return MessageType.MSG_GS2U_TeamDisbanded;
         }
         public static BaseMessage Create(BinaryReader s)
         {
@@ -1074,7 +1074,7 @@ namespace Network.Messages
 
         public override MessageType GetId()
         {
-            return BaseMessage.MessageType.MSG_U2GS_LeaveAwayTeam;
+            return MessageType.MSG_U2GS_LeaveAwayTeam;
         }
         public byte m_teamType;
         public byte m_id;
