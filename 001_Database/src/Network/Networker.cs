@@ -21,7 +21,7 @@ namespace Network
     /// and to onStateChanged, on the main thread. AddSkipFrame pauses that for a number of
     /// Updates, ClearSkipFrame resumes it.
     /// </summary>
-    public class Networker
+    public partial class Networker
     {
         private static Networker ms_instance = null;
 
@@ -331,6 +331,7 @@ namespace Network
                     {
                         onStateChanged(item.status);
                     }
+                    NetConditionChanged(item.status);
                     continue;
                 }
 
@@ -345,6 +346,12 @@ namespace Network
                 }
             }
         }
+
+        /// <summary>
+        /// Passes each state change Update hands out on to the game's signal (see
+        /// Networker.NetCondition.cs).
+        /// </summary>
+        partial void NetConditionChanged(SocketClient.Status status);
 
         public void AddSkipFrame(int frames)
         {
