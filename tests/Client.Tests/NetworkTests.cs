@@ -1,7 +1,15 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Database;
+using Network;
+using Network.Messages;
 using Xunit;
 
 namespace Client.Tests
@@ -48,6 +56,86 @@ namespace Client.Tests
             Assert.Equal("Shield", row.text);
             Assert.Equal("Guard", row.name);
             Assert.Null(CfgneedForSpeedItem.Get(103));
+        }
+
+        static byte[] ReadFull(Stream stream, int size)
+        {
+            byte[] data = new byte[size];
+            for (int got = 0; got < size; )
+            {
+                int n = stream.Read(data, got, size - got);
+                if (n <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                got += n;
+            }
+            return data;
+        }
+
+        static void Pump(Networker net, Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 5000)
+            {
+                net.Update(0.02f);
+                Thread.Sleep(5);
+            }
+            Assert.True(done());
+        }
+
+        // The listener reads one packet (4-byte length with the header counted, 2-byte id, body)
+        // and sends it back unchanged; the message comes back through MessageFactory to the
+        // handler bound with NetMessageReg.
+        [Fact]
+        public void MessageGoesOverSocketAndBackToItsHandler()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            ushort idOnWire = 0;
+            Task echo = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    byte[] header = ReadFull(stream, 6);
+                    idOnWire = BitConverter.ToUInt16(header, 4);
+                    byte[] body = ReadFull(stream, (int)BitConverter.ToUInt32(header, 0) - 6);
+                    stream.Write(header, 0, header.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+            });
+
+            Networker net = Networker.Instance;
+            net.Initialize();
+            U2GS2U_CopyMapScheduleShow2 got = null;
+            NetMessageReg reg = new NetMessageReg(NetMessageReg.Bind<U2GS2U_CopyMapScheduleShow2>(msg => got = msg));
+            net.m_ip = "127.0.0.1";
+            net.m_port = port;
+            net.AsyncConnect(5000);
+            Pump(net, () => net.isConnected);
+
+            U2GS2U_CopyMapScheduleShow2 sent = new U2GS2U_CopyMapScheduleShow2();
+            sent.m_mapID = 1201;
+            sent.m_show2ID = 7;
+            sent.m_groupID = 0x1122334455667788UL;
+            sent.m_scheduleID = 90001;
+            sent.m_isInit = true;
+            Assert.True(net.SendMessage(sent));
+            Pump(net, () => got != null);
+
+            reg.Dispose();
+            net.Disconnect();
+            echo.Wait(5000);
+            listener.Stop();
+            Assert.Equal((ushort)MessageType.MSG_U2GS2U_CopyMapScheduleShow2, idOnWire);
+            Assert.NotSame(sent, got);
+            Assert.Equal(1201, got.m_mapID);
+            Assert.Equal(7, got.m_show2ID);
+            Assert.Equal(0x1122334455667788UL, got.m_groupID);
+            Assert.Equal(90001u, got.m_scheduleID);
+            Assert.True(got.m_isInit);
         }
     }
 }
