@@ -137,5 +137,65 @@ namespace Client.Tests
             Assert.Equal(90001u, got.m_scheduleID);
             Assert.True(got.m_isInit);
         }
+
+        // Once the server sends GS2U_SessionKey the client answers U2GS_SessionKeyAck in plain,
+        // then marks its packets with the header's top bit and XORs everything after the header
+        // with the key.
+        [Fact]
+        public void SessionKeyIsAnsweredAndThenEncodesWhatIsSent()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            byte[] key = Encoding.UTF8.GetBytes("k3y");
+            BinaryReader ack = null;
+            uint secondHeader = 0;
+            byte[] second = null;
+            Task server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    MemoryStream packet = new MemoryStream();
+                    BinaryWriter w = new BinaryWriter(packet);
+                    w.Write((uint)11);
+                    w.Write((ushort)MessageType.MSG_GS2U_SessionKey);
+                    MessageSerializer.Write_String(w, "k3y");
+                    stream.Write(packet.ToArray(), 0, (int)packet.Length);
+
+                    byte[] header = ReadFull(stream, 4);
+                    ack = new BinaryReader(new MemoryStream(ReadFull(stream, (int)BitConverter.ToUInt32(header, 0) - 4)));
+                    header = ReadFull(stream, 4);
+                    secondHeader = BitConverter.ToUInt32(header, 0);
+                    second = ReadFull(stream, (int)(secondHeader & 0x7FFFFFFF) - 4);
+                }
+            });
+
+            Networker net = Networker.Instance;
+            net.Initialize();
+            net.m_ip = "127.0.0.1";
+            net.m_port = port;
+            net.AsyncConnect(5000);
+            Pump(net, () => net.isConnected);
+            Pump(net, () => ack != null);
+            U2GS_HeartBeatReal beat = new U2GS_HeartBeatReal();
+            beat.m_time = 4242;
+            Assert.True(net.SendMessageSync(beat));
+            Assert.True(server.Wait(5000));
+            net.Disconnect();
+            listener.Stop();
+
+            Assert.Equal((ushort)MessageType.MSG_U2GS_SessionKeyAck, ack.ReadUInt16());
+            Assert.Equal("k3y", MessageSerializer.Read_String(ack));
+            Assert.Equal("", MessageSerializer.Read_String(ack));
+            Assert.Equal(0x80000000u, secondHeader & 0x80000000u);
+            for (int i = 0; i < second.Length; i++)
+            {
+                second[i] ^= key[i % key.Length];
+            }
+            BinaryReader body = new BinaryReader(new MemoryStream(second));
+            Assert.Equal((ushort)MessageType.MSG_U2GS_HeartBeatReal, body.ReadUInt16());
+            Assert.Equal(4242u, body.ReadUInt32());
+        }
     }
 }
