@@ -4,7 +4,6 @@ using Goods;
 using Common.CommonHelper;
 using Database;
 using Locale;
-using Script;
 using UICommon;
 using UnityEngine;
 using System;
@@ -538,7 +537,7 @@ public class EquipTips : UIScene
     private void SetEquipRefiningInfo(int part)
     {
         // Each bonus section is skipped while its feature menu is still locked.
-        if (!Script.MainMenuPanel.IsMenuActive(TMenuType.EquipRefining))
+        if (!MainMenuPanel.IsMenuActive(TMenuType.EquipRefining))
             return;
 
         int partLv = Singleton<EquipRefiningManager>.Instance.GetLevelByType(part);
@@ -580,7 +579,7 @@ public class EquipTips : UIScene
     //强化加成属性
     private void SetEquipStarImproInfo(int part)
     {
-        if (!Script.MainMenuPanel.IsMenuActive(TMenuType.EquipUpStar))
+        if (!MainMenuPanel.IsMenuActive(TMenuType.EquipUpStar))
             return;
 
         int equipStarLv = Singleton<EquipUpStarManager>.Instance.GetStarLvByType((byte)part);
@@ -652,7 +651,7 @@ public class EquipTips : UIScene
     //宝石加成属性
     private void SetInlayGemInfo(int part)
     {
-        if (!Script.MainMenuPanel.IsMenuActive(TMenuType.EquipInlayGem))
+        if (!MainMenuPanel.IsMenuActive(TMenuType.EquipInlayGem))
             return;
 
         InlayGemManager.GemInfo[] gemInfo = Singleton<InlayGemManager>.Instance.GetGemInfoList(part);

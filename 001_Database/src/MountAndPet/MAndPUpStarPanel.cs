@@ -276,7 +276,7 @@ namespace MountAndPet
                     }
 
                     string str = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.petBreakConfirm),itemStr);
-                    SinglePanelMgr.Instance.MessagePanel(Common.UIWin.MsgType.SystemMsg,str, buttonON, buttonOFF, 0, MsgPriority.Low, true, true);
+                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg,str, buttonON, buttonOFF, 0, MsgPriority.Low, true, true);
                 }
                 else
                 {
