@@ -168,7 +168,7 @@ public class ArenaRewardSubPanel : MonoBehaviour
                     // A null item leaves the switch with no tips shown.
                     if (gridPlus.item == null) break;
                     // 处理宠物
-                    if( gridPlus.item.useType == BaseItem.UseType.Pet )
+                    if( gridPlus.item.useType == (int)TItemUseType.EIUT_OpenPet )
                     {
                         RechargeShowPetPanel.Open(gridPlus.item);
                     }

@@ -832,10 +832,10 @@ internal class CopyPanel : MaximizeBasePanel
         {
             int level = WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Level);
             int[] diffTxts = { 
-                              LanguageKey.difficult1,
-                              LanguageKey.difficult2,
-                              LanguageKey.difficult3,
-                              LanguageKey.difficult4
+                              (int)TextDef.difficult1,
+                              (int)TextDef.difficult2,
+                              (int)TextDef.difficult3,
+                              (int)TextDef.difficult4
             };
             // m_difficulty indexes diffTxts from 0 to 3. Any value outside that range leaves name
             // empty.
