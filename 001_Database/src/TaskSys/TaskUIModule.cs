@@ -528,7 +528,7 @@ namespace TaskSys
                 }
             });
             this.AddBtnCallBackType(0x4000, TextManager.GetText_S(TextDef.activation_code_exchange), delegate (GameObject go) {
-                CodeInputPanel panel = Singleton<SinglePanelMgr>.Instance.activationCodeInputPanel;
+                ActivationCodeInputPanel panel = Singleton<SinglePanelMgr>.Instance.activationCodeInputPanel;
             });
         }
 
