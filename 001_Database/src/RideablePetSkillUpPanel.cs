@@ -759,7 +759,7 @@ class CSkillUpItem : MonoBehaviour
         m_vfxCont.Bind(this.m_newIcon.transform);
 
         m_vfxCont.Play(
-            MountAndPet.MAndPEquipPanel.EffectPath, true, null,
+            MountAndPet.RidePetEquipPanel.EffectPath, true, null,
             layer: PelroTo.LayerUtils.UITop, after: true);
     }
 
