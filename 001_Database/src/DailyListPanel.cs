@@ -5,7 +5,6 @@ using Common;
 using UICommon;
 using Network;
 using Network.ServerConfig;
-using GCGame;
 using Network.Messages;
 using Daily;
 using Welfare;
@@ -561,7 +560,7 @@ public class DailyListPanel : UIScene
                     awardObj.gameObject.SetActive(true);
 
                     UISprite icon = awardObj.Find("icon").GetComponent<UISprite>();
-                    UIResourPath.SetAllIcon(GCGame.ResourceType.Item,icon,itemCfg.iconPath.ToString());
+                    UIResourPath.SetAllIcon(ResourceType.Item,icon,itemCfg.iconPath.ToString());
                     UIResourPath.SetQualityBgGrid(awardObj.Find("iconBg").GetComponent<UISprite>(),itemCfg.quality);
                     Goods.ItemInfo goodsInfo = new Goods.ItemInfo();
                     goodsInfo.m_id = (uint)itemCfg.id;

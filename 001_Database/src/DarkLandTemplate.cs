@@ -7,7 +7,6 @@ using Common;
 using Daily;
 using Game;
 using static Client;
-using PathologicalGames;
 
 
 /// <summary>

@@ -4,7 +4,6 @@ using Goods;
 using Common.CommonHelper;
 using Database;
 using Locale;
-using Script;
 using UICommon;
 using UnityEngine;
 using System;

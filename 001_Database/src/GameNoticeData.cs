@@ -210,7 +210,7 @@ public class GameNoticeData : Singleton<GameNoticeData>
             Common.GameManager.IGameScene currentScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
             if (currentScene != null)
             {
-                GameState state = currentScene.GetCurrentState();
+                Common.GameManager.IGameState state = currentScene.GetCurrentState();
                 if (state != null && state is WorldState)
                 {
                     AnnounceNotice(info);

@@ -32,7 +32,7 @@ public class GameNoticeDataTicker : MonoBehaviour
                 Common.GameManager.IGameScene currentScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
                 if (currentScene != null)
                 {
-                    GameState state = currentScene.GetCurrentState();
+                    Common.GameManager.IGameState state = currentScene.GetCurrentState();
                     if (state != null && state is WorldState)
                     {
                         CheckNoticeDatas();

@@ -5,7 +5,6 @@ using Common;
 using Database;
 using Friends;
 using MountAndPet;
-using MessageBox;
 using PelnoTra;
 using Network;
 using Network.Messages;

@@ -5,7 +5,6 @@ using UnityEngine;
 using Common;
 using Database;
 using Goods;
-using GCGame;
 
 using Network;
 using Network.Messages;

@@ -10,7 +10,7 @@ using Locale;
 using UICommon;
 using MountAndPet;
 
-public class SevenDayTagertPanel : ClientDLL.UIScene
+public class SevenDayTagertPanel : UIScene
 {
     private Transform m_list;
     private Transform m_node;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Config;
 using Common;
 using System.Collections.Generic;
-using GCGame;
 using Welfare;
 using Network;
 using Network.Messages;

@@ -1,6 +1,5 @@
 using System;
 using Common;
-using GCGame;
 using Locale;
 using Network;
 using Network.Messages;
@@ -54,7 +53,7 @@ public class WingOneTouch : UIScene
 		// name.
 		string empty = string.Empty;
 		string empty2 = string.Empty;
-		Config.Database.Cfgitem fromDict = Config.Database.Cfgitem.GetFromDict(this.ItemID);
+		Database.Cfgitem fromDict = Database.Cfgitem.GetFromDict(this.ItemID);
 		if (fromDict != null)
 		{
 			empty = fromDict.iconPath.ToString();
@@ -126,7 +125,7 @@ public class WingOneTouch : UIScene
 	{
 		int nowLevel = Singleton<WingPanelLogic>.Instance.nowLevel;
 		int num = 2147483647;
-		Config.Database.Cfgwing cfgwing = Config.Database.Cfgwing.Get(nowLevel);
+		Database.Cfgwing cfgwing = Database.Cfgwing.Get(nowLevel);
 		if (cfgwing != null)
 		{
 			int baseProp = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold, 0);

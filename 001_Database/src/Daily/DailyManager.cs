@@ -12,7 +12,6 @@ using Goods;
 using Res;
 using Common;
 using Database;
-using GCGame;
 
 namespace Daily
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using PelnoTra;
 using Common;
 using Locale;
-using Item;
 using Network.Messages;
 
 namespace Guild

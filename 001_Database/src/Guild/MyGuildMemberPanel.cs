@@ -1,7 +1,6 @@
 using Common;
 using Database;
 using Friends;
-using GCGame;
 using PelnoTra;
 using Locale;
 using Network;

@@ -5,7 +5,6 @@ using Database;
 using Common;
 using UnityEngine;
 using Network.Messages;
-using MagSys;
 
 namespace Shop
 {
@@ -391,9 +390,9 @@ namespace Shop
 		{
 			if (hasCurVip)
 			{
-				MagSys.SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt,
+				SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt,
 				      Locale.TextManager.GetText_S(Locale.TextDef.vip_yet_own), null, null,
-				                                            0, MagSys.MsgPriority.Low, true, true);
+				                                            0, MsgPriority.Low, true, true);
 			}
 			else
 			{
