@@ -533,7 +533,7 @@ public class CameraControl : MonoBehaviour
         if (lp != null)
         {
             // Only the walk state counts as moving.
-            isMoving = lp.fsm.GetCurrentState().GetId() == (uint)GwRpg.Fsm.FsmStateType.State_Walk;
+            isMoving = lp.fsm.GetCurrentState().GetId() == (uint)PelroTo.EntityState.Move;
         }
 
         float currCameraY = transMainCamera.position.y;

@@ -2980,7 +2980,7 @@ namespace Daily
         /// entry with exactly this id is returned. Example: maps 101 and 102 in group 5 with stored
         /// values 2 and 1 give 3 for either id.
         /// </summary>
-        public int GetDailyCounter(TDailyCounter type, int id)
+        public int GetDailyCounter(TDailyCounter type, int id = 0)
         {
             if (null == m_remainCountStore)
                 return 0;

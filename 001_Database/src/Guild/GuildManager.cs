@@ -10,7 +10,7 @@ namespace Guild
     /// 公会的数据中间层: keeps what the guild messages tell (the own guild, its members, the
     /// requests to join, the guild list pages) and refreshes the open guild panels from it.
     /// </summary>
-    public class GuildManager : Singleton<GuildManager>
+    public partial class GuildManager : Singleton<GuildManager>
     {
         private NetMessageReg m_msgReg;
 
@@ -67,7 +67,25 @@ namespace Guild
                 NetMessageReg.Bind<GS2U_GivePower>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_ChangeNotice>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_ChangeDenoter>(OnNetMessage),
-                NetMessageReg.Bind<GS2U_Upgrade_Ack>(OnNetMessage));
+                NetMessageReg.Bind<GS2U_Upgrade_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildBattleApply>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_ExchangeAll_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_Exchange_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_GodBless_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_GodBless_Schedule_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_GodBless_Schedule_Reward_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_OpenSupplication_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_Supplicate_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SupplicateGive_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SupplicateGive_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildLoopTask_OpenUI_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildLoopTask_Give_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildLoopTask_MyGet_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildLoopTask_History_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SnowmanAll_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SnowmanSnowman_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SnowmanPlayer_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SnowmanSettle_Sync>(OnNetMessage));
         }
 
         public override void Uninitialize()
@@ -109,6 +127,27 @@ namespace Guild
             listGuildMemberInfoMaxPage = 1;
             listGuildApplyMemberInfo.Clear();
             isChangeLeader = false;
+            guildBattleInfo = null;
+            isBattleMatchOver = false;
+            isShowEnterTipRequest = false;
+            isInFacilitiesMap = false;
+            guildExchangeInfo.Clear();
+            godBlessSchedule = null;
+            supplicationDatas.Clear();
+            supplicationDatasExceptMe.Clear();
+            mySelfData = null;
+            supplicationHistory.Clear();
+            supplicationNames.Clear();
+            loopTask_GetList.Clear();
+            myLoopTask_Get = null;
+            loopTaskGetHistory.Clear();
+            loopTaskGetNameHistory.Clear();
+            allGuildSnowInfo = null;
+            guildSnowmanInfo = null;
+            guildSnowMaterialProcess = 0;
+            guildSnowmanResorceOnPlayer = null;
+            guildSnowmanRank = null;
+            snowVfxDic.Clear();
         }
 
         #region 成员
