@@ -187,9 +187,9 @@ public class CheckOtherMarriagePanel : UIScene
         else
         {
             maleAndFemale.SetActive(false);
-            femaleAndFemale.SetActive(sex == (int)RoleSex.Female);
-            maleAndMale.SetActive(sex == (int)RoleSex.Male);
-            if (sex == (int)RoleSex.Female)
+            femaleAndFemale.SetActive(sex == (int)Sex.Female);
+            maleAndMale.SetActive(sex == (int)Sex.Male);
+            if (sex == (int)Sex.Female)
             {
                 InitBgTexture(femaleTexture, femaleAndFemale_left);
                 InitBgTexture(femaleTexture, femaleAndFemale_right);
@@ -210,7 +210,7 @@ public class CheckOtherMarriagePanel : UIScene
         maleAndFemale.SetActive(false);
         femaleAndFemale.SetActive(false);
         maleAndMale.SetActive(false);
-        if (roleInfo.m_sex == (int)RoleSex.Female)
+        if (roleInfo.m_sex == (int)Sex.Female)
         {
             singleMaleTexture.gameObject.SetActive(false);
             singleFemaleTexture.gameObject.SetActive(true);

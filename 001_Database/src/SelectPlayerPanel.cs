@@ -329,7 +329,7 @@ using static GameLauncher;
             // previous map is the one checked.
             if (mapSettingInDatabase != null && oldMapSettingInDatabase != null)
             {
-                if (mapSettingInDatabase.GetMapType() == Database.SceneType.TYPE_CITY)
+                if (mapSettingInDatabase.GetMapType() == Database.TMapType.Map)
                     mapSetting = mapSettingInDatabase;
                 else
                     mapSetting = oldMapSettingInDatabase;

@@ -775,6 +775,14 @@ public class Cfgitem
 		
 		return retList;
 	}
+
+	/// <summary>
+	/// Item ids of the currencies shown as items (as ItemManagement.GetWealthyItemId gives them).
+	/// </summary>
+	public enum eIDType
+	{
+		GUILD_CONTRIBUTION = 13,
+	}
 }
 
 }

@@ -49,7 +49,7 @@ namespace PelnoTra
             {
                 EntityFState state = fsm == null ? null : fsm.GetCurrentState();
                 if (state != null &&
-                    state.GetId() == (int)States.StateDef.STAND)
+                    state.GetId() == (int)PelroTo.EntityState.Idle)
                 {
                     if (skin.mainAnimationPlayer != null)
                     {

@@ -201,14 +201,14 @@ namespace PlayerInfo_Panel
             {
                 return;
             }
-            if (bagType == (int)Bag.Item_Location_Dress)
+            if (bagType == (int)ContainerType.Item_Location_Dress)
             {
                 m_dressEquip.UpdateAll(false);
             }
         }
         private void OnDressEquipUpdateOne(byte bagType, byte sortId)
         {
-            if (bagType == (int)Bag.Item_Location_Dress)
+            if (bagType == (int)ContainerType.Item_Location_Dress)
             {
                 m_dressEquip.UpdateOne(sortId, true);
             }

@@ -577,7 +577,7 @@ namespace Rune
             {
                 if (list[i].IsLight && !list[i].IsSpecial)
                 {
-                    if (list[i].Status >= MAPStatus.MAPS_Battle)
+                    if (list[i].Status >= MountAndPet.TState.BattleIn)
                     {
                         continue;
                     }

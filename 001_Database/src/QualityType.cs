@@ -1,0 +1,7 @@
+/// <summary>
+/// Qualities of the rune table; Invalid is a rune without one.
+/// </summary>
+public enum QualityType
+{
+    Invalid,
+}
