@@ -679,14 +679,14 @@ public class GameLauncher : Singleton<GameLauncher>
                         // no code.
                         if (stateElm == LSInfoStateEnums.open.ToString())
                         {
-                            retStr += ((int)AS.ServerState.normal).ToString();
+                            retStr += ((int)TServerState.open).ToString();
                             retStr += ",";
                             retStr += SpellLoginServerLabel(labels);
                             forceToShowServer = true;
                         }
                         else if (stateElm == LSInfoStateEnums.close.ToString())
                         {
-                            retStr += ((int)AS.ServerState.close).ToString();
+                            retStr += ((int)TServerState.close).ToString();
                             forceToShowServer = false;
                         }
                         else if (stateElm == LSInfoStateEnums.hide.ToString())
@@ -699,26 +699,26 @@ public class GameLauncher : Singleton<GameLauncher>
                                 // again.
                                 if(CheckWhiteKey(whiteKey, out forceToShowServer))
                                 {
-                                    retStr += ((int)AS.ServerState.hide).ToString();
+                                    retStr += ((int)TServerState.hide).ToString();
                                     retStr += ",";
                                     retStr += SpellLoginServerLabel(labels);
                                     forceToShowServer = true;
                                 }
                                 else
                                 {
-                                    retStr += ((int)AS.ServerState.close).ToString();
+                                    retStr += ((int)TServerState.close).ToString();
                                     forceToShowServer = false;
                                 }
                             }
                             else
                             {
-                                retStr += ((int)AS.ServerState.close).ToString();
+                                retStr += ((int)TServerState.close).ToString();
                                 forceToShowServer = false;
                             }
                         }
                         else if (stateElm == LSInfoStateEnums.debug.ToString())
                         {
-                            retStr += ((int)AS.ServerState.debug).ToString();
+                            retStr += ((int)TServerState.debug).ToString();
                             retStr += ",";
                             retStr += SpellLoginServerLabel(labels);
                             forceToShowServer = true;

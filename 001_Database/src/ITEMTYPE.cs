@@ -1,7 +1,7 @@
 /// <summary>
-/// Item table itemType of fertilizers. No message or table here gives the numbers: the names in plain order.
+/// Item table itemType of fertilizers (as ItemTypeDefine).
 /// </summary>
 public enum ITEMTYPE
 {
-    ITEMTYPE_FERTILIZER,
+    ITEMTYPE_FERTILIZER = ItemTypeDefine.Fertilizer,
 }

@@ -1,7 +1,7 @@
 /// <summary>
-/// Item table itemType of home seeds. No message or table here gives the numbers: the names in plain order.
+/// Item table itemType of home seeds (as ItemTypeDefine).
 /// </summary>
 public enum ItemSubType
 {
-    HomeSeeds,
+    HomeSeeds = ItemTypeDefine.Seed,
 }

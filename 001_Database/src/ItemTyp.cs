@@ -1,8 +1,8 @@
 /// <summary>
-/// Item table itemType values. No message or table here gives the numbers: the names in plain order.
+/// Item table itemType values (as ItemTypeDefine): mounts and pet pieces.
 /// </summary>
 public enum ItemTyp
 {
-    theMountsAndPets,
-    Item_Debris,
+    theMountsAndPets = ItemTypeDefine.Mount,
+    Item_Debris = ItemTypeDefine.PetPiece,
 }

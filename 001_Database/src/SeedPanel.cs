@@ -93,7 +93,7 @@ public class SeedPanel : UIScene
             panel.plantation.GetPlantTrans(furnitureUid);
         }
 
-        HomeInfo homeInfo = HomeManager.Instance.GetMyHomeInfo();
+        GS2U_HomeInfo homeInfo = HomeManager.Instance.GetMyHomeInfo();
         homeLevel = (int)homeInfo.m_homeLvl;
 
         List<Cfgitem> cfgList = Cfgitem.GetByType((int)ItemSubType.HomeSeeds);

@@ -1,10 +1,10 @@
 namespace MountAndPet
 {
     /// <summary>
-    /// Item table itemType values the pet system unlocks by. No message or table here gives the numbers: the names in plain order.
+    /// Item table itemType values the pet system unlocks by (as ItemTypeDefine).
     /// </summary>
     public enum SystemUnlockItemType
     {
-        PetPiece,
+        PetPiece = ItemTypeDefine.PetPiece,
     }
 }
