@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -62,6 +63,32 @@ namespace Client.Tests
             {
                 UniSound.SoundBank._loader = null;
             }
+        }
+
+        [Fact]
+        public void ConsoleCommandsRunWithTheirArgumentsUntilAnUnknownOne()
+        {
+            List<string> seen = new List<string>();
+            List<XPL.FunctionInfo> funcs = new List<XPL.FunctionInfo>();
+            funcs.Add(new XPL.FunctionInfo("setmd", ctx =>
+            {
+                int id = 0;
+                string type;
+                ctx.PopInteger(ref id);
+                ctx.PopString(out type);
+                seen.Add(id + ":" + type);
+                return XPL.Status.OK;
+            }));
+            funcs.Add(new XPL.FunctionInfo("gm", ctx =>
+            {
+                seen.Add(ctx.PopText());
+                return XPL.Status.OK;
+            }));
+            XPL xpl = new XPL(funcs, true, null);
+
+            xpl.Load("SETMD 12 n left over\ngm add item 5;nope 1\ngm never");
+            Assert.Equal(XPL.Status.UnknownFunction, xpl.Run());
+            Assert.Equal(new[] { "12:n", "add item 5" }, seen);
         }
     }
 }
