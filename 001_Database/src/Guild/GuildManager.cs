@@ -85,7 +85,14 @@ namespace Guild
                 NetMessageReg.Bind<GS2U_Guild_SnowmanAll_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Guild_SnowmanSnowman_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Guild_SnowmanPlayer_Sync>(OnNetMessage),
-                NetMessageReg.Bind<GS2U_Guild_SnowmanSettle_Sync>(OnNetMessage));
+                NetMessageReg.Bind<GS2U_Guild_SnowmanSettle_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Recruit>(OnNetMessage),
+                NetMessageReg.Bind<SyncRideItem>(OnNetMessage),
+                NetMessageReg.Bind<SyncRideInfo>(OnNetMessage),
+                NetMessageReg.Bind<DeleteRide>(OnNetMessage),
+                NetMessageReg.Bind<SyncPlayerInfo>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_OccupyOwnerChange>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_GuildBattleResult>(OnNetMessage));
         }
 
         public override void Uninitialize()
@@ -148,6 +155,15 @@ namespace Guild
             guildSnowmanResorceOnPlayer = null;
             guildSnowmanRank = null;
             snowVfxDic.Clear();
+            recruitList.Clear();
+            recruitRoleID = 0;
+            recruitRoleName = string.Empty;
+            recruitGuildInfo = null;
+            rideSetInfo.Clear();
+            NpcAndFacilities.Clear();
+            rideItems.Clear();
+            snowNpcIDs.Clear();
+            guildCollectFlagInfo = null;
         }
 
         #region 成员
