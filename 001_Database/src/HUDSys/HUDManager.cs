@@ -371,6 +371,21 @@ namespace HUDSys
         }
 
         /// <summary>
+        /// An entity gets a HUD only when it is a character.
+        /// </summary>
+        public bool AddHUD(Entity entity)
+        {
+            Character character = entity as Character;
+            return character != null && AddHUD(character);
+        }
+
+        public bool RemoveHUD(Entity entity)
+        {
+            Character character = entity as Character;
+            return character != null && RemoveHUD(character);
+        }
+
+        /// <summary>
         /// Returns true only when a new entry is added right away. An existing entry is refreshed
         /// with this host, and a queued add both return false.
         /// </summary>

@@ -20,13 +20,14 @@ namespace HUDSys
         HUDScheme CreateHUDScheme(string name);
 
         /// <summary>
-        /// A HUD can be attached to a Character or a PlantTrans. Each overload reports success as a
-        /// bool.
+        /// A HUD can be attached to an Entity, a Character or a PlantTrans. Each overload reports
+        /// success as a bool.
         /// </summary>
+        bool AddHUD(Entity entity);
         bool AddHUD(Character character);
         bool AddHUD(PlantTrans plant);
 
-        bool RemoveHUD(Character character);
+        bool RemoveHUD(Entity entity);
         /// <summary>
         /// Removes a HUD by entity code alone, for when only the code is still at hand.
         /// </summary>

@@ -563,58 +563,5 @@ namespace Network.Messages
 				s.Write(value, 0, Math.Min(value.Length, size));
 			}
 		}
-
-		/// <summary>
-		/// The map and scene files pass plain readers and writers; a vector or quaternion is its
-		/// floats in order (x, y, z, w), the same bytes the FastestBinaryReader/Writer versions move.
-		/// </summary>
-		public static Vector2 Read_Vector2(BinaryReader s)
-		{
-			return new Vector2(s.ReadSingle(), s.ReadSingle());
-		}
-
-		public static void Write_Vector2(BinaryWriter s, Vector2 value)
-		{
-			s.Write(value.x);
-			s.Write(value.y);
-		}
-
-		public static Vector3 Read_Vector3(BinaryReader s)
-		{
-			return new Vector3(s.ReadSingle(), s.ReadSingle(), s.ReadSingle());
-		}
-
-		public static void Write_Vector3(BinaryWriter s, Vector3 value)
-		{
-			s.Write(value.x);
-			s.Write(value.y);
-			s.Write(value.z);
-		}
-
-		public static Vector4 Read_Vector4(BinaryReader s)
-		{
-			return new Vector4(s.ReadSingle(), s.ReadSingle(), s.ReadSingle(), s.ReadSingle());
-		}
-
-		public static void Write_Vector4(BinaryWriter s, Vector4 value)
-		{
-			s.Write(value.x);
-			s.Write(value.y);
-			s.Write(value.z);
-			s.Write(value.w);
-		}
-
-		public static Quaternion Read_Quaternion(BinaryReader s)
-		{
-			return new Quaternion(s.ReadSingle(), s.ReadSingle(), s.ReadSingle(), s.ReadSingle());
-		}
-
-		public static void Write_Quaternion(BinaryWriter s, Quaternion value)
-		{
-			s.Write(value.x);
-			s.Write(value.y);
-			s.Write(value.z);
-			s.Write(value.w);
-		}
 	}
 }
