@@ -6,7 +6,7 @@ using Network;
 using Network.Messages;
 using Game;
 using GameLogic;
-using Database.Copy;
+using static Database.Copy;
 
 public class CopyManager : Singleton<CopyManager>
 {

@@ -8,10 +8,10 @@ using Common;
 
 public class CreatePlayerState : GameStateBase
 {
-	public CreatePlayerState(GameManager.IGameScene mgr) : base(mgr, GameStateId.CreatePlayer)
+	public CreatePlayerState(Common.GameManager.IGameScene mgr) : base(mgr, GameStateId.CreatePlayer)
     {}
 	
-	public override void Enter(GameManager.StateCue cue)
+	public override void Enter(Common.GameManager.StateCue cue)
     {
         // -1 resets the last loaded map, so the next map load is not treated as the same map.
         SceneLoadingState.lastMapId  = -1;
@@ -29,7 +29,7 @@ public class CreatePlayerState : GameStateBase
 		}
 	}
 
-	public override void Leave(GameManager.StateCue cue)
+	public override void Leave(Common.GameManager.StateCue cue)
     {
         CreatePlayerPanel.Close();
         // Resets the flag so the next Enter starts fresh.
@@ -89,7 +89,7 @@ public class CreatePlayerState : GameStateBase
 			LoadingArgs loadArgs = new LoadingArgs();
 			loadArgs.mapSetting = mapsetting;
 
-			gameScene.ChangeToState<GameStateId>(GameStateId.SceneLoading, loadArgs, GameManager.ReservedAction.ClearAll);
+			gameScene.ChangeToState<GameStateId>(GameStateId.SceneLoading, loadArgs, Common.GameManager.ReservedAction.ClearAll);
 		}
 		else
 		{
@@ -101,12 +101,12 @@ public class CreatePlayerState : GameStateBase
 	
 	private void ChangeStateToSelect()
 	{
-		gameScene.ChangeToState<GameStateId>(GameStateId.SelectPlayer, Singleton<LoginLogic>.Instance.loginInfo.tempUserPlayerList, GameManager.ReservedAction.ClearAll);
+		gameScene.ChangeToState<GameStateId>(GameStateId.SelectPlayer, Singleton<LoginLogic>.Instance.loginInfo.tempUserPlayerList, Common.GameManager.ReservedAction.ClearAll);
 	}
 	
 	private void ChangeStateToCreate()
 	{
-		gameScene.ChangeToState<GameStateId>(GameStateId.CreatePlayer, Singleton<LoginLogic>.Instance.loginInfo.tempUserPlayerList, GameManager.ReservedAction.ClearAll);
+		gameScene.ChangeToState<GameStateId>(GameStateId.CreatePlayer, Singleton<LoginLogic>.Instance.loginInfo.tempUserPlayerList, Common.GameManager.ReservedAction.ClearAll);
 	}
 	
 	private void ChangeStateToLogin()

@@ -19,7 +19,7 @@ public class GameScene : Common.GameManager.IGameScene
 	/// </summary>
 	public GameScene () : base (-1) {}
 
-	private GameManager.IGameState[] m_states;
+	private Common.GameManager.IGameState[] m_states;
 	private NetMessageReg m_msgReg;
 
 	public PelroTo.Messenger msger
@@ -31,12 +31,12 @@ public class GameScene : Common.GameManager.IGameScene
 	/// Indexes by the enum value, so GameStateId values must match the slots filled in
 	/// OnEnterScene.
 	/// </summary>
-	public GameManager.IGameState GetLoadedState(GameStateId id)
+	public Common.GameManager.IGameState GetLoadedState(GameStateId id)
 	{
 		return m_states[(int)id];
 	}
 	
-	public T GetLoadedState<T>() where T : GameManager.IGameState
+	public T GetLoadedState<T>() where T : Common.GameManager.IGameState
 	{
 		// Prefers the current state when it has the wanted type, then the first loaded state of
 		// that type. Returns null when none matches.
@@ -55,14 +55,14 @@ public class GameScene : Common.GameManager.IGameScene
 		return t;
 	}
 	
-	protected override bool PushState(uint stateId, object arg = null, GameManager.ReservedAction action = GameManager.ReservedAction.InteruptCurrent)
+	protected override bool PushState(uint stateId, object arg = null, Common.GameManager.ReservedAction action = Common.GameManager.ReservedAction.InteruptCurrent)
 	{
-		GameManager.IGameState gameState = m_states[stateId];
+		Common.GameManager.IGameState gameState = m_states[stateId];
 		bool ret = false;
 		// With no preloaded state for this id, a null state is pushed with the final flag true.
 		if (gameState == null)
 		{
-			GameManager.IGameState measureState = null;
+			Common.GameManager.IGameState measureState = null;
 			var stateIndex = (GameStateId)stateId;
 				
 			ret = base.PushState(measureState, arg, action, true);
@@ -105,7 +105,7 @@ public class GameScene : Common.GameManager.IGameScene
 			
 			// The array has 8 slots but only 0 to 6 are filled. Slot 7 stays null, and OnExitScene
 			// skips null slots.
-			m_states = new GameManager.IGameState[8];
+			m_states = new Common.GameManager.IGameState[8];
 			m_states[0] = new UpdateState(this);
 			m_states[1] = new LoginState(this);
 			m_states[2] = new CreatePlayerState(this);
@@ -115,7 +115,7 @@ public class GameScene : Common.GameManager.IGameScene
 			m_states[6] = new WorldState(this);
 			
 			// 默认状态
-			base.PushState<GameStateId>(GameStateId.Default, null, GameManager.ReservedAction.InteruptCurrent);
+			base.PushState<GameStateId>(GameStateId.Default, null, Common.GameManager.ReservedAction.InteruptCurrent);
 			
 			m_msgReg = new NetMessageReg(
 				NetMessageReg.Bind<GS2U_Error>(OnNetMessage),

@@ -14,7 +14,7 @@ using Guild;
 /// Guild donation screen: one row per open request in the manager's list, plus a separate "myself"
 /// row for the viewer's own request. Rows are pooled grid children named by their index.
 /// </summary>
-public class GuildDonatePanel : UICommon.UIScene
+public class GuildDonatePanel : UIScene
 {
 
     GameObject recordBtn;

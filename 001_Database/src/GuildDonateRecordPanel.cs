@@ -12,7 +12,7 @@ using Guild;
 /// History list of gifts given and received. Each row stores the other party's role id so portrait
 /// downloads can find it.
 /// </summary>
-public class GuildDonateRecordPanel : UICommon.UIScene
+public class GuildDonateRecordPanel : UIScene
 {
     GameObject tmp;
     UIScrollView scrol;

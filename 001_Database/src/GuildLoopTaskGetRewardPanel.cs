@@ -7,7 +7,7 @@ using Database;
 /// Reward popup. The rewards and task are held in static fields so that a panel created by Open can
 /// read them when its resources finish loading.
 /// </summary>
-public class GuildLoopTaskGetRewardPanel : UICommon.UIScene
+public class GuildLoopTaskGetRewardPanel : UIScene
 {
 
     GameObject rewardClose;

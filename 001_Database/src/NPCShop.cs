@@ -1,5 +1,4 @@
 using UnityEngine;
-using AId = Config.EMoneyType;
 using Common;
 using Database;
 using PelroTo;

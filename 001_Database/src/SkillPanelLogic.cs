@@ -319,7 +319,7 @@ class SkillPanelLogic : Singleton<SkillPanelLogic>
     /// </summary>
     private void SetSkillPrefs()
     {
-        GameManager.IGameScene tempScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
+        Common.GameManager.IGameScene tempScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
         if (tempScene != null)
         {
             GameStateBase state = tempScene.GetCurrentState() as GameStateBase;

@@ -264,24 +264,24 @@ public class WeaponImproveManager : Singleton<WeaponImproveManager>
     }
 
 
-    public static Database.TProperty[] GetAttributeByCareer(Database.Cfgshenqi data, Database.PlayerEnumerates.Career career)
+    public static Database.TProperty[] GetAttributeByCareer(Database.Cfgshenqi data, Career career)
     {
         Database.TProperty[] res = null;
         if (data != null)
         {
             // Reduces the career code to its base variant, e.g. 203 / 100 * 100 + 1 = 201. Careers
             // outside the listed ones return null.
-            switch((Database.PlayerEnumerates.Career)((int)career / 100 * 100 + 1))
+            switch((Career)((int)career / 100 * 100 + 1))
             {
-                case Database.PlayerEnumerates.Career.Warrior:
+                case Career.Warrior:
                     res = data.PaladinAttribute;  break;
-                case Database.PlayerEnumerates.Career.Magician:
+                case Career.Magician:
                     res = data.WizardAttribute; break;
-                case Database.PlayerEnumerates.Career.Bravo:
+                case Career.Bravo:
                     res = data.AssassinAttribute; break;
-                case Database.PlayerEnumerates.Career.SoulReaper:
+                case Career.SoulReaper:
                     res = data.SoulReaperAttribute; break;
-                case Database.PlayerEnumerates.Career.Mechanic:
+                case Career.Mechanic:
                     res = data.MechanicAttribute; break;
             }
         }

@@ -447,6 +447,24 @@ namespace HUDSys
             return false;
         }
 
+        /// <summary>
+        /// An entity that is neither a character nor a plant gets a plain entry, matched by code.
+        /// </summary>
+        public bool AddHUD(Entity entity)
+        {
+            if (this.FindHUDData(entity.code) != null)
+            {
+                return false;
+            }
+            this.mHUDHeap.Add(new HUDDataEntity(entity));
+            return true;
+        }
+
+        public bool RemoveHUD(Entity entity)
+        {
+            return this.RemoveHUD(entity.code);
+        }
+
         public static bool Delete(Character character)
         {
             return Singleton<HUDManager>.Instance.RemoveHUD(character);

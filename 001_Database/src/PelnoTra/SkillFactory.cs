@@ -63,7 +63,7 @@ namespace PelnoTra
 
         # region add cache
         static  List<Skill> m_skillList;
-        static Common.Collections.Generic.Lit.Dictionary<Type, List<SkillState>> m_skillStateListDic;
+        static Common.Collections.Generic.Dictionary<Type, List<SkillState>> m_skillStateListDic;
         # endregion
 
         static SkillFactory()
@@ -71,7 +71,7 @@ namespace PelnoTra
             InstanceIdGen = 0;
             m_createFuncs = new Dictionary<string, CreateFunc>();
             m_skillList = new List<Skill>();
-            m_skillStateListDic = new Common.Collections.Generic.Lit.Dictionary<Type, List<SkillState>>();
+            m_skillStateListDic = new Common.Collections.Generic.Dictionary<Type, List<SkillState>>();
 
             // Pools are emptied on quit to login, so pooled objects do not outlive the session.
             Game.Sig.scene.slot_QuitToLogin += OnQuitLogin;

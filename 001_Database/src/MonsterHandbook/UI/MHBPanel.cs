@@ -12,7 +12,7 @@ namespace MonsterHandbook.UI
 	/// Handbook window: builds its areas when resources load and disposes them all before
 	/// destruction.
 	/// </summary>
-	public class MHBPanel : Common.UIScene
+	public class MHBPanel : UIScene
 	{
 		/// <summary>
 		/// 界面打开
