@@ -1,5 +1,6 @@
 using UnityEngine;
 using Friends;
+using Common;
 
 /// <summary>
 /// Row for a suggested friend. After an add request, the add button is swapped for an "applied"

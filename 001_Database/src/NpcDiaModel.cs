@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PelroTo;
+using Common;
 
 /// <summary>
 /// Same shape as the nested NewNpcDiaModel.NpcButtonInfo, but a separate type; the two cannot be

@@ -4,6 +4,7 @@ using Locale;
 using Network.Messages;
 using UICommon;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// One entry in the mystery shop: shows discount, name, price, stock and currency, and sends buy

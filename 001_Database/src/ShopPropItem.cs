@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
+using Common;
 
 /// <summary>
 /// Builds the shop grid by cloning one template cell per item, filling the template before each

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Shows one title entry; the text is masked as "????" while a hidden title is not yet owned, and a

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Invisible NGUI widget that copies its draw call's render queue onto child renderers so 3D

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
+using Common;
 
 /// <summary>
 /// Single full-screen dimming layer under the UIManager root. It is shown while a count of open

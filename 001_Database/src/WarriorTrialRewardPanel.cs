@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Database;
+using Common;
 
 /// <summary>
 /// Popup that previews the mode's rewards in a fixed set of six slots.

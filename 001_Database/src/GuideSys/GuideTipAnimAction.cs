@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// 提示屏幕外面Boder上的提示箭头

@@ -7,6 +7,7 @@ using Locale;
 using Guild;
 using Network;
 using Network.Messages;
+using Common;
 
 namespace PelnoTra
 {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using UnityEngine;
 using PelroTo;
 using Math = System.Math;
+using Common;
 
 namespace PelnoTra
 {

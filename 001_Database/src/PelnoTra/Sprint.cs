@@ -6,6 +6,7 @@ using UnityEngine.Networking;
 using PelroTo;
 using System;
 using PelroTo.VFX;
+using Common;
 
 namespace PelnoTra
 {

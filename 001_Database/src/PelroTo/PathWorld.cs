@@ -1,6 +1,7 @@
 using UnityEngine;
 using SimpleAI;
 using SimpleAI.Navigation;
+using Common;
 
 namespace PelroTo
 {

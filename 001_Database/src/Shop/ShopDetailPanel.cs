@@ -8,6 +8,7 @@ using System;
 using UICommon;
 using Xft;
 using UnityEngine;
+using Network;
 
 namespace Shop
 {

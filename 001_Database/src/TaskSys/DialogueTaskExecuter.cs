@@ -4,6 +4,7 @@ using MapElement;
 using PelnoTra;
 using Network.Messages;
 using Network;
+using Common;
 
 namespace TaskSys
 {

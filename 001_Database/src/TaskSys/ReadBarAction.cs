@@ -1,6 +1,7 @@
 using Database;
 using PelnoTra;
 using UnityEngine;
+using Common;
 
 namespace TaskSys
 {

@@ -1,6 +1,7 @@
 using Daily;
 using Database;
 using PelnoTra;
+using Common;
 
 namespace TaskSys
 {

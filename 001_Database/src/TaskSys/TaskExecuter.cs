@@ -6,6 +6,7 @@ using MapElement;
 using UnityEngine;
 using PelnoTra;
 using Guild;
+using Common;
 
 namespace TaskSys
 {

@@ -1,6 +1,7 @@
 using Database;
 using Goods;
 using MapElement;
+using Common;
 
 namespace TaskSys
 {

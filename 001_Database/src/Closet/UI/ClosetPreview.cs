@@ -5,6 +5,7 @@ using Closet.Model;
 using Database;
 using Object = UnityEngine.Object;
 using UnityEngine;
+using Common;
 
 namespace Closet.UI
 {

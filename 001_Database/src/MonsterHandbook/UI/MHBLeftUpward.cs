@@ -1,5 +1,6 @@
 using UnityEngine;
 using Database;
+using Common;
 
 namespace MonsterHandbook.UI
 {

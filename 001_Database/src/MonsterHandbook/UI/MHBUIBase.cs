@@ -5,6 +5,7 @@ using System.Collections;
 using MonsterHandbook.Model;
 using Locale;
 using Database;
+using Common;
 
 namespace MonsterHandbook.UI
 {

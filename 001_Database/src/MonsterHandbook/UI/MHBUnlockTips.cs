@@ -1,3 +1,4 @@
+using Common;
 namespace MonsterHandbook.UI
 {
 	using UnityEngine;

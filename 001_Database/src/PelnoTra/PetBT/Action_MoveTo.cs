@@ -2,6 +2,7 @@ using System;
 using BehaviorTree;
 using PelroTo;
 using UnityEngine;
+using Common;
 
 namespace PelnoTra.PetBT
 {

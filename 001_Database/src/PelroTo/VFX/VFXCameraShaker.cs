@@ -1,3 +1,4 @@
+using Common;
 namespace PelroTo.VFX {
 using System;
 using System.Collections.Generic;
