@@ -44,13 +44,13 @@ public class ManualSelectionPanel : UIScene
 
     protected override void OnUIResLoaded()
     {
-        m_BG = rootTransform.GetComponentInChild<UISprite>("BG");
+        m_BG = UIHelps.GetComponentInChild<UISprite>(rootTransform, "BG");
         if (m_BG != null)
         {
             // Cleared before adding so that reloading does not stack close handlers.
             UIEventListener.Get(m_BG.gameObject).onClick = null;
             UIEventListener.Get(m_BG.gameObject).onClick += CloseManualUpdatePanel;
-            m_BG.gameObject.CreateMaskCollider();
+            UIHelps.CreateMaskCollider(m_BG.gameObject);
         }
 
         m_Anchor_Btn = rootTransform.FindChild("Anchor_Btn");
@@ -66,7 +66,7 @@ public class ManualSelectionPanel : UIScene
             m_Title.localPosition = Vector3.up * CaculateTitleLocalPos_Y(0);
         }
 
-        m_panelScrollView = rootGameObject.GetComponentInChild<UIScrollView>("Anchor_Btn");
+        m_panelScrollView = UIHelps.GetComponentInChild<UIScrollView>(rootGameObject, "Anchor_Btn");
 
         if (m_cacheBtnComponent == null)
         {
@@ -224,7 +224,7 @@ public class ManualSelectionPanel : UIScene
                         btn_go.name = "Button" + i;
                         Btn _btn = new Btn();
 
-                        UILabel tmpLabel = btn_go.transform.GetComponentInChild<UILabel>("msg_Label");
+                        UILabel tmpLabel = UIHelps.GetComponentInChild<UILabel>(btn_go.transform, "msg_Label");
                         if (tmpLabel != null)
                         {
                             if (withSelectionMark)
@@ -274,7 +274,7 @@ public class ManualSelectionPanel : UIScene
     {
         if (m_Title != null)
         {
-            rootGameObject.WriteLabel("Title", title);
+            UIHelps.WriteLabel(rootGameObject, "Title", title);
         }
     }
 
@@ -289,7 +289,7 @@ public class ManualSelectionPanel : UIScene
                 UIEventListener.Get(m_BG.gameObject).onClick += func;
             }
 
-            m_BG.gameObject.CreateMaskCollider();
+            UIHelps.CreateMaskCollider(m_BG.gameObject);
         }
     }
 

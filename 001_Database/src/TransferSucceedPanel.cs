@@ -197,7 +197,7 @@ public class TransferSucceedPanel : UIScene
             if (t != null && illust != null)
             {
                 t.mainTexture = illust;
-                trans.ResizeUIByObj(retObject);
+                TextureLoader.ResizeUIByObj(trans, retObject);
 
                 // The background is stretched to the screen height times the UI aspect ratio
                 // instead of keeping its own size.

@@ -27,6 +27,19 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
 
+        /// <summary>The bundle's asset: the one named after the bundle's file (without extension); none when there is no such asset.</summary>
+        public Object[] LoadAllAssets()
+        {
+            Object asset = LoadAsset(Path.GetFileNameWithoutExtension(name));
+            return asset != null ? new Object[] { asset } : new Object[0];
+        }
+
+        public AssetBundleRequest LoadAllAssetsAsync()
+        {
+            Object[] assets = LoadAllAssets();
+            return new AssetBundleRequest(assets.Length > 0 ? assets[0] : null);
+        }
+
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 

@@ -17,6 +17,8 @@ namespace UnityEngine
         public int vertexCount { get { return m_Vertices.Length; } }
         public int[] triangles { get { return (int[])m_Indices.Clone(); } set { SetIndices(value, MeshTopology.Triangles, 0); } }
 
+        public void SetVertices(System.Collections.Generic.List<Vector3> inVertices) { vertices = inVertices != null ? inVertices.ToArray() : null; }
+
         public void MarkDynamic() { }
 
         public void Clear() { Clear(true); }

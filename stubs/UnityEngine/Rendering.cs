@@ -119,6 +119,7 @@ namespace UnityEngine
         readonly MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
 
         public bool enabled = true;
+        public int sortingOrder;
 
         /// <summary>Never true: nothing is drawn, so no renderer is seen by a camera.</summary>
         public bool isVisible { get { return false; } }

@@ -269,6 +269,9 @@ namespace UnityEngine
         /// <summary>The engine's hint that a restore is expected; nothing to do here.</summary>
         public void MarkRestoreExpected() { }
 
+        /// <summary>Frees the texture's storage: plain memory here, left to the collector.</summary>
+        public void Release() { }
+
     }
 
     public class Sprite : Object

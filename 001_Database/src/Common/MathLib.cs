@@ -12,7 +12,7 @@ namespace Common
 
 		private const float TwoPI = Mathf.PI * 2f;
 
-		public static Vector2 ToVector2_XOZ(Vector3 v)
+		public static Vector2 ToVector2_XOZ(this Vector3 v)
 		{
 			return new Vector2(v.x, v.z);
 		}

@@ -11,7 +11,7 @@ namespace Common
 		/// <summary>
 		/// The component of type T on go, added first when go has none.
 		/// </summary>
-		public static T RequireComponent<T>(GameObject go) where T : Component
+		public static T RequireComponent<T>(this GameObject go) where T : Component
 		{
 			T component = go.GetComponent<T>();
 			if (component == null)
@@ -24,7 +24,7 @@ namespace Common
 		/// <summary>
 		/// Back to the parent's origin: zero position, no rotation, scale one.
 		/// </summary>
-		public static void Reset(Transform trans)
+		public static void Reset(this Transform trans)
 		{
 			trans.localPosition = Vector3.zero;
 			trans.localRotation = Quaternion.identity;
@@ -35,7 +35,7 @@ namespace Common
 		/// Sets the layer of trans and everything under it; inactive children are skipped unless
 		/// includeInactive is set.
 		/// </summary>
-		public static void SetLayerRecursively(Transform trans, int layer, bool includeInactive = false)
+		public static void SetLayerRecursively(this Transform trans, int layer, bool includeInactive = false)
 		{
 			if (trans == null)
 			{

@@ -413,7 +413,7 @@ namespace MountAndPet
                     for (int k = 0; k < 3; k++)
                     {
                         UISprite star = node.Find("" + k).GetComponent<UISprite>();
-                        star.SetAllSprite(ResourceType.Public, item.Star > k ? "SmallStar" : "SmallStar_bk");
+                        UIResourPath.SetAllSprite(ResourceType.Public, star, item.Star > k ? "SmallStar" : "SmallStar_bk");
                         star.gameObject.SetActive(isOpen);
                     }
 
@@ -475,14 +475,14 @@ namespace MountAndPet
                 icon.gameObject.SetActive(mapnode != null);
                 if (mapnode != null)
                 {
-                    icon.SetAllIcon(ResourceType.Item, mapnode.Icon.ToString());
+                    UIResourPath.SetAllIcon(ResourceType.Item, icon, mapnode.Icon.ToString());
                 }
 
                 var quality = node.Find("Quality").GetComponent<UISprite>();
                 quality.gameObject.SetActive(mapnode != null);
                 if (mapnode != null)
                 {
-                    quality.SetQualityBgGrid(mapnode.Quality);
+                    UIResourPath.SetQualityBgGrid(quality, mapnode.Quality);
                 }
 
                 node.Find("Type").GetComponent<UISprite>().gameObject.SetActive(false);
@@ -533,7 +533,7 @@ namespace MountAndPet
                     var icon = node.Find("Icon").GetComponent<UISprite>();
                     node.Find("Quality").GetComponent<UISprite>().gameObject.SetActive(false);
                     icon.gameObject.SetActive(true);
-                    icon.SetAllIcon(ResourceType.Item, "" + iconId);
+                    UIResourPath.SetAllIcon(ResourceType.Item, icon, "" + iconId);
 
                     node.Find("Type").gameObject.SetActive(false);
                     node.Find("Add").gameObject.SetActive(false);

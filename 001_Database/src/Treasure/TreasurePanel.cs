@@ -128,7 +128,7 @@ namespace Treasure
 		private void DrawCurrentMap()
 		{
 			if (m_mapSlot != null)
-				m_mapSlot.DrawTexture_Async("Textures/map/" + WorldMap.GetMapResName(m_mapId), 1, (_texture) =>
+				UIHelps.DrawTexture_Async(m_mapSlot, "Textures/map/" + WorldMap.GetMapResName(m_mapId), 1, (_texture) =>
 				{
 					this.ResetMap(_texture as UITexture);
 				});

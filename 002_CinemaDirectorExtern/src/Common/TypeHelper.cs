@@ -849,7 +849,7 @@ namespace Common
                     {
                         break;
                     }
-                    sb.Append(type.ToGenericTypeString());
+                    sb.Append(ToGenericTypeString(type));
                 }
                 sb.Append(' ');
                 // All whitespace is stripped from the name, not only at its ends.
@@ -865,7 +865,7 @@ namespace Common
                             failed = true;
                             break;
                         }
-                        sb.Append(type.ToGenericTypeString());
+                        sb.Append(ToGenericTypeString(type));
                         if (i < tArgName.Count - 1)
                         {
                             sb.Append(", ");
@@ -888,7 +888,7 @@ namespace Common
                             failed = true;
                             break;
                         }
-                        sb.Append(type.ToGenericTypeString());
+                        sb.Append(ToGenericTypeString(type));
                         if (i < argName.Count - 1)
                         {
                             sb.Append(", ");

@@ -13,6 +13,12 @@ public class UIEventListener : MonoBehaviour
 
 	public object parameter;
 
+	// Objects kept alive as long as this listener holds them (handlers that only script code refers to).
+	System.Collections.Generic.List<object> mExternalObjects = new System.Collections.Generic.List<object>();
+
+	public void EnCacheExternalObject(object obj) { mExternalObjects.Add(obj); }
+	public void DeCacheExternalObject(object obj) { mExternalObjects.Remove(obj); }
+
 	public VoidDelegate onSubmit;
 	public VoidDelegate onClick;
 	public VoidDelegate onDoubleClick;

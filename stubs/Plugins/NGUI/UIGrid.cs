@@ -61,6 +61,15 @@ public class UIGrid : UIWidgetContainer
 		return list;
 	}
 
+	/// <summary>Takes the child out of the cell list; the others are laid out again on the next update.</summary>
+	public bool RemoveChild(Transform t)
+	{
+		List<Transform> list = GetChildList();
+		if (!list.Remove(t)) return false;
+		repositionNow = true;
+		return true;
+	}
+
 	public Transform GetChild(int index)
 	{
 		List<Transform> list = GetChildList();

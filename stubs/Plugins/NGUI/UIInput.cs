@@ -24,6 +24,9 @@ public class UIInput : MonoBehaviour
 	[System.NonSerialized] protected string mDefaultText = "";
 	[System.NonSerialized] protected bool mDoInit = true;
 
+	/// <summary>The older name of value.</summary>
+	public string text { get { return value; } set { this.value = value; } }
+
 	public string defaultText
 	{
 		get

@@ -34,6 +34,9 @@ public abstract class UIRect : NGUIMonoBehaviour
 		}
 	}
 
+	/// <summary>The same as parentRect.</summary>
+	public UIRect parent { get { return parentRect; } }
+
 	public Transform cachedTransform { get { return transform; } }
 	public GameObject cachedGameObject { get { return gameObject; } }
 

@@ -4,6 +4,7 @@ using PelroTo;
 using UnityEngine;
 using BehaviorTree;
 using System.Linq;
+using Common;
 
 namespace PelnoTra.PlayerBT
 {
