@@ -36,6 +36,11 @@ public class OperateCD
         return false;
     }
 
+    public static bool OpCdHandle(OperateCode op, bool isTip = true, float operate_cd = 5f)
+    {
+        return OpCdHandle((byte)op, isTip, operate_cd);
+    }
+
     /// <summary>
     /// Values are cast to byte for OpCdHandle, so they must stay in 0 to 255.
     /// </summary>
@@ -53,6 +58,11 @@ public class OperateCD
         OpTradeSearchOrder = 2,
         OpTradeSearchPage = 3,
         OpTradeSearchSelf = 7,
-        OpTradeSell = 9
+        OpTradeSell = 9,
+        BUSSSELF = 13,
+        BUSSOTHER = 14,
+        PET_UPGRADE = 15,
+        ClickEvent = 16,
+        SendMail = 17
     }
 }

@@ -98,6 +98,7 @@ public enum eHUDCombatMsgType : int
     Bleed = 0x1000,
     Fire = 0x2000,
     Dizziness = 0x4000,
+    ContinuousCast = 0x8000,
     /// <summary>
     /// Position and target bits start at bit 20, above the effect bits that end at 0x4000 (bit 14),
     /// so both groups can be combined in one value.
@@ -106,7 +107,19 @@ public enum eHUDCombatMsgType : int
     CombatOnEnemy = (1 << 21),
     OnUserLeft = (1 << 22),
     OnUserRight = (1 << 23),
-    BuffEffect = (1 << 24)
+    BuffEffect = (1 << 24),
+
+    // A kind of text on one side: the side bit with the effect bit.
+    SelfOrFriend_Crit = CombatOnSelfOrFriend | Crit,
+    SelfOrFriend_Hit = CombatOnSelfOrFriend | Hit,
+    SelfOrFriend_Dodge = CombatOnSelfOrFriend | Dodge,
+    SelfOrFriend_Recover = CombatOnSelfOrFriend | Recover,
+    SelfOrFriend_FrozenOrClean = CombatOnSelfOrFriend | Frozen,
+    Enemy_Crit = CombatOnEnemy | Crit,
+    Enemy_Hit = CombatOnEnemy | Hit,
+    Enemy_Dodge = CombatOnEnemy | Dodge,
+    Enemy_Recover = CombatOnEnemy | Recover,
+    Enemy_FrozenOrClean = CombatOnEnemy | Frozen
 }
 
 /// <summary>

@@ -772,7 +772,7 @@ namespace MountAndPet
 				m_petSkinUi.root.position = Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_model.position, h);
 				m_petSkinUi.Play("idle", WrapMode.Loop);
 
-                if (type != (int)PelroTo.EntitySkin.SkinChangeType.StopAll)
+                if (type != (int)PelroTo.SkinChangeType.StopAll)
                 {
                     if ((SkinComponentsType)param == SkinComponentsType.VFXPetRebornHit)
                     {

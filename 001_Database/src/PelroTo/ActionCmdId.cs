@@ -28,8 +28,15 @@ namespace PelroTo
         SimpleMove,                  //————————简单的执行移动到指定的目标(BoyDefence单机玩法用)。do a simple move to the specified target(BoyDefence is singleplayer game).
         SimpleDead,                  //————————做一个简单的死亡播放(说明，简单的是指不经过Behaverior和行为树那一套，可用于没有复杂逻辑的Entity中)
         Rest,                        //————————休息 只有npcAI才有可能使用此行为
+        Attack,
+        Cast,
+        Replace,
+        BeatBack,
+        BeatFly,
+        Drag,
+        PickUp,
         /// <summary>
-        /// MaxNum is 22, one past Rest; keep it last so it counts every command including UnDefine.
+        /// MaxNum is one past the last command; keep it last so it counts every command including UnDefine.
         /// </summary>
         MaxNum,                      
 	}

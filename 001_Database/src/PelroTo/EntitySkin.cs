@@ -9,6 +9,11 @@ namespace PelroTo
 {
     public class EntitySkin
     {
+        // How a pet or mount skin changed (the type its change callback gets): 1 follow path, 2 repee path, 3 between two paths.
+        public const int SKIN_FOLLOW_PATH_CHANGE = 1;
+        public const int SKIN_REPEE_PATH_CHANGE = 2;
+        public const int SKIN_BETWEEN_TWO_PATH_CHANGE = 3;
+
         #region partial skin
 
         protected AnimEventDispatcher currAnimEventDispatcher;
