@@ -53,7 +53,7 @@ public class PlunderPanel : UIScene
         m_NoPepole = m_Offset.Find("PlunderProperty/AlevelPlunder/NoPepole").GetComponent<UILabel>();
         m_NoPepole.gameObject.SetActive(false);
         var maptexture = m_Offset.FindChild("InnerPanel").GetComponent<UITexture>();
-        base.TextureLoader.AsyncLoadTexture("Textures/map/map208", delegate(UnityEngine.Object retObject)
+        TextureLoader.AsyncLoadTexture("Textures/map/map208", delegate(UnityEngine.Object retObject)
         {
             var tex = retObject as Texture2D;
             if (maptexture != null)

@@ -9,6 +9,13 @@ using UnityEngine;
 /// </summary>
 public class UIScene : MonoBehaviour
 {
+    /// <summary>
+    /// The bundles of the shared UI atlases and fonts and of the UI skins, loaded once at login
+    /// (GameLoginModule) when the game reads bundles; ResManager looks in them first.
+    /// </summary>
+    public static AssetBundle atlasAndFontBundle;
+    public static AssetBundle uiSkin;
+
     public int sceneId;
     public int panelDepth;
     public bool isAddByUIManager;
