@@ -373,11 +373,11 @@ public class ArenaPanel : MaximizeBasePanel
                         {
                             // The last matching equipment of each type wins. Slots with no match
                             // stay at 0.
-                            if (equipData.Type == (int)Cfgequipment.EquipType.WEAKSPEE)
+                            if (equipData.Type == (int)EQUIPTYPE.EQUIPTYPE_CLOTH)
                             {
                                 dress = equipData.ID;
                             }
-                            else if (equipData.Type == (int)Cfgequipment.EquipType.WEAPON)
+                            else if (equipData.Type == (int)EQUIPTYPE.EQUIPTYPE_WEAPON)
                             {
                                 weapon = equipData.ID;
                             }

@@ -310,7 +310,7 @@ public class AwardPanel : UIScene
 
                 if (tagetTran != null)
                 {
-                    vfx.SetUIVFXRenderQueue(false, tagetTran.GetComponent<UIWidget>(),isFront);
+                    UIVFXRenderQueue.SetUIVFXRenderQueue(vfx, tagetTran.GetComponent<UIWidget>(), isFront);
                 }
             }
         });

@@ -471,7 +471,7 @@ public class DailySuperGift : UIScene
 
                 if (tagetTran != null)
                 {
-                    vfx.SetUIVFXRenderQueue(false, tagetTran.GetComponent<UIWidget>(), isFront);
+                    UIVFXRenderQueue.SetUIVFXRenderQueue(vfx, tagetTran.GetComponent<UIWidget>(), isFront);
                 }
             }
         });

@@ -211,6 +211,17 @@ public class GameSettingData : Singleton<GameSettingData>
         public uint m_conut;
         public List<MoneyInit> m_lostMoney;
         public uint m_revivaType;
+        /// <summary>
+        /// Bits of m_revivaType (see RevivalPanel.InitRevivaStyle): camp, camp after the countdown, instant.
+        /// </summary>
+        public enum RevivaType : uint
+        {
+            none = 0,
+            campsite = 1,
+            cdCampsite = 2,
+            now = 4,
+        }
+
 
         public PlayerDeadAndReviveData() { }
 

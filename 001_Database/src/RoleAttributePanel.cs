@@ -397,7 +397,7 @@ public class RoleAttributePanel : UIScene
     //重置剩余时间
     private void UpdateBuff()
     {
-        if (getProps != null && null != getProps.owner.buffCache)
+        if (getProps != null && null != getProps.character.buffCache)
         {
             // Goes backwards because nodes can be removed during the loop. A node whose buff is no
             // longer in the cache (such as the hand-made exp buff) counts down on its own by 1000
@@ -406,7 +406,7 @@ public class RoleAttributePanel : UIScene
             for (int i = bufnumList.Count - 1; i >= 0; i--)
             {
                 BuffIconNode node = bufnumList[i];
-                Buff buff = getProps.owner.buffCache.FindBuffByID(node.m_id);
+                Buff buff = getProps.character.buffCache.FindBuffByID(node.m_id);
                 if (buff != null && node != null)
                 {
                     node.m_remainTime = buff.m_remainTime;

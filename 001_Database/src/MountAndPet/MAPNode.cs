@@ -36,6 +36,10 @@ namespace MountAndPet
         /// Got since the list was last seen.
         /// </summary>
         public bool isNewGetPet = false;
+        /// <summary>
+        /// Place in the pet list as the panels show it (MAndPManager.ResetPetIndex).
+        /// </summary>
+        public int Index = 0;
         public byte Star = 0;
         public byte reBorn = 0;
         public TState Status = TState.Rest;

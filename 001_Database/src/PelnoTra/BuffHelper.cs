@@ -25,7 +25,7 @@ namespace PelnoTra
 			base.OnBegin();
 			if (Owner != null && Owner.pfsm != null)
 			{
-				Owner.pfsm.TryTransTo((uint)Player.FunctionState.Blur);
+				Owner.pfsm.TryTransTo((uint)RoleState.Blur);
 			}
 		}
 
@@ -35,7 +35,7 @@ namespace PelnoTra
 			{
 				// The blur state is removed before the base end so it is gone even if the end
 				// handlers fail.
-				Owner.pfsm.DeleteState((uint)Player.FunctionState.Blur);
+				Owner.pfsm.DeleteState((uint)RoleState.Blur);
 			}
 			base.OnEnd(isNormalOver);
 		}

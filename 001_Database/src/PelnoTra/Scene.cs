@@ -650,7 +650,7 @@ namespace PelnoTra
                             else
                             {
                                 GameSettingData.PlayerDeadAndReviveData reviveData = Singleton<GameSettingData>.Instance.playerReviveData;
-                                if (reviveData != null && reviveData.m_revivaType != GameSettingData.PlayerDeadAndReviveData.RevivaType.none)
+                                if (reviveData != null && reviveData.m_revivaType != (uint)GameSettingData.PlayerDeadAndReviveData.RevivaType.none)
                                 {
                                     RevivalPanel.Open(MapUtil.MapIsGuildPVP(curMapInfo) || Singleton<DailyManager>.Instance.IsexperienceCopyMap(curMapInfo));
                                 }

@@ -427,7 +427,7 @@ namespace Shop
                     }
                     money = RoleDefine.GetNameOfWealthyType((int)WealthType.BindDiamond);
                     break;
-                case (int)WealthType.ShengWang:
+                case (int)WealthType.Prestige:
                     break;
             }
 
@@ -496,7 +496,7 @@ namespace Shop
                         msg.m_moneytype = (int)WealthType.BindDiamond;
                         break;
                     case 10:
-                        msg.m_moneytype = (int)WealthType.ShengWang;
+                        msg.m_moneytype = (int)WealthType.Prestige;
                         break;
                 }
                 Networker.Instance.SendMessage(msg);
@@ -553,7 +553,7 @@ namespace Shop
                     myMoney = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BindDiamond) + LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
                     UIResourPath.SetMoneyIcon(WealthType.BindDiamond, m_allPriceMoney);
                     break;
-                case (int)WealthType.ShengWang:
+                case (int)WealthType.Prestige:
                     m_priceNumber = m_info.m_use_integral;
                     myMoney = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Integral);
                     break;
