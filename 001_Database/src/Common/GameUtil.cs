@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
+using PelnoTra;
+using PelroTo;
 
 namespace Common
 {
@@ -72,5 +75,53 @@ namespace Common
 		{
 			return string.Format(format, args);
 		}
+
+		#region world lookups (the active scene; null or empty while there is none)
+		public static LocalPlayer GetLocalPlayer()
+		{
+			Scene scene = WorldState.activeScene;
+			return scene != null ? scene.GetLocalPlayer() : null;
+		}
+
+		public static Entity GetEntityFromCode(ulong code)
+		{
+			Scene scene = WorldState.activeScene;
+			return scene != null ? scene.FindEntity(code) : null;
+		}
+
+		public static T GetEntityFromWorldState<T>(ulong code) where T : Entity
+		{
+			Scene scene = WorldState.activeScene;
+			return scene != null ? scene.Find<T>(code) : null;
+		}
+
+		public static List<T> GetEntitiesFromWorldState<T>() where T : Entity
+		{
+			Scene scene = WorldState.activeScene;
+			return scene != null ? scene.FindAll<T>() : new List<T>();
+		}
+
+		/// <summary>
+		/// The npcs of the scene with this table id.
+		/// </summary>
+		public static List<Npc> GetNPCsFromWorldState(int npcId)
+		{
+			List<Npc> result = new List<Npc>();
+			foreach (Npc npc in GetEntitiesFromWorldState<Npc>())
+			{
+				if (npc != null && npc.id == npcId)
+				{
+					result.Add(npc);
+				}
+			}
+			return result;
+		}
+
+		public static Database.Cfgmapsetting GetCurrentMapSetting()
+		{
+			Scene scene = WorldState.activeScene;
+			return scene != null ? Database.Cfgmapsetting.Get(scene.mapId) : null;
+		}
+		#endregion
 	}
 }
