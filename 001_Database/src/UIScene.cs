@@ -220,5 +220,13 @@ public class UIScene : MonoBehaviour
             collider.enabled = enable;
         }
     }
+
+    /// <summary>
+    /// The text of this key in the current language.
+    /// </summary>
+    protected static string T(Locale.TextDef key)
+    {
+        return Locale.TextManager.GetText_S(key);
+    }
     #endregion
 }

@@ -11,6 +11,11 @@ public class Cfggembox_info
 	static private bool hasKeyColumn;
 
 	static private int[] arrID;
+
+	int m_type;
+	int m_id;
+	int m_level;
+	int m_color;
     public int type
     {
         get

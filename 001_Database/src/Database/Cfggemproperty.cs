@@ -11,6 +11,11 @@ public class Cfggemproperty
 	static private bool hasKeyColumn;
 
 	static private int[] arrID;
+
+	int m_color;
+	int m_level;
+	int[][] m_pro;
+	int[][] m_cost;
     public int color
     {
         get
