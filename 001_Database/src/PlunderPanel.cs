@@ -61,7 +61,7 @@ public class PlunderPanel : UIScene
                 if (tex != null)
                 {
                     maptexture.mainTexture = tex;
-                    base.TextureLoader.ResizeUIByObj(maptexture, retObject);
+                    TextureLoader.ResizeUIByObj(maptexture, retObject);
                     maptexture.width = 414;
                     maptexture.height = 455;
                 }
@@ -73,7 +73,7 @@ public class PlunderPanel : UIScene
             {
                 // The panel's texture was gone by the time loading finished, so the result is
                 // released instead of kept.
-                base.TextureLoader.UnloadTexture(ref tex);
+                TextureLoader.UnloadTexture(ref tex);
             }
         }, (int)EResType.OldUI);
 

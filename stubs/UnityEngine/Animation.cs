@@ -177,6 +177,8 @@ namespace UnityEngine
         public int nameHash { get; internal set; }
         public int shortNameHash { get { return nameHash; } }
         public float normalizedTime { get; internal set; }
+        /// <summary>Whether the state's clip loops; the stand-in plays no clips, so no state loops.</summary>
+        public bool loop { get; internal set; }
     }
 
     public class Animator : Behaviour

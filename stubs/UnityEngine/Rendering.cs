@@ -40,6 +40,7 @@ namespace UnityEngine
         readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> m_TextureOffsets = new Dictionary<string, Vector2>();
         readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
+        readonly Dictionary<string, float[]> m_FloatArrays = new Dictionary<string, float[]>();
 
         public Shader shader;
         int m_RenderQueue = -1;
@@ -61,6 +62,7 @@ namespace UnityEngine
             foreach (var p in source.m_Textures) m_Textures[p.Key] = p.Value;
             foreach (var p in source.m_TextureOffsets) m_TextureOffsets[p.Key] = p.Value;
             foreach (var p in source.m_Matrices) m_Matrices[p.Key] = p.Value;
+            foreach (var p in source.m_FloatArrays) m_FloatArrays[p.Key] = p.Value;
         }
 
         /// <summary>-1 means "the shader's own queue", as in the engine.</summary>
@@ -89,6 +91,7 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { m_TextureOffsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_TextureOffsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetMatrix(string name, Matrix4x4 value) { m_Matrices[name] = value; }
+        public void SetFloatArray(string name, float[] values) { m_FloatArrays[name] = values != null ? (float[])values.Clone() : new float[0]; }
 
         /// <summary>No pass is activated: there is no renderer.</summary>
         public bool SetPass(int pass) { return false; }

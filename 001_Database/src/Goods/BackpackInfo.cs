@@ -12,5 +12,9 @@ namespace Goods
         public byte m_openedCount = 0;
         public Dictionary<byte, GoodsInfoBase> m_goodsOfIndex = new Dictionary<byte, GoodsInfoBase>();
         public Dictionary<ulong, GoodsInfoBase> m_goodsOfUid = new Dictionary<ulong, GoodsInfoBase>();
+        /// <summary>
+        /// Unique ids of the goods got since the container was last looked at (shown as new).
+        /// </summary>
+        public List<ulong> newList = new List<ulong>();
     }
 }
