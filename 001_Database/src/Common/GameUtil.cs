@@ -122,6 +122,89 @@ namespace Common
 			Scene scene = WorldState.activeScene;
 			return scene != null ? Database.Cfgmapsetting.Get(scene.mapId) : null;
 		}
+
+		/// <summary>
+		/// World position of the body slot of the character's model; false while it has none.
+		/// </summary>
+		public static bool GetModelBodyPos(Character character, ref Vector3 pos)
+		{
+			if (character == null || character.skin == null)
+			{
+				return false;
+			}
+			Transform slot = character.skin.GetSlot(SkinComponentsType.Body, SlotTool.Slot.Body);
+			if (slot == null)
+			{
+				return false;
+			}
+			pos = slot.position;
+			return true;
+		}
+
+		public static void MountDown()
+		{
+			LocalPlayer player = GetLocalPlayer();
+			if (player != null)
+			{
+				player.RequestMountDown();
+			}
+		}
+
+		/// <summary>
+		/// Turns the local player's hang-up (auto combat) on or off from where it stands; it is only
+		/// turned on while the hang-up menu is open. Nothing happens without a living local player.
+		/// </summary>
+		public static void SwitchToAutoAttack(bool autoAttack)
+		{
+			LocalPlayer player = GetLocalPlayer();
+			if (player == null || player.IsDead())
+			{
+				return;
+			}
+			PlayerController controller = player.actionCmdController as PlayerController;
+			if (controller == null || controller.blackboard == null)
+			{
+				return;
+			}
+			controller.StopAction();
+			controller.Clear();
+			controller.blackboard.lockedPostion = player.position;
+			if (!autoAttack)
+			{
+				controller.blackboard.Erase_AutoAttack();
+			}
+			else if (MainMenuPanel.IsMenuActive(TMenuType.HangUp))
+			{
+				controller.blackboard.Write_AutoAttack();
+			}
+		}
+
+		public static bool GetAutoAttackState()
+		{
+			LocalPlayer player = GetLocalPlayer();
+			PlayerController controller = player != null ? player.actionCmdController as PlayerController : null;
+			return controller != null && controller.blackboard != null && controller.blackboard.autoAttack;
+		}
+		#endregion
+
+		#region screen and texts
+		/// <summary>
+		/// The screen's size in UI units (what a full-screen widget needs).
+		/// </summary>
+		public static int GetUIScreenWidth()
+		{
+			return (int)CommonHelper.UIHelps.AutoScaleSuitScreen().x;
+		}
+
+		public static int GetUIScreenHeight()
+		{
+			return (int)CommonHelper.UIHelps.AutoScaleSuitScreen().y;
+		}
+
+		public static string GetText(Locale.TextDef key)
+		{
+			return Locale.TextManager.GetText_S(key);
+		}
 		#endregion
 	}
 }
