@@ -1,5 +1,6 @@
 using Common;
 using System.Collections.Generic;
+using Common;
 using Database;
 using Goods;
 using Locale;

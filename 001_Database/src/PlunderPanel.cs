@@ -53,7 +53,7 @@ public class PlunderPanel : UIScene
         m_NoPepole = m_Offset.Find("PlunderProperty/AlevelPlunder/NoPepole").GetComponent<UILabel>();
         m_NoPepole.gameObject.SetActive(false);
         var maptexture = m_Offset.FindChild("InnerPanel").GetComponent<UITexture>();
-        base.TextureLoader.AsyncLoadTexture("Textures/map/map208", delegate(UnityEngine.Object retObject)
+        TextureLoader.AsyncLoadTexture("Textures/map/map208", delegate(UnityEngine.Object retObject)
         {
             var tex = retObject as Texture2D;
             if (maptexture != null)
@@ -61,7 +61,7 @@ public class PlunderPanel : UIScene
                 if (tex != null)
                 {
                     maptexture.mainTexture = tex;
-                    base.TextureLoader.ResizeUIByObj(maptexture, retObject);
+                    TextureLoader.ResizeUIByObj(maptexture, retObject);
                     maptexture.width = 414;
                     maptexture.height = 455;
                 }
@@ -73,7 +73,7 @@ public class PlunderPanel : UIScene
             {
                 // The panel's texture was gone by the time loading finished, so the result is
                 // released instead of kept.
-                base.TextureLoader.UnloadTexture(ref tex);
+                TextureLoader.UnloadTexture(ref tex);
             }
         }, (int)EResType.OldUI);
 

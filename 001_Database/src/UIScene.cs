@@ -9,6 +9,13 @@ using UnityEngine;
 /// </summary>
 public class UIScene : MonoBehaviour
 {
+    /// <summary>
+    /// The bundles of the shared UI atlases and fonts and of the UI skins, loaded once at login
+    /// (GameLoginModule) when the game reads bundles; ResManager looks in them first.
+    /// </summary>
+    public static AssetBundle atlasAndFontBundle;
+    public static AssetBundle uiSkin;
+
     public int sceneId;
     public int panelDepth;
     public bool isAddByUIManager;
@@ -212,6 +219,14 @@ public class UIScene : MonoBehaviour
         {
             collider.enabled = enable;
         }
+    }
+
+    /// <summary>
+    /// The text of this key in the current language.
+    /// </summary>
+    protected static string T(Locale.TextDef key)
+    {
+        return Locale.TextManager.GetText_S(key);
     }
     #endregion
 }

@@ -371,21 +371,6 @@ namespace HUDSys
         }
 
         /// <summary>
-        /// An entity gets a HUD only when it is a character.
-        /// </summary>
-        public bool AddHUD(Entity entity)
-        {
-            Character character = entity as Character;
-            return character != null && AddHUD(character);
-        }
-
-        public bool RemoveHUD(Entity entity)
-        {
-            Character character = entity as Character;
-            return character != null && RemoveHUD(character);
-        }
-
-        /// <summary>
         /// Returns true only when a new entry is added right away. An existing entry is refreshed
         /// with this host, and a queued add both return false.
         /// </summary>
@@ -460,6 +445,24 @@ namespace HUDSys
             }
             (hUDData as HUDDataPlantTrans).PlantTrans = plant;
             return false;
+        }
+
+        /// <summary>
+        /// An entity that is neither a character nor a plant gets a plain entry, matched by code.
+        /// </summary>
+        public bool AddHUD(Entity entity)
+        {
+            if (this.FindHUDData(entity.code) != null)
+            {
+                return false;
+            }
+            this.mHUDHeap.Add(new HUDDataEntity(entity));
+            return true;
+        }
+
+        public bool RemoveHUD(Entity entity)
+        {
+            return this.RemoveHUD(entity.code);
         }
 
         public static bool Delete(Character character)
