@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public void MarkDynamic() { }
 
-        public void SetVertices(System.Collections.Generic.List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)

@@ -297,7 +297,6 @@ namespace UnityEngine
         public void MarkRestoreExpected() { }
 
         /// <summary>Frees the texture's storage: plain memory here, left to the collector.</summary>
-        public void Release() { }
 
     }
 
