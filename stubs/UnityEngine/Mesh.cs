@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public void MarkDynamic() { }
 
-
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)
         {

@@ -295,9 +295,6 @@ namespace UnityEngine
 
         /// <summary>The engine's hint that a restore is expected; nothing to do here.</summary>
         public void MarkRestoreExpected() { }
-
-        /// <summary>Frees the texture's storage: plain memory here, left to the collector.</summary>
-
     }
 
     public class Sprite : Object
