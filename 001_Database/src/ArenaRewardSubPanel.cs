@@ -177,7 +177,7 @@ public class ArenaRewardSubPanel : MonoBehaviour
                     break;
                 case GoodGrid.TDataType.EDType_Equipment:
                     if (gridPlus.equip == null) break;
-                    Singleton<BaseTips>.Instance.TipsPanelShow(gridPlus.equip.ID, gridPlus.param, parent: go);
+                    Singleton<BaseTips>.Instance.TipsPanelShow(gridPlus.equip.ID, gridPlus.param, false, go);
                     break;
 				case GoodGrid.TDataType.EDType_GoodBaseInfo:
 				{

@@ -1293,15 +1293,15 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     private void SetUniqueVFXByCareer()
     {
         int career = Database.Cfgplayer_desc.GetBaseCareer(LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
-        if(career == (int)Career.GuanDao)
+        if(career == (int)Career.Warrior)
         {
             m_VFXPath = "ui/vfx_25_93";
         }
-        else if(career == (int)Career.DuanJian)
+        else if(career == (int)Career.Bravo)
         {
             m_VFXPath = "ui/vfx_25_89";
         }
-        else if(career == (int)Career.XinYao)
+        else if(career == (int)Career.Magician)
         {
             m_VFXPath = "ui/vfx_25_94";
         }
@@ -1546,7 +1546,7 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     {
         // A level of 0 means "read the current level". UpdateSkillInfo passes the new level
         // instead, because the stored prop may not show it yet.
-        int level = (int)(playerLevel == 0 ?LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level):playerLevel);
+        int level = (int)(playerLevel == 0 ?LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level):(int)playerLevel);
 
         for (int j = 0; j < m_assitSkillTrans.Length; j++)
         {

@@ -293,7 +293,7 @@ public class CrossServerArenaManager : Singleton<CrossServerArenaManager>
         return m_curArenaPlayerData.Find(t => { return t.id == id; });
     }
 
-    public List<ArenaPlayerData> GetArenaPlayerData(bool needCreat)
+    public List<ArenaPlayerData> GetArenaPlayerData(bool needCreat = false)
     {
         // The first request with needCreat set seeds the team with the local player and tells the
         // server the player is ready. A leader also invites every other member of the normal team.

@@ -195,8 +195,8 @@ public class DailyActiveManager : Singleton<DailyActiveManager>
                     }
                     else
                     {
-                        Cfgfind_res cfgInfo1 = Cfgfind_res.Get(info.m_id);
-                        Cfgfind_res cfgInfo2 = Cfgfind_res.Get(info2.m_id);
+                        Cfgfind_res cfgInfo1 = Cfgfind_res.Get((int)info.m_id);
+                        Cfgfind_res cfgInfo2 = Cfgfind_res.Get((int)info2.m_id);
                         // A different id for the same activity replaces the old offer. Removing
                         // during the loop shifts the next entry into slot j, and the j++ then
                         // skips it.

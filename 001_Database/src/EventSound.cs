@@ -69,6 +69,22 @@ public class EventSound
 		play((int)e);
 	}
 
+	/// <summary>
+	/// The event's sound, looping while loop is set; with loop false it plays once, as play(e).
+	/// </summary>
+	public static void play(TEvent e, bool loop)
+	{
+		CfgEventSoundCfg cfg = CfgEventSoundCfg.Get((int)e);
+		if (cfg == null)
+		{
+			Debug.LogWarning(string.Format("EventSound: no sound for event {0}", (int)e));
+			return;
+		}
+		if (string.IsNullOrEmpty(cfg.sound))
+			return;
+		SoundSystem.Instance.Play(cfg.sound, 0f, loop, 0f, 0f, 0f, 1f, false);
+	}
+
 	public static void play(Sound sound)
 	{
 		play(sound.ToString());

@@ -216,7 +216,7 @@ public class Homestead_plantation
             Database.Cfghome_plants cfg = Database.Cfghome_plants.Get(p.m_id);
             if (cfg != null)
             {
-                long d = GameTime.GetCurTime - p.m_time;
+                long d = (long)GameTime.GetCurTime - p.m_time;
                 int state = 0;
                 // Each of up to three growtime entries, in minutes, is subtracted in turn; -1 ends
                 // the list early. Example: growtime 10,20,... with 25 minutes elapsed gives 1500 s
@@ -327,7 +327,7 @@ public class Homestead_plantation
             Database.Cfghome_plants cfg = Database.Cfghome_plants.Get(p.m_id);
             if(cfg != null)
             {
-                long d = GameTime.GetCurTime - p.m_time;
+                long d = (long)GameTime.GetCurTime - p.m_time;
                 int state = 0;
                 for (int i = 0; i < 3; i++)
                 {

@@ -550,7 +550,7 @@ public class MainPanel : UIScene, GuideSys.IGuideActionLayer
         ForceChangePanel.Open();
     }
 
-    public void ShowTeamInvite(bool isShow, int count)
+    public void ShowTeamInvite(bool isShow, int count = 0)
     {
         teamInviteBtn.SetActive(isShow);
         teamInviteCount.text = count.ToString();

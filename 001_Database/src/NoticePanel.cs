@@ -1088,12 +1088,12 @@ public class NoticePanel : UIScene
         SinglePanelMgr.Instance.MessagePanel(
             MsgType.SystemPrompt,
             TextManager.GetText_S(TextDef.personality_noPicFunc),
-            checkCallback: null,
-            itemInfos: null,
-            icon: 0,
-            priority: MsgPriority.Low,
-            autoclose: true,
-            clickanywhereclose: true);
+            btnOne: null,
+            btnTwo: null,
+            depth: 0,
+            setPriority: MsgPriority.Low,
+            isNeedClose: true,
+            isMask: true);
     }
 
     private void OnClick_GameCenter_TW(GameObject go)

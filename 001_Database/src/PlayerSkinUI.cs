@@ -341,7 +341,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
             }
         }
         skin.SetWeaponType(skin.equipDataForEntity._weapon);
-        string bodyPath = PelroTo.EntitySkinUtils.GetSkinPath(skin.equipDataForEntity);
+        Dictionary<SkinComponentsType, string> bodyPath = PelroTo.EntitySkinUtils.GetSkinPath(skin.equipDataForEntity);
         skin.SetSkinPath(bodyPath, true);
     }
 

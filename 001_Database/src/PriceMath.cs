@@ -106,7 +106,7 @@ public static class PriceMath
 		return rets;
 	}
 
-	public static float CalculateSellPrice(int id, int quality, int improLv)	//计算出售费用
+	public static float CalculateSellPrice(int id, int quality, int improLv = 0)	//计算出售费用
 	{
 		float itemBase = CalculateBasePrice( id, quality, improLv);
 		float out1value = GoodsValue.GlobalIn();

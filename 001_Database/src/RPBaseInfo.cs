@@ -433,7 +433,7 @@ public class RPBaseInfo : UIScene
 						case TitleSystemPanel.TSubType.Edge:
 						{
 							string param = cfgtitlesystem.param;
-							string position = cfgtitlesystem.position;
+							int position = cfgtitlesystem.position;
 							break;
 						}
 						}
@@ -517,7 +517,7 @@ public class RPBaseInfo : UIScene
 					}
 				}
 				UICommon.BaseTips.EquipOtherInfo otherInfo = new UICommon.BaseTips.EquipOtherInfo((roleSkinUi == null) ? 0 : 0, choiceStarLevel);
-				Singleton<UICommon.BaseTips>.Instance.EquipTipsPanelShow(equipInfo, go, null, null, null, showLink: true, otherInfo);
+				Singleton<UICommon.BaseTips>.Instance.EquipTipsPanelShow(equipInfo, go, null, null, null, isMonopolize: true, otherInfo);
 			}
 		}
 	}

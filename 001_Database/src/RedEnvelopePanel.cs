@@ -220,7 +220,7 @@ public class RedEnvelopePanel : UIScene
     }
     void _LoadTexture(string path, UITexture trans)
     {
-        TextureLoader.AsyncLoadTexture(path, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(path, (UnityEngine.Object retObject) =>
         {
             Texture2D tex2d = retObject as Texture2D;
             // The load is asynchronous, so the panel may already be destroyed; the texture is then

@@ -634,7 +634,7 @@ public class RoleIDCard : MonoBehaviour
     {
         // Throttles delete clicks through a shared one-second operation lock so repeated taps do
         // not send repeated requests.
-        if (!OperateCD.OpCdHandle((int)OperateLockType.FRIEND_NEWS,false,1f))
+        if (!OperateCD.OpCdHandle((byte)OperateLockType.FRIEND_NEWS,false,1f))
         {
             return;
         }

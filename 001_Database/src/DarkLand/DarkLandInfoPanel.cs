@@ -85,7 +85,7 @@ namespace DarkLand
         void OnRank(GameObject go)
         {
             // Cooldown slots 0 and 1 throttle the rank and reward buttons separately.
-            if(!OperateCD.OpCdHandle(0,false))
+            if(!OperateCD.OpCdHandle((byte)0,false))
             {
                 return;
             }

@@ -163,7 +163,7 @@ namespace Guild
 			int endTime = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.PriProp_GuildGodBlessLastTime);
 			// Seconds left on the cooldown since the last offering; zero when none was recorded.
 			// Example: CDTime 7200, last offering 1800 s ago gives 5400, clamped to 0 once past.
-			float cd = endTime == 0 ? 0 : CDTime - (GameTime.GetCurTime - endTime);
+			float cd = endTime == 0 ? 0 : CDTime - ((long)GameTime.GetCurTime - endTime);
 			cd = cd < 0 ? 0 : cd;
 			godInfo = new GuildGodInfo(maxBlessCount - DailyManager.Instance.GetDailyCounter(TDailyCounter.GuildGodBlessCount), cd);
 
@@ -291,7 +291,7 @@ namespace Guild
 			if(mDt.Hour == 4 && mDt.Minute == 0 && mDt.Second == 5)
 			{
 				int endTime = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.PriProp_GuildGodBlessLastTime);
-				float cd = endTime == 0 ? 0 : CDTime - (GameTime.GetCurTime - endTime);
+				float cd = endTime == 0 ? 0 : CDTime - ((long)GameTime.GetCurTime - endTime);
 				cd = cd < 0 ? 0 : cd;
 				godInfo = new GuildGodInfo(maxBlessCount - DailyManager.Instance.GetDailyCounter(TDailyCounter.GuildGodBlessCount), cd);
 

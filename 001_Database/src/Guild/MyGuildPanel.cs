@@ -221,11 +221,11 @@ namespace Guild
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnRYGL").gameObject).onClick = delegate(GameObject _go)
 			{
-				MyGuildMemberPanel.Open(MemberOptionType.Member);
+				MyGuildMemberPanel.Open((int)MemberOptionType.Member);
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnQY").gameObject).onClick = delegate(GameObject _go)
 			{
-				MyGuildMemberPanel.Open(MemberOptionType.Pray);
+				MyGuildMemberPanel.Open((int)MemberOptionType.Pray);
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnGH").gameObject).onClick = delegate(GameObject _go)
 			{

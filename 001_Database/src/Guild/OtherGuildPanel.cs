@@ -185,7 +185,7 @@ namespace Guild
 				Transform listChild = this.GetListChild(i);
 				if (instance.listGuildInfo[i].m_guildID == id)
 				{
-					instance.listGuildInfo[i].m_isRequest = 1u;
+					instance.listGuildInfo[i].m_isRequest = 1;
 					listChild.Find("apply").gameObject.SetActive(false);
 					listChild.Find("full").gameObject.SetActive(false);
 					listChild.Find("applyed").gameObject.SetActive(true);
@@ -193,7 +193,7 @@ namespace Guild
 				}
 				if (instance.listGuildInfo[i].m_guildID == rvID)
 				{
-					instance.listGuildInfo[i].m_isRequest = 0u;
+					instance.listGuildInfo[i].m_isRequest = 0;
 					listChild.Find("apply").gameObject.SetActive(true);
 					listChild.Find("full").gameObject.SetActive(false);
 					listChild.Find("applyed").gameObject.SetActive(false);

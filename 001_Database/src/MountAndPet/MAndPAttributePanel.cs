@@ -103,7 +103,7 @@ namespace MountAndPet
 		{
             // The callback can run after the panel is destroyed; the texture is then unloaded
             // instead of being assigned.
-            TextureLoader.AsyncLoadTexture("Textures/UI/Base_Bg_0", delegate( Object retObject )
+            TextureLoader.AsyncLoadTexture("Textures/UI/Base_Bg_0", delegate( UnityEngine.Object retObject )
             {
 				Texture2D texture = retObject as Texture2D;
 				if (texture != null)
@@ -654,7 +654,7 @@ namespace MountAndPet
 		/// other value). Both are reset to 0 first, so an id of 0 means none is needed and the slot
 		/// is hidden. groupID is used only for star-up and idTable only for rebirth.
 		/// </summary>
-		public static void GetStuffIDAndNumber(int groupID, int[][] idTable, int level, ref int num, ref int id,int stuffType)
+		public static void GetStuffIDAndNumber(int groupID, int[][] idTable, int level, ref int num, ref int id,int stuffType = 1)
 		{
 			num = 0;
 			id = 0;

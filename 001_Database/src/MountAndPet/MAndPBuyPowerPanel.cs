@@ -39,7 +39,7 @@ namespace MountAndPet
 			int vipLevel = Singleton<VipManager>.Instance.VipLevel; 
 			// The map enter count of the pet battle mode is used as the number of purchases
 			// already made.
-			int buyCount = Singleton<DailyManager>.Instance.GetMapEnterCount(0, (int)MapType.Mtype_PVEPet);
+			int buyCount = Singleton<DailyManager>.Instance.GetMapEnterCount(0, (int)TDailyCounter.PetPvePurc);
 			int maxPower = 50; 
 			m_money = 0;
 			int[] itable = Cfgglobalsetup.GetIntArray("petwar_addgold");

@@ -169,7 +169,7 @@ namespace MountAndPet
             }
             item.color = info.IsLight ? Color.white : Color.gray;
 
-            node.Find ("Battle").gameObject.SetActive (info.Status >= MAndPManager.CurStatus.UNLOCK);
+            node.Find ("Battle").gameObject.SetActive (info.Status >= TState.BattleIn);
             node.GetComponent<UISprite> ().color = info.IsLight ? Color.white : Color.gray;
             
             UICustomDataHolder.Get(node.gameObject).data = info;

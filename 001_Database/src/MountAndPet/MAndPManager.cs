@@ -2719,7 +2719,7 @@ namespace MountAndPet
                 return;
             for (int i = 0; i < m_items.Count; i++)
             {
-                if(Cfgitem.Get(m_items[i].m_itemID).itemType == (int)SystemUnlockItemType.PetPiece)
+                if(Cfgitem.Get((int)m_items[i].m_itemID).itemType == (int)SystemUnlockItemType.PetPiece)
                 {//该道具为骑宠碎片道具
                     RidePetPanel panel = UIManager.Instance.FindUISceneByType<RidePetPanel>();
                     if ( panel != null)

@@ -244,7 +244,7 @@ namespace MountAndPet
         void OnUp(GameObject go)
         {
             // Ignores presses within 1.5 seconds of the last RidePet operation.
-            if (!OperateCD.OpCdHandle((int)OpCdType.RidePet, true, 1.5f))
+            if (!OperateCD.OpCdHandle((byte)OpCdType.RidePet, true, 1.5f))
             {
                 return;
             }

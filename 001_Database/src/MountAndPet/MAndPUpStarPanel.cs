@@ -149,7 +149,7 @@ namespace MountAndPet
             // The background loads asynchronously. When the callback runs it also hides the
             // ride/pet panel's model again, which covers the case where it was shown during the
             // load.
-            TextureLoader.AsyncLoadTexture("Textures/UI/BG_Pet", delegate(Object retObject)
+            TextureLoader.AsyncLoadTexture("Textures/UI/BG_Pet", delegate(UnityEngine.Object retObject)
             {
                 Texture2D texture = retObject as Texture2D;
                 if (null != tPanel1)
@@ -544,7 +544,7 @@ namespace MountAndPet
             MAndPUpStarPanel tPanel1 = this;
             // The panel reference is captured and nulled after the callback. A loaded texture is
             // kept in m_dynaUsedTextures when the panel is still there, and otherwise unloaded.
-            TextureLoader.AsyncLoadTexture(path, delegate(Object retObject)
+            TextureLoader.AsyncLoadTexture(path, delegate(UnityEngine.Object retObject)
             {
                 Texture2D texture = retObject as Texture2D;
                 if ((null != tPanel1) && (null != texture))

@@ -82,7 +82,7 @@ namespace MountAndPet
             m_noTip.gameObject.SetActive(false);
 
             m_itemNode = ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/PlayerInfoPanel/GoodsNode");
-            ((m_itemNode as UnityEngine.GameObject).AddComponent<GoodsNodeInfo>());
+            (m_itemNode as UnityEngine.GameObject).AddComponent<GoodsNodeInfo>();
             m_giftlist = rootTransform.Find("Anchor/Gift/List");
             m_sack = rootTransform.Find("Anchor/Operate/Number").GetComponent<UILabel>();
             // The prefab label text is kept as the format string, because later updates overwrite
@@ -168,7 +168,7 @@ namespace MountAndPet
         private void OnBattle(GameObject go)
         {
             // A 0.5 second cooldown blocks repeated battle requests from fast clicks.
-            if (!OperateCD.OpCdHandle(0,true,0.5f))
+            if (!OperateCD.OpCdHandle((byte)0,true,0.5f))
                 return ;
             Singleton<PetActivityManager>.Instance.PVPBattle((byte)m_data.ID);
             List<ushort> arr = Singleton<PetActivityManager>.Instance.PostBattlePetList;

@@ -257,7 +257,7 @@ namespace MountAndPet
         { 
             // Refresh is rate-limited by the petpvp_refresh cooldown; calls inside it send
             // nothing.
-            if(!OperateCD.OpCdHandle(0, true, m_updateCD))
+            if(!OperateCD.OpCdHandle((byte)0, true, m_updateCD))
                 return;
 
             U2GS_PvpBattleInfo msg = new U2GS_PvpBattleInfo();

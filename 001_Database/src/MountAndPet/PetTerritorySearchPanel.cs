@@ -184,7 +184,7 @@ namespace MountAndPet
 		/// Resets the timers and the result so that a later Open starts clean, and leaves the
 		/// searching view active for the next time.
 		/// </summary>
-		public void Back(GameObject obj)
+		public void Back(GameObject obj = null)
 		{
 			CancelInvoke("CountDown");
 			exploitTime = 0;

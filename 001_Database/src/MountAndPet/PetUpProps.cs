@@ -179,7 +179,7 @@ namespace MountAndPet
             {
                 // Both upgrade buttons share cooldown slot 0 for 1.5 s, so a click on either one
                 // blocks the other as well.
-                if (false == OperateCD.OpCdHandle(0, true, 1.5f))
+                if (false == OperateCD.OpCdHandle((byte)0, true, 1.5f))
                 {
                     EventSound.play(22);//阻滞
                     return;
@@ -205,7 +205,7 @@ namespace MountAndPet
             // int before the comparison.
             if (m_stuffNumberAll >= (ulong)(10L * m_stuffNumber))
             {
-                if (false == OperateCD.OpCdHandle(0, true, 1.5f))
+                if (false == OperateCD.OpCdHandle((byte)0, true, 1.5f))
                 {
                     EventSound.play(22);//阻滞
                     return;

@@ -196,7 +196,7 @@ namespace MountAndPet
                     item.gameObject.SetActive(true);
                     UIResourPath.SetAllIcon(ResourceType.Item, item.Find("Icon").GetComponent<UISprite>(), itemInfo.iconPath.ToString());
                     //物品碎片标示
-                    item.Find("piece").gameObject.SetActive(itemInfo.itemType == ItemType.PET_SHARD);
+                    item.Find("piece").gameObject.SetActive(itemInfo.itemType == (int)ItemTypeDefine.PetPiece);
                     item.Find("Value").GetComponent<UILabel>().text = child.Value.ToString();
                     Goods.ItemInfo pItem = new ItemInfo();
                     pItem.m_id = (uint)itemInfo.id;

@@ -773,6 +773,16 @@ namespace Network
                 return (int)(reader.BaseStream.Position - _size);
             }
 
+            /// <summary>
+            /// What m_res tells: 0 the star went up; 1 the materials were not enough. No message
+            /// or table here gives the numbers: success is 0, as the other results here.
+            /// </summary>
+            public enum RESULT
+            {
+                SUCCESS = 0,
+                CONSUMABLE_ENOUGH = 1,
+            }
+
         }
         public class U2GS_HonorLevel : BaseMessage
         {

@@ -120,7 +120,7 @@ namespace Rune
         /// With justBag false, runes of the given type are returned wherever they sit. The result
         /// is a new list sorted by Sort.
         /// </summary>
-        public List<RuneInfo> GetRuneInfoList(int type, bool justBag)
+        public List<RuneInfo> GetRuneInfoList(int type, bool justBag = true)
         {
             List<RuneInfo> listRes = new List<RuneInfo>();
             if (null == listRuneInfo)
@@ -757,7 +757,7 @@ namespace Rune
         }
 
         // 返回的Dictionary的Key为显示的描述，Value为字符串
-        public static Dictionary<string, string> GetStrBaseProps(List<RuneBaseProp> listOld, List<RuneBaseProp> listReplaced)
+        public static Dictionary<string, string> GetStrBaseProps(List<RuneBaseProp> listOld, List<RuneBaseProp> listReplaced = null)
         {
             Dictionary<string, string> dicRes = new Dictionary<string, string>();
             for (int i = 0; i < listOld.Count; ++i)

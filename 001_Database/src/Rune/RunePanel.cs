@@ -2094,9 +2094,9 @@ namespace Rune
 		{
 			List<MAPNode> list = new List<MAPNode>();
 			list.AddRange(MAndPManager.Instance.MAPetList);
-			// Pets with status Hide or above sort first. The rest sort by BattleValue, highest
+			// Pets in battle sort first. The rest sort by BattleValue, highest
 			// first.
-			list.Sort((x, y) => { return x.Status >= MapStatus.Hide ? -1 : (y.Status >= MapStatus.Hide ? 1 : y.BattleValue - x.BattleValue); });
+			list.Sort((x, y) => { return x.Status >= TState.BattleIn ? -1 : (y.Status >= TState.BattleIn ? 1 : y.BattleValue - x.BattleValue); });
 
 			int petCount = 0;
 			for (int i = 0; i < list.Count; ++i)

@@ -47,7 +47,7 @@ namespace UICommon
         /// <param name="info">当前查看物品数据</param>
         /// <param name="isTips">是否在tips上获得</param>
         /// <returns></returns>
-        public ButtonInformation GetUIButton(UIButtonType type, ContainerType useType, GoodsInfoBase info,bool isTips)
+        public ButtonInformation GetUIButton(UIButtonType type, ContainerType useType, GoodsInfoBase info,bool isTips = true)
         {
             // The container and item are stored on the singleton, and the button delegates read
             // them when clicked, not when built. A later GetUIButton call before the click
@@ -428,7 +428,7 @@ namespace UICommon
 
                             // The server switch and the menu state are checked again at click time
                             // because either may change after the button was built.
-                            if (!Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSettingData.EnumServerKey_Bool.SHOW_EQUIP_UPSTAR) ||
+                            if (!Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_equipStar) ||
                                 !MainMenuPanel.IsMenuActive(TMenuType.EquipUpStar))
                             {
                                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.personality_noPicFunc));

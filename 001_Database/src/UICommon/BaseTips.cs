@@ -285,7 +285,7 @@ namespace UICommon
         /// </summary>
         /// <param name="itemId">道具配置Id</param>
         /// <param name="isMonopolize">是否独占</param>
-        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind, ButtonInformation buttonOne = null, 
+        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = false, ButtonInformation buttonOne = null, 
                                   ButtonInformation buttonTwo = null, ButtonInformation buttonThree = null,
                                     bool isMonopolize = true)
         {
@@ -296,7 +296,7 @@ namespace UICommon
             }
         }
 
-        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind,
+        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind = false,
                                  ButtonInformation buttonOne = null, ButtonInformation buttonTwo = null, 
                                  ButtonInformation buttonThree = null, bool isMonopolize = true)
         {
@@ -444,8 +444,8 @@ namespace UICommon
         }
 
         public void ItemTipsPanelShow(ItemInfo item, GameObject cliObj,
-                                      ButtonInformation one, ButtonInformation two, ButtonInformation three,
-                                      bool isMonopolize)
+                                      ButtonInformation one, ButtonInformation two, ButtonInformation three = null,
+                                      bool isMonopolize = true)
         {
             if(null != item)
             {
@@ -588,7 +588,7 @@ namespace UICommon
             if (key != 0)
             {
                 Info info = new Info();
-                info.m_propKey = key;
+                info.m_propKey = (byte)key;
                 if (isSkill)
                 {
                     info.m_propType = (int)USE_PROP_TYPE.USE_SKILL;

@@ -75,7 +75,7 @@ namespace UICommon
             {
                 Info attributeInfo = new Info();
                 attributeInfo.m_propType = (int)USE_PROP_TYPE.USE_BASE;
-                attributeInfo.m_propKey = key;
+                attributeInfo.m_propKey = (byte)key;
                 attributeInfo.m_propValue = value * qualityImpro;
                 info.Add(attributeInfo);
             }
@@ -99,7 +99,7 @@ namespace UICommon
                         {
                             Info attributeInfo = new Info();
                             attributeInfo.m_propType = (int)USE_PROP_TYPE.USE_Two;
-                            attributeInfo.m_propKey = cfg.PropType;
+                            attributeInfo.m_propKey = (byte)cfg.PropType;
                             attributeInfo.m_propValue = cfg.Min;
                             attributeInfo.m_affixId = (ushort)uniqProp.arrUniqAffixs[i];
                             attributeInfo.m_calcType = cfg.MulityOrPlus != 0;

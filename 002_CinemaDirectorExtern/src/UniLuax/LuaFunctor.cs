@@ -59,6 +59,14 @@ namespace UniLuax
             get { return L != null && _ref != LuaDef.LUA_NOREF && _ref != LuaDef.LUA_REFNIL; }
         }
 
+        /// <summary>
+        /// A functor tests true while it still holds its function; a released one tests false.
+        /// </summary>
+        public static implicit operator bool(LuaFunctor functor)
+        {
+            return functor != null && functor.IsValid;
+        }
+
         public void PushToStack()
         {
             if (IsValid)

@@ -1197,5 +1197,24 @@ namespace Network.Messages
         public string m_content = String.Empty;
         public string m_sign = String.Empty;
 
+        /// <summary>
+        /// What a notice is (m_type), as the notice request asks for it: 1 the update notes, 2 the
+        /// activities.
+        /// </summary>
+        public enum Type
+        {
+            UPDATE = 1,
+            ACTIVE = 2,
+        }
+
+        /// <summary>
+        /// Kinds of an activity notice's rewards (the key of its reward lists); the notices carry
+        /// items only.
+        /// </summary>
+        public enum NoticeType
+        {
+            ITEM,
+        }
+
     }
 }
