@@ -97,7 +97,7 @@ class RankPanel : MaximizeBasePanel
 
     private UILabel m_state;
     private UISprite m_flag;
-    private Career m_curModelCarrer = null;
+    private Career m_curModelCarrer = Career.Undefine;
     private PlayerSkinUI m_roleSkin;
 
     private int LoadIdex = 0;
@@ -602,11 +602,11 @@ class RankPanel : MaximizeBasePanel
                 {
                     txt2 = trans.FindChild("Val").GetComponent<UILabel>();
 
-                    Cfgtitlesystem ts1 = Cfgtitlesystem.Get(info.m_title.m_title1);
-                    Cfgtitlesystem ts2 = Cfgtitlesystem.Get(info.m_title.m_title2);
-                    Cfgtitlesystem ts3 = Cfgtitlesystem.Get(info.m_title.m_title3);
-                    Cfgtitlesystem colortitle = Cfgtitlesystem.Get(info.m_title.m_color);
-                    Cfgtitlesystem bgtitle = Cfgtitlesystem.Get(info.m_title.m_background);
+                    Cfgtitlesystem ts1 = Cfgtitlesystem.Get((int)info.m_title.m_title1);
+                    Cfgtitlesystem ts2 = Cfgtitlesystem.Get((int)info.m_title.m_title2);
+                    Cfgtitlesystem ts3 = Cfgtitlesystem.Get((int)info.m_title.m_title3);
+                    Cfgtitlesystem colortitle = Cfgtitlesystem.Get((int)info.m_title.m_color);
+                    Cfgtitlesystem bgtitle = Cfgtitlesystem.Get((int)info.m_title.m_background);
 
                     String titleTxt = ts1 == null ? "" : ts1.title;
                     titleTxt = ts2 == null ? titleTxt : titleTxt + ts2.title;

@@ -852,7 +852,7 @@ public class TeamPanel : UIScene
                 opt |= (uint)MutualPanel.TOption.SendMail;
                 opt |= (uint)MutualPanel.TOption.Chat;
                 opt |= (uint)MutualPanel.TOption.CheckInfo;
-                opt |= (uint)MutualPanel.TOption.Ex;
+                opt |= unchecked((uint)MutualPanel.TOption.Ex);
                 MutualPanel panel = MutualPanel.Open( info.m_playerName, ownerID, info.m_code, opt, go, m_optEx );
                 panel.onOption = OnMutualOption;
             }    

@@ -82,6 +82,11 @@ namespace Common
 			UnityEngine.Debug.LogError(Prefix(channel, message));
 		}
 
+		public void LogErrorEx(string channel, string format, params object[] args)
+		{
+			LogErrorEx(channel, (object)Format(format, args));
+		}
+
 		/// <summary>
 		/// Without arguments the text is taken as it is, so braces in a plain message are kept.
 		/// </summary>

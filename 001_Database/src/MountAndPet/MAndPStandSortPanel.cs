@@ -36,7 +36,7 @@ namespace MountAndPet
             MAndPStandSortPanel panel = UIManager.Instance.FindUISceneByType<MAndPStandSortPanel>();
             if (panel == null)
             {
-                panel = UIManager.Instance.OpenScene<MAndPStandSortPanel>("UI/Panel/MountAndPet/MAndPStandSortPanel", withTween: true);
+                panel = UIManager.Instance.OpenScene<MAndPStandSortPanel>("UI/Panel/MountAndPet/MAndPStandSortPanel", openCloseAnima: true);
             }
             else
             {
