@@ -26,7 +26,6 @@ namespace HUDSys
         bool AddHUD(Character character);
         bool AddHUD(PlantTrans plant);
 
-        bool RemoveHUD(Character character);
         /// <summary>
         /// Removes a HUD by entity code alone, for when only the code is still at hand.
         /// </summary>
