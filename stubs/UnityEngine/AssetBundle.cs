@@ -6,8 +6,11 @@ namespace UnityEngine
 {
     public class AssetBundle : Object
     {
+        readonly string m_Path;
+
         internal AssetBundle(string path)
         {
+            m_Path = path;
             name = path != null ? Path.GetFileName(path) : "";
         }
 
@@ -20,12 +23,40 @@ namespace UnityEngine
         }
 
         /// <summary>The asset of that name (a view or text under the resources folder); null when there is none.</summary>
-        public Object LoadAsset(string name) { return Resources.Load(name); }
-        public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(name); }
-        public Object LoadAsset(string name, System.Type type) { return Resources.Load(name, type); }
+        public Object LoadAsset(string name) { return Resources.Load(ResourceName(name)); }
+        public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(ResourceName(name)); }
+        public Object LoadAsset(string name, System.Type type) { return Resources.Load(ResourceName(name), type); }
+
+        /// <summary>A bundle names its assets by their project path, "Assets/Resources/&lt;path&gt;.&lt;ext&gt;": that is the resource &lt;path&gt;.</summary>
+        static string ResourceName(string name)
+        {
+            const string prefix = "Assets/Resources/";
+            if (name == null || !name.StartsWith(prefix)) return name;
+            name = name.Substring(prefix.Length);
+            string extension = Path.GetExtension(name);
+            return extension.Length > 0 ? name.Substring(0, name.Length - extension.Length) : name;
+        }
 
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
+
+        /// <summary>The bundle's asset: the one whose path is the bundle file's path under ".../resources/" (else its
+        /// file name), extension dropped; empty when the resources folder has no such asset.</summary>
+        public Object[] LoadAllAssets()
+        {
+            string path = m_Path.Replace('\\', '/');
+            int under = path.LastIndexOf("/resources/", System.StringComparison.OrdinalIgnoreCase);
+            path = under >= 0 ? path.Substring(under + "/resources/".Length) : Path.GetFileName(path);
+            int dot = path.LastIndexOf('.');
+            Object asset = Resources.Load(dot > 0 ? path.Substring(0, dot) : path);
+            return asset != null ? new Object[] { asset } : new Object[0];
+        }
+
+        public AssetBundleRequest LoadAllAssetsAsync()
+        {
+            Object[] all = LoadAllAssets();
+            return new AssetBundleRequest(all.Length > 0 ? all[0] : null);
+        }
 
         public void Unload(bool unloadAllLoadedObjects) { }
     }
