@@ -295,7 +295,6 @@ namespace UnityEngine
 
         /// <summary>The engine's hint that a restore is expected; nothing to do here.</summary>
         public void MarkRestoreExpected() { }
-
     }
 
     public class Sprite : Object

@@ -2,6 +2,7 @@ using Common;
 using Daily;
 using Database;
 using PelnoTra;
+using Common;
 
 namespace TaskSys
 {

@@ -2,6 +2,7 @@ using Common;
 using Database;
 using Goods;
 using MapElement;
+using Common;
 
 namespace TaskSys
 {
