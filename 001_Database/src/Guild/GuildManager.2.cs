@@ -557,7 +557,15 @@ namespace Guild
             guildSnowmanInfo.m_listResSnowman = msg.m_listResSnowman;
             guildSnowMaterialProcess = (int)msg.m_subState;
             guildSnowmanResorceOnPlayer = msg.m_listResPlayer;
-            UpdateSnowmanPanel();
+            if (UIManager.Instance.FindUISceneByType<GuildActivityResourcePanel>(false) == null)
+            {
+                // The panel reads the snowman from here when it loads.
+                GuildActivityResourcePanel.Open();
+            }
+            else
+            {
+                UpdateSnowmanPanel();
+            }
         }
 
         private void OnNetMessage(GS2U_Guild_SnowmanSnowman_Sync msg)
@@ -584,9 +592,18 @@ namespace Guild
             UpdateSnowmanPanel();
         }
 
+        /// <summary>
+        /// The materials left over are turned into the stage's extra award.
+        /// </summary>
+        private void OnNetMessage(GS2U_Guild_SnowmanExtraRes_Sync msg)
+        {
+            GuildActivityStageResultPanel.Open((int)msg.m_count);
+        }
+
         private void OnNetMessage(GS2U_Guild_SnowmanSettle_Sync msg)
         {
             guildSnowmanRank = msg;
+            GuildActivityRankPanel.Open();
         }
 
         private void UpdateSnowmanPanel()

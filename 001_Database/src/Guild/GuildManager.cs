@@ -85,6 +85,7 @@ namespace Guild
                 NetMessageReg.Bind<GS2U_Guild_SnowmanAll_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Guild_SnowmanSnowman_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Guild_SnowmanPlayer_Sync>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_Guild_SnowmanExtraRes_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Guild_SnowmanSettle_Sync>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_Recruit>(OnNetMessage),
                 NetMessageReg.Bind<SyncRideItem>(OnNetMessage),
