@@ -1,7 +1,8 @@
 /// <summary>
-/// Operations with a cool-down (OperateCD). No message or table here gives the numbers: the names in plain order.
+/// Cool-down keys (OperateCD) of the role card. They follow after OperateCD.OperateCode's keys,
+/// OperateID's and OpCdType's, so no two operations share a cool-down.
 /// </summary>
 public enum OperateLockType
 {
-    FRIEND_NEWS,
+    FRIEND_NEWS = 20,
 }

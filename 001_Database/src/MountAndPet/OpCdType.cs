@@ -1,10 +1,11 @@
 namespace MountAndPet
 {
     /// <summary>
-    /// Operations with a cool-down (OperateCD) of the pet panels. No message or table here gives the numbers: the names in plain order.
+    /// Cool-down keys (OperateCD) of the pet panels. They follow after OperateCD.OperateCode's
+    /// keys and OperateID's, so no two operations share a cool-down.
     /// </summary>
     public enum OpCdType
     {
-        RidePet,
+        RidePet = 19,
     }
 }
