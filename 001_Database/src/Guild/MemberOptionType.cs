@@ -1,11 +1,12 @@
 namespace Guild
 {
 	/// <summary>
-	/// What the member panel opens on: the member list or the prayers.
+	/// What the member panel opens on (MyGuildMemberPanel.Open's tab index): the member list or
+	/// the prayers (wishes).
 	/// </summary>
-	public enum MemberOptionType
+	public static class MemberOptionType
 	{
-		Member,
-		Pray,
+		public const int Member = 1;
+		public const int Pray = 2;
 	}
 }
