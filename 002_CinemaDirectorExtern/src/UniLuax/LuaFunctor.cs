@@ -59,6 +59,14 @@ namespace UniLuax
             get { return L != null && _ref != LuaDef.LUA_NOREF && _ref != LuaDef.LUA_REFNIL; }
         }
 
+        /// <summary>
+        /// True while the functor holds a function (so callers can test it as a condition).
+        /// </summary>
+        public static implicit operator bool(LuaFunctor functor)
+        {
+            return functor != null && functor.IsValid;
+        }
+
         public void PushToStack()
         {
             if (IsValid)
@@ -110,6 +118,28 @@ namespace UniLuax
                 LuaTinker.GPush<T2>.Invoke(L, a2);
                 End(top, 2);
             }
+        }
+
+        /// <summary>
+        /// Calls with two arguments and returns the function's one result; default(R) when there
+        /// is no function or the call fails.
+        /// </summary>
+        public R RInvoke<R, T1, T2>(T1 a1, T2 a2)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            LuaTinker.GPush<T2>.Invoke(L, a2);
+            R result = default(R);
+            if (L.PCall(2, 1, top + 1) == ThreadStatus.LUA_OK)
+            {
+                result = LuaTinker.GRead<R>.Invoke(L, -1);
+            }
+            L.SetTop(top);
+            return result;
         }
 
         /// <summary>
