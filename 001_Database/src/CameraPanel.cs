@@ -6,6 +6,7 @@ using PelroTo;
 using Common;
 using Network.Messages;
 using Database;
+using Object = UnityEngine.Object;
 
 public class CameraPanel : UIScene
 {

@@ -8,6 +8,7 @@ using Locale;
 using PelroTo;
 using Common;
 using UICommon;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Result screen shown after a dungeon clear. Data arrives through SetPlayerHurt and SetCopyResult,

@@ -8,6 +8,7 @@ using Goods;
 using PelroTo;
 using Network.Messages;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class RedEnvelopePanel : UIScene
 {

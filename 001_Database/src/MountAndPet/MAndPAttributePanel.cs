@@ -7,6 +7,7 @@ using Network.Messages;
 using Goods;
 using UICommon;
 using PelroTo;
+using Object = UnityEngine.Object;
 
 namespace MountAndPet
 {

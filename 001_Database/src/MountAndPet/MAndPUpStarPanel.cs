@@ -7,6 +7,7 @@ using Database;
 using Goods;
 using Locale;
 using PelroTo;
+using Object = UnityEngine.Object;
 
 namespace MountAndPet
 {

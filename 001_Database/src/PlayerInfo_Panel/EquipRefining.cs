@@ -9,6 +9,7 @@ using Network.Messages;
 using Database;
 using PelroTo;
 using PelnoTra;
+using Object = UnityEngine.Object;
 
 namespace PlayerInfo_Panel
 {
