@@ -177,7 +177,7 @@ namespace UnityEngine
         public int nameHash { get; internal set; }
         public int shortNameHash { get { return nameHash; } }
         public float normalizedTime { get; internal set; }
-        /// <summary>Whether the state's clip loops; the stand-in plays no clips, so no state loops.</summary>
+        /// <summary>Whether the state's motion loops: no controller motion is known here, so false.</summary>
         public bool loop { get; internal set; }
     }
 

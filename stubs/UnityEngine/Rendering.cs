@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's renderers, materials and shaders (Renderer, MeshRenderer, SkinnedMeshRenderer,
-// LineRenderer, TrailRenderer, Material, MaterialPropertyBlock, Shader): their state is kept, nothing is drawn.
+// LineRenderer, TrailRenderer, Material, MaterialPropertyBlock, Shader, StaticBatchingUtility): their state is kept, nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -75,7 +75,7 @@ namespace UnityEngine
         public bool HasProperty(string name)
         {
             return m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name) || m_Vectors.ContainsKey(name)
-                || m_Textures.ContainsKey(name) || m_Matrices.ContainsKey(name);
+                || m_Textures.ContainsKey(name) || m_Matrices.ContainsKey(name) || m_FloatArrays.ContainsKey(name);
         }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
@@ -91,7 +91,7 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { m_TextureOffsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_TextureOffsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetMatrix(string name, Matrix4x4 value) { m_Matrices[name] = value; }
-        public void SetFloatArray(string name, float[] values) { m_FloatArrays[name] = values != null ? (float[])values.Clone() : new float[0]; }
+        public void SetFloatArray(string name, float[] values) { m_FloatArrays[name] = (float[])values.Clone(); }
 
         /// <summary>No pass is activated: there is no renderer.</summary>
         public bool SetPass(int pass) { return false; }
@@ -189,5 +189,11 @@ namespace UnityEngine
 
         /// <summary>Forgets the trail's points: there are none, as nothing moves a trail here.</summary>
         public void Clear() { }
+    }
+
+    public static class StaticBatchingUtility
+    {
+        /// <summary>Nothing is drawn, so there are no meshes to merge under the root.</summary>
+        public static void Combine(GameObject staticBatchRoot) { }
     }
 }

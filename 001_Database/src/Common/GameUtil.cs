@@ -1,15 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
-using PelnoTra;
-using PelroTo;
 
 namespace Common
 {
 	/// <summary>
-	/// Helpers shared by the panels and the world: child lookups, colours for NGUI text, and
-	/// positions that mark "none" (far outside any map or screen).
+	/// Helpers shared by the panels and the world: child lookups, colours for NGUI text,
+	/// positions that mark "none" (far outside any map or screen) and the UI's size.
 	/// </summary>
-	public static class GameUtil
+	public static partial class GameUtil
 	{
 		public static readonly Vector2 Impossible_2DPosition = new Vector2(-99999f, -99999f);
 		public static readonly Vector3 Impossible_3DPosition = new Vector3(-99999f, -99999f, -99999f);
@@ -76,135 +73,34 @@ namespace Common
 			return string.Format(format, args);
 		}
 
-		#region world lookups (the active scene; null or empty while there is none)
-		public static LocalPlayer GetLocalPlayer()
-		{
-			Scene scene = WorldState.activeScene;
-			return scene != null ? scene.GetLocalPlayer() : null;
-		}
-
-		public static Entity GetEntityFromCode(ulong code)
-		{
-			Scene scene = WorldState.activeScene;
-			return scene != null ? scene.FindEntity(code) : null;
-		}
-
-		public static T GetEntityFromWorldState<T>(ulong code) where T : Entity
-		{
-			Scene scene = WorldState.activeScene;
-			return scene != null ? scene.Find<T>(code) : null;
-		}
-
-		public static List<T> GetEntitiesFromWorldState<T>() where T : Entity
-		{
-			Scene scene = WorldState.activeScene;
-			return scene != null ? scene.FindAll<T>() : new List<T>();
-		}
-
 		/// <summary>
-		/// The npcs of the scene with this table id.
+		/// The screen's height in UI units (the UI root's active height).
 		/// </summary>
-		public static List<Npc> GetNPCsFromWorldState(int npcId)
+		public static int GetUIScreenHeight()
 		{
-			List<Npc> result = new List<Npc>();
-			foreach (Npc npc in GetEntitiesFromWorldState<Npc>())
-			{
-				if (npc != null && npc.id == npcId)
-				{
-					result.Add(npc);
-				}
-			}
-			return result;
-		}
-
-		public static Database.Cfgmapsetting GetCurrentMapSetting()
-		{
-			Scene scene = WorldState.activeScene;
-			return scene != null ? Database.Cfgmapsetting.Get(scene.mapId) : null;
+			UIRoot uiRoot = UIManager.Instance.root != null ? UIManager.Instance.root.GetComponent<UIRoot>() : null;
+			return uiRoot != null ? uiRoot.activeHeight : Screen.height;
 		}
 
 		/// <summary>
-		/// World position of the body slot of the character's model; false while it has none.
-		/// </summary>
-		public static bool GetModelBodyPos(Character character, ref Vector3 pos)
-		{
-			if (character == null || character.skin == null)
-			{
-				return false;
-			}
-			Transform slot = character.skin.GetSlot(SkinComponentsType.Body, SlotTool.Slot.Body);
-			if (slot == null)
-			{
-				return false;
-			}
-			pos = slot.position;
-			return true;
-		}
-
-		public static void MountDown()
-		{
-			LocalPlayer player = GetLocalPlayer();
-			if (player != null)
-			{
-				player.RequestMountDown();
-			}
-		}
-
-		/// <summary>
-		/// Turns the local player's hang-up (auto combat) on or off from where it stands; it is only
-		/// turned on while the hang-up menu is open. Nothing happens without a living local player.
-		/// </summary>
-		public static void SwitchToAutoAttack(bool autoAttack)
-		{
-			LocalPlayer player = GetLocalPlayer();
-			if (player == null || player.IsDead())
-			{
-				return;
-			}
-			PlayerController controller = player.actionCmdController as PlayerController;
-			if (controller == null || controller.blackboard == null)
-			{
-				return;
-			}
-			controller.StopAction();
-			controller.Clear();
-			controller.blackboard.lockedPostion = player.position;
-			if (!autoAttack)
-			{
-				controller.blackboard.Erase_AutoAttack();
-			}
-			else if (MainMenuPanel.IsMenuActive(TMenuType.HangUp))
-			{
-				controller.blackboard.Write_AutoAttack();
-			}
-		}
-
-		public static bool GetAutoAttackState()
-		{
-			LocalPlayer player = GetLocalPlayer();
-			PlayerController controller = player != null ? player.actionCmdController as PlayerController : null;
-			return controller != null && controller.blackboard != null && controller.blackboard.autoAttack;
-		}
-		#endregion
-
-		#region screen and texts
-		/// <summary>
-		/// The screen's size in UI units (what a full-screen widget needs).
+		/// The screen's width in UI units (the UI height scaled by the screen's aspect).
 		/// </summary>
 		public static int GetUIScreenWidth()
 		{
-			return (int)CommonHelper.UIHelps.AutoScaleSuitScreen().x;
+			return Mathf.RoundToInt(GetUIScreenHeight() * (float)Screen.width / Screen.height);
 		}
 
-		public static int GetUIScreenHeight()
+		/// <summary>
+		/// Has the open panel of that type show its data again (it is disabled and enabled).
+		/// </summary>
+		public static void RefrashUIScene(string typeName)
 		{
-			return (int)CommonHelper.UIHelps.AutoScaleSuitScreen().y;
+			UIScene scene = UIManager.Instance.FindScene(typeName);
+			if (scene != null && scene.gameObject.activeSelf)
+			{
+				scene.gameObject.SetActive(false);
+				scene.gameObject.SetActive(true);
+			}
 		}
-
-		public static string GetText(Locale.TextDef key)
-		{
-			return Locale.TextManager.GetText_S(key);
-		}
-		#endregion
 	}
 }
