@@ -1095,4 +1095,25 @@ public class LifeSkillPanel : MaximizeBasePanel
     }
 
     bool setData = false;
+
+    /// <summary>
+    /// Lays the list out again and scrolls it back to its start.
+    /// </summary>
+    private void ResetGridOrScrollView(Transform list)
+    {
+        if (list == null)
+        {
+            return;
+        }
+        UIGrid gridComponent = list.GetComponent<UIGrid>();
+        if (gridComponent != null)
+        {
+            gridComponent.Reposition();
+        }
+        UIScrollView scrollViewComponent = list.GetComponent<UIScrollView>();
+        if (scrollViewComponent != null)
+        {
+            scrollViewComponent.ResetPosition();
+        }
+    }
 }

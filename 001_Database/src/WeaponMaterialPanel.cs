@@ -98,7 +98,7 @@ public class WeaponMaterialPanel : UIScene
         // do not carry over.
         UIEventListener.Get(btn).onClick = (GameObject o) =>
         {
-            ScenePlayer player = WorldState.activeScene.GetLocalPlayer();
+            LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
             PlayerController playerController = player.actionCmdController as PlayerController;
             PelnoTra.PlayerBT.Blackboard blackboard = playerController == null ? null : playerController.blackboard;
             if (blackboard != null)

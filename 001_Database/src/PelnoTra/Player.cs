@@ -696,7 +696,7 @@ namespace PelnoTra
             wrt.Write<bool>(isLoop);
             // If the FSM refuses the transition, a system prompt is shown; on success the state is
             // entered at once.
-            if (!fsm.TryTransTo((uint)FSMStateId.Dance, cmd))
+            if (!fsm.TryTransTo((uint)EntityState.Dance, cmd))
             {
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
                     Locale.TextManager.GetText_S(Locale.TextDef.square_dancing_string_10), null, null, 0,
@@ -717,7 +717,7 @@ namespace PelnoTra
                 SetMountState(false, null);
                 // Ground snapping on dismount is skipped while still in the passenger state, and
                 // when no position is given.
-                if (transform != null && pos.HasValue && fsm.GetCurrentState().GetId() != (uint)FSMStateId.MountAsPassenger)
+                if (transform != null && pos.HasValue && fsm.GetCurrentState().GetId() != (uint)EntityState.MountAsPassenger)
                 {
                     RayCastToGroundXOZ(pos.Value);
                 }
