@@ -174,7 +174,7 @@ public class BussyManager : Singleton<BussyManager>
     public void RequestSelfTrader()
     {
         // Returns without sending while this operation's cooldown is still running.
-        if (!OperateCD.OpCdHandle(OperateCD.OperateCode.BUSSSELF))
+        if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.BUSSSELF))
             return;
         
         U2GS_QuerySelfTrade req = new U2GS_QuerySelfTrade();
@@ -191,7 +191,7 @@ public class BussyManager : Singleton<BussyManager>
     /// </summary>
     public void RequestOtherTrader(uint itemID)
     {
-        if (!OperateCD.OpCdHandle(OperateCD.OperateCode.BUSSOTHER))
+        if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.BUSSOTHER))
             return;
 
         U2GS_ReferenceItem refItem = new U2GS_ReferenceItem();

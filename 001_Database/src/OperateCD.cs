@@ -36,11 +36,6 @@ public class OperateCD
         return false;
     }
 
-    public static bool OpCdHandle(OperateCode op, bool isTip = true, float operate_cd = 5f)
-    {
-        return OpCdHandle((byte)op, isTip, operate_cd);
-    }
-
     /// <summary>
     /// Values are cast to byte for OpCdHandle, so they must stay in 0 to 255.
     /// </summary>

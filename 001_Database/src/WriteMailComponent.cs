@@ -282,7 +282,7 @@ public class WriteMailComponent : MonoBehaviour
     {
         // At most one send attempt per 5 seconds; a rejected click does nothing and shows no
         // message.
-        if (!OperateCD.OpCdHandle(OperateCD.OperateCode.SendMail, true, 5.0f))
+        if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.SendMail, true, 5.0f))
             return;
 
         if (m_receiveName.value == string.Empty)

@@ -168,7 +168,7 @@ namespace MountAndPet
         {
             // The claim is gated only by a one-second click cooldown. Whether enough stars are
             // earned is enforced by disabling the button in DisplayReward.
-            if (!OperateCD.OpCdHandle(OperateCD.OperateCode.ClickEvent, operate_cd: 1f)) return;
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.ClickEvent, cd: 1f)) return;
 
             U2GS_RequstReward msg = new U2GS_RequstReward();
             Network.Networker.Instance.SendMessage(msg);
@@ -176,7 +176,7 @@ namespace MountAndPet
 
         private void OnCleanOut(GameObject go)
         {
-            if (!OperateCD.OpCdHandle(OperateCD.OperateCode.ClickEvent, operate_cd: 0.5f)) return;
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.ClickEvent, cd: 0.5f)) return;
 
             if (m_curSelected == null) return;
             var data = UICustomDataHolder.Get(m_curSelected).data as CatalogInfo;
@@ -211,7 +211,7 @@ namespace MountAndPet
 
         private void OnBattle(GameObject go)
         {
-            if (!OperateCD.OpCdHandle(OperateCD.OperateCode.ClickEvent, operate_cd: 0.5f)) return;
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.ClickEvent, cd: 0.5f)) return;
 
             if (m_curSelected == null) return;
             var data = UICustomDataHolder.Get(m_curSelected).data as CatalogInfo;

@@ -345,7 +345,7 @@ namespace MountAndPet
                 {
                     // Upgrade requests share a 0.5 s cooldown. A refusal only plays the fail
                     // sound.
-                    if (!OperateCD.OpCdHandle(OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
+                    if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
                     {
                         EventSound.play(22);
                         return;
@@ -452,7 +452,7 @@ namespace MountAndPet
                                 bi2.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
                                 bi2.buttonDelegate += (GameObject btn) =>
                                 {
-                                    if (!OperateCD.OpCdHandle(OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
+                                    if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
                                     {
                                         return;
                                     }
@@ -481,7 +481,7 @@ namespace MountAndPet
                             {
                                 isOnekeyUpdate = false;
                                 index = 0;
-                                if (!OperateCD.OpCdHandle(OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
+                                if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
                                 {
                                     return;
                                 }
@@ -499,7 +499,7 @@ namespace MountAndPet
                 {
                     isOnekeyUpdate = false;
                     index = 0;
-                    if (!OperateCD.OpCdHandle(OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
+                    if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
                     {
                         return;
                     }
@@ -637,7 +637,7 @@ namespace MountAndPet
                             // the selection at that moment.
                             if (m_curEquip != null)
                             {
-                                if (!OperateCD.OpCdHandle(OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
+                                if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.PET_UPGRADE, true, 0.5f))
                                 {
                                     return;
                                 }
