@@ -112,6 +112,11 @@ namespace Common
 			LogErrorEx(channel, (object)Format(format, args));
 		}
 
+		public void LogErrorEx<T1>(string format, T1 arg1)
+		{
+			LogError(format, new object[] { arg1 });
+		}
+
 		public void LogErrorEx<T1>(string channel, string format, T1 arg1)
 		{
 			LogErrorEx(channel, format, new object[] { arg1 });
