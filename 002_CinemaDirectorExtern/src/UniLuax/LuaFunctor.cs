@@ -28,16 +28,24 @@ namespace UniLuax
         }
 
         /// <summary>
-        /// The global function that the signature names (the word before the parenthesis).
+        /// The function that the signature names (the word before the parenthesis): a global, or
+        /// a field of a global table for a dotted name such as "DatabaseTool.PrintDataset". A
+        /// missing function is reported unless reportMissing is false.
         /// </summary>
-        public LuaFunctor(ILuaState L, string signature)
+        public LuaFunctor(ILuaState L, string signature, bool reportMissing = true)
         {
             this.L = L;
             int open = signature.IndexOf('(');
             string head = (open < 0 ? signature : signature.Substring(0, open)).Trim();
             int space = head.LastIndexOf(' ');
             string name = space < 0 ? head : head.Substring(space + 1);
-            L.GetGlobal(name);
+            string[] path = name.Split('.');
+            L.GetGlobal(path[0]);
+            for (int i = 1; i < path.Length && L.IsTable(-1); ++i)
+            {
+                L.GetField(-1, path[i]);
+                L.Remove(-2);
+            }
             if (L.IsFunction(-1))
             {
                 _ref = L.L_Ref(LuaDef.LUA_REGISTRYINDEX);
@@ -45,7 +53,10 @@ namespace UniLuax
             else
             {
                 L.Pop(1);
-                LuaTinker.Print("LuaFunctor: no function \"{0}\"", name);
+                if (reportMissing)
+                {
+                    LuaTinker.Print("LuaFunctor: no function \"{0}\"", name);
+                }
             }
         }
 
@@ -57,6 +68,11 @@ namespace UniLuax
         public bool IsValid
         {
             get { return L != null && _ref != LuaDef.LUA_NOREF && _ref != LuaDef.LUA_REFNIL; }
+        }
+
+        public static implicit operator bool(LuaFunctor functor)
+        {
+            return functor != null && functor.IsValid;
         }
 
         public void PushToStack()
@@ -112,6 +128,42 @@ namespace UniLuax
             }
         }
 
+        public R RInvoke<R, T1>(T1 a1)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            return REnd<R>(top, 1);
+        }
+
+        public R RInvoke<R, T1, T2>(T1 a1, T2 a2)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            LuaTinker.GPush<T2>.Invoke(L, a2);
+            return REnd<R>(top, 2);
+        }
+
+        public R RInvoke<R, T1, T2, T3>(T1 a1, T2 a2, T3 a3)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            LuaTinker.GPush<T2>.Invoke(L, a2);
+            LuaTinker.GPush<T3>.Invoke(L, a3);
+            return REnd<R>(top, 3);
+        }
+
         /// <summary>
         /// Pushes the error handler and the function; -1 when there is no function.
         /// </summary>
@@ -131,6 +183,20 @@ namespace UniLuax
         {
             L.PCall(argCount, 0, top + 1);
             L.SetTop(top);
+        }
+
+        /// <summary>
+        /// Calls with one result and reads it as R; default(R) when the call fails.
+        /// </summary>
+        private R REnd<R>(int top, int argCount)
+        {
+            R result = default(R);
+            if (L.PCall(argCount, 1, top + 1) == ThreadStatus.LUA_OK)
+            {
+                result = LuaTinker.GRead<R>.Invoke(L, -1);
+            }
+            L.SetTop(top);
+            return result;
         }
         #endregion
     }

@@ -24,6 +24,7 @@ namespace UniLua
         double ToNumber(int index);
         int ToInteger(int index);
         uint ToUnsigned(int index);
+        ulong ToUInt64(int index);
         bool ToBoolean(int index);
         object ToUserData(int index);
         object ToObject(int index);
@@ -32,6 +33,7 @@ namespace UniLua
         void PushBoolean(bool b);
         void PushInteger(int n);
         void PushUnsigned(uint n);
+        void PushUInt64(ulong n);
         void PushNumber(double n);
         void PushString(string s);
         void PushLightUserData(object o);
@@ -55,6 +57,7 @@ namespace UniLua
         void SetMetaTable(int index);
 
         int UpvalueIndex(int i);
+        string GetUpvalue(int funcIndex, int n);
         string SetUpvalue(int funcIndex, int n);
 
         void Call(int numArgs, int numResults);

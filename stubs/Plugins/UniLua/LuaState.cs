@@ -538,6 +538,12 @@ namespace UniLua
             return (uint)(long)ToNumber(index);
         }
 
+        /// <summary>A 64-bit value comes back from its number as its two's-complement bits, as PushUInt64 put it.</summary>
+        public ulong ToUInt64(int index)
+        {
+            return (ulong)(long)ToNumber(index);
+        }
+
         public bool ToBoolean(int index)
         {
             DynValue value = Get(index);
@@ -594,6 +600,12 @@ namespace UniLua
         public void PushUnsigned(uint n)
         {
             Push(DynValue.NewNumber(n));
+        }
+
+        /// <summary>Pushed as the signed number of its bits (as Lua 5.3 keeps 64-bit integers), so a long cast to ulong round-trips through ToUInt64.</summary>
+        public void PushUInt64(ulong n)
+        {
+            Push(DynValue.NewNumber((long)n));
         }
 
         public void PushNumber(double n)
@@ -769,6 +781,31 @@ namespace UniLua
         public int UpvalueIndex(int i)
         {
             return LuaDef.LUA_REGISTRYINDEX - i;
+        }
+
+        /// <summary>Pushes upvalue n of the function at funcIndex; returns its name, or null (pushing nothing) if there is none.</summary>
+        public string GetUpvalue(int funcIndex, int n)
+        {
+            DynValue function = Get(funcIndex);
+            if (function != null && function.Type == DataType.ClrFunction)
+            {
+                LuaCsClosureValue closure = function.Callback.AdditionalData as LuaCsClosureValue;
+                if (closure != null && n >= 1 && n <= closure.Upvals.Length)
+                {
+                    Push(closure.Upvals[n - 1]);
+                    return "";
+                }
+            }
+            else if (function != null && function.Type == DataType.Function)
+            {
+                Closure closure = function.Function;
+                if (n >= 1 && n <= closure.GetUpvaluesCount())
+                {
+                    Push(closure.GetUpvalue(n - 1));
+                    return closure.GetUpvalueName(n - 1);
+                }
+            }
+            return null;
         }
 
         /// <summary>Sets upvalue n of the function at funcIndex to the popped value; returns its name, or null if there is none.</summary>

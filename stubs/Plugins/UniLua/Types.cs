@@ -19,6 +19,8 @@ namespace UniLua
         LUA_TTHREAD = 8,
         /// <summary>The game's copy adds an unsigned kind; here numbers are always LUA_TNUMBER.</summary>
         LUA_TUINT = 9,
+        /// <summary>Its 64-bit kind likewise; PushUInt64 pushes a LUA_TNUMBER.</summary>
+        LUA_TUINT64 = 10,
         // The names the generated NGUI bindings use for the same kinds.
         String = LUA_TSTRING,
         Function = LUA_TFUNCTION,
