@@ -102,7 +102,7 @@ public class BussyManager : Singleton<BussyManager>
     /// The arguments are narrowed to byte, sbyte and short without checks, so levels or counts
     /// above 127 wrap. opCode is ignored and 1 is always sent.
     /// </summary>
-    public void QueryTrade(int tradeClass, int itemClass, List<sbyte> itemTypeList, int itemSubType, int career, int minLevel, int maxLevel, int quality, int showCount, int opCode = 0)
+    public void QueryTrade(int tradeClass, int itemClass, List<sbyte> itemTypeList = null, int itemSubType = -1, int career = -1, int minLevel = -1, int maxLevel = -1, int quality = -1, int showCount = -1, int opCode = 0)
     {
         U2GS_QueryTrade req = new U2GS_QueryTrade();
         req.m_tradeClass = (byte)tradeClass;

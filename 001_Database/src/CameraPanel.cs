@@ -1,4 +1,5 @@
 using UnityEngine;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.IO;
 using PelnoTra;

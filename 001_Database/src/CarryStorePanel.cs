@@ -10,6 +10,11 @@ using Shop;
 
 public class CarryStorePanel : UIScene
 {
+	/// <summary>
+	/// Told false when the panel closes.
+	/// </summary>
+	public System.Action<bool> OnOpen_Closed;
+
     /// <summary>
     /// Reuses an existing panel instance by reactivating it instead of opening a second copy, so at
     /// most one shop panel exists through this method.
@@ -109,6 +114,7 @@ public class CarryStorePanel : UIScene
 	protected override void OnPreDestroy()
 	{
 		base.OnPreDestroy();
+		if (OnOpen_Closed != null) { OnOpen_Closed(false); }
 		if (ShopManager.Instance != null)
 		{
 			ShopManager.Instance.OnItemListRecv -= InitData;

@@ -369,7 +369,7 @@ public class ChatManager : Singleton<ChatManager>
     /// the message whose key equals laskKey, so messages from that one on are never returned.
     /// Example: begin 0, end 9 on ALL gives up to the ten newest messages, oldest first.
     /// </summary>
-    public List<LocalMsg> GetChatMsgsByChannel(ChatChannel channel, int begin, int end, ulong laskKey)
+    public List<LocalMsg> GetChatMsgsByChannel(ChatChannel channel, int begin, int end, ulong laskKey = 0)
     {
         int matched = 0;
         List<LocalMsg> result = new List<LocalMsg>();

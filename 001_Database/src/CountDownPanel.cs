@@ -87,7 +87,7 @@ public class CountDownPanel : UIScene
         {
             var map = Database.Cfgmapsetting.Get(WorldState.activeScene.mapId);
             if (map != null && map.GetMapType() == Database.TMapType.Planes)
-                Common.UIManager.Instance.FindUISceneByType<MainPanel>().ShowPlanesTips(map.subtype == (int)Database.TMapSubType.EMST_TeamPlanes);
+                Common.UIManager.Instance.FindUISceneByType<MainPanel>().ShowPlanesTips(map.subtype == (int)Database.TMapSubType.DuelPlanes);
         }
     }
 }

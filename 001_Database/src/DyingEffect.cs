@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Full-screen tint with a mask texture whose alpha follows a configured curve over a configured

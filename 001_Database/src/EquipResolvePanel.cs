@@ -257,7 +257,7 @@ public class EquipResolvePanel : UIScene
 			{
 				sendMsg();
 			};
-			btn2.buttonName = TextManager.sharedInstance.GetTextCancel();
+			btn2.buttonName = TextManager.Instance.GetTextCancel();
 			//eg：是否确定要分解出洗练石x1, 增益道具xx个？
 			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, btn,btn2);
         }

@@ -74,7 +74,7 @@ class FriendInfoPanel : UIScene
                 PelnoTra.LocalPlayer localplayer = scene.GetLocalPlayer();
                 // The team button's click handler is set before this check, so this level lookup
                 // does not change whether the button shows or responds.
-                if (localplayer != null && localplayer.props != null && Database.CfgmainMenu.Get(mainMenuType.JoinTeam) != null)
+                if (localplayer != null && localplayer.props != null && Database.CfgmainMenu.Get((int)TMenuType.Team) != null)
                 { 
                     int iLevel = localplayer.props.GetBaseProp<int>(RolebaseAttribute.Level);
                 }

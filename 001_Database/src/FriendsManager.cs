@@ -1172,7 +1172,7 @@ public class FriendsManager : Singleton<FriendsManager>
     /// </summary>
     /// <param name="id"></param>
     /// <param name="opType">0:点赞 1:送花</param>
-    public void RequestFriendOpration(ulong id, byte opType, UILabel updateLabel = null, UISprite likeBtn = null)
+    public void RequestFriendOpration(ulong id, byte opType = 0, UILabel updateLabel = null, UISprite likeBtn = null)
     {
         if (opType == 0 && updateLabel != null)
             updateLikeLabel = updateLabel;

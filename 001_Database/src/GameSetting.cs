@@ -264,7 +264,7 @@ public class GameSetting : MaximizeBasePanel
 
         m_feedback.SetActive(false);
         // 增加公告开关
-        m_notice.SetActive(Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSettingData.GameSettingType.GlobalBitVarReadOnly_Notice));
+        m_notice.SetActive(Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Notice));
 
 
         noShowPetNameBtn = m_Panelroot.FindChild("hangContents/OtherSetting/noShowOtherPetName_Component/Switch").gameObject;
@@ -1810,7 +1810,7 @@ public class GameSetting : MaximizeBasePanel
         {
             if (this.m_notice != null)
             {
-                this.m_notice.SetActive(Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSettingData.GameSettingType.GlobalBitVarReadOnly_Notice));
+                this.m_notice.SetActive(Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Notice));
             }
         }
     }

@@ -126,7 +126,7 @@ public class LifeSkillBuyPanel : UIScene {
         int itemID = ItemSet.GetWealthyItemId(RoleDefine.GetWealthTypeOfUseType(i[1]));
         // The check runs on the client against the backpack amount of that wealth type; the panel
         // closes whether or not the buy is sent.
-        if (Goods.BackpackInfoManager.GetItemNum(Goods.EBackpackType.Main,(int)RoleDefine.GetWealthTypeOfUseType(i[1]), true) >= i[2])
+        if (Goods.BackpackInfoManager.GetItemNum((int)Goods.EBackpackType.Main,(int)RoleDefine.GetWealthTypeOfUseType(i[1]), true) >= i[2])
         {
             Singleton<LifeSkillManager>.Instance.BuyCount(m_openType, i[0]);
             EventSound.play(10);

@@ -352,7 +352,7 @@ public class MakeResTemp : UIScene
                 showInfo.getBtnLab.text = Locale.TextManager.GetText_S(Locale.TextDef.common_Prompt_Get);
                 // How many crafts the stock covers, rounded down: 7 owned at 3 each gives 2. A
                 // needNum of 0 would throw.
-                int ownNum = Goods.BackpackInfoManager.GetItemNum(Goods.EItemJudgeType.ItemTypeAll, material.id, false) / material.needNum;
+                int ownNum = Goods.BackpackInfoManager.GetItemNum((int)Goods.EItemJudgeType.ItemTypeAll, material.id, false) / material.needNum;
                 // Example: stock allows 2 and daily allows 5, so the limit becomes 2 unless a
                 // lower one is already set.
                 m_maxNum = Mathf.Min(m_maxNum, Mathf.Min(ownNum, dailyCount));

@@ -1355,7 +1355,7 @@ public class NoticePanel : UIScene
     }
     #endregion
 
-    public static void OpenPanel(int autoOpen)
+    public static void OpenPanel(int autoOpen = 0)
     {
         NoticePanel instance = SinglePanelMgr.Instance.noticePanel;
         if (instance)

@@ -143,7 +143,7 @@ public class RPCardInfo : UIScene
 		}
 		careerSprite.spriteName = PlayerCareer.GetCareerIcon((int)info.m_career, true);
 		playerName.text = info.m_name;
-		idLabel.text = "id: " + FriendsManager.getShortUID(info.m_id);
+		idLabel.text = "id: " + FriendsManager.getShortUID((long)info.m_id);
 		playerLv.text = string.Format(TextManager.GetText_S(TextDef.equip_refining_level), info.m_level);
 		// A sex value of 0 selects friend_21; every other value selects friend_20.
 		sex.text = ((info.m_sex == 0) ? TextManager.GetText_S(TextDef.friend_21) : TextManager.GetText_S(TextDef.friend_20));

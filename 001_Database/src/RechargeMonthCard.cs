@@ -71,7 +71,7 @@ public class RechargeMonthCard : UIScene
         {
             return false;
         }
-        uint cur = GameTime.GetCurTime;
+        uint cur = (uint)GameTime.GetCurTime;
         uint start = (et - st) / KSecPerDay;
         // After expiry, any day still unclaimed within the card's length remains claimable.
         if (cur > et)

@@ -15,6 +15,10 @@ public class ResolvePanel : UIScene
     private GameObject m_closeBtn;
     private GameObject m_equipResolvePanel;
     public EquipResolvePanel equipResolvePanel;
+    /// <summary>
+    /// Told false when the panel closes.
+    /// </summary>
+    public System.Action<bool> OnOpen_Closed;
     protected override void OnUIResLoaded()
     {
         // The base load runs first so that rootGameObject is available for the lookups below.
@@ -56,6 +60,7 @@ public class ResolvePanel : UIScene
     protected override void OnPreDestroy()
     {
         base.OnPreDestroy();
+        if (OnOpen_Closed != null) { OnOpen_Closed(false); }
         // Assumes the sub-panel was created in OnUIResLoaded; it is null when the EquipResolve
         // child is missing.
         equipResolvePanel.DestroyBroadcast();

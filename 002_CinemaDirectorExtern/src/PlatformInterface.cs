@@ -809,12 +809,12 @@ public class PlatformInterface : MonoBehaviour
     }
 
     //保存图片到相册
-    public static void SavePicToGallery(string absolutionPath, string name, string description)
+    public static void SavePicToGallery(string absolutionPath, string name, string description = "")
     {
         callSdkApi("SavePicToGallery", absolutionPath, name, description);
     }
 
-    public static void SharePicToWechat(string absolutionPath, string content)
+    public static void SharePicToWechat(string absolutionPath, string content = "")
     {
         callSdkApi("SharePicToWechat", absolutionPath, content);
     }

@@ -70,6 +70,16 @@ namespace Common
 			UnityEngine.Debug.Log(Prefix(channel, message));
 		}
 
+		public void LogEx<T1, T2>(string channel, string format, T1 arg1, T2 arg2)
+		{
+			LogEx(channel, (object)Format(format, new object[] { arg1, arg2 }));
+		}
+
+		public void LogEx<T1, T2, T3>(string channel, string format, T1 arg1, T2 arg2, T3 arg3)
+		{
+			LogEx(channel, (object)Format(format, new object[] { arg1, arg2, arg3 }));
+		}
+
 		public void LogWarningEx(string channel, object message)
 		{
 			Write(channel, "W", message);
@@ -80,6 +90,11 @@ namespace Common
 		{
 			Write(channel, "E", message);
 			UnityEngine.Debug.LogError(Prefix(channel, message));
+		}
+
+		public void LogErrorEx(string channel, string format, params object[] args)
+		{
+			LogErrorEx(channel, (object)Format(format, args));
 		}
 
 		/// <summary>

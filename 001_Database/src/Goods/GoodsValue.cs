@@ -17,7 +17,7 @@ namespace Goods
 
         #region 全局配置
 
-        public static int GetInt(string name, int defaultValue)
+        public static int GetInt(string name, int defaultValue = 0)
         {
             return Cfgglobalsetup.Get(name) == null ? defaultValue : Cfgglobalsetup.GetInt(name);
         }

@@ -111,7 +111,7 @@ namespace OperationActivity
         /// The first-login path is gated by a server flag; both paths need the CashGift menu
         /// enabled and CashGiftBag data present.
         /// </summary>
-        public static void OpenCashPanel(bool isfrist)
+        public static void OpenCashPanel(bool isfrist = false)
         {
             if (isfrist)
             {

@@ -4,6 +4,7 @@ using Network.Messages;
 using Res;
 using PelroTo;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace OperationActivity
 {

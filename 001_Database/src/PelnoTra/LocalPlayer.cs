@@ -746,7 +746,7 @@ namespace PelnoTra
         /// </summary>
         /// <param name="isAll"> 是否算上宠物力</param>
         /// <returns></returns>
-        public override ulong GetForce(bool isAll)
+        public override ulong GetForce(bool isAll = false)
         {
             ulong force = props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
             if (inAwaken)

@@ -106,7 +106,7 @@ namespace PelnoTra
         /// <summary>
         /// 获得战斗力
         /// </summary>
-        public virtual ulong GetForce(bool isAll)
+        public virtual ulong GetForce(bool isAll = false)
         {
             // Reads props without a null check, unlike the other getters, so it needs an
             // initialised props.

@@ -166,7 +166,7 @@ namespace TaskSys
                 }
                 else
                 {
-                    ItemSet.SetEquip(item_icon, acc.Key, isShowForceNum: false);
+                    ItemSet.SetEquip(item_icon, acc.Key);
                 }
 
                 GameUtil.GetComponent<UILabel>(temp, "Name").text = name;
