@@ -448,7 +448,7 @@ public class WorldMap : UIScene
         m_currentMask.gameObject.SetActive(false);
         EventDelegate.Add(m_panelTweenScale.onFinished, delegate()
         {
-            if (m_panelTweenScale.direction == AnimationOrTween.Direction.Forward)
+            if (m_panelTweenScale.direction == UITweener.Direction.Forward)
             {
                 m_currentMask.gameObject.SetActive(true);
             }
@@ -944,7 +944,7 @@ public class WorldMap : UIScene
                 Transform newTrans = newObj.transform;
                 newObj.name = string.Format("Component_{0}", modInfo.name);
                 //画图，图下标为0
-                Vector2 srcSize = UIHelps.DrawSpriteExpert(newObj, modInfo.resName, depth: drawingLevel);
+                Vector2 srcSize = UIHelps.DrawSpriteExpert(newObj, modInfo.resName, setDepth: drawingLevel);
                 //调整图片大小
                 if (resizeX != null)
                 {
@@ -952,7 +952,7 @@ public class WorldMap : UIScene
                     // height divided by the source width. For example, a 40 x 20 sprite resized to
                     // 50 becomes 50 x 25.
                     Vector2 modSize = new Vector2((float)(resizeX), (float)((float)(resizeX) * srcSize.y / srcSize.x));
-                    UIHelps.DrawSpriteExpertResize(newObj, modInfo.resName, modSize, depth: drawingLevel);
+                    UIHelps.DrawSpriteExpertResize(newObj, modInfo.resName, modSize, setDepth: drawingLevel);
                     srcSize = modSize;
                     if (string.IsNullOrEmpty(modInfo.resName))
                         newObj.gameObject.SetActive(false);
@@ -1014,7 +1014,7 @@ public class WorldMap : UIScene
                 m_playerDrictionFather.transform.localPosition = new Vector3(20, 0, 0);
                 m_playerDrictionFather.transform.eulerAngles = new Vector3(0, 0, 90);
                 m_playerDrictionFather.AddComponent<UISprite>();
-                UIHelps.DrawSpriteExpert(m_playerDrictionFather, "Sign_MapDirection", depth: depth);
+                UIHelps.DrawSpriteExpert(m_playerDrictionFather, "Sign_MapDirection", setDepth: depth);
                 m_playerDrictionFather.SetActive(true);
             }
         }
@@ -2422,7 +2422,7 @@ void DrawCurrentMap_SyncComponent()
                 // 23 units get a strip of width 0.
                 int arrowCnt = (int)(valueLength / arrowPicSize);
                 Vector2 arrowsSize = new Vector2(arrowCnt * arrowPicSize, ms_baseArrowSize);
-                UISprite arrow = UIHelps.DrawSpriteExpertResize(arrowSetObj, ms_autoPath_Line, sizeValue: arrowsSize, depth: m_commonModLowerLevel);
+                UISprite arrow = UIHelps.DrawSpriteExpertResize(arrowSetObj, ms_autoPath_Line, resize: arrowsSize, setDepth: m_commonModLowerLevel);
                 if(arrow != null)
                 {
                     arrow.type = UIBasicSprite.Type.Tiled;

@@ -1665,7 +1665,7 @@ namespace Goods
             DelGoodsPrompt(type, info, uid, false);
         }
 
-        private void DelGoodsPrompt(ContainerType type, BackpackInfo info ,UInt64 uid, bool isAll)
+        private void DelGoodsPrompt(ContainerType type, BackpackInfo info ,UInt64 uid, bool isAll = false)
         {
             List<UInt64> iList = info.newList;
             if (isAll)

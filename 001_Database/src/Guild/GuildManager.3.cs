@@ -353,6 +353,43 @@ namespace Guild
             return signs;
         }
 
+        /// <summary>
+        /// The owner guild's flag NPC (30027 or 30028): the one among its held points; 0 before
+        /// the battle is told or when it holds neither.
+        /// </summary>
+        public uint GetOwnerBaseNpc
+        {
+            get
+            {
+                if (guildCollectFlagInfo == null || guildCollectFlagInfo.m_owner == null || guildCollectFlagInfo.m_owner.m_occupyIDs == null)
+                {
+                    return 0;
+                }
+                List<uint> ids = guildCollectFlagInfo.m_owner.m_occupyIDs;
+                return ids.Contains(30027) ? 30027u : ids.Contains(30028) ? 30028u : 0u;
+            }
+        }
+
+        /// <summary>
+        /// The name of the guild that holds the point with this id; empty when neither does.
+        /// </summary>
+        public string GetMapStringById(uint id)
+        {
+            if (guildCollectFlagInfo == null)
+            {
+                return string.Empty;
+            }
+            OccupyGuildInfo[] guilds = { guildCollectFlagInfo.m_owner, guildCollectFlagInfo.m_target };
+            for (int i = 0; i < guilds.Length; i++)
+            {
+                if (guilds[i] != null && guilds[i].m_occupyIDs != null && guilds[i].m_occupyIDs.Contains(id))
+                {
+                    return guilds[i].m_guildName;
+                }
+            }
+            return string.Empty;
+        }
+
         private void OnNetMessage(GS2U_OccupyOwnerChange msg)
         {
             guildCollectFlagInfo = msg;

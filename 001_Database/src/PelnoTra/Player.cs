@@ -685,7 +685,7 @@ namespace PelnoTra
         }
         
         #region 广场舞
-        public virtual void DoDance(string name, float time, bool isLoop)
+        public virtual void DoDance(string name, float time, bool isLoop = false)
         {
             // The command is pooled and carries name, time and loop flag in that order, which the
             // Dance state has to read in the same order.

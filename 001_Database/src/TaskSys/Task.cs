@@ -1117,7 +1117,7 @@ namespace TaskSys
 
             if(mapset != null)
             {
-                if(mapset.GetMapType() !=  Database.Cfgmapsetting.MapType.World)
+                if(mapset.GetMapType() !=  Database.TMapType.Map)
                 {
                     return ;
                 }

@@ -149,7 +149,7 @@ namespace TaskSys
         /// immediately queues the start sequence through StartTask, so call it only once per
         /// Execute.
         /// </summary>
-        protected bool LegalityCheck(uint firstParamCount, uint secendParamCount)
+        protected bool LegalityCheck(uint firstParamCount, uint secendParamCount = 1)
         {
             bool? flying = mRootActuator.IsFlying();
             if (flying == true)
