@@ -1,11 +1,12 @@
 namespace Guild
 {
 	/// <summary>
-	/// What the member panel opens on: the member list or the prayers (the panel's open index).
+	/// What the member panel opens on (MyGuildMemberPanel.Open's tab index): the member list or
+	/// the prayers (wishes).
 	/// </summary>
-	public enum MemberOptionType
+	public static class MemberOptionType
 	{
-		Member = 1,
-		Pray,
+		public const int Member = 1;
+		public const int Pray = 2;
 	}
 }

@@ -221,11 +221,11 @@ namespace Guild
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnRYGL").gameObject).onClick = delegate(GameObject _go)
 			{
-				MyGuildMemberPanel.Open((int)MemberOptionType.Member);
+				MyGuildMemberPanel.Open(MemberOptionType.Member);
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnQY").gameObject).onClick = delegate(GameObject _go)
 			{
-				MyGuildMemberPanel.Open((int)MemberOptionType.Pray);
+				MyGuildMemberPanel.Open(MemberOptionType.Pray);
 			};
 			UIEventListener.Get(base.rootTransform.Find("BtnGH").gameObject).onClick = delegate(GameObject _go)
 			{
