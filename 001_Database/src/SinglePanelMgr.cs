@@ -855,7 +855,7 @@ public class SinglePanelMgr : Singleton<SinglePanelMgr>
     {
         get
         {
-            if (GameSettingData.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)Database.TableCommon.EGameSetting.ForbidExchangeCode))
+            if (GameSettingData.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)TableCommon.EGameSetting.ForbidExchangeCode))
             {
                 return Game.GlobalUI.sharedInstance.Get<ActivationCodeInputPanel>();
             }
