@@ -192,7 +192,7 @@ public class StoneCombinePanel : UIScene
 		// end moves on to the next stage, so the fade-in finishing does not advance the reveal.
 		EventDelegate.Add(tweenAlpha.onFinished, delegate()
 		{
-			if(tweenAlpha.direction == UITweener.Direction.Reverse)
+			if(tweenAlpha.direction == AnimationOrTween.Direction.Reverse)
 			{
 				SetStoryPanel();
 			}
@@ -231,7 +231,7 @@ public class StoneCombinePanel : UIScene
 
 		EventDelegate.Add(tweenAlpha.onFinished, delegate()
 		{
-			if(tweenAlpha.direction == UITweener.Direction.Reverse)
+			if(tweenAlpha.direction == AnimationOrTween.Direction.Reverse)
 			{
 				// The finished-stone stage runs only when the manager reports the whole stone is
 				// collected. Otherwise the panel closes after the story fades out.
@@ -271,7 +271,7 @@ public class StoneCombinePanel : UIScene
 
 		EventDelegate.Add(tweenAlpha.onFinished, delegate()
 		{
-			if(tweenAlpha.direction == UITweener.Direction.Reverse)
+			if(tweenAlpha.direction == AnimationOrTween.Direction.Reverse)
 			{
 				Close();
 			}

@@ -448,7 +448,7 @@ public class WorldMap : UIScene
         m_currentMask.gameObject.SetActive(false);
         EventDelegate.Add(m_panelTweenScale.onFinished, delegate()
         {
-            if (m_panelTweenScale.direction == UITweener.Direction.Forward)
+            if (m_panelTweenScale.direction == AnimationOrTween.Direction.Forward)
             {
                 m_currentMask.gameObject.SetActive(true);
             }

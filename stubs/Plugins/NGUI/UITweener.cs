@@ -1,13 +1,13 @@
 // Stands in for the NGUI library: UITweener, the base of tweens. Each frame of the engine loop moves its
 // factor by Time.deltaTime / duration, and at the end it calls onFinished.
 using System.Collections.Generic;
+using AnimationOrTween;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
 	public enum Style { Once, Loop, PingPong }
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
 
 	public static UITweener current;
 
