@@ -257,7 +257,7 @@ public class ArenaKingWorshipPanel : MaximizeBasePanel
         // Equipment type 3 supplies the body and type 0 supplies the weapon. When several items
         // share a type, the last one in the list wins, and a slot with no item stays 0.
         List<PlayerEquip> equips = info.m_equipIDList;
-        List<PlayerEquip> equipLevels = info.m_equipLevelList;
+        List<PlayerEquipLevel> equipLevels = info.m_equipLevelList;
 
         int weapon = 0, body = 0;
         if (equips != null)

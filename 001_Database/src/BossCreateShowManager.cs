@@ -182,14 +182,14 @@ public class BossCreateShowManager : Singleton<BossCreateShowManager>
     {
         CameraControl cameraController = Scene.GetCameraControl();
         m_camareStarPos = cameraController.mainCamarePos;
-        cameraController.PlayTween(m_moveToPosLine, m_lookAtPos, m_moveLineTime, CameraMoveToBossLineEnd, TweenType.MoveLine, false);
+        cameraController.PlayTween(m_moveToPosLine, m_lookAtPos, m_moveLineTime, CameraMoveToBossLineEnd, CameraControl.TweenType.MoveLine, false);
     }
 
     public void CameraMoveToBossLineEnd(GameObject go)
     {
         CameraControl cameraController = Scene.GetCameraControl();
         m_camareStarPos = cameraController.mainCamarePos;
-        cameraController.PlayTween(m_moveToPosArc, m_lookAtPos, m_moveArcTime, CameraMoveToBossArcEnd, TweenType.MoveArc, false);
+        cameraController.PlayTween(m_moveToPosArc, m_lookAtPos, m_moveArcTime, CameraMoveToBossArcEnd, CameraControl.TweenType.MoveArc, false);
     }
 
     /// <summary>

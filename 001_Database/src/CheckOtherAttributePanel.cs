@@ -281,7 +281,7 @@ public class CheckOtherAttributePanel : UIScene
         
         LoadExtendAttributes();
 
-        Network.Messages.eRoleCareer career = roleInfo.m_career;
+        Network.Messages.eRoleCareer career = (Network.Messages.eRoleCareer)roleInfo.m_career;
         m_roleName.text = roleInfo.m_roleName;
         m_roleID.text = FriendsManager.getShortUID((long)roleInfo.m_roleID).ToString();
         m_roleLevel.text = TextManager.GetText_S(TextDef.A_11) + roleInfo.m_level;

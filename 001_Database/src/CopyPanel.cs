@@ -1161,10 +1161,10 @@ internal class CopyPanel : MaximizeBasePanel
         if (teamMgr.myTeamInfo.m_base.m_leaderID ==
             PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID))
         {
-            NewTeamPanel.Open(isMakeTeam: true, copyId: m_selectCopy.m_map.id);
+            NewTeamPanel.Open(needInit: true, mapID: m_selectCopy.m_map.id);
             return;
         } 
-        NewTeamPanel.Open(isMakeTeam: true, copyId: 0); 
+        NewTeamPanel.Open(needInit: true, mapID: 0); 
     }
 
     private void OnClickClear(GameObject go)

@@ -6,6 +6,7 @@ using Network.Messages;
 using Friends;
 using Locale;
 using PelroTo;
+using Object = UnityEngine.Object;
 using Common;
 using UICommon;
 

@@ -167,7 +167,7 @@ public class DarkLandTemplate : ChallengePanelTemplate
 
     private void OnOpen(GameObject go)
     {
-        if (OperateCD.OpCdHandle((int)UIOpCdLogAssist.ButtonOpType.Role, false))
+        if (OperateCD.OpCdHandle((byte)UIOpCdLogAssist.ButtonOpType.Role, false))
         {
             U2GS_OpenSelectCamp iMsg = new U2GS_OpenSelectCamp();
             Networker.Instance.SendMessage(iMsg);

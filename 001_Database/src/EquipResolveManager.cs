@@ -112,7 +112,7 @@ public class EquipResolveManager : Singleton<EquipResolveManager>
         if (groups == null)
         {
             groups = new Dictionary<int, string>();
-            List<Cfgsourceshop> confs = Cfgsourceshop.GetAll();
+            Cfgsourceshop[] confs = Cfgsourceshop.GetAll();
 
             foreach (Cfgsourceshop conf in confs)
             {

@@ -64,7 +64,7 @@ public class HeadBloodEff : MonoBehaviour
 		}
 	}
 
-	public void SetCurValueEffect(float value, bool isPlayEffect)
+	public void SetCurValueEffect(float value, bool isPlayEffect = false)
 	{
 		to = value;
 		needUpdate = isPlayEffect;

@@ -166,7 +166,7 @@ public class ItemSet
     #endregion
 
     #region 物品/装备相关
-    public static GameObject SetItem(GameObject parent, Database.Cfgitem item, uint num, bool isBind, bool isNew = false, bool useDefaultPic = false, bool canUse = false)
+    public static GameObject SetItem(GameObject parent, Database.Cfgitem item, uint num, bool isBind = false, bool isNew = false, bool useDefaultPic = false, bool canUse = false)
     {
         if (item != null)
         {
@@ -183,7 +183,7 @@ public class ItemSet
         return null;
     }
 
-    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind, bool isNew = false)
+    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind = false, bool isNew = false)
     {
         // Ids below 30000 are treated as items. SetEquip treats ids of 30000 and above as
         // equipment, so an id passed to the wrong method gives a null config.
@@ -197,7 +197,7 @@ public class ItemSet
         return SetItem(parent, cfgitem, item.m_count, item.isBind, isNew);
     }
 
-    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind, bool needTips, bool canUse = false)
+    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind = false, bool needTips = true, bool canUse = false)
     {
         Database.Cfgitem item = itemId < 30000 ? Database.Cfgitem.GetFromDict(itemId) : null;
         GameObject go = SetItem(parent, item, num, isBind, false, false, true);
@@ -236,7 +236,7 @@ public class ItemSet
         return null;
     }
 
-    public static GameObject SetEquip(GameObject parent, int id, bool needTips, bool isBind, int quality = 0, bool isEquip = false)
+    public static GameObject SetEquip(GameObject parent, int id, bool needTips, bool isBind = false, int quality = 0, bool isEquip = false)
     {
         Database.Cfgequipment cfgEquip = id < 30000 ? null : Database.Cfgequipment.GetFromDict(id);
         if (cfgEquip != null)

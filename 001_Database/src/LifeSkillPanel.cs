@@ -800,6 +800,24 @@ public class LifeSkillPanel : MaximizeBasePanel
         ResetGridOrScrollView(m_subList);
     }
 
+    void ResetGridOrScrollView(Transform list)
+    {
+        if (list == null)
+        {
+            return;
+        }
+        UIGrid grid = list.GetComponent<UIGrid>();
+        if (grid != null)
+        {
+            grid.Reposition();
+        }
+        UIScrollView scrollView = list.GetComponent<UIScrollView>();
+        if (scrollView != null)
+        {
+            scrollView.ResetPosition();
+        }
+    }
+
     void OnClick_SubItem(GameObject go)
     {
         Cfglifeskill_info info = UIEventListener.Get(go).parameter as Cfglifeskill_info;
@@ -836,7 +854,7 @@ public class LifeSkillPanel : MaximizeBasePanel
         LocalPlayer player = LPersistentData.localPlayer;
         // Starting a new gathering trip is blocked while the player is already in the life-skill
         // state.
-        if (player != null && player.fsm.GetCurrentState().GetId() == (uint)FSM.E_State_Id.A_S_LIFESKILL)
+        if (player != null && player.fsm.GetCurrentState().GetId() == (uint)EntityState.UseLifeSkill)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.lifeskill_ing));
 

@@ -747,7 +747,7 @@ public class NewFriendsPanel : MaximizeBasePanel
             // A downloaded picture replaces the class icon when it is cached. If it arrives later,
             // this pane is not refreshed by OnPicDownloadHandler, which only serves add-friend
             // rows.
-            Texture2D headPic = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(info.m_base.m_simple.m_id, true, fastLoad: true);
+            Texture2D headPic = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(info.m_base.m_simple.m_id, true, needReq: true);
             if (headPic != null)
             {
                 currentChatHeadTexture.mainTexture = headPic;
@@ -804,7 +804,7 @@ public class NewFriendsPanel : MaximizeBasePanel
             currentChatFriendCharmValue.gameObject.SetActive(false);
             currentChatLikeCount.gameObject.SetActive(false);
             currentChatLike.gameObject.SetActive(false);
-            Texture2D headPic = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(info.m_id, true, fastLoad: true);
+            Texture2D headPic = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(info.m_id, true, needReq: true);
             if (headPic != null)
             {
                 currentChatHeadTexture.mainTexture = headPic;
@@ -1874,7 +1874,7 @@ public class NewFriendsPanel : MaximizeBasePanel
             {
                 if (id == m_addFriendsList[i].sendId)
                 {
-                    var Texture = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(m_addFriendsList[i].sendId, true, fastLoad: true);
+                    var Texture = Singleton<Friends.RoleHeadPicManager>.Instance.GetRoleHeadPic(m_addFriendsList[i].sendId, true, needReq: true);
                     var HeadIcon = m_addFriendsList[i].trans.FindChild("HeadTexture").GetComponent<UITexture>();
                     var HeadTexture = m_addFriendsList[i].trans.FindChild("headIcon").gameObject;
                     if (Texture != null && HeadIcon != null)

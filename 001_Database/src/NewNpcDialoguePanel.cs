@@ -2,6 +2,7 @@ using UnityEngine;
 using PelnoTra;
 using Common;
 using PelroTo;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// New NPC 对话界面的View部分

@@ -752,7 +752,7 @@ public class NewTeamManager : Singleton<NewTeamManager>
         }
     }
 
-    public void RequestTeamOp(byte type, ulong id, ulong paraml = 0)
+    public void RequestTeamOp(byte type, ulong id = 0, ulong paraml = 0)
     {
         Network.Messages.U2GS_TeamOp msg = new Network.Messages.U2GS_TeamOp();
         msg.m_operateType = type;
@@ -805,21 +805,21 @@ public class NewTeamManager : Singleton<NewTeamManager>
     {
         switch (copyType)
         {
-            case (int)MapType.HERO_CHALLENGE:
+            case (int)TeamCopyType.Hero:
                 return copyHero;
-            case (int)MapType.SINGLE_PVP:
+            case (int)TeamCopyType.Challenge:
                 return copyChallenge;
-            case (int)MapType.LEISURE_ACT:
+            case (int)TeamCopyType.NormalDaily:
                 return leisureActivities;
-            case (int)MapType.CHALLENGE_ACT:
+            case (int)TeamCopyType.AthleticDaily:
                 return competitiveActivities;
-            case (int)MapType.GOD_TRIAL:
+            case (int)TeamCopyType.God:
                 return copyGod;
-            case (int)MapType.DEFENCE_TOWER:
+            case (int)TeamCopyType.ElementalDefense:
                 return copyDefence;
-            case (int)MapType.GUILD_SLIME:
+            case (int)TeamCopyType.SlimeSecret:
                 return slimeSecret;
-            case (int)MapType.DATE:
+            case (int)TeamCopyType.Dates:
                 return date;
             default:
                 return copyDrama;

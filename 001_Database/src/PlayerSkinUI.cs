@@ -268,7 +268,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
     /// </summary>
     /// <param name="point">模型的父节点</param>
     /// <param name="drag">拖拽旋转模型的对象.如果你用PlayerAvatarUI的话，这个就直接传null了.</param>
-    public void SetModelParent(GameObject point, GameObject drag, Vector3 angle, int scale)
+    public void SetModelParent(GameObject point, GameObject drag, Vector3 angle, int scale = 1)
     {
         m_point = point;
         if (m_dragModel != null)
@@ -293,7 +293,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
     }
 
     bool usePTR = false;
-    public void SetPTR(Vector3 pos, Vector3 rotation, float scale) 
+    public void SetPTR(Vector3 pos, Vector3 rotation, float scale = 1f) 
     {
         this.modelPos = pos;
         this.modelAngle = rotation;

@@ -187,7 +187,7 @@ public class RechargeActivityPanel : UIScene
 
         public bool IsLight()
         {
-            uint time = GameTime.GetCurTime;
+            uint time = (uint)GameTime.GetCurTime;
             bool fActTake = false;
             if (m_info.m_ruleInfoList != null)
             {
@@ -488,7 +488,7 @@ public class RechargeActivityPanel : UIScene
                 }
             }
             bool refresh = false;
-            uint time = GameTime.GetCurTime;
+            uint time = (uint)GameTime.GetCurTime;
             // Removes at most one expired server event per tick; the break keeps the index valid
             // after RemoveAt, and any further expired entries are taken on later ticks.
             for (int i = 0; i < s_optActivity.Count; ++i)
@@ -586,7 +586,7 @@ public class RechargeActivityPanel : UIScene
                 }
                 count++;
             }
-            uint curTime = GameTime.GetCurTime;
+            uint curTime = (uint)GameTime.GetCurTime;
             // Server-event tabs are added after the built-in ones; events already past their end
             // time get no tab.
             for (int i = 0; i < s_optActivity.Count; ++i)

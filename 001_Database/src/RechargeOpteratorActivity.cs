@@ -1,7 +1,9 @@
+using UnityEngine;
+
 /// <summary>
-/// The recharge activity panel's kinds.
+/// The recharge activity panel's page of operator activities (one activity type at a time).
 /// </summary>
-public static class RechargeOpteratorActivity
+public class RechargeOpteratorActivity : MonoBehaviour
 {
     /// <summary>
     /// The activity tabs, counted from Start (the panel walks five of them).
@@ -9,5 +11,15 @@ public static class RechargeOpteratorActivity
     public enum TType
     {
         Start,
+    }
+
+    /// <summary>
+    /// The activity type this page shows; the panel sets it right after adding the page.
+    /// </summary>
+    int m_type;
+
+    public void SetType(int type)
+    {
+        m_type = type;
     }
 }

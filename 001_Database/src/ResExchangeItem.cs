@@ -226,7 +226,7 @@ public class ResExchangeItem : MonoBehaviour
             UIResourPath.SetAllIcon(ResourceType.Item, m_icon, cfgitem.iconPath.ToString());
             // The piece marker only applies to items; for equipment it is cleared below so a
             // previous item's marker does not carry over to the clone.
-            isPiece.SetActive(cfgitem.itemType == (int)ItemSet.ItemType.Piece);
+            isPiece.SetActive(cfgitem.itemType == (int)ItemTypeDefine.PetPiece);
         }
         else
         {

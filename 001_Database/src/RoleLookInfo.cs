@@ -140,7 +140,7 @@ public class RoleLookInfo : UIScene
                 // While the local player is in an avatar transform, both players must have the
                 // same logicScale. Otherwise a prompt is shown and the handler returns before
                 // Close, so the popup stays open.
-                if (WorldState.activeScene.GetLocalPlayer().pfsm.IsExistState(RoleState.StateMask.AVATARTRANSFORM))
+                if (WorldState.activeScene.GetLocalPlayer().pfsm.IsExistState((uint)RoleState.TransformTo))
                 {
                     if (WorldState.activeScene.GetLocalPlayer().logicScale != remotePlayer.logicScale)
                     {

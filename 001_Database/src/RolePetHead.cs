@@ -384,7 +384,7 @@ public class RolePetHead : UIScene
         // Only the local system pet's death grays the portrait, hides the buttons and starts the
         // revive countdown.
         Pet pet = character as Pet;
-        if (pet != null && pet.IsLocal() && pet.petType == PetKind.SYSTEMPET)
+        if (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet)
         {
             SetHighLighting(false);
             ShowReCallAndMount(false);
@@ -395,7 +395,7 @@ public class RolePetHead : UIScene
     private void OnMaxHp(Character character, AllBattleProp type, float value)
     {
         Pet pet = character as Pet;
-        if (pet != null && pet.IsLocal() && pet.petType == PetKind.SYSTEMPET && type == AllBattleProp.PriProp_HP && !pet.IsDead())
+        if (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet && type == AllBattleProp.PriProp_HP && !pet.IsDead())
         {
             // HpPerecnt is a percentage. For example, 75 becomes 0.75, and the result is clamped
             // to the range 0 to 1.
@@ -409,7 +409,7 @@ public class RolePetHead : UIScene
         if (type == RolebaseAttribute.PerformanceHpPer)
         {
             Pet pet = character as Pet;
-            if (pet != null && pet.IsLocal() && pet.petType == PetKind.SYSTEMPET && pet.props != null && !pet.IsDead())
+            if (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet && pet.props != null && !pet.IsDead())
             {
                 float hpPer = Mathf.Clamp(pet.props.GetBaseProp<int>(RolebaseAttribute.PerformanceHpPer) / 100f, 0, 1);
                 ChangeBlood(hpPer, false, true);
@@ -419,7 +419,7 @@ public class RolePetHead : UIScene
 
     public void OnPetDormancy(Pet pet)
     {
-        if (pet != null && pet.IsLocal() && pet.petType == PetKind.SYSTEMPET)
+        if (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet)
         {
             SetHighLighting(false);
             ShowReCallAndMount(false);
@@ -428,7 +428,7 @@ public class RolePetHead : UIScene
 
     public void SyncInfoPetInfo(Pet pet)
     {
-        if (pet != null && pet.IsLocal() && pet.petType == PetKind.SYSTEMPET && !pet.IsDead())
+        if (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet && !pet.IsDead())
         {
             SetHighLighting(true);
             ShowReCallAndMount(true);
@@ -650,7 +650,7 @@ public class RolePetHead : UIScene
             return;
         }
 
-        if (player.pfsm.IsExistState(RoleState.StateMask.CS_INTONATING) || player.inAwaken)
+        if (player.pfsm.IsExistState((uint)RoleState.TransformTo) || player.inAwaken)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.MountUpError_ChangedModel));
             return;

@@ -8,6 +8,11 @@ public class UIData
         Thousand,
     }
 
+    public enum NumShowUnit
+    {
+        Unit,
+    }
+
     //默认显示类型
     public static NumShowType curNumShowType = NumShowType.TenThousand;
 
@@ -204,6 +209,14 @@ public class UIData
             result = num.ToString();
         }
         return result;
+    }
+
+    /// <summary>
+    /// Unit: the amount in the unit of the current display type (see GetStrNum).
+    /// </summary>
+    public static string FormatNum(ulong num, NumShowUnit showUnit)
+    {
+        return GetStrNum(num);
     }
 
     public static string FormatNumber(ulong num)

@@ -175,9 +175,10 @@ public class UIScene : MonoBehaviour
 
     /// <summary>
     /// The first child of list is the template: clones it until there are count children, shows
-    /// the first count and hides the rest, and calls fill for each shown one.
+    /// the first count and hides the rest, and calls fill for each shown one. With reposition, the
+    /// list's grid is laid out again afterwards.
     /// </summary>
-    public void CloneItemsForList(Transform list, int count, Action<Transform, int> fill)
+    public void CloneItemsForList(Transform list, int count, Action<Transform, int> fill, bool reposition = false)
     {
         if (list == null || list.childCount == 0)
         {
@@ -201,6 +202,11 @@ public class UIScene : MonoBehaviour
             {
                 fill(child, i);
             }
+        }
+        UIGrid grid = reposition ? list.GetComponent<UIGrid>() : null;
+        if (grid != null)
+        {
+            grid.Reposition();
         }
     }
 

@@ -199,8 +199,8 @@ public class WeaponUpPanel : UIScene
             UIManager.Instance.CloseScene(this);
             return;
         }
-        TProperty[] propsInfoDb = WeaponImproveManager.GetAttributeByCareer(infoDb, ItemCheck.GetCareer);
-        TProperty[] propsInfoNextDb = WeaponImproveManager.GetAttributeByCareer(infoNextDb, ItemCheck.GetCareer);
+        TProperty[] propsInfoDb = WeaponImproveManager.GetAttributeByCareer(infoDb, (Career)ItemCheck.GetCareer);
+        TProperty[] propsInfoNextDb = WeaponImproveManager.GetAttributeByCareer(infoNextDb, (Career)ItemCheck.GetCareer);
         if (propsInfoDb == null || propsInfoNextDb == null)
             return;
 

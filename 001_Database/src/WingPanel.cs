@@ -9,6 +9,7 @@ using Locale;
 using Res;
 using Goods;
 using PelroTo;
+using Object = UnityEngine.Object;
 
 public class WingPanel : UIScene
 {
@@ -1327,14 +1328,14 @@ public class WingPanel : UIScene
         // example, -30 shows as "- 30".
         m_expChange.text = string.Format(disExp >= 0 ? "+ {0}" : "- {0}", System.Math.Abs(disExp));
 
-        TweenPosition position = GetComponent<TweenPosition>(m_expChange);
+        TweenPosition position = m_expChange.GetComponent<TweenPosition>();
         position.ResetToBeginning();
         position.from = Vector3.zero;
         position.to = m_expChangeToPos;
         position.duration = m_pressUseIntervalConst;
         position.PlayForward();
 
-        TweenScale scale = GetComponent<TweenScale>(m_expChange);
+        TweenScale scale = m_expChange.GetComponent<TweenScale>();
         scale.ResetToBeginning();
         scale.from = Vector3.one;
         scale.to = m_expChangeToScale;

@@ -142,7 +142,7 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
         /// <summary>Plays the state at once (QueueMode.PlayNow) and returns it; null when no clip has that name.</summary>
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
+        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
         {
             return Play(animation, mode) ? this[animation] : null;
         }

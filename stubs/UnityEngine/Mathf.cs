@@ -32,6 +32,13 @@ namespace UnityEngine
             for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
             return m;
         }
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0) return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+            return m;
+        }
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Max(params float[] values)

@@ -70,6 +70,11 @@ namespace Common
 			UnityEngine.Debug.Log(Prefix(channel, message));
 		}
 
+		public void LogEx(string channel, string format, params object[] args)
+		{
+			LogEx(channel, (object)Format(format, args));
+		}
+
 		public void LogWarningEx(string channel, object message)
 		{
 			Write(channel, "W", message);

@@ -490,7 +490,7 @@ namespace Daily
 
             // Reading Instance creates the square-dance singleton at startup. Uninitialize
             // releases it.
-            TimelimitedSquareDancing tsd = TimelimitedSquareDancing.Instance;
+            ITsd tsd = TimelimitedSquareDancing.Instance;
 
             mGotExpValue = 0;
         }

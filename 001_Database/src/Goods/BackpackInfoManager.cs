@@ -1430,7 +1430,7 @@ namespace Goods
         /// <summary>
         /// 发送玩家使用物品的消息
         /// </summary>
-        public static void SendPlayerUseItem(UInt64 uid, int id, ushort num, bool needPrompt, float cd = 0.5f)
+        public static void SendPlayerUseItem(UInt64 uid, int id, ushort num, bool needPrompt = true, float cd = 0.5f)
         {
             Cfgitem item = Cfgitem.GetFromDict(id);
 

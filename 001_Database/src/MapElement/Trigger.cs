@@ -343,7 +343,7 @@ namespace MapElement
                         break;
                         case TriggerType.GuildSnow:
                         {
-							WorldData wd = WorldState.activeScene;
+							PelnoTra.Scene wd = WorldState.activeScene;
 							if(null == wd)
 							{
 								return;
@@ -387,7 +387,7 @@ namespace MapElement
                     break;
                     case TriggerType.GuildSnow:
                     {
-						WorldData wd = WorldState.activeScene;
+						PelnoTra.Scene wd = WorldState.activeScene;
 						if(null == wd)
 						{
 							return;
