@@ -236,7 +236,7 @@ public class ItemSet
         return null;
     }
 
-    public static GameObject SetEquip(GameObject parent, int id, bool needTips, bool isBind = false, int quality = 0, bool isEquip = false)
+    public static GameObject SetEquip(GameObject parent, int id, bool needTips = false, bool isBind = false, int quality = 0, bool isEquip = false)
     {
         Database.Cfgequipment cfgEquip = id < 30000 ? null : Database.Cfgequipment.GetFromDict(id);
         if (cfgEquip != null)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Locale;
 using Common;
 using Game;
@@ -9,6 +10,7 @@ using Network.Messages;
 using Database;
 using PelroTo;
 using PelnoTra;
+using Object = UnityEngine.Object;
 
 namespace PlayerInfo_Panel
 {
