@@ -7,7 +7,6 @@ using PelroTo;
 using Common;
 using Network.Messages;
 using Database;
-using Object = UnityEngine.Object;
 
 public class CameraPanel : UIScene
 {

@@ -9,7 +9,6 @@ using PelroTo;
 using Object = UnityEngine.Object;
 using Common;
 using UICommon;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Result screen shown after a dungeon clear. Data arrives through SetPlayerHurt and SetCopyResult,

@@ -2309,6 +2309,30 @@ public class GameSettingData : Singleton<GameSettingData>
         PlayerBitVarReadOnly_EndBit = 2096000,
     }
 
+    /// <summary>
+    /// Server switches of the daily activities (global read-only bits). Where GameSettingType has
+    /// the bit of the same activity, that bit is used; no message or table here gives the others,
+    /// so they follow after GlobalBitVarReadOnly_Business_Accumulate2 and match no other bit.
+    /// </summary>
+    public enum ServerEnumIndex : uint
+    {
+        FACTIONHUNTINGOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_Business_Accumulate2 + 1,
+        GOLEMDOOROPEN,
+        MAGICBATTLEFIELDOPEN,
+        IRONMOUNTAINCAVEROPEN,
+        WORLDBOSSOPEN,
+        FIGHTOPEN,
+        QUESTIONOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_LuckAnswerBtn,
+        DEFENDSACREDLANDOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_GuardCityBtn,
+        NEWYEARMISSIONOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_NewYearAct,
+        CROSSSERVERBATTLEOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_CrossServerBattle,
+        CROSSSERVERARENAOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_CrossServerArena,
+        GOLDESCORTSOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_EscortGoods,
+        GUIDESNOWMANOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_Snowman,
+        PETOPEN = (uint)GameSettingType.GlobalBitVarReadOnly_PetBattle,
+        NEWGUILDBATTLE = (uint)GameSettingType.GlobalBitVarReadOnly_GuildBattle,
+    }
+
 
     /*Dialog confirm box strings enum*/
     public enum MessageBoxLevel

@@ -800,24 +800,6 @@ public class LifeSkillPanel : MaximizeBasePanel
         ResetGridOrScrollView(m_subList);
     }
 
-    void ResetGridOrScrollView(Transform list)
-    {
-        if (list == null)
-        {
-            return;
-        }
-        UIGrid grid = list.GetComponent<UIGrid>();
-        if (grid != null)
-        {
-            grid.Reposition();
-        }
-        UIScrollView scrollView = list.GetComponent<UIScrollView>();
-        if (scrollView != null)
-        {
-            scrollView.ResetPosition();
-        }
-    }
-
     void OnClick_SubItem(GameObject go)
     {
         Cfglifeskill_info info = UIEventListener.Get(go).parameter as Cfglifeskill_info;

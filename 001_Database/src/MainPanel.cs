@@ -736,7 +736,7 @@ public class MainPanel : UIScene, GuideSys.IGuideActionLayer
     /// </summary>
     private void OnClick_System(UnityEngine.GameObject go = null)
     {
-        if (OperateCD.OpCdHandle((int)MountAndPet.OperateID.MainPanelOnClickSystemBtn, false, 1.5f) == false)
+        if (OperateCD.OpCdHandle((int)OperateID.MainPanelOnClickSystemBtn, false, 1.5f) == false)
             return;
         SetSystemShow(!m_isShowSystem);
         main_YMTalkFunc.CloseListRoot();

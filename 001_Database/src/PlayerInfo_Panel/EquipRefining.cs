@@ -10,7 +10,6 @@ using Network.Messages;
 using Database;
 using PelroTo;
 using PelnoTra;
-using Object = UnityEngine.Object;
 
 namespace PlayerInfo_Panel
 {

@@ -168,28 +168,6 @@ namespace UniLuax
         }
 
         /// <summary>
-        /// Calls with two arguments and returns the function's one result; default(R) when there
-        /// is no function or the call fails.
-        /// </summary>
-        public R RInvoke<R, T1, T2>(T1 a1, T2 a2)
-        {
-            int top = Begin();
-            if (top < 0)
-            {
-                return default(R);
-            }
-            LuaTinker.GPush<T1>.Invoke(L, a1);
-            LuaTinker.GPush<T2>.Invoke(L, a2);
-            R result = default(R);
-            if (L.PCall(2, 1, top + 1) == ThreadStatus.LUA_OK)
-            {
-                result = LuaTinker.GRead<R>.Invoke(L, -1);
-            }
-            L.SetTop(top);
-            return result;
-        }
-
-        /// <summary>
         /// Pushes the error handler and the function; -1 when there is no function.
         /// </summary>
         private int Begin()
