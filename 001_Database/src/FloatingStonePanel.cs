@@ -236,7 +236,7 @@ public class FloatingStonePanel : UIScene{
         // fade-in is complete, so the input mask is lifted.
         EventDelegate.Add(m_allStonePagetween.onFinished, delegate() 
         {
-            if (m_allStonePagetween.direction == UITweener.Direction.Reverse)
+            if (m_allStonePagetween.direction == AnimationOrTween.Direction.Reverse)
             {
                 if (m_pageType == PageType.Piece)
                 {
@@ -266,14 +266,14 @@ public class FloatingStonePanel : UIScene{
                 }
                 Showpackge();
             }
-            else if (m_allStonePagetween.direction == UITweener.Direction.Forward)
+            else if (m_allStonePagetween.direction == AnimationOrTween.Direction.Forward)
             {
                 m_mask.SetActive(false);
             }
         });
         EventDelegate.Add(m_stonePagetween.onFinished, delegate()
         {
-            if (m_stonePagetween.direction == UITweener.Direction.Reverse)
+            if (m_stonePagetween.direction == AnimationOrTween.Direction.Reverse)
             {
                 if (m_pageType == PageType.Stones)
                 {
@@ -302,14 +302,14 @@ public class FloatingStonePanel : UIScene{
                 }
                 Showpackge();
             }
-            else if (m_stonePagetween.direction == UITweener.Direction.Forward)
+            else if (m_stonePagetween.direction == AnimationOrTween.Direction.Forward)
             {
                 m_mask.SetActive(false);
             }
         });
         EventDelegate.Add(m_stonestoryPagetween.onFinished, delegate()
         {
-            if (m_stonestoryPagetween.direction == UITweener.Direction.Reverse)
+            if (m_stonestoryPagetween.direction == AnimationOrTween.Direction.Reverse)
             {
                 if (m_pageType == PageType.Piece)
                 {
@@ -337,7 +337,7 @@ public class FloatingStonePanel : UIScene{
                 }
                 Showpackge();
             }
-            else if (m_stonestoryPagetween.direction == UITweener.Direction.Forward)
+            else if (m_stonestoryPagetween.direction == AnimationOrTween.Direction.Forward)
             {
                 m_mask.SetActive(false);
             }

@@ -123,7 +123,7 @@ public class SetViewPanel : UIScene
         m_TweenScale.onFinished.Clear();
         EventDelegate.Add(m_TweenScale.onFinished, () =>
         {
-            if (m_TweenScale.direction == UITweener.Direction.Reverse)
+            if (m_TweenScale.direction == AnimationOrTween.Direction.Reverse)
                 Close();
         });
 
@@ -131,7 +131,7 @@ public class SetViewPanel : UIScene
         // isplayed prevents this from looping.
         EventDelegate.Add(m_TweenScale.onFinished, () =>
         {
-            if (m_TweenScale.direction == UITweener.Direction.Forward && isplayed)
+            if (m_TweenScale.direction == AnimationOrTween.Direction.Forward && isplayed)
             {
                 // After the two-step intro, later forward runs grow from 0.8 to full size over
                 // 0.15 s.
@@ -140,7 +140,7 @@ public class SetViewPanel : UIScene
                 m_TweenScale.duration = 0.15f;
             }
 
-            if (m_TweenScale.direction == UITweener.Direction.Forward && !isplayed)
+            if (m_TweenScale.direction == AnimationOrTween.Direction.Forward && !isplayed)
             {
                 m_TweenScale.from = m_TweenScale.to; m_TweenScale.to = Vector3.one;
                 m_TweenScale.duration = 0.13f;
@@ -211,7 +211,7 @@ public class SetViewPanel : UIScene
         // Replaces the intro handlers, so this forward shrink to half size closes the panel when
         // it finishes.
         m_TweenScale.onFinished.Clear();
-        EventDelegate.Add(m_TweenScale.onFinished, () => { if (m_TweenScale.direction == UITweener.Direction.Forward) Close(); });
+        EventDelegate.Add(m_TweenScale.onFinished, () => { if (m_TweenScale.direction == AnimationOrTween.Direction.Forward) Close(); });
         m_TweenScale.PlayForward();
     }
 

@@ -66,7 +66,7 @@ namespace Guide
             // against a destroyed Unity object.
             EventDelegate.Add(m_tweenOffectAlpha.onFinished, () =>
             {
-                if (m_tweenOffectAlpha.direction == UITweener.Direction.Reverse && this != null)
+                if (m_tweenOffectAlpha.direction == AnimationOrTween.Direction.Reverse && this != null)
                 {
                     UIManager.Instance.CloseScene(this);
                     menuId = 0;
@@ -201,7 +201,7 @@ namespace Guide
 
             EventDelegate.Add(m_tPosition.onFinished, () =>
             {
-                if (m_tweenOffectAlpha.direction == UITweener.Direction.Forward)
+                if (m_tweenOffectAlpha.direction == AnimationOrTween.Direction.Forward)
                 {
                     if (m_isClosing)
                     {
