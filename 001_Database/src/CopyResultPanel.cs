@@ -6,9 +6,9 @@ using Network.Messages;
 using Friends;
 using Locale;
 using PelroTo;
+using Object = UnityEngine.Object;
 using Common;
 using UICommon;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Result screen shown after a dungeon clear. Data arrives through SetPlayerHurt and SetCopyResult,

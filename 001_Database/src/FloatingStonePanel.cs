@@ -786,7 +786,7 @@ public class FloatingStonePanel : UIScene{
                             break;
                         case 3:
                             Goods.Info attri = new Info();
-                            attri.m_propKey = t[1];
+                            attri.m_propKey = (byte)t[1];
                             attri.m_propValue = t[2];
                             arrtibutes.Add(attri);
                             break;

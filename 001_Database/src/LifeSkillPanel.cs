@@ -836,7 +836,7 @@ public class LifeSkillPanel : MaximizeBasePanel
         LocalPlayer player = LPersistentData.localPlayer;
         // Starting a new gathering trip is blocked while the player is already in the life-skill
         // state.
-        if (player != null && player.fsm.GetCurrentState().GetId() == (uint)FSM.E_State_Id.A_S_LIFESKILL)
+        if (player != null && player.fsm.GetCurrentState().GetId() == (uint)EntityState.UseLifeSkill)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.lifeskill_ing));
 

@@ -650,7 +650,7 @@ public class RolePetHead : UIScene
             return;
         }
 
-        if (player.pfsm.IsExistState(RoleState.StateMask.CS_INTONATING) || player.inAwaken)
+        if (player.pfsm.IsExistState((uint)RoleState.TransformTo) || player.inAwaken)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.MountUpError_ChangedModel));
             return;
