@@ -166,7 +166,7 @@ public class ItemSet
     #endregion
 
     #region 物品/装备相关
-    public static GameObject SetItem(GameObject parent, Database.Cfgitem item, uint num, bool isBind, bool isNew = false, bool useDefaultPic = false, bool canUse = false)
+    public static GameObject SetItem(GameObject parent, Database.Cfgitem item, uint num, bool isBind = false, bool isNew = false, bool useDefaultPic = false, bool canUse = false)
     {
         if (item != null)
         {
@@ -183,7 +183,7 @@ public class ItemSet
         return null;
     }
 
-    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind, bool isNew = false)
+    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind = false, bool isNew = false)
     {
         // Ids below 30000 are treated as items. SetEquip treats ids of 30000 and above as
         // equipment, so an id passed to the wrong method gives a null config.

@@ -136,7 +136,7 @@ namespace Furniture
                     skin.GetSkin(SkinComponentsType.Body).localScale = Vector3.one;
                     skin.GetSkin(SkinComponentsType.Body).localRotation = Quaternion.Euler(Vector3.zero);
                     skin.GetSkin(SkinComponentsType.Body).localPosition = Vector3.zero;
-                    lp.fsm.TransTo(EntityState.UseFurniture, null);
+                    lp.fsm.TransTo((uint)EntityState.UseFurniture, null);
                     lp.Play(m_slotInfoList[i].animationName, WrapMode.Loop);
                     // The slot is claimed only after the avatar is seated, and only the first free
                     // slot is taken.
@@ -182,7 +182,7 @@ namespace Furniture
                 skin.GetSkin(SkinComponentsType.Body).parent = info.m_curSlot;
                 UnityUtils.Reset(skin.GetSkin(SkinComponentsType.Body));
 
-                entity.fsm.TransTo(EntityState.UseFurniture, null);
+                entity.fsm.TransTo((uint)EntityState.UseFurniture, null);
                 entity.Play(owner.animationName, WrapMode.Loop);
 
                 owner.roleId = roleId;

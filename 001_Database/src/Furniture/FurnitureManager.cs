@@ -264,7 +264,7 @@ namespace Furniture
                 if (LPersistentData.localPlayer != null)
                 {
                     // The avatar is moved to Amble before it is deactivated.
-                    LPersistentData.localPlayer.fsm.TransTo(EntityState.Amble, null);
+                    LPersistentData.localPlayer.fsm.TransTo((uint)EntityState.Amble, null);
                     LPersistentData.localPlayer.gameObject.SetActive(false);
                 }
                 UIManager.Instance.FindUISceneByType<HUDPanel>(false).gameObject.SetActive(false);
@@ -280,7 +280,7 @@ namespace Furniture
                 if (LPersistentData.localPlayer != null)
                 {
                     LPersistentData.localPlayer.gameObject.SetActive(true);
-                    LPersistentData.localPlayer.fsm.TransTo(EntityState.Idle, null);
+                    LPersistentData.localPlayer.fsm.TransTo((uint)EntityState.Idle, null);
                 }
                 UIManager.Instance.FindUISceneByType<HUDPanel>(false).gameObject.SetActive(true);
             }

@@ -344,7 +344,7 @@ namespace PelnoTra
             }
             netMsgCache.ClearAll();
             // Moves to None first so the Dead transition below starts from a neutral state.
-            fsm.TransTo(EntityState.Undefined);
+            fsm.TransTo((uint)EntityState.Undefined);
 
             if (m_effectSystems != null)
             {
