@@ -20,7 +20,7 @@ public partial class KingWarWorldPanelLogic
         // Each binding routes one server message type to its handler. Uninitialize disposes the
         // registration so that handlers stop running.
         m_msgReg = new NetMessageReg(new KeyValuePair<MessageType, NetMessageHandler>[]{
-            NetMessageReg.Bind<GS2U_KingBattleBuffInfo>(this.SetKingWarBuffData),
+            NetMessageReg.Bind<GS2U_KingBattleBuffInfo>(SetKingWarBuffData),
             // king battle info from server.
             NetMessageReg.Bind<GS2U_KingBattleResult>(this.Recv_KingBattleResult),
             NetMessageReg.Bind<GS2U_ChangeGuardianDeclaration>(this.Recv_ChangeDeclaration),

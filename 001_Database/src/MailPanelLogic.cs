@@ -54,7 +54,7 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
         MainPanel mainP = Singleton<SinglePanelMgr>.Instance.TryGetMainPanel();
         if (mainP != null)
         {
-            Transform tf = mainP._rootTransform;
+            Transform tf = mainP.rootTransform;
             Transform mData = tf.Find("Right/NewMail");
         }
     }

@@ -59,7 +59,7 @@ public class SpecificEventPanel : UIScene
             {
                 return;
             }
-            var skill = main._rootTransform.FindChild("BottomRight");
+            var skill = main.rootTransform.FindChild("BottomRight");
             if (skill == null)
             {
                 return;

@@ -79,7 +79,7 @@ public class TipsSet
                 return;
 
             }
-            tips._rootTransform.Find("Anchor/Offset").localPosition = new Vector3(150, heightOffset, -800);
+            tips.rootTransform.Find("Anchor/Offset").localPosition = new Vector3(150, heightOffset, -800);
 
 
         }

@@ -133,7 +133,7 @@ namespace Game
         {
             Type sceneType = null;
             // An unknown type name leaves sceneType null and yields null.
-            TypeHelper.TryFindType(fullTypeName, ref sceneType);
+            TypeHelper.TryFindType(fullTypeName, out sceneType);
             if (null != sceneType)
             {
                 List<UIScene> sceneWithType = null;

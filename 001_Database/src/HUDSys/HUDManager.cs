@@ -357,7 +357,7 @@ namespace HUDSys
             get => 
                 Singleton<HUDBase>.Instance.HUDSceneCamera;
             set => 
-                (Singleton<HUDBase>.Instance.HUDSceneCamera = value);
+                Singleton<HUDBase>.Instance.HUDSceneCamera = value;
         }
 
         public HUDScheme CreateHUDScheme(string name)

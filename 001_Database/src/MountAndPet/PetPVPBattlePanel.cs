@@ -82,7 +82,7 @@ namespace MountAndPet
             m_noTip.gameObject.SetActive(false);
 
             m_itemNode = ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/PlayerInfoPanel/GoodsNode");
-            ((m_itemNode as UnityEngine.GameObject).AddComponent<GoodsNodeInfo>());
+            (m_itemNode as UnityEngine.GameObject).AddComponent<GoodsNodeInfo>();
             m_giftlist = rootTransform.Find("Anchor/Gift/List");
             m_sack = rootTransform.Find("Anchor/Operate/Number").GetComponent<UILabel>();
             // The prefab label text is kept as the format string, because later updates overwrite

@@ -44,7 +44,7 @@ public static class TalkingDataInterface
 
         // Start must precede the listener hookup so later reports have a started session; the
         // channel is the platform name from LocalVersion.
-        CPFCThirdStatistics.tdgaOnStart(KTalkingDataID, global::Singleton<global::LocalVersion>.Instance.platformName);
+        CPFCThirdStatistics.tdgaOnStart(KTalkingDataID, Common.Singleton<global::LocalVersion>.Instance.platformName);
 
         //监听任务
         Game.Sig.mission.slot_AddNewAcceptTask -= OnAddNewAcceptTask;

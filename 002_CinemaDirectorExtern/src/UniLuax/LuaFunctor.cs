@@ -121,9 +121,20 @@ namespace UniLuax
         }
 
         /// <summary>
-        /// Calls with two arguments and returns the function's one result; default(R) when there
-        /// is no function or the call fails.
+        /// The RInvoke forms call with their arguments and return the function's one result;
+        /// default(R) when there is no function or the call fails.
         /// </summary>
+        public R RInvoke<R, T1>(T1 a1)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            return EndWithResult<R>(top, 1);
+        }
+
         public R RInvoke<R, T1, T2>(T1 a1, T2 a2)
         {
             int top = Begin();
@@ -133,8 +144,26 @@ namespace UniLuax
             }
             LuaTinker.GPush<T1>.Invoke(L, a1);
             LuaTinker.GPush<T2>.Invoke(L, a2);
+            return EndWithResult<R>(top, 2);
+        }
+
+        public R RInvoke<R, T1, T2, T3>(T1 a1, T2 a2, T3 a3)
+        {
+            int top = Begin();
+            if (top < 0)
+            {
+                return default(R);
+            }
+            LuaTinker.GPush<T1>.Invoke(L, a1);
+            LuaTinker.GPush<T2>.Invoke(L, a2);
+            LuaTinker.GPush<T3>.Invoke(L, a3);
+            return EndWithResult<R>(top, 3);
+        }
+
+        private R EndWithResult<R>(int top, int argCount)
+        {
             R result = default(R);
-            if (L.PCall(2, 1, top + 1) == ThreadStatus.LUA_OK)
+            if (L.PCall(argCount, 1, top + 1) == ThreadStatus.LUA_OK)
             {
                 result = LuaTinker.GRead<R>.Invoke(L, -1);
             }
