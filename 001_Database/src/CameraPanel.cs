@@ -1,4 +1,5 @@
 using UnityEngine;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.IO;
 using PelnoTra;
@@ -6,7 +7,6 @@ using PelroTo;
 using Common;
 using Network.Messages;
 using Database;
-using Object = UnityEngine.Object;
 
 public class CameraPanel : UIScene
 {

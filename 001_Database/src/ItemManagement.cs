@@ -197,7 +197,7 @@ public class ItemSet
         return SetItem(parent, cfgitem, item.m_count, item.isBind, isNew);
     }
 
-    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind, bool needTips, bool canUse = false)
+    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind = false, bool needTips = true, bool canUse = false)
     {
         Database.Cfgitem item = itemId < 30000 ? Database.Cfgitem.GetFromDict(itemId) : null;
         GameObject go = SetItem(parent, item, num, isBind, false, false, true);
@@ -236,7 +236,7 @@ public class ItemSet
         return null;
     }
 
-    public static GameObject SetEquip(GameObject parent, int id, bool needTips, bool isBind, int quality = 0, bool isEquip = false)
+    public static GameObject SetEquip(GameObject parent, int id, bool needTips = false, bool isBind = false, int quality = 0, bool isEquip = false)
     {
         Database.Cfgequipment cfgEquip = id < 30000 ? null : Database.Cfgequipment.GetFromDict(id);
         if (cfgEquip != null)
