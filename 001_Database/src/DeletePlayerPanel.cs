@@ -37,7 +37,7 @@ public class DeletePlayerPanel : UIScene
         DeletePlayerPanel scene = UIManager.Instance.FindUISceneByType<DeletePlayerPanel>();
         if (scene == null)
         {
-            scene = UIManager.Instance.OpenScene<DeletePlayerPanel>("UI/Panel/LoginProccessPanel/DeletePlayerPanel",open_action_mask:false);
+            scene = UIManager.Instance.OpenScene<DeletePlayerPanel>("UI/Panel/LoginProccessPanel/DeletePlayerPanel",needMask:false,addToBackStack:true);
         }
         else
         {

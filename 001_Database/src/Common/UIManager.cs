@@ -128,11 +128,22 @@ namespace Common
 
         #region Open
         /// <summary>
-        /// Opens the panel whose view is at resourcePath. open_action_mask shows the UI mask while
-        /// it is open. Null when there is no UI root or the view can't be loaded.
+        /// Opens the panel whose view is at resourcePath. open_action_mask (or needMask) shows the
+        /// UI mask while it is open; bIsHideOtherScene hides the other panels first. Null when there
+        /// is no UI root or the view can't be loaded. Views load synchronously and panels are
+        /// ordered by their depth, with no back stack, so bIsAsync, bIsDestroy, unique,
+        /// showBehind, bStackAction, sortDepth and addToBackStack change nothing here.
         /// </summary>
-        public T OpenScene<T>(string resourcePath, bool open_action_mask = false, bool openCloseAnima = true) where T : UIScene
+        public T OpenScene<T>(string resourcePath, bool open_action_mask = false, bool openCloseAnima = true,
+            bool needMask = false, bool bIsHideOtherScene = false, bool bIsAsync = false, bool bIsDestroy = false,
+            bool unique = true, bool showBehind = false, bool bStackAction = false, bool sortDepth = true,
+            bool addToBackStack = false) where T : UIScene
         {
+            open_action_mask = open_action_mask || needMask;
+            if (bIsHideOtherScene)
+            {
+                HideAll();
+            }
             if (m_sharedCanvas == null)
             {
                 return null;
