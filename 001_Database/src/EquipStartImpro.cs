@@ -688,7 +688,7 @@ public partial class EquipStartImpro : UIScene
                     case 0://物品数量不足
                     case 1://金币不足
                         {
-                            string value = GetMaterialStr(info.m_needCoin, (int)info.m_needItemId, info.m_needItemNum);
+                            string value = GetMaterialStr(info.m_coin, info.m_costList[0].m_itemID, info.m_costList[0].m_itemNum);
                             AddRecord(string.Format(TextManager.GetText_S(TextDef.improve_UnloadMoney), value));
                         }
                         break;
@@ -701,7 +701,7 @@ public partial class EquipStartImpro : UIScene
                         break;
                     case 3://未卸载
                         {
-                            string value = GetMaterialStr(info.m_needCoin, (int)info.m_needItemId, info.m_needItemNum);
+                            string value = GetMaterialStr(info.m_coin, info.m_costList[0].m_itemID, info.m_costList[0].m_itemNum);
                             value = string.Format(TextManager.GetText_S(TextDef.improve_TipsCost), value);
                             // Result code 3 asks for confirmation with the cost instead of adding
                             // a log entry.
@@ -715,6 +715,20 @@ public partial class EquipStartImpro : UIScene
                 break;
             default:
                 break;
+        }
+    }
+
+    /// <summary>
+    /// The unload is confirmed: it is asked again for the selected slot (type 1, unload).
+    /// </summary>
+    private void SendCancleMsg(GameObject go)
+    {
+        if (curPartInfo != null)
+        {
+            U2GS_EquipUpStar msg = new U2GS_EquipUpStar();
+            msg.m_pos = curPartInfo.part;
+            msg.m_type = 1;
+            Network.Networker.Instance.SendMessage(msg);
         }
     }
 

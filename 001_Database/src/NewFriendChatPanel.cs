@@ -301,8 +301,8 @@ public class NewFriendChatPanel : UIScene
 		}
 		// A conversation may be cached under either id order, so both keys are tried and key wins
 		// when both exist. Opening it marks it read.
-		string key = PelnoTra.LPersistentData.lpRoleId + chat.m_base.m_simple.m_id;
-		string key2 = chat.m_base.m_simple.m_id + PelnoTra.LPersistentData.lpRoleId;
+		string key = PelnoTra.LPersistentData.lpRoleId.ToString() + chat.m_base.m_simple.m_id;
+		string key2 = chat.m_base.m_simple.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
 		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
 		{
 			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
@@ -419,8 +419,8 @@ public class NewFriendChatPanel : UIScene
 			transform.name = chat.m_id.ToString();
 			transform.gameObject.SetActive(isShow);
 		}
-		string key = PelnoTra.LPersistentData.lpRoleId + chat.m_id;
-		string key2 = chat.m_id + PelnoTra.LPersistentData.lpRoleId;
+		string key = PelnoTra.LPersistentData.lpRoleId.ToString() + chat.m_id;
+		string key2 = chat.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
 		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
 		{
 			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
@@ -727,7 +727,7 @@ public class NewFriendChatPanel : UIScene
 				// Every chunk writes the same key, so one entry per clip remains. It holds the
 				// whole data array rather than the chunk, which lets the sender's own bubble play
 				// the clip without reassembly.
-				string key = PelnoTra.LPersistentData.lpRoleId + num + curTime;
+				string key = PelnoTra.LPersistentData.lpRoleId.ToString() + num + curTime;
 				NewChatAudio value = new NewChatAudio
 				{
 					m_count = b,
@@ -1074,7 +1074,7 @@ public class NewFriendChatPanel : UIScene
 		{
 			return;
 		}
-		AudioPlayPanel.Open(regenerateAudioClipAudio: USpeakAudioClipCompressor.DecompressAudioClip(newChatAudio.m_data, 0, 1, isAlaw: false, BandMode.Wide), duration: newChatAudio.m_len, ctrParent: base.transform.parent.gameObject);
+		AudioPlayPanel.Open(clip: USpeakAudioClipCompressor.DecompressAudioClip(newChatAudio.m_data, 0, 1, isAlaw: false, BandMode.Wide), len: newChatAudio.m_len, go: base.transform.parent.gameObject);
 	}
 
 	private void SetTime(UILabel label, bool showTime, bool showMonth, uint time)

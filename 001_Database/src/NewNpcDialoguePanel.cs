@@ -308,7 +308,7 @@ public class NewNpcDialoguePanel : UIScene
     /// 关闭NPC对话界面的按钮消息方法
     /// </summary>
     /// <param name="go"></param>
-    public void OnClosePanel(GameObject go)
+    public void OnClosePanel(GameObject go = null)
     {
         UIManager.Instance.CloseScene(this, true);
     }

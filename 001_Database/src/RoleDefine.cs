@@ -24,8 +24,9 @@ public enum WealthType
 	GoldenEssence           = 8,   //金晶精华
 	Exploit					= 10,  //战功
     Integral                = 11,  //积分
+    ptb_for_use             = 12,  //用于支付优惠券 (no message or table names its number here; 12 is an unused slot)
     /// <summary>
-    /// The values are not contiguous: 6, 9, 12 and 14 to 25 are unused and MagicCrystal is 26, so
+    /// The values are not contiguous: 6, 9 and 14 to 25 are unused and MagicCrystal is 26, so
     /// TypeMax is 28, not a count of members.
     /// </summary>
     MagicCrystal            = 26,  //魔晶

@@ -70,6 +70,11 @@ namespace Common
 			return a.x * b.x + a.y * b.y;
 		}
 
+		public static float VectorDot(ref Vector3 a, ref Vector3 b)
+		{
+			return a.x * b.x + a.y * b.y + a.z * b.z;
+		}
+
 		public static float GetDistance(Vector2 a, Vector2 b)
 		{
 			return Mathf.Sqrt(GetDistanceSq(ref a, ref b));

@@ -29,6 +29,16 @@ namespace Common
 		}
 
 		/// <summary>
+		/// The same test by the asset's full name ("Assets/Resources/&lt;path&gt;&lt;extension&gt;").
+		/// </summary>
+		public static bool ExistAsset(string assetFullPath)
+		{
+			string path = assetFullPath.StartsWith("Assets/Resources/") ? assetFullPath.Substring("Assets/Resources/".Length) : assetFullPath;
+			string extension = Path.GetExtension(path);
+			return ExistAsset(path.Substring(0, path.Length - extension.Length), extension);
+		}
+
+		/// <summary>
 		/// The asset's name inside a bundle: "Assets/Resources/&lt;path&gt;&lt;extension&gt;".
 		/// </summary>
 		public static string GetAssetFullPath(string path, string extension)

@@ -104,5 +104,21 @@ namespace Common
 				ULogFile.sharedInstance.LogException(e);
 			}
 		}
+
+		public static void RunAction<T>(Action<T> action, T arg)
+		{
+			if (action == null)
+			{
+				return;
+			}
+			try
+			{
+				action(arg);
+			}
+			catch (Exception e)
+			{
+				ULogFile.sharedInstance.LogException(e);
+			}
+		}
 	}
 }

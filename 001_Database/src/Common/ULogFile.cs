@@ -58,6 +58,16 @@ namespace Common
 			UnityEngine.Debug.LogError(message);
 		}
 
+		public void LogError(string format, params object[] args)
+		{
+			LogError((object)Format(format, args));
+		}
+
+		public void LogError<T1, T2, T3>(string format, T1 arg1, T2 arg2, T3 arg3)
+		{
+			LogError(format, new object[] { arg1, arg2, arg3 });
+		}
+
 		public void LogException(Exception exception)
 		{
 			Write(MainChannel, "E", exception);
@@ -70,6 +80,11 @@ namespace Common
 			UnityEngine.Debug.Log(Prefix(channel, message));
 		}
 
+		public void LogEx(string channel, string format, params object[] args)
+		{
+			LogEx(channel, (object)Format(format, args));
+		}
+
 		public void LogWarningEx(string channel, object message)
 		{
 			Write(channel, "W", message);
@@ -80,6 +95,24 @@ namespace Common
 		{
 			Write(channel, "E", message);
 			UnityEngine.Debug.LogError(Prefix(channel, message));
+		}
+
+		public void LogErrorEx(string channel, string format, params object[] args)
+		{
+			LogErrorEx(channel, (object)Format(format, args));
+		}
+
+		public void LogErrorEx<T>(string channel, string format, T arg)
+		{
+			LogErrorEx(channel, format, new object[] { arg });
+		}
+
+		/// <summary>
+		/// Without a channel the line goes to the "Main" file.
+		/// </summary>
+		public void LogErrorEx<T>(string format, T arg)
+		{
+			LogErrorEx(MainChannel, format, new object[] { arg });
 		}
 
 		/// <summary>

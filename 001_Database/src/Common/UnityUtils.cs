@@ -74,6 +74,14 @@ namespace Common
 			}
 		}
 
+		public static void SetGameObjectActive(Transform trans, bool active)
+		{
+			if (trans != null)
+			{
+				SetGameObjectActive(trans.gameObject, active);
+			}
+		}
+
 		public static int GetLayerMask(params string[] layerNames)
 		{
 			return LayerMask.GetMask(layerNames);

@@ -3086,7 +3086,7 @@ namespace Daily
         /// Only wild and elite wild bosses are handled. Adding one asks the server for ownership
         /// info, and removing one closes the ownership panel.
         /// </summary>
-        public void IsWildBossBelongto(int monsterID, ulong code, bool isAdd)
+        public void IsWildBossBelongto(int monsterID, ulong code = 0, bool isAdd = false)
         {
             Database.Cfgmonster monsterData = Database.Cfgmonster.Get(monsterID);
             if (monsterData != null)

@@ -383,7 +383,7 @@ namespace DayNightSwitch {
                 int tempIndex = i;
                 // The loads finish asynchronously. tempIndex captures this iteration's slot, and
                 // amount counts down so that only the last callback acts.
-                ResMgr.instance.Load(strPaths[i], AssetsUtils.m_extExr, false, delegate(UnityEngine.Object obj, AssetBundle bundle) 
+                Res.ResManager.Instance.LoadAsset(strPaths[i], delegate(UnityEngine.Object obj, string path, object[] arr) 
                 {                    
                     Texture2D lightMap = obj as Texture2D;
                     int k = tempIndex + lightData.Length;
@@ -409,7 +409,7 @@ namespace DayNightSwitch {
                     }
 
                     RequireDayNightSwitch(new List<Texture2D>(lightMaps)); 
-                }, false, false, ResPriority.NORMAL, false);
+                });
             }           
         }      
 

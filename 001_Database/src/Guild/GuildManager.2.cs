@@ -255,6 +255,16 @@ namespace Guild
             Networker.Instance.SendMessage(req);
         }
 
+        /// <summary>
+        /// How many of an item a wish asks for, by the item's quality: the global setting
+        /// "guild_wish_num" holds one count per quality (index = quality); 0 where it has none.
+        /// </summary>
+        public int GetGuildWishValueN(int quality)
+        {
+            int[] counts = Cfgglobalsetup.GetIntArray("guild_wish_num");
+            return counts != null && quality >= 0 && quality < counts.Length ? counts[quality] : 0;
+        }
+
         public string GetGuildWishNameByID(ulong roleID)
         {
             string name;

@@ -353,6 +353,25 @@ namespace Guild
             return signs;
         }
 
+        /// <summary>
+        /// The owner's base on the guild battle map: the one of the two flag NPCs (30027, 30028)
+        /// the server places there; 0 until one is placed.
+        /// </summary>
+        private uint ownerBaseNpc = 0;
+
+        public uint GetOwnerBaseNpc
+        {
+            get { return ownerBaseNpc; }
+        }
+
+        public void SetOwnerBaseNpc(LookInfoNpc info)
+        {
+            if (info.m_id == 30027 || info.m_id == 30028)
+            {
+                ownerBaseNpc = info.m_id;
+            }
+        }
+
         private void OnNetMessage(GS2U_OccupyOwnerChange msg)
         {
             guildCollectFlagInfo = msg;

@@ -65,7 +65,7 @@ namespace HUDSys
         /// Floating combat text only shows on a target that already has an entry, or on a live
         /// monster that gets one created here. Any other target is dropped silently.
         /// </summary>
-        public void CombatMsg(Entity user, Entity target, List<uint> attackResult, List<int> damageHp, int damageBack, int index = -1)
+        public void CombatMsg(Entity user, Entity target, List<uint> attackResult, List<int> damageHp, int damageBack = 0, int index = -1)
         {
             if (target == null)
             {

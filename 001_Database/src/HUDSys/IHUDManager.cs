@@ -43,7 +43,7 @@ namespace HUDSys
         /// attackResult and damageHp are passed as parallel lists. index defaults to -1, which is
         /// not a valid list position.
         /// </summary>
-        void CombatMsg(Entity user, Entity target, List<uint> attackResult, List<int> damageHp, int damageBack, int index = -1);
+        void CombatMsg(Entity user, Entity target, List<uint> attackResult, List<int> damageHp, int damageBack = 0, int index = -1);
 
         /// <summary>
         /// Buff效果播放

@@ -366,7 +366,7 @@ namespace MapElement
         }
 
         // 读取地图场景数据
-        public static MapBody LoadSceneMsg(string sceneName, string gameObjectName, bool needReadName = true)
+        public static MapBody LoadSceneMsg(string sceneName, string gameObjectName = null, bool needReadName = true)
         {
             // The file name is the last path segment, cut at its first dot, with the fixed suffix
             // and extension appended. For example, "Maps/Town.unity" becomes "Town_MapInfo.bytes".

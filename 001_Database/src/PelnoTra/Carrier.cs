@@ -140,7 +140,7 @@ namespace PelnoTra
             {
                 // The returned LOD is discarded here; the call has no effect on the skin that is
                 // built below.
-                GetCarrierVFXLOD(baseInfo.m_id, scene, initInfo.m_usercode, new Vector2(initInfo.m_x, initInfo.m_z));
+                GetCarrierVFXLOD((int)baseInfo.m_id, scene, initInfo.m_usercode, new Vector2(initInfo.m_x, initInfo.m_z));
                 skin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<EntitySkin>(entityId, LayerUtils.Role);
                 skin.SetSkinPath(SkinComponentsType.VFXBody, initInfo.GetResourcePath());
             }
@@ -344,7 +344,7 @@ namespace PelnoTra
             }
             netMsgCache.ClearAll();
             // Moves to None first so the Dead transition below starts from a neutral state.
-            fsm.TransTo(EntityState.Undefined);
+            fsm.TransTo((uint)EntityState.Undefined);
 
             if (m_effectSystems != null)
             {

@@ -1031,7 +1031,7 @@ namespace PelnoTra
             }
             if (cpet != null && id2 != 0)
             {
-                skin.SetSkinPath(skin.GetSkinComponentsTypeBySlot(cpet.reborn_effect_bone), "VFX/" + cpet.reborn_effect + "_" + id2);
+                skin.SetSkinPath(skin.GetSkinComponentsTypeBySlot((PelroTo.SlotTool.Slot)cpet.reborn_effect_bone), "VFX/" + cpet.reborn_effect + "_" + id2);
             }
             (this as Player).doubleMounted = (cpet.DoubleType == 1);
             skin.HideSkinPart(SkinComponentsType.LeftHand, csm.weapon_hiden == 1);
@@ -1061,7 +1061,7 @@ namespace PelnoTra
 			skin.SetSkinPath(SkinComponentsType.Mount, "");
 			if (cp != null)
 			{
-				skin.SetSkinPath(skin.GetSkinComponentsTypeBySlot(cp.reborn_effect_bone), "");
+				skin.SetSkinPath(skin.GetSkinComponentsTypeBySlot((PelroTo.SlotTool.Slot)cp.reborn_effect_bone), "");
 			}
 			skin.HideSkinPart(SkinComponentsType.LeftHand, false);
 			skin.HideSkinPart(SkinComponentsType.RightHand, false);

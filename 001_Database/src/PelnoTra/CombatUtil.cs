@@ -297,7 +297,7 @@ namespace PelnoTra
         /**
          *发送触发的技能，目标对象已经选择
          */
-        public static void SendTriggerSkill(Character user, uint skillID, ulong targetcode)
+        public static void SendTriggerSkill(Character user, uint skillID, ulong targetcode = 0)
         {
             if (user == null || (user.IsLocal() == false) || skillID == 0) return;
 
@@ -494,7 +494,7 @@ namespace PelnoTra
                 // distance limit from the pet's host.
                 int length = 32;
 
-                if (user.props.petAttackState == PetAttackState.Close)
+                if (user.props.petAttackState == PetState.NONE)
                 {
                     length = 32;
                 }

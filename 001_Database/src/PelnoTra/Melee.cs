@@ -131,7 +131,7 @@ namespace PelnoTra
 				dir.Normalize();
 				toPosition = fromPos + dir * skillDef.m_baseData.m_skillMoveDistance;
                 if (skill.target != null && skill.target.transform != null
-                    && SkillManager.Instance.CheckSkillHaveEffectByType((uint)skillDef.m_baseData.SkillID, (uint)SkillEffectType.ST_MoveToTarget))
+                    && SkillManager.Instance.CheckSkillHaveEffectByType((uint)skillDef.m_baseData.SkillID, (int)SkillEffectType.ST_MoveToTarget))
 				{
 					// 移动到目标位置
 					Vector2 target = skill.target.position2d - fromPos;

@@ -14,6 +14,15 @@ namespace PelnoTra
     /// </summary>
     public class Player : Character
     {
+        /// <summary>
+        /// PFSM state ids of the player's functions. They follow the RoleState ids (after the
+        /// PlayerState ones); no role state is made for them (Character.CreateSateByID).
+        /// </summary>
+        public enum FunctionState
+        {
+            Waiting = (int)RoleState.Count + 20,
+        }
+
         public bool doubleMounted;
 
         /// <summary>
@@ -696,7 +705,7 @@ namespace PelnoTra
             wrt.Write<bool>(isLoop);
             // If the FSM refuses the transition, a system prompt is shown; on success the state is
             // entered at once.
-            if (!fsm.TryTransTo((uint)FSMStateId.Dance, cmd))
+            if (!fsm.TryTransTo((uint)EntityState.Dance, cmd))
             {
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
                     Locale.TextManager.GetText_S(Locale.TextDef.square_dancing_string_10), null, null, 0,
@@ -717,7 +726,7 @@ namespace PelnoTra
                 SetMountState(false, null);
                 // Ground snapping on dismount is skipped while still in the passenger state, and
                 // when no position is given.
-                if (transform != null && pos.HasValue && fsm.GetCurrentState().GetId() != (uint)FSMStateId.MountAsPassenger)
+                if (transform != null && pos.HasValue && fsm.GetCurrentState().GetId() != (uint)EntityState.MountAsPassenger)
                 {
                     RayCastToGroundXOZ(pos.Value);
                 }

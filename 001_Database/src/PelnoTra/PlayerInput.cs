@@ -692,7 +692,7 @@ namespace PelnoTra {
                 return true;
             }
 
-            if (BikeRaceManager.IsInit && Singleton<BikeRaceManager>.Instance.IsRace() && Common.GameApp.Instance.isOwnRace == false) {
+            if (BikeRaceManager.valid && Singleton<BikeRaceManager>.Instance.IsRace() && Common.GameApp.Instance.isOwnRace == false) {
                 return true;
             }
 

@@ -76,7 +76,7 @@ namespace PelnoTra
                 RoleLoader.PlayerInitInfo initInfo = baseInfo as RoleLoader.PlayerInitInfo;
                 SyncInfo(initInfo);
             }
-            Game.Sig.player.emit_PlayerEntityInited((PelroTo.Entity)this);
+            Game.Sig.player.emit_PlayerEntityInited(this);
             return true;
         }
 
@@ -172,8 +172,8 @@ namespace PelnoTra
             float lossyScale = m_skin.root.lossyScale.x;
             PlayerController.selectedVfxId = vfxPlayer.Play("other/vfx_26_3",
                                                             true, 
-                                                            lod: LayerUtils.SceneObject,
-                                                            scale: radius * lossyScale);
+                                                            layer: LayerUtils.SceneObject,
+                                                            scaleSize: radius * lossyScale);
             MainPanel.SetTargetHead(this);
             Game.Sig.player.emit_PlayerTargetChanged((ulong)this.code);
         }

@@ -800,12 +800,10 @@ namespace PelnoTra
             bool fixedFlag = false;
             // The file is run only when the fixed path is non-empty and LuaTasker reports OK.
             // Otherwise 0 is returned and RId is discarded.
-            var fixPath = UniLuax.LuaTinker.FixSourceFileName(filePath, ref fixedFlag, null);
+            var fixPath = UniLuax.LuaTinker.FixSourceFileName(filePath, out fixedFlag, null);
             if (!string.IsNullOrEmpty(fixPath) && (
                 LuaTasker.RunFile(
-                    fixPath, ref RId, onFinished: null, thread: null,
-                    newBank: m_scriptBank, envType: EnvType.GameObject, reader: null,
-                    user: null, registerGlobal: null, registerModule: null)) == LuaTasker.ResultCode.OK)
+                    fixPath, ref RId, bank: m_scriptBank, envType: EnvType.GameObject)) == LuaTasker.ResultCode.OK)
             {
                 return RId;
             }

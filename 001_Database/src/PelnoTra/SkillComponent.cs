@@ -1090,7 +1090,7 @@ namespace PelnoTra
         /// <param name="skillId"></param>
         /// <param name="isAuto">是否是自动释放，如果是则需要判断</param>
         /// <returns></returns>
-        public uint CheckComboSkill(uint skillId, bool isAuto, Character skillTarget = null)
+        public uint CheckComboSkill(uint skillId, bool isAuto = false, Character skillTarget = null)
         {
             uint skillReturnId = skillId;
             if (SkillManager.Instance.IsComboSkill(skillId))

@@ -273,7 +273,7 @@ namespace PelroTo
         /// </summary>
         /// <param name="position"></param>
         /// <returns></returns>
-        public bool IsInDeadZone(Vector2 position, int minArea, bool skipRoot)
+        public bool IsInDeadZone(Vector2 position, int minArea, bool skipRoot = false)
         {
             int cellIndex = m_pathWorld.GetCellIndex(ref position);
             return m_pathWorld.IsInDeadZone(cellIndex,minArea,skipRoot);

@@ -285,7 +285,7 @@ namespace UICommon
         /// </summary>
         /// <param name="itemId">道具配置Id</param>
         /// <param name="isMonopolize">是否独占</param>
-        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind, ButtonInformation buttonOne = null, 
+        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = true, ButtonInformation buttonOne = null, 
                                   ButtonInformation buttonTwo = null, ButtonInformation buttonThree = null,
                                     bool isMonopolize = true)
         {

@@ -203,7 +203,8 @@ public enum DamageType
     /// <summary>
     /// CureByHpPer and HurtByHpPer follow on at 7 and 8.
     /// </summary>
-    CureByHpPer,HurtByHpPer	//hurt according to hp percent
+    CureByHpPer,HurtByHpPer,	//hurt according to hp percent
+    Revive		//revive (no table here gives its number: the next one, 9)
 };
 public enum PlusDamageType
 {

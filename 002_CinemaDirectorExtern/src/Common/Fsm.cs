@@ -48,7 +48,7 @@ namespace Common
 			OnUpdate(_dt);
 		}
 
-		public bool Init(object param)
+		public bool Init(object param = null)
 		{
 			return OnInit(param);
 		}

@@ -118,9 +118,12 @@ public class SpawnPool : MonoBehaviour
         }
     }
 
-    /// <summary>Drops every prefab pool with no instance in use, destroying its waiting instances; waits while the list is locked.</summary>
-    public void TrimUnusedPools()
+    private System.Action onTrimmedCallbacks;
+
+    /// <summary>Drops every prefab pool with no instance in use, destroying its waiting instances; waits while the list is locked, then calls onTrimmed.</summary>
+    public void TrimUnusedPools(System.Action onTrimmed = null)
     {
+        onTrimmedCallbacks += onTrimmed;
         if (lockDepth > 0)
         {
             trimPending = true;
@@ -136,6 +139,12 @@ public class SpawnPool : MonoBehaviour
                 prefabPools.RemoveAt(i);
                 prefabs.Remove(prefabPool._prefabName);
             }
+        }
+        System.Action callbacks = onTrimmedCallbacks;
+        onTrimmedCallbacks = null;
+        if (callbacks != null)
+        {
+            callbacks();
         }
     }
 

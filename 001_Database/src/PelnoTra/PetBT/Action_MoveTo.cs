@@ -30,7 +30,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new PelnoTra.PlayerBT.FPrecondition(
+                pred = new FPrecondition(
                     (o) => { return CalBattleCurPos(o); },
                     "Precondition Action_MoveTo");
                 this.SetPrecondition(pred);

@@ -18,7 +18,7 @@ namespace PelnoTra.PetBT
         {
             if (pred == null)
             {
-                pred = new PelnoTra.PlayerBT.FPrecondition(
+                pred = new FPrecondition(
                     (o) =>
                     {
                         return true;

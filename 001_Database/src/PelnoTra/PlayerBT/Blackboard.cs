@@ -347,7 +347,7 @@ namespace PelnoTra.PlayerBT
         private bool m_waitTimeHangOverBegin = false;
 
         public bool IsWaitTimeHangOver { get { return m_waitTimeHangMark <= 0; } }
-        public void Write_WaitTimeHangOverBeginFlag(bool result)
+        public void Write_WaitTimeHangOverBeginFlag(bool result = true)
         {
             m_waitTimeHangOverBegin = result;
             if (result)
@@ -368,7 +368,7 @@ namespace PelnoTra.PlayerBT
 
         public bool isInMoveTo { get { return m_isInMoveTo; } }
 
-        public void Write_MoveToFlag(bool value)
+        public void Write_MoveToFlag(bool value = true)
         {
             m_isInMoveTo = value;
         }
