@@ -274,7 +274,7 @@ public class CardSelectPanel : UIScene
         else if (mInfoType == InfoType.Constellation)
         {//星座
             one_label.text = Locale.TextManager.GetText_S(Locale.TextDef.friend_12);
-            List<Database.Cfgidentity_zodiac> list = Database.Cfgidentity_zodiac.GetAll();
+            Database.Cfgidentity_zodiac[] list = Database.Cfgidentity_zodiac.GetAll();
             foreach (var l in list)
             {
                 if (l != null)

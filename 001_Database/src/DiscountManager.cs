@@ -107,9 +107,9 @@ public class DiscountManager : Singleton<DiscountManager>
 		//开始时间
 		activityStartTime = 62167219200ul + msg.m_open_time;
 		//结束时间
-		activityEndTime = activityStartTime + msg.m_limit_time * 3600;
+		activityEndTime = activityStartTime + msg.m_limit_time * 3600ul;
 		//领奖时间
-		getAwardEndTime = activityEndTime + msg.m_score_add_time * 3600;
+		getAwardEndTime = activityEndTime + msg.m_score_add_time * 3600ul;
 		// Same window as ActivityValid, written as not-past-award-end; state 1 below relies on
 		// this value to decide whether the toggle is removed.
 		activityValid = activityStartTime <= GameTime.GetCurServeTime && !(getAwardEndTime < GameTime.GetCurServeTime);

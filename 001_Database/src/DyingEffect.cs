@@ -74,7 +74,7 @@ public class DyingEffect : MonoBehaviour
 		m_effectTime = _effectTime;
 	}
 
-    public void ResetColorAndUseAlphaCurve(Color _color, bool _useAlphaCurve)
+    public void ResetColorAndUseAlphaCurve(Color _color, bool _useAlphaCurve = true)
     {
         color = _color;
         useAlphaCurve = _useAlphaCurve;

@@ -236,7 +236,7 @@ public class EquipRecast : MonoBehaviour
         for (int i = 0; i < recastInfos.Count; i++)
         {
             var titleTran = m_propertyList.Find("Progress" + i);
-            propCfg = CfgbattlePropInfo.Get(recastInfos[i].m_propIndex);
+            propCfg = CfgbattlePropInfo.Get((int)recastInfos[i].m_propIndex);
             curpropVal = (float)recastInfos[i].m_propValue;
             //属性名字等于类型名Title
             titleTran.GetComponent<UILabel>().text = propCfg != null?propCfg.desc:"";
@@ -333,7 +333,7 @@ public class EquipRecast : MonoBehaviour
             titleTran2.gameObject.SetActive(true);
             m_masteryList[id - 1].Find("LockLabel").gameObject.SetActive(false);
 
-            propCfg = CfgbattlePropInfo.Get(recastInfos[id - 1].m_propIndex);
+            propCfg = CfgbattlePropInfo.Get((int)recastInfos[id - 1].m_propIndex);
             //属性名字等于类型名Title
             UILabel titleLabel = titleTran2.Find("Title").GetComponent<UILabel>();
             titleLabel.text = propCfg != null?propCfg.desc:"";

@@ -94,7 +94,7 @@ public class GoodsNodeInfo : MonoBehaviour
                     UIResourPath.SetAllIcon(ResourceType.Item, goodsIcon, targetCfg.iconPath.ToString());
                     if (targetCfg.quality >= 0 && targetCfg.quality <= 5)
                     {
-                        UIResourPath.SetQualityBgGrid(goodsQuality, (uint)targetCfg.quality);
+                        UIResourPath.SetQualityBgGrid(goodsQuality, (int)targetCfg.quality);
                     }
                 }
                 else
@@ -116,7 +116,7 @@ public class GoodsNodeInfo : MonoBehaviour
                     UIResourPath.SetAllIcon(ResourceType.Rune, goodsIcon, targetCfg.Icon.ToString());
                     if (targetCfg.quality >= 0 && targetCfg.quality <= 5)
                     {
-                        UIResourPath.SetQualityBgGrid(goodsQuality, (uint)targetCfg.quality);
+                        UIResourPath.SetQualityBgGrid(goodsQuality, (int)targetCfg.quality);
                     }
                 }
                 else

@@ -1137,7 +1137,7 @@ public class LuckyWheelPanel : UIScene
     /// 关闭领取界面
     /// </summary>
     /// <param name="obj"></param>
-    public void CloseShowPanel(GameObject obj)
+    public void CloseShowPanel(GameObject obj = null)
     {
         // Resets scroll position and clipping, so a reopened list starts at the top.
         showPanelSv.transform.localPosition = Vector3.zero;

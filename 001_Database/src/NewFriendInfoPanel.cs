@@ -543,11 +543,11 @@ internal class NewFriendInfoPanel : UIScene
         // target.
         if (Singleton<NewTeamManager>.Instance.myTeamInfo != null)
         {
-            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TeamManager.TTeamOpType.ETeamOpType_Invite, m_data.m_base.m_simple.m_id, 0);
+            Singleton<NewTeamManager>.Instance.RequestTeamOp((byte)Network.Protocol.CS_Team_OP.CS_TEAM_INVITE, m_data.m_base.m_simple.m_id, 0);
         }
         else
         {
-            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TeamManager.TTeamOpType.ETeamOpType_FastJionTeam, m_data.m_base.m_simple.m_id, 0);
+            Singleton<NewTeamManager>.Instance.RequestTeamOp((byte)Network.Protocol.CS_Team_OP.CS_TEAM_FASTJOIN, m_data.m_base.m_simple.m_id, 0);
         }
         OnClose();
     }
@@ -764,7 +764,7 @@ internal class NewFriendInfoPanel : UIScene
         btn2.buttonName = TextManager.Instance.GetTextCancel();
         btn1.buttonDelegate = delegate(GameObject o)
         {
-            Singleton<NewTeamManager>.Instance.RequestTeamOp((uint)TNewTeam_Req_OpType.E_TEAM_OP_KICK, m_data.m_base.m_simple.m_id, 0);
+            Singleton<NewTeamManager>.Instance.RequestTeamOp((byte)TNewTeam_Req_OpType.E_TEAM_OP_KICK, m_data.m_base.m_simple.m_id, 0);
             OnClose();
         };
         string text = Singleton<TextManager>.Instance.GetText(TextDef.orphans_strings_14);

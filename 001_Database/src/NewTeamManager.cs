@@ -752,7 +752,7 @@ public class NewTeamManager : Singleton<NewTeamManager>
         }
     }
 
-    public void RequestTeamOp(byte type, ulong id, ulong paraml = 0)
+    public void RequestTeamOp(byte type, ulong id = 0, ulong paraml = 0)
     {
         Network.Messages.U2GS_TeamOp msg = new Network.Messages.U2GS_TeamOp();
         msg.m_operateType = type;

@@ -510,7 +510,7 @@ namespace OperationActivity
             }
         }
 
-        public void OpenPanel(OperationActivityType type, GS2U_BusinessPlayerInfo info)
+        public void OpenPanel(OperationActivityType type, GS2U_BusinessPlayerInfo info = null)
         {
             // A reply is handled only after a tab click sets isclick, so replies that arrive
             // unasked are ignored. GrowthFundGet passes regardless because the growth fund page

@@ -296,7 +296,7 @@ namespace UICommon
             }
         }
 
-        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind,
+        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind = true,
                                  ButtonInformation buttonOne = null, ButtonInformation buttonTwo = null, 
                                  ButtonInformation buttonThree = null, bool isMonopolize = true)
         {
@@ -608,7 +608,7 @@ namespace UICommon
         /// </summary>
         /// <param name="time">到期时间</param>
         /// <param name="dbTime">配置的有效时间</param>
-        public static string GetTimeDesc(long time, long dbTime, bool isChar = false)
+        public static string GetTimeDesc(long time, long dbTime = 0, bool isChar = false)
         {
             string text = "";
             if (0 != time)

@@ -14,9 +14,9 @@ namespace CinemaDirectorExtern
         public UISprite expressionSprite;
         public Vector3 offset = new Vector3(0f, 2f, 0f);
 
-        private Transform actor;
+        private GameObject actor;
 
-        public Transform Actor
+        public GameObject Actor
         {
             get { return actor; }
             set { actor = value; }
@@ -61,7 +61,7 @@ namespace CinemaDirectorExtern
         {
             if (actor != null)
             {
-                transform.position = actor.position + offset;
+                transform.position = actor.transform.position + offset;
             }
         }
     }

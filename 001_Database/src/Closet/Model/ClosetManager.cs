@@ -658,7 +658,7 @@ namespace Closet.Model
             int[] cost = isForever ? cfg.costItemForever : cfg.costItem;
             if (cost != null && cost.Length != 0 && Cfgitem.Get(cost[0]) != null)
             {
-                uint haveCount = BackpackInfoManager.Instance.GetItemCountInBag(cost[0]);
+                uint haveCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(cost[0]);
                 success1 = haveCount >= cost[1];
             }
             bool success2 = true;

@@ -161,7 +161,7 @@ namespace Closet.UI
 			m_crystalAdd = m_publicUI.Find("TopRight/Crystal/Add").gameObject;
 			UIEventListener.Get(m_crystalAdd).onClick = delegate
 			{
-				NewShopPanel.Open(NewShopPanel.ShopPanelType.ShopPanel, isOpenNpcId: false);
+				NewShopPanel.Open(NewShopPanel.ShopPanelType.ShopPanel, needOpenCashGiftPanel: false);
 			};
 			UITexture component = m_publicUI.Find("BG/BGTexture").GetComponent<UITexture>();
 			_LoadTexture(component, "Textures/UI/Base_Bg_10");

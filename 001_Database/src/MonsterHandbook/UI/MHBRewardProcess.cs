@@ -8,6 +8,7 @@ namespace MonsterHandbook.UI
 	using Database;
 	using MonsterHandbook.Model;
 	using Locale;
+	using Common;
 
 	/// <summary>
 	/// Popup listing every milestone of one map, coloured as reached or dimmed grey when not yet
