@@ -69,6 +69,20 @@ public class EventSound
 		play((int)e);
 	}
 
+	public static void play(TEvent e, bool loop)
+	{
+		CfgEventSoundCfg cfg = CfgEventSoundCfg.Get((int)e);
+		if (cfg == null)
+		{
+			Debug.LogWarning(string.Format("EventSound: no sound for event {0}", (int)e));
+			return;
+		}
+		if (!string.IsNullOrEmpty(cfg.sound))
+		{
+			SoundSystem.Instance.Play(cfg.sound, 0f, loop, 0f, 0f, 0f, 1f, false);
+		}
+	}
+
 	public static void play(Sound sound)
 	{
 		play(sound.ToString());

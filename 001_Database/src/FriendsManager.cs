@@ -671,7 +671,7 @@ public class FriendsManager : Singleton<FriendsManager>
         PresentPanel panel = UIManager.Instance.FindUISceneByType<PresentPanel>();
         if (panel != null)
         {
-            if (panel.RequestType != Friend.FriendUpdateType.None)
+            if (panel.RequestType != FriendUpdateType.None)
             {
                 panel.UpdateFriendList(msg);
             }

@@ -1843,7 +1843,7 @@ public class GameSettingData : Singleton<GameSettingData>
     }
 
     //保存首次进入地图数据
-    public void SaveFirstEnterMapInfoToServer(int mapID, uint value)
+    public void SaveFirstEnterMapInfoToServer(int mapID, uint value = 1u)
     {
         ushort enumID = GetMapIDEnumKey(mapID);
         SwitchServerData(enumID, value);

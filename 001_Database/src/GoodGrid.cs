@@ -151,7 +151,7 @@ class GoodGrid : MonoBehaviour
     /// Repeating the same good, number and kind does nothing. An inactive grid only stores the data
     /// and is drawn the next time something calls SetupUI.
     /// </summary>
-    public void Set(Goods.GoodsInfoBase good,int num)
+    public void Set(Goods.GoodsInfoBase good,int num = 0)
     {
         if (m_good == good&&m_param==num&&m_dataType==TDataType.EDType_GoodBaseInfo)
             return;

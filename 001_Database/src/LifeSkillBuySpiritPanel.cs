@@ -132,7 +132,7 @@ public class LifeSkillBuySpiritPanel : UIScene
         UIResourPath.SetMoneyIcon(type, m_costIcon);
         // Affordability is fixed when the dialog opens; a balance change while it stays open is
         // not seen on click.
-        m_isEnough = Goods.BackpackInfoManager.GetItemNum(Goods.EBackpackType.Main,(int)type, true) >= cost[1];
+        m_isEnough = Goods.BackpackInfoManager.GetItemNum((int)Goods.EBackpackType.Main,(int)type, true) >= cost[1];
         m_costValue.text = cost[1].ToString();
     }
 

@@ -71,11 +71,11 @@ public class ManualSelectionPanel : UIScene
         if (m_cacheBtnComponent == null)
         {
             m_cacheBtnComponent = new ContainerUtils.CacheDataByCommand<GameObject>(
-                extraCacheDataMethod: delegate
+                getFunc: delegate
                 {
                     return Res.ResManager.Instance.SyncLoadUIAsset<GameObject>(msr_btnComponentPath);
                 },
-                extraDataDecision:delegate
+                decisionFunc:delegate
                 {
                     return true;
                 }

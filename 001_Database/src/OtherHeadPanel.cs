@@ -484,7 +484,7 @@ public class OtherHeadPanel : UIScene {
         }
         else if(character is PelnoTra.Collection)
         {
-            name = Database.Cfgobject.Get((character as PelnoTra.Collection).id).name;
+            name = Database.Cfgobject.Get(((PelroTo.Entity)character as PelnoTra.Collection).id).name;
             level = character.props.GetBaseProp<int>(RolebaseAttribute.Level);
             curRole = TargetDefine.Atcion;
         }

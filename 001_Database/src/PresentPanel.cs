@@ -416,7 +416,7 @@ public class PresentPanel : UIScene
         UISprite headIcon = tran.FindChild("headIcon").GetComponent<UISprite>();
         if (headIcon != null)
         {
-            PlayerCareer.SetHeadIcon(info.m_base.m_simple.m_race, info.m_base.m_simple.m_sex, info.m_base.m_simple.m_career, info.m_base.m_simple.m_head, headIcon);
+            PlayerCareer.SetHeadIcon(info.m_base.m_simple.m_race, info.m_base.m_simple.m_sex, (int)info.m_base.m_simple.m_career, info.m_base.m_simple.m_head, headIcon);
             // A zero m_code draws the head grey and shows last-online time instead of the online
             // text.
             headIcon.color = info.m_base.m_code != 0 ? Color.white : Color.gray;
@@ -434,7 +434,7 @@ public class PresentPanel : UIScene
         UISprite career = tran.Find("detail/Carrer").GetComponent<UISprite>();
         if (career != null)
         {
-            career.spriteName = PlayerCareer.GetCareerIcon(info.m_base.m_simple.m_career, true);
+            career.spriteName = PlayerCareer.GetCareerIcon((int)info.m_base.m_simple.m_career, true);
         }
         UISprite sex = tran.Find("detail/sex").GetComponent<UISprite>();
         if (sex)

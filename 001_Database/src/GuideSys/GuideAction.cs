@@ -202,7 +202,7 @@ namespace GuideSys
                         }
                         else
                         {
-                            t = this.FindUITargetRecursion(this.mUIScene._rootTransform, targetInfos[1].Replace(" ", ""));
+                            t = this.FindUITargetRecursion(this.mUIScene.rootTransform, targetInfos[1].Replace(" ", ""));
                         }
                         if (t != null)
                         {
