@@ -85,6 +85,16 @@ namespace Common
 			LogEx(channel, (object)Format(format, args));
 		}
 
+		public void LogEx<T1, T2>(string channel, string format, T1 arg1, T2 arg2)
+		{
+			LogEx(channel, format, new object[] { arg1, arg2 });
+		}
+
+		public void LogEx<T1, T2, T3>(string channel, string format, T1 arg1, T2 arg2, T3 arg3)
+		{
+			LogEx(channel, format, new object[] { arg1, arg2, arg3 });
+		}
+
 		public void LogWarningEx(string channel, object message)
 		{
 			Write(channel, "W", message);
@@ -102,17 +112,14 @@ namespace Common
 			LogErrorEx(channel, (object)Format(format, args));
 		}
 
-		public void LogErrorEx<T>(string channel, string format, T arg)
+		public void LogErrorEx<T1>(string format, T1 arg1)
 		{
-			LogErrorEx(channel, format, new object[] { arg });
+			LogError(format, new object[] { arg1 });
 		}
 
-		/// <summary>
-		/// Without a channel the line goes to the "Main" file.
-		/// </summary>
-		public void LogErrorEx<T>(string format, T arg)
+		public void LogErrorEx<T1>(string channel, string format, T1 arg1)
 		{
-			LogErrorEx(MainChannel, format, new object[] { arg });
+			LogErrorEx(channel, format, new object[] { arg1 });
 		}
 
 		/// <summary>

@@ -354,22 +354,53 @@ namespace Guild
         }
 
         /// <summary>
-        /// The owner's base on the guild battle map: the one of the two flag NPCs (30027, 30028)
-        /// the server places there; 0 until one is placed.
+        /// The flag NPC (30027 or 30028) last placed on the guild battle map; 0 before one is.
         /// </summary>
-        private uint ownerBaseNpc = 0;
-
-        public uint GetOwnerBaseNpc
-        {
-            get { return ownerBaseNpc; }
-        }
+        private uint placedBaseNpc = 0;
 
         public void SetOwnerBaseNpc(LookInfoNpc info)
         {
             if (info.m_id == 30027 || info.m_id == 30028)
             {
-                ownerBaseNpc = info.m_id;
+                placedBaseNpc = info.m_id;
             }
+        }
+
+        /// <summary>
+        /// The owner guild's flag NPC (30027 or 30028): the one among its held points; before the
+        /// battle is told, the flag NPC placed on the map; 0 when it holds neither.
+        /// </summary>
+        public uint GetOwnerBaseNpc
+        {
+            get
+            {
+                if (guildCollectFlagInfo == null || guildCollectFlagInfo.m_owner == null || guildCollectFlagInfo.m_owner.m_occupyIDs == null)
+                {
+                    return placedBaseNpc;
+                }
+                List<uint> ids = guildCollectFlagInfo.m_owner.m_occupyIDs;
+                return ids.Contains(30027) ? 30027u : ids.Contains(30028) ? 30028u : 0u;
+            }
+        }
+
+        /// <summary>
+        /// The name of the guild that holds the point with this id; empty when neither does.
+        /// </summary>
+        public string GetMapStringById(uint id)
+        {
+            if (guildCollectFlagInfo == null)
+            {
+                return string.Empty;
+            }
+            OccupyGuildInfo[] guilds = { guildCollectFlagInfo.m_owner, guildCollectFlagInfo.m_target };
+            for (int i = 0; i < guilds.Length; i++)
+            {
+                if (guilds[i] != null && guilds[i].m_occupyIDs != null && guilds[i].m_occupyIDs.Contains(id))
+                {
+                    return guilds[i].m_guildName;
+                }
+            }
+            return string.Empty;
         }
 
         private void OnNetMessage(GS2U_OccupyOwnerChange msg)

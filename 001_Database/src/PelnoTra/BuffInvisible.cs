@@ -6,9 +6,10 @@ namespace PelnoTra
     public class BuffInvisible : StateBuff
     {
         /// <summary>
-        /// Set when an invisible remote player leaves the scene, just before its entity is removed.
+        /// Set when a remote player that is still invisible leaves the scene (its entity is deleted
+        /// before the buff ends).
         /// </summary>
-        public static bool isRemove = false;
+        public static bool isRemove;
 
         public BuffInvisible(BuffInfo aBuff)
             : base(aBuff, RoleState.Invisible)

@@ -285,7 +285,7 @@ namespace UICommon
         /// </summary>
         /// <param name="itemId">道具配置Id</param>
         /// <param name="isMonopolize">是否独占</param>
-        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = true, ButtonInformation buttonOne = null, 
+        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = false, ButtonInformation buttonOne = null, 
                                   ButtonInformation buttonTwo = null, ButtonInformation buttonThree = null,
                                     bool isMonopolize = true)
         {
@@ -296,7 +296,7 @@ namespace UICommon
             }
         }
 
-        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind = true,
+        public void TipsPanelShow(Database.Cfgitem item, GameObject cliObj, bool isBind = false,
                                  ButtonInformation buttonOne = null, ButtonInformation buttonTwo = null, 
                                  ButtonInformation buttonThree = null, bool isMonopolize = true)
         {
@@ -608,7 +608,7 @@ namespace UICommon
         /// </summary>
         /// <param name="time">到期时间</param>
         /// <param name="dbTime">配置的有效时间</param>
-        public static string GetTimeDesc(long time, long dbTime = 0, bool isChar = false)
+        public static string GetTimeDesc(long time, long dbTime, bool isChar = false)
         {
             string text = "";
             if (0 != time)
