@@ -107,6 +107,12 @@ public class GameSetting : MaximizeBasePanel
     private UIToggle noShowPlayerNameToggle;
     public const string NoShowPetNameFlag = "NoShowPet_";
 	public const string NoShowPlayerNameFlag = "NoShowPlayer_";
+    /// <summary>
+    /// The server switch (GameSettingData global bit) that opens the card tab of another player's
+    /// view. No message or table here gives its number: the first bit after the last one
+    /// GameSettingData.GameSettingType names (1673674).
+    /// </summary>
+    public const uint kZhanKaiEnable = 1673675;
 
 
     /// <summary>

@@ -192,6 +192,20 @@ public class PlatformInterface : MonoBehaviour
     }
 
     /// <summary>
+    /// Marks named by their step. The other marks are sent by number (1 init, 14 login, 19 role
+    /// created, 20 first map); no caller or table gives this one's number: 15, the first after login.
+    /// </summary>
+    public enum LogMarkType
+    {
+        LM_EnterGame = 15,
+    }
+
+    public static void LogMark(LogMarkType type)
+    {
+        LogMark((int)type);
+    }
+
+    /// <summary>
     /// Sends only the head of the queue and removes it only when the platform returns 1, so a
     /// failed mark is retried on the next tick and blocks the marks behind it.
     /// </summary>
