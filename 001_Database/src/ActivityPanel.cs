@@ -601,7 +601,7 @@ public class ActivityPanel : UIScene
     {
         // Clicks are throttled to one per 1.5 seconds, so a swap cannot begin while the 0.4 second
         // tweens and their chained callbacks are still running.
-        if (!OperateCD.OpCdHandle(OperateCD.OperateCode.OPDefault, false, 1.5f)) return;
+        if (!OperateCD.OpCdHandle(0, false, 1.5f)) return;
         ShowActivity(null);
     }
 

@@ -966,7 +966,7 @@ public class RoleSkill : MonoBehaviour
 	{
 		// Clicks are throttled to one per 0.2 s, so a double tap cannot send duplicate slot
 		// requests.
-		if (!OperateCD.OpCdHandle(OperateCD.OperateCode.OPDefault, false, 0.2f))
+		if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OPDefault, false, 0.2f))
 		{
 			return;
 		}

@@ -608,7 +608,7 @@ namespace UICommon
         /// </summary>
         /// <param name="time">到期时间</param>
         /// <param name="dbTime">配置的有效时间</param>
-        public static string GetTimeDesc(long time, long dbTime, bool isChar = false)
+        public static string GetTimeDesc(long time, long dbTime = 0, bool isChar = false)
         {
             string text = "";
             if (0 != time)
