@@ -674,7 +674,7 @@ public class SkillManager : Singleton<SkillManager>
                 // needTemp keeps only the last node's count; with no nodes, or a last count of 0,
                 // isEnough stays false.
                 needTemp = (uint)nodes[i].count;
-                if (BackpackInfoManager.GetItemNum((int)ItemFrom.BACKUP, temp.listCurrency[i].ID, true) >= needTemp)
+                if ((ulong)BackpackInfoManager.GetItemNum((int)ItemFrom.BACKUP, temp.listCurrency[i].ID, true) >= needTemp)
                 {
                     tempTrue++;
                 }
