@@ -431,7 +431,7 @@ public class ActivityPanel : UIScene
         // a rebuild from snapping the rows back to the wrong side.
         if (m_topMenuOneParent != null && m_topMenuTwoParent != null)
         {
-            if (m_activeOneAmin.direction == UITweener.Direction.Forward)
+            if (m_activeOneAmin.direction == AnimationOrTween.Direction.Forward)
             {
                 m_topMenuOneParent.transform.localPosition = toPos;
                 m_topMenuTwoParent.transform.localPosition = to_p2;
@@ -450,7 +450,7 @@ public class ActivityPanel : UIScene
         // hidden. The swap is chained through this callback, not started in parallel.
         EventDelegate.Add(m_activeOneAmin.onFinished, () =>
         {
-            if (m_activeOneAmin.direction == UITweener.Direction.Forward)
+            if (m_activeOneAmin.direction == AnimationOrTween.Direction.Forward)
             {
                 m_activeTwoAmin.gameObject.SetActive(true);
                 m_activeTwoAmin.PlayForward();
@@ -464,7 +464,7 @@ public class ActivityPanel : UIScene
         {
             // This is the reverse swap: row two has left, so row one returns. Its first-charge
             // effects were unloaded when it was hidden, so they are re-added here.
-            if (m_activeTwoAmin.direction == UITweener.Direction.Reverse)
+            if (m_activeTwoAmin.direction == AnimationOrTween.Direction.Reverse)
             {
                 m_activeOneAmin.gameObject.SetActive(true);
                 m_activeOneAmin.PlayReverse();
@@ -579,7 +579,7 @@ public class ActivityPanel : UIScene
             GuideSysManager.GetInstance().Pause(this);
         // The first call arrives from DelayInit, when the direction is not yet Forward. So at
         // start row one plays forward and the panel begins showing row two.
-        if (m_activeOneAmin.direction != UITweener.Direction.Forward)
+        if (m_activeOneAmin.direction != AnimationOrTween.Direction.Forward)
         {
             // Row one is about to hide, so its effects are released now and restored when it comes
             // back.

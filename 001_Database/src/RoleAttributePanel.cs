@@ -1101,7 +1101,7 @@ public class RoleAttributePanel : UIScene
         {
             // onFinished fires in both directions. Only the closing (reverse) run hides the menu
             // and brings the power-up button back.
-            if (!(playerModeChange.direction == UITweener.Direction.Reverse)) return;
+            if (!(playerModeChange.direction == AnimationOrTween.Direction.Reverse)) return;
 
             playerModeChange.gameObject.SetActive(false);
 
