@@ -1074,7 +1074,7 @@ public class NewFriendChatPanel : UIScene
 		{
 			return;
 		}
-		AudioPlayPanel.Open(regenerateAudioClipAudio: USpeakAudioClipCompressor.DecompressAudioClip(newChatAudio.m_data, 0, 1, isAlaw: false, BandMode.Wide), duration: newChatAudio.m_len, ctrParent: base.transform.parent.gameObject);
+		AudioPlayPanel.Open(clip: USpeakAudioClipCompressor.DecompressAudioClip(newChatAudio.m_data, 0, 1, isAlaw: false, BandMode.Wide), len: newChatAudio.m_len, go: base.transform.parent.gameObject);
 	}
 
 	private void SetTime(UILabel label, bool showTime, bool showMonth, uint time)

@@ -354,8 +354,21 @@ namespace Guild
         }
 
         /// <summary>
-        /// The owner guild's flag NPC (30027 or 30028): the one among its held points; 0 before
-        /// the battle is told or when it holds neither.
+        /// The flag NPC (30027 or 30028) last placed on the guild battle map; 0 before one is.
+        /// </summary>
+        private uint placedBaseNpc = 0;
+
+        public void SetOwnerBaseNpc(LookInfoNpc info)
+        {
+            if (info.m_id == 30027 || info.m_id == 30028)
+            {
+                placedBaseNpc = info.m_id;
+            }
+        }
+
+        /// <summary>
+        /// The owner guild's flag NPC (30027 or 30028): the one among its held points; before the
+        /// battle is told, the flag NPC placed on the map; 0 when it holds neither.
         /// </summary>
         public uint GetOwnerBaseNpc
         {
@@ -363,7 +376,7 @@ namespace Guild
             {
                 if (guildCollectFlagInfo == null || guildCollectFlagInfo.m_owner == null || guildCollectFlagInfo.m_owner.m_occupyIDs == null)
                 {
-                    return 0;
+                    return placedBaseNpc;
                 }
                 List<uint> ids = guildCollectFlagInfo.m_owner.m_occupyIDs;
                 return ids.Contains(30027) ? 30027u : ids.Contains(30028) ? 30028u : 0u;

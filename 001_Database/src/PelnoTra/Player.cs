@@ -14,6 +14,15 @@ namespace PelnoTra
     /// </summary>
     public class Player : Character
     {
+        /// <summary>
+        /// PFSM state ids of the player's functions. They follow the RoleState ids (after the
+        /// PlayerState ones); no role state is made for them (Character.CreateSateByID).
+        /// </summary>
+        public enum FunctionState
+        {
+            Waiting = (int)RoleState.Count + 20,
+        }
+
         public bool doubleMounted;
 
         /// <summary>
