@@ -1293,15 +1293,15 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
     private void SetUniqueVFXByCareer()
     {
         int career = Database.Cfgplayer_desc.GetBaseCareer(LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
-        if(career == (int)Career.GuanDao)
+        if(career == (int)Career.Warrior)
         {
             m_VFXPath = "ui/vfx_25_93";
         }
-        else if(career == (int)Career.DuanJian)
+        else if(career == (int)Career.Bravo)
         {
             m_VFXPath = "ui/vfx_25_89";
         }
-        else if(career == (int)Career.XinYao)
+        else if(career == (int)Career.Magician)
         {
             m_VFXPath = "ui/vfx_25_94";
         }

@@ -95,7 +95,7 @@ namespace PelnoTra
                     int lv = 10;
                     lv = Cfgglobalsetup.GetInt("awardGiveMarkLevel");
                     bool hasTimerAwardEvaluation =
-                    Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(ServerDict.eEnumIndexType.TimedAwardDailyEvaluation);
+                    Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)ServerDict.eEnumIndexType.TimedAwardDailyEvaluation);
 
                     uint functionTagMask = 0;
                     Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)ServerDict.eNumIndexType.TreasureBagProbability, out functionTagMask);

@@ -201,9 +201,10 @@ public enum DamageType
 	Chaos, 		//confuse
     Cure, 		//chain
     /// <summary>
-    /// CureByHpPer and HurtByHpPer follow on at 7 and 8.
+    /// CureByHpPer and HurtByHpPer follow on at 7 and 8, Revive at 9.
     /// </summary>
-    CureByHpPer,HurtByHpPer	//hurt according to hp percent
+    CureByHpPer,HurtByHpPer,	//hurt according to hp percent
+    Revive,
 };
 public enum PlusDamageType
 {
