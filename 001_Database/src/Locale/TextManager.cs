@@ -44,19 +44,19 @@ namespace Locale
         {
             switch (type)
             {
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BIG_SWORD:
+                case (int)WeaponType.epee:
                     return GetText(TextDef.bussy_weapon_heavy_sword);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_MIDDLE_SWORD:
+                case (int)WeaponType.sabre:
                     return GetText(TextDef.bussy_weapon_light_sword);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_CLAW:
+                case (int)WeaponType.sword_shield:
                     return GetText(TextDef.bussy_weapon_sowrd_shield);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_SHORT_KNIFE:
+                case (int)WeaponType.dagger:
                     return GetText(TextDef.dagger);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BOW:
+                case (int)WeaponType.bow:
                     return GetText(TextDef.bow);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_STICK:
+                case (int)WeaponType.wand:
                     return GetText(TextDef.bussy_weapon_wand);
-                case (int)BattleInfo.Goods.TYBE_ID.WEAPON_BIG_STICK:
+                case (int)WeaponType.staff:
                     return GetText(TextDef.bussy_weapon_truncheon);
                 default:
                     return GetText(TextDef.goods_weapon);
