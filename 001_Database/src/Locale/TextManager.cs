@@ -54,9 +54,9 @@ namespace Locale
                     return GetText(TextDef.dagger);
                 case (int)WeaponType.bow:
                     return GetText(TextDef.bow);
-                case (int)WeaponType.staff:
-                    return GetText(TextDef.bussy_weapon_wand);
                 case (int)WeaponType.wand:
+                    return GetText(TextDef.bussy_weapon_wand);
+                case (int)WeaponType.staff:
                     return GetText(TextDef.bussy_weapon_truncheon);
                 default:
                     return GetText(TextDef.goods_weapon);

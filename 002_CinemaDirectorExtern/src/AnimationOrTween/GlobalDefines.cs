@@ -201,7 +201,7 @@ public enum DamageType
 	Chaos, 		//confuse
     Cure, 		//chain
     /// <summary>
-    /// CureByHpPer and HurtByHpPer follow on at 7 and 8.
+    /// CureByHpPer and HurtByHpPer follow on at 7 and 8, Revive at 9.
     /// </summary>
     CureByHpPer,HurtByHpPer,	//hurt according to hp percent
     Revive		//revive (no table here gives its number: the next one, 9)
