@@ -1240,7 +1240,7 @@ internal class CopyPanel : MaximizeBasePanel
                     if (grid.item != null)
                     {
                         Singleton<BaseTips>.Instance.TipsPanelShow(grid.item.id, go, 
-                            isCangeSeledState:false, leftBtn: null, rightBtn: null,nextBtn: null, isCheckEquip:true);
+                            isCangeSeledState:false, buttonOne: null, buttonTwo: null,buttonThree: null, isCheckEquip:true);
                     }
                     break;
                 case GoodGrid.TDataType.EDType_Equipment:
@@ -1249,7 +1249,7 @@ internal class CopyPanel : MaximizeBasePanel
                         // The equipment branch reads grid.item.id while checking grid.equip, so
                         // grid.item must be set as well.
                         Singleton<BaseTips>.Instance.TipsPanelShow(grid.item.id, go,
-                            isCangeSeledState: false, leftBtn: null, rightBtn: null, nextBtn: null, isCheckEquip: true);
+                            isCangeSeledState: false, buttonOne: null, buttonTwo: null, buttonThree: null, isCheckEquip: true);
                     }
                     break;
                 case GoodGrid.TDataType.EDType_GoodBaseInfo:
@@ -1259,11 +1259,11 @@ internal class CopyPanel : MaximizeBasePanel
                         Goods.EquipInfo equipInfo = goodInfo as Goods.EquipInfo;
                         if (itemInfo != null)
                         {
-                            Singleton<BaseTips>.Instance.TipsPanelShow(itemInfo.m_uid, go, leftBtn: null, rightBtn: null, nextBtn: null, isCheckEquip: true);
+                            Singleton<BaseTips>.Instance.TipsPanelShow(itemInfo.m_uid, go, buttonOne: null, buttonTwo: null, buttonThree: null, isCheckEquip: true);
                         }
                         else if (equipInfo != null)
                         {
-                            Singleton<BaseTips>.Instance.TipsPanelShow(equipInfo.m_uid, go, leftBtn: null, rightBtn: null, nextBtn: null, isCheckEquip: true);
+                            Singleton<BaseTips>.Instance.TipsPanelShow(equipInfo.m_uid, go, buttonOne: null, buttonTwo: null, buttonThree: null, isCheckEquip: true);
                         }
                     }
                     break;

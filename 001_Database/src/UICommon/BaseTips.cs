@@ -285,9 +285,11 @@ namespace UICommon
         /// </summary>
         /// <param name="itemId">道具配置Id</param>
         /// <param name="isMonopolize">是否独占</param>
+        /// <param name="isCangeSeledState">The tip keeps no selection state, so this changes nothing here.</param>
+        /// <param name="isCheckEquip">The item id is shown as it is (an equipment id has no item row), so this changes nothing here.</param>
         public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = false, ButtonInformation buttonOne = null, 
                                   ButtonInformation buttonTwo = null, ButtonInformation buttonThree = null,
-                                    bool isMonopolize = true)
+                                    bool isMonopolize = true, bool isCangeSeledState = false, bool isCheckEquip = false)
         {
             Database.Cfgitem item = Database.Cfgitem.GetFromDict(itemId);
             if (null != item)
@@ -337,11 +339,12 @@ namespace UICommon
         /// <param name="buttonOne">按钮一</param>
         /// <param name="buttonTwo">按钮二</param>
         /// <param name="isMonopolize">是否独占</param>
+        /// <param name="isCheckEquip">Held equipment already gets the equipment tip, so this changes nothing here.</param>
         public void TipsPanelShow(ulong goodId, GameObject cliObj, 
                                   ButtonInformation buttonOne = null, 
                                   ButtonInformation buttonTwo = null,
                                   ButtonInformation buttonThree = null,
-                                  bool isMonopolize = true)
+                                  bool isMonopolize = true, bool isCheckEquip = false)
         {
             // Items not found in the backpack are looked up as runes. If neither lookup finds the
             // uid, nothing is shown.
