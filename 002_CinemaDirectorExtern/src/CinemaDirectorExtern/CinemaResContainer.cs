@@ -580,8 +580,8 @@ namespace CinemaDirectorExtern
 
                 if (clip == null)
                 {
-                    // Synchronous fallback is skipped in pool load mode, leaving the clip null.
-                    if (Common.Global.LoadMode != LoadResType.Pool)
+                    // When everything loads from Resources there is nothing else to try: the clip stays null.
+                    if (Common.Global.LoadMode != BrameroResources.GAMELOADMODE.RESOURCESLOAD)
                     {
                         clip = (AudioClip)ExMethodRegForCinema._SyncLoadAsset(clipPath);
                     }
