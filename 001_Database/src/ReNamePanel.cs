@@ -15,7 +15,7 @@ public class ReNamePanel : UIScene
         ReNamePanel scene = UIManager.Instance.FindUISceneByType<ReNamePanel>();
         if (scene == null)
         {
-            scene = UIManager.Instance.OpenScene<ReNamePanel>("UI/Panel/LoginProccessPanel/Rename", open_action_mask:false);
+            scene = UIManager.Instance.OpenScene<ReNamePanel>("UI/Panel/LoginProccessPanel/Rename", needMask:false, addToBackStack:true);
         }
         else
         {

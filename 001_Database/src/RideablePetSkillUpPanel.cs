@@ -760,7 +760,7 @@ class CSkillUpItem : MonoBehaviour
 
         m_vfxCont.Play(
             MountAndPet.RidePetEquipPanel.EffectPath, true, null,
-            layer: PelroTo.LayerUtils.UITop, after: true);
+            layer: PelroTo.LayerUtils.UITop);
     }
 
     void OnClickLock(GameObject go)

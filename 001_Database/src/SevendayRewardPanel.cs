@@ -55,7 +55,7 @@ using UnityEngine;
             }
             if (b && cfg != null)
             {
-                item = GoodGrid.Create(cfg, strategy_type.Normal);
+                item = GoodGrid.Create(cfg);
             }
 
             if (cfg == null)

@@ -435,7 +435,7 @@ public class WildBossPanel : MaximizeBasePanel
                     }
                 }
             }
-        }, TextureLoader.LOAD_TYPE.OTHERS);
+        });
     }
 
 
