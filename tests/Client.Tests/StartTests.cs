@@ -18,12 +18,11 @@ namespace Client.Tests
     {
         /// <summary>
         /// The start as the host runs it, with the shipped data and views: splash, the updater
-        /// against its stand-in server, Launcher, the main scene with StartLauncher.
-        /// Once StartGamePanel compiles into Client this checks instead that
-        /// UIManager.Instance.FindUISceneByType&lt;StartGamePanel&gt;() is open after the start.
+        /// against its stand-in server, Launcher, the main scene with StartLauncher, the client's
+        /// Start, ClientProxy, UpdateState and LoginState, which opens StartGamePanel.
         /// </summary>
         [Fact]
-        public void StartRunsFromLauncherCenterThroughTheUpdaterToTheMainScene()
+        public void StartRunsFromLauncherCenterToTheStartScreen()
         {
             string repo = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "Client.csproj"))) repo = Path.GetDirectoryName(repo);
@@ -60,13 +59,21 @@ namespace Client.Tests
                     EngineLoop.RunFrame(0.1f);
                     System.Threading.Thread.Sleep(10);
                 }
-                EngineLoop.RunFrame(0.1f);
+                watch.Restart();
+                while (UIManager.Instance.FindUISceneByType<StartGamePanel>(false) == null && watch.ElapsedMilliseconds < 30000)
+                {
+                    PlatformSdk.AndroidPlatformSdk.DeliverMessages();
+                    EngineLoop.RunFrame(0.1f);
+                    System.Threading.Thread.Sleep(10);
+                }
             }
 
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
-            Assert.NotNull(GameObject.Find("Main").GetComponent<StartLauncher>());
+            Assert.NotNull(GameObject.Find("Main").GetComponent<Start>());
             Assert.Null(GameObject.Find("UIRoot/UIUpdateForm"));
-            Assert.True(File.Exists(Path.Combine(FileUtils.WritableAssetsPath, "Database", "CHT", "config.bt")));
+            StartGamePanel panel = UIManager.Instance.FindUISceneByType<StartGamePanel>(false);
+            Assert.NotNull(panel);
+            Assert.True(panel.gameObject.activeInHierarchy);
             Singleton<UpdateManager>.Destroy();
         }
     }
