@@ -17,6 +17,9 @@ namespace PlatformSdk
     {
         const string UnityPlayerClass = "com.unity3d.player.UnityPlayer";
         const string ActivityClass = "com.unity3d.player.UnityPlayerActivity";
+        const string PackageManagerClass = "android.content.pm.PackageManager";
+        const string ActivityInfoClass = "android.content.pm.ActivityInfo";
+        const string BundleClass = "android.os.Bundle";
 
         static JsonObject s_Settings = new JsonObject();
         static AndroidJavaHandler s_Next;
@@ -74,6 +77,15 @@ namespace PlatformSdk
                 return new AndroidJavaObject(ActivityClass);
             if (target.className == MemoryUtils.ClassName && kind == "CallStatic")
                 return MemoryUtils.Answer(member, args);
+            // The activity's meta-data (getPackageManager().getActivityInfo(...).metaData), from the settings' "metaData".
+            if (target.className == ActivityClass && member == "getPackageManager")
+                return new AndroidJavaObject(PackageManagerClass);
+            if (target.className == PackageManagerClass && member == "getActivityInfo")
+                return new AndroidJavaObject(ActivityInfoClass);
+            if (target.className == ActivityInfoClass && kind == "Get" && member == "metaData")
+                return new AndroidJavaObject(BundleClass);
+            if (target.className == BundleClass && member == "getString")
+                return s_Settings["metaData"]?[(string)args[0]]?.ToString();
             if (target.className != ActivityClass)
                 return s_Next != null ? s_Next(target, kind, member, returnType, args) : null;
             if (kind != "Call")
