@@ -33,26 +33,28 @@ public class EngineLoopTests
     }
 
     [Fact]
-    public void BethelMoveFollowsItsCurveFromStartAndStopsOnceDestroyed()
+    public void FrameAnimationStartsOnItsFirstFrameStepsEachUpdateAndStopsOnceDestroyed()
     {
-        GameObject target = new GameObject("target");
-        GameObject mover = new GameObject("mover");
-        int arrivals = 0;
-        BethelMove move = mover.AddComponent<BethelMove>();
-        move.InitBethelMove(target, Vector3.zero, new Vector3(0, 5, 0), new Vector3(10, 5, 0), new Vector3(10, 0, 0), 1f, () => arrivals++);
+        GameObject go = new GameObject("anim");
+        UIFrameAnimation anim = go.AddComponent<UIFrameAnimation>();
+        anim.material = new Material((Shader)null);
+        anim.ColNums = 2;
+        anim.RowNums = 2;
+        anim.FrameFps = 10;
+        anim.Width = 64;
 
-        EngineLoop.RunFrame(0.5f);
-        EngineLoop.RunFrame(0.5f);
-        Assert.InRange(target.transform.position.x, 0.01f, 5f);
-        for (int i = 0; i < 3; i++) EngineLoop.RunFrame(0.5f);
-        Assert.Equal(1, arrivals);
-        Assert.True(target.transform.position.x > 9f);
+        EngineLoop.RunFrame(0.2f);
+        Assert.Equal(64, anim.width);
+        Assert.Equal(new Rect(0f, 0.5f, 0.5f, 0.5f), anim.uvRect);
+        EngineLoop.RunFrame(0.2f);
+        EngineLoop.RunFrame(0.2f);
+        Assert.Equal(new Rect(0.5f, 0.5f, 0.5f, 0.5f), anim.uvRect);
 
-        Object.Destroy(mover);
-        EngineLoop.RunFrame(0.5f);
-        move.PlayAgain();
-        for (int i = 0; i < 4; i++) EngineLoop.RunFrame(0.5f);
-        Assert.Equal(1, arrivals);
-        Assert.True(move == null);
+        Object.Destroy(go);
+        EngineLoop.RunFrame(0.2f);
+        Rect last = anim.uvRect;
+        EngineLoop.RunFrame(0.2f);
+        Assert.Equal(last, anim.uvRect);
+        Assert.True(anim == null);
     }
 }

@@ -57,4 +57,23 @@ public class UiTests
         Assert.Equal(false, answer);
         Assert.Null(Common.UIManager.Instance.FindUISceneByType<ConfirmWithCheckPanel>());
     }
+
+    // A Sig channel (a group of its own, as Sig.scene is shared with the game code other tests run):
+    // the first subscriber takes the default listener's place, and leaving puts the default back.
+    [Fact]
+    public void SigChannelReachesItsSubscriberInPlaceOfTheDefaultListener()
+    {
+        Game.SigDef.EnterScene dummy = Game.SigDef.dummy_handle_EnterScene;
+        Game.scene_SigGroup scene = new Game.scene_SigGroup();
+        int entered = 0;
+        Game.SigDef.EnterScene onEnter = mapid => entered = mapid;
+
+        scene.slot_EnterScene += onEnter;
+        scene.emit_EnterScene(12);
+
+        Assert.Equal(12, entered);
+        Assert.Equal(new System.Delegate[] { onEnter }, scene.emit_EnterScene.GetInvocationList());
+        scene.slot_EnterScene -= onEnter;
+        Assert.Equal(dummy, scene.emit_EnterScene);
+    }
 }
