@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Network.Messages;
+using PelnoTra;
 using PelroTo;
 using UnityEngine;
 using Xunit;
@@ -32,25 +34,71 @@ namespace Client.Tests
             }
         }
 
-        // A command runs until its period is spent; its over-time notice comes once on the way.
+        // An action runs through the controller frame by frame: the entity's translator turns a
+        // Wait into a stop command until its period is spent, then the next action runs and ends.
         [Fact]
-        public void ActionCommandTimesOutAtTheEndOfItsPeriod()
+        public void QueuedActionsRunToTheirEndAsFramesPass()
         {
-            ActionCmd cmd = ActionCmd.New();
-            cmd.m_period = 1f;
-            cmd.m_overTime = 0.5f;
-            ActionCmdInstance inst = ActionCmdInstance.New(cmd);
-            inst.state = ActionCmdState.Running;
+            ActionCmdController controller = new ActionCmdController();
+            controller.SetActionCmdTranslator(new Entity());
+            ActionCmd wait = ActionCmd.New();
+            wait.SetId(ActionCmdId.Wait);
+            wait.m_period = 0.5f;
+            ActionCmd turn = ActionCmd.New();
+            turn.SetId(ActionCmdId.ChangeDirection);
+            controller.QueueAction(wait);
+            controller.QueueAction(turn);
 
-            bool notice;
-            Assert.False(inst.Tick(0.6f, out notice));
-            Assert.True(notice);
-            Assert.False(inst.Tick(0.3f, out notice));
-            Assert.False(notice);
-            Assert.False(inst.isOver);
-            Assert.True(inst.Tick(0.2f, out notice));
-            Assert.Equal(ActionCmdState.TimeOver, inst.state);
-            Assert.True(inst.isOver);
+            controller.Update(0.3f);
+            Assert.Equal((int)CtrCmdId.Stop, controller.GetCmd().id);
+            Assert.Equal(2, controller.GetActionNum());
+            controller.Update(0.3f);
+            Assert.False(controller.IsActionExecuting());
+        }
+    }
+
+    [Collection("Engine")]
+    public class WorldRoleTests
+    {
+        // The scene hands a property-sync message to the role's properties: each entry lands on
+        // the attribute its index names, whatever its value type.
+        [Fact]
+        public void PropertySyncMessageSetsTheRoleAttributes()
+        {
+            EngineLoop.Reset();
+            Character role = new Character();
+            RolePropertyComponent props = new GameObject("role").AddComponent<RolePropertyComponent>();
+            props.SetOwner(role);
+            GS2U_PropSync msg = new GS2U_PropSync();
+            msg.m_ints = new PropInt_List { new PropInt { m_index = (ushort)RolebaseAttribute.Hp, m_value = 250 } };
+            msg.m_floats = new PropFloat_List { new PropFloat { m_index = (ushort)RolebaseAttribute.LogicScale, m_value = 1.5f } };
+            msg.m_strs = new List<PropString> { new PropString { m_index = (ushort)RolebaseAttribute.Name, m_value = "Ann" } };
+
+            props.PropSync(msg);
+
+            Assert.Equal(250, props.GetBaseProp<int>(RolebaseAttribute.Hp));
+            Assert.Equal(1.5f, props.GetBaseProp<float>(RolebaseAttribute.LogicScale));
+            Assert.Equal("Ann", props.GetBaseProp<string>(RolebaseAttribute.Name));
+            Assert.Equal(7, props.GetBaseProp(RolebaseAttribute.Level, 7));
+        }
+
+        // A role's parallel states: a state already held is refused, and walking and running
+        // put each other out.
+        [Fact]
+        public void RoleStateMachineReplacesMutuallyExclusiveStates()
+        {
+            EngineLoop.Reset();
+            PelnoTra.PFSM.PFSM pfsm = new PelnoTra.PFSM.PFSM();
+            pfsm.Init(new Character());
+
+            Assert.True(pfsm.TryTransTo((uint)RoleState.Dizzy));
+            Assert.True(pfsm.TryTransTo((uint)RoleState.MonsterWalk));
+            Assert.False(pfsm.TryTransTo((uint)RoleState.Dizzy));
+            Assert.True(pfsm.TryTransTo((uint)RoleState.MonsterRun));
+
+            Assert.True(pfsm.IsExistState((uint)RoleState.Dizzy));
+            Assert.True(pfsm.IsExistState((uint)RoleState.MonsterRun));
+            Assert.False(pfsm.IsExistState((uint)RoleState.MonsterWalk));
         }
     }
 
