@@ -2,7 +2,7 @@
 // PlatformInterface calls through AndroidJavaClass("com.unity3d.player.UnityPlayer").currentActivity.
 // It answers from its settings (PlatformSdk.json beside it, or the file PLATFORM_SDK_SETTINGS names)
 // and sends its callbacks the way the SDK does, with UnitySendMessage to SDK_Object, delivered on the
-// main thread by DeliverMessages. The game's own utility plugin (MemoryUtils) answers beside it.
+// main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin) answer beside it.
 // There is no account service here: doLogin answers nothing; payments answer unpaid.
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace PlatformSdk
         const string PackageManagerClass = "android.content.pm.PackageManager";
         const string ActivityInfoClass = "android.content.pm.ActivityInfo";
         const string BundleClass = "android.os.Bundle";
+        const string MobileInfoClass = "com.belvetia.mobileinfo.MobileInfoInterface";
 
         static JsonObject s_Settings = new JsonObject();
         static AndroidJavaHandler s_Next;
@@ -75,6 +76,10 @@ namespace PlatformSdk
         {
             if (target.className == UnityPlayerClass && kind == "GetStatic" && member == "currentActivity")
                 return new AndroidJavaObject(ActivityClass);
+            // The game's phone-info plugin: the device's fields (brand/model/IMEI/IMSI/number/operator) and CPU name from
+            // the settings; cores and memory from this machine.
+            if (target.className == MobileInfoClass && kind == "CallStatic")
+                return MobileInfo(member);
             if (target.className == MemoryUtils.ClassName && kind == "CallStatic")
                 return MemoryUtils.Answer(member, args);
             // The activity's meta-data (getPackageManager().getActivityInfo(...).metaData), from the settings' "metaData".
@@ -91,6 +96,19 @@ namespace PlatformSdk
             if (kind != "Call")
                 return null;
             return Answer(member, args);
+        }
+
+        static object MobileInfo(string method)
+        {
+            switch (method)
+            {
+                case "getPhoneInfo": return Setting("phoneInfo");
+                case "getCpuInfo": return Setting("cpuInfo");
+                case "GetMaxCPUFreqKHz": return Setting("cpuMaxFreqKHz");
+                case "getTotalMemoryByte": return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
+                case "getNumCores": return Environment.ProcessorCount;
+                default: return null;
+            }
         }
 
         static object Answer(string method, object[] args)
