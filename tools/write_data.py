@@ -4,6 +4,10 @@
   Data/Source/config.txt      -> Data/StreamingAssets/Database/CHT/config.bt
   Data/Source/_LocaleText.txt -> Data/StreamingAssets/Database/CHT/_LocaleText.bt
 
+Each may have parts beside it (config.<part>.txt, _LocaleText.<part>.txt), read after it in name
+order: the rows of a table named in several files are joined (its column types must be the same),
+and a string id given twice must have the same text.
+
 Layouts are those read by ConfigManager.LoadCfgBinary with the Cfg*.FillBinary/ReadRow readers,
 and by Dataset.LoadStringBank, with ByteArray's primitives (little-endian int32/float32; a string is
 an int32 byte count and its UTF-8 bytes).
@@ -14,6 +18,7 @@ table's string pool), localize (inline text), int[], float[], string[] (values s
 int[][], float[][] (inner arrays split by ";"). Lines starting with "#" are comments.
 _LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids not listed are empty.
 """
+import glob
 import os
 import struct
 import sys
@@ -83,30 +88,39 @@ def table(name, kinds, rows):
     return i32(4 + len(body)) + body
 
 
+def sources(name):
+    return [os.path.join(SOURCE, name + ".txt")] + sorted(glob.glob(os.path.join(SOURCE, name + ".*.txt")))
+
+
 def write_config():
-    sections = []
-    current = None
-    with open(os.path.join(SOURCE, "config.txt"), encoding="utf-8") as f:
-        for line in f.read().splitlines():
-            if line.strip() == "" or line.startswith("#"):
-                continue
-            if line.startswith("table "):
-                words = line.split()
-                current = (words[1], words[2:], [])
-                sections.append(current)
-            else:
-                current[2].append(line.split("\t"))
-    return b"".join(table(*section) for section in sections)
+    sections = {}
+    for path in sources("config"):
+        current = None
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.strip() == "" or line.startswith("#"):
+                    continue
+                if line.startswith("table "):
+                    words = line.split()
+                    current = sections.setdefault(words[1], (words[1], words[2:], []))
+                    if current[1] != words[2:]:
+                        raise ValueError("%s: table %s has other column types than before" % (path, words[1]))
+                else:
+                    current[2].append(line.split("\t"))
+    return b"".join(table(*section) for section in sections.values())
 
 
 def write_strings():
     strings = {}
-    with open(os.path.join(SOURCE, "_LocaleText.txt"), encoding="utf-8") as f:
-        for line in f.read().splitlines():
-            if line.strip() == "" or line.startswith("#"):
-                continue
-            key, value = line.split("\t", 1)
-            strings[int(key)] = value
+    for path in sources("_LocaleText"):
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.strip() == "" or line.startswith("#"):
+                    continue
+                key, value = line.split("\t", 1)
+                if strings.get(int(key), value) != value:
+                    raise ValueError("%s: string %s has another text than before" % (path, key))
+                strings[int(key)] = value
     count = max(strings) + 1 if strings else 0
     positions = b""
     pool = b""

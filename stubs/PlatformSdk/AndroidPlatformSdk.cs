@@ -3,7 +3,8 @@
 // It answers from its settings (PlatformSdk.json beside it, or the file PLATFORM_SDK_SETTINGS names)
 // and sends its callbacks the way the SDK does, with UnitySendMessage to SDK_Object, delivered on the
 // main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin) answer beside it.
-// There is no account service here: doLogin answers nothing; payments answer unpaid.
+// Sign-in answers with the one account its settings name ("account": token, user id, user name), with
+// no password and no account service behind it; payments answer unpaid.
 using System;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -160,8 +161,15 @@ namespace PlatformSdk
                         return null;
                     }
                 case "doLogin":
-                    Debug.LogWarning("PlatformSdk: no account service here, doLogin is not answered");
-                    return null;
+                    {
+                        // The SDK's answer: "<token>;<userId>;<userName>" (PlatformUserInfo.Set splits it).
+                        JsonNode account = s_Settings["account"];
+                        if (account == null)
+                            UnitySendMessage("onLoginFailed", "{\"type\":\"0\"}");
+                        else
+                            UnitySendMessage("onLoginSuccess", account["token"] + ";" + account["userId"] + ";" + account["userName"]);
+                        return null;
+                    }
                 case "doLogout":
                     UnitySendMessage("onLogout", string.Empty);
                     return null;

@@ -1,0 +1,85 @@
+// Test helper: the program as the start runs it (host's Host: a fresh data folder, the stand-in
+// servers on free ports), one for the whole test run, driven with the host's own commands. The Play
+// collection runs first (PlayFirst), before the engine tests that reset the scene, and no two
+// collections run at once: the engine is one per process.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Common;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Client.Tests.PlayFirst", "Client.Tests")]
+
+namespace Client.Tests
+{
+    [CollectionDefinition("Play")]
+    public class PlayCollection
+    {
+    }
+
+    public class PlayFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName.EndsWith("Play") ? 0 : 1).ThenBy(c => c.DisplayName);
+        }
+    }
+
+    public static class Play
+    {
+        static Host s_Host;
+
+        /// <summary>The running program, started at first use (it logs in by itself, as the client's start screen does).</summary>
+        public static Host host
+        {
+            get
+            {
+                if (s_Host == null)
+                {
+                    EngineLoop.Reset();
+                    s_Host = new Host(Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName()), true);
+                }
+                return s_Host;
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds (at most the seconds given); false if it never did.</summary>
+        public static bool Until(Func<bool> done, float seconds = 30f)
+        {
+            return host.RunUntil(done, seconds);
+        }
+
+        /// <summary>
+        /// Runs the host's commands in order ("wait N" runs frames for N seconds; each other
+        /// command is followed by a few frames), then returns what they printed and the screen.
+        /// </summary>
+        public static string Do(params string[] commands)
+        {
+            StringBuilder output = new StringBuilder();
+            foreach (string command in commands)
+            {
+                string[] words = command.Split(' ');
+                float seconds;
+                if (words[0] == "wait" && float.TryParse(words[1], out seconds)) host.RunUntil(null, seconds);
+                else
+                {
+                    output.Append(host.Command(command));
+                    host.RunUntil(null, 0.2f);
+                }
+            }
+            return output.Append(Host.Screen()).ToString();
+        }
+
+        /// <summary>The open panel of that class, or null.</summary>
+        public static T Panel<T>() where T : UIScene
+        {
+            UIManager ui = UIManager.Instance;
+            return ui.FindUISceneByType<T>(false);
+        }
+    }
+}
