@@ -35,7 +35,8 @@ public enum SkillType
     DeadTouch,			//targetDead
     BuffCall,			//mylittleone
     KillTouch,			//allkill
-    AIActive,
+    // The skill panels walk the types 0 to 11 (SkillPanelLogic.FindActiveSkill): the active kinds lie in that range.
+    AIActive = 9,
     Active,
     Combo,
     InitiativeStorage,
