@@ -35,6 +35,11 @@ namespace GameServer
         public Dictionary<uint, uint> skills = new Dictionary<uint, uint>();
         public Dictionary<uint, uint> skillSlots = new Dictionary<uint, uint>();
         public ulong skillPoints;
+        /// <summary>Per body place (0 to 7): strengthen level, star level, recast attributes, inlaid gems (hole number to gem item).</summary>
+        public Dictionary<byte, byte> refineLevels = new Dictionary<byte, byte>();
+        public Dictionary<byte, byte> starLevels = new Dictionary<byte, byte>();
+        public Dictionary<ushort, RecastPosInfo> recasts = new Dictionary<ushort, RecastPosInfo>();
+        public Dictionary<ushort, Dictionary<byte, uint>> gems = new Dictionary<ushort, Dictionary<byte, uint>>();
     }
 }
 
@@ -46,9 +51,17 @@ namespace GameServer.Handlers
         const byte Bag = 1, Storage = 2, EquipBag = 3, EquipStorage = 4, Recycle = 5, Dress = 6, PetBag = 8, MaterialBag = 10, Furniture = 12, Containers = 13;
         const byte Gold = 0, BindGold = 1, Diamond = 2, BindDiamond = 5;
         const ushort SkillPointProp = 10030;
+        const byte Parts = 8;
+        static readonly Random s_Random = new Random();
 
         // What a new role starts with: items (id, count) and equipment (id, worn); their rows are in config.issue18.txt.
-        static readonly uint[][] s_StartItems = { new uint[] { 18001, 5 }, new uint[] { 18002, 1 }, new uint[] { 18003, 3 } };
+        static readonly uint[][] s_StartItems =
+        {
+            new uint[] { 18001, 5 }, new uint[] { 18002, 1 }, new uint[] { 18003, 3 }, new uint[] { 18011, 5 }, new uint[] { 18012, 3 },
+            new uint[] { 18014, 5 }, new uint[] { 18015, 5 }, new uint[] { 18021, 1 }, new uint[] { 18031, 2 }, new uint[] { 18033, 2 },
+        };
+        /// <summary>The gold (WealthType.Gold) a new role has for the growth costs (bound gold comes from the settings' newRole).</summary>
+        const uint StartGold = 5000;
         static readonly uint[][] s_StartEquips = { new uint[] { 18101, 1 }, new uint[] { 18102, 0 }, new uint[] { 18103, 0 }, new uint[] { 18104, 0 } };
 
         public void Register(Server server)
@@ -66,6 +79,7 @@ namespace GameServer.Handlers
                 uint first = role.skills.Keys.OrderBy(k => k).FirstOrDefault();
                 if (first != 0) role.skillSlots[1] = first;
                 role.skillPoints = 10;
+                role.money[Gold] = Money(role, Gold) + StartGold;
             };
             server.enteredWorld += SendState;
 
@@ -113,6 +127,14 @@ namespace GameServer.Handlers
                 good.locked = !good.locked;
                 s.Send(new GS2U_LockGoods { m_goodsUID = good.uid, m_bagType = good.bag, m_isLocked = good.locked });
             });
+
+            // Jobs 16 to 18: strengthen, star up, recast, wash, gems (the body places 0 to 7).
+            server.On<U2GS_EquipRefine>(Refine);
+            server.On<U2GS_EquipUpStar>(UpStar);
+            server.On<U2GS_EquipRecast>((s, msg) => Recast(s, msg.m_equipPos, 0));
+            server.On<U2GS_EquipRecastAdvance>((s, msg) => Recast(s, msg.m_equipPos, msg.m_pos));
+            server.On<U2GS_WashEquip>(Wash);
+            server.On<U2GS_GemOperate>(Gem);
         }
 
         #region State
@@ -179,6 +201,21 @@ namespace GameServer.Handlers
             s.Send(new GS2U_InitiativeSkillSlotInfoList { m_skillSlotList = s.role.skillSlots.Select(p => new SkillSlotInfo { m_index = p.Key, m_skillID = p.Value }).ToList() });
             SendSkillPoints(s);
             SendProps(s);
+            List<EquipRefineLevel> refines = new List<EquipRefineLevel>();
+            List<EquipUpStarInfo> stars = new List<EquipUpStarInfo>();
+            List<RecastPosInfo> recasts = new List<RecastPosInfo>();
+            List<EquipGemInfo> gems = new List<EquipGemInfo>();
+            for (byte part = 0; part < Parts; part++)
+            {
+                refines.Add(new EquipRefineLevel { m_type = part, m_level = Level(s.role.refineLevels, part) });
+                stars.Add(new EquipUpStarInfo { m_pos = part, m_level = Level(s.role.starLevels, part) });
+                recasts.Add(RecastOf(s.role, (ushort)(part + 1)));
+                gems.Add(GemsOf(s.role, part));
+            }
+            s.Send(new GS2U_EquipRefineLevel { m_equipRefines = refines });
+            s.Send(new GS2U_EquipUpStarInfoList { m_equipUpStars = stars });
+            s.Send(new GS2U_EquipRecastInfoInit { m_recastInfoList = recasts });
+            s.Send(new GS2U_EquipGemInfos { m_equipGemInfos = gems });
         }
 
         /// <summary>
@@ -333,6 +370,182 @@ namespace GameServer.Handlers
             s.Send(new GS2U_SkillInfo { m_id = msg.m_id, m_level = level + 1 });
             s.Send(new GS2U_UpgradeSkill_Result { m_resultCode = 0, m_skillinfo = new SkillInfo { m_id = msg.m_id, m_level = level + 1 } });
             SendSkillPoints(s);
+        }
+
+        #endregion
+
+        #region Jobs 16 to 18: equipment growth
+
+        static byte Level(Dictionary<byte, byte> levels, byte part)
+        {
+            byte level;
+            return levels.TryGetValue(part, out level) ? level : (byte)0;
+        }
+
+        /// <summary>Strengthen: the material of equipIntenLevel's row of the current level and place (as the page shows it) buys the next level.</summary>
+        static void Refine(Session s, U2GS_EquipRefine msg)
+        {
+            byte level = Level(s.role.refineLevels, msg.m_type);
+            CfgequipIntenLevel row = CfgequipIntenLevel.GetDataByLevelAndPart(level, msg.m_type);
+            if (row == null || CfgequipIntenLevel.GetDataByLevelAndPart(level + 1, msg.m_type) == null) return;
+            bool paid = row.arrMaterialcost == null || row.arrMaterialcost.id == 0 || Take(s, (uint)row.arrMaterialcost.id, row.arrMaterialcost.needNum);
+            if (paid) s.role.refineLevels[msg.m_type] = ++level;
+            s.Send(new GS2U_EquipRefineResult { m_code = s.role.id, m_type = msg.m_type, m_bless = 0, m_level = level });
+        }
+
+        /// <summary>Star up one place (type 0) or the lowest worn one (type 2): equipstar's row of the next level costs an item and bound gold.</summary>
+        static void UpStar(Session s, U2GS_EquipUpStar msg)
+        {
+            byte part = msg.m_pos;
+            if (msg.m_type == 2)
+                part = s.role.goods.Where(g => g.bag == Dress).Select(g => (byte)Cfgequipment.GetFromDict((int)g.itemId).Type).OrderBy(p => Level(s.role.starLevels, p)).FirstOrDefault();
+            byte level = Level(s.role.starLevels, part);
+            Cfgequipstar next = Cfgequipstar.GetStarByLvAndPart(level + 1, part);
+            if (next == null) return;
+            bool enough = Count(s.role, (uint)next.cost_item) >= next.cost_num && Money(s.role, BindGold) + Money(s.role, Gold) >= next.cost_coin;
+            if (enough)
+            {
+                Take(s, (uint)next.cost_item, next.cost_num);
+                Pay(s, BindGold, (uint)next.cost_coin);
+                s.role.starLevels[part] = ++level;
+            }
+            s.Send(new GS2U_EquipUpStarRes
+            {
+                m_equipUpStarInfo = new EquipUpStarInfo { m_pos = part, m_level = level }, m_type = msg.m_type, m_index = part,
+                m_costList = enough ? new List<starCostItem> { new starCostItem { m_itemID = (ushort)next.cost_item, m_itemNum = (ushort)next.cost_num } } : new List<starCostItem>(),
+                m_coin = enough ? (uint)next.cost_coin : 0, m_res = (byte)(enough ? GS2U_EquipUpStarRes.RESULT.SUCCESS : GS2U_EquipUpStarRes.RESULT.CONSUMABLE_ENOUGH),
+            });
+        }
+
+        /// <summary>A place's recast attributes (equipPos 1 to 8): two base ones and three advanced ones, each with its ceiling.</summary>
+        static RecastPosInfo RecastOf(Role role, ushort equipPos)
+        {
+            RecastPosInfo info;
+            if (!role.recasts.TryGetValue(equipPos, out info))
+            {
+                info = new RecastPosInfo
+                {
+                    m_equipPos = equipPos, m_recastVal = 0,
+                    m_recastInfo = new List<RecastPropInfo>
+                    {
+                        new RecastPropInfo { m_pos = 1, m_propIndex = 137, m_propValue = 10, m_propValMax = 100 },
+                        new RecastPropInfo { m_pos = 2, m_propIndex = 139, m_propValue = 5, m_propValMax = 50 },
+                    },
+                    m_recastInfo_ext = new List<RecastPropInfo>
+                    {
+                        new RecastPropInfo { m_pos = 1, m_propIndex = 137, m_propValue = 1, m_propValMax = 20 },
+                        new RecastPropInfo { m_pos = 2, m_propIndex = 138, m_propValue = 1, m_propValMax = 20 },
+                        new RecastPropInfo { m_pos = 3, m_propIndex = 139, m_propValue = 1, m_propValMax = 20 },
+                    },
+                };
+                role.recasts[equipPos] = info;
+            }
+            return info;
+        }
+
+        /// <summary>
+        /// Recast (pos 0) raises the base attributes, advanced recast the advanced one at pos, each
+        /// by a roll below its ceiling; the cost is the first of equipRecastInit's (or
+        /// equipRecastAdvance's) costs for the place and the role's first career.
+        /// </summary>
+        static void Recast(Session s, ushort equipPos, ushort pos)
+        {
+            if (equipPos < 1 || equipPos > Parts) return;
+            int career = Cfgplayer_desc.GetBaseCareer((int)s.role.career);
+            int[] cost = null;
+            if (pos == 0)
+            {
+                CfgequipRecastInit row = CfgequipRecastInit.GetAll().LastOrDefault(r => r != null && r.Slot == equipPos && r.Career == career && r.Level <= s.role.level);
+                if (row != null && row.cost.Length > 0) cost = row.cost[0];
+            }
+            else
+            {
+                CfgequipRecastAdvance row = CfgequipRecastAdvance.GetAll().LastOrDefault(r => r != null && r.Slot == equipPos && r.Career == career && r.Level <= s.role.level);
+                int[][] costs = row == null ? null : pos == 1 ? row.Cost_1 : pos == 2 ? row.Cost_2 : row.Cost_3;
+                if (costs != null && costs.Length > 0) cost = costs[0];
+            }
+            if (cost != null && cost.Length >= 2 && !Take(s, (uint)cost[0], cost[1])) return;
+            RecastPosInfo info = RecastOf(s.role, equipPos);
+            ushort score = 0;
+            foreach (RecastPropInfo p in pos == 0 ? info.m_recastInfo : info.m_recastInfo_ext.Where(p => p.m_pos == pos))
+            {
+                float gain = Math.Min(p.m_propValMax - p.m_propValue, s_Random.Next(1, 11));
+                p.m_propValue += gain;
+                score += (ushort)gain;
+            }
+            info.m_recastVal += score;
+            s.Send(new GS2U_EquipRecastInfo { m_recastType = (ushort)(pos == 0 ? 1 : 2), m_score = score, m_recastInfo = info });
+        }
+
+        /// <summary>Wash one attribute of a worn equipment: a roll in equipWash's range of its level, quality and kind; the better value is kept.</summary>
+        static void Wash(Session s, U2GS_WashEquip msg)
+        {
+            Good equip = s.role.goods.Find(g => g.bag == Dress && Cfgequipment.GetFromDict((int)g.itemId)?.Type == msg.m_equipPos);
+            if (equip == null || msg.m_index >= equip.props.Count) return;
+            Cfgequipment row = Cfgequipment.GetFromDict((int)equip.itemId);
+            CfgequipWashEco eco = CfgequipWashEco.GetAll().FirstOrDefault(e => e != null && e.equipLevel == row.LevelGroup && e.equipQuality == equip.quality && e.equipPart == row.Type);
+            if (eco != null && eco.item != 0 && !Take(s, (uint)eco.item, eco.itemNum)) return;
+            EquipPropInfo prop = equip.props[msg.m_index];
+            CfgequipWash range = CfgequipWash.GetAll().FirstOrDefault(w => w != null && w.equipLevel == row.LevelGroup && w.equipQuality == equip.quality && w.valueKind == prop.m_propKey);
+            float value = range == null ? prop.m_propValue + 1 : s_Random.Next(range.valueMin, range.valueMax + 1);
+            EquipPropInfo rolled = new EquipPropInfo { m_propType = prop.m_propType, m_propKey = prop.m_propKey, m_propAffix = prop.m_propAffix, m_calcType = prop.m_calcType, m_propValue = value };
+            if (value > prop.m_propValue) prop.m_propValue = value;
+            s.Send(new GS2U_WashEquip { m_equipPos = msg.m_equipPos, m_index = msg.m_index, m_propInfo = rolled });
+        }
+
+        static EquipGemInfo GemsOf(Role role, byte part)
+        {
+            Dictionary<byte, uint> holes;
+            List<GemEmbedInfo> list = new List<GemEmbedInfo>();
+            if (role.gems.TryGetValue(part, out holes))
+                foreach (KeyValuePair<byte, uint> h in holes) list.Add(new GemEmbedInfo { m_slot = h.Key, m_gemID = h.Value });
+            return new EquipGemInfo { m_equipPos = part, m_gemList = list };
+        }
+
+        /// <summary>
+        /// Gems (GwMsgId.ITEMOP_T and InlayGemUpPanel's kinds): 2 inlays the bag gem whose uid is
+        /// the parameter into the hole (the one there goes back to the bag), 3 takes it out, 1
+        /// upgrades the inlaid gem with one more of its kind (2 make the next level, useParam2),
+        /// 4 makes the next level from two in the bag; gemproperty's cost is paid in bound gold.
+        /// </summary>
+        static void Gem(Session s, U2GS_GemOperate msg)
+        {
+            byte part = (byte)msg.m_equipPos;
+            Dictionary<byte, uint> holes;
+            if (!s.role.gems.TryGetValue(part, out holes)) s.role.gems[part] = holes = new Dictionary<byte, uint>();
+            uint inlaid;
+            holes.TryGetValue(msg.m_gemPos, out inlaid);
+            switch (msg.m_opType)
+            {
+                case 2:
+                    Good gem = s.role.goods.Find(g => g.uid == msg.m_params);
+                    if (gem == null) return;
+                    Take(s, gem.itemId, 1);
+                    if (inlaid != 0) Give(s, inlaid, 1);
+                    holes[msg.m_gemPos] = gem.itemId;
+                    break;
+                case 3:
+                    if (inlaid == 0) return;
+                    holes.Remove(msg.m_gemPos);
+                    Give(s, inlaid, 1);
+                    break;
+                case 1:
+                case 4:
+                    Cfgitem item = Cfgitem.GetFromDict((int)msg.m_params);
+                    if (item == null || item.useParam2 == 0) return;
+                    int need = msg.m_opType == 1 ? 1 : InlayGemManager.UpGemCostNum;
+                    Cfggemproperty row = Cfggemproperty.GetFromDict(item.useParam4, (int)item.useParam3);
+                    uint gold = row != null && row.cost.Length > 0 ? (uint)row.cost[0][1] : 0;
+                    if (Count(s.role, (uint)item.id) < need || Money(s.role, BindGold) + Money(s.role, Gold) < gold) return;
+                    Take(s, (uint)item.id, need);
+                    Pay(s, BindGold, gold);
+                    if (msg.m_opType == 1) holes[msg.m_gemPos] = (uint)item.useParam2;
+                    else Give(s, (uint)item.useParam2, 1);
+                    break;
+                default:
+                    return;
+            }
+            s.Send(new GS2U_EquipGemInfoUpdate { m_equipGemInfo = GemsOf(s.role, part) });
         }
 
         #endregion
