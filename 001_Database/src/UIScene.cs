@@ -99,6 +99,15 @@ public class UIScene : MonoBehaviour
 
     void Update()
     {
+        // A scene added to an object of a view already open (a page such as ResolvePanel's
+        // EquipResolvePanel) gets no view from UICanvas: that object is its view.
+        if (!m_hasLoaded && !isAddByUIManager && !m_hasClosed)
+        {
+            _rootGameObject = gameObject;
+            _rootTransform = transform;
+            m_hasLoaded = true;
+            OnUIResLoaded();
+        }
         // OnStart waits for the view, which may arrive after the first frame.
         if (!m_hasLoaded || m_hasClosed)
         {

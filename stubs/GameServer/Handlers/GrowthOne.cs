@@ -40,6 +40,10 @@ namespace GameServer
         public Dictionary<byte, byte> starLevels = new Dictionary<byte, byte>();
         public Dictionary<ushort, RecastPosInfo> recasts = new Dictionary<ushort, RecastPosInfo>();
         public Dictionary<ushort, Dictionary<byte, uint>> gems = new Dictionary<ushort, Dictionary<byte, uint>>();
+        /// <summary>Exchanges done by sourceshop row (for its limit); the god weapons' levels and skill levels by weapon id.</summary>
+        public Dictionary<uint, int> exchanged = new Dictionary<uint, int>();
+        public Dictionary<byte, ushort> weaponLevels = new Dictionary<byte, ushort>();
+        public Dictionary<byte, ushort> weaponSkillLevels = new Dictionary<byte, ushort>();
     }
 }
 
@@ -49,7 +53,7 @@ namespace GameServer.Handlers
     {
         // Containers (Goods.ContainerType) and the money kinds (WealthType) the replies name.
         const byte Bag = 1, Storage = 2, EquipBag = 3, EquipStorage = 4, Recycle = 5, Dress = 6, PetBag = 8, MaterialBag = 10, Furniture = 12, Containers = 13;
-        const byte Gold = 0, BindGold = 1, Diamond = 2, BindDiamond = 5;
+        const byte Gold = 0, BindGold = 1, Diamond = 2, BindDiamond = 5, PurpleEssence = 7;
         const ushort SkillPointProp = 10030;
         const byte Parts = 8;
         static readonly Random s_Random = new Random();
@@ -62,7 +66,7 @@ namespace GameServer.Handlers
         };
         /// <summary>The gold (WealthType.Gold) a new role has for the growth costs (bound gold comes from the settings' newRole).</summary>
         const uint StartGold = 5000;
-        static readonly uint[][] s_StartEquips = { new uint[] { 18101, 1 }, new uint[] { 18102, 0 }, new uint[] { 18103, 0 }, new uint[] { 18104, 0 } };
+        static readonly uint[][] s_StartEquips = { new uint[] { 318101, 1 }, new uint[] { 318102, 0 }, new uint[] { 318103, 0 }, new uint[] { 318104, 0 } };
 
         public void Register(Server server)
         {
@@ -135,6 +139,20 @@ namespace GameServer.Handlers
             server.On<U2GS_EquipRecastAdvance>((s, msg) => Recast(s, msg.m_equipPos, msg.m_pos));
             server.On<U2GS_WashEquip>(Wash);
             server.On<U2GS_GemOperate>(Gem);
+
+            // Jobs 19 to 21: resolve, exchange and craft, the god weapon.
+            server.On<U2GS_EquipResolve>(Resolve);
+            server.On<U2GS_RequestExchangeResource>((s, msg) => SendExchanges(s));
+            server.On<U2GS_ResourceExchange>(Exchange);
+            server.On<U2GS_EqupmentCombin>(Craft);
+            server.On<U2GS_LevelUpGodWeapon>(LevelUpWeapon);
+            server.On<U2GS_LevelUpGodWeaponSkill>((s, msg) =>
+            {
+                ushort level;
+                s.role.weaponSkillLevels.TryGetValue(msg.m_weaponID, out level);
+                s.role.weaponSkillLevels[msg.m_weaponID] = ++level;
+                s.Send(new GS2U_LevelUpGodWeaponSkillResult { m_weaponID = msg.m_weaponID, m_skillLevel = level });
+            });
         }
 
         #region State
@@ -216,6 +234,16 @@ namespace GameServer.Handlers
             s.Send(new GS2U_EquipUpStarInfoList { m_equipUpStars = stars });
             s.Send(new GS2U_EquipRecastInfoInit { m_recastInfoList = recasts });
             s.Send(new GS2U_EquipGemInfos { m_equipGemInfos = gems });
+            SendExchanges(s);
+            List<GodWeaponInfo> weapons = new List<GodWeaponInfo>();
+            for (byte id = 1; id <= WeaponImproveManager.weaponCount; id++)
+            {
+                ushort level, skill;
+                s.role.weaponLevels.TryGetValue(id, out level);
+                s.role.weaponSkillLevels.TryGetValue(id, out skill);
+                weapons.Add(new GodWeaponInfo { m_weaponID = id, m_weaponLevel = level, m_skillLevel = skill });
+            }
+            s.Send(new GS2U_InitGodWeapon { m_infos = weapons });
         }
 
         /// <summary>
@@ -546,6 +574,127 @@ namespace GameServer.Handlers
                     return;
             }
             s.Send(new GS2U_EquipGemInfoUpdate { m_equipGemInfo = GemsOf(s.role, part) });
+        }
+
+        #endregion
+
+        #region Jobs 19 to 21: resolve, exchange and craft, the god weapon
+
+        /// <summary>
+        /// Breaks the chosen equipment of the equipment bag as PriceMath.CalculateResolveGet counts
+        /// it: eq_charge's source1 of the item level in purple essence, and for quality 3 and up
+        /// equipWashEco's item for the washed attributes above equipWash's valueDown.
+        /// </summary>
+        static void Resolve(Session s, U2GS_EquipResolve msg)
+        {
+            uint purple = 0;
+            Dictionary<uint, int> items = new Dictionary<uint, int>();
+            foreach (ulong uid in msg.m_equipUIDs ?? new List<ulong>())
+            {
+                Good equip = s.role.goods.Find(g => g.uid == uid && g.bag == EquipBag && !g.locked);
+                Cfgequipment row = equip == null ? null : Cfgequipment.GetFromDict((int)equip.itemId);
+                if (row == null) continue;
+                Cfgeq_charge charge = Cfgeq_charge.Get(row.ItemLevel);
+                if (charge != null) purple += (uint)charge.source1;
+                CfgequipWashEco eco = CfgequipWashEco.GetAll().FirstOrDefault(e => e != null && e.equipLevel == row.LevelGroup && e.equipQuality == equip.quality && e.equipPart == row.Type);
+                if (equip.quality > 2 && eco != null)
+                {
+                    float x = 0;
+                    foreach (EquipPropInfo p in equip.props.Where(p => p.m_propType == (byte)PropType.PROP_TYPE_WASH))
+                    {
+                        CfgequipWash wash = CfgequipWash.GetAll().LastOrDefault(w => w != null && w.equipLevel == row.LevelGroup && w.equipQuality == equip.quality && w.valueKind == p.m_propKey);
+                        if (wash != null && wash.breakUpPara != 0) x += Math.Max(0, (p.m_propValue - wash.valueDown) / wash.breakUpPara);
+                    }
+                    int count;
+                    items.TryGetValue((uint)eco.item, out count);
+                    items[(uint)eco.item] = count + (int)x;
+                }
+                Remove(s, equip);
+            }
+            if (purple > 0) SetMoney(s, PurpleEssence, Money(s.role, PurpleEssence) + purple);
+            foreach (KeyValuePair<uint, int> item in items)
+                if (item.Value > 0) Give(s, item.Key, item.Value);
+        }
+
+        /// <summary>The exchanges of sourceshop (ResExchangePanel, FixedEquipExchangePanel) with what is left of each one's limit.</summary>
+        static void SendExchanges(Session s)
+        {
+            List<ExchangeResource> list = new List<ExchangeResource>();
+            foreach (Cfgsourceshop row in Cfgsourceshop.GetAll() ?? new Cfgsourceshop[0])
+            {
+                if (row == null) continue;
+                int done;
+                s.role.exchanged.TryGetValue((uint)row.id, out done);
+                list.Add(new ExchangeResource
+                {
+                    m_id = (uint)row.id, m_groupID = (byte)row.groupid, m_itemID = (uint)row.itemid, m_playerLevel = (byte)row.level,
+                    m_payItem = row.payItem.Where(p => p.Length >= 2).Select(p => new PayItemOfExchange { m_item = p[0], m_number = (ushort)p[1] }).ToList(),
+                    m_limit = (ushort)Math.Max(0, (row.maxchange > 0 ? row.maxchange : ushort.MaxValue) - done),
+                });
+            }
+            s.Send(new GS2U_ResourceExchangeList { m_resources = list });
+        }
+
+        /// <summary>What a row of [id, count] costs: an id of 0 or below is money (its WealthType negated), else an item.</summary>
+        static bool Afford(Role role, int[][] costs, int times)
+        {
+            foreach (int[] c in costs.Where(c => c.Length >= 2))
+                if ((c[0] <= 0 ? Money(role, (byte)-c[0]) + (c[0] == -BindGold ? Money(role, Gold) : 0) : (uint)Count(role, (uint)c[0])) < (long)c[1] * times) return false;
+            return true;
+        }
+
+        static void Spend(Session s, int[][] costs, int times)
+        {
+            foreach (int[] c in costs.Where(c => c.Length >= 2))
+                if (c[0] <= 0) Pay(s, (byte)-c[0], (uint)(c[1] * times));
+                else Take(s, (uint)c[0], c[1] * times);
+        }
+
+        /// <summary>A sourceshop exchange, itemCount times: its payItem buys itemNumber of its itemid each time.</summary>
+        static void Exchange(Session s, U2GS_ResourceExchange msg)
+        {
+            Cfgsourceshop row = Cfgsourceshop.Get((int)msg.m_id);
+            int count = Math.Max(1, (int)msg.m_itemCount);
+            if (row == null || !Afford(s.role, row.payItem, count)) return;
+            Spend(s, row.payItem, count);
+            Give(s, (uint)row.itemid, Math.Max(1, row.itemNumber) * count);
+            int done;
+            s.role.exchanged.TryGetValue(msg.m_id, out done);
+            s.role.exchanged[msg.m_id] = done + count;
+            s.Send(new GS2U_ExchangeResult { m_id = msg.m_id, m_itemCount = (ushort)count });
+        }
+
+        /// <summary>Crafting an ItemTinker row combinNum times from its payItem (an equipment of those given by uid, an item or money).</summary>
+        static void Craft(Session s, U2GS_EqupmentCombin msg)
+        {
+            CfgItemTinker row = CfgItemTinker.Get((int)msg.m_combinID);
+            int count = Math.Max(1, (int)msg.m_combinNum);
+            bool ok = row != null && Afford(s.role, row.payItem.Where(c => c.Length >= 2 && Cfgequipment.GetFromDict(c[0]) == null).ToArray(), count);
+            List<Good> equips = row == null ? new List<Good>() : (msg.m_equpmentUIDList ?? new List<ulong>()).Select(uid => s.role.goods.Find(g => g.uid == uid && g.equip)).Where(g => g != null).ToList();
+            if (ok)
+                foreach (int[] c in row.payItem.Where(c => c.Length >= 2 && Cfgequipment.GetFromDict(c[0]) != null))
+                    if (equips.Count(g => g.itemId == c[0]) < c[1] * count) ok = false;
+            if (ok)
+            {
+                Spend(s, row.payItem.Where(c => c.Length >= 2 && Cfgequipment.GetFromDict(c[0]) == null).ToArray(), count);
+                foreach (Good g in equips) Remove(s, g);
+                Give(s, (uint)row.itemid, count);
+            }
+            s.Send(new GS2U_EqupmentCombinAck { m_combinID = msg.m_combinID, m_success = ok });
+        }
+
+        /// <summary>A god weapon's next level (shenqi's row of its id and that level) costs its first upitem and first upgrade money.</summary>
+        static void LevelUpWeapon(Session s, U2GS_LevelUpGodWeapon msg)
+        {
+            ushort level;
+            s.role.weaponLevels.TryGetValue(msg.m_weaponID, out level);
+            Cfgshenqi next = Cfgshenqi.GetByIdAndLevel(msg.m_weaponID, level + 1);
+            if (next == null) return;
+            int[][] costs = next.upitem.Take(1).Concat(next.upgrade.Take(1).Select(m => m.Length >= 2 ? new[] { -m[0], m[1] } : m)).ToArray();
+            if (!Afford(s.role, costs, 1)) return;
+            Spend(s, costs, 1);
+            s.role.weaponLevels[msg.m_weaponID] = ++level;
+            s.Send(new GS2U_LevelUpGodWeaponResult { m_weaponID = msg.m_weaponID, m_weaponLevel = level, m_exp = 0, m_wakeSkillLv = 0 });
         }
 
         #endregion
