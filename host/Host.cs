@@ -52,7 +52,7 @@ public sealed class Host : IDisposable
         gameServer = new GameServer.Server(Environment.GetEnvironmentVariable("GAME_SERVER_SETTINGS"), freePorts ? 0 : int.Parse(entry["port"].ToString()),
             Path.Combine(EngineLoop.DataFolder, "GameServer", "state.json"));
         if (freePorts)
-            foreach (GameServer.Line line in gameServer.lines) line.port = 0;
+            foreach (GameServer.Line line in gameServer.lines) line.port = FreePort();
         gameServer.Start();
         if (freePorts)
         {
@@ -69,13 +69,25 @@ public sealed class Host : IDisposable
         root.AddComponent<RootScript>();
     }
 
+    static readonly System.Random s_Ports = new System.Random();
+
+    /// <summary>A port free now, below 32768: the line list carries ports as 16-bit signed numbers.</summary>
     static int FreePort()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
+        while (true)
+        {
+            int port = s_Ports.Next(20000, 32000);
+            try
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, port);
+                probe.Start();
+                probe.Stop();
+                return port;
+            }
+            catch (SocketException)
+            {
+            }
+        }
     }
 
     /// <summary>One frame: the SDK's callbacks, the game server's requests, then the engine's frame.</summary>

@@ -16,6 +16,8 @@ config.txt: "table <name> <column type>..." starts a table; each following line 
 separated: the id, then one value per column. Column types: int, float, string (kept in the
 table's string pool), localize (inline text), int[], float[], string[] (values split by ","),
 int[][], float[][] (inner arrays split by ";"). Lines starting with "#" are comments.
+"words <name>" starts a word list instead (the blocked words of Cfgoffstringingame): a word a line,
+kept as the index of first letters and the letter tree that its reader walks.
 _LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids not listed are empty.
 """
 import glob
@@ -88,6 +90,31 @@ def table(name, kinds, rows):
     return i32(4 + len(body)) + body
 
 
+def words(name, rows):
+    tree = {}
+    for row in rows:
+        node = tree
+        for ch in row[0].lower():
+            node = node.setdefault(ch, {})
+    first = b""
+    data = bytearray()
+
+    def node(ch, children):
+        out = i32(ord(ch)) + i32(len(children))
+        for c in sorted(children):
+            out += node(c, children[c])
+        return out
+
+    for ch in sorted(tree):
+        first += i32(ord(ch)) + i32(len(data))
+        data += node(ch, tree[ch])
+    first = i32(len(tree)) + first
+    blob = i32(len(first)) + first + i32(len(data)) + bytes(data)
+    payload = i32(0) + i32(0) + i32(0) + i32(0) + i32(len(blob)) + blob
+    body = text(name) + payload
+    return i32(4 + len(body)) + body
+
+
 def sources(name):
     return [os.path.join(SOURCE, name + ".txt")] + sorted(glob.glob(os.path.join(SOURCE, name + ".*.txt")))
 
@@ -100,14 +127,16 @@ def write_config():
             for line in f.read().splitlines():
                 if line.strip() == "" or line.startswith("#"):
                     continue
-                if line.startswith("table "):
-                    words = line.split()
-                    current = sections.setdefault(words[1], (words[1], words[2:], []))
-                    if current[1] != words[2:]:
-                        raise ValueError("%s: table %s has other column types than before" % (path, words[1]))
+                if line.startswith("table ") or line.startswith("words "):
+                    parts = line.split()
+                    kinds = parts[2:] if parts[0] == "table" else None
+                    current = sections.setdefault(parts[1], (parts[1], kinds, []))
+                    if current[1] != kinds:
+                        raise ValueError("%s: table %s has other column types than before" % (path, parts[1]))
                 else:
                     current[2].append(line.split("\t"))
-    return b"".join(table(*section) for section in sections.values())
+    return b"".join(table(*section) if section[1] is not None else words(section[0], section[2])
+                    for section in sections.values())
 
 
 def write_strings():
@@ -133,10 +162,11 @@ def write_strings():
 
 def main():
     os.makedirs(TARGET, exist_ok=True)
+    config, strings = write_config(), write_strings()
     with open(os.path.join(TARGET, "config.bt"), "wb") as f:
-        f.write(write_config())
+        f.write(config)
     with open(os.path.join(TARGET, "_LocaleText.bt"), "wb") as f:
-        f.write(write_strings())
+        f.write(strings)
 
 
 if __name__ == "__main__":

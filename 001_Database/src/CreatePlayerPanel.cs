@@ -327,7 +327,7 @@ public class CreatePlayerPanel : UIScene
     /// </summary>
     void InitCareerPanel()
     {
-        Transform bg = PanelTool.FindCreatAndSelectBg(false).transform;
+        Transform bg = PanelTool.FindCreatAndSelectBg(true).transform;
         m_cameraNode = bg.Find("BgCamera");
         m_sceneCamera = m_cameraNode.GetComponent<Camera>();
         m_cameraOriginalPos = m_cameraNode.localPosition;

@@ -162,7 +162,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        // Active scene objects and their enabled-or-not components of the type (as the engine does).
+        // Active scene objects and their enabled-or-not components of the type (as the engine does), in an
+        // array of that type, so that callers may cast it (FindObjectsOfType(typeof(Camera)) as Camera[]).
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> result = new List<Object>();
@@ -173,7 +174,9 @@ namespace UnityEngine
                 foreach (Component c in go.ComponentList)
                     if (type.IsInstanceOfType(c)) result.Add(c);
             }
-            return result.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), result.Count);
+            result.CopyTo(typed);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -659,7 +659,8 @@ namespace Selrifen.Update.Manager
 
         /// <summary>
         /// Queues one resource first (absolute path under the store); callback(path, ok, obj) runs
-        /// on the main thread. False when the resource is not waiting for a download.
+        /// on the main thread. False when the resource is not waiting for a download: then the
+        /// callback tells at once whether the store has the file.
         /// </summary>
         public bool DownloadResource(string path, UpdateAction<string, bool, object> callback, object obj)
         {
@@ -668,6 +669,11 @@ namespace Selrifen.Update.Manager
             {
                 if (FindBackDownload(relativePath) == null)
                 {
+                    // Nothing to download: the answer is whether the store has it already.
+                    if (callback != null)
+                    {
+                        Post(() => callback(path, File.Exists(path), obj));
+                    }
                     return false;
                 }
                 if (callback != null)
