@@ -78,7 +78,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Called when a role has entered the world (after Any_ChangeMap and GS2U_PlayerBaseInfo):
+        /// Called when a role has entered the world (its client has loaded the map: U2GS_EnteredMap):
         /// each handler file sends the state its panels read at the start (money, bag, skills, ...).
         /// </summary>
         public event Action<Session> enteredWorld;

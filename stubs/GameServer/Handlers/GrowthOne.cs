@@ -182,13 +182,20 @@ namespace GameServer.Handlers
             return Bag;
         }
 
-        /// <summary>The equipment's fixed attributes from its row (PropTypeN with the middle of MinN..MaxN).</summary>
+        /// <summary>
+        /// The equipment's attributes: the fixed ones of its row (PropTypeN with the middle of
+        /// MinN..MaxN), then a washable one for each kind equipWash gives its level group and
+        /// quality, at that range's lowest value.
+        /// </summary>
         static List<EquipPropInfo> BaseProps(Cfgequipment equip)
         {
             List<EquipPropInfo> props = new List<EquipPropInfo>();
             int[][] rows = { new[] { equip.PropType1, equip.Min1, equip.Max1 }, new[] { equip.PropType2, equip.Min2, equip.Max2 }, new[] { equip.PropType3, equip.Min3, equip.Max3 } };
             foreach (int[] p in rows)
-                if (p[0] != 0) props.Add(new EquipPropInfo { m_propType = 0, m_propKey = (byte)p[0], m_propValue = (p[1] + p[2]) / 2 });
+                if (p[0] != 0) props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_BASIC, m_propKey = (byte)p[0], m_propValue = (p[1] + p[2]) / 2 });
+            foreach (CfgequipWash wash in CfgequipWash.GetAll() ?? new CfgequipWash[0])
+                if (wash != null && wash.equipLevel == equip.LevelGroup && wash.equipQuality == equip.QualityType)
+                    props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_WASH, m_propKey = (byte)wash.valueKind, m_propValue = wash.valueMin });
             return props;
         }
 
@@ -228,12 +235,13 @@ namespace GameServer.Handlers
                 refines.Add(new EquipRefineLevel { m_type = part, m_level = Level(s.role.refineLevels, part) });
                 stars.Add(new EquipUpStarInfo { m_pos = part, m_level = Level(s.role.starLevels, part) });
                 recasts.Add(RecastOf(s.role, (ushort)(part + 1)));
-                gems.Add(GemsOf(s.role, part));
+                if (GemsOf(s.role, part).m_gemList.Count > 0) gems.Add(GemsOf(s.role, part));
             }
             s.Send(new GS2U_EquipRefineLevel { m_equipRefines = refines });
             s.Send(new GS2U_EquipUpStarInfoList { m_equipUpStars = stars });
             s.Send(new GS2U_EquipRecastInfoInit { m_recastInfoList = recasts });
-            s.Send(new GS2U_EquipGemInfos { m_equipGemInfos = gems });
+            // An empty list reads back as null, which the client does not expect here.
+            if (gems.Count > 0) s.Send(new GS2U_EquipGemInfos { m_equipGemInfos = gems });
             SendExchanges(s);
             List<GodWeaponInfo> weapons = new List<GodWeaponInfo>();
             for (byte id = 1; id <= WeaponImproveManager.weaponCount; id++)
@@ -632,7 +640,7 @@ namespace GameServer.Handlers
                     m_limit = (ushort)Math.Max(0, (row.maxchange > 0 ? row.maxchange : ushort.MaxValue) - done),
                 });
             }
-            s.Send(new GS2U_ResourceExchangeList { m_resources = list });
+            if (list.Count > 0) s.Send(new GS2U_ResourceExchangeList { m_resources = list });
         }
 
         /// <summary>What a row of [id, count] costs: an id of 0 or below is money (its WealthType negated), else an item.</summary>
@@ -721,11 +729,11 @@ namespace GameServer.Handlers
             if (good == null) return;
             if (msg.m_target == 0)
             {
+                // The price the tips show: the item's price a piece, an equipment's PriceMath.CalculateSellPrice; paid in gold.
                 Cfgitem item = Cfgitem.GetFromDict((int)good.itemId);
-                Cfgequipment equip = Cfgequipment.GetFromDict((int)good.itemId);
-                int price = item != null ? item.price * good.count : 0;
+                uint price = good.equip ? (uint)PriceMath.CalculateSellPrice((int)good.itemId, good.quality) : item != null ? (uint)(item.price * good.count) : 0;
                 Remove(s, good);
-                if (price > 0 || equip != null) SetMoney(s, BindGold, Money(s.role, BindGold) + (uint)Math.Max(price, 1));
+                if (price > 0) SetMoney(s, Gold, Money(s.role, Gold) + price);
                 return;
             }
             if (msg.m_target == Dress)

@@ -73,9 +73,14 @@ namespace GameServer.Handlers
                 s.role = role;
                 s.Send(new Any_ChangeMap { m_mapId = role.mapId, m_lineID = (uint)s.line.id, m_x = role.x, m_y = role.y });
                 s.Send(new GS2U_PlayerBaseInfo { m_baseInfo = BaseInfo(s) });
-                s.server.EnterWorld(s);
             });
-            server.On<U2GS_EnteredMap>((s, msg) => s.Send(new GS2U_PlayerInitEnd()));
+            // The client holds its messages while the map loads (SceneLoadingState) and asks for the
+            // rest once its local player is there: the handlers' state, then the end of the start.
+            server.On<U2GS_EnteredMap>((s, msg) =>
+            {
+                s.server.EnterWorld(s);
+                s.Send(new GS2U_PlayerInitEnd());
+            });
             server.On<U2GS_HeartBeatReal>((s, msg) => { });
             server.On<U2GS_HeartBeat>((s, msg) => { });
         }
