@@ -78,10 +78,6 @@ namespace GameServer.Handlers
                     Good good = NewGood(server.world, role, equip[0], 1);
                     if (equip[1] == 1) good.bag = Dress;
                 }
-                foreach (Cfgskill skill in Cfgskill.GetAll())
-                    if (skill != null && skill.SkillClass == role.career && skill.Hiden == 0 && skill.BaseLevel <= role.level) role.skills[(uint)skill.SkillID] = 1;
-                uint first = role.skills.Keys.OrderBy(k => k).FirstOrDefault();
-                if (first != 0) role.skillSlots[1] = first;
                 role.skillPoints = 10;
                 role.money[Gold] = Money(role, Gold) + StartGold;
             };
@@ -212,6 +208,14 @@ namespace GameServer.Handlers
 
         static void SendState(Session s)
         {
+            // The career's skills at level 1, the first in slot 1 (the career is set after roleCreated).
+            if (s.role.skills.Count == 0)
+            {
+                foreach (Cfgskill skill in Cfgskill.GetAll())
+                    if (skill != null && skill.SkillClass == s.role.career && skill.Hiden == 0 && skill.BaseLevel <= s.role.level) s.role.skills[(uint)skill.SkillID] = 1;
+                uint first = s.role.skills.Keys.OrderBy(k => k).FirstOrDefault();
+                if (first != 0) s.role.skillSlots[1] = first;
+            }
             List<BagSlot> slots = new List<BagSlot>();
             for (byte bag = Bag; bag < Containers; bag++) slots.Add(new BagSlot { m_max = MaxSlots(bag), m_used = Open(s.role, bag) });
             s.Send(new GS2U_InitSlot { m_slots = slots });
