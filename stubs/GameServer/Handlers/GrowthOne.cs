@@ -433,27 +433,30 @@ namespace GameServer.Handlers
             s.Send(new GS2U_EquipRefineResult { m_code = s.role.id, m_type = msg.m_type, m_bless = 0, m_level = level });
         }
 
-        /// <summary>Star up one place (type 0) or the lowest worn one (type 2): equipstar's row of the next level costs an item and bound gold.</summary>
+        /// <summary>
+        /// Star up one place (type 0) or the lowest worn one (type 2): equipstar's row of the
+        /// current level (as EquipUpStar reads it) costs its item and gold, if a next level exists.
+        /// </summary>
         static void UpStar(Session s, U2GS_EquipUpStar msg)
         {
             byte part = msg.m_pos;
             if (msg.m_type == 2)
                 part = s.role.goods.Where(g => g.bag == Dress).Select(g => (byte)Cfgequipment.GetFromDict((int)g.itemId).Type).OrderBy(p => Level(s.role.starLevels, p)).FirstOrDefault();
             byte level = Level(s.role.starLevels, part);
-            Cfgequipstar next = Cfgequipstar.GetStarByLvAndPart(level + 1, part);
-            if (next == null) return;
-            bool enough = Count(s.role, (uint)next.cost_item) >= next.cost_num && Money(s.role, BindGold) + Money(s.role, Gold) >= next.cost_coin;
+            Cfgequipstar row = Cfgequipstar.GetStarByLvAndPart(level, part);
+            if (row == null || Cfgequipstar.GetStarByLvAndPart(level + 1, part) == null) return;
+            bool enough = Count(s.role, (uint)row.cost_item) >= row.cost_num && Money(s.role, Gold) >= row.cost_coin;
             if (enough)
             {
-                Take(s, (uint)next.cost_item, next.cost_num);
-                Pay(s, BindGold, (uint)next.cost_coin);
+                Take(s, (uint)row.cost_item, row.cost_num);
+                SetMoney(s, Gold, Money(s.role, Gold) - (uint)row.cost_coin);
                 s.role.starLevels[part] = ++level;
             }
             s.Send(new GS2U_EquipUpStarRes
             {
                 m_equipUpStarInfo = new EquipUpStarInfo { m_pos = part, m_level = level }, m_type = msg.m_type, m_index = part,
-                m_costList = enough ? new List<starCostItem> { new starCostItem { m_itemID = (ushort)next.cost_item, m_itemNum = (ushort)next.cost_num } } : new List<starCostItem>(),
-                m_coin = enough ? (uint)next.cost_coin : 0, m_res = (byte)(enough ? GS2U_EquipUpStarRes.RESULT.SUCCESS : GS2U_EquipUpStarRes.RESULT.CONSUMABLE_ENOUGH),
+                m_costList = enough ? new List<starCostItem> { new starCostItem { m_itemID = (ushort)row.cost_item, m_itemNum = (ushort)row.cost_num } } : new List<starCostItem>(),
+                m_coin = enough ? (uint)row.cost_coin : 0, m_res = (byte)(enough ? GS2U_EquipUpStarRes.RESULT.SUCCESS : GS2U_EquipUpStarRes.RESULT.CONSUMABLE_ENOUGH),
             });
         }
 
