@@ -180,8 +180,10 @@ namespace GameServer.Handlers
 
         /// <summary>
         /// The equipment's attributes: the fixed ones of its row (PropTypeN with the middle of
-        /// MinN..MaxN), then a washable one for each kind equipWash gives its level group and
-        /// quality, at that range's lowest value.
+        /// MinN..MaxN); a random one (PROP_TYPE_WASH, which a resolve counts) for each kind of its
+        /// Randomprop, at the top of equipWash's range; an extra one (PROP_TYPE_EXTEA, which the
+        /// wash page washes) for each kind equipWash gives its level group and quality, at the
+        /// range's lowest value.
         /// </summary>
         static List<EquipPropInfo> BaseProps(Cfgequipment equip)
         {
@@ -189,9 +191,14 @@ namespace GameServer.Handlers
             int[][] rows = { new[] { equip.PropType1, equip.Min1, equip.Max1 }, new[] { equip.PropType2, equip.Min2, equip.Max2 }, new[] { equip.PropType3, equip.Min3, equip.Max3 } };
             foreach (int[] p in rows)
                 if (p[0] != 0) props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_BASIC, m_propKey = (byte)p[0], m_propValue = (p[1] + p[2]) / 2 });
-            foreach (CfgequipWash wash in CfgequipWash.GetAll() ?? new CfgequipWash[0])
-                if (wash != null && wash.equipLevel == equip.LevelGroup && wash.equipQuality == equip.QualityType)
-                    props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_WASH, m_propKey = (byte)wash.valueKind, m_propValue = wash.valueMin });
+            CfgequipWash[] washes = (CfgequipWash.GetAll() ?? new CfgequipWash[0]).Where(w => w != null && w.equipLevel == equip.LevelGroup && w.equipQuality == equip.QualityType).ToArray();
+            foreach (int kind in equip.Randomprop ?? new int[0])
+            {
+                CfgequipWash wash = washes.FirstOrDefault(w => w.valueKind == kind);
+                if (wash != null) props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_WASH, m_propKey = (byte)kind, m_propValue = wash.valueMax });
+            }
+            foreach (CfgequipWash wash in washes)
+                props.Add(new EquipPropInfo { m_propType = (byte)PropType.PROP_TYPE_EXTEA, m_propKey = (byte)wash.valueKind, m_propValue = wash.valueMin });
             return props;
         }
 
