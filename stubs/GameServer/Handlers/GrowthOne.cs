@@ -556,7 +556,7 @@ namespace GameServer.Handlers
         /// Gems (GwMsgId.ITEMOP_T and InlayGemUpPanel's kinds): 2 inlays the bag gem whose uid is
         /// the parameter into the hole (the one there goes back to the bag), 3 takes it out, 1
         /// upgrades the inlaid gem with one more of its kind (2 make the next level, useParam2),
-        /// 4 makes the next level from two in the bag; gemproperty's cost is paid in bound gold.
+        /// 4 makes the next level from two in the bag; gemproperty's cost is paid in gold (as InlayGemUpPanel counts it).
         /// </summary>
         static void Gem(Session s, U2GS_GemOperate msg)
         {
@@ -586,9 +586,9 @@ namespace GameServer.Handlers
                     int need = msg.m_opType == 1 ? 1 : InlayGemManager.UpGemCostNum;
                     Cfggemproperty row = Cfggemproperty.GetFromDict(item.useParam4, (int)item.useParam3);
                     uint gold = row != null && row.cost.Length > 0 ? (uint)row.cost[0][1] : 0;
-                    if (Count(s.role, (uint)item.id) < need || Money(s.role, BindGold) + Money(s.role, Gold) < gold) return;
+                    if (Count(s.role, (uint)item.id) < need || Money(s.role, Gold) < gold) return;
                     Take(s, (uint)item.id, need);
-                    Pay(s, BindGold, gold);
+                    Pay(s, Gold, gold);
                     if (msg.m_opType == 1) holes[msg.m_gemPos] = (uint)item.useParam2;
                     else Give(s, (uint)item.useParam2, 1);
                     break;
