@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | quit";
+    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | quit (a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -40,8 +40,10 @@ public sealed class Host : IDisposable
         string localXml = Path.Combine(Application.streamingAssetsPath, "LocalVersion.xml");
         Uri versionUrl = new Uri(XDocument.Load(localXml).Root.Element("VersionInfoURL").Value);
         int updatePort = freePorts ? FreePort() : versionUrl.Port;
-        if (updatePort != versionUrl.Port)
-            File.WriteAllText(localXml, File.ReadAllText(localXml).Replace(versionUrl.Authority, versionUrl.Host + ":" + updatePort));
+        // With free ports the version file points at this start's port, in the packed copy and in the copy an earlier start stored.
+        foreach (string xml in new[] { localXml, Path.Combine(Application.persistentDataPath, "StreamingAssets", "LocalVersion.xml") })
+            if (updatePort != versionUrl.Port && File.Exists(xml))
+                File.WriteAllText(xml, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(xml), "127\\.0\\.0\\.1:\\d+", "127.0.0.1:" + updatePort));
         updateServer = new UpdateServer.FolderServer(Path.Combine(repo, "Data", "UpdateServer"), updatePort);
         updateServer.Start();
 
@@ -133,11 +135,41 @@ public sealed class Host : IDisposable
         return output.ToString();
     }
 
-    static GameObject Find(string path, StringBuilder output)
+    /// <summary>
+    /// The object at a path from a root object ("UIRoot/UICanvas/...") or from an open panel's
+    /// view by its name ("MainPanel/BottomLeft/System", the newest such panel); a step "name#k"
+    /// is the k-th active child of that name (list items share their template's name).
+    /// </summary>
+    public static GameObject Find(string path, StringBuilder output = null)
     {
-        GameObject go = GameObject.Find(path);
-        if (go == null) output.AppendLine("no object: " + path);
-        return go;
+        string[] steps = path.Split('/');
+        Transform at = null;
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+            if (t.parent == null && t.name == steps[0]) at = t;
+        if (at == null)
+        {
+            int newest = -1;
+            foreach (UIScene scene in UnityEngine.Object.FindObjectsOfType<UIScene>())
+                if (scene.rootTransform != null && scene.rootTransform.name == steps[0] && scene.sceneId > newest)
+                {
+                    at = scene.rootTransform;
+                    newest = scene.sceneId;
+                }
+        }
+        for (int i = 1; i < steps.Length && at != null; i++)
+        {
+            string[] step = steps[i].Split('#');
+            int k = step.Length > 1 ? int.Parse(step[1]) : 1;
+            Transform next = null;
+            for (int c = 0; c < at.childCount && next == null; c++)
+            {
+                Transform child = at.GetChild(c);
+                if (child.name == step[0] && (step.Length == 1 || child.gameObject.activeSelf) && --k == 0) next = child;
+            }
+            at = next;
+        }
+        if (at == null && output != null) output.AppendLine("no object: " + path);
+        return at != null ? at.gameObject : null;
     }
 
     /// <summary>

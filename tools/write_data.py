@@ -3,6 +3,8 @@
 
   Data/Source/config.txt      -> Data/StreamingAssets/Database/CHT/config.bt
   Data/Source/_LocaleText.txt -> Data/StreamingAssets/Database/CHT/_LocaleText.bt
+  Data/Source/maps.txt        -> Data/StreamingAssets/PathGridRunTime/<level>_PathGrid.bytes
+  Data/Source/ErrorCode.txt   -> Data/StreamingAssets/Database/ErrorCode.bt
 
 Each may have parts beside it (config.<part>.txt, _LocaleText.<part>.txt), read after it in name
 order: the rows of a table named in several files are joined (its column types must be the same),
@@ -19,6 +21,10 @@ int[][], float[][] (inner arrays split by ";"). Lines starting with "#" are comm
 "words <name>" starts a word list instead (the blocked words of Cfgoffstringingame): a word a line,
 kept as the index of first letters and the letter tree that its reader walks.
 _LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids not listed are empty.
+maps.txt (and maps.<part>.txt): "grid <level> <columns> <rows> <cell size> [<column>,<row>;... blocked]"
+per line: a map's path grid as PathGridDataRunTime.Load reads it, at height 0, placed at the origin.
+ErrorCode.txt (and ErrorCode.<part>.txt): "<server error code><tab><string id><tab><tip type>" per line,
+as GameLogic.ErrorCode reads them: a count, then the three numbers of each code.
 """
 import glob
 import os
@@ -160,6 +166,49 @@ def write_strings():
     return i32(count) + i32(key_start) + positions + i32(count) + pool
 
 
+def write_grids():
+    target = os.path.join(ROOT, "Data", "StreamingAssets", "PathGridRunTime")
+    for path in sources("maps"):
+        if not os.path.exists(path):
+            continue
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if not line.startswith("grid "):
+                    continue
+                parts = line.split()
+                level, columns, rows, cell = parts[1], int(parts[2]), int(parts[3]), float(parts[4])
+                blocked = set()
+                for pair in split(parts[5] if len(parts) > 5 else "", ";"):
+                    c, r = pair.split(",")
+                    blocked.add((int(c), int(r)))
+                cells = rows * columns
+                header = 4 + 4 * 3 + 60 + 4 * 3 + 4 + 12 + 8 + 4 * 5
+                walkable = bytes(0 if (c, r) in blocked else 1 for r in range(rows) for c in range(columns))
+                heights = b"".join(f32(0) for _ in range(cells))
+                weights = bytes(cells)
+                merged, height, weight = header, header + cells, header + cells * 5
+                name = level.encode("utf-8")[:60].ljust(60, b"\0")
+                data = (b"PATH" + i32(1) + i32(header) + i32(header + cells * 6) + name + i32(0) + i32(columns) + i32(rows)
+                        + f32(cell) + f32(0) + f32(0) + f32(0) + f32(0) + f32(100) + i32(merged) + i32(height) + i32(0) + i32(0)
+                        + i32(weight) + walkable + heights + weights)
+                os.makedirs(target, exist_ok=True)
+                with open(os.path.join(target, level + "_PathGrid.bytes"), "wb") as out:
+                    out.write(data)
+
+
+def write_error_codes():
+    rows = []
+    for path in sources("ErrorCode"):
+        if not os.path.exists(path):
+            continue
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.strip() == "" or line.startswith("#"):
+                    continue
+                rows.append([int(v) for v in line.split("\t")[:3]])
+    return i32(len(rows)) + b"".join(i32(c) + i32(t) + i32(k) for c, t, k in rows)
+
+
 def main():
     os.makedirs(TARGET, exist_ok=True)
     config, strings = write_config(), write_strings()
@@ -167,6 +216,9 @@ def main():
         f.write(config)
     with open(os.path.join(TARGET, "_LocaleText.bt"), "wb") as f:
         f.write(strings)
+    write_grids()
+    with open(os.path.join(os.path.dirname(TARGET), "ErrorCode.bt"), "wb") as f:
+        f.write(write_error_codes())
 
 
 if __name__ == "__main__":

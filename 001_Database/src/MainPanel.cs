@@ -744,6 +744,8 @@ public class MainPanel : UIScene, GuideSys.IGuideActionLayer
         if (m_isShowSystem)
         {
             GuideSysManager.GetInstance().Pause(this);
+            // The function menu opens with the system menu (and closes with it below).
+            Game.GlobalUI.sharedInstance.Get<MainMenuPanel>();
 
             // Each tween is enabled before it plays, because a finished NGUI tween disables itself
             // and would not move otherwise.

@@ -398,7 +398,7 @@ using static GameLauncher;
 			List<GameObject> gameObjList =	new List<GameObject>();
 			if(index >=0 && index < m_playerInfoList.Count)
 			{
-				Transform trans = null;
+				Transform trans = m_playerInfoListTrans.GetChild(index);
 				if(trans!=null)
 				{
 					trans.transform.parent.gameObject.SetActive(true);

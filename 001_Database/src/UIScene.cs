@@ -55,6 +55,8 @@ public class UIScene : MonoBehaviour
         {
             return;
         }
+        // The view goes by its prefab's name, as the panels' own lookups name it (GetParentTrans(.., "MainPanel")).
+        go.name = go.name.Replace("(Clone)", string.Empty);
         _rootGameObject = go;
         _rootTransform = go.transform;
         _rootTransform.parent = this.transform;
@@ -69,6 +71,21 @@ public class UIScene : MonoBehaviour
 
     protected virtual void OnUIResLoaded()
     {
+    }
+
+    /// <summary>
+    /// A scene that UIManager did not open is a part of a view already loaded (a panel adds it to
+    /// one of its nodes): that node is its view.
+    /// </summary>
+    void Start()
+    {
+        if (!isAddByUIManager && !m_hasLoaded && !m_hasClosed)
+        {
+            _rootGameObject = gameObject;
+            _rootTransform = transform;
+            m_hasLoaded = true;
+            OnUIResLoaded();
+        }
     }
 
     protected virtual void OnStart()

@@ -78,7 +78,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Called when a role has entered the world (after Any_ChangeMap and GS2U_PlayerBaseInfo):
+        /// Called when a role has entered the world (its first map loaded, GS2U_PlayerBaseInfo sent):
         /// each handler file sends the state its panels read at the start (money, bag, skills, ...).
         /// </summary>
         public event Action<Session> enteredWorld;
@@ -227,6 +227,8 @@ namespace GameServer
         internal readonly Socket socket;
         public Account account;
         public Role role;
+        /// <summary>The role has entered the world on this connection (its first map is loaded).</summary>
+        public bool inWorld;
         public bool closed { get; private set; }
 
         internal Session(Server server, Socket socket, Line line)

@@ -210,6 +210,8 @@ namespace Client.Tests
                 typeof(Database.Cfgtask).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(task.cfg, new int[0]);
             }
             typeof(Database.Cfgtask).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(task.cfg, 5);
+            // A quest that names no maps (its string column empty), whatever table data is loaded.
+            typeof(Database.Cfgtask).GetField("m_maps_ba_pos", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(task.cfg, -1);
             System.Type executerType = typeof(TaskSys.ITask).Assembly.GetType("TaskSys.TaskExecuter");
             object executer = executerType.GetMethod("CreateTaskExecuter").Invoke(null, new object[] { task });
             Assert.Equal("SpecialUITaskExecuter", executer.GetType().Name);

@@ -109,6 +109,8 @@ namespace Client.Tests
 
             Networker net = Networker.Instance;
             net.Initialize();
+            // The one Networker may still be paused by the client the Play tests ran.
+            net.ClearSkipFrame();
             U2GS2U_CopyMapScheduleShow2 got = null;
             NetMessageReg reg = new NetMessageReg(NetMessageReg.Bind<U2GS2U_CopyMapScheduleShow2>(msg => got = msg));
             net.m_ip = "127.0.0.1";
@@ -173,6 +175,8 @@ namespace Client.Tests
 
             Networker net = Networker.Instance;
             net.Initialize();
+            // The one Networker may still be paused by the client the Play tests ran.
+            net.ClearSkipFrame();
             net.m_ip = "127.0.0.1";
             net.m_port = port;
             net.AsyncConnect(5000);

@@ -75,6 +75,47 @@ namespace Client.Tests
             return output.Append(Host.Screen()).ToString();
         }
 
+        /// <summary>The client's state is the world, with the main panel showing the local player.</summary>
+        public static bool inWorld
+        {
+            get
+            {
+                GameScene scene = GameSceneManager.curScene;
+                return scene != null && scene.GetCurrentState() is WorldState && WorldState.activeScene != null
+                    && WorldState.activeScene.GetLocalPlayer() != null && Panel<MainPanel>() != null;
+            }
+        }
+
+        /// <summary>
+        /// The running program with a role in the world and MainPanel open, reached the way a player
+        /// does from wherever the client is: the server list, then the role list (its first role) or,
+        /// for a new account, character creation (a Warrior named Tester).
+        /// </summary>
+        public static Host InWorld()
+        {
+            if (inWorld) return host;
+            Assert.True(Until(() => Panel<ServerListPanel>() != null || Panel("SelectPlayerPanel") != null || Panel<CreatePlayerPanel>() != null || inWorld, 60f), "no server list: " + Host.Screen());
+            if (Panel<ServerListPanel>() != null)
+            {
+                Do("click ServerListPanel/Bottom/Offset/EnterGame");
+                Assert.True(Until(() => Panel("SelectPlayerPanel") != null || Panel<CreatePlayerPanel>() != null || inWorld), "no role list: " + Host.Screen());
+            }
+            if (Panel<CreatePlayerPanel>() != null)
+                Do("click CreatePlayerPanel/CGBG/TopRight/SkipButton", "click CreatePlayerPanel/CareerPanel/Center/Careers/Warrior/Male",
+                    "type CreatePlayerPanel/DIYPanel/Bottom/Player_Name/Input Tester", "click CreatePlayerPanel/DIYPanel/BottomRight/Next");
+            else if (Panel("SelectPlayerPanel") != null)
+                Do("click SelectPlayerPanel/BottomRight/EnterGame");
+            Assert.True(Until(() => inWorld, 60f), "not in the world: " + Host.Screen());
+            return host;
+        }
+
+        /// <summary>The open panel of the class of that name (for classes the tests can't name), or null.</summary>
+        public static UIScene Panel(string className)
+        {
+            UIScene scene = UIManager.Instance.FindUISceneByTypeName(className);
+            return scene != null && scene.gameObject.activeInHierarchy ? scene : null;
+        }
+
         /// <summary>The open panel of that class, or null.</summary>
         public static T Panel<T>() where T : UIScene
         {

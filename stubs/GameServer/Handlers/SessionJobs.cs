@@ -56,11 +56,12 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_ChangeName>((s, msg) =>
             {
+                // A refusal names no role, with the error code (ErrorCode.txt): 1 no such role, 2 the name is taken.
                 Role role = RoleOf(s, msg.m_roleID);
                 Role other = s.server.world.RoleByName(msg.m_name);
                 uint error = role == null ? 1u : other != null && other != role ? 2u : 0u;
                 if (error == 0) role.name = msg.m_name;
-                s.Send(new GS2U_ChangeNameResult { m_roleID = msg.m_roleID, m_name = msg.m_name, m_errorCode = error });
+                s.Send(new GS2U_ChangeNameResult { m_roleID = error == 0 ? msg.m_roleID : 0, m_name = msg.m_name, m_errorCode = error });
             });
             server.On<U2GS_SelPlayerEnterGame>((s, msg) =>
             {
@@ -71,11 +72,20 @@ namespace GameServer.Handlers
                     return;
                 }
                 s.role = role;
+                s.inWorld = false;
                 s.Send(new Any_ChangeMap { m_mapId = role.mapId, m_lineID = (uint)s.line.id, m_x = role.x, m_y = role.y });
-                s.Send(new GS2U_PlayerBaseInfo { m_baseInfo = BaseInfo(s) });
-                s.server.EnterWorld(s);
             });
-            server.On<U2GS_EnteredMap>((s, msg) => s.Send(new GS2U_PlayerInitEnd()));
+            // The client has loaded the map and listens to the world's messages: on the first map of
+            // the session, the role itself, then the state each job's panels read, then the end of it.
+            server.On<U2GS_EnteredMap>((s, msg) =>
+            {
+                if (s.role == null || s.inWorld) return;
+                s.inWorld = true;
+                s.Send(new GS2U_PlayerBaseInfo { m_baseInfo = BaseInfo(s) });
+                s.Send(new GS2U_AllBattleProp { m_code = s.role.id, m_battlePropInfo = BattleProps(s.role) });
+                s.server.EnterWorld(s);
+                s.Send(new GS2U_PlayerInitEnd());
+            });
             server.On<U2GS_HeartBeatReal>((s, msg) => { });
             server.On<U2GS_HeartBeat>((s, msg) => { });
         }
@@ -105,6 +115,23 @@ namespace GameServer.Handlers
             s.Send(new GS2U_UserPlayerList { m_unlockNewRace = 0, m_info = roles });
         }
 
+        /// <summary>The role's battle properties by AllBattleProp number, grown plainly with its level.</summary>
+        public static List<float> BattleProps(Role r)
+        {
+            List<float> props = new List<float>(new float[(int)AllBattleProp.Count]);
+            props[(int)AllBattleProp.PriProp_HP] = MaxHp(r);
+            props[(int)AllBattleProp.PriProp_PhysicalAttack] = 20 + 5 * r.level;
+            props[(int)AllBattleProp.PriProp_MagicAttack] = 20 + 5 * r.level;
+            props[(int)AllBattleProp.PriProp_PhysicalDefence] = 10 + 3 * r.level;
+            props[(int)AllBattleProp.PriProp_MagicDefence] = 10 + 3 * r.level;
+            return props;
+        }
+
+        public static uint MaxHp(Role r)
+        {
+            return (uint)(100 + 20 * r.level);
+        }
+
         static RoleBaseInfo BaseInfo(Session s)
         {
             Role r = s.role;
@@ -114,7 +141,7 @@ namespace GameServer.Handlers
             {
                 m_code = r.id, m_roleID = r.id, m_name = r.name, m_servername = s.line.name, m_myServerName = s.line.name,
                 m_x = r.x, m_y = r.y, m_head = (uint)r.head, m_level = r.level, m_camp = r.camp, m_career = r.career,
-                m_race = r.race, m_sex = r.sex, m_hp_per = 100, m_exp = r.exp, m_maxExp = 100, m_cur_hp = 100, m_max_hp = 100, m_mp = 100,
+                m_race = r.race, m_sex = r.sex, m_hp_per = 100, m_exp = r.exp, m_maxExp = 100, m_cur_hp = MaxHp(r), m_max_hp = MaxHp(r), m_mp = 100,
                 m_otherCode = r.id, m_moneys = money,
             };
         }
