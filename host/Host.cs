@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | quit (a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -131,6 +131,8 @@ public sealed class Host : IDisposable
             if (field != null) field.value = words.Length == 3 ? words[2] : string.Empty;
             else if (go != null) output.AppendLine("no input field: " + words[1]);
         }
+        else if (words[0] == "drop")
+            gameServer.DropPlayers();
         else output.AppendLine(Commands);
         return output.ToString();
     }

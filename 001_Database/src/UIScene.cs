@@ -79,6 +79,15 @@ public class UIScene : MonoBehaviour
     /// </summary>
     void Start()
     {
+        // A part whose panel closed before this frame ended (its object goes at the frame's end) stays unstarted.
+        for (Transform t = transform.parent; t != null; t = t.parent)
+        {
+            UIScene owner = t.GetComponent<UIScene>();
+            if (owner != null && owner.hasClosed)
+            {
+                return;
+            }
+        }
         if (!isAddByUIManager && !m_hasLoaded && !m_hasClosed)
         {
             _rootGameObject = gameObject;

@@ -201,6 +201,13 @@ namespace GameServer
             foreach (Action<float> tick in m_Timers.ToArray()) tick(deltaTime);
         }
 
+        /// <summary>Closes every connection to the game server's lines from the server's side, as a dropped server does.</summary>
+        public void DropPlayers()
+        {
+            foreach (Session s in m_Sessions.ToArray())
+                if (s.line != null) s.Close();
+        }
+
         public void Stop()
         {
             m_Running = false;

@@ -47,6 +47,65 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null), Host.Screen());
             Assert.False(Play.inWorld);
             Assert.Contains("Offset/Server: Local", Host.Screen());
+            // Job 2: the login notice, from the platform's notice, on the server list's notice button.
+            string notice = Play.Do("click ServerListPanel/TopLeft/Offset/Notice");
+            Assert.Contains("NoticeLabel: Welcome. The servers of this build run on this machine.", notice);
+            Play.Do("click StartGameNoticePanel/ToptRightAnchor/Close");
+        }
+
+        static void ToRoleList()
+        {
+            Play.InWorld();
+            Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/17");
+            Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null), Host.Screen());
+            Play.Do("click ServerListPanel/Bottom/Offset/EnterGame");
+            Assert.True(Play.Until(() => Play.Panel("SelectPlayerPanel") != null), Host.Screen());
+        }
+
+        // Job 4: the role list lists the account's roles; a second role is created from it (and
+        // enters the world), renamed and deleted, each change shown by the list, then the first
+        // role enters the world again.
+        [Fact]
+        public void RoleListCreatesRenamesDeletesAndEnters()
+        {
+            ToRoleList();
+            Assert.Contains("PlayerList/1/Level: 1", Host.Screen());
+            Play.Do("click SelectPlayerPanel/Bottom/CreateButton", "wait 1", "click CreatePlayerPanel/CGBG/TopRight/SkipButton",
+                "click CreatePlayerPanel/CareerPanel/Center/Careers/Magician/Female", "type CreatePlayerPanel/DIYPanel/Bottom/Player_Name/Input Cedar",
+                "click CreatePlayerPanel/DIYPanel/BottomRight/Next");
+            Assert.True(Play.Until(() => Play.inWorld && Host.Screen().Contains("Name: Cedar")), Host.Screen());
+
+            ToRoleList();
+            Assert.Contains("PlayerList/2/Level: 1", Host.Screen());
+            string renamed = Play.Do("click SelectPlayerPanel/Left/PlayerList/2/Icon", "click SelectPlayerPanel/Bottom/RenameButton",
+                "type Rename/Input Dale", "click Rename/Confirm", "wait 1");
+            Assert.Contains("PlayerList/2/Name: Dale", renamed);
+            GameServer.Account account = Play.host.gameServer.world.accounts.First(a => a.roles.Any(r => r.name == "Dale"));
+
+            string deleted = Play.Do("click SelectPlayerPanel/Left/Delete", "type DeletePlayerPanel/Anchor/Offset/Delete_Content/Input Dale",
+                "click DeletePlayerPanel/Anchor/Offset/Confirm_Button", "wait 1");
+            Assert.DoesNotContain("PlayerList/2/Level", deleted);
+            Assert.Contains("PlayerList/2/Add: New role", deleted);
+            Assert.DoesNotContain(account.roles, r => r.name == "Dale");
+
+            Play.Do("click SelectPlayerPanel/Left/PlayerList/1/Icon", "click SelectPlayerPanel/BottomRight/EnterButton");
+            Assert.True(Play.Until(() => Play.inWorld), Host.Screen());
+            Assert.Contains("Name: Tester", Host.Screen());
+        }
+
+        // Job 5: when the game server drops the connection the client offers to reconnect; its
+        // reconnect logs in again and the role is back in the world.
+        [Fact]
+        public void DroppedConnectionReconnectsToTheWorld()
+        {
+            Play.InWorld();
+            MainPanel before = Play.Panel<MainPanel>();
+            Play.Do("drop");
+            Assert.True(Play.Until(() => Play.Panel<ReconnectTipsPanel>() != null), Host.Screen());
+            Assert.Contains("The connection to the server was lost.", Host.Screen());
+            Play.Do("wait 11", "click ReconnectTipsPanel/Anchor/Offset/ReconnectBtn");
+            Assert.True(Play.Until(() => Play.inWorld && Play.Panel<MainPanel>() != before), Host.Screen());
+            Assert.Contains("Name: Tester", Host.Screen());
         }
     }
 }

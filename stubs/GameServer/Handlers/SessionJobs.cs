@@ -5,6 +5,15 @@ using System;
 using System.Collections.Generic;
 using Network.Messages;
 
+namespace GameServer
+{
+    public sealed partial class Role
+    {
+        /// <summary>The line of its map the role is on (a map's lines, job 5).</summary>
+        public uint mapLine = 1;
+    }
+}
+
 namespace GameServer.Handlers
 {
     public sealed class SessionJobs : IHandlers
@@ -73,7 +82,7 @@ namespace GameServer.Handlers
                 }
                 s.role = role;
                 s.inWorld = false;
-                s.Send(new Any_ChangeMap { m_mapId = role.mapId, m_lineID = (uint)s.line.id, m_x = role.x, m_y = role.y });
+                s.Send(new Any_ChangeMap { m_mapId = role.mapId, m_lineID = role.mapLine, m_x = role.x, m_y = role.y });
             });
             // The client has loaded the map and listens to the world's messages: on the first map of
             // the session, the role itself, then the state each job's panels read, then the end of it.
@@ -86,9 +95,31 @@ namespace GameServer.Handlers
                 s.server.EnterWorld(s);
                 s.Send(new GS2U_PlayerInitEnd());
             });
+            // Job 5: the lines of a map (two for every map), and moving to another.
+            server.On<U2GS_RequestMapLineList>((s, msg) =>
+            {
+                List<MapLineInfo> lines = new List<MapLineInfo>();
+                for (uint line = 1; line <= MapLines; line++)
+                {
+                    int players = 0;
+                    foreach (Session p in s.server.Players)
+                        if (p.role.mapId == msg.m_mapID && p.role.mapLine == line) players++;
+                    lines.Add(new MapLineInfo { m_lineID = line, m_number = (ushort)players, m_inStates = (byte)(s.role != null && s.role.mapLine == line ? 1 : 0) });
+                }
+                s.Send(new GS2U_MapLineList { m_mapID = msg.m_mapID, m_lineList = lines });
+            });
+            server.On<U2GS_RequestEnterMapLine>((s, msg) =>
+            {
+                if (s.role == null || msg.m_lineID < 1 || msg.m_lineID > MapLines) return;
+                s.role.mapLine = msg.m_lineID;
+                s.Send(new Any_ChangeMap { m_mapId = s.role.mapId, m_lineID = s.role.mapLine, m_x = s.role.x, m_y = s.role.y });
+            });
+            server.On<Any_PlayerLogout>((s, msg) => s.Close());
             server.On<U2GS_HeartBeatReal>((s, msg) => { });
             server.On<U2GS_HeartBeat>((s, msg) => { });
         }
+
+        const uint MapLines = 2;
 
         static List<GameServerInfo> Lines(Server server)
         {
