@@ -55,6 +55,8 @@ public class UIScene : MonoBehaviour
         {
             return;
         }
+        // The view goes by its prefab's name, as the panels' own lookups name it (GetParentTrans(.., "MainPanel")).
+        go.name = go.name.Replace("(Clone)", string.Empty);
         _rootGameObject = go;
         _rootTransform = go.transform;
         _rootTransform.parent = this.transform;
@@ -69,6 +71,30 @@ public class UIScene : MonoBehaviour
 
     protected virtual void OnUIResLoaded()
     {
+    }
+
+    /// <summary>
+    /// A scene that UIManager did not open is a part of a view already loaded (a panel adds it to
+    /// one of its nodes): that node is its view.
+    /// </summary>
+    void Start()
+    {
+        // A part whose panel closed before this frame ended (its object goes at the frame's end) stays unstarted.
+        for (Transform t = transform.parent; t != null; t = t.parent)
+        {
+            UIScene owner = t.GetComponent<UIScene>();
+            if (owner != null && owner.hasClosed)
+            {
+                return;
+            }
+        }
+        if (!isAddByUIManager && !m_hasLoaded && !m_hasClosed)
+        {
+            _rootGameObject = gameObject;
+            _rootTransform = transform;
+            m_hasLoaded = true;
+            OnUIResLoaded();
+        }
     }
 
     protected virtual void OnStart()
@@ -99,15 +125,6 @@ public class UIScene : MonoBehaviour
 
     void Update()
     {
-        // A scene added to an object of a view already open (a page such as ResolvePanel's
-        // EquipResolvePanel) gets no view from UICanvas: that object is its view.
-        if (!m_hasLoaded && !isAddByUIManager && !m_hasClosed)
-        {
-            _rootGameObject = gameObject;
-            _rootTransform = transform;
-            m_hasLoaded = true;
-            OnUIResLoaded();
-        }
         // OnStart waits for the view, which may arrive after the first frame.
         if (!m_hasLoaded || m_hasClosed)
         {

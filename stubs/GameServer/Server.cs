@@ -78,7 +78,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Called when a role has entered the world (its client has loaded the map: U2GS_EnteredMap):
+        /// Called when a role has entered the world (its first map loaded, GS2U_PlayerBaseInfo sent):
         /// each handler file sends the state its panels read at the start (money, bag, skills, ...).
         /// </summary>
         public event Action<Session> enteredWorld;
@@ -201,6 +201,13 @@ namespace GameServer
             foreach (Action<float> tick in m_Timers.ToArray()) tick(deltaTime);
         }
 
+        /// <summary>Closes every connection to the game server's lines from the server's side, as a dropped server does.</summary>
+        public void DropPlayers()
+        {
+            foreach (Session s in m_Sessions.ToArray())
+                if (s.line != null) s.Close();
+        }
+
         public void Stop()
         {
             m_Running = false;
@@ -227,6 +234,8 @@ namespace GameServer
         internal readonly Socket socket;
         public Account account;
         public Role role;
+        /// <summary>The role has entered the world on this connection (its first map is loaded).</summary>
+        public bool inWorld;
         public bool closed { get; private set; }
 
         internal Session(Server server, Socket socket, Line line)
