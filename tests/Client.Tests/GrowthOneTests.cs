@@ -1,0 +1,254 @@
+using System.Linq;
+using Goods;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Character growth, part one (issue 18), from the program's start over the stand-in servers:
+    /// skills, the character sheet, the bag, strengthen and star up, recast and wash, gems, resolve.
+    /// </summary>
+    [Collection("Play")]
+    public class GrowthOneTests
+    {
+        const string Package = "PlayerInfoPanel/PanelOffset/Right/Package/";
+        const string Skill = "PlayerInfoPanel/PanelOffset/Center/Skill/";
+        const string Intensify = "PlayerInfoPanel/PanelOffset/Center/Intensify/";
+
+        static GameServer.Role Me
+        {
+            get { return Play.host.gameServer.Players.First().role; }
+        }
+
+        /// <summary>The slot (its index) of the first good of that item in the bag the client keeps.</summary>
+        static int SlotOf(ContainerType bag, uint itemId)
+        {
+            return BackpackInfoManager.Instance.GetBaseInfo(bag).First(g => g.m_id == itemId).m_index;
+        }
+
+        /// <summary>Asserts the text is on the screen given, showing the screen when it is not.</summary>
+        static void Has(string screen, string text)
+        {
+            Assert.True(screen.Contains(text), "no \"" + text + "\" in:\n" + screen);
+        }
+
+        /// <summary>
+        /// Runs a function of the main panel's function menu (its TMenuType), then the commands;
+        /// the system button (which ignores a second click within 1.5 s) folds the menu again.
+        /// </summary>
+        static string Menu(int function, params string[] commands)
+        {
+            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/" + function, "wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
+            return Play.Do(commands);
+        }
+
+        static string Close(string output)
+        {
+            Play.Do("click PlayerInfoPanel/PublicUI/TopLeft/Close");
+            return output;
+        }
+
+        // Job 13: the skill page (function menu, Skills) upgrades two skills for bound gold and a
+        // skill point each; the next level's cost is more than the role has, and the client's text
+        // says so; a skill goes to slot 2; resetting brings the levels back.
+        [Fact]
+        public void SkillsUpgradeMoveToASlotAndReset()
+        {
+            Play.InWorld();
+            Menu(7);
+            string up = Play.Do("click " + Skill + "Info/UpLevel", "wait 1", "click " + Skill + "Normal/List/18202", "click " + Skill + "Info/UpLevel", "wait 1");
+            Has(up, "Normal/List/18201/Level: 2");
+            Has(up, "Normal/List/18202/Level: 2");
+            Has(up, "SkillPoint/LeftPoint: 8");
+            Has(Play.Do("click " + Skill + "Info/UpLevel", "wait 1"), "Not enough bound gold");
+            Assert.Equal(2u, Me.skills[18202]);
+
+            Play.Do("click " + Skill + "Info/Equip", "click " + Skill + "Info/Equips/Normal/0", "wait 1");
+            Assert.Equal(18202u, Me.skillSlots[2]);
+
+            string reset = Close(Play.Do("click " + Skill + "SkillPoint/Reset", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1"));
+            Has(reset, "Normal/List/18202/Level: 1");
+            Has(reset, "SkillPoint/LeftPoint: 10");
+        }
+
+        // Job 14: the character sheet (function menu, Character) shows the role's name, level and
+        // battle attributes; wearing the Leather Armor raises Physical Defence and the combat
+        // power; the vitality value opens its recovery countdown.
+        [Fact]
+        public void CharacterSheetShowsAttributesThatEquipmentRaises()
+        {
+            Play.InWorld();
+            string sheet = Menu(1);
+            Has(sheet, "RoleBaseInfo/Info/RoleName: " + Me.name);
+            Has(sheet, "AttributeInfo/List/138/Name: Physical Defence");
+            ulong power = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
+            Assert.True(power > 0);
+
+            if (BackpackInfoManager.Instance.GetBaseInfo(ContainerType.Item_Location_Equip_Bag).Any(g => g.m_id == 318102))
+            {
+                Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Package", "click " + Package + "Toggles/Equipment",
+                    "click " + Package + "EquipPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Equip_Bag, 318102), "wait 1",
+                    "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1");
+            }
+            string worn = Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Attribute", "wait 1");
+            Has(worn, "AttributeInfo/List/138/Value: 1");
+            Assert.True(PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce) >= power);
+            Has(Play.Do("click PlayerInfoPanel/PublicUI/TopRight/Vitality/Value", "wait 1"), "AddPointCountDownPanel/Offset/NextPoint: Next point in");
+            Play.Do("click AddPointCountDownPanel/Close");
+            Close("");
+        }
+
+        // Job 15: the bag (main panel's bag button) lists the items the stand-in keeps; the tips
+        // use a potion, refuse an item above the role's level with the client's text, sell a
+        // scroll for gold; the sword is worn and taken off; sorting closes the gap; a new slot is
+        // opened for bound gold; an equipment is locked.
+        [Fact]
+        public void BagUsesSellsWearsSortsOpensAndLocks()
+        {
+            Play.InWorld();
+            string items = Play.Do("click MainPanel/Bottom/BottomNode/BeibaoButton", "wait 1", "click " + Package + "Toggles/Item", "wait 1");
+            int potion = SlotOf(ContainerType.Item_Location_Bag, 18001);
+            int count = Me.goods.First(g => g.itemId == 18001).count;
+            Has(items, "ItemPackage/Panel/Sprite/" + potion + "/Item(Clone)/Num: " + count);
+
+            string tips = Play.Do("click " + Package + "ItemPackage/Panel/Sprite/" + potion, "wait 1");
+            Has(tips, "ItemTipsPanel/Anchor/Offset/Top/Name: Healing Potion");
+            string used = Play.Do("click ItemTipsPanel/Anchor/Offset/btns/ButtonOne", "wait 1");
+            Has(used, "ItemPackage/Panel/Sprite/" + potion + "/Item(Clone)/Num: " + (count - 1));
+            Has(Play.Do("click " + Package + "ItemPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Bag, 18002),
+                "wait 1", "click ItemTipsPanel/Anchor/Offset/btns/ButtonOne", "wait 1"), "Your level is too low to use this item");
+
+            uint gold = Me.money[0];
+            int scroll = SlotOf(ContainerType.Item_Location_Bag, 18003);
+            Play.Do("click " + Package + "ItemPackage/Panel/Sprite/" + scroll, "wait 1", "click ItemTipsPanel/Anchor/Offset/btns/ButtonOne", "wait 1");
+            Assert.Equal(gold + 60, Me.money[0]);
+            Assert.DoesNotContain(Me.goods, g => g.itemId == 18003);
+            Play.Do("click " + Package + "Sort", "wait 1");
+            Assert.NotNull(BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Bag, (byte)scroll));
+
+            byte open = BackpackInfoManager.Instance.GetBackpackInfoByType(ContainerType.Item_Location_Bag).m_openedCount;
+            string ask = Play.Do("click " + Package + "ItemPackage/Panel/Sprite/" + open, "wait 1");
+            Has(ask, "Opening 1 slot(s) costs 100. Open?");
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            byte opened = BackpackInfoManager.Instance.GetBackpackInfoByType(ContainerType.Item_Location_Bag).m_openedCount;
+            Assert.True(opened > open);
+            Assert.True(Me.openSlots[1] > open);
+
+            string boots = Play.Do("click " + Package + "Toggles/Equipment", "click " + Package + "EquipPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Equip_Bag, 318104), "wait 1");
+            Has(boots, "EquipTipsPanel/Anchor/Offset/Top/Name: Cloth Boots");
+            Has(Play.Do("click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1"), "Equipped");
+            Assert.Equal((byte)6, Me.goods.First(g => g.itemId == 318104).bag);
+            Play.Do("click PlayerInfoPanel/PanelOffset/Left/RoleBaseInfo/Equipment/List/7", "wait 1", "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1");
+            Assert.Equal((byte)3, Me.goods.First(g => g.itemId == 318104).bag);
+            Play.Do("click " + Package + "EquipPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Equip_Bag, 318104), "wait 1",
+                "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonThree", "wait 1", "click EquipTipsPanel/Anchor/Offset/ButtonClose");
+            Assert.True(Me.goods.First(g => g.itemId == 318104).locked);
+            Close("");
+        }
+
+        // Job 16: the equipment page (character sheet, Equipment) strengthens the worn weapon
+        // twice with Strengthen Stones and stars it up twice with Star Stones; the third star
+        // needs 50 stones, which the client sends to where Star Stones come from.
+        [Fact]
+        public void StrengthenAndStarUpTheWornWeapon()
+        {
+            Play.InWorld();
+            Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify", "wait 1");
+            string refined = Play.Do("click " + Intensify + "Refining/RefiningOne", "wait 3", "click " + Intensify + "Refining/RefiningOne", "wait 3");
+            Has(refined, "Refining/Part/CurLevel: +2");
+            Assert.Equal((byte)2, Me.refineLevels[0]);
+
+            string stars = Play.Do("click " + Intensify + "Toggles/UpStar", "wait 1", "click " + Intensify + "UpStar/UpStarOne", "wait 1", "click " + Intensify + "UpStar/UpStarOne", "wait 1");
+            Assert.Equal((byte)2, Me.starLevels[0]);
+            Has(stars, "UpStar/Cost/Materials/Value: 1/[ff0000]50[-]");
+            string jump = Play.Do("click " + Intensify + "UpStar/UpStarOne", "wait 1");
+            Has(jump, "ItemJumpPanel/Anchor/Offset/ItemName: Star Stone");
+            Has(jump, "Tips/Clone(Clone)/Label: Crafting");
+            Assert.Equal((byte)2, Me.starLevels[0]);
+            Play.Do("click ItemJumpPanel/Anchor/Offset/CloseBtn");
+            Close("");
+        }
+
+        // Job 17: recasting raises the weapon's two recast attributes, the advanced recast one of
+        // its three; washing rolls an extra attribute in its range, and the better value is kept.
+        [Fact]
+        public void RecastAndWashTheWornWeapon()
+        {
+            Play.InWorld();
+            Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify",
+                "click " + Intensify + "Toggles/Recast", "wait 1");
+            float before = Me.recasts[1].m_recastInfo[0].m_propValue;
+            string recast = Play.Do("click " + Intensify + "Recast/Property/Enchanting", "wait 1");
+            float after = Me.recasts[1].m_recastInfo[0].m_propValue;
+            Assert.True(after > before);
+            Has(recast, "Property/Down/Progress0/ProgressLabel: " + after + "/100");
+            string advanced = Play.Do("click " + Intensify + "Recast/Toggles/Mastery", "click " + Intensify + "Recast/Mastery/Enchanting", "wait 1");
+            Has(advanced, "Mastery/Property0/Property/Val: " + Me.recasts[1].m_recastInfo_ext[0].m_propValue);
+            Assert.True(Me.recasts[1].m_recastInfo_ext[0].m_propValue > 1);
+
+            string wash = Play.Do("click " + Intensify + "Toggles/Smelt", "wait 1");
+            Has(wash, "SmeltProp/prop0/Range: (10-50)");
+            int stones = Me.goods.First(g => g.itemId == 18015).count;
+            string washed = Play.Do("click " + Intensify + "Smelt/SmeltButton", "wait 1");
+            Assert.Equal(stones - 1, Me.goods.First(g => g.itemId == 18015).count);
+            float kept = Me.goods.First(g => g.bag == 6 && g.itemId == 318101).props.First(p => p.m_propType == 3).m_propValue;
+            Has(washed, "SmeltProp/prop0/OldValue: +" + (int)(kept + 0.5f));
+            Close("");
+        }
+
+        // Job 18: a Ruby and a Sapphire are inlaid into the weapon's red and blue holes; the Ruby
+        // is upgraded (the upgrade panel counts it with the one in the bag) to a Ruby Lv2; the
+        // weapon's tips show the gems.
+        [Fact]
+        public void GemsInlayAndUpgrade()
+        {
+            Play.InWorld();
+            Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify",
+                "click " + Intensify + "Toggles/InlayGem", "wait 1");
+            string list = Play.Do("click " + Intensify + "InlayGem/HoleList/0/InlayBtn", "wait 1");
+            Has(list, "GemsList/List/GemClone(Clone)/Name: Ruby Lv1");
+            Play.Do("click " + Intensify + "InlayGem/GemsList/List/GemClone(Clone)", "wait 1", "click " + Intensify + "InlayGem/HoleList/0/InlayBtn", "wait 1",
+                "click " + Intensify + "InlayGem/GemsList/List/GemClone(Clone)", "wait 1");
+            Assert.Equal(18031u, Me.gems[0][1]);
+            Assert.Equal(18033u, Me.gems[0][2]);
+
+            string up = Play.Do("click " + Intensify + "InlayGem/HoleList/18031/Icon", "click " + Intensify + "InlayGem/UpGem", "wait 1");
+            Has(up, "InlayGemUpPanel/PreGem/Num: [00ff00]2[-]/2");
+            Has(up, "InlayGemUpPanel/NextGem/Name: Ruby Lv2");
+            string upgraded = Play.Do("click InlayGemUpPanel/UpButton", "wait 1");
+            Has(upgraded, "HoleList/18032/Attribute/Name: Ruby Lv2");
+            Assert.Equal(18032u, Me.gems[0][1]);
+
+            string tips = Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Package", "click PlayerInfoPanel/PanelOffset/Left/RoleBaseInfo/Equipment/List/0", "wait 1");
+            Has(tips, "GemItem(Clone)/level: lv.2");
+            Play.Do("click EquipTipsPanel/Anchor/Offset/ButtonClose");
+            Close("");
+        }
+
+        // Job 19: the bag's resolve button opens the resolve panel; the Bronze Sword and the Rusty
+        // Helmet are chosen and broken, after the client's confirmation for the blue sword: purple
+        // essence from eq_charge and Wash Stones for the sword's random attributes.
+        [Fact]
+        public void ResolveTwoChosenEquipments()
+        {
+            Play.InWorld();
+            const string resolve = "ResolvePanel/Anchor/Offset/EquipResolve/";
+            Play.Do("click MainPanel/Bottom/BottomNode/BeibaoButton", "wait 1", "click " + Package + "EquipPackage/decompose", "wait 1");
+            int stones = Me.goods.First(g => g.itemId == 18015).count;
+            var equips = BackpackInfoManager.Instance.GetEquipList(0);
+            Assert.True(equips.Exists(e => e.m_id == 318103) && equips.Exists(e => e.m_id == 318105), Host.Screen());
+            string chosen = Play.Do("click " + resolve + "EquipPanel/Item/" + equips.FindIndex(e => e.m_id == 318103),
+                "click " + resolve + "EquipPanel/Item/" + equips.FindIndex(e => e.m_id == 318105), "wait 1");
+            Has(chosen, "ResolveGet: +20");
+            string ask = Play.Do("click " + resolve + "ResolveBtn", "wait 1");
+            Has(ask, "Resolving also gives Wash Stonex8.");
+            string done = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Has(done, "Material/Purple: 20");
+            Assert.DoesNotContain(Me.goods, g => g.itemId == 318103 || g.itemId == 318105);
+            Assert.Equal(stones + 8, Me.goods.First(g => g.itemId == 18015).count);
+            Play.Do("click ResolvePanel/Anchor/Offset/Close_Button");
+            Close("");
+        }
+    }
+}
+
