@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Goods;
 using Xunit;
 
@@ -78,21 +79,21 @@ namespace Client.Tests
         public void CharacterSheetShowsAttributesThatEquipmentRaises()
         {
             Play.InWorld();
-            string sheet = Menu(1);
+            if (Me.goods.First(g => g.itemId == 318102).bag == 6)
+                Menu(2, "click " + Package + "Toggles/Equipment", "click PlayerInfoPanel/PanelOffset/Left/RoleBaseInfo/Equipment/List/3", "wait 1",
+                    "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1", "click PlayerInfoPanel/PublicUI/TopLeft/Close");
+            string sheet = Menu(1, "wait 1");
             Has(sheet, "RoleBaseInfo/Info/RoleName: " + Me.name);
             Has(sheet, "AttributeInfo/List/138/Name: Physical Defence");
+            int defence = int.Parse(Regex.Match(sheet, "AttributeInfo/List/138/Value: (\\d+)").Groups[1].Value);
             ulong power = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
-            Assert.True(power > 0);
 
-            if (BackpackInfoManager.Instance.GetBaseInfo(ContainerType.Item_Location_Equip_Bag).Any(g => g.m_id == 318102))
-            {
-                Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Package", "click " + Package + "Toggles/Equipment",
-                    "click " + Package + "EquipPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Equip_Bag, 318102), "wait 1",
-                    "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1");
-            }
+            Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Package", "click " + Package + "Toggles/Equipment",
+                "click " + Package + "EquipPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Equip_Bag, 318102), "wait 1",
+                "click EquipTipsPanel/Anchor/Offset/btnRight/ButtonOne", "wait 1");
             string worn = Play.Do("click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Attribute", "wait 1");
-            Has(worn, "AttributeInfo/List/138/Value: 1");
-            Assert.True(PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce) >= power);
+            Has(worn, "AttributeInfo/List/138/Value: " + (defence + 40));
+            Assert.True(PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce) > power);
             Has(Play.Do("click PlayerInfoPanel/PublicUI/TopRight/Vitality/Value", "wait 1"), "AddPointCountDownPanel/Offset/NextPoint: Next point in");
             Play.Do("click AddPointCountDownPanel/Close");
             Close("");

@@ -266,15 +266,14 @@ namespace GameServer.Handlers
         }
 
         /// <summary>
-        /// The character sheet's battle attributes (AllBattleProp): a base of 100 each for the
-        /// attack and defence kinds, 1000 HP, plus the worn equipment's attributes; the combat
-        /// power (PriProp_PlayerForce) is their sum.
+        /// The character sheet's battle attributes (AllBattleProp): the role's own (SessionJobs'
+        /// world entry sends them) with the worn equipment's attributes added, after the world
+        /// entry's and at each change of the worn equipment; the combat power
+        /// (PriProp_PlayerForce) is a tenth of their sum.
         /// </summary>
         static void SendProps(Session s)
         {
-            List<float> props = Enumerable.Repeat(0f, (int)AllBattleProp.Count).ToList();
-            props[(int)AllBattleProp.PriProp_HP] = 1000;
-            for (int i = (int)AllBattleProp.PriProp_PhysicalAttack; i <= (int)AllBattleProp.PriProp_MagicDefence; i++) props[i] = 100;
+            List<float> props = SessionJobs.BattleProps(s.role);
             foreach (Good g in s.role.goods.Where(g => g.bag == Dress))
                 foreach (EquipPropInfo p in g.props)
                     if (p.m_propKey < props.Count) props[p.m_propKey] += p.m_propValue;
