@@ -74,6 +74,7 @@ namespace GameServer
         public void On<T>(Action<Session, T> handler) where T : BaseMessage
         {
             MessageType id = (MessageType)typeof(T).GetField("ID").GetValue(null);
+            if (m_Handlers.ContainsKey(id)) throw new InvalidOperationException("GameServer: two answers to " + id);
             m_Handlers[id] = (session, msg) => handler(session, (T)msg);
         }
 
