@@ -250,6 +250,38 @@ namespace Client.Tests
             Play.Do("click ResolvePanel/Anchor/Offset/Close_Button");
             Close("");
         }
+
+        // The stand-in takes a skill level's cost from the role as the table gives it: a level
+        // whose bound gold (with the gold that may stand in for it) the role lacks is refused,
+        // even when the client sends it, and nothing is taken.
+        [Fact]
+        public void SkillLevelBeyondTheRolesMoneyIsRefused()
+        {
+            Play.InWorld();
+            uint bound = Me.money[1], gold = Me.money[0];
+            uint level = Me.skills[18201];
+            Me.skills[18201] = 2;
+            Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_UpSkill { m_id = 18201, m_type = 1 });
+            Play.Do("wait 1");
+            Assert.Equal(2u, Me.skills[18201]);
+            Assert.Equal(bound, Me.money[1]);
+            Assert.Equal(gold, Me.money[0]);
+            Me.skills[18201] = level;
+        }
+
+        // A locked equipment stays whole when a resolve names it.
+        [Fact]
+        public void ResolveLeavesALockedEquipment()
+        {
+            Play.InWorld();
+            GameServer.Good boots = Me.goods.FirstOrDefault(g => g.itemId == 318104 && g.bag == 3);
+            Assert.NotNull(boots);
+            bool locked = boots.locked;
+            boots.locked = true;
+            Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_EquipResolve { m_equipUIDs = new System.Collections.Generic.List<ulong> { boots.uid } });
+            Play.Do("wait 1");
+            Assert.Contains(boots, Me.goods);
+            boots.locked = locked;
+        }
     }
 }
-
