@@ -251,6 +251,27 @@ namespace Client.Tests
             Close("");
         }
 
+        // Job 20 (items): the crafting panel (function menu, Crafting) lists the item recipes;
+        // crafting a Star Stone without its five Refine Essences gets the client's text; a
+        // Strengthen Stone is crafted from a Recast Stone.
+        [Fact]
+        public void CraftAnItemFromMaterials()
+        {
+            Play.InWorld();
+            const string items = "CompoundPanel/PanelOffset/Content/Items/";
+            string page = Menu(51, "wait 1");
+            Has(page, "ItemList/Panel/List/p_1/Name: Stones");
+            Has(page, "Detail/NeedMaterial/0/Item(Clone)/Num: 0/[ff0000]5[-]");
+            Has(Play.Do("click " + items + "Detail/MakeButton", "wait 1"), "Not enough materials");
+            Assert.DoesNotContain(Me.goods, g => g.itemId == 18013);
+
+            int stones = Me.goods.First(g => g.itemId == 18011).count, recast = Me.goods.First(g => g.itemId == 18014).count;
+            Play.Do("click " + items + "ItemList/Panel/List/p_1", "click " + items + "ItemList/Panel/List/1802", "wait 1", "click " + items + "Detail/MakeButton", "wait 1");
+            Assert.Equal(stones + 1, Me.goods.First(g => g.itemId == 18011).count);
+            Assert.Equal(recast - 1, Me.goods.First(g => g.itemId == 18014).count);
+            Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
+        }
+
         // The stand-in takes a skill level's cost from the role as the table gives it: a level
         // whose bound gold (with the gold that may stand in for it) the role lacks is refused,
         // even when the client sends it, and nothing is taken.
