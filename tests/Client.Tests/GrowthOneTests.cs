@@ -226,9 +226,10 @@ namespace Client.Tests
             Close("");
         }
 
-        // Job 19: the bag's resolve button opens the resolve panel; the Bronze Sword and the Rusty
-        // Helmet are chosen and broken, after the client's confirmation for the blue sword: purple
-        // essence from eq_charge and Wash Stones for the sword's random attributes.
+        // Job 19: the bag's resolve button opens the resolve panel; the settings' blue quality makes
+        // "select all" take the Bronze Sword, the Rusty Helmet is added by hand; both are broken
+        // after the client's confirmation for the blue sword: purple essence from eq_charge and
+        // Wash Stones for the sword's random attributes.
         [Fact]
         public void ResolveTwoChosenEquipments()
         {
@@ -238,8 +239,11 @@ namespace Client.Tests
             int stones = Me.goods.First(g => g.itemId == 18015).count;
             var equips = BackpackInfoManager.Instance.GetEquipList(0);
             Assert.True(equips.Exists(e => e.m_id == 318103) && equips.Exists(e => e.m_id == 318105), Host.Screen());
-            string chosen = Play.Do("click " + resolve + "EquipPanel/Item/" + equips.FindIndex(e => e.m_id == 318103),
-                "click " + resolve + "EquipPanel/Item/" + equips.FindIndex(e => e.m_id == 318105), "wait 1");
+            // The settings' qualities choose what "select all" takes: blue only (the sword), not white.
+            Play.Do("click " + resolve + "Setting", "wait 1", "click ResolveSettingPanel/Anchor/Offset/Quality/1", "click ResolveSettingPanel/Anchor/Offset/Quality/3",
+                "click ResolveSettingPanel/Anchor/Offset/SaveBtn", "wait 1");
+            Has(Play.Do("click " + resolve + "SelectAll", "wait 1"), "ResolveGet: +10");
+            string chosen = Play.Do("click " + resolve + "EquipPanel/Item/" + equips.FindIndex(e => e.m_id == 318105), "wait 1");
             Has(chosen, "ResolveGet: +20");
             string ask = Play.Do("click " + resolve + "ResolveBtn", "wait 1");
             Has(ask, "Resolving also gives Wash Stonex8.");
