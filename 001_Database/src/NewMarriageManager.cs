@@ -311,9 +311,7 @@ public class NewMarriageManager:Singleton<NewMarriageManager>
     {
         friendsInfo = msg;
         ProposePanel panel = UIManager.Instance.FindUISceneByType<ProposePanel>(false);
-        // Open's return value is not kept, so panel is still null here when the panel was not
-        // already open.
-        if (panel == null) ProposePanel.Open();
+        if (panel == null) panel = ProposePanel.Open();
 
         // With no paging direction set, this is a fresh list: both page cursors start at the
         // received page. Otherwise the panel appends or prepends, using the cursors it tracks

@@ -120,6 +120,16 @@ namespace GameServer.Handlers
             for (int i = 0; i < others.Count; i++)
                 if ((bool)(seeds[i]["friend"] ?? false) && !s.role.socialFriends.Contains(others[i].id)) s.role.socialFriends.Add(others[i].id);
 
+            // The seeded roles stand beside the player on its map, where it can click them.
+            if ((bool)(m_Settings["onMap"] ?? false))
+                foreach (Role o in others)
+                    s.Send(new GS2U_LookInfoPlayer
+                    {
+                        m_code = o.id, m_roleID = o.id, m_name = o.name, m_x = o.x, m_y = o.y, m_race = o.race, m_career = o.career, m_sex = o.sex,
+                        m_camp = o.camp, m_head = o.head, m_move_speed = 5, m_level = o.level, m_hp_per = 100, m_otherCode = o.id,
+                        m_servername = s.line.name, m_myServerName = s.line.name,
+                    });
+
             s.Send(MarriageInfo(s.role));
             if (s.role.spouse != 0)
             {
