@@ -24,6 +24,8 @@ namespace GameServer
         public Dictionary<uint, uint> coupleSkills = new Dictionary<uint, uint>();
         public List<RedEnvelope> redEnvelopes = new List<RedEnvelope>();
         public Dictionary<ushort, uint> boughtActionCounts = new Dictionary<ushort, uint>();
+        public byte guildBossLevel;
+        public byte guildBossBuff;
     }
 
     /// <summary>A red envelope as the stand-in keeps it: what was put in and who took how much.</summary>
@@ -552,10 +554,33 @@ namespace GameServer.Handlers
         #region Guild boss (job 42)
         void RegisterGuildBoss(Server server)
         {
-            server.On<U2GS_RequestGuildBossInfo>((s, msg) => { });
-            server.On<U2GS_RequestEnterGuildBoss>((s, msg) => { });
-            server.On<U2GS_GuildBossBuyBuff>((s, msg) => { });
-            server.On<U2GS_EnterGuildBattle>((s, msg) => { });
+            // The boss of the guild's next level; the seeded roles have already hurt it.
+            server.On<U2GS_RequestGuildBossInfo>((s, msg) =>
+            {
+                s.Send(new GS2U_RequestGuildBossInfo_Sync
+                {
+                    m_guildBosslevel = s.role.guildBossLevel, m_hurtBosslevel = s.role.guildBossLevel, m_curGuilBosslevel = s.role.guildBossLevel,
+                    m_listHurtList = Hurts(s.role), m_listFastrecord = new List<GuildFastrecord>(),
+                });
+            });
+            server.On<U2GS_RequestEnterGuildBoss>((s, msg) =>
+            {
+                s.Send(new GS2U_GuildBossRank { m_buffLevel = s.role.guildBossBuff, m_listHurtList = Hurts(s.role) });
+                s.Send(new GS2U_MyGuildBossRank { m_rank = (ushort)(Others(s.role).Count + 1), m_myhurt = 0 });
+            });
+            server.On<U2GS_GuildBossBuyBuff>((s, msg) =>
+            {
+                s.role.guildBossBuff++;
+                s.Send(new GS2U_GuildBossRank { m_buffLevel = s.role.guildBossBuff, m_listHurtList = Hurts(s.role) });
+            });
+        }
+
+        List<GuildHurtList> Hurts(Role role)
+        {
+            List<GuildHurtList> hurts = new List<GuildHurtList>();
+            List<Role> others = Others(role);
+            for (int i = 0; i < others.Count; i++) hurts.Add(new GuildHurtList { m_name = others[i].name, m_hurt = (ulong)(5000 - i * 1500) });
+            return hurts;
         }
         #endregion
     }
