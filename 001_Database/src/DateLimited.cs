@@ -1,7 +1,8 @@
 /// <summary>
-/// Appointment table ids of the date games. No message or table here gives the numbers: the names in plain order.
+/// Appointment table ids of the date games. The push box is appointment 1, the row whose rewards
+/// DateRewardPanel reads when a date ends.
 /// </summary>
 public enum DateLimited
 {
-    DateBox,
+    DateBox = 1,
 }
