@@ -52,6 +52,7 @@ namespace GameServer.Handlers
     {
         const byte Diamond = 2;
         const byte FriendEnvelope = 5;
+        const uint RPView = 1673650;
         static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         Server m_Server;
@@ -121,6 +122,9 @@ namespace GameServer.Handlers
             JsonArray seeds = m_Settings["others"]?.AsArray();
             for (int i = 0; i < others.Count; i++)
                 if ((bool)(seeds[i]["friend"] ?? false) && !s.role.socialFriends.Contains(others[i].id)) s.role.socialFriends.Add(others[i].id);
+
+            // Other roles' sheets may be viewed (the server's switch GlobalBitVarReadOnly_RPView).
+            s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = RPView, m_bitValue = true } } });
 
             // The seeded roles stand beside the player on its map, where it can click them.
             if ((bool)(m_Settings["onMap"] ?? false))
@@ -199,7 +203,7 @@ namespace GameServer.Handlers
                     datas.Add(new RankInfo
                     {
                         m_name = r.name, m_rankSort = (byte)(i + 1), m_roleID = r.id, m_rankValue1 = msg.m_type == 1 ? r.level : value(r),
-                        m_career = r.career, m_race = r.race, m_sex = r.sex, m_head = r.head, m_level = r.level,
+                        m_career = r.career, m_race = r.race, m_sex = r.sex, m_head = r.head, m_level = r.level, m_title = new TitleData(),
                     });
                 }
                 s.Send(new GS2U_SendRank { m_type = msg.m_type, m_datas = datas });

@@ -101,6 +101,11 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
+	/// <summary>The first UI camera is the one that handles the touches here (currentCamera, which popups place themselves by).</summary>
+	protected virtual void OnEnable()
+	{
+		if (!list.Contains(this)) list.Add(this);
+		if (currentCamera == null) currentCamera = cachedCamera;
+	}
 	protected virtual void OnDisable() { list.Remove(this); }
 }
