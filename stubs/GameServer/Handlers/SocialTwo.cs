@@ -23,6 +23,8 @@ namespace GameServer
         /// <summary>Couple skills: spouse skill group → exp.</summary>
         public Dictionary<uint, uint> coupleSkills = new Dictionary<uint, uint>();
         public List<RedEnvelope> redEnvelopes = new List<RedEnvelope>();
+        /// <summary>World red envelopes sent and grabbed: count and diamonds (the history page's totals).</summary>
+        public ulong worldRedSent, worldRedSentMoney, worldRedGot, worldRedGotMoney;
         public Dictionary<ushort, uint> boughtActionCounts = new Dictionary<ushort, uint>();
         public byte guildBossLevel;
         public byte guildBossBuff;
@@ -52,6 +54,7 @@ namespace GameServer.Handlers
     {
         const byte Diamond = 2;
         const byte FriendEnvelope = 5;
+        const byte WorldEnvelope = 1;
         const uint RPView = 1673650;
         static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
@@ -144,10 +147,12 @@ namespace GameServer.Handlers
             }
 
             // A friend's red envelope waits for the role (the main panel shows it).
+            SendRedTotals(s);
             Role friend = others.Find(o => s.role.socialFriends.Contains(o.id));
             if (friend != null)
             {
-                RedEnvelope red = NewEnvelope(friend, FriendEnvelope, s.role.id, (uint)(m_Settings["friendEnvelope"] ?? 188), 1, "Good luck!");
+                RedEnvelope red = friend.redEnvelopes.Find(e => e.target == s.role.id && e.takes.Count == 0)
+                    ?? NewEnvelope(friend, FriendEnvelope, s.role.id, (uint)(m_Settings["friendEnvelope"] ?? 188), 1, "Good luck!");
                 s.Send(new GS2U_RedEnvelopeQuery { m_redEnvelopeList = new List<redEnvelopeBaseInfo> { EnvelopeBase(red) } });
             }
 
@@ -178,6 +183,19 @@ namespace GameServer.Handlers
                     new MoneyChanges { m_code = s.role.id, m_moneys = new List<MoneyInit> { new MoneyInit { m_moneyType = type, m_value = s.role.money[type] } } },
                 },
             });
+        }
+
+        static void SendRedTotals(Session s)
+        {
+            Role r = s.role;
+            PropInt64_List totals = new PropInt64_List
+            {
+                new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_RedEnvelopeSendNum, m_value = r.worldRedSent },
+                new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_RedEnvelopeSendMoney, m_value = r.worldRedSentMoney },
+                new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_RedEnvelopeRecvNum, m_value = r.worldRedGot },
+                new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_RedEnvelopeRecvMoney, m_value = r.worldRedGotMoney },
+            };
+            s.Send(new GS2U_PropSync { m_code = r.id, m_ints = new PropInt_List(), m_int64s = totals, m_floats = new PropFloat_List(), m_strs = new List<PropString>() });
         }
 
         static void Tip(Session s, string text)
@@ -298,6 +316,12 @@ namespace GameServer.Handlers
                 s.role.money[Diamond] = have - msg.m_allMoney;
                 SendMoney(s, Diamond);
                 RedEnvelope red = NewEnvelope(s.role, msg.m_targetType, msg.m_targetUID, msg.m_allMoney, msg.m_allNumber, msg.m_luckContent);
+                if (msg.m_targetType == WorldEnvelope)
+                {
+                    s.role.worldRedSent++;
+                    s.role.worldRedSentMoney += msg.m_allMoney;
+                    SendRedTotals(s);
+                }
                 // The seeded roles near the player grab a share of a world envelope at once.
                 if (msg.m_targetType != FriendEnvelope)
                     foreach (Role other in Others(s.role))
@@ -327,6 +351,12 @@ namespace GameServer.Handlers
                 uint share = Take(red, s.role);
                 s.role.money[Diamond] = (s.role.money.ContainsKey(Diamond) ? s.role.money[Diamond] : 0) + share;
                 SendMoney(s, Diamond);
+                if (red.targetType == WorldEnvelope)
+                {
+                    s.role.worldRedGot++;
+                    s.role.worldRedGotMoney += share;
+                    SendRedTotals(s);
+                }
                 s.Send(new GS2U_RobRedEnvelopeAck { m_robAmount = share, m_red = EnvelopeInfo(red) });
             });
             server.On<U2GS_RedEnvelopeHistory>((s, msg) =>
