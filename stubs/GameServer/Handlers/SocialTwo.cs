@@ -139,6 +139,8 @@ namespace GameServer.Handlers
                         m_servername = s.line.name, m_myServerName = s.line.name,
                     });
 
+            // The server's clock (seconds from 1970), which the wedding day is counted against.
+            s.Send(new GS2U_SyncServerTime { m_time = Now() });
             s.Send(MarriageInfo(s.role));
             if (s.role.spouse != 0)
             {
@@ -156,8 +158,16 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_RedEnvelopeQuery { m_redEnvelopeList = new List<redEnvelopeBaseInfo> { EnvelopeBase(red) } });
             }
 
-            // The rings a proposal needs, once the bag has been sent.
+            // The rings a proposal needs, once the bag has been sent. Where no other handler file
+            // sends the bag's containers, "initBag" has this one send them (empty).
             JsonArray rings = m_Settings["rings"]?.AsArray();
+            if ((bool)(m_Settings["initBag"] ?? false))
+            {
+                List<BagSlot> slots = new List<BagSlot>();
+                for (int bag = (int)Goods.ContainerType.Item_Location_Bag; bag < (int)Goods.ContainerType.Item_Location_Count; bag++)
+                    slots.Add(new BagSlot { m_max = 100, m_used = 30 });
+                s.Send(new GS2U_InitSlot { m_slots = slots });
+            }
             if (rings != null)
             {
                 float wait = 1f;
