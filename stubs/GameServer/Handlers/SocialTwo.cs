@@ -537,12 +537,20 @@ namespace GameServer.Handlers
                 if (r == null) return;
                 if (msg.m_view_type == (byte)CheckOtherType.Pet)
                 {
+                    // The seeded pets: one fighting (status 2), the others assisting in their slots.
                     List<RPView_PetBaseInfo> pets = new List<RPView_PetBaseInfo>();
-                    JsonArray ids = m_Settings["pets"]?.AsArray();
-                    if (ids != null)
-                        foreach (JsonNode id in ids)
-                            pets.Add(new RPView_PetBaseInfo { m_petID = (ushort)(int)id, m_petStar = 1, m_petName = Database.Cfgpet.Get((int)id)?.PetName ?? string.Empty, m_petLevel = (uint)r.level });
-                    s.Send(new GS2U_LookRPInfo_Pet { m_roleID = r.id, m_petInfoList = pets });
+                    List<RPView_AssistBattleInfo> assists = new List<RPView_AssistBattleInfo>();
+                    foreach (JsonNode pet in m_Settings["pets"]?.AsArray() ?? new JsonArray())
+                    {
+                        ushort id = (ushort)(int)pet["id"];
+                        pets.Add(new RPView_PetBaseInfo
+                        {
+                            m_petID = id, m_petStar = 1, m_status = (byte)(int)(pet["status"] ?? 0), m_petName = pet["name"].ToString(),
+                            m_petLevel = (uint)r.level, m_petForce = (ulong)(r.level * 50), m_petProps = new List<RPView_AddProp>(),
+                        });
+                        if (pet["slot"] != null) assists.Add(new RPView_AssistBattleInfo { m_petID = id, m_slot = (byte)(int)pet["slot"] });
+                    }
+                    s.Send(new GS2U_LookRPInfo_Pet { m_roleID = r.id, m_petInfoList = pets, m_infoList = assists });
                     return;
                 }
                 Role spouse = r.spouse == 0 ? null : RoleById(r.spouse);
