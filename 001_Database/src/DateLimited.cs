@@ -1,8 +1,9 @@
 /// <summary>
-/// Appointment table ids of the date games. The push box is appointment 1, the row whose rewards
-/// DateRewardPanel reads when a date ends.
+/// Appointment table ids of the date games. The gem link is row 1, the pool party row 3 and the
+/// treasure hunt row 4 (their panels read those rows); the push box, which the daily counters place
+/// between the gem link and the pool party, is row 2.
 /// </summary>
 public enum DateLimited
 {
-    DateBox = 1,
+    DateBox = 2,
 }

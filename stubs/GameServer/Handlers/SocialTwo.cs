@@ -569,36 +569,117 @@ namespace GameServer.Handlers
         #endregion
 
         #region Dating games (job 46)
+        const byte GemLink = 1, PushBox = 2, PoolParty = 3;
+        const ulong BoxCode = 9220001, ShooterCode = 9220010;
+        const uint BoxNpc = 22301;
+        const uint CopyBuyTimes = 106;
+
+        /// <summary>The date a role is in (appointment id) and its score; the stand-in's dates last one round.</summary>
+        readonly Dictionary<Session, byte> m_Dates = new Dictionary<Session, byte>();
+        readonly Dictionary<Session, ushort> m_DateScores = new Dictionary<Session, ushort>();
+
+        static List<byte> Board(byte value)
+        {
+            List<byte> board = new List<byte>();
+            for (int i = 0; i < 36; i++) board.Add(value);
+            return board;
+        }
+
+        void EndDate(Session s, byte id, ushort score)
+        {
+            m_Dates.Remove(s);
+            s.Send(new GS2U_DateLink_GameEnd_Sync { m_reason = 0, m_time = 5, m_score = score, m_id = id });
+        }
+
         void RegisterDates(Server server)
         {
             server.On<U2GS_DateEnter_Request>((s, msg) =>
             {
-                // The underground city's first game: the push box, with the gems of the config.
-                s.Send(new GS2U_DatePushBox_Welcome_Sync { m_timeForBegin = 3, m_timeForEnd = 180, m_score = 0, m_listGemMatrix = new List<byte> { 1, 2, 3, 1, 2, 3 } });
+                // The date starts where the couple stands: the game's pieces are put beside the player.
+                m_Dates[s] = msg.m_id;
+                m_DateScores[s] = 0;
+                if (msg.m_id == GemLink)
+                    s.Send(new GS2U_DateLink_Welcome_Sync
+                    {
+                        m_timeForBegin = 0, m_timeForEnd = 180, m_listGem = new List<ushort> { 1, 2, 3 }, m_resetCount = 3, m_resetCD = 0,
+                        m_listGemMatrix = Board(1),
+                    });
+                else if (msg.m_id == PushBox)
+                {
+                    s.Send(new GS2U_DatePushBox_Welcome_Sync { m_timeForBegin = 0, m_timeForEnd = 180, m_score = 0, m_listGemMatrix = new List<byte>() });
+                    s.Send(new GS2U_NpcList { m_npc_list = new List<LookInfoNpc> { new LookInfoNpc { m_code = BoxCode, m_id = BoxNpc, m_x = s.role.x + 0.8f, m_y = s.role.y } } });
+                }
+                else if (msg.m_id == PoolParty)
+                {
+                    s.Send(new GS2U_DatePoolShooting_Welcome_Sync { m_timeForBegin = 0, m_timeForEnd = 180, m_score = 0 });
+                    s.Send(new GS2U_NpcList
+                    {
+                        m_npc_list = new List<LookInfoNpc>
+                        {
+                            new LookInfoNpc { m_code = ShooterCode, m_id = BoxNpc, m_x = s.role.x + 3, m_y = s.role.y },
+                            new LookInfoNpc { m_code = ShooterCode + 1, m_id = BoxNpc, m_x = s.role.x - 3, m_y = s.role.y },
+                        },
+                    });
+                    s.Send(new GS2U_Date_ResetPoolShooting_Sync { m_listPoolShootingPosIndex = new List<byte> { 1, 2 } });
+                }
             });
             server.On<U2GS_DatePushBox_Request>((s, msg) =>
             {
-                s.Send(new GS2U_DatePushBox_Succeed_Sync { m_isSucceed = true, m_isDelete = msg.m_isDelete, m_code = msg.m_code, m_x = msg.m_x, m_z = msg.m_z, m_score = 10 });
+                // A box pushed onto the mark scores; the last box (the only one) ends the date.
+                ushort score = m_DateScores.ContainsKey(s) ? m_DateScores[s] : (ushort)0;
+                if (msg.m_isDelete) m_DateScores[s] = score = (ushort)(score + 30);
+                s.Send(new GS2U_DatePushBox_Succeed_Sync { m_isSucceed = true, m_isDelete = msg.m_isDelete, m_code = msg.m_code, m_x = msg.m_x, m_z = msg.m_z, m_score = score });
+                if (msg.m_isDelete) EndDate(s, PushBox, score);
             });
             server.On<U2GS_DateLink_Select_Request>((s, msg) =>
             {
-                s.Send(new GS2U_DateLink_Select_Ack { m_roleID = s.role.id, m_index = msg.m_index, m_x = msg.m_x, m_y = msg.m_y, m_isSelect = msg.m_isSelect, m_listGemMatrix = new List<byte> { 1, 2, 3, 1, 2, 3 } });
+                // The partner stands on a gem of the same colour: the two link, which ends the date.
+                List<byte> board = Board(1);
+                s.Send(new GS2U_DateLink_Select_Ack { m_roleID = s.role.id, m_index = msg.m_index, m_x = msg.m_x, m_y = msg.m_y, m_isSelect = msg.m_isSelect, m_listGemMatrix = board });
+                if (!msg.m_isSelect || !m_Dates.ContainsKey(s)) return;
+                byte partner = (byte)(msg.m_index == 36 ? 35 : msg.m_index + 1);
+                board[msg.m_index - 1] = 0;
+                board[partner - 1] = 0;
+                ushort score = (ushort)(m_DateScores[s] + 100);
+                m_DateScores[s] = score;
+                s.Send(new GS2U_DateLink_Link_Sync
+                {
+                    m_indexA = msg.m_index, m_xA = msg.m_x, m_yA = msg.m_y, m_indexB = partner, m_xB = msg.m_x + 2, m_yB = msg.m_y, m_combo = 0, m_comboMax = 0,
+                    m_score = 100, m_scoreAll = score, m_listGemMatrix = board,
+                });
+                EndDate(s, GemLink, score);
             });
             server.On<U2GS_DateLink_ResetGem_Request>((s, msg) =>
             {
-                s.Send(new GS2U_DateLink_ResetGem_Sync { m_listGem = new List<ushort> { 3, 2, 1, 3, 2, 1 }, m_resetCount = 1, m_resetCD = 5, m_listGemMatrix = new List<byte> { 3, 2, 1, 3, 2, 1 } });
+                s.Send(new GS2U_DateLink_ResetGem_Sync { m_listGem = new List<ushort> { 3, 2, 1 }, m_resetCount = 2, m_resetCD = 5, m_listGemMatrix = Board(1) });
             });
             server.On<U2GS_DateShooting_Over>((s, msg) =>
             {
-                JsonNode date = m_Settings["date"];
-                s.Send(new GS2U_DateLink_GameEnd_Sync { m_reason = 0, m_time = 60, m_score = 120, m_id = (byte)(int)(date?["id"] ?? 1) });
+                // Both shots hit: the round's score, and the date ends.
+                ushort score = (ushort)((m_DateScores.ContainsKey(s) ? m_DateScores[s] : 0) + 40);
+                m_DateScores[s] = score;
+                s.Send(new GS2U_Date_RefreshSocre_Sync { m_score = score, m_hitA = true, m_hitB = true });
+                EndDate(s, PoolParty, score);
             });
             server.On<U2GS_buy_action_count>((s, msg) =>
             {
+                // One more entry to the map for the price its row asks (the diamonds the role has).
+                Database.Cfgmapsetting map = Database.Cfgmapsetting.Get(msg.m_copyMapID);
                 uint bought;
                 s.role.boughtActionCounts.TryGetValue(msg.m_copyMapID, out bought);
+                uint cost = 0;
+                if (map != null && map.buycost != null)
+                    foreach (int[] step in map.buycost)
+                        if (step.Length > 1 && step[0] <= bought + 1) cost = (uint)step[1];
+                uint have = s.role.money.ContainsKey(Diamond) ? s.role.money[Diamond] : 0;
+                if (map == null || bought >= map.buytime || cost > have) return;
+                s.role.money[Diamond] = have - cost;
                 s.role.boughtActionCounts[msg.m_copyMapID] = bought + 1;
-                Tip(s, "One more entry bought.");
+                SendMoney(s, Diamond);
+                s.Send(new GS2U_SendPlayerDailyCountList
+                {
+                    m_playerDailyCountList = new List<PlayerDailyCount> { new PlayerDailyCount { m_dailyType = CopyBuyTimes, m_dailyID = msg.m_copyMapID, m_dailyValue = bought + 1 } },
+                });
             });
         }
         #endregion
