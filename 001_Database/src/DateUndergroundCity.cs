@@ -72,7 +72,7 @@ public class DateUndergroundCity : MaximizeBasePanel
     {
         if (m_selectOne != null)
         {
-            Cfgappointment info = m_selectOne.GetComponent<UIEventListener>().parameter as Cfgappointment;
+            Cfgappointment info = Common.UICustomDataHolder.Get(m_selectOne).data as Cfgappointment;
 
             UILabel TxtSurplusCount = m_selectOne.transform.Find("dailycount").GetComponent<UILabel>();
             uint systemcount = Singleton<DailyManager>.Instance.GetValue((DailyType)(info.daily_type));
@@ -87,7 +87,7 @@ public class DateUndergroundCity : MaximizeBasePanel
         {
             return;
         }
-        Cfgappointment optinfo = m_selectOne.GetComponent<UIEventListener>().parameter as Cfgappointment;
+        Cfgappointment optinfo = Common.UICustomDataHolder.Get(m_selectOne).data as Cfgappointment;
         if (optinfo == null)
         {
             return;
