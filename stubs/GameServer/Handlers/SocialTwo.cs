@@ -570,13 +570,15 @@ namespace GameServer.Handlers
 
         #region Dating games (job 46)
         const byte GemLink = 1, PushBox = 2, PoolParty = 3;
-        const ulong BoxCode = 9220001, ShooterCode = 9220010;
+        const ulong BoxCode = 9220001, ShooterCode = 9221001;
         const uint BoxNpc = 22301;
         const uint CopyBuyTimes = 106;
 
         /// <summary>The date a role is in (appointment id) and its score; the stand-in's dates last one round.</summary>
         readonly Dictionary<Session, byte> m_Dates = new Dictionary<Session, byte>();
         readonly Dictionary<Session, ushort> m_DateScores = new Dictionary<Session, ushort>();
+        /// <summary>The pieces put out so far: each date's pieces are new NPCs.</summary>
+        ulong m_Pieces;
 
         static List<byte> Board(byte value)
         {
@@ -607,7 +609,7 @@ namespace GameServer.Handlers
                 else if (msg.m_id == PushBox)
                 {
                     s.Send(new GS2U_DatePushBox_Welcome_Sync { m_timeForBegin = 0, m_timeForEnd = 180, m_score = 0, m_listGemMatrix = new List<byte>() });
-                    s.Send(new GS2U_NpcList { m_npc_list = new List<LookInfoNpc> { new LookInfoNpc { m_code = BoxCode, m_id = BoxNpc, m_x = s.role.x + 0.8f, m_y = s.role.y } } });
+                    s.Send(new GS2U_NpcList { m_npc_list = new List<LookInfoNpc> { new LookInfoNpc { m_code = BoxCode + m_Pieces++, m_id = BoxNpc, m_x = s.role.x + 0.8f, m_y = s.role.y } } });
                 }
                 else if (msg.m_id == PoolParty)
                 {
@@ -616,8 +618,8 @@ namespace GameServer.Handlers
                     {
                         m_npc_list = new List<LookInfoNpc>
                         {
-                            new LookInfoNpc { m_code = ShooterCode, m_id = BoxNpc, m_x = s.role.x + 3, m_y = s.role.y },
-                            new LookInfoNpc { m_code = ShooterCode + 1, m_id = BoxNpc, m_x = s.role.x - 3, m_y = s.role.y },
+                            new LookInfoNpc { m_code = ShooterCode + m_Pieces++, m_id = BoxNpc, m_x = s.role.x + 3, m_y = s.role.y },
+                            new LookInfoNpc { m_code = ShooterCode + m_Pieces++, m_id = BoxNpc, m_x = s.role.x - 3, m_y = s.role.y },
                         },
                     });
                     s.Send(new GS2U_Date_ResetPoolShooting_Sync { m_listPoolShootingPosIndex = new List<byte> { 1, 2 } });
