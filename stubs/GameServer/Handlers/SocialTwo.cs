@@ -687,25 +687,61 @@ namespace GameServer.Handlers
         #endregion
 
         #region Guild boss (job 42)
+        /// <summary>The guild the role is seeded into, where no other handler file gives it one (setting "guild").</summary>
+        void SendGuild(Session s)
+        {
+            JsonNode guild = m_Settings["guild"];
+            if (guild == null) return;
+            s.Send(new GS2U_OpenGuildForm
+            {
+                m_guildID = (ulong)guild["id"], m_guildName = guild["name"].ToString(), m_guildLevel = (byte)(int)(guild["level"] ?? 1),
+                m_memberNumber = (uint)(Others(s.role).Count + 1), m_maxMemberNumber = 30, m_notice = string.Empty, m_selfGuildLevel = (byte)(int)(guild["title"] ?? 1),
+            });
+        }
+
         void RegisterGuildBoss(Server server)
         {
-            // The boss of the guild's next level; the seeded roles have already hurt it.
+            server.enteredWorld += SendGuild;
+            // The boss of the guild's next level; the seeded roles have already hurt the first.
             server.On<U2GS_RequestGuildBossInfo>((s, msg) =>
             {
                 s.Send(new GS2U_RequestGuildBossInfo_Sync
                 {
-                    m_guildBosslevel = s.role.guildBossLevel, m_hurtBosslevel = s.role.guildBossLevel, m_curGuilBosslevel = s.role.guildBossLevel,
+                    m_guildBosslevel = s.role.guildBossLevel, m_hurtBosslevel = (byte)(s.role.guildBossLevel + 1), m_curGuilBosslevel = 0,
                     m_listHurtList = Hurts(s.role), m_listFastrecord = new List<GuildFastrecord>(),
                 });
+            });
+            server.On<U2GS_MyGuildKllBossRank>((s, msg) =>
+            {
+                // The guilds that beat the level: the role's guild beat the first.
+                JsonNode guild = m_Settings["guild"];
+                List<GuildFastrecord> guilds = new List<GuildFastrecord>();
+                if (guild != null && msg.m_guildLevel == 1) guilds.Add(new GuildFastrecord { m_guildname = guild["name"].ToString(), m_useTime = 754 });
+                s.Send(new GS2U_MyGuildKillBossRank { m_rank = (ushort)guilds.Count, m_ustime = (ushort)(guilds.Count > 0 ? 754 : 0), m_listTopTenGuildList = guilds });
             });
             server.On<U2GS_RequestEnterGuildBoss>((s, msg) =>
             {
                 s.Send(new GS2U_GuildBossRank { m_buffLevel = s.role.guildBossBuff, m_listHurtList = Hurts(s.role) });
                 s.Send(new GS2U_MyGuildBossRank { m_rank = (ushort)(Others(s.role).Count + 1), m_myhurt = 0 });
             });
+            server.On<U2GS_RequestGuildRank>((s, msg) =>
+            {
+                s.Send(new GS2U_GuildBossRank { m_buffLevel = s.role.guildBossBuff, m_listHurtList = Hurts(s.role) });
+            });
             server.On<U2GS_GuildBossBuyBuff>((s, msg) =>
             {
+                // The next level's price in diamonds (the price table).
+                Database.Cfgprice price = Database.Cfgprice.Get(s.role.guildBossBuff + 1);
+                uint cost = price == null ? 0 : (uint)price.guild_boss_buffprice;
+                uint have = s.role.money.ContainsKey(Diamond) ? s.role.money[Diamond] : 0;
+                if (price == null || cost > have)
+                {
+                    Tip(s, "Not enough diamonds.");
+                    return;
+                }
+                s.role.money[Diamond] = have - cost;
                 s.role.guildBossBuff++;
+                SendMoney(s, Diamond);
                 s.Send(new GS2U_GuildBossRank { m_buffLevel = s.role.guildBossBuff, m_listHurtList = Hurts(s.role) });
             });
         }
@@ -714,7 +750,7 @@ namespace GameServer.Handlers
         {
             List<GuildHurtList> hurts = new List<GuildHurtList>();
             List<Role> others = Others(role);
-            for (int i = 0; i < others.Count; i++) hurts.Add(new GuildHurtList { m_name = others[i].name, m_hurt = (ulong)(5000 - i * 1500) });
+            for (int i = 0; i < others.Count; i++) hurts.Add(new GuildHurtList { m_name = others[i].name, m_hurt = (ulong)(52000 - i * 15000) });
             return hurts;
         }
         #endregion
