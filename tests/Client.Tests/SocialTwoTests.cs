@@ -187,6 +187,34 @@ namespace Client.Tests
             CloseDates();
         }
 
+        // Job 42, the guild boss: its NPC's request opens the boss panel with the seeded roles'
+        // damage and the fastest guild; the challenge is confirmed and the ranking shows, and
+        // the guild leader buys the fury for diamonds, raising its level.
+        [Fact]
+        public void GuildBossIsChallengedAndItsFuryBought()
+        {
+            Play.InWorld();
+            Singleton<Guild.GuildBossManganer>.Instance.RequestGuildBossInfo();
+            Assert.True(Play.Until(() => Play.Panel<Guild.GuildBossPanel>() != null, 10));
+            string boss = Play.Do("wait 1");
+            Assert.Contains("Des/Name: Stone Titan", boss);
+            Assert.Contains("PlayerList/item(Clone)/Name: Lina", boss);
+            Assert.Contains("MyGuildRank/Name: Moonlight", boss);
+            Assert.Contains("GuildBossAwardPanel/hint: The rewards of this level", Play.Do("click GuildBossPanel/PanelOffset/Righttop/Des/AwardBtn", "wait 1"));
+            Play.Do("click GuildBossAwardPanel/Close");
+
+            Assert.Contains("Challenge the boss of Level 1?", Play.Do("click GuildBossPanel/PanelOffset/RightBottom/EnterBtn", "wait 1"));
+            string ranking = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+            Assert.Contains("GuildBossRankPanel/Offset/Left/player/Name: Tester", ranking);
+            Assert.Contains("buyBtn/label: Buy level 1", ranking);
+            uint diamonds = Me().money[2];
+            Assert.Contains("buff/Index/value: 1", Play.Do("click GuildBossBuyBuffPanel/buyBtn", "wait 2"));
+            Assert.Equal(diamonds - 20, Me().money[2]);
+            Play.Do("click GuildBossBuyBuffPanel/Close", "click GuildBossPanel/PublicUI/TopLeft/Close");
+            Singleton<Guild.GuildBossManganer>.Instance.QuitGuildBoss();
+            Assert.Null(Play.Panel<Guild.GuildBossPanel>());
+        }
+
         // A date's reward is the tier its score reached: the push box's 30 points give the first
         // ring, the gem link's 100 the second (appointment_reward row 1: 0 → 22001, 100 → 22002).
         [Fact]
