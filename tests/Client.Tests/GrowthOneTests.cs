@@ -18,7 +18,11 @@ namespace Client.Tests
 
         static GameServer.Role Me
         {
-            get { return Play.host.gameServer.Players.First().role; }
+            get
+            {
+                ulong id = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
+                return Play.host.gameServer.Players.First(s => s.role.id == id).role;
+            }
         }
 
         /// <summary>The slot (its index) of the first good of that item in the bag the client keeps.</summary>
@@ -34,12 +38,17 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// Runs a function of the main panel's function menu (its TMenuType), then the commands;
-        /// the system button (which ignores a second click within 1.5 s) folds the menu again.
+        /// Runs a function of the main panel's function menu (its TMenuType), then the commands.
+        /// The system button opens and folds the menu (a second click within 1.5 s is ignored);
+        /// the menu is left as it was found.
         /// </summary>
         static string Menu(int function, params string[] commands)
         {
-            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/" + function, "wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
+            MainPanel main = Play.Panel<MainPanel>();
+            bool shown = main.m_isShowSystem;
+            if (!main.m_isShowSystem) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1");
+            Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + function, "wait 1");
+            if (main.m_isShowSystem && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
             return Play.Do(commands);
         }
 
