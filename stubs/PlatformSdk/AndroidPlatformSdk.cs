@@ -4,7 +4,7 @@
 // and sends its callbacks the way the SDK does, with UnitySendMessage to SDK_Object, delivered on the
 // main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin) answer beside it.
 // Sign-in answers with the one account its settings name ("account": token, user id, user name), with
-// no password and no account service behind it; payments answer unpaid.
+// no password and no account service behind it; the store lists its settings' "payList", payments answer unpaid.
 using System;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -37,9 +37,27 @@ namespace PlatformSdk
             s_Settings = JsonNode.Parse(File.ReadAllText(settingsPath)).AsObject();
             lock (s_Messages) s_Messages.Clear();
             s_LogMarks.Clear();
+            paidForTest = false;
             if (AndroidJavaObject.handler != Handle) s_Next = AndroidJavaObject.handler;
             AndroidJavaObject.handler = Handle;
             s_Splash.Restart();
+        }
+
+        /// <summary>
+        /// Payments answer paid while this is set. For a test's own call only: off at the start (Install),
+        /// and no setting or host command sets it.
+        /// </summary>
+        public static bool paidForTest;
+        static readonly Dictionary<string, int> s_PaidOrders = new Dictionary<string, int>();
+        static int s_Bills;
+
+        /// <summary>The amount of a paid bill, which the game server takes once; 0 for a bill that was not paid or was taken.</summary>
+        public static int TakePaidOrder(string billNo)
+        {
+            int amount;
+            if (billNo == null || !s_PaidOrders.TryGetValue(billNo, out amount)) return 0;
+            s_PaidOrders.Remove(billNo);
+            return amount;
         }
 
         /// <summary>The marks the game reported (doLogMark), in order.</summary>
@@ -174,11 +192,33 @@ namespace PlatformSdk
                     UnitySendMessage("onLogout", string.Empty);
                     return null;
                 case "doGetPayList":
-                    UnitySendMessage("onGetPayListFail", "no store here");
-                    return null;
+                    {
+                        // The store's goods from the settings' "payList", those of the category asked for (all for "").
+                        string category = Convert.ToString(args[1]);
+                        JsonArray list = new JsonArray();
+                        foreach (JsonNode item in s_Settings["payList"]?.AsArray() ?? new JsonArray())
+                            if (category == string.Empty || string.Equals(item["category"]?.ToString(), category, StringComparison.OrdinalIgnoreCase))
+                                list.Add(item.DeepClone());
+                        if (list.Count == 0)
+                            UnitySendMessage("onGetPayListFail", "no store here");
+                        else
+                            UnitySendMessage("onGetPayListSuccess", list.ToJsonString());
+                        return null;
+                    }
                 case "doPay":
-                    UnitySendMessage("onFail", "unpaid");
-                    return null;
+                    {
+                        // Unpaid (no bill), unless a test has set paidForTest: then a paid bill for the item's amount (args: role
+                        // fields, then type, item id, name, amount, ...), which the game server takes once (TakePaidOrder).
+                        if (!paidForTest)
+                        {
+                            UnitySendMessage("onFail", "{\"billNo\":\"\",\"msg\":\"unpaid\"}");
+                            return null;
+                        }
+                        string bill = "local-" + (++s_Bills);
+                        s_PaidOrders[bill] = Convert.ToInt32(args[11]);
+                        UnitySendMessage("onSuccess", new JsonObject { ["billNo"] = bill, ["accessToken"] = Setting("clientId") }.ToJsonString());
+                        return null;
+                    }
                 case "RequestPermission":
                     UnitySendMessage("OnPermissionRequest", args[0] + "|true|" + args[1]);
                     return null;

@@ -1,0 +1,492 @@
+// Game server stand-in, issue 23: the economy jobs. The mall and the mysterious shop (goods from the
+// mall and mysterious_shop tables), NPC shops and the carry-store (npcstore), the player market (in
+// memory, seeded with the settings' "economy" listings), top-up (diamonds only for an order the
+// platform stand-in reports paid), the monthly card and charge rewards, and the lucky-coin draw.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using Database;
+using Network.Messages;
+
+namespace GameServer
+{
+    /// <summary>An item the economy jobs put in the role's bag (bought, drawn, taken off the market).</summary>
+    public sealed class EconomyGood
+    {
+        public ulong uid;
+        public uint itemId;
+        public uint count;
+    }
+
+    public sealed partial class Role
+    {
+        /// <summary>Mall goods bought, by the good's id (limited goods count down from their table limit).</summary>
+        public Dictionary<uint, int> mallBought = new Dictionary<uint, int>();
+        /// <summary>The mysterious shop's current goods (only_id), their stock left, and the refreshes done.</summary>
+        public Dictionary<uint, int> mysteriousStock = new Dictionary<uint, int>();
+        public int mysteriousRefreshes;
+        public List<EconomyGood> goods = new List<EconomyGood>();
+        /// <summary>Top-up: diamonds charged so far, the first-charge gifts taken, the monthly card's days claimed.</summary>
+        public uint charged;
+        public List<uint> chargeGiftsTaken = new List<uint>();
+        public List<uint> chargeRewardsTaken = new List<uint>();
+        public uint monthCardClaims;
+        public int luckyCoins;
+        public List<DealRecord> deals = new List<DealRecord>();
+    }
+}
+
+namespace GameServer.Handlers
+{
+    public sealed class EconomyJobs : IHandlers
+    {
+        const byte Bag = 1;
+        const uint MysteriousPhase = 1;
+
+        /// <summary>The market's listings (every seller's), in memory.</summary>
+        readonly List<QueryTradeList> m_Market = new List<QueryTradeList>();
+        readonly Dictionary<Session, List<QueryTradeList>> m_Shown = new Dictionary<Session, List<QueryTradeList>>();
+        ulong m_NextOrder = 1;
+
+        public void Register(Server server)
+        {
+            JsonObject economy = server.settings["economy"]?.AsObject() ?? new JsonObject();
+            server.world.roleCreated += (role, start) =>
+            {
+                JsonObject money = economy["money"]?.AsObject();
+                if (money != null)
+                    foreach (KeyValuePair<string, JsonNode> m in money) role.money[byte.Parse(m.Key)] = (uint)m.Value;
+                role.luckyCoins = (int)(economy["luckyCoins"] ?? 0);
+            };
+            foreach (JsonNode l in economy["market"]?.AsArray() ?? new JsonArray())
+                m_Market.Add(new QueryTradeList
+                {
+                    m_orderID = m_NextOrder++, m_itemUID = 0, m_itemID = (uint)l["itemId"], m_roleName = l["seller"].ToString(),
+                    m_sellType = 0, m_diamond = (uint)l["diamond"], m_pileCount = (uint)(l["count"] ?? 1), m_destRoleName = string.Empty,
+                    m_putTime = Now(), m_downTime = Now() + 86400,
+                });
+            server.enteredWorld += s =>
+            {
+                s.Send(new GS2U_InitGainLuckyCoinInfo { m_gainLuckyCoinInfoList = new List<GainLuckyCoinInfo>(), m_count = s.role.luckyCoins, m_time = Now() });
+                s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
+            };
+
+            RegisterMall(server);
+            RegisterNpcShops(server);
+            RegisterMarket(server);
+            RegisterTopUp(server);
+            RegisterLotteries(server);
+        }
+
+        #region Mall (job 48)
+        void RegisterMall(Server server)
+        {
+            server.On<U2GS_MallInfo>((s, msg) => s.Send(new GS2U_MallInfoList { m_seed = 1, m_mallinfolist = Mall(s.role, false) }));
+            server.On<U2GS_MallInfo2>((s, msg) => s.Send(new GS2U_MallInfoList2 { m_seed = 1, m_mallinfolist = Mall(s.role, true) }));
+            server.On<U2GS_ItemBuyRequest>((s, msg) =>
+            {
+                uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, msg.m_tarRoleID == 0);
+                if (bought > 0) s.Send(new GS2U_MallBuyResult { m_db_id = msg.m_db_id, m_buyCount = bought });
+            });
+            server.On<U2GS_ItemBuyRequest2>((s, msg) =>
+            {
+                uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, true);
+                s.Send(new GS2U_MallBuyResult2 { m_db_id = msg.m_db_id, m_buyCount = bought });
+            });
+            server.On<U2GS_RequestMysteriousShop>((s, msg) =>
+                s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() }));
+            server.On<U2GS_FreshMSShop>((s, msg) =>
+            {
+                if (!Pay(s, WealthType.Diamond, (uint)RefreshPrice())) return;
+                s.role.mysteriousRefreshes++;
+                s.role.mysteriousStock.Clear();
+                s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
+            });
+            server.On<U2GS_BuyMysteriousShopItem>((s, msg) =>
+            {
+                Cfgmysterious_shop row = Cfgmysterious_shop.GetByLevelAndId((int)msg.m_lvlPhase, (int)msg.m_only_id);
+                int left;
+                if (row == null || !s.role.mysteriousStock.TryGetValue(msg.m_only_id, out left) || left < msg.m_buynumber) return;
+                if (!Pay(s, (WealthType)row.money_type, (uint)row.money * msg.m_buynumber)) return;
+                s.role.mysteriousStock[msg.m_only_id] = left - (int)msg.m_buynumber;
+                Give(s, (uint)row.itemid, msg.m_buynumber);
+                s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
+            });
+        }
+
+        /// <summary>The mall table's goods: the push offers (menus 6 and 7) or the shop's.</summary>
+        static List<MallInfo> Mall(Role role, bool push)
+        {
+            List<MallInfo> list = new List<MallInfo>();
+            foreach (Cfgmall row in Cfgmall.GetAll() ?? new Cfgmall[0])
+            {
+                if (row == null || row.ishide != 0 || (row.type == 6 || row.type == 7) != push) continue;
+                int bought;
+                role.mallBought.TryGetValue((uint)row.item_id, out bought);
+                list.Add(new MallInfo
+                {
+                    m_db_id = (uint)row.item_id, m_itemid = (uint)row.item_id, m_buyNumDefalut = 1, m_mainmenu = (sbyte)row.type, m_submenu = (sbyte)row.type1,
+                    m_gold = row.gold, m_bind_gold = row.bind_gold, m_use_integral = row.use_integral, m_get_integral = row.get_integral,
+                    m_leftcount = row.limit_type > 0 ? row.limit_buy - bought : 0, m_leftcountMax = row.limit_buy, m_sortNumber = row.sort,
+                    m_rebate = 100, m_showtype = (sbyte)row.showtype, m_limitType = (sbyte)row.limit_type, m_present = (byte)row.present,
+                });
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Buys a mall good for the role (or, as a present, for a friend: the buyer only pays). The
+        /// currency is the one asked for when the good has that price, else the good's own; bound
+        /// diamonds that fall short are made up from diamonds, as the client's confirmation says.
+        /// </summary>
+        static uint BuyMall(Session s, uint dbId, int number, int moneyType, bool toSelf)
+        {
+            Cfgmall row = Cfgmall.Get((int)dbId);
+            if (row == null || number <= 0) return 0;
+            int bought;
+            s.role.mallBought.TryGetValue(dbId, out bought);
+            if (row.limit_type > 0 && bought + number > row.limit_buy) return 0;
+            bool bind = moneyType == (int)WealthType.BindDiamond ? row.bind_gold > 0 : moneyType == (int)WealthType.Diamond ? row.gold <= 0 : row.gold <= 0;
+            uint price = (uint)((bind ? row.bind_gold : row.gold) * number);
+            if (!Pay(s, bind ? WealthType.BindDiamond : WealthType.Diamond, price)) return 0;
+            s.role.mallBought[dbId] = bought + number;
+            if (toSelf) Give(s, dbId, (uint)number);
+            return (uint)number;
+        }
+
+        static int RefreshPrice()
+        {
+            int price = Cfgglobalsetup.GetInt("randomshop_price");
+            return price > 0 ? price : 10;
+        }
+
+        /// <summary>The mysterious shop's rows of the phase, with their stock (the table's limit until bought).</summary>
+        static List<MysteriousShopItem> Mysterious(Role role)
+        {
+            List<MysteriousShopItem> list = new List<MysteriousShopItem>();
+            List<Cfgmysterious_shop> rows = Cfgmysterious_shop.GetByLevel((int)MysteriousPhase) ?? new List<Cfgmysterious_shop>();
+            // A refresh shows the phase's goods from the next one on, so the page changes.
+            int start = rows.Count == 0 ? 0 : role.mysteriousRefreshes % rows.Count;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                Cfgmysterious_shop row = rows[(start + i) % rows.Count];
+                int left;
+                if (!role.mysteriousStock.TryGetValue((uint)row.only_id, out left)) role.mysteriousStock[(uint)row.only_id] = left = row.limit_number;
+                list.Add(new MysteriousShopItem { m_only_id = (uint)row.only_id, m_itemid = (ushort)row.itemid, m_money_type = (byte)row.money_type, m_money = (uint)row.money, m_number = left });
+            }
+            return list;
+        }
+        #endregion
+
+        #region NPC shops and the carry-store (job 49)
+        void RegisterNpcShops(Server server)
+        {
+            // A shop NPC's goods: the npcstore rows of the store the NPC's code names (the NPC's
+            // table id, or its code when the client sends the id itself), else the settings' default store.
+            server.On<U2GS_LookInfoItemListAtNpcStore>((s, msg) =>
+                s.Send(new GS2U_LookInfoItemListAtNpcStore { m_storeType = 0, m_item_list = Store(StoreOf(server, msg.m_npccode)) }));
+            server.On<U2GS_LookInfoItemListAtShopID>((s, msg) =>
+                s.Send(new GS2U_LookInfoItemListAtNpcStore { m_storeType = 0, m_item_list = Store((int)msg.m_shopID) }));
+            server.On<U2GS_BuyItemAtNpcStoreRequest>((s, msg) => BuyAtStore(s, StoreOf(server, msg.m_npccode), msg.m_itemid, msg.m_number));
+            server.On<U2GS_BuyItemAtShopIDRequest>((s, msg) => BuyAtStore(s, (int)msg.m_shopID, msg.m_itemid, msg.m_number));
+        }
+
+        static int StoreOf(Server server, ulong npcCode)
+        {
+            JsonNode stores = server.settings["economy"]?["npcStores"];
+            JsonNode store = stores?[npcCode.ToString()] ?? stores?["default"];
+            return store == null ? 0 : (int)store;
+        }
+
+        static List<LookInfoItem> Store(int storeId)
+        {
+            List<LookInfoItem> list = new List<LookInfoItem>();
+            foreach (Cfgnpcstore row in Cfgnpcstore.GetAll() ?? new Cfgnpcstore[0])
+                if (row != null && row.storeid == storeId)
+                    list.Add(new LookInfoItem
+                    {
+                        m_itemid = (ushort)row.itemid, m_sortid = (uint)row.id, m_type = (byte)row.pricetype, m_value = (uint)row.itemprice,
+                        m_quality = (byte)row.quality, m_useLevel = (ushort)row.level, m_quotaNumber = row.number_d > 0 ? row.number_d : -1,
+                    });
+            return list;
+        }
+
+        static void BuyAtStore(Session s, int storeId, ushort itemId, ushort number)
+        {
+            foreach (Cfgnpcstore row in Cfgnpcstore.GetAll() ?? new Cfgnpcstore[0])
+            {
+                if (row == null || row.storeid != storeId || row.itemid != itemId || number == 0) continue;
+                if (Pay(s, StoreMoney(row.pricetype), (uint)row.itemprice * number)) Give(s, itemId, number);
+                return;
+            }
+        }
+
+        /// <summary>The store's price types, as NPCShop.GetNpcWealthy reads them.</summary>
+        static WealthType StoreMoney(int type)
+        {
+            switch (type)
+            {
+                case 100: return WealthType.BindGold;
+                case 101: return WealthType.Gold;
+                case 102: return WealthType.Diamond;
+                default: return WealthType.BindDiamond;
+            }
+        }
+        #endregion
+
+        #region Market (job 50)
+        void RegisterMarket(Server server)
+        {
+            server.On<U2GS_QueryTrade>((s, msg) =>
+            {
+                List<QueryTradeList> found = m_Market.FindAll(t => msg.m_tradeClass == 3 ? t.m_roleName == s.role.name : t.m_roleName != s.role.name);
+                SendTrades(s, found, msg.m_tradeClass, msg.m_itemClass, msg.m_opCode, 0, 0, 1);
+            });
+            server.On<U2GS_QuerySelfTrade>((s, msg) =>
+                SendTrades(s, m_Market.FindAll(t => t.m_roleName == s.role.name), msg.m_tradeClass, 0, msg.m_opCode, 0, 0, 1));
+            server.On<U2GS_ResultSort>((s, msg) =>
+            {
+                List<QueryTradeList> shown;
+                if (!m_Shown.TryGetValue(s, out shown)) return;
+                // Index 6 sorts by the unit price, 5 by the total; type 1 up, 2 down.
+                Comparison<QueryTradeList> by = msg.m_sortIndex == 6
+                    ? (a, b) => (a.m_diamond / Math.Max(a.m_pileCount, 1)).CompareTo(b.m_diamond / Math.Max(b.m_pileCount, 1))
+                    : (Comparison<QueryTradeList>)((a, b) => a.m_diamond.CompareTo(b.m_diamond));
+                shown.Sort((a, b) => msg.m_sortType == 2 ? by(b, a) : by(a, b));
+                SendTrades(s, shown, 0, 0, msg.m_opCode, msg.m_sortType, msg.m_sortIndex, msg.m_pageNumber);
+            });
+            server.On<U2GS_NextResult>((s, msg) =>
+            {
+                List<QueryTradeList> shown;
+                if (m_Shown.TryGetValue(s, out shown)) SendTrades(s, shown, 0, 0, msg.m_opCode, 0, 0, msg.m_pageNumber);
+            });
+            server.On<U2GS_PutTrade>((s, msg) =>
+            {
+                EconomyGood good = s.role.goods.Find(g => g.uid == msg.m_itemUID);
+                bool ok = msg.m_diamond > 0 && msg.m_sellNumber > 0 && good != null && good.count >= msg.m_sellNumber;
+                ulong order = 0;
+                if (ok)
+                {
+                    Take(s, good, msg.m_sellNumber);
+                    order = m_NextOrder++;
+                    m_Market.Add(new QueryTradeList
+                    {
+                        m_orderID = order, m_itemUID = good.uid, m_itemID = good.itemId, m_roleName = s.role.name, m_sellType = msg.m_tradeClass,
+                        m_putTime = Now(), m_downTime = Now() + (ulong)Math.Max(1, (int)msg.m_sellTime) * 3600, m_gold = msg.m_gold, m_diamond = msg.m_diamond,
+                        m_destRoleName = msg.m_destRoleName ?? string.Empty, m_pileCount = msg.m_sellNumber,
+                    });
+                }
+                s.Send(new GS2U_OpTradeResult { m_tradeClass = msg.m_tradeClass, m_orderID = order, m_result = ok ? (byte)0 : (byte)1, m_opCode = msg.m_opCode });
+                SendTrades(s, m_Market.FindAll(t => t.m_roleName == s.role.name), msg.m_tradeClass, 0, 3, 0, 0, 1);
+            });
+            server.On<U2GS_DownTrade>((s, msg) =>
+            {
+                QueryTradeList trade = m_Market.Find(t => t.m_orderID == msg.m_orderID && t.m_roleName == s.role.name);
+                if (trade != null)
+                {
+                    m_Market.Remove(trade);
+                    Give(s, trade.m_itemID, trade.m_pileCount);
+                }
+                s.Send(new GS2U_OpTradeResult { m_tradeClass = msg.m_tradeClass, m_orderID = msg.m_orderID, m_result = trade != null ? (byte)0 : (byte)1, m_opCode = msg.m_opCode });
+            });
+            server.On<U2GS_TradeBuy>((s, msg) =>
+            {
+                QueryTradeList trade = m_Market.Find(t => t.m_orderID == msg.m_orderID && t.m_roleName != s.role.name);
+                if (trade == null || !Pay(s, WealthType.Diamond, trade.m_diamond))
+                {
+                    s.Send(new GS2U_BuyTradeFaild());
+                    return;
+                }
+                m_Market.Remove(trade);
+                Give(s, trade.m_itemID, trade.m_pileCount);
+                s.role.deals.Insert(0, new DealRecord { m_itemID = trade.m_itemID, m_sellType = trade.m_sellType, m_buyorsell = 2, m_dealTime = Now(), m_diamond = trade.m_diamond });
+                s.Send(new GS2U_BuyTradeSuccess());
+                s.Send(new GS2U_OpTradeResult { m_tradeClass = msg.m_tradeClass, m_orderID = msg.m_orderID, m_result = 0, m_opCode = msg.m_opCode });
+            });
+            server.On<U2GS_RequestDealRecord>((s, msg) =>
+                s.Send(new GS2U_DealRecord { m_opCode = msg.m_opCode, m_number = (uint)s.role.deals.Count, m_dealRecord = s.role.deals }));
+        }
+
+        /// <summary>The count, then the page (of up to 60 listings) of the listings found.</summary>
+        void SendTrades(Session s, List<QueryTradeList> found, byte tradeClass, byte itemClass, byte opCode, byte sortType, byte sortIndex, uint page)
+        {
+            const int PerPage = 60;
+            m_Shown[s] = found;
+            page = Math.Max(page, 1);
+            int from = (int)(page - 1) * PerPage;
+            List<QueryTradeList> shown = from < found.Count ? found.GetRange(from, Math.Min(PerPage, found.Count - from)) : new List<QueryTradeList>();
+            s.Send(new GS2U_QueryTradeInfo { m_opCode = opCode, m_tradeClass = tradeClass, m_itemClass = itemClass, m_itemSubType = -1, m_allNumber = found.Count });
+            s.Send(new GS2U_QueryTrade { m_opCode = opCode, m_sortType = sortType, m_sortIndex = sortIndex, m_pageNumber = page, m_nowTime = Now(), m_queryTradeList = shown });
+        }
+        #endregion
+
+        #region Top up, monthly card, charge rewards (job 51)
+        void RegisterTopUp(Server server)
+        {
+            // The platform reports the order: only a paid one adds its diamonds, once.
+            server.On<U2GS_RequestRecharge>((s, msg) =>
+            {
+                int diamonds = PlatformSdk.AndroidPlatformSdk.TakePaidOrder(msg.m_selrifenOrderID);
+                if (diamonds <= 0) return;
+                bool first = s.role.charged == 0;
+                s.role.charged += (uint)diamonds;
+                AddMoney(s, WealthType.Diamond, (uint)diamonds);
+                s.Send(new GS2U_RequestRechargeAck { m_selrifenOrderID = msg.m_selrifenOrderID, m_moneyNun = diamonds });
+                if (first) s.Send(new GS2U_IconLight { m_id = 1, m_light = true });
+            });
+            server.On<U2GS_RequestRechargeHasGiftIDList>((s, msg) =>
+            {
+                List<RechargeDoubleConf> confs = new List<RechargeDoubleConf>();
+                foreach (CfgRechargeFirst row in CfgRechargeFirst.GetAll() ?? new CfgRechargeFirst[0])
+                    if (row != null) confs.Add(new RechargeDoubleConf { m_id = (uint)row.id, m_payMoney = (uint)row.diamond });
+                s.Send(new GS2U_RequestRechargeHasGiftIDListAck { m_confIDList = confs, m_takenIDList = s.role.chargeGiftsTaken });
+            });
+            server.On<U2GS_RecClientEvent>((s, msg) => { });
+            server.On<U2GS_RequestBusinessInfo>((s, msg) =>
+            {
+                // The top-up goods as the shop's business entries (one per platform item), with the
+                // bonus each may still give.
+                List<Business> list = new List<Business>();
+                List<ActivityNum> claimed = new List<ActivityNum>();
+                if (msg.m_activityType == 9)
+                    foreach (JsonNode b in server.settings["economy"]?["recharge"]?.AsArray() ?? new JsonArray())
+                    {
+                        uint id = (uint)b["id"];
+                        list.Add(new Business
+                        {
+                            m_id = id, m_platformItemID = "local/" + b["item"] + "/" + b["item"], m_name = b["name"].ToString(), m_des = string.Empty,
+                            m_pic = string.Empty, m_activityType = 9, m_claimNum = 1, m_rewardCoinType = (byte)WealthType.Diamond, m_rewardCoinNum = (uint)b["bonus"],
+                        });
+                        claimed.Add(new ActivityNum { m_id = id, m_claimNum = s.role.chargeGiftsTaken.Contains(id) ? 1u : 0u });
+                    }
+                s.Send(new GS2U_BusinessInfo { m_lists = list });
+                s.Send(new GS2U_BusinessPlayerInfo { m_activityType = msg.m_activityType, m_claimConsume = new List<CoinConsume>(), m_claimNum = claimed });
+            });
+            // A charge reward: its diamonds reached and not yet taken.
+            server.On<U2GS_RechargeGettingEvent>((s, msg) =>
+            {
+                CfgRechargeAccumulation row = CfgRechargeAccumulation.Get((int)msg.m_grade);
+                if (row == null || s.role.charged < row.diamond || s.role.chargeRewardsTaken.Contains(msg.m_grade)) return;
+                s.role.chargeRewardsTaken.Add(msg.m_grade);
+                foreach (int[] item in row.item_1 ?? new int[0][])
+                    if (item.Length >= 2) Give(s, (uint)item[0], (uint)item[1]);
+            });
+            // The monthly card's daily diamonds, once the card is bought (a charge of at least its price).
+            server.On<U2GS_MonthCardGettingEvent>((s, msg) =>
+            {
+                CfgMonthCard card = CfgMonthCard.Get((int)Math.Max(msg.m_type, 1));
+                if (card == null || s.role.charged == 0) return;
+                s.role.monthCardClaims++;
+                foreach (int[] item in card.stage1 ?? new int[0][])
+                    if (item.Length >= 2) Give(s, (uint)item[0], (uint)item[1]);
+            });
+            server.On<U2GS_QueryAngelInvestment>((s, msg) =>
+            {
+                List<AngelInvestmentData> list = new List<AngelInvestmentData>();
+                foreach (Cfgangel_investment row in Cfgangel_investment.GetAll() ?? new Cfgangel_investment[0])
+                    if (row != null) list.Add(new AngelInvestmentData { m_id = (ushort)row.id, m_isCanGet = false, m_leftNumber = (byte)row.num1 });
+                s.Send(new GS2U_AngelInvestmentList { m_lists = list });
+            });
+        }
+        #endregion
+
+        #region Lotteries (job 52)
+        void RegisterLotteries(Server server)
+        {
+            // A lucky-coin draw: one coin for one of the Lottery table's items (the stand-in's pick).
+            server.On<U2GS_LuckyDraw>((s, msg) =>
+            {
+                if (s.role.luckyCoins <= 0) return;
+                CfgLottery[] rows = CfgLottery.GetAll() ?? new CfgLottery[0];
+                List<CfgLottery> pool = new List<CfgLottery>(Array.FindAll(rows, r => r != null));
+                if (pool.Count == 0) return;
+                s.role.luckyCoins--;
+                CfgLottery pick = pool[new Random().Next(pool.Count)];
+                int count = Math.Max(pick.Item_numberMix, 1);
+                Give(s, (uint)pick.Item_id, (uint)count);
+                s.Send(new GS2U_LuckyDrawResult { m_itemID = pick.Item_id, m_count = s.role.luckyCoins, m_time = Now() });
+            });
+            server.On<U2GS_LuckyDrawEnd>((s, msg) => { });
+            server.On<U2GS_get_lottery_sys_info>((s, msg) => s.Send(new GS2U_lottery_sys_info()));
+        }
+        #endregion
+
+        #region Money and bag
+        static ulong Now()
+        {
+            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        static uint Money(Role role, WealthType type)
+        {
+            uint value;
+            return role.money.TryGetValue((byte)type, out value) ? value : 0;
+        }
+
+        static void SetMoney(Session s, WealthType type, uint value)
+        {
+            s.role.money[(byte)type] = value;
+            s.Send(new GS2U_PlayerChangedWealth { m_type = (uint)type, m_wealth = value });
+        }
+
+        static void AddMoney(Session s, WealthType type, uint amount)
+        {
+            SetMoney(s, type, Money(s.role, type) + amount);
+        }
+
+        /// <summary>Takes the price; bound diamonds that fall short are made up from diamonds. False (nothing taken) when the role can't pay.</summary>
+        static bool Pay(Session s, WealthType type, uint price)
+        {
+            uint have = Money(s.role, type);
+            if (type == WealthType.BindDiamond)
+            {
+                uint diamonds = Money(s.role, WealthType.Diamond);
+                if (have + diamonds < price) return false;
+                if (have >= price) SetMoney(s, type, have - price);
+                else
+                {
+                    SetMoney(s, type, 0);
+                    SetMoney(s, WealthType.Diamond, diamonds - (price - have));
+                }
+                return true;
+            }
+            if (have < price) return false;
+            if (price > 0) SetMoney(s, type, have - price);
+            return true;
+        }
+
+        /// <summary>Puts the items in the role's bag (on the stack of the same item, if any) and tells the client.</summary>
+        static void Give(Session s, uint itemId, uint count)
+        {
+            EconomyGood good = s.role.goods.Find(g => g.itemId == itemId);
+            if (good == null)
+            {
+                good = new EconomyGood { uid = s.server.world.NewId(), itemId = itemId };
+                s.role.goods.Add(good);
+            }
+            good.count += count;
+            s.Send(new GS2U_AddNormalItemToBag
+            {
+                m_type = Bag, m_code = 0, m_addNum = count,
+                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = itemId, m_itemUID = good.uid, m_itemSum = (ushort)good.count } },
+            });
+        }
+
+        static void Take(Session s, EconomyGood good, uint count)
+        {
+            good.count -= Math.Min(count, good.count);
+            if (good.count == 0)
+            {
+                s.role.goods.Remove(good);
+                s.Send(new GS2U_DeleteGoods { m_type = Bag, m_goodsUIDs = new List<ulong> { good.uid } });
+                return;
+            }
+            s.Send(new GS2U_UpdateNormalItem
+            {
+                m_type = Bag,
+                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = good.itemId, m_itemUID = good.uid, m_itemSum = (ushort)good.count } },
+            });
+        }
+        #endregion
+    }
+}
