@@ -29,7 +29,10 @@ namespace GameServer
         /// <summary>Top-up: diamonds charged so far, the first-charge gifts taken, the monthly card's days claimed.</summary>
         public uint charged;
         public List<uint> chargeGiftsTaken = new List<uint>();
-        public List<uint> chargeRewardsTaken = new List<uint>();
+        public uint chargeRewardLevel;
+        public uint monthCardLevel;
+        public uint monthCardStart;
+        public uint monthCardEnd;
         public uint monthCardClaims;
         public int luckyCoins;
         public List<DealRecord> deals = new List<DealRecord>();
@@ -42,6 +45,7 @@ namespace GameServer.Handlers
     {
         const byte Bag = 1;
         const uint MysteriousPhase = 1;
+        const uint MonthCardCost = 1;
 
         /// <summary>The market's listings (every seller's), in memory.</summary>
         readonly List<QueryTradeList> m_Market = new List<QueryTradeList>();
@@ -69,6 +73,7 @@ namespace GameServer.Handlers
             {
                 s.Send(new GS2U_InitGainLuckyCoinInfo { m_gainLuckyCoinInfoList = new List<GainLuckyCoinInfo>(), m_count = s.role.luckyCoins, m_time = Now() });
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
+                SendChargeState(s);
             };
 
             RegisterMall(server);
@@ -333,6 +338,7 @@ namespace GameServer.Handlers
                 AddMoney(s, WealthType.Diamond, (uint)diamonds);
                 s.Send(new GS2U_RequestRechargeAck { m_selrifenOrderID = msg.m_selrifenOrderID, m_moneyNun = diamonds });
                 if (first) s.Send(new GS2U_IconLight { m_id = 1, m_light = true });
+                SendChargeState(s);
             });
             server.On<U2GS_RequestRechargeHasGiftIDList>((s, msg) =>
             {
@@ -362,23 +368,44 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_BusinessInfo { m_lists = list });
                 s.Send(new GS2U_BusinessPlayerInfo { m_activityType = msg.m_activityType, m_claimConsume = new List<CoinConsume>(), m_claimNum = claimed });
             });
-            // A charge reward: its diamonds reached and not yet taken.
+            // A charge reward (type 2, the accumulated charge's tier): its diamonds reached, above the tier taken.
             server.On<U2GS_RechargeGettingEvent>((s, msg) =>
             {
                 CfgRechargeAccumulation row = CfgRechargeAccumulation.Get((int)msg.m_grade);
-                if (row == null || s.role.charged < row.diamond || s.role.chargeRewardsTaken.Contains(msg.m_grade)) return;
-                s.role.chargeRewardsTaken.Add(msg.m_grade);
+                if (msg.m_type != 2 || row == null || s.role.charged < row.diamond || msg.m_grade <= s.role.chargeRewardLevel) return;
+                s.role.chargeRewardLevel = msg.m_grade;
                 foreach (int[] item in row.item_1 ?? new int[0][])
                     if (item.Length >= 2) Give(s, (uint)item[0], (uint)item[1]);
+                SendChargeState(s);
             });
-            // The monthly card's daily diamonds, once the card is bought (a charge of at least its price).
+            // Buying with diamonds at a cost row; cost 1 is the monthly card (30 days from now).
+            server.On<U2GS_Buy4System>((s, msg) =>
+            {
+                Cfgcost cost = Cfgcost.Get((int)msg.m_costID);
+                if (cost == null || !Pay(s, WealthType.Diamond, (uint)cost.diamond * Math.Max(msg.m_number, 1))) return;
+                if (msg.m_costID == MonthCardCost)
+                {
+                    s.role.monthCardLevel = 1;
+                    s.role.monthCardStart = (uint)Now();
+                    s.role.monthCardEnd = s.role.monthCardStart + 30 * 86400;
+                    s.role.monthCardClaims = 0;
+                    SendChargeState(s);
+                }
+                else if (cost.itemid > 0) Give(s, (uint)cost.itemid, (uint)Math.Max(cost.number, 1) * Math.Max(msg.m_number, 1));
+            });
+            // The monthly card's reward of the day, while claims and days left stay within the card's days.
             server.On<U2GS_MonthCardGettingEvent>((s, msg) =>
             {
-                CfgMonthCard card = CfgMonthCard.Get((int)Math.Max(msg.m_type, 1));
-                if (card == null || s.role.charged == 0) return;
-                s.role.monthCardClaims++;
-                foreach (int[] item in card.stage1 ?? new int[0][])
-                    if (item.Length >= 2) Give(s, (uint)item[0], (uint)item[1]);
+                Role r = s.role;
+                CfgMonthCard card = CfgMonthCard.Get((int)Math.Max(r.monthCardLevel, 1));
+                uint now = (uint)Now();
+                uint days = (r.monthCardEnd - r.monthCardStart) / 86400;
+                uint left = now > r.monthCardEnd ? 0 : (r.monthCardEnd - now) / 86400;
+                if (card == null || r.monthCardLevel == 0 || r.monthCardClaims + left >= days) return;
+                r.monthCardClaims++;
+                foreach (CfgMonthCard.Reward reward in card.GetReward((int)r.monthCardClaims) ?? new CfgMonthCard.Reward[0])
+                    if (reward != null) Give(s, (uint)reward.id, (uint)Math.Max(reward.param, 1));
+                SendChargeState(s);
             });
             server.On<U2GS_QueryAngelInvestment>((s, msg) =>
             {
@@ -386,6 +413,23 @@ namespace GameServer.Handlers
                 foreach (Cfgangel_investment row in Cfgangel_investment.GetAll() ?? new Cfgangel_investment[0])
                     if (row != null) list.Add(new AngelInvestmentData { m_id = (ushort)row.id, m_isCanGet = false, m_leftNumber = (byte)row.num1 });
                 s.Send(new GS2U_AngelInvestmentList { m_lists = list });
+            });
+        }
+
+        /// <summary>The charge state the top-up pages read from the role's variables: the diamonds charged, the tier taken, the monthly card.</summary>
+        static void SendChargeState(Session s)
+        {
+            Role r = s.role;
+            s.Send(new Any_UpdateVariant
+            {
+                m_updateVariantList = new List<VariantInfo>
+                {
+                    new VariantInfo { m_index = 25008, m_value = r.charged },
+                    new VariantInfo { m_index = 25009, m_value = r.chargeRewardLevel },
+                    new VariantInfo { m_index = 25010, m_value = (r.monthCardLevel << 16) | (r.monthCardClaims & 0xffff) },
+                    new VariantInfo { m_index = 25011, m_value = r.monthCardStart },
+                    new VariantInfo { m_index = 25012, m_value = r.monthCardEnd },
+                },
             });
         }
         #endregion
