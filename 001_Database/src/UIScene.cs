@@ -97,6 +97,21 @@ public class UIScene : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// A scene that is part of another panel's view (its owner adds it to a child, as a page or a
+    /// tab) gets no view from UIManager: its own object is its view, loaded when it starts.
+    /// </summary>
+    void Start()
+    {
+        if (!m_hasLoaded && !m_hasClosed && !isAddByUIManager)
+        {
+            _rootGameObject = gameObject;
+            _rootTransform = transform;
+            m_hasLoaded = true;
+            OnUIResLoaded();
+        }
+    }
+
     void Update()
     {
         // OnStart waits for the view, which may arrive after the first frame.
