@@ -98,6 +98,18 @@ namespace GameServer.Handlers
                 uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, true);
                 s.Send(new GS2U_MallBuyResult2 { m_db_id = msg.m_db_id, m_buyCount = bought });
             });
+            // The push offers' limits: the push goods (mall menu 6) bought so far.
+            server.On<U2GS_RequesForeverLimitID>((s, msg) =>
+            {
+                List<ushort> ids = new List<ushort>();
+                foreach (KeyValuePair<uint, int> b in s.role.mallBought)
+                {
+                    Cfgmall row = Cfgmall.Get((int)b.Key);
+                    if (row != null && row.type == 6)
+                        for (int i = 0; i < b.Value; i++) ids.Add((ushort)b.Key);
+                }
+                s.Send(new GS2U_RequestForeverLimitIDAck { m_type = msg.m_type, m_iDList = ids });
+            });
             server.On<U2GS_RequestMysteriousShop>((s, msg) =>
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() }));
             server.On<U2GS_FreshMSShop>((s, msg) =>
@@ -151,7 +163,8 @@ namespace GameServer.Handlers
             int bought;
             s.role.mallBought.TryGetValue(dbId, out bought);
             if (row.limit_type > 0 && bought + number > row.limit_buy) return 0;
-            bool bind = moneyType == (int)WealthType.BindDiamond ? row.bind_gold > 0 : moneyType == (int)WealthType.Diamond ? row.gold <= 0 : row.gold <= 0;
+            // The currency as WealthType, or as the present's codes (3 diamonds, 6 bound diamonds).
+            bool bind = moneyType == (int)WealthType.BindDiamond || moneyType == 6 ? row.bind_gold > 0 : row.gold <= 0;
             uint price = (uint)((bind ? row.bind_gold : row.gold) * number);
             if (!Pay(s, bind ? WealthType.BindDiamond : WealthType.Diamond, price)) return 0;
             s.role.mallBought[dbId] = bought + number;
