@@ -46,6 +46,8 @@ namespace GameServer.Handlers
         const byte Bag = 1;
         const uint MysteriousPhase = 1;
         const uint MonthCardCost = 1;
+        /// <summary>SecretboxPanel's box and key items.</summary>
+        const uint StarMoonBox = 23000, StarMoonKey = 23001;
 
         /// <summary>The market's listings (every seller's), in memory.</summary>
         readonly List<QueryTradeList> m_Market = new List<QueryTradeList>();
@@ -464,6 +466,26 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_LuckyDrawResult { m_itemID = pick.Item_id, m_count = s.role.luckyCoins, m_time = Now() });
             });
             server.On<U2GS_LuckyDrawEnd>((s, msg) => { });
+            // A star-moon box opened from the bag: a box and a key each, for a prize of the starmoonbox pools.
+            server.On<U2GS_UseStarMoonBox>((s, msg) =>
+            {
+                EconomyGood box = s.role.goods.Find(g => g.uid == msg.m_itemUID && g.itemId == StarMoonBox);
+                EconomyGood key = s.role.goods.Find(g => g.itemId == StarMoonKey);
+                Cfgstarmoonbox[] pool = Array.FindAll(Cfgstarmoonbox.GetAll() ?? new Cfgstarmoonbox[0], r => r != null);
+                if (box == null || key == null || msg.m_useNum == 0 || box.count < msg.m_useNum || key.count < msg.m_useNum || pool.Length == 0) return;
+                Take(s, box, msg.m_useNum);
+                Take(s, key, msg.m_useNum);
+                List<UseItemGainGoodsTips> tips = new List<UseItemGainGoodsTips>();
+                Random random = new Random();
+                for (int i = 0; i < msg.m_useNum; i++)
+                {
+                    Cfgstarmoonbox prize = pool[random.Next(pool.Length)];
+                    Give(s, (uint)prize.item, 1);
+                    Cfgitem item = Cfgitem.GetFromDict(prize.item);
+                    tips.Add(new UseItemGainGoodsTips { m_itemID = (uint)prize.item, m_itemNum = 1, m_quality = (byte)(item == null ? 0 : item.quality) });
+                }
+                s.Send(new GS2U_UseItemGainGoodsTips { m_listTips = tips, m_coinTips = new List<UseItemGainCoinTips>() });
+            });
             server.On<U2GS_get_lottery_sys_info>((s, msg) => s.Send(new GS2U_lottery_sys_info()));
         }
         #endregion
