@@ -35,6 +35,9 @@ namespace GameServer
         public uint monthCardEnd;
         public uint monthCardClaims;
         public int luckyCoins;
+        /// <summary>The treasure house's free draws used: the goblin machine's (left) and the treasure machine's (right).</summary>
+        public int goblinFreeUsed;
+        public int treasureFreeUsed;
         public List<DealRecord> deals = new List<DealRecord>();
     }
 }
@@ -486,7 +489,49 @@ namespace GameServer.Handlers
                 }
                 s.Send(new GS2U_UseItemGainGoodsTips { m_listTips = tips, m_coinTips = new List<UseItemGainCoinTips>() });
             });
-            server.On<U2GS_get_lottery_sys_info>((s, msg) => s.Send(new GS2U_lottery_sys_info()));
+            server.On<U2GS_get_lottery_sys_info>((s, msg) => s.Send(LotteryInfo(s.role)));
+            // The treasure house: 3 to 5 the goblin machine (free, once, ten; bound diamonds), 6 to 8
+            // the treasure machine (free, once, ten; diamonds); prizes from the machine's lottery_store rows.
+            server.On<U2GS_lottery_start>((s, msg) =>
+            {
+                Role r = s.role;
+                bool goblin = msg.m_type >= 3 && msg.m_type <= 5;
+                if (!goblin && (msg.m_type < 6 || msg.m_type > 8)) return;
+                uint step = goblin ? msg.m_type - 3 : msg.m_type - 6;
+                int draws = step == 2 ? 10 : 1;
+                if (step == 0)
+                {
+                    int free = Cfgglobalsetup.GetInt(goblin ? "goblin_free_counts" : "treasure_free_counts");
+                    if ((goblin ? r.goblinFreeUsed : r.treasureFreeUsed) >= free) return;
+                    if (goblin) r.goblinFreeUsed++; else r.treasureFreeUsed++;
+                }
+                else
+                {
+                    int[] prices = Cfgglobalsetup.GetIntArray(goblin ? "goblin_onceandten_money" : "treasure_onceandten_money");
+                    if (prices == null || prices.Length < 2 || !Pay(s, goblin ? WealthType.BindDiamond : WealthType.Diamond, (uint)prices[step - 1])) return;
+                }
+                List<Cfglottery_store> pool = Cfglottery_store.GetCfgByStoreId(goblin ? new List<int> { 1, 2, 5 } : new List<int> { 3, 4, 6 });
+                if (pool.Count == 0) return;
+                List<lottery_award_item_info> won = new List<lottery_award_item_info>();
+                Random random = new Random();
+                for (int i = 0; i < draws; i++)
+                {
+                    Cfglottery_store prize = pool[random.Next(pool.Count)];
+                    Give(s, (uint)prize.itemID, (uint)Math.Max(prize.itemNumber, 1));
+                    won.Add(new lottery_award_item_info { m_itemID = (uint)prize.itemID, m_itemNumber = (uint)Math.Max(prize.itemNumber, 1) });
+                }
+                s.Send(new GS2U_lottery_award_items { m_award_item_list = won, m_award_item_list_sp = new List<lottery_award_item_info>() });
+                s.Send(LotteryInfo(r));
+            });
+        }
+
+        static GS2U_lottery_sys_info LotteryInfo(Role r)
+        {
+            return new GS2U_lottery_sys_info
+            {
+                m_goblin_lottery_last_free_times = (short)Math.Max(0, Cfgglobalsetup.GetInt("goblin_free_counts") - r.goblinFreeUsed),
+                m_treasure_lottery_last_free_times = (uint)Math.Max(0, Cfgglobalsetup.GetInt("treasure_free_counts") - r.treasureFreeUsed),
+            };
         }
         #endregion
 
