@@ -97,23 +97,17 @@ public class UIScene : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// A scene that is part of another panel's view (its owner adds it to a child, as a page or a
-    /// tab) gets no view from UIManager: its own object is its view, loaded when it starts.
-    /// </summary>
-    void Start()
+    void Update()
     {
-        if (!m_hasLoaded && !m_hasClosed && !isAddByUIManager)
+        // A scene added to an object of a view already open (a page such as ResolvePanel's
+        // EquipResolvePanel) gets no view from UICanvas: that object is its view.
+        if (!m_hasLoaded && !isAddByUIManager && !m_hasClosed)
         {
             _rootGameObject = gameObject;
             _rootTransform = transform;
             m_hasLoaded = true;
             OnUIResLoaded();
         }
-    }
-
-    void Update()
-    {
         // OnStart waits for the view, which may arrive after the first frame.
         if (!m_hasLoaded || m_hasClosed)
         {
