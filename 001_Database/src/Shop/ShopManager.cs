@@ -417,6 +417,8 @@ namespace Shop
         /// </summary>
         public override void Initialize()
         {
+            // Initialized again by PanelLogicManager after Instance made it: the handlers stand once.
+            this.Uninitialize();
             this.m_msgReg = new Network.NetMessageReg(new KeyValuePair<MessageType, Network.NetMessageHandler>[] { NetMessageReg.Bind<GS2U_MallPriceList>(new Action<GS2U_MallPriceList>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MallInfoList>(new Action<GS2U_MallInfoList>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MallBuyResult>(new Action<GS2U_MallBuyResult>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MysteriousShop>(new Action<GS2U_MysteriousShop>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MallPriceList2>(new Action<GS2U_MallPriceList2>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MallBuyResult2>(new Action<GS2U_MallBuyResult2>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_MallInfoList2>(new Action<GS2U_MallInfoList2>(this.OnNetMessage)), NetMessageReg.Bind<GS2U_LookInfoItemListAtNpcStore>(new Action<GS2U_LookInfoItemListAtNpcStore>(this.OnNetMessage)) });
             this.Seed = 0;
             U2GS_RequestMysteriousShop message = new U2GS_RequestMysteriousShop();
