@@ -558,19 +558,23 @@ namespace GameServer.Handlers
             SetMoney(s, type, Money(s.role, type) + amount);
         }
 
-        /// <summary>Takes the price; bound diamonds that fall short are made up from diamonds. False (nothing taken) when the role can't pay.</summary>
+        /// <summary>
+        /// Takes the price; bound diamonds (bound gold) that fall short are made up from diamonds
+        /// (gold). False (nothing taken) when the role can't pay.
+        /// </summary>
         static bool Pay(Session s, WealthType type, uint price)
         {
             uint have = Money(s.role, type);
-            if (type == WealthType.BindDiamond)
+            if (type == WealthType.BindDiamond || type == WealthType.BindGold)
             {
-                uint diamonds = Money(s.role, WealthType.Diamond);
-                if (have + diamonds < price) return false;
+                WealthType other = type == WealthType.BindDiamond ? WealthType.Diamond : WealthType.Gold;
+                uint more = Money(s.role, other);
+                if (have + more < price) return false;
                 if (have >= price) SetMoney(s, type, have - price);
                 else
                 {
                     SetMoney(s, type, 0);
-                    SetMoney(s, WealthType.Diamond, diamonds - (price - have));
+                    SetMoney(s, other, more - (price - have));
                 }
                 return true;
             }
