@@ -25,7 +25,7 @@ namespace GameServer
         /// <summary>The mysterious shop's current goods (only_id), their stock left, and the refreshes done.</summary>
         public Dictionary<uint, int> mysteriousStock = new Dictionary<uint, int>();
         public int mysteriousRefreshes;
-        public List<EconomyGood> goods = new List<EconomyGood>();
+        public List<EconomyGood> economyGoods = new List<EconomyGood>();
         /// <summary>Top-up: diamonds charged so far, the first-charge gifts taken, the monthly card's days claimed.</summary>
         public uint charged;
         public List<uint> chargeGiftsTaken = new List<uint>();
@@ -39,6 +39,8 @@ namespace GameServer
         public int goblinFreeUsed;
         public int treasureFreeUsed;
         public List<DealRecord> deals = new List<DealRecord>();
+        /// <summary>The end (server time) of the role's membership card 1, whose perk opens the market's selling page.</summary>
+        public ulong memberUntil;
     }
 }
 
@@ -66,19 +68,26 @@ namespace GameServer.Handlers
                 if (money != null)
                     foreach (KeyValuePair<string, JsonNode> m in money) role.money[byte.Parse(m.Key)] = (uint)m.Value;
                 role.luckyCoins = (int)(economy["luckyCoins"] ?? 0);
+                role.memberUntil = ServerTime() + (ulong)(int)(economy["memberDays"] ?? 0) * 86400;
             };
             foreach (JsonNode l in economy["market"]?.AsArray() ?? new JsonArray())
                 m_Market.Add(new QueryTradeList
                 {
                     m_orderID = m_NextOrder++, m_itemUID = 0, m_itemID = (uint)l["itemId"], m_roleName = l["seller"].ToString(),
                     m_sellType = 0, m_diamond = (uint)l["diamond"], m_pileCount = (uint)(l["count"] ?? 1), m_destRoleName = string.Empty,
-                    m_putTime = Now(), m_downTime = Now() + 86400,
+                    m_putTime = ServerTime(), m_downTime = ServerTime() + 86400,
                 });
             server.enteredWorld += s =>
             {
                 s.Send(new GS2U_InitGainLuckyCoinInfo { m_gainLuckyCoinInfoList = new List<GainLuckyCoinInfo>(), m_count = s.role.luckyCoins, m_time = Now() });
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
                 SendChargeState(s);
+                SendBag(s);
+                s.Send(new GS2U_PropSync
+                {
+                    m_code = s.role.id, m_ints = new PropInt_List(0), m_floats = new PropFloat_List(0), m_strs = new List<PropString>(),
+                    m_int64s = new PropInt64_List(1) { new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_Vip1, m_value = s.role.memberUntil } },
+                });
             };
 
             RegisterMall(server);
@@ -285,7 +294,7 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_PutTrade>((s, msg) =>
             {
-                EconomyGood good = s.role.goods.Find(g => g.uid == msg.m_itemUID);
+                EconomyGood good = s.role.economyGoods.Find(g => g.uid == msg.m_itemUID);
                 bool ok = msg.m_diamond > 0 && msg.m_sellNumber > 0 && good != null && good.count >= msg.m_sellNumber;
                 ulong order = 0;
                 if (ok)
@@ -295,7 +304,7 @@ namespace GameServer.Handlers
                     m_Market.Add(new QueryTradeList
                     {
                         m_orderID = order, m_itemUID = good.uid, m_itemID = good.itemId, m_roleName = s.role.name, m_sellType = msg.m_tradeClass,
-                        m_putTime = Now(), m_downTime = Now() + (ulong)Math.Max(1, (int)msg.m_sellTime) * 3600, m_gold = msg.m_gold, m_diamond = msg.m_diamond,
+                        m_putTime = ServerTime(), m_downTime = ServerTime() + (ulong)Math.Max(1, (int)msg.m_sellTime) * 3600, m_gold = msg.m_gold, m_diamond = msg.m_diamond,
                         m_destRoleName = msg.m_destRoleName ?? string.Empty, m_pileCount = msg.m_sellNumber,
                     });
                 }
@@ -322,7 +331,7 @@ namespace GameServer.Handlers
                 }
                 m_Market.Remove(trade);
                 Give(s, trade.m_itemID, trade.m_pileCount);
-                s.role.deals.Insert(0, new DealRecord { m_itemID = trade.m_itemID, m_sellType = trade.m_sellType, m_buyorsell = 2, m_dealTime = Now(), m_diamond = trade.m_diamond });
+                s.role.deals.Insert(0, new DealRecord { m_itemID = trade.m_itemID, m_sellType = trade.m_sellType, m_buyorsell = 2, m_dealTime = ServerTime(), m_diamond = trade.m_diamond });
                 s.Send(new GS2U_BuyTradeSuccess());
                 s.Send(new GS2U_OpTradeResult { m_tradeClass = msg.m_tradeClass, m_orderID = msg.m_orderID, m_result = 0, m_opCode = msg.m_opCode });
             });
@@ -339,7 +348,7 @@ namespace GameServer.Handlers
             int from = (int)(page - 1) * PerPage;
             List<QueryTradeList> shown = from < found.Count ? found.GetRange(from, Math.Min(PerPage, found.Count - from)) : new List<QueryTradeList>();
             s.Send(new GS2U_QueryTradeInfo { m_opCode = opCode, m_tradeClass = tradeClass, m_itemClass = itemClass, m_itemSubType = -1, m_allNumber = found.Count });
-            s.Send(new GS2U_QueryTrade { m_opCode = opCode, m_sortType = sortType, m_sortIndex = sortIndex, m_pageNumber = page, m_nowTime = Now(), m_queryTradeList = shown });
+            s.Send(new GS2U_QueryTrade { m_opCode = opCode, m_sortType = sortType, m_sortIndex = sortIndex, m_pageNumber = page, m_nowTime = ServerTime(), m_queryTradeList = shown });
         }
         #endregion
 
@@ -472,8 +481,8 @@ namespace GameServer.Handlers
             // A star-moon box opened from the bag: a box and a key each, for a prize of the starmoonbox pools.
             server.On<U2GS_UseStarMoonBox>((s, msg) =>
             {
-                EconomyGood box = s.role.goods.Find(g => g.uid == msg.m_itemUID && g.itemId == StarMoonBox);
-                EconomyGood key = s.role.goods.Find(g => g.itemId == StarMoonKey);
+                EconomyGood box = s.role.economyGoods.Find(g => g.uid == msg.m_itemUID && g.itemId == StarMoonBox);
+                EconomyGood key = s.role.economyGoods.Find(g => g.itemId == StarMoonKey);
                 Cfgstarmoonbox[] pool = Array.FindAll(Cfgstarmoonbox.GetAll() ?? new Cfgstarmoonbox[0], r => r != null);
                 if (box == null || key == null || msg.m_useNum == 0 || box.count < msg.m_useNum || key.count < msg.m_useNum || pool.Length == 0) return;
                 Take(s, box, msg.m_useNum);
@@ -541,6 +550,12 @@ namespace GameServer.Handlers
             return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
+        /// <summary>The server's clock as the market's times carry it: seconds from the year 0 (GameTime.daysFrom before 1970).</summary>
+        static ulong ServerTime()
+        {
+            return Now() + GameTime.daysFrom;
+        }
+
         static uint Money(Role role, WealthType type)
         {
             uint value;
@@ -583,14 +598,30 @@ namespace GameServer.Handlers
             return true;
         }
 
+        /// <summary>
+        /// The bag as the client starts it (its containers' slots, then the bag's goods): the goods the
+        /// economy jobs gave. The bag's own job (issue 18) sends the whole bag the same way.
+        /// </summary>
+        static void SendBag(Session s)
+        {
+            List<BagSlot> slots = new List<BagSlot>();
+            for (int bag = (int)Goods.ContainerType.Item_Location_Bag; bag < (int)Goods.ContainerType.Item_Location_Count; bag++)
+                slots.Add(new BagSlot { m_max = 120, m_used = 60 });
+            s.Send(new GS2U_InitSlot { m_slots = slots });
+            List<NormalItemInfo> items = new List<NormalItemInfo>();
+            foreach (EconomyGood g in s.role.economyGoods)
+                items.Add(new NormalItemInfo { m_itemID = g.itemId, m_itemUID = g.uid, m_itemSum = (ushort)g.count });
+            s.Send(new GS2U_InitItem { m_type = Bag, m_items = items });
+        }
+
         /// <summary>Puts the items in the role's bag (on the stack of the same item, if any) and tells the client.</summary>
         static void Give(Session s, uint itemId, uint count)
         {
-            EconomyGood good = s.role.goods.Find(g => g.itemId == itemId);
+            EconomyGood good = s.role.economyGoods.Find(g => g.itemId == itemId);
             if (good == null)
             {
                 good = new EconomyGood { uid = s.server.world.NewId(), itemId = itemId };
-                s.role.goods.Add(good);
+                s.role.economyGoods.Add(good);
             }
             good.count += count;
             s.Send(new GS2U_AddNormalItemToBag
@@ -605,7 +636,7 @@ namespace GameServer.Handlers
             good.count -= Math.Min(count, good.count);
             if (good.count == 0)
             {
-                s.role.goods.Remove(good);
+                s.role.economyGoods.Remove(good);
                 s.Send(new GS2U_DeleteGoods { m_type = Bag, m_goodsUIDs = new List<ulong> { good.uid } });
                 return;
             }
