@@ -295,6 +295,7 @@ namespace GameServer.Handlers
             server.On<U2GS_PutTrade>((s, msg) =>
             {
                 EconomyGood good = s.role.economyGoods.Find(g => g.uid == msg.m_itemUID);
+                if (msg.m_diamond == 0) Error(s, 2301);
                 bool ok = msg.m_diamond > 0 && msg.m_sellNumber > 0 && good != null && good.count >= msg.m_sellNumber;
                 ulong order = 0;
                 if (ok)
@@ -320,6 +321,7 @@ namespace GameServer.Handlers
                     Give(s, trade.m_itemID, trade.m_pileCount);
                 }
                 s.Send(new GS2U_OpTradeResult { m_tradeClass = msg.m_tradeClass, m_orderID = msg.m_orderID, m_result = trade != null ? (byte)0 : (byte)1, m_opCode = msg.m_opCode });
+                SendTrades(s, m_Market.FindAll(t => t.m_roleName == s.role.name), msg.m_tradeClass, 0, 3, 0, 0, 1);
             });
             server.On<U2GS_TradeBuy>((s, msg) =>
             {
@@ -467,7 +469,11 @@ namespace GameServer.Handlers
             // A lucky-coin draw: one coin for one of the Lottery table's items (the stand-in's pick).
             server.On<U2GS_LuckyDraw>((s, msg) =>
             {
-                if (s.role.luckyCoins <= 0) return;
+                if (s.role.luckyCoins <= 0)
+                {
+                    Error(s, 2305);
+                    return;
+                }
                 CfgLottery[] rows = CfgLottery.GetAll() ?? new CfgLottery[0];
                 List<CfgLottery> pool = new List<CfgLottery>(Array.FindAll(rows, r => r != null));
                 if (pool.Count == 0) return;
@@ -584,7 +590,7 @@ namespace GameServer.Handlers
             {
                 WealthType other = type == WealthType.BindDiamond ? WealthType.Diamond : WealthType.Gold;
                 uint more = Money(s.role, other);
-                if (have + more < price) return false;
+                if (have + more < price) return Short(s, type);
                 if (have >= price) SetMoney(s, type, have - price);
                 else
                 {
@@ -593,9 +599,21 @@ namespace GameServer.Handlers
                 }
                 return true;
             }
-            if (have < price) return false;
+            if (have < price) return Short(s, type);
             if (price > 0) SetMoney(s, type, have - price);
             return true;
+        }
+
+        /// <summary>Tells the client the role has too little of that money (error 2302 to 2304 of ErrorCode.issue23); false.</summary>
+        static bool Short(Session s, WealthType type)
+        {
+            Error(s, type == WealthType.Diamond ? 2302u : type == WealthType.BindDiamond ? 2303u : 2304u);
+            return false;
+        }
+
+        static void Error(Session s, uint code)
+        {
+            s.Send(new GS2U_Error { m_errorCode = code, m_params = new List<string>() });
         }
 
         /// <summary>
