@@ -126,7 +126,7 @@ namespace Shop
         }
         void OnRecharge(GameObject go)
         {
-            RechargeData.RequstBuy("", TRechargeType.cash);
+            RechargeData.RequstBuy("", TRechargeType.cash, true);
         }
 
         void OnSelected(GameObject go)

@@ -51,6 +51,8 @@ namespace GameServer.Handlers
         const byte Bag = 1;
         const uint MysteriousPhase = 1;
         const uint MonthCardCost = 1;
+        /// <summary>OperationActivityType.RechargeMoney: the top-up goods as the shop's business entries.</summary>
+        const byte RechargeMoney = 9;
         /// <summary>SecretboxPanel's box and key items.</summary>
         const uint StarMoonBox = 23000, StarMoonKey = 23001;
 
@@ -364,9 +366,21 @@ namespace GameServer.Handlers
                 if (diamonds <= 0) return;
                 bool first = s.role.charged == 0;
                 s.role.charged += (uint)diamonds;
-                AddMoney(s, WealthType.Diamond, (uint)diamonds);
+                // The first charge of a good (its RechargeFirst row, by the diamonds) also gives the
+                // good's bonus diamonds, once.
+                uint bonus = 0;
+                foreach (CfgRechargeFirst row in CfgRechargeFirst.GetAll() ?? new CfgRechargeFirst[0])
+                    if (row != null && row.diamond == diamonds && !s.role.chargeGiftsTaken.Contains((uint)row.id))
+                    {
+                        s.role.chargeGiftsTaken.Add((uint)row.id);
+                        foreach (JsonNode b in server.settings["economy"]?["recharge"]?.AsArray() ?? new JsonArray())
+                            if ((int)b["id"] == row.id) bonus = (uint)b["bonus"];
+                        break;
+                    }
+                AddMoney(s, WealthType.Diamond, (uint)diamonds + bonus);
                 s.Send(new GS2U_RequestRechargeAck { m_selrifenOrderID = msg.m_selrifenOrderID, m_moneyNun = diamonds });
                 if (first) s.Send(new GS2U_IconLight { m_id = 1, m_light = true });
+                s.Send(RechargeClaims(server, s.role));
                 SendChargeState(s);
             });
             server.On<U2GS_RequestRechargeHasGiftIDList>((s, msg) =>
@@ -382,20 +396,16 @@ namespace GameServer.Handlers
                 // The top-up goods as the shop's business entries (one per platform item), with the
                 // bonus each may still give.
                 List<Business> list = new List<Business>();
-                List<ActivityNum> claimed = new List<ActivityNum>();
-                if (msg.m_activityType == 9)
+                if (msg.m_activityType == RechargeMoney)
                     foreach (JsonNode b in server.settings["economy"]?["recharge"]?.AsArray() ?? new JsonArray())
-                    {
-                        uint id = (uint)b["id"];
                         list.Add(new Business
                         {
-                            m_id = id, m_platformItemID = "local/" + b["item"] + "/" + b["item"], m_name = b["name"].ToString(), m_des = string.Empty,
-                            m_pic = string.Empty, m_activityType = 9, m_claimNum = 1, m_rewardCoinType = (byte)WealthType.Diamond, m_rewardCoinNum = (uint)b["bonus"],
+                            m_id = (uint)b["id"], m_platformItemID = "local/" + b["item"] + "/" + b["item"], m_name = b["name"].ToString(), m_des = string.Empty,
+                            m_pic = string.Empty, m_activityType = RechargeMoney, m_claimNum = 1, m_rewardCoinType = (byte)WealthType.Diamond, m_rewardCoinNum = (uint)b["bonus"],
                         });
-                        claimed.Add(new ActivityNum { m_id = id, m_claimNum = s.role.chargeGiftsTaken.Contains(id) ? 1u : 0u });
-                    }
                 s.Send(new GS2U_BusinessInfo { m_lists = list });
-                s.Send(new GS2U_BusinessPlayerInfo { m_activityType = msg.m_activityType, m_claimConsume = new List<CoinConsume>(), m_claimNum = claimed });
+                s.Send(msg.m_activityType == RechargeMoney ? RechargeClaims(server, s.role)
+                    : new GS2U_BusinessPlayerInfo { m_activityType = msg.m_activityType, m_claimConsume = new List<CoinConsume>(), m_claimNum = new List<ActivityNum>() });
             });
             // A charge reward (type 2, the accumulated charge's tier): its diamonds reached, above the tier taken.
             server.On<U2GS_RechargeGettingEvent>((s, msg) =>
@@ -443,6 +453,15 @@ namespace GameServer.Handlers
                     if (row != null) list.Add(new AngelInvestmentData { m_id = (ushort)row.id, m_isCanGet = false, m_leftNumber = (byte)row.num1 });
                 s.Send(new GS2U_AngelInvestmentList { m_lists = list });
             });
+        }
+
+        /// <summary>The top-up goods' bonuses taken (a good's bonus comes with its first charge).</summary>
+        static GS2U_BusinessPlayerInfo RechargeClaims(Server server, Role role)
+        {
+            List<ActivityNum> claimed = new List<ActivityNum>();
+            foreach (JsonNode b in server.settings["economy"]?["recharge"]?.AsArray() ?? new JsonArray())
+                claimed.Add(new ActivityNum { m_id = (uint)b["id"], m_claimNum = role.chargeGiftsTaken.Contains((uint)b["id"]) ? 1u : 0u });
+            return new GS2U_BusinessPlayerInfo { m_activityType = RechargeMoney, m_claimConsume = new List<CoinConsume>(), m_claimNum = claimed };
         }
 
         /// <summary>The charge state the top-up pages read from the role's variables: the diamonds charged, the tier taken, the monthly card.</summary>
