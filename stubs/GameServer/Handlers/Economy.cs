@@ -554,7 +554,15 @@ namespace GameServer.Handlers
                     Give(s, (uint)prize.itemID, (uint)Math.Max(prize.itemNumber, 1));
                     won.Add(new lottery_award_item_info { m_itemID = (uint)prize.itemID, m_itemNumber = (uint)Math.Max(prize.itemNumber, 1) });
                 }
-                s.Send(new GS2U_lottery_award_items { m_award_item_list = won, m_award_item_list_sp = new List<lottery_award_item_info>() });
+                // The draw's gifts as the confirmation names them (globalsetup goblin/treasure_once/ten_gift: [item, count]...).
+                List<lottery_award_item_info> gifts = new List<lottery_award_item_info>();
+                foreach (int[] gift in Cfgglobalsetup.GetIntArray_2d((goblin ? "goblin" : "treasure") + (draws == 10 ? "_ten_gift" : "_once_gift")) ?? new int[0][])
+                    if (gift.Length >= 2)
+                    {
+                        Give(s, (uint)gift[0], (uint)gift[1]);
+                        gifts.Add(new lottery_award_item_info { m_itemID = (uint)gift[0], m_itemNumber = (uint)gift[1] });
+                    }
+                s.Send(new GS2U_lottery_award_items { m_award_item_list = won, m_award_item_list_sp = gifts });
                 s.Send(LotteryInfo(r));
             });
         }
