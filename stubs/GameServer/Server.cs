@@ -74,6 +74,7 @@ namespace GameServer
         public void On<T>(Action<Session, T> handler) where T : BaseMessage
         {
             MessageType id = (MessageType)typeof(T).GetField("ID").GetValue(null);
+            if (m_Handlers.ContainsKey(id)) throw new InvalidOperationException("GameServer: two answers to " + id);
             m_Handlers[id] = (session, msg) => handler(session, (T)msg);
         }
 
@@ -199,6 +200,13 @@ namespace GameServer
             Action action;
             while (m_Inbox.TryDequeue(out action)) action();
             foreach (Action<float> tick in m_Timers.ToArray()) tick(deltaTime);
+        }
+
+        /// <summary>Closes every connection to the game server's lines from the server's side, as a dropped server does.</summary>
+        public void DropPlayers()
+        {
+            foreach (Session s in m_Sessions.ToArray())
+                if (s.line != null) s.Close();
         }
 
         public void Stop()
