@@ -44,8 +44,8 @@ namespace Client.Tests
 
         // Job 48: the mall lists its two shops' goods from the mall and mysterious_shop tables; two
         // goods are bought (diamonds, then bound diamonds for the limited one, whose count falls), the
-        // mysterious shop refreshes for diamonds, and a good dearer than the diamonds held opens the
-        // client's ways to get diamonds instead of buying.
+        // mysterious shop refreshes, and a good dearer than the diamonds held opens the client's ways
+        // to get diamonds instead of buying.
         [Fact]
         public void MallBuysGoodsAndRefreshesTheMysteriousShop()
         {
@@ -76,10 +76,11 @@ namespace Client.Tests
 
             Play.Do("click NewShopPanel/PublicUI/TogglesOffset/Toggles/SecretShop", "wait 1");
             string first = Play.Do("wait 0.2").Split('\n').First(l => l.Contains("itemPanel_0/Atrribute/itemName"));
+            // A member's refresh is free (the new role has the card whose perk also opens selling).
             diamonds = Money(RolebaseAttribute.Diamond);
-            Play.Do("click NewShopPanel/PanelOffset/SecretShop/RefreshButton", Confirm);
-            Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) == diamonds - 10), Host.Screen());
-            Assert.DoesNotContain(first, Play.Do("wait 0.5"));
+            Play.Do("click NewShopPanel/PanelOffset/SecretShop/RefreshButton");
+            Assert.True(Play.Until(() => !Host.Screen().Contains(first)), Host.Screen());
+            Assert.Equal(diamonds, Money(RolebaseAttribute.Diamond));
             Close(Play.Panel<NewShopPanel>());
         }
 

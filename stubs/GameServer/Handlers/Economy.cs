@@ -25,6 +25,7 @@ namespace GameServer
         /// <summary>The mysterious shop's current goods (only_id), their stock left, and the refreshes done.</summary>
         public Dictionary<uint, int> mysteriousStock = new Dictionary<uint, int>();
         public int mysteriousRefreshes;
+        public int mysteriousMemberRefreshes;
         public List<EconomyGood> economyGoods = new List<EconomyGood>();
         /// <summary>Top-up: diamonds charged so far, the first-charge gifts taken, the monthly card's days claimed.</summary>
         public uint charged;
@@ -130,7 +131,11 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() }));
             server.On<U2GS_FreshMSShop>((s, msg) =>
             {
-                if (!Pay(s, WealthType.Diamond, (uint)RefreshPrice())) return;
+                // A member's refreshes (the card perk 5's count) are free; then each costs diamonds.
+                Cfgvip_card_effect perk = Array.Find(Cfgvip_card_effect.GetAll() ?? new Cfgvip_card_effect[0], e => e != null && e.effect_id == 5);
+                bool free = s.role.memberUntil > ServerTime() && perk != null && s.role.mysteriousMemberRefreshes < perk.Param1;
+                if (free) s.role.mysteriousMemberRefreshes++;
+                else if (!Pay(s, WealthType.Diamond, (uint)RefreshPrice())) return;
                 s.role.mysteriousRefreshes++;
                 s.role.mysteriousStock.Clear();
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
