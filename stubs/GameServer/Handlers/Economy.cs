@@ -1,7 +1,10 @@
 // Game server stand-in, issue 23: the economy jobs. The mall and the mysterious shop (goods from the
 // mall and mysterious_shop tables), NPC shops and the carry-store (npcstore), the player market (in
-// memory, seeded with the settings' "economy" listings), top-up (diamonds only for an order the
-// platform stand-in reports paid), the monthly card and charge rewards, and the lucky-coin draw.
+// memory, seeded with the settings' "economy" listings; selling needs the membership card a new role
+// starts with), top-up (diamonds only for an order the platform stand-in reports paid), the monthly
+// card and charge rewards, the lucky-coin draw, the treasure house and the star-moon box. A new role's
+// money, lucky coins and card come from the settings' "economy" section; refusals are error codes of
+// Data/Source/ErrorCode.issue23.txt, which the client shows.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
