@@ -1,7 +1,7 @@
 /// <summary>
-/// Operations on a home plant. No message or table here gives the numbers: the names in plain order.
+/// Operations on a home plant, as U2GS_HomePlantOperate_Request numbers them (PlantOpMenuPanel sends 5 to fertilise).
 /// </summary>
 public enum HomePlantOpType
 {
-    HomePlantOpType_Fertilize,
+    HomePlantOpType_Fertilize = 5,
 }
