@@ -88,6 +88,14 @@ namespace GameServer
             enteredWorld?.Invoke(session);
         }
 
+        /// <summary>Called when a role in the world has loaded another map (U2GS_EnteredMap after an Any_ChangeMap).</summary>
+        public event Action<Session> enteredMap;
+
+        public void EnterMap(Session session)
+        {
+            enteredMap?.Invoke(session);
+        }
+
         /// <summary>Runs the action at every Pump with the seconds since the last one (the server's own clock).</summary>
         public void Every(Action<float> tick)
         {

@@ -88,7 +88,12 @@ namespace GameServer.Handlers
             // the session, the role itself, then the state each job's panels read, then the end of it.
             server.On<U2GS_EnteredMap>((s, msg) =>
             {
-                if (s.role == null || s.inWorld) return;
+                if (s.role == null) return;
+                if (s.inWorld)
+                {
+                    s.server.EnterMap(s);
+                    return;
+                }
                 s.inWorld = true;
                 s.Send(new GS2U_PlayerBaseInfo { m_baseInfo = BaseInfo(s) });
                 s.Send(new GS2U_AllBattleProp { m_code = s.role.id, m_battlePropInfo = BattleProps(s.role) });
