@@ -8,10 +8,20 @@ namespace Client.Tests
     [Collection("Play")]
     public class CompanionsTests
     {
+        /// <summary>Opens a function from the main panel's function menu (the system button toggles it, once in 1.5 s).</summary>
         static string Open(int menu)
         {
             Play.InWorld();
-            return Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/" + menu, "wait 2");
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + menu, "wait 2");
+        }
+
+        /// <summary>Closes the function menu the way it was opened, leaving the main panel as it was.</summary>
+        static void CloseMenu()
+        {
+            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<MainMenuPanel>());
         }
 
         [Fact]
@@ -39,8 +49,36 @@ namespace Client.Tests
             Assert.False(role.fashions.ContainsKey(9002));
             screen = Play.Do("click ClosetPanel/PanelOffset/AnchorCenter/LevelUp", "click ClosetPanel/PanelOffset/LevelUp/levelup", "wait 1");
             Assert.Contains("LevelUp/level: 1", screen);
-            Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/Back/Close", "click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/Back/Close");
             Assert.Null(Play.Panel<ClosetPanel>());
+            CloseMenu();
+        }
+    
+
+        [Fact]
+        public void Home_CreatesRenamesEntersAndLeaves()
+        {
+            Open(60);
+            string screen = Play.Do("click HomePanel/btns/infoBtn", "wait 2");
+            Assert.Contains("CreateHomePanel/PopupList/Text: Maple Street", screen);
+            // An empty name is refused by the client.
+            screen = Play.Do("click CreateHomePanel/BtnCreate");
+            Assert.Contains("Enter a name for your home", screen);
+            screen = Play.Do("type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            Assert.Contains("info/grid/HomeName/value: Sunny Nook", screen);
+            Assert.Contains("info/grid/belong/value: Tester", screen);
+            screen = Play.Do("click HomeInfoPanel/info/grid/HomeName/edit", "type HomeEditNamePanel/InputName Maple Lodge", "click HomeEditNamePanel/okBtn", "wait 1");
+            Assert.Contains("The home has a new name", screen);
+            Assert.Contains("info/grid/HomeName/value: Maple Lodge", screen);
+            // Entering loads the home map; leaving goes back to the role's map.
+            screen = Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Homestead", screen);
+            Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Name: Maple Lodge", screen);
+            screen = Play.Do("click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
+            Assert.True(Play.inWorld);
+            Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
+            CloseMenu();
         }
     }
 }
