@@ -80,5 +80,28 @@ namespace Client.Tests
             Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
             CloseMenu();
         }
-    }
+    
+        [Fact]
+        public void Pets_ListsAndRenames()
+        {
+            const string info = "MAndPPanel/Anchor/Offset/Pages/Info/";
+            const string up = info + "MAndPInfoBasePanel/Content/Attribute/Up/";
+            string screen = Open(5);
+            // The pet table's three pets in their quality groups; the fighting one is selected.
+            Assert.Contains("Content/List/quality0/Value: Fine", screen);
+            Assert.Contains("Content/List/quality2/Value: Epic", screen);
+            Assert.Contains("Attribute/Up/ButtonName/Name: Snow Wolf", screen);
+            screen = Play.Do("click " + info + "Content/List/1");
+            Assert.Contains("Attribute/Up/ButtonName/Name: Fire Fox", screen);
+            // Renaming (the fighting pet): an empty name is refused by the client.
+            screen = Play.Do("click " + up + "ButtonName1", "type MAndPReNamePanel/Anchor/Offset/InputName", "click MAndPReNamePanel/Anchor/Offset/ButtonConfirm");
+            Assert.Contains("Enter a new name", screen);
+            screen = Play.Do("type MAndPReNamePanel/Anchor/Offset/InputName Frost", "click MAndPReNamePanel/Anchor/Offset/ButtonConfirm", "wait 1");
+            Assert.Contains("PetHeadOffset\n  Name: Frost", screen);
+            Assert.Equal("Frost", Play.host.gameServer.world.RoleByName("Tester").pets[0].m_petName);
+            Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
+            Assert.Null(Play.Panel<MountAndPet.MAndPPanel>());
+            CloseMenu();
+        }
+}
 }
