@@ -103,5 +103,27 @@ namespace Client.Tests
             Assert.Null(Play.Panel<MountAndPet.MAndPPanel>());
             CloseMenu();
         }
+
+        [Fact]
+        public void Partner_AnswersAnInvitationAndACall()
+        {
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            GameServer.Session me = System.Linq.Enumerable.First(server.Players, p => p.role.name == "Tester");
+            // The stand-in sends the invitation; the client's message box answers it.
+            GameServer.Handlers.CompanionsJobs.InvitePartner(me, rowan);
+            string screen = Play.Do("wait 0.5");
+            Assert.Contains("Rowan invites you into a partner circle", screen);
+            Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
+            Assert.Equal(new[] { rowan.id, me.role.id }, me.role.partners);
+            // A call for help declined: nothing moves.
+            GameServer.Handlers.CompanionsJobs.CallForHelp(me, rowan);
+            screen = Play.Do("wait 0.5");
+            Assert.Contains("Your partner Rowan asks you to come", screen);
+            Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
+            Assert.Null(Play.Panel("UIMessagePanel"));
+            Assert.True(Play.inWorld);
+        }
 }
 }
