@@ -56,8 +56,12 @@ namespace Client.Tests
     
 
         [Fact]
-        public void Home_CreatesRenamesEntersAndLeaves()
+        public void Home_CreatesRenamesEntersVisitsAndLeaves()
         {
+            // Another player of the stand-in's world with a home of its own.
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
             Open(60);
             string screen = Play.Do("click HomePanel/btns/infoBtn", "wait 2");
             Assert.Contains("CreateHomePanel/PopupList/Text: Maple Street", screen);
@@ -74,7 +78,13 @@ namespace Client.Tests
             screen = Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Homestead", screen);
             Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Name: Maple Lodge", screen);
-            screen = Play.Do("click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            // The friends' homes: visiting Rowan's loads its map and records the visit there.
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
+            Assert.Contains("FriendsPanel/Panel/grid/0/Name: Rowan", screen);
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/FriendsPanel/Panel/grid/0/VisitBtn", "wait 5");
+            Assert.Contains("OtherRoomPanel/Anchor/TopLeft/RoomInfo/Name: Rowan", screen);
+            Assert.Equal("Tester", rowan.home.visits[rowan.home.visits.Count - 1].m_roleName);
+            screen = Play.Do("click OtherRoomPanel/Anchor/TopRight/ReturnBtn", "click OtherRoomPanel/Anchor/leavePanel/back", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
             Assert.True(Play.inWorld);
             Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
