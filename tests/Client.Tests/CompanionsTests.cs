@@ -135,5 +135,25 @@ namespace Client.Tests
             Assert.Null(Play.Panel("UIMessagePanel"));
             Assert.True(Play.inWorld);
         }
+
+        // The stand-in takes a fashion's money cost; with too little bound gold the buy is refused
+        // and the fashion stays locked.
+        [Fact]
+        public void Wardrobe_RefusesABuyWithoutTheMoney()
+        {
+            Open(62);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            uint bound = role.money[1];
+            role.money[1] = 10;
+            string screen = Play.Do("click ClosetPanel/PanelOffset/AnchorLeft/ItemGrid/Item(Clone)#2", "wait 1");
+            Assert.Contains("Item(Clone)/Name: Silk Robe", screen);
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorRight/TimeLimit/Grid/Item(Clone)#1", "click ClosetPanel/PanelOffset/AnchorRight/UnLock", "wait 1");
+            Assert.False(role.fashions.ContainsKey(9003));
+            Assert.Equal(10u, role.money[1]);
+            Assert.Contains("AnchorRight/UnLock/Label: Unlock", screen);
+            role.money[1] = bound;
+            Play.Do("click ClosetPanel/PanelOffset/Back/Close");
+            CloseMenu();
+        }
 }
 }
