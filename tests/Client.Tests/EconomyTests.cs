@@ -58,7 +58,7 @@ namespace Client.Tests
             const string Buy = "click ShopDetailPanel/Anchor/Offset/Param1/Buy/ButtonBuy";
 
             int diamonds = Money(RolebaseAttribute.Diamond), potions = InBag(23011);
-            Assert.Contains("Buy 1 x Healing Potion for 10 Diamonds?", Play.Do(List + "0", Buy));
+            Assert.Contains("Buy 1 x Healing Potion for 10 diamonds?", Play.Do(List + "0", Buy));
             Play.Do(Confirm);
             Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) == diamonds - 10 && InBag(23011) == potions + 1), Host.Screen());
             Assert.Contains("TopRight/Diamond/Value: " + (diamonds - 10), Host.Screen());

@@ -64,6 +64,8 @@ namespace GameServer.Handlers
         readonly List<QueryTradeList> m_Market = new List<QueryTradeList>();
         readonly Dictionary<Session, List<QueryTradeList>> m_Shown = new Dictionary<Session, List<QueryTradeList>>();
         ulong m_NextOrder = 1;
+        /// <summary>The sessions whose economy goods go to the bag, and the seconds until then.</summary>
+        readonly Dictionary<Session, float> m_BagDue = new Dictionary<Session, float>();
 
         public void Register(Server server)
         {
@@ -88,13 +90,26 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_InitGainLuckyCoinInfo { m_gainLuckyCoinInfoList = new List<GainLuckyCoinInfo>(), m_count = s.role.luckyCoins, m_time = Now() });
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
                 SendChargeState(s);
-                SendBag(s);
+                if ((bool)(economy["initBag"] ?? false)) SendSlots(s);
+                m_BagDue[s] = 1f;
                 s.Send(new GS2U_PropSync
                 {
                     m_code = s.role.id, m_ints = new PropInt_List(0), m_floats = new PropFloat_List(0), m_strs = new List<PropString>(),
                     m_int64s = new PropInt64_List(1) { new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_Vip1, m_value = s.role.memberUntil } },
                 });
             };
+
+            // The economy's goods go to the bag a second after world entry, once its containers are
+            // there (whichever handler file sends them).
+            server.Every(dt =>
+            {
+                foreach (Session s in new List<Session>(m_BagDue.Keys))
+                    if ((m_BagDue[s] -= dt) <= 0)
+                    {
+                        m_BagDue.Remove(s);
+                        if (!s.closed && s.role != null) SendBag(s);
+                    }
+            });
 
             RegisterMall(server);
             RegisterNpcShops(server);
@@ -651,20 +666,26 @@ namespace GameServer.Handlers
             s.Send(new GS2U_Error { m_errorCode = code, m_params = new List<string>() });
         }
 
-        /// <summary>
-        /// The bag as the client starts it (its containers' slots, then the bag's goods): the goods the
-        /// economy jobs gave. The bag's own job (issue 18) sends the whole bag the same way.
-        /// </summary>
-        static void SendBag(Session s)
+        /// <summary>The bag's containers as the client starts them, where the settings' "initBag" asks (no other handler file sends them).</summary>
+        static void SendSlots(Session s)
         {
             List<BagSlot> slots = new List<BagSlot>();
             for (int bag = (int)Goods.ContainerType.Item_Location_Bag; bag < (int)Goods.ContainerType.Item_Location_Count; bag++)
                 slots.Add(new BagSlot { m_max = 120, m_used = 60 });
             s.Send(new GS2U_InitSlot { m_slots = slots });
+        }
+
+        /// <summary>
+        /// The goods the economy jobs gave, into the bag beside what is there (added by uid, with no
+        /// prompt); the bag's own job (issue 18) sends the whole bag.
+        /// </summary>
+        static void SendBag(Session s)
+        {
+            if (s.role.economyGoods.Count == 0) return;
             List<NormalItemInfo> items = new List<NormalItemInfo>();
             foreach (EconomyGood g in s.role.economyGoods)
                 items.Add(new NormalItemInfo { m_itemID = g.itemId, m_itemUID = g.uid, m_itemSum = (ushort)g.count });
-            s.Send(new GS2U_InitItem { m_type = Bag, m_items = items });
+            s.Send(new GS2U_AddNormalItemToBag { m_type = Bag, m_code = 0, m_addNum = 0, m_items = items });
         }
 
         /// <summary>Puts the items in the role's bag (on the stack of the same item, if any) and tells the client.</summary>
