@@ -70,7 +70,7 @@ namespace Client.Tests
             Has(up, "Normal/List/18201/Level: 2");
             Has(up, "Normal/List/18202/Level: 2");
             Has(up, "SkillPoint/LeftPoint: 8");
-            Has(Play.Do("click " + Skill + "Info/UpLevel", "wait 1"), "Not enough bound gold");
+            Has(Play.Do("click " + Skill + "Info/UpLevel", "wait 1"), "Not enough Bound gold");
             Assert.Equal(2u, Me.skills[18202]);
 
             Play.Do("click " + Skill + "Info/Equip", "click " + Skill + "Info/Equips/Normal/0", "wait 1");
