@@ -72,10 +72,12 @@ namespace GameServer.Handlers
         {
             server.world.roleCreated += (role, start) =>
             {
-                foreach (uint[] item in s_StartItems) NewGood(server.world, role, item[0], (ushort)item[1]);
+                // The start's goods are bound: they are used and grown, not traded on the market (BussySell).
+                foreach (uint[] item in s_StartItems) NewGood(server.world, role, item[0], (ushort)item[1]).bind = true;
                 foreach (uint[] equip in s_StartEquips)
                 {
                     Good good = NewGood(server.world, role, equip[0], 1);
+                    good.bind = true;
                     if (equip[1] == 1) good.bag = Dress;
                 }
                 role.skillPoints = 10;
