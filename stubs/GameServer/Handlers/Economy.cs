@@ -13,14 +13,6 @@ using Network.Messages;
 
 namespace GameServer
 {
-    /// <summary>An item the economy jobs put in the role's bag (bought, drawn, taken off the market).</summary>
-    public sealed class EconomyGood
-    {
-        public ulong uid;
-        public uint itemId;
-        public uint count;
-    }
-
     public sealed partial class Role
     {
         /// <summary>Mall goods bought, by the good's id (limited goods count down from their table limit).</summary>
@@ -29,7 +21,6 @@ namespace GameServer
         public Dictionary<uint, int> mysteriousStock = new Dictionary<uint, int>();
         public int mysteriousRefreshes;
         public int mysteriousMemberRefreshes;
-        public List<EconomyGood> economyGoods = new List<EconomyGood>();
         /// <summary>Top-up: diamonds charged so far, the first-charge gifts taken, the monthly card's days claimed.</summary>
         public uint charged;
         public List<uint> chargeGiftsTaken = new List<uint>();
@@ -52,7 +43,6 @@ namespace GameServer.Handlers
 {
     public sealed class EconomyJobs : IHandlers
     {
-        const byte Bag = 1;
         const uint MysteriousPhase = 1;
         const uint MonthCardCost = 1;
         /// <summary>OperationActivityType.RechargeMoney: the top-up goods as the shop's business entries.</summary>
@@ -64,8 +54,6 @@ namespace GameServer.Handlers
         readonly List<QueryTradeList> m_Market = new List<QueryTradeList>();
         readonly Dictionary<Session, List<QueryTradeList>> m_Shown = new Dictionary<Session, List<QueryTradeList>>();
         ulong m_NextOrder = 1;
-        /// <summary>The sessions whose economy goods go to the bag, and the seconds until then.</summary>
-        readonly Dictionary<Session, float> m_BagDue = new Dictionary<Session, float>();
 
         public void Register(Server server)
         {
@@ -91,25 +79,12 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
                 SendChargeState(s);
                 if ((bool)(economy["initBag"] ?? false)) SendSlots(s);
-                m_BagDue[s] = 1f;
                 s.Send(new GS2U_PropSync
                 {
                     m_code = s.role.id, m_ints = new PropInt_List(0), m_floats = new PropFloat_List(0), m_strs = new List<PropString>(),
                     m_int64s = new PropInt64_List(1) { new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_Vip1, m_value = s.role.memberUntil } },
                 });
             };
-
-            // The economy's goods go to the bag a second after world entry, once its containers are
-            // there (whichever handler file sends them).
-            server.Every(dt =>
-            {
-                foreach (Session s in new List<Session>(m_BagDue.Keys))
-                    if ((m_BagDue[s] -= dt) <= 0)
-                    {
-                        m_BagDue.Remove(s);
-                        if (!s.closed && s.role != null) SendBag(s);
-                    }
-            });
 
             RegisterMall(server);
             RegisterNpcShops(server);
@@ -319,7 +294,7 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_PutTrade>((s, msg) =>
             {
-                EconomyGood good = s.role.economyGoods.Find(g => g.uid == msg.m_itemUID);
+                Good good = s.role.goods.Find(g => g.uid == msg.m_itemUID);
                 if (msg.m_diamond == 0) Error(s, 2301);
                 bool ok = msg.m_diamond > 0 && msg.m_sellNumber > 0 && good != null && good.count >= msg.m_sellNumber;
                 ulong order = 0;
@@ -529,8 +504,8 @@ namespace GameServer.Handlers
             // A star-moon box opened from the bag: a box and a key each, for a prize of the starmoonbox pools.
             server.On<U2GS_UseStarMoonBox>((s, msg) =>
             {
-                EconomyGood box = s.role.economyGoods.Find(g => g.uid == msg.m_itemUID && g.itemId == StarMoonBox);
-                EconomyGood key = s.role.economyGoods.Find(g => g.itemId == StarMoonKey);
+                Good box = s.role.goods.Find(g => g.uid == msg.m_itemUID && g.itemId == StarMoonBox);
+                Good key = s.role.goods.Find(g => g.itemId == StarMoonKey);
                 Cfgstarmoonbox[] pool = Array.FindAll(Cfgstarmoonbox.GetAll() ?? new Cfgstarmoonbox[0], r => r != null);
                 if (box == null || key == null || msg.m_useNum == 0 || box.count < msg.m_useNum || key.count < msg.m_useNum || pool.Length == 0) return;
                 Take(s, box, msg.m_useNum);
@@ -675,50 +650,21 @@ namespace GameServer.Handlers
             s.Send(new GS2U_InitSlot { m_slots = slots });
         }
 
-        /// <summary>
-        /// The goods the economy jobs gave, into the bag beside what is there (added by uid, with no
-        /// prompt); the bag's own job (issue 18) sends the whole bag.
-        /// </summary>
-        static void SendBag(Session s)
-        {
-            if (s.role.economyGoods.Count == 0) return;
-            List<NormalItemInfo> items = new List<NormalItemInfo>();
-            foreach (EconomyGood g in s.role.economyGoods)
-                items.Add(new NormalItemInfo { m_itemID = g.itemId, m_itemUID = g.uid, m_itemSum = (ushort)g.count });
-            s.Send(new GS2U_AddNormalItemToBag { m_type = Bag, m_code = 0, m_addNum = 0, m_items = items });
-        }
-
-        /// <summary>Puts the items in the role's bag (on the stack of the same item, if any) and tells the client.</summary>
+        /// <summary>Puts the items in the role's one bag (issue 18's goods: on the stack of the same item, if any) and tells the client.</summary>
         static void Give(Session s, uint itemId, uint count)
         {
-            EconomyGood good = s.role.economyGoods.Find(g => g.itemId == itemId);
-            if (good == null)
-            {
-                good = new EconomyGood { uid = s.server.world.NewId(), itemId = itemId };
-                s.role.economyGoods.Add(good);
-            }
-            good.count += count;
-            s.Send(new GS2U_AddNormalItemToBag
-            {
-                m_type = Bag, m_code = 0, m_addNum = count,
-                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = itemId, m_itemUID = good.uid, m_itemSum = (ushort)good.count } },
-            });
+            GrowthOneJobs.Give(s, itemId, (int)count);
         }
 
-        static void Take(Session s, EconomyGood good, uint count)
+        static void Take(Session s, Good good, uint count)
         {
-            good.count -= Math.Min(count, good.count);
+            good.count -= (ushort)Math.Min(count, good.count);
             if (good.count == 0)
             {
-                s.role.economyGoods.Remove(good);
-                s.Send(new GS2U_DeleteGoods { m_type = Bag, m_goodsUIDs = new List<ulong> { good.uid } });
+                GrowthOneJobs.Remove(s, good);
                 return;
             }
-            s.Send(new GS2U_UpdateNormalItem
-            {
-                m_type = Bag,
-                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = good.itemId, m_itemUID = good.uid, m_itemSum = (ushort)good.count } },
-            });
+            s.Send(new GS2U_UpdateNormalItem { m_type = good.bag, m_items = new List<NormalItemInfo> { GrowthOneJobs.ItemInfoOf(good) } });
         }
         #endregion
     }

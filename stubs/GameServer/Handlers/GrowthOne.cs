@@ -294,7 +294,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_InitItem { m_type = bag, m_items = goods.FindAll(g => !g.equip).Select(ItemInfoOf).ToList() });
         }
 
-        static NormalItemInfo ItemInfoOf(Good g)
+        internal static NormalItemInfo ItemInfoOf(Good g)
         {
             return new NormalItemInfo { m_itemID = g.itemId, m_itemUID = g.uid, m_itemSum = g.count, m_isBind = g.bind, m_isLocked = g.locked };
         }
@@ -365,14 +365,14 @@ namespace GameServer.Handlers
             return true;
         }
 
-        static void Remove(Session s, Good g)
+        internal static void Remove(Session s, Good g)
         {
             s.role.goods.Remove(g);
             s.Send(new GS2U_DeleteGoods { m_type = g.bag, m_goodsUIDs = new List<ulong> { g.uid } });
         }
 
         /// <summary>Adds items (to a stack of the same id, else a new one) or one equipment per count.</summary>
-        static void Give(Session s, uint itemId, int count)
+        internal static void Give(Session s, uint itemId, int count)
         {
             if (Cfgequipment.GetFromDict((int)itemId) != null)
             {
