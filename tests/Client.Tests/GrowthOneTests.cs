@@ -285,6 +285,24 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
+        // Job 21: the god weapon page (function menu, God weapon) activates the first weapon for a
+        // shard, after the client's confirmation, and levels it (its skill level goes with it) for
+        // two shards and bound gold; the next level's fifty shards show short.
+        [Fact]
+        public void GodWeaponActivatesAndLevelsUp()
+        {
+            Play.InWorld();
+            const string weapon = "WeaponImprovePanel/Anchor/Offset/Content/";
+            Has(Menu(34, "wait 1"), "BaseDesc/Material/Desc: 3/1");
+            Play.Do("click " + weapon + "BaseDesc/ActiveBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Equal(1, Me.weaponLevels[1]);
+            string up = Play.Do("click " + weapon + "BaseInfo/LvUp/Buttons/WeaponImpro", "wait 1");
+            Has(up, "BaseInfo/Level: Level 2");
+            Has(up, "LvUp/Cost2: 0/[ff0000]50[-]");
+            Assert.Equal(2, Me.weaponLevels[1]);
+            Play.Do("click WeaponImprovePanel/Anchor/Offset/CloseButton");
+        }
+
         // The stand-in takes a skill level's cost from the role as the table gives it: a level
         // whose bound gold (with the gold that may stand in for it) the role lacks is refused,
         // even when the client sends it, and nothing is taken.
