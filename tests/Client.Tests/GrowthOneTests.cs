@@ -285,6 +285,23 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
+        // Job 20 (equipment): the equipment exchange (function menu) lists the level groups of the
+        // role's career; a Bronze Sword is exchanged, after the client's confirmation, for bound
+        // gold and two Strengthen Stones; the level 10 group's boots are beyond the role's level.
+        [Fact]
+        public void ExchangeAFixedEquipment()
+        {
+            Play.InWorld();
+            const string list = "FixedEquipExchangePanel/Anchor/Offset/EquipItem/Panel/List/";
+            Has(Menu(36, "wait 1"), list + "1811/Info/Need2/Num: " + Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count) + "/[00ff00]2[-]");
+            int swords = Me.goods.Count(g => g.itemId == 318103);
+            Play.Do("click " + list + "1811/BtnPoint/Button", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Equal(swords + 1, Me.goods.Count(g => g.itemId == 318103));
+            Assert.True(Play.Until(() => BackpackInfoManager.Instance.GetEquipListById(318103).Count == swords + 1), Host.Screen());
+            Has(Play.Do("click FixedEquipExchangePanel/Anchor/Offset/EquipOfLevel/Panel/List/2", "wait 1"), list + "1821/BtnPoint/Button/Desc: Level too low");
+            Play.Do("click FixedEquipExchangePanel/Anchor/Offset/Close_Button");
+        }
+
         // Job 21: the god weapon page (function menu, God weapon) activates the first weapon for a
         // shard, after the client's confirmation, and levels it (its skill level goes with it) for
         // two shards and bound gold; the next level's fifty shards show short.
