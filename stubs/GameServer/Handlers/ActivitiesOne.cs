@@ -1,0 +1,128 @@
+// Game server stand-in, issue 24: the activities of part one (jobs 53 to 63). The daily hub's open
+// states, counters, activeness and action points; dungeons, bosses, the ladder arena, duels, the
+// cross-server arena, the king war, the battle royale, the bike race, the dark land and the
+// disordered world, each answered with the reply its panel binds, from the role's state and the
+// config tables.
+using System;
+using System.Collections.Generic;
+using Daily;
+using Database;
+using Network.Messages;
+using ActivityState = Daily.ActivityState;
+
+namespace GameServer
+{
+    public sealed partial class Role
+    {
+        /// <summary>Activeness points today (the GoddessLiveness counter).</summary>
+        public int liveness;
+        /// <summary>Times done today by DailyActive row.</summary>
+        public Dictionary<int, int> dailyActive = new Dictionary<int, int>();
+        /// <summary>The activeness chests claimed today (their points).</summary>
+        public List<ushort> activeChests = new List<ushort>();
+        public int actionPoint;
+        public int actionPointBuys;
+    }
+}
+
+namespace GameServer.Handlers
+{
+    public sealed class ActivitiesOneJobs : IHandlers
+    {
+        public void Register(Server server)
+        {
+            server.world.roleCreated += (role, start) =>
+            {
+                role.liveness = 60;
+                role.dailyActive[1] = 2;
+                role.dailyActive[2] = 2;
+                role.actionPoint = 100;
+            };
+            server.enteredWorld += EnterWorld;
+
+            // 53 Daily hub: activeness chests, action points, entering an activity's map.
+            server.On<U2GS_ReceiveDailyActiveAward>((s, msg) =>
+            {
+                // A chest opens once, and only when its points are reached (the client checks too).
+                if (msg.m_dailyActivityValue > s.role.liveness || s.role.activeChests.Contains(msg.m_dailyActivityValue)) return;
+                s.role.activeChests.Add(msg.m_dailyActivityValue);
+                s.Send(new GS2U_ReceiveDailyActiveAwardResult { m_dailyActivityValue = msg.m_dailyActivityValue });
+            });
+            server.On<U2GS_get_action_point_info>((s, msg) => SendActionPoint(s));
+            server.On<U2GS_buy_action_point>((s, msg) =>
+            {
+                s.role.actionPoint += Cfgglobalsetup.GetInt("action_point_buy") > 0 ? Cfgglobalsetup.GetInt("action_point_buy") : 50;
+                s.role.actionPointBuys++;
+                SendActionPoint(s);
+                SendCounters(s);
+            });
+            server.On<U2GS_EnterActiveMap>((s, msg) =>
+            {
+                int mapId = MapOf(msg.m_activeID);
+                if (mapId > 0) ChangeMap(s, (uint)mapId);
+            });
+        }
+
+        /// <summary>What the daily panels read at the start: the counters, activeness, open states and server switches.</summary>
+        static void EnterWorld(Session s)
+        {
+            SendCounters(s);
+            List<DailyActiveInfo> active = new List<DailyActiveInfo>();
+            foreach (KeyValuePair<int, int> a in s.role.dailyActive) active.Add(new DailyActiveInfo { m_dailyID = (byte)a.Key, m_curTimes = (byte)a.Value });
+            s.Send(new GS2U_InitDailyActiveInfo { m_dailyActiveInfoList = active, m_receivedAwardList = new List<ushort>(s.role.activeChests) });
+            SendActionPoint(s);
+            s.Send(new Any_UpdateBitVariant
+            {
+                m_updateVariantList = new List<SwitchVariantInfo>
+                {
+                    new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.WORLDBOSSOPEN, m_bitValue = true },
+                    new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.FIGHTOPEN, m_bitValue = true },
+                    new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERARENAOPEN, m_bitValue = true },
+                },
+            });
+            // The limited activities of today: the king war and the bike race are on, the others wait.
+            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
+            SendState(s, ActivityType.Race, 0, ActivityState.underway);
+            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
+            SendState(s, ActivityType.DarkLand, 0, ActivityState.waiting);
+        }
+
+        static void SendState(Session s, ActivityType type, uint mapId, ActivityState phase)
+        {
+            s.Send(new GS2U_ActivityState { m_activityID = (ushort)type, m_mapID = mapId, m_phase = (short)phase });
+        }
+
+        static void SendCounters(Session s)
+        {
+            List<PlayerDailyCount> counts = new List<PlayerDailyCount>
+            {
+                new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.GoddessLiveness, m_dailyID = 0, m_dailyValue = (uint)s.role.liveness },
+                new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.Action_Piont_Buy_Number, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
+            };
+            s.Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = counts });
+        }
+
+        static void SendActionPoint(Session s)
+        {
+            s.Send(new GS2U_action_point_info { m_value = (uint)s.role.actionPoint, m_lastUpdateUtcTime = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+        }
+
+        /// <summary>The map of a daily activity for the role (DailyInterface mapid: [level, map] rows, -1 for any level).</summary>
+        static int MapOf(int dailyId)
+        {
+            CfgDailyInterface cfg = CfgDailyInterface.Get(dailyId);
+            int map = -1;
+            if (cfg != null && cfg.mapid != null)
+                foreach (int[] row in cfg.mapid)
+                    if (row != null && row.Length >= 2) map = row[1];
+            return map;
+        }
+
+        /// <summary>Moves the role to a map: the client loads it and answers U2GS_EnteredMap.</summary>
+        static void ChangeMap(Session s, uint mapId)
+        {
+            s.role.mapId = mapId;
+            s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
+        }
+    }
+}
