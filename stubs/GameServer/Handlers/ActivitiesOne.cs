@@ -22,6 +22,13 @@ namespace GameServer
         public List<ushort> activeChests = new List<ushort>();
         public int actionPoint;
         public int actionPointBuys;
+        /// <summary>Entries today and best clear time (seconds) by copy map.</summary>
+        public Dictionary<int, int> copyEntries = new Dictionary<int, int>();
+        public Dictionary<int, int> copyScores = new Dictionary<int, int>();
+        /// <summary>The map an activity map returns to (0: in no activity map).</summary>
+        public uint returnMapId;
+        /// <summary>Seconds spent in the current copy (the stand-in clears it after a few).</summary>
+        public float copyTime = -1f;
     }
 }
 
@@ -59,7 +66,60 @@ namespace GameServer.Handlers
             server.On<U2GS_EnterActiveMap>((s, msg) =>
             {
                 int mapId = MapOf(msg.m_activeID);
-                if (mapId > 0) ChangeMap(s, (uint)mapId);
+                if (mapId > 0) EnterMap(s, (uint)mapId);
+            });
+
+            // 54 Dungeons: the best score, the copy's closing time, entering (stamina and an entry
+            // are spent), its progress and result a few seconds later, leaving.
+            server.On<U2GS_RequestTargetCopyMapScore>((s, msg) =>
+            {
+                int score;
+                s.role.copyScores.TryGetValue((int)msg.m_targetCopyMapID, out score);
+                s.Send(new GS2U_RequestTargetCopyMapScore { m_targetCopyMapID = msg.m_targetCopyMapID, m_highestScore = (uint)score });
+            });
+            server.On<U2GS_get_copy_map_destory_time>((s, msg) =>
+            {
+                bool inCopy = s.role.copyTime >= 0f;
+                s.Send(new GS2U_copy_map_destory_time { m_copyMapID = inCopy ? s.role.mapId : 0 });
+            });
+            server.On<U2GS_EnterCopyMap>((s, msg) =>
+            {
+                Cfgmapsetting map = Cfgmapsetting.Get(msg.m_copyMapID);
+                int used;
+                s.role.copyEntries.TryGetValue(msg.m_copyMapID, out used);
+                if (map == null || s.role.actionPoint < map.useVitality || (map.daily_entercount > 0 && map.daily_entercount != 9999 && used >= map.daily_entercount))
+                {
+                    s.Send(new GS2U_CopymapFailed { m_copyMapID = msg.m_copyMapID });
+                    return;
+                }
+                s.role.actionPoint -= map.useVitality;
+                s.role.copyEntries[msg.m_copyMapID] = used + 1;
+                SendActionPoint(s);
+                SendCounters(s);
+                EnterMap(s, msg.m_copyMapID);
+                s.role.copyTime = 0f;
+                s.Send(new GS2U_CopyMapProcess { m_curSchedule = 1, m_allSchedule = 2, m_scheduleList = new List<CopyObj>() });
+            });
+            server.On<U2GS_LeaveCopyMap>((s, msg) => LeaveMap(s));
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.copyTime < 0f) continue;
+                    float before = s.role.copyTime;
+                    s.role.copyTime += dt;
+                    // Cleared: the last stage after 5 s, the result after 6 s (its time is the best score if better).
+                    if (before < 5f && s.role.copyTime >= 5f)
+                        s.Send(new GS2U_CopyMapProcess { m_curSchedule = 2, m_allSchedule = 2, m_scheduleList = new List<CopyObj>() });
+                    if (before < 6f && s.role.copyTime >= 6f)
+                    {
+                        int id = (int)s.role.mapId, best;
+                        ushort seconds = 6;
+                        if (!s.role.copyScores.TryGetValue(id, out best) || best == 0 || seconds < best) s.role.copyScores[id] = seconds;
+                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = new List<CopyMapDropItem>() });
+                        s.role.copyTime = -1f;
+                    }
+                }
             });
         }
 
@@ -99,6 +159,8 @@ namespace GameServer.Handlers
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.GoddessLiveness, m_dailyID = 0, m_dailyValue = (uint)s.role.liveness },
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.Action_Piont_Buy_Number, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
             };
+            foreach (KeyValuePair<int, int> e in s.role.copyEntries)
+                counts.Add(new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.EnterCopyMap, m_dailyID = (uint)e.Key, m_dailyValue = (uint)e.Value });
             s.Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = counts });
         }
 
@@ -116,6 +178,23 @@ namespace GameServer.Handlers
                 foreach (int[] row in cfg.mapid)
                     if (row != null && row.Length >= 2) map = row[1];
             return map;
+        }
+
+        /// <summary>Takes the role into an activity map, remembering where it came from.</summary>
+        static void EnterMap(Session s, uint mapId)
+        {
+            if (s.role.returnMapId == 0) s.role.returnMapId = s.role.mapId;
+            ChangeMap(s, mapId);
+        }
+
+        /// <summary>Takes the role back out of an activity map.</summary>
+        static void LeaveMap(Session s)
+        {
+            s.role.copyTime = -1f;
+            if (s.role.returnMapId == 0) return;
+            uint back = s.role.returnMapId;
+            s.role.returnMapId = 0;
+            ChangeMap(s, back);
         }
 
         /// <summary>Moves the role to a map: the client loads it and answers U2GS_EnteredMap.</summary>
