@@ -101,6 +101,15 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_CopyMapProcess { m_curSchedule = 1, m_allSchedule = 2, m_scheduleList = new List<CopyObj>() });
             });
             server.On<U2GS_LeaveCopyMap>((s, msg) => LeaveMap(s));
+
+            // 55 Bosses: who owns a wild boss (none yet: the asker's own name when it asks), the
+            // world boss battle's map.
+            server.On<U2GS_QueryMapBossInfo>((s, msg) =>
+            {
+                WildBossInfo boss = s_WildBosses[0];
+                s.Send(new GS2U_MapBossInfo { m_mapID = boss.m_mapID, m_bossID = boss.m_bossID, m_name = s.role.name, m_isTeam = false, m_refreshTime = 0, m_code = msg.m_targetCode });
+            });
+            server.On<U2GS_EnterBossBattle>((s, msg) => EnterMap(s, WorldBossMap));
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -122,6 +131,14 @@ namespace GameServer.Handlers
                 }
             });
         }
+
+        /// <summary>The wild bosses (wildboss rows) and the world boss battle's map.</summary>
+        static readonly WildBossInfo[] s_WildBosses =
+        {
+            new WildBossInfo { m_bossID = 2451, m_mapID = 1, m_refreshTime = 0 },
+            new WildBossInfo { m_bossID = 2452, m_mapID = 1, m_refreshTime = 0 },
+        };
+        const uint WorldBossMap = 22;
 
         /// <summary>What the daily panels read at the start: the counters, activeness, open states and server switches.</summary>
         static void EnterWorld(Session s)
@@ -145,6 +162,18 @@ namespace GameServer.Handlers
             SendState(s, ActivityType.Race, 0, ActivityState.underway);
             SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
             SendState(s, ActivityType.DarkLand, 0, ActivityState.waiting);
+
+            // The bosses: the first is up, the second was killed and comes back in ten minutes.
+            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            s.Send(new GS2U_InitWildBossInfo
+            {
+                m_infos = new List<WildBossInfo>
+                {
+                    new WildBossInfo { m_bossID = s_WildBosses[0].m_bossID, m_mapID = s_WildBosses[0].m_mapID, m_refreshTime = 0 },
+                    new WildBossInfo { m_bossID = s_WildBosses[1].m_bossID, m_mapID = s_WildBosses[1].m_mapID, m_refreshTime = now + 600 },
+                },
+            });
+            s.Send(new GS2U_BossBattleState { m_flag = (byte)BossTimeState.NEW_BATTLE, m_mapID = WorldBossMap });
         }
 
         static void SendState(Session s, ActivityType type, uint mapId, ActivityState phase)
