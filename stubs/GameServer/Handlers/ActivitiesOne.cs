@@ -29,6 +29,13 @@ namespace GameServer
         public uint returnMapId;
         /// <summary>Seconds spent in the current copy (the stand-in clears it after a few).</summary>
         public float copyTime = -1f;
+        /// <summary>The ladder: the role's rank, challenges today, king worships today (one a day); the fight's clock (-1: none).</summary>
+        public uint ladderRank = 50;
+        public int ladderChallenges;
+        public int kingWorships;
+        public float ladderTime = -1f;
+        public uint ladderTarget;
+        public List<string> battleNotes = new List<string>();
     }
 }
 
@@ -110,6 +117,60 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_MapBossInfo { m_mapID = boss.m_mapID, m_bossID = boss.m_bossID, m_name = s.role.name, m_isTeam = false, m_refreshTime = 0, m_code = msg.m_targetCode });
             });
             server.On<U2GS_EnterBossBattle>((s, msg) => EnterMap(s, WorldBossMap));
+
+            // 56 Arena: the ladder's three targets above the role, a challenge (the arena map,
+            // its countdown, the fight's end), battle notes, the kings and worshipping one.
+            server.On<U2GS_FreshLadderTargetList>((s, msg) => SendLadder(s));
+            server.On<U2GS_ChallengeTargetByRank>((s, msg) =>
+            {
+                if (s.role.ladderChallenges >= LadderChallenges || msg.m_ranksort >= s.role.ladderRank) return;
+                s.role.ladderChallenges++;
+                s.role.ladderTarget = msg.m_ranksort;
+                EnterMap(s, ArenaMap);
+                s.Send(new GS2U_PrepareSec { m_second = 3 });
+                s.role.ladderTime = 0f;
+            });
+            server.On<U2GS_GiveUpChallenge>((s, msg) => LadderEnd(s, false));
+            server.On<U2GS_RequestBattleNotes>((s, msg) =>
+            {
+                List<LadderMatchInfo> notes = new List<LadderMatchInfo>();
+                foreach (string note in s.role.battleNotes)
+                {
+                    string[] f = note.Split('|');
+                    notes.Add(new LadderMatchInfo { m_roleID = s.role.id, m_roleName = s.role.name, m_isChallenge = true, m_isWin = f[0] == "1", m_targetID = 0, m_targetName = f[1], m_rank1 = uint.Parse(f[2]), m_rank2 = uint.Parse(f[3]) });
+                }
+                s.Send(new GS2U_BattleNotes { m_lsInfo = new List<LadderLS>(), m_selfInfo = notes });
+            });
+            server.On<U2GS_RequestKingList>((s, msg) =>
+            {
+                s.Send(new GS2U_ReturnKingList
+                {
+                    m_kings = new List<KingRole>
+                    {
+                        new KingRole { m_roleID = 2461, m_roleName = "Arthur", m_ranksort = 1, m_career = 1, m_worshipTimes = 12 },
+                        new KingRole { m_roleID = 2462, m_roleName = "Brenna", m_ranksort = 2, m_career = 2, m_worshipTimes = 7 },
+                        new KingRole { m_roleID = s.role.id, m_roleName = s.role.name, m_ranksort = s.role.ladderRank, m_career = s.role.career, m_worshipTimes = 0 },
+                    },
+                });
+            });
+            server.On<U2GS_WorshipTarget>((s, msg) =>
+            {
+                if (s.role.kingWorships >= 1 || msg.m_roleID == s.role.id) return;
+                s.role.kingWorships++;
+                SendCounters(s);
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.ladderTime < 0f) continue;
+                    float before = s.role.ladderTime;
+                    s.role.ladderTime += dt;
+                    // The countdown's 3 s, then a fight of 60 s that the stand-in ends after 4 s with a win.
+                    if (before < 3f && s.role.ladderTime >= 3f) s.Send(new GS2U_BattleStartSec { m_second = 60 });
+                    if (before < 7f && s.role.ladderTime >= 7f) LadderEnd(s, true);
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -139,6 +200,40 @@ namespace GameServer.Handlers
             new WildBossInfo { m_bossID = 2452, m_mapID = 1, m_refreshTime = 0 },
         };
         const uint WorldBossMap = 22;
+        /// <summary>The ladder's arena map (ArenaPanel.msr_arenaMapID) and challenges a day.</summary>
+        const uint ArenaMap = 184;
+        const int LadderChallenges = 10;
+        static readonly string[] s_LadderNames = { "Arthur", "Brenna", "Cedric" };
+
+        static void SendLadder(Session s)
+        {
+            List<LadderTargetInfo> targets = new List<LadderTargetInfo>();
+            for (int i = 0; i < 3; i++)
+            {
+                uint rank = s.role.ladderRank > (uint)(i + 1) ? s.role.ladderRank - (uint)(i + 1) : (uint)(i + 1);
+                targets.Add(new LadderTargetInfo { m_roleID = (ulong)(2461 + i), m_name = s_LadderNames[i], m_level = 20, m_career = 1, m_ranksort = rank, m_fightingCapacity = (uint)(1500 + 100 * i), m_sex = 0, m_race = 1 });
+            }
+            s.Send(new GS2U_LadderTargetList
+            {
+                m_targets = targets,
+                m_selfInfo = new SelfBattleInfo
+                {
+                    m_ranksort = s.role.ladderRank, m_fightingCapacity = 1200, m_cur_ChallengeTimes = (ushort)s.role.ladderChallenges,
+                    m_max_ChallengeTimes = LadderChallenges, m_max_win = 10, m_surplusSec = 3600,
+                },
+            });
+        }
+
+        /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
+        static void LadderEnd(Session s, bool win)
+        {
+            if (s.role.ladderTime < 0f) return;
+            s.role.ladderTime = -1f;
+            uint old = s.role.ladderRank;
+            if (win && s.role.ladderTarget < old) s.role.ladderRank = s.role.ladderTarget;
+            s.role.battleNotes.Add((win ? "1" : "0") + "|" + s_LadderNames[(int)Math.Min(2, Math.Max(0, old - s.role.ladderTarget - 1))] + "|" + old + "|" + s.role.ladderRank);
+            s.Send(new GS2U_Ladder1v1BattleEnd { m_result = (byte)(win ? 1 : 0), m_exploit = win ? 20u : 5u, m_rank = s.role.ladderRank });
+        }
 
         /// <summary>What the daily panels read at the start: the counters, activeness, open states and server switches.</summary>
         static void EnterWorld(Session s)
@@ -187,6 +282,7 @@ namespace GameServer.Handlers
             {
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.GoddessLiveness, m_dailyID = 0, m_dailyValue = (uint)s.role.liveness },
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.Action_Piont_Buy_Number, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
+                new PlayerDailyCount { m_dailyType = (uint)DailyLogicType.TOP_RANK_CHEER_REQ, m_dailyID = 1, m_dailyValue = (uint)s.role.kingWorships },
             };
             foreach (KeyValuePair<int, int> e in s.role.copyEntries)
                 counts.Add(new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.EnterCopyMap, m_dailyID = (uint)e.Key, m_dailyValue = (uint)e.Value });
