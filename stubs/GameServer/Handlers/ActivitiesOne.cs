@@ -36,6 +36,9 @@ namespace GameServer
         public float ladderTime = -1f;
         public uint ladderTarget;
         public List<string> battleNotes = new List<string>();
+        /// <summary>A duel: the other side's entity code and its clock (-1: none).</summary>
+        public ulong duelWith;
+        public float duelTime = -1f;
     }
 }
 
@@ -159,6 +162,44 @@ namespace GameServer.Handlers
                 s.role.kingWorships++;
                 SendCounters(s);
             });
+            // 57 Duel: an invitation to a role; one of the stand-in's roles accepts at once (a player's
+            // session gets the request to answer); a request the stand-in sends can be refused.
+            server.On<U2GS_BattleLearn>((s, msg) =>
+            {
+                Session other = SessionOf(server, msg.m_code);
+                if (other != null)
+                {
+                    other.Send(new GS2U_BattleLearnRequest { m_code = s.role.id, m_name = s.role.name });
+                    return;
+                }
+                StartDuel(s, msg.m_code);
+            });
+            server.On<U2GS_BattleLearnAck>((s, msg) =>
+            {
+                Session other = SessionOf(server, msg.m_code);
+                if (msg.m_result == 1)
+                {
+                    StartDuel(s, msg.m_code);
+                    if (other != null) StartDuel(other, s.role.id);
+                }
+                else if (other != null)
+                    other.Send(new GS2U_BattleLearnResult { m_code = msg.m_code, m_targetCode = s.role.id, m_name = other.role.name, m_targetName = s.role.name, m_result = 3 });
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.duelTime < 0f) continue;
+                    float before = s.role.duelTime;
+                    s.role.duelTime += dt;
+                    // The countdown's 5 s, then the stand-in's side yields after 3 s: the inviter wins.
+                    if (before < 8f && s.role.duelTime >= 8f)
+                    {
+                        s.role.duelTime = -1f;
+                        s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = s.role.duelWith, m_name = s.role.name, m_targetName = DuelName, m_result = 1 });
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -222,6 +263,24 @@ namespace GameServer.Handlers
                     m_max_ChallengeTimes = LadderChallenges, m_max_win = 10, m_surplusSec = 3600,
                 },
             });
+        }
+
+        /// <summary>The stand-in's role that duels (its entity code is any the client names that no session has).</summary>
+        const string DuelName = "Sparring partner";
+
+        static Session SessionOf(Server server, ulong code)
+        {
+            foreach (Session p in server.Players)
+                if (p.role.id == code) return p;
+            return null;
+        }
+
+        /// <summary>Both sides agreed: the duel's countdown starts.</summary>
+        static void StartDuel(Session s, ulong with)
+        {
+            s.role.duelWith = with;
+            s.role.duelTime = 0f;
+            s.Send(new GS2U_IsTriggerCountDown { m_flag = (byte)DuelCountDownState.Start, m_isTrigger = 1 });
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
