@@ -39,6 +39,11 @@ namespace GameServer
         /// <summary>A duel: the other side's entity code and its clock (-1: none).</summary>
         public ulong duelWith;
         public float duelTime = -1f;
+        /// <summary>The cross-server arena: points, wins, losses; the match's clock (-1: none).</summary>
+        public uint crossArenaPoints = 1000;
+        public uint crossArenaWins;
+        public uint crossArenaLosses;
+        public float crossArenaTime = -1f;
     }
 }
 
@@ -200,6 +205,81 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // 58 Cross-server arena: matching (a match is found after 3 s: the arena map and its
+            // roles), the battle's list at its end, the ranks.
+            server.On<U2GS_StartArena>((s, msg) =>
+            {
+                s.role.crossArenaTime = 0f;
+                s.Send(new CrosArenaMatch { m_isMatch = true });
+            });
+            server.On<CrosArenaMatch>((s, msg) =>
+            {
+                if (!msg.m_isMatch && s.role.crossArenaTime >= 0f && s.role.crossArenaTime < 3f) s.role.crossArenaTime = -1f;
+                s.Send(new CrosArenaMatch { m_isMatch = s.role.crossArenaTime >= 0f && s.role.crossArenaTime < 3f });
+            });
+            server.On<U2GS_RequestCrosArenaRanks>((s, msg) =>
+            {
+                if (msg.m_type == 1)
+                {
+                    s.Send(new GS2U_CrosArenaBattleHighRanks
+                    {
+                        m_ranks = new List<CrosArenaBattleHighRank>
+                        {
+                            new CrosArenaBattleHighRank { m_career = 1, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_force = 9800, m_arenaVal = 2400, m_win = 40, m_fail = 3, m_time = 1700000000 },
+                            new CrosArenaBattleHighRank { m_career = 2, m_roleID = 2472, m_name = "Tristan", m_servername = "Line 1", m_force = 9100, m_arenaVal = 2210, m_win = 35, m_fail = 6, m_time = 1700000000 },
+                        },
+                    });
+                    return;
+                }
+                s.Send(new GS2U_CrosArenaBattleRanks
+                {
+                    m_ranks = new List<CrosArenaBattleRank>
+                    {
+                        new CrosArenaBattleRank { m_rankID = 1, m_career = 1, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_force = 9800, m_arenaVal = 1800, m_win = 20, m_fail = 1 },
+                        new CrosArenaBattleRank { m_rankID = 2, m_career = 2, m_roleID = 2472, m_name = "Tristan", m_servername = "Line 1", m_force = 9100, m_arenaVal = 1650, m_win = 17, m_fail = 4 },
+                        new CrosArenaBattleRank { m_rankID = 3, m_career = s.role.career, m_roleID = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_force = 1200, m_arenaVal = s.role.crossArenaPoints, m_win = s.role.crossArenaWins, m_fail = s.role.crossArenaLosses },
+                    },
+                });
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.crossArenaTime < 0f) continue;
+                    float before = s.role.crossArenaTime;
+                    s.role.crossArenaTime += dt;
+                    if (before < 3f && s.role.crossArenaTime >= 3f)
+                    {
+                        s.Send(new CrosArenaMatch { m_isMatch = false });
+                        EnterMap(s, CrossArenaMap);
+                        s.Send(new GS2U_ArenaRoleList
+                        {
+                            m_time = 300,
+                            m_roleList = new List<ArenaRole>
+                            {
+                                new ArenaRole { m_id = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_camp = 1 },
+                                new ArenaRole { m_id = 2471, m_name = "Morgana", m_servername = "Line 2", m_camp = 2 },
+                            },
+                        });
+                    }
+                    // The stand-in's side yields 5 s into the battle.
+                    if (before < 8f && s.role.crossArenaTime >= 8f)
+                    {
+                        s.role.crossArenaTime = -1f;
+                        s.role.crossArenaPoints += 25;
+                        s.role.crossArenaWins++;
+                        s.Send(new GS2U_ArenaBattleList
+                        {
+                            m_res = 1,
+                            m_bList = new List<ArenaBattle>
+                            {
+                                new ArenaBattle { m_id = s.role.id, m_camp = 1, m_name = s.role.name, m_servername = s.line.name, m_killnum = 1, m_force = 1200, m_hurt = 5400, m_arenaVal = s.role.crossArenaPoints },
+                                new ArenaBattle { m_id = 2471, m_camp = 2, m_name = "Morgana", m_servername = "Line 2", m_killnum = 0, m_force = 9800, m_hurt = 800, m_arenaVal = 1775 },
+                            },
+                        });
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -244,6 +324,8 @@ namespace GameServer.Handlers
         /// <summary>The ladder's arena map (ArenaPanel.msr_arenaMapID) and challenges a day.</summary>
         const uint ArenaMap = 184;
         const int LadderChallenges = 10;
+        /// <summary>The cross-server arena's map (DailyManager: maps 6018 to 6020).</summary>
+        const uint CrossArenaMap = 6018;
         static readonly string[] s_LadderNames = { "Arthur", "Brenna", "Cedric" };
 
         static void SendLadder(Session s)
