@@ -647,6 +647,14 @@ namespace PelnoTra
                                 m_Isdeadedgoddess = true;
                                 GoddessCopyResultPanel.Open();
                             }
+                            else if (Singleton<DailyManager>.Instance.IsBattlekingWarWorld(curMapInfo))
+                            {
+                                KingWarDeadPanel.Open();
+                            }
+                            else if (Singleton<DailyManager>.Instance.IsDisorderedWorld(curMapInfo))
+                            {
+                                DisorderedWorldRevivalPanel.Open();
+                            }
                             else
                             {
                                 GameSettingData.PlayerDeadAndReviveData reviveData = Singleton<GameSettingData>.Instance.playerReviveData;

@@ -44,6 +44,11 @@ namespace GameServer
         public uint crossArenaWins;
         public uint crossArenaLosses;
         public float crossArenaTime = -1f;
+        /// <summary>The king war: the buffs bought (acKingBattleBuyBuff rows), kills, the battle's clock (-1: none).</summary>
+        public int kingAttackBuff = 2501;
+        public ushort kingKills;
+        public float kingWarTime = -1f;
+        public string guardianDeclaration = string.Empty;
     }
 }
 
@@ -55,6 +60,8 @@ namespace GameServer.Handlers
         {
             server.world.roleCreated += (role, start) =>
             {
+                // Copper coins for the activities' costs (the king war's buffs).
+                if (!role.money.ContainsKey((byte)WealthType.Gold)) role.money[(byte)WealthType.Gold] = 5000;
                 role.liveness = 60;
                 role.dailyActive[1] = 2;
                 role.dailyActive[2] = 2;
@@ -280,6 +287,58 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // 59 King war: entering the temple map, its buffs (one, or up to the top at once, paid
+            // in copper), the guardian's declaration; a death 6 s in, the revival 12 s in, the
+            // kill ranks and the result 20 s in.
+            server.On<U2GS_RequestInActivity>((s, msg) =>
+            {
+                if (msg.m_activityID != (ushort)ActivityType.KingWarWorld) return;
+                EnterMap(s, msg.m_mapID);
+                s.role.kingWarTime = 0f;
+                s.role.kingKills = 0;
+            });
+            server.On<U2GS_KingBattleGetBuffInfo>((s, msg) => SendKingBuffs(s));
+            server.On<U2GS_KingBattleBuyAttackerBuff>((s, msg) => BuyKingBuff(s, false));
+            server.On<U2GS_KingBattleBuyAttackerBuffOneKey>((s, msg) => BuyKingBuff(s, true));
+            server.On<U2GS_GuardianDeclaration>((s, msg) =>
+            {
+                s.role.guardianDeclaration = msg.m_declaration;
+                s.Send(new GS2U_ChangeGuardianDeclaration { m_isChange = true });
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.kingWarTime < 0f) continue;
+                    float before = s.role.kingWarTime;
+                    s.role.kingWarTime += dt;
+                    if (before < 6f && s.role.kingWarTime >= 6f)
+                        s.Send(new GS2U_Dead { m_deadActorCode = s.role.id, m_killerCode = 2481, m_killerName = "Temple guard" });
+                    if (before < 12f && s.role.kingWarTime >= 12f)
+                        s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = 100, m_maxHp = 100, m_curPower = 100, m_curPhys = 100 });
+                    if (before < 20f && s.role.kingWarTime >= 20f)
+                    {
+                        s.role.kingWarTime = -1f;
+                        s.role.kingKills = 3;
+                        s.Send(new GS2U_MyKillNumber { m_type = 0, m_killNumber = s.role.kingKills });
+                        s.Send(new GS2U_ActivityMapRankData
+                        {
+                            m_type = 0,
+                            m_data = new List<ActivityMapRankData>
+                            {
+                                new ActivityMapRankData { m_name = "Gawain", m_value = 5 },
+                                new ActivityMapRankData { m_name = s.role.name, m_value = s.role.kingKills },
+                            },
+                        });
+                        s.Send(new GS2U_KingBattleResult
+                        {
+                            m_isKing = false, m_isNewKing = true, m_killNumOrHurt = s.role.kingKills, m_days = 1, m_declaration = "The temple is mine.",
+                            m_name = "Gawain", m_roleID = 2482, m_career = 1, m_race = 1, m_sex = 0, m_head = 1,
+                            m_fashionIDs = new List<int>(), m_equipIDList = new List<PlayerKingBattleEquip>(), m_equipLevelList = new List<PlayerKingBattleEquipLevel>(),
+                        });
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -363,6 +422,40 @@ namespace GameServer.Handlers
             s.role.duelWith = with;
             s.role.duelTime = 0f;
             s.Send(new GS2U_IsTriggerCountDown { m_flag = (byte)DuelCountDownState.Start, m_isTrigger = 1 });
+        }
+
+        /// <summary>The king war's buffs: the role attacks; the defenders' and the mirror's are fixed rows.</summary>
+        static void SendKingBuffs(Session s)
+        {
+            s.Send(new GS2U_KingBattleBuffInfo { m_attackerBuffcfgID = (ulong)s.role.kingAttackBuff, m_defenderBuffcfgID = 2511, m_mirrorBuffcfgID = 2521 });
+        }
+
+        /// <summary>One more stack of the attacker's buff, or all up to the top (oneKeyBuyCfgID), paid in copper.</summary>
+        static void BuyKingBuff(Session s, bool oneKey)
+        {
+            CfgacKingBattleBuyBuff cfg = CfgacKingBattleBuyBuff.Get(s.role.kingAttackBuff);
+            if (cfg == null || cfg.nextCfgID == -1) return;
+            int next = oneKey ? cfg.oneKeyBuyCfgID : cfg.nextCfgID;
+            uint cost = (uint)(oneKey ? cfg.oneKeyBuyCoin : cfg.coin);
+            byte money = (byte)RoleDefine.GetWealthTypeOfUseType(oneKey ? cfg.oneKeyBuyCoinType : cfg.coinType);
+            uint have;
+            s.role.money.TryGetValue(money, out have);
+            if (have < cost) return;
+            s.role.money[money] = have - cost;
+            s.role.kingAttackBuff = next;
+            SendMoney(s, money);
+            SendKingBuffs(s);
+        }
+
+        /// <summary>The role's money of that type, as it changed.</summary>
+        static void SendMoney(Session s, byte type)
+        {
+            uint value;
+            s.role.money.TryGetValue(type, out value);
+            s.Send(new GS2U_MoneyChanges
+            {
+                m_changes = new List<MoneyChanges> { new MoneyChanges { m_code = s.role.id, m_moneys = new List<MoneyInit> { new MoneyInit { m_moneyType = type, m_value = value } } } },
+            });
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
