@@ -49,6 +49,10 @@ namespace GameServer
         public ushort kingKills;
         public float kingWarTime = -1f;
         public string guardianDeclaration = string.Empty;
+        /// <summary>The battle royale: signed up (its clock, -1: not), in the safe area.</summary>
+        public float royaleTime = -1f;
+        public bool royaleSafe;
+        public ulong bestForce = 1350;
     }
 }
 
@@ -339,6 +343,50 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // 60 Battle royale: signing up and cancelling, the best power, the match 5 s after
+            // signing up (its map, its preparation with the equipment panel), the safe area.
+            server.On<U2GS_HisoryForce_Request>((s, msg) => s.Send(new GS2U_HisoryForce_Ack { m_maxAll = s.role.bestForce, m_maxNotPet = s.role.bestForce }));
+            server.On<U2GS_AliveApply_Request>((s, msg) =>
+            {
+                if (s.role.royaleTime >= 0f) return;
+                s.role.royaleTime = 0f;
+                s.Send(new GS2U_AliveApply_Ack { m_applyID = s.role.id, m_leaderID = s.role.id, m_members = new List<CrossRoleBase> { CrossRole(s) } });
+            });
+            server.On<U2GS_AliveCancel_Request>((s, msg) =>
+            {
+                if (s.role.royaleTime < 0f || s.role.royaleTime >= 5f) return;
+                s.role.royaleTime = -1f;
+                s.Send(new GS2U_AliveCancel_Ack { m_role = CrossRole(s) });
+            });
+            server.On<U2GS_AliveEnterSafeArea_Request>((s, msg) =>
+            {
+                s.role.royaleSafe = true;
+                s.Send(new GS2U_AliveEnterSafeArea_Ack());
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.royaleTime < 0f) continue;
+                    float before = s.role.royaleTime;
+                    s.role.royaleTime += dt;
+                    if (before < 5f && s.role.royaleTime >= 5f)
+                    {
+                        s.role.royaleSafe = false;
+                        EnterMap(s, RoyaleMap);
+                        s.Send(new GS2U_AliveMapState_Sync
+                        {
+                            m_state = 1, m_sec = 30, m_isInvalid = false,
+                            m_listRole = new List<AliveRole>
+                            {
+                                new AliveRole { m_roleID = s.role.id, m_role = CrossRole(s), m_listVE = new List<ushort>() },
+                                new AliveRole { m_roleID = 2491, m_role = new CrossRoleBase { m_name = "Percival", m_server = "Line 2", m_id = 2491, m_level = 20, m_career = 1, m_race = 1, m_maxForce = 1800, m_maxForceNoPet = 1700 }, m_listVE = new List<ushort>() },
+                            },
+                        });
+                        s.role.royaleTime = -1f;
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -456,6 +504,18 @@ namespace GameServer.Handlers
             {
                 m_changes = new List<MoneyChanges> { new MoneyChanges { m_code = s.role.id, m_moneys = new List<MoneyInit> { new MoneyInit { m_moneyType = type, m_value = value } } } },
             });
+        }
+
+        /// <summary>The battle royale's map.</summary>
+        const uint RoyaleMap = 2431;
+
+        static CrossRoleBase CrossRole(Session s)
+        {
+            return new CrossRoleBase
+            {
+                m_name = s.role.name, m_server = s.line.name, m_id = s.role.id, m_level = (ushort)s.role.level, m_career = s.role.career,
+                m_race = (byte)s.role.race, m_sex = (byte)s.role.sex, m_head = s.role.head, m_face = new List<byte>(), m_maxForce = s.role.bestForce, m_maxForceNoPet = s.role.bestForce,
+            };
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
