@@ -53,6 +53,9 @@ namespace GameServer
         public float royaleTime = -1f;
         public bool royaleSafe;
         public ulong bestForce = 1350;
+        /// <summary>The bike race: signed up (its clock, -1: not), the race items held (race_item rows).</summary>
+        public float raceTime = -1f;
+        public List<byte> raceItems = new List<byte>();
     }
 }
 
@@ -387,6 +390,52 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // 61 Bike race: signing up and cancelling; 5 s later the race map, its countdown, the
+            // start with two items picked up, using one; the result 25 s after signing up.
+            server.On<U2GS_RaceApply_Request>((s, msg) =>
+            {
+                if (s.role.raceTime >= 0f) return;
+                s.role.raceTime = 0f;
+                s.Send(new GS2U_RaceApply_Ack { m_info = RaceTeam(s) });
+            });
+            server.On<U2GS_RaceCancel_Request>((s, msg) =>
+            {
+                if (s.role.raceTime < 0f || s.role.raceTime >= 5f) return;
+                s.role.raceTime = -1f;
+                s.Send(new GS2U_RaceCancel_Ack { m_role = CrossRole(s) });
+            });
+            server.On<U2GS_RaceMapItem_Request>((s, msg) =>
+            {
+                if (!s.role.raceItems.Remove(msg.m_itemID)) return;
+                s.Send(new GS2U_RaceMapItem_Sync { m_applyID = s.role.id, m_roleID = s.role.id, m_getOrUse = false, m_itemID = msg.m_itemID, m_item = RaceItems(s) });
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.raceTime < 0f) continue;
+                    float before = s.role.raceTime;
+                    s.role.raceTime += dt;
+                    if (before < 5f && s.role.raceTime >= 5f)
+                    {
+                        EnterMap(s, RaceMap);
+                        s.Send(new GS2U_RaceType_Sync { m_type = 0 });
+                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_READY, m_sec = 5, m_info = RaceRanks(s) });
+                    }
+                    if (before < 10f && s.role.raceTime >= 10f)
+                    {
+                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_BEGIN, m_sec = 0, m_timeBegin = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_info = RaceRanks(s) });
+                        s.role.raceItems = new List<byte> { 1, 2 };
+                        foreach (byte item in s.role.raceItems)
+                            s.Send(new GS2U_RaceMapItem_Sync { m_applyID = s.role.id, m_roleID = s.role.id, m_getOrUse = true, m_itemID = item, m_item = RaceItems(s) });
+                    }
+                    if (before < 25f && s.role.raceTime >= 25f)
+                    {
+                        s.role.raceTime = -1f;
+                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_END, m_sec = 0, m_info = RaceRanks(s) });
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -515,6 +564,34 @@ namespace GameServer.Handlers
             {
                 m_name = s.role.name, m_server = s.line.name, m_id = s.role.id, m_level = (ushort)s.role.level, m_career = s.role.career,
                 m_race = (byte)s.role.race, m_sex = (byte)s.role.sex, m_head = s.role.head, m_face = new List<byte>(), m_maxForce = s.role.bestForce, m_maxForceNoPet = s.role.bestForce,
+            };
+        }
+
+        /// <summary>The bike race's map.</summary>
+        const uint RaceMap = 2441;
+
+        static RaceTeamBase RaceTeam(Session s)
+        {
+            return new RaceTeamBase { m_applyID = s.role.id, m_leaderID = s.role.id, m_members = new List<CrossRoleBase> { CrossRole(s) }, m_petID = 0 };
+        }
+
+        static RaceTeamItem RaceItems(Session s)
+        {
+            return new RaceTeamItem { m_listItemIDA = new List<byte>(s.role.raceItems), m_listItemIDB = new List<byte>() };
+        }
+
+        /// <summary>The riders: the role first, the stand-in's rider second.</summary>
+        static List<RaceTeamEx> RaceRanks(Session s)
+        {
+            RaceTeamBase other = new RaceTeamBase
+            {
+                m_applyID = 2492, m_leaderID = 2492, m_petID = 0,
+                m_members = new List<CrossRoleBase> { new CrossRoleBase { m_name = "Lancelot", m_server = "Line 2", m_id = 2492, m_level = 20, m_career = 2, m_race = 1, m_face = new List<byte>(), m_maxForce = 1600, m_maxForceNoPet = 1500 } },
+            };
+            return new List<RaceTeamEx>
+            {
+                new RaceTeamEx { m_applyID = s.role.id, m_base = RaceTeam(s), m_item = RaceItems(s), m_sort = new RaceTeamSort { m_laps = 1, m_milestone = 3 } },
+                new RaceTeamEx { m_applyID = 2492, m_base = other, m_item = new RaceTeamItem { m_listItemIDA = new List<byte>(), m_listItemIDB = new List<byte>() }, m_sort = new RaceTeamSort { m_laps = 1, m_milestone = 2 } },
             };
         }
 
