@@ -56,6 +56,9 @@ namespace GameServer
         /// <summary>The bike race: signed up (its clock, -1: not), the race items held (race_item rows).</summary>
         public float raceTime = -1f;
         public List<byte> raceItems = new List<byte>();
+        /// <summary>The dark land: the camp chosen (0: none yet) and its points.</summary>
+        public byte darkCamp;
+        public uint darkPoints;
     }
 }
 
@@ -436,6 +439,28 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // 62 Dark land: the role's own standing, the two camps to choose from, choosing one,
+            // the gates of the land, entering by one, the camps' ranks.
+            server.On<U2GS_SelfDarkness>((s, msg) => SendSelfDarkness(s));
+            server.On<U2GS_OpenSelectCamp>((s, msg) =>
+            {
+                List<DarknessPlayerRank> one = DarkCamp(s, 1), two = DarkCamp(s, 2);
+                s.Send(new GS2U_SelectCamp { m_camp1 = one, m_cam1Num = (uint)one.Count + 10, m_camp2 = two, m_cam2Num = (uint)two.Count + 12 });
+            });
+            server.On<U2GS_SelectCamp>((s, msg) =>
+            {
+                if (s.role.darkCamp != 0 || (msg.m_camp != 1 && msg.m_camp != 2)) return;
+                s.role.darkCamp = msg.m_camp;
+                s.Send(new GS2U_DarknessCamp { m_camp = s.role.darkCamp, m_integral = s.role.darkPoints });
+                SendSelfDarkness(s);
+            });
+            server.On<U2GS_RequestEnterDarkness>((s, msg) =>
+            {
+                if (s.role.darkCamp == 0) return;
+                EnterMap(s, DarkMap);
+                s.Send(new GS2U_DarknessCamp { m_camp = s.role.darkCamp, m_integral = s.role.darkPoints });
+            });
+            server.On<U2GS_DarknessRank>((s, msg) => s.Send(new GS2U_DarknessRank { m_camp1 = DarkCamp(s, 1), m_camp2 = DarkCamp(s, 2) }));
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -593,6 +618,29 @@ namespace GameServer.Handlers
                 new RaceTeamEx { m_applyID = s.role.id, m_base = RaceTeam(s), m_item = RaceItems(s), m_sort = new RaceTeamSort { m_laps = 1, m_milestone = 3 } },
                 new RaceTeamEx { m_applyID = 2492, m_base = other, m_item = new RaceTeamItem { m_listItemIDA = new List<byte>(), m_listItemIDB = new List<byte>() }, m_sort = new RaceTeamSort { m_laps = 1, m_milestone = 2 } },
             };
+        }
+
+        /// <summary>The dark land's map and its boss.</summary>
+        const uint DarkMap = 2421;
+        const uint DarkBoss = 2452;
+
+        static void SendSelfDarkness(Session s)
+        {
+            DarknessPlayerRank self = new DarknessPlayerRank { m_rank = 3, m_camp = s.role.darkCamp, m_roleID = s.role.id, m_roleName = s.role.name, m_roleLevel = (uint)s.role.level, m_integral = s.role.darkPoints };
+            s.Send(new GS2U_SelfDarkness { m_self = self, m_isNeedSelectCamp = s.role.darkCamp == 0, m_bossID = DarkBoss, m_syFreshTime = 900 });
+        }
+
+        /// <summary>A camp's ranking: two of the stand-in's roles, and the role in its own camp.</summary>
+        static List<DarknessPlayerRank> DarkCamp(Session s, byte camp)
+        {
+            List<DarknessPlayerRank> list = new List<DarknessPlayerRank>
+            {
+                new DarknessPlayerRank { m_rank = 1, m_camp = camp, m_roleID = 2495u + camp, m_roleName = camp == 1 ? "Elaine" : "Mordred", m_roleLevel = 30, m_integral = 880 },
+                new DarknessPlayerRank { m_rank = 2, m_camp = camp, m_roleID = 2497u + camp, m_roleName = camp == 1 ? "Bedivere" : "Agravain", m_roleLevel = 28, m_integral = 640 },
+            };
+            if (s.role.darkCamp == camp)
+                list.Add(new DarknessPlayerRank { m_rank = 3, m_camp = camp, m_roleID = s.role.id, m_roleName = s.role.name, m_roleLevel = (uint)s.role.level, m_integral = s.role.darkPoints });
+            return list;
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
