@@ -59,6 +59,9 @@ namespace GameServer
         /// <summary>The dark land: the camp chosen (0: none yet) and its points.</summary>
         public byte darkCamp;
         public uint darkPoints;
+        /// <summary>The disordered world: the role's score and the battlefield's clock (-1: not in it).</summary>
+        public ushort disorderScore;
+        public float disorderTime = -1f;
     }
 }
 
@@ -461,6 +464,43 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_DarknessCamp { m_camp = s.role.darkCamp, m_integral = s.role.darkPoints });
             });
             server.On<U2GS_DarknessRank>((s, msg) => s.Send(new GS2U_DarknessRank { m_camp1 = DarkCamp(s, 1), m_camp2 = DarkCamp(s, 2) }));
+            // 63 Disordered world: joining the battlefield (its map and scores), a death 5 s in and
+            // the revival 10 s in, the end 16 s in (the leaving countdown and the rewards).
+            server.On<U2GS_Join_lsbattlefield>((s, msg) =>
+            {
+                EnterMap(s, DisorderMap);
+                s.role.disorderTime = 0f;
+                s.role.disorderScore = 0;
+                SendDisorderRanks(s);
+            });
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.role.disorderTime < 0f) continue;
+                    float before = s.role.disorderTime;
+                    s.role.disorderTime += dt;
+                    if (before < 3f && s.role.disorderTime >= 3f)
+                    {
+                        s.role.disorderScore = 40;
+                        SendDisorderRanks(s);
+                    }
+                    if (before < 5f && s.role.disorderTime >= 5f)
+                        s.Send(new GS2U_Dead { m_deadActorCode = s.role.id, m_killerCode = 2493, m_killerName = "Kay" });
+                    if (before < 10f && s.role.disorderTime >= 10f)
+                        s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = 100, m_maxHp = 100, m_curPower = 100, m_curPhys = 100 });
+                    if (before < 16f && s.role.disorderTime >= 16f)
+                    {
+                        s.role.disorderTime = -1f;
+                        s.Send(new GS2U_synch_lsbattlefield_state { m_state = 4 });
+                        s.Send(new GS2U_lsbattlefield_award_list
+                        {
+                            m_index = 2, m_coinType = 1, m_coinValue = 300,
+                            m_award_list = new List<lsbattlefield_award> { new lsbattlefield_award { m_itemid = 24004, m_number = 2, m_isBind = 1 } },
+                        });
+                    }
+                }
+            });
             server.Every(dt =>
             {
                 foreach (Session s in server.Players)
@@ -641,6 +681,21 @@ namespace GameServer.Handlers
             if (s.role.darkCamp == camp)
                 list.Add(new DarknessPlayerRank { m_rank = 3, m_camp = camp, m_roleID = s.role.id, m_roleName = s.role.name, m_roleLevel = (uint)s.role.level, m_integral = s.role.darkPoints });
             return list;
+        }
+
+        /// <summary>The disordered world's map (DisorderedWorldManager.mapID).</summary>
+        const uint DisorderMap = 8000;
+
+        static void SendDisorderRanks(Session s)
+        {
+            List<lsbattlefield_rank> ranks = new List<lsbattlefield_rank>
+            {
+                new lsbattlefield_rank { m_index = 1, m_score = 120, m_roleName = "Galahad" },
+                new lsbattlefield_rank { m_index = 2, m_score = 90, m_roleName = "Kay" },
+                new lsbattlefield_rank { m_index = 3, m_score = 60, m_roleName = "Gareth" },
+                new lsbattlefield_rank { m_index = 4, m_score = s.role.disorderScore, m_roleName = s.role.name },
+            };
+            s.Send(new GS2U_lsbattlefield_rank_list { m_rank_list = ranks });
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
