@@ -538,8 +538,8 @@ namespace GameServer.Handlers
         /// <summary>The wild bosses (wildboss rows) and the world boss battle's map.</summary>
         static readonly WildBossInfo[] s_WildBosses =
         {
-            new WildBossInfo { m_bossID = 2451, m_mapID = 1, m_refreshTime = 0 },
-            new WildBossInfo { m_bossID = 2452, m_mapID = 1, m_refreshTime = 0 },
+            new WildBossInfo { m_bossID = 2451, m_mapID = 1001, m_refreshTime = 0 },
+            new WildBossInfo { m_bossID = 2452, m_mapID = 1001, m_refreshTime = 0 },
         };
         const uint WorldBossMap = 22;
         /// <summary>The ladder's arena map (ArenaPanel.msr_arenaMapID) and challenges a day.</summary>
