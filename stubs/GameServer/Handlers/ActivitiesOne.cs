@@ -76,8 +76,8 @@ namespace GameServer.Handlers
                 // Copper coins for the activities' costs (the king war's buffs).
                 if (!role.money.ContainsKey((byte)WealthType.Gold)) role.money[(byte)WealthType.Gold] = 5000;
                 role.liveness = 60;
-                role.dailyActive[1] = 2;
-                role.dailyActive[2] = 2;
+                role.dailyActive[241] = 2;
+                role.dailyActive[242] = 2;
                 role.actionPoint = 100;
             };
             server.enteredWorld += EnterWorld;
