@@ -726,11 +726,12 @@ namespace GameServer.Handlers
                     new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERARENAOPEN, m_bitValue = true },
                 },
             });
-            // The limited activities of today: the king war and the bike race are on, the others wait.
-            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
-            SendState(s, ActivityType.Race, 0, ActivityState.underway);
-            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
-            SendState(s, ActivityType.DarkLand, 0, ActivityState.waiting);
+            // The limited activities of today, none open yet (an open one prompts the role to join
+            // as soon as it enters the world); their sign-ups take roles at any time.
+            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.normal);
+            SendState(s, ActivityType.Race, 0, ActivityState.normal);
+            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.normal);
+            SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
 
             // The bosses: the first is up, the second was killed and comes back in ten minutes.
             ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
