@@ -146,8 +146,9 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_EnterBossBattle>((s, msg) => EnterMap(s, WorldBossMap));
 
-            // 56 Arena: the ladder's three targets above the role, a challenge (the arena map,
-            // its countdown, the fight's end), battle notes, the kings and worshipping one.
+            // 56 Arena: the ladder's three targets above the role (the stand-in's own roles, which the
+            // client dresses from their monster rows), a challenge (the arena map, its countdown,
+            // the fight's end), battle notes, the kings and worshipping one.
             server.On<U2GS_FreshLadderTargetList>((s, msg) => SendLadder(s));
             server.On<U2GS_ChallengeTargetByRank>((s, msg) =>
             {
@@ -177,7 +178,6 @@ namespace GameServer.Handlers
                     {
                         new KingRole { m_roleID = 2461, m_roleName = "Arthur", m_ranksort = 1, m_career = 1, m_worshipTimes = 12 },
                         new KingRole { m_roleID = 2462, m_roleName = "Brenna", m_ranksort = 2, m_career = 2, m_worshipTimes = 7 },
-                        new KingRole { m_roleID = s.role.id, m_roleName = s.role.name, m_ranksort = s.role.ladderRank, m_career = s.role.career, m_worshipTimes = 0 },
                     },
                 });
             });
