@@ -1866,9 +1866,7 @@ namespace Daily
                     case DailyType.Daily_5:
                     case DailyType.Daily_14:
                         // 国战
-                        GS2U_ActivityState state = GetActivityState(ActivityType.WorldWar);
-                        // The state is looked up under the world-war slot but must also carry the
-                        // statue-war id and a phase past normal.
+                        GS2U_ActivityState state = GetActivityState(ActivityType.KingWarWorld);
                         if (state != null && state.m_activityID == (ushort)ActivityType.KingWarWorld && state.m_phase > (ushort)ActivityState.normal)
                             valid = true;
                         break;

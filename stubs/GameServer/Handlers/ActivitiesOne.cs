@@ -326,7 +326,7 @@ namespace GameServer.Handlers
                     float before = s.role.kingWarTime;
                     s.role.kingWarTime += dt;
                     if (before < 6f && s.role.kingWarTime >= 6f)
-                        s.Send(new GS2U_Dead { m_deadActorCode = s.role.id, m_killerCode = 2481, m_killerName = "Temple guard" });
+                        s.Send(new GS2U_ForceDeadNow { m_deadActorCode = s.role.id, m_killerCode = 2481, m_killerName = "Temple guard" });
                     if (before < 12f && s.role.kingWarTime >= 12f)
                         s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = 100, m_maxHp = 100, m_curPower = 100, m_curPhys = 100 });
                     if (before < 20f && s.role.kingWarTime >= 20f)
@@ -486,7 +486,7 @@ namespace GameServer.Handlers
                         SendDisorderRanks(s);
                     }
                     if (before < 5f && s.role.disorderTime >= 5f)
-                        s.Send(new GS2U_Dead { m_deadActorCode = s.role.id, m_killerCode = 2493, m_killerName = "Kay" });
+                        s.Send(new GS2U_ForceDeadNow { m_deadActorCode = s.role.id, m_killerCode = 2493, m_killerName = "Kay" });
                     if (before < 10f && s.role.disorderTime >= 10f)
                         s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = 100, m_maxHp = 100, m_curPower = 100, m_curPhys = 100 });
                     if (before < 16f && s.role.disorderTime >= 16f)
@@ -726,12 +726,13 @@ namespace GameServer.Handlers
                     new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERARENAOPEN, m_bitValue = true },
                 },
             });
-            // The limited activities of today, none open yet (an open one prompts the role to join
-            // as soon as it enters the world); their sign-ups take roles at any time.
-            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.normal);
-            SendState(s, ActivityType.Race, 0, ActivityState.normal);
-            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.normal);
+            // The limited activities of today: the king war is under way, the battle royale and the
+            // bike race take sign-ups, the dark land is not open yet; the disordered world opens.
+            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
+            SendState(s, ActivityType.Race, 0, ActivityState.starting);
+            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
             SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
+            s.Send(new GS2U_synch_lsbattlefield_state { m_state = 1 });
 
             // The bosses: the first is up, the second was killed and comes back in ten minutes.
             ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
