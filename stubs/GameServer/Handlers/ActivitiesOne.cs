@@ -528,7 +528,7 @@ namespace GameServer.Handlers
                         int id = (int)s.role.mapId, best;
                         ushort seconds = 6;
                         if (!s.role.copyScores.TryGetValue(id, out best) || best == 0 || seconds < best) s.role.copyScores[id] = seconds;
-                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = new List<CopyMapDropItem>() });
+                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = new List<CopyMapDropItem> { new CopyMapDropItem { m_itemUID = server.world.NewId(), m_itemID = 24004, m_number = 1, m_quality = 3, m_isBind = true } } });
                         s.role.copyTime = -1f;
                     }
                 }
