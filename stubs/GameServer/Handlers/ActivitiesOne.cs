@@ -39,6 +39,8 @@ namespace GameServer
         /// <summary>A duel: the other side's entity code and its clock (-1: none).</summary>
         public ulong duelWith;
         public float duelTime = -1f;
+        /// <summary>The role's answers to duel requests (1 accepted, 0 refused).</summary>
+        public List<byte> duelAnswers = new List<byte>();
         /// <summary>The cross-server arena: points, wins, losses; the match's clock (-1: none).</summary>
         public uint crossArenaPoints = 1000;
         public uint crossArenaWins;
@@ -146,18 +148,15 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_EnterBossBattle>((s, msg) => EnterMap(s, WorldBossMap));
 
-            // 56 Arena: the ladder's three targets above the role (the stand-in's own roles, which the
-            // client dresses from their monster rows), a challenge (the arena map, its countdown,
-            // the fight's end), battle notes, the kings and worshipping one.
+            // 56 Arena: the ladder's three targets above the role (players of the stand-in's own,
+            // LadderRole ids), a challenge (the arena map, its countdown, the fight's end), battle
+            // notes, the kings and worshipping one.
             server.On<U2GS_FreshLadderTargetList>((s, msg) => SendLadder(s));
-            server.On<U2GS_ChallengeTargetByRank>((s, msg) =>
+            server.On<U2GS_ChallengeTargetByRank>((s, msg) => Challenge(s, msg.m_ranksort));
+            server.On<U2GS_ChallengeTargetByRoleID>((s, msg) =>
             {
-                if (s.role.ladderChallenges >= LadderChallenges || msg.m_ranksort >= s.role.ladderRank) return;
-                s.role.ladderChallenges++;
-                s.role.ladderTarget = msg.m_ranksort;
-                EnterMap(s, ArenaMap);
-                s.Send(new GS2U_PrepareSec { m_second = 3 });
-                s.role.ladderTime = 0f;
+                int i = (int)(msg.m_roleID - LadderRole);
+                if (i >= 0 && i < s_LadderNames.Length) Challenge(s, LadderRank(s, i));
             });
             server.On<U2GS_GiveUpChallenge>((s, msg) => LadderEnd(s, false));
             server.On<U2GS_RequestBattleNotes>((s, msg) =>
@@ -176,8 +175,8 @@ namespace GameServer.Handlers
                 {
                     m_kings = new List<KingRole>
                     {
-                        new KingRole { m_roleID = 2461, m_roleName = "Arthur", m_ranksort = 1, m_career = 1, m_worshipTimes = 12 },
-                        new KingRole { m_roleID = 2462, m_roleName = "Brenna", m_ranksort = 2, m_career = 2, m_worshipTimes = 7 },
+                        new KingRole { m_roleID = LadderRole + 3, m_roleName = "Uther", m_ranksort = 1, m_career = 101, m_worshipTimes = 12 },
+                        new KingRole { m_roleID = LadderRole + 4, m_roleName = "Igraine", m_ranksort = 2, m_career = 201, m_worshipTimes = 7 },
                     },
                 });
             });
@@ -201,6 +200,7 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_BattleLearnAck>((s, msg) =>
             {
+                s.role.duelAnswers.Add(msg.m_result);
                 Session other = SessionOf(server, msg.m_code);
                 if (msg.m_result == 1)
                 {
@@ -548,15 +548,20 @@ namespace GameServer.Handlers
         /// <summary>The cross-server arena's map (DailyManager: maps 6018 to 6020).</summary>
         const uint CrossArenaMap = 6018;
         static readonly string[] s_LadderNames = { "Arthur", "Brenna", "Cedric" };
+        /// <summary>The ids of the stand-in's ladder players (above 100000000: the client takes them for players, not robots).</summary>
+        const ulong LadderRole = 100002461;
+
+        /// <summary>The rank of the i-th target: the ranks just above the role's.</summary>
+        static uint LadderRank(Session s, int i)
+        {
+            return s.role.ladderRank > (uint)(i + 1) ? s.role.ladderRank - (uint)(i + 1) : (uint)(i + 1);
+        }
 
         static void SendLadder(Session s)
         {
             List<LadderTargetInfo> targets = new List<LadderTargetInfo>();
             for (int i = 0; i < 3; i++)
-            {
-                uint rank = s.role.ladderRank > (uint)(i + 1) ? s.role.ladderRank - (uint)(i + 1) : (uint)(i + 1);
-                targets.Add(new LadderTargetInfo { m_roleID = (ulong)(2461 + i), m_name = s_LadderNames[i], m_level = 20, m_career = 1, m_ranksort = rank, m_fightingCapacity = (uint)(1500 + 100 * i), m_sex = 0, m_race = 1 });
-            }
+                targets.Add(new LadderTargetInfo { m_roleID = LadderRole + (ulong)i, m_name = s_LadderNames[i], m_level = 20, m_career = 101, m_ranksort = LadderRank(s, i), m_fightingCapacity = (uint)(1500 + 100 * i), m_sex = 1, m_race = 1 });
             s.Send(new GS2U_LadderTargetList
             {
                 m_targets = targets,
@@ -577,6 +582,15 @@ namespace GameServer.Handlers
                 if (p.role.id == code) return p;
             return null;
         }
+
+        /// <summary>The stand-in's sparring partner asks the role for a duel (it answers with U2GS_BattleLearnAck).</summary>
+        public static void AskDuel(Session s)
+        {
+            s.Send(new GS2U_BattleLearnRequest { m_code = DuelPartner, m_name = DuelName });
+        }
+
+        /// <summary>The entity code of the stand-in's sparring partner.</summary>
+        const ulong DuelPartner = 100002491;
 
         /// <summary>Both sides agreed: the duel's countdown starts.</summary>
         static void StartDuel(Session s, ulong with)
@@ -696,6 +710,17 @@ namespace GameServer.Handlers
                 new lsbattlefield_rank { m_index = 4, m_score = s.role.disorderScore, m_roleName = s.role.name },
             };
             s.Send(new GS2U_lsbattlefield_rank_list { m_rank_list = ranks });
+        }
+
+        /// <summary>A challenge of a rank above the role's: the arena map and its countdown.</summary>
+        static void Challenge(Session s, uint rank)
+        {
+            if (s.role.ladderChallenges >= LadderChallenges || rank >= s.role.ladderRank) return;
+            s.role.ladderChallenges++;
+            s.role.ladderTarget = rank;
+            EnterMap(s, ArenaMap);
+            s.Send(new GS2U_PrepareSec { m_second = 3 });
+            s.role.ladderTime = 0f;
         }
 
         /// <summary>The ladder fight ends: a win takes the target's rank; the note is kept.</summary>
