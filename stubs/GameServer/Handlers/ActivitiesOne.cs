@@ -158,7 +158,11 @@ namespace GameServer.Handlers
                 int i = (int)(msg.m_roleID - LadderRole);
                 if (i >= 0 && i < s_LadderNames.Length) Challenge(s, LadderRank(s, i));
             });
-            server.On<U2GS_GiveUpChallenge>((s, msg) => LadderEnd(s, false));
+            server.On<U2GS_GiveUpChallenge>((s, msg) =>
+            {
+                LadderEnd(s, false);
+                LeaveMap(s);
+            });
             server.On<U2GS_RequestBattleNotes>((s, msg) =>
             {
                 List<LadderMatchInfo> notes = new List<LadderMatchInfo>();

@@ -1,0 +1,277 @@
+using System.Linq;
+using Common;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The activities of part one (issue 24, jobs 53 to 63) from the program's start, over the
+    /// stand-in servers: the daily hub and the activities it leads to.
+    /// </summary>
+    [Collection("Play")]
+    public class ActivitiesOneTests
+    {
+        const string Daily = "DailyPanel/PanelOffset/daily/DailyList(Clone)";
+        const string Limited = "DailyPanel/PanelOffset/limit/LimitList(Clone)";
+        const string Active = "DailyPanel/PanelOffset/dailyActive/DailyActive(Clone)/LivenessProcess";
+
+        static GameServer.Role Role()
+        {
+            return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+        }
+
+        static uint MapId()
+        {
+            return WorldState.activeScene == null ? 0u : (uint)WorldState.activeScene.mapId;
+        }
+
+        /// <summary>The main panel's play button opens the daily panel (in the field, where it shows).</summary>
+        static string OpenDaily()
+        {
+            Play.InWorld();
+            BackToField();
+            string screen = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1");
+            Assert.NotNull(Play.Panel<NewDailyPanel>());
+            return screen;
+        }
+
+        /// <summary>The limited tab, one activity selected, its join button.</summary>
+        static string JoinLimited(string activity, float wait)
+        {
+            OpenDaily();
+            return Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/2", "click " + Limited + "/dailys/grid/" + activity + "/BG",
+                "click " + Limited + "/awards/btn", "wait " + wait);
+        }
+
+        /// <summary>Back to the field by the main panel's leave button and its box; the panels closed.</summary>
+        static void BackToField()
+        {
+            if (MapId() != 1001)
+            {
+                Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+                Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
+            }
+            Close<NewDailyPanel>();
+        }
+
+        static void Close<T>() where T : UIScene
+        {
+            T panel;
+            while ((panel = Play.Panel<T>()) != null) UIManager.Instance.CloseScene(panel);
+        }
+
+        // Job 53: the daily panel lists the activities of the daily and limited tables with their
+        // counts and times; a reached activeness chest opens (the stand-in keeps it), one whose
+        // points are not reached only shows its item; action points are bought through the box.
+        [Fact]
+        public void DailyHubListsActivitiesAndOpensReachedChests()
+        {
+            string list = OpenDaily();
+            int entered;
+            Role().copyEntries.TryGetValue(2401, out entered);
+            Assert.Contains("dailys/grid/0/name: Gold copy", list);
+            Assert.Contains("dailys/grid/0/times/playCount/value: " + (3 - entered) + "/3", list);
+            Assert.Contains("athletics/grid/0/name: Arena", list);
+            string limited = Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/2");
+            Assert.Contains("dailys/grid/BikeRace/times/TimeCount/value: 21:00-21:13", limited);
+            string active = Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/3");
+            Assert.Contains("AllLiveness: 60", active);
+            Assert.Contains("Items received.", Play.Do("click " + Active + "/Award_1", "wait 0.5"));
+            Assert.Contains((ushort)40, Role().activeChests);
+            Play.Do("click " + Active + "/Award_2", "wait 0.5");
+            Assert.DoesNotContain((ushort)100, Role().activeChests);
+            Assert.NotNull(Play.Panel<ItemTips>());
+            Close<ItemTips>();
+            int points = Role().actionPoint;
+            Assert.Contains("for 50 stamina?", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add"));
+            string bought = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+            Assert.Equal(points + 50, Role().actionPoint);
+            Assert.Contains("Vitality/Value: " + (points + 50), bought);
+            Close<NewDailyPanel>();
+        }
+
+        // Job 54: the gold copy's button opens CopyPanel with the copies of the map table; entering
+        // one loads its map, the stand-in's progress and result show; the main panel leaves it.
+        [Fact]
+        public void CopyIsEnteredAndCleared()
+        {
+            OpenDaily();
+            string copies = Play.Do("click " + Daily + "/dailys/grid/0/btn", "wait 1");
+            Assert.Contains("CopyClone(Clone)/BG/Text: Goblin cave", copies);
+            Assert.Contains("CopyClone(Clone)/BG/Text: Spider den", copies);
+            Assert.Contains("Enter the copy[ Goblin cave ]?", Play.Do("click CopyPanel/PanelOffset/Copy/Enter"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => Play.Panel<CopyResultPanel>() != null, 30f), Host.Screen());
+            Assert.Equal(2401u, MapId());
+            Assert.True(Play.Until(() => Host.Screen().Contains("Past/Gold: 500"), 10f), Host.Screen());
+            Assert.Contains("CopyProcessPanel/Anchor/Offset/process: 2/2", Host.Screen());
+            Assert.Equal(1, Role().copyEntries[2401]);
+            Close<CopyResultPanel>();
+            Close<CopyProcessPanel>();
+            BackToField();
+        }
+
+        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state.
+        [Fact]
+        public void WildBossesAreListed()
+        {
+            OpenDaily();
+            string bosses = Play.Do("click " + Daily + "/dailys/grid/1/btn", "wait 1");
+            Assert.Contains("Item(Clone)/Name: Stone giant", bosses);
+            Assert.Contains("Item(Clone)/Name: Fire drake", bosses);
+            Assert.Contains("CurBoss/BossName/Label: Stone giant", bosses);
+            Assert.Contains("KillBossCount/Name: 5/5", bosses);
+            Close<WildBossPanel>();
+            Close<NewDailyPanel>();
+        }
+
+        // Job 56: ArenaPanel shows the stand-in's ladder targets; a challenge asks first, then
+        // takes the role to the arena map; the kings are listed for worship.
+        [Fact]
+        public void ArenaTargetsAreChallenged()
+        {
+            OpenDaily();
+            string ladder = Play.Do("click " + Daily + "/athletics/grid/0/btn", "wait 1");
+            Assert.Contains("List/100002461/Name: Arthur", ladder);
+            Assert.Contains("List/100002462/Name: Brenna", ladder);
+            string kings = Play.Do("click ArenaPanel/PanelOffset/ContentsFrame/PlayerArenaInteraction/KingWorship_Btn", "wait 1");
+            Assert.Contains("Card1/100002464/Name: Uther", kings);
+            Close<ArenaKingWorshipPanel>();
+            Assert.Contains("Challenge this opponent?", Play.Do("click ArenaPanel/PanelOffset/PlayerCardsShow/List/100002461/Button"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => MapId() == 184, 30f), Host.Screen());
+            Assert.True(Play.Until(() => Role().ladderTime < 0f, 30f));
+            Assert.Equal(49u, Role().ladderRank);
+            Close<ArenaPanel>();
+            BackToField();
+        }
+
+        // Job 57: a duel that the stand-in's sparring partner asks for is refused with the box's
+        // cancel button, which answers 0.
+        [Fact]
+        public void DuelRequestIsRefused()
+        {
+            Play.InWorld();
+            GameServer.Session session = Play.host.gameServer.Players.First(p => p.role.name == "Tester");
+            GameServer.Handlers.ActivitiesOneJobs.AskDuel(session);
+            Assert.True(Play.Until(() => Host.Screen().Contains("Sparring partner invites you to a duel."), 10f), Host.Screen());
+            Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
+            Assert.Equal((byte)0, Role().duelAnswers.Last());
+        }
+
+        // Job 58: the cross-server arena's button opens ArenaPreparePanel; matching finds the
+        // stand-in's opponent, whose arena map and roles show.
+        [Fact]
+        public void CrossServerArenaMatches()
+        {
+            OpenDaily();
+            string prepare = Play.Do("click " + Daily + "/athletics/grid/2/btn", "wait 1");
+            Assert.Contains("StartButton/Name: Start matching", prepare);
+            Assert.Contains("StartButton/Name: Cancel matching", Play.Do("click ArenaPreparePanel/Anchor/TeamPrepare/StartButton", "wait 0.5"));
+            Assert.True(Play.Until(() => Play.Panel<ArenaInfoPanel>() != null, 30f), Host.Screen());
+            Assert.Equal(6018u, MapId());
+            Assert.Contains("AllInfo/1: Morgana", Host.Screen());
+            Close<ArenaPreparePanel>();
+            Assert.True(Play.Until(() => Role().crossArenaWins > 0, 30f));
+            Close<ArenaInfoPanel>();
+            Close<ArenaResultPanel>();
+            BackToField();
+        }
+
+        // Job 59: the king war joins from the limited tab into its temple, where the buff panel
+        // opens; one stack is bought; buying all is more copper than the role has.
+        [Fact]
+        public void KingWarBuffsAreBought()
+        {
+            JoinLimited("Daily_5", 1);
+            Assert.True(Play.Until(() => Play.Panel<BuyBuffPanel>() != null, 30f), Host.Screen());
+            Assert.Equal(8001u, MapId());
+            Assert.Contains("Self/Label: 5 of 5 stacks left", Host.Screen());
+            Assert.Contains("Self/Label: 4 of 5 stacks left", Play.Do("click BuyBuffPanel/Self/BuyOne", "wait 0.5"));
+            Assert.Equal(2502, Role().kingAttackBuff);
+            Assert.Contains("Not enough money.", Play.Do("click BuyBuffPanel/Self/BuyAll", "wait 0.5"));
+            Assert.Equal(2502, Role().kingAttackBuff);
+            Close<BuyBuffPanel>();
+            BackToField();
+        }
+
+        // Job 60: the battle royale joins from the limited tab into its sign-up panel with the
+        // rank rewards and the stand-in's best power; a role without a weapon may not sign up.
+        [Fact]
+        public void BattleRoyaleWantsAWeapon()
+        {
+            string panel = JoinLimited("BattleRoyale", 1);
+            Assert.Contains("rankTmp(Clone)/rank: Rank 1", panel);
+            Assert.Contains("maxForce/value: 1350", panel);
+            Assert.Contains("Equip a weapon to sign up.", Play.Do("click BattleRoyaleEnterPanel/Anchor/Offset/Content/matchBtn", "wait 0.5"));
+            Assert.True(Role().royaleTime < 0f);
+            Close<BattleRoyaleEnterPanel>();
+        }
+
+        // Job 61: talking to the race marshal opens BikeRaceEnterPanel; signing up closes it
+        // with the client's note, and the stand-in counts the role in.
+        [Fact]
+        public void BikeRaceSignsUp()
+        {
+            Play.InWorld();
+            Game.Sig.npc.emit_NPCTalk(0, 4111);
+            string panel = Play.Do("wait 0.5");
+            Assert.Contains("match/me/name: Tester", panel);
+            Assert.Contains("Signed up for the bike race.", Play.Do("click BikeRaceEnterPanel/Anchor/Offset/Content/matchBtn", "wait 0.5"));
+            Assert.True(Role().raceTime >= 0f);
+            Assert.True(Play.Until(() => MapId() == 2441, 30f), Host.Screen());
+            Assert.True(Play.Until(() => Role().raceTime < 0f, 40f));
+            BackToField();
+        }
+
+        // Job 62: the dark land's button asks for the camps (the role has none), choosing one asks
+        // first; the stand-in keeps the camp and the panel shows the role in it.
+        [Fact]
+        public void DarkLandCampIsChosen()
+        {
+            OpenDaily();
+            string camps = Play.Do("click " + Daily + "/athletics/grid/1/btn", "wait 1");
+            Assert.Contains("Positive/List/0/Name: Elaine", camps);
+            Assert.Contains("Negative/List/0/Name: Mordred", camps);
+            Assert.Contains("Join the Sun camp?", Play.Do("click DarkLandGroupPanel/Anchor/Positive/Button"));
+            string chosen = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Equal(1, Role().darkCamp);
+            Assert.Contains("Self/Positive/Name: Tester", chosen);
+            Close<DarkLand.DarkLandInfoPanel>();
+            Close<DarkLand.DarkLandGroupPanel>();
+            Close<NewDailyPanel>();
+        }
+
+        // Job 63: the disordered world that the stand-in opens asks the role in; its map shows the
+        // battlefield's scores and, at the end, the role's place and rewards.
+        [Fact]
+        public void DisorderedWorldShowsScores()
+        {
+            Play.InWorld();
+            Play.host.gameServer.Players.First(p => p.role.name == "Tester").Send(new Network.Messages.GS2U_synch_lsbattlefield_state { m_state = 1 });
+            Assert.True(Play.Until(() => Host.Screen().Contains("The disordered world is open. Go in?"), 10f), Host.Screen());
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => Host.Screen().Contains("rank/other/label: 4. Tester: 40"), 30f), Host.Screen());
+            Assert.Equal(8000u, MapId());
+            Assert.Contains("rank/first/desc: Galahad: 120", Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("result/desc: You placed 2."), 30f), Host.Screen());
+            Close<DisorderedWorldPanel>();
+            BackToField();
+        }
+
+        // A copy that costs more stamina than the role has offers to buy stamina instead of
+        // entering (CopyPanel.CanAddActionAtNoAction); nothing is sent to enter it.
+        [Fact]
+        public void CopyWithoutStaminaOffersStamina()
+        {
+            OpenDaily();
+            Play.Do("click " + Daily + "/dailys/grid/0/btn", "wait 1", "click CopyPanel/PanelOffset/Copy/Copys/List/Grid/CopyClone(Clone)#2", "wait 1");
+            Assert.Contains("Count_1: [FFFF00]150[-]", Host.Screen());
+            Assert.Contains("stamina?", Play.Do("click CopyPanel/PanelOffset/Copy/Enter"));
+            Assert.Equal(1001u, MapId());
+            Assert.False(Role().copyEntries.ContainsKey(2402));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonTwo", "click CopyPanel/PublicUI/TopLeft/Close");
+            Close<NewDailyPanel>();
+        }
+    }
+}
