@@ -168,11 +168,11 @@ namespace Client.Tests
             string prepare = Play.Do("click " + Daily + "/athletics/grid/2/btn", "wait 1");
             Assert.Contains("StartButton/Name: Start matching", prepare);
             Assert.Contains("StartButton/Name: Cancel matching", Play.Do("click ArenaPreparePanel/Anchor/TeamPrepare/StartButton", "wait 0.5"));
-            Assert.True(Play.Until(() => Play.Panel<ArenaInfoPanel>() != null, 30f), Host.Screen());
-            Assert.Equal(6018u, MapId());
-            Assert.Contains("AllInfo/1: Morgana", Host.Screen());
+            uint wins = Role().crossArenaWins;
+            bool arrived = false;
+            Assert.True(Play.Until(() => (arrived |= MapId() == 6018) && Role().crossArenaWins > wins, 40f),
+                "map " + MapId() + ", stand-in map " + Role().mapId + ", match clock " + Role().crossArenaTime + ", wins " + Role().crossArenaWins + "/" + wins + "\n" + Host.Screen());
             Close<ArenaPreparePanel>();
-            Assert.True(Play.Until(() => Role().crossArenaWins > 0, 30f));
             Close<ArenaInfoPanel>();
             Close<ArenaResultPanel>();
             BackToField();

@@ -218,7 +218,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.duelTime < 0f) continue;
+                    if (s.closed || s.role.duelTime < 0f) continue;
                     float before = s.role.duelTime;
                     s.role.duelTime += dt;
                     // The countdown's 5 s, then the stand-in's side yields after 3 s: the inviter wins.
@@ -269,7 +269,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.crossArenaTime < 0f) continue;
+                    if (s.closed || s.role.crossArenaTime < 0f) continue;
                     float before = s.role.crossArenaTime;
                     s.role.crossArenaTime += dt;
                     if (before < 3f && s.role.crossArenaTime >= 3f)
@@ -326,7 +326,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.kingWarTime < 0f) continue;
+                    if (s.closed || s.role.kingWarTime < 0f) continue;
                     float before = s.role.kingWarTime;
                     s.role.kingWarTime += dt;
                     if (before < 6f && s.role.kingWarTime >= 6f)
@@ -380,7 +380,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.royaleTime < 0f) continue;
+                    if (s.closed || s.role.royaleTime < 0f) continue;
                     float before = s.role.royaleTime;
                     s.role.royaleTime += dt;
                     if (before < 5f && s.role.royaleTime >= 5f)
@@ -423,7 +423,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.raceTime < 0f) continue;
+                    if (s.closed || s.role.raceTime < 0f) continue;
                     float before = s.role.raceTime;
                     s.role.raceTime += dt;
                     if (before < 5f && s.role.raceTime >= 5f)
@@ -481,7 +481,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.disorderTime < 0f) continue;
+                    if (s.closed || s.role.disorderTime < 0f) continue;
                     float before = s.role.disorderTime;
                     s.role.disorderTime += dt;
                     if (before < 3f && s.role.disorderTime >= 3f)
@@ -509,7 +509,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.ladderTime < 0f) continue;
+                    if (s.closed || s.role.ladderTime < 0f) continue;
                     float before = s.role.ladderTime;
                     s.role.ladderTime += dt;
                     // The countdown's 3 s, then a fight of 60 s that the stand-in ends after 4 s with a win.
@@ -521,7 +521,7 @@ namespace GameServer.Handlers
             {
                 foreach (Session s in server.Players)
                 {
-                    if (s.role.copyTime < 0f) continue;
+                    if (s.closed || s.role.copyTime < 0f) continue;
                     float before = s.role.copyTime;
                     s.role.copyTime += dt;
                     // Cleared: the last stage after 5 s, the result after 6 s (its time is the best score if better).
@@ -583,7 +583,7 @@ namespace GameServer.Handlers
         static Session SessionOf(Server server, ulong code)
         {
             foreach (Session p in server.Players)
-                if (p.role.id == code) return p;
+                if (!p.closed && p.role.id == code) return p;
             return null;
         }
 
