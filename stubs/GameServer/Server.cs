@@ -42,6 +42,7 @@ namespace GameServer
         readonly List<Session> m_Sessions = new List<Session>();
         readonly HashSet<MessageType> m_Unhandled = new HashSet<MessageType>();
         readonly List<Action<float>> m_Timers = new List<Action<float>>();
+        readonly Dictionary<string, Action<Session, string[]>> m_Gm = new Dictionary<string, Action<Session, string[]>>();
         readonly string m_StatePath;
         TcpListener m_Login;
         volatile bool m_Running;
@@ -75,6 +76,15 @@ namespace GameServer
         {
             MessageType id = (MessageType)typeof(T).GetField("ID").GetValue(null);
             m_Handlers[id] = (session, msg) => handler(session, (T)msg);
+        }
+
+        /// <summary>
+        /// Carries out the GM command "&amp;name args..." that the client sends as world chat (GMPanel's
+        /// U2GS_ChatInfo); words[0] is the name. A GM command goes to no chat handler.
+        /// </summary>
+        public void Gm(string name, Action<Session, string[]> command)
+        {
+            m_Gm[name] = command;
         }
 
         /// <summary>
@@ -170,6 +180,19 @@ namespace GameServer
             BaseMessage msg;
             using (BinaryReader reader = new BinaryReader(new MemoryStream(body)))
                 msg = Codec.Read(id, reader);
+            U2GS_ChatInfo chat = msg as U2GS_ChatInfo;
+            Action<Session, string[]> gm;
+            if (chat != null && chat.m_content != null && chat.m_content.StartsWith("&"))
+            {
+                string[] words = chat.m_content.Substring(1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length > 0 && m_Gm.TryGetValue(words[0], out gm))
+                {
+                    try { gm(session, words); }
+                    catch (Exception e) { Debug.LogError("GameServer: &" + words[0] + " failed: " + e); }
+                    world.Save(m_StatePath);
+                    return;
+                }
+            }
             Action<Session, BaseMessage> handler;
             if (msg == null || !m_Handlers.TryGetValue(id, out handler))
             {

@@ -1,0 +1,403 @@
+// Game server stand-in, issue 17: the world and combat jobs. Moving (the position the client reports
+// is kept), teleporting to another map (its minimum level checked), the world's objects near the
+// player at world entry (a monster, the start map's NPCs, a collection object), skills hitting the
+// monster with the damage of the skill's row, the player killed by the GM command "&die" and revived,
+// the PK mode, talking to NPCs, the role's tasks (accept, hand in, submit, drop), the level-up that
+// unlocks functions ("&level N") and gathering the collection object into the bag. The ids of the
+// objects and tasks come from GameServer.json's "worldJobs" section.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using Database;
+using Network.Messages;
+
+namespace GameServer
+{
+    public sealed partial class Role
+    {
+        public uint hp = 100;
+        public uint maxHp = 100;
+        public int pkMode;
+        public bool dead;
+        /// <summary>The accepted tasks: id, progress, goal.</summary>
+        public List<RoleTask> tasks = new List<RoleTask>();
+        /// <summary>The submitted tasks' ids.</summary>
+        public List<int> doneTasks = new List<int>();
+        /// <summary>The collection objects gathered (their ids), so they stay gone.</summary>
+        public List<uint> gathered = new List<uint>();
+    }
+
+    public sealed class RoleTask
+    {
+        public int id;
+        public int cur;
+        public int max;
+    }
+}
+
+namespace GameServer.Handlers
+{
+    public sealed class WorldAndCombatJobs : IHandlers
+    {
+        /// <summary>A monster or collection object the stand-in placed near a player.</summary>
+        sealed class Thing
+        {
+            public ulong code;
+            public uint id;
+            public float x;
+            public float y;
+            public uint hp;
+            public uint maxHp;
+        }
+
+        const ulong MonsterCodeBase = 0x40000000UL;
+        const ulong NpcCodeBase = 0x50000000UL;
+        const ulong ObjectCodeBase = 0x60000000UL;
+
+        readonly Dictionary<Session, List<Thing>> m_Monsters = new Dictionary<Session, List<Thing>>();
+        readonly Dictionary<Session, List<Thing>> m_Objects = new Dictionary<Session, List<Thing>>();
+        JsonObject m_Settings = new JsonObject();
+
+        public void Register(Server server)
+        {
+            m_Settings = server.settings["worldJobs"]?.AsObject() ?? new JsonObject();
+            server.world.roleCreated += (role, start) =>
+            {
+                int first = (int)(m_Settings["firstTask"] ?? 0);
+                if (first != 0) role.tasks.Add(NewTask(first));
+            };
+            server.enteredWorld += EnterWorld;
+
+            // Moving: the client walks by itself and reports where it goes; the stand-in keeps it.
+            server.On<U2GS_MoveTo>((s, msg) =>
+            {
+                if (s.role == null) return;
+                PosInfo last = msg.m_posInfos != null && msg.m_posInfos.Count > 0 ? msg.m_posInfos[msg.m_posInfos.Count - 1] : null;
+                s.role.x = last != null ? last.m_x : msg.m_posX;
+                s.role.y = last != null ? last.m_y : msg.m_posY;
+            });
+            server.On<U2GS_StopMove>((s, msg) =>
+            {
+                if (s.role == null) return;
+                s.role.x = msg.m_posX;
+                s.role.y = msg.m_posY;
+                s.Send(new GS2U_StopMove { m_code = s.role.id, m_posX = msg.m_posX, m_posY = msg.m_posY });
+            });
+            server.On<U2GS_DashTo>((s, msg) =>
+            {
+                if (s.role == null) return;
+                s.role.x = msg.m_posX;
+                s.role.y = msg.m_posY;
+            });
+            // A transfer point of the same map, and the world map's teleport to another map.
+            server.On<U2GS_Telesport>((s, msg) =>
+            {
+                if (s.role == null) return;
+                s.role.x = msg.m_x;
+                s.role.y = msg.m_y;
+                s.Send(new GS2U_TransferNewPos { m_code = s.role.id, m_pos = new PosInfo { m_x = msg.m_x, m_y = msg.m_y } });
+            });
+            server.On<U2GS_Transfer2NewPos>((s, msg) =>
+            {
+                if (s.role == null) return;
+                s.role.x = msg.m_x;
+                s.role.y = msg.m_y;
+                s.Send(new GS2U_TransferNewPos { m_code = s.role.id, m_pos = new PosInfo { m_x = msg.m_x, m_y = msg.m_y } });
+            });
+            server.On<U2GS_TransferMap>((s, msg) => ChangeMap(s, msg.m_mapId));
+            server.On<C2S_ChangeMap>((s, msg) => ChangeMap(s, msg.m_mapId));
+
+            // Fighting: each skill hits its targets with the damage of its row; the monster dies at 0.
+            server.On<C2S_PlayerUseSkill>((s, msg) => UseSkill(s, msg));
+            server.On<U2GS_SelectTarget>((s, msg) => { });
+            server.On<U2GS_QueryTargetObject>((s, msg) => { });
+            server.On<U2GS_RequestChangePKMode>((s, msg) =>
+            {
+                if (s.role == null) return;
+                s.role.pkMode = msg.m_pkMode;
+                s.Send(new GS2U_ResponseChangePKMode { m_code = s.role.id, m_pkMode = msg.m_pkMode });
+            });
+            // Revive: type 2 in place (paid), 1 and 3 at the map's revive point.
+            server.On<U2GS_RequestRevive>((s, msg) => Revive(s, msg.m_reviveType == 2));
+            server.On<U2GS_ResetPosToRevivePt>((s, msg) => Revive(s, false));
+            server.Gm("die", (s, words) => Kill(s));
+            server.Gm("level", (s, words) => LevelUp(s, words.Length > 1 ? short.Parse(words[1]) : (short)(s.role.level + 1)));
+
+            // NPCs and tasks.
+            server.On<U2GS_TalkToNpc>((s, msg) => s.Send(new GS2U_TalkToNpcResult { m_result = 0, m_code = msg.m_code }));
+            server.On<U2GS_PlotDialogueEnd>((s, msg) => { });
+            server.On<U2GS_SumbitTask>((s, msg) => SubmitTask(s, msg.m_taskID));
+            server.On<U2GS_RequestHandIn>((s, msg) => SubmitTask(s, msg.m_taskID));
+            server.On<U2GS_DropTask>((s, msg) =>
+            {
+                RoleTask task = s.role?.tasks.Find(t => t.id == msg.m_taskID);
+                if (task == null) return;
+                s.role.tasks.Remove(task);
+                s.Send(new GS2U_DeleteAcceptTask { m_taskID = msg.m_taskID, m_result = 0 });
+            });
+            server.Gm("task", (s, words) => AcceptTask(s, int.Parse(words[1])));
+
+            // Gathering: the object goes, its item enters the bag.
+            server.On<U2GS_CollectObj>((s, msg) => Collect(s, msg.m_code));
+        }
+
+        void EnterWorld(Session s)
+        {
+            Role role = s.role;
+            // Tasks: the submitted ones as the client's bitset (slot = id / 64), then the accepted ones.
+            Dictionary<ushort, ulong> slots = new Dictionary<ushort, ulong>();
+            slots[0] = 0;
+            foreach (int id in role.doneTasks)
+            {
+                ulong bits;
+                slots.TryGetValue((ushort)(id / 64), out bits);
+                slots[(ushort)(id / 64)] = bits | (1UL << (id % 64));
+            }
+            List<SubmittedTaskInfo> done = new List<SubmittedTaskInfo>();
+            foreach (KeyValuePair<ushort, ulong> slot in slots) done.Add(new SubmittedTaskInfo { m_slot = slot.Key, m_value = slot.Value });
+            s.Send(new GS2U_CompleteTaskList { m_list = done });
+            s.Send(new GS2U_TaskList { m_list = role.tasks.ConvertAll(Info) });
+            SendSkills(s);
+            SpawnNear(s);
+        }
+
+        /// <summary>The world's objects of the role's map near the role: monsters, NPCs, collection objects.</summary>
+        void SpawnNear(Session s)
+        {
+            Role role = s.role;
+            JsonObject map = MapSettings(role.mapId);
+            List<Thing> monsters = new List<Thing>();
+            List<LookInfoMonster> monsterInfos = new List<LookInfoMonster>();
+            ulong n = 0;
+            foreach (JsonNode node in map?["monsters"]?.AsArray() ?? new JsonArray())
+            {
+                uint id = (uint)node["id"];
+                Cfgmonster row = Cfgmonster.Get((int)id);
+                uint maxHp = row != null && row.MaxHP > 0 ? (uint)row.MaxHP : 100u;
+                Thing m = new Thing { code = MonsterCodeBase + (++n), id = id, x = role.x + (float)node["dx"], y = role.y + (float)node["dy"], hp = maxHp, maxHp = maxHp };
+                monsters.Add(m);
+                monsterInfos.Add(new LookInfoMonster
+                {
+                    m_code = m.code, m_id = id, m_name = string.Empty, m_x = m.x, m_y = m.y, m_targetX = m.x, m_targetY = m.y,
+                    m_move_speed = 0, m_attack_speed = 1, m_hp_per = 100, m_camp = 0, m_level = (short)(row != null ? row.Level : 1),
+                });
+            }
+            m_Monsters[s] = monsters;
+            if (monsterInfos.Count > 0) s.Send(new GS2U_MonsterList { m_monster_list = monsterInfos });
+
+            List<LookInfoNpc> npcs = new List<LookInfoNpc>();
+            n = 0;
+            foreach (JsonNode node in map?["npcs"]?.AsArray() ?? new JsonArray())
+                npcs.Add(new LookInfoNpc
+                {
+                    m_code = NpcCodeBase + (++n), m_id = (uint)node["id"], m_x = (float)node["x"], m_y = (float)node["y"],
+                    m_name = string.Empty, m_title = string.Empty,
+                });
+            if (npcs.Count > 0) s.Send(new GS2U_NpcList { m_npc_list = npcs });
+
+            List<Thing> objects = new List<Thing>();
+            List<MissionObjectInfo> objectInfos = new List<MissionObjectInfo>();
+            n = 0;
+            foreach (JsonNode node in map?["objects"]?.AsArray() ?? new JsonArray())
+            {
+                uint id = (uint)node["id"];
+                ++n;
+                if (role.gathered.Contains(id)) continue;
+                Thing o = new Thing { code = ObjectCodeBase + n, id = id, x = role.x + (float)node["dx"], y = role.y + (float)node["dy"] };
+                objects.Add(o);
+                objectInfos.Add(new MissionObjectInfo { m_code = o.code, m_id = id, m_x = o.x, m_y = o.y });
+            }
+            m_Objects[s] = objects;
+            if (objectInfos.Count > 0) s.Send(new GS2U_MissionObjectList { m_missionObj_list = objectInfos });
+        }
+
+        JsonObject MapSettings(uint mapId)
+        {
+            return m_Settings["maps"]?[mapId.ToString()]?.AsObject();
+        }
+
+        /// <summary>The skills in the role's slots (the settings' list), each at level 1.</summary>
+        void SendSkills(Session s)
+        {
+            List<SkillSlotInfo> slots = new List<SkillSlotInfo>();
+            uint index = 0;
+            foreach (JsonNode node in m_Settings["skills"]?.AsArray() ?? new JsonArray())
+            {
+                uint id = (uint)node;
+                s.Send(new GS2U_SkillInfo { m_id = id, m_level = 1 });
+                slots.Add(new SkillSlotInfo { m_index = index++, m_skillID = id });
+            }
+            if (slots.Count > 0) s.Send(new GS2U_InitiativeSkillSlotInfoList { m_skillSlotList = slots });
+        }
+
+        void ChangeMap(Session s, uint mapId)
+        {
+            if (s.role == null) return;
+            Cfgmapsetting map = Cfgmapsetting.Get((int)mapId);
+            // The client checks the level before it asks; the stand-in refuses the same way.
+            if (map == null || s.role.level < map.playerEnter_MinLevel) return;
+            JsonObject settings = MapSettings(mapId);
+            s.role.mapId = mapId;
+            s.role.x = (float)(settings?["x"] ?? 0);
+            s.role.y = (float)(settings?["y"] ?? 0);
+            s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
+            SpawnNear(s);
+        }
+
+        void UseSkill(Session s, C2S_PlayerUseSkill msg)
+        {
+            if (s.role == null || s.role.dead) return;
+            List<ulong> targets = msg.m_targetCodeList ?? new List<ulong>();
+            s.Send(new GS2U_UseSkillToObject { m_userCode = msg.m_code, m_skillId = (uint)msg.m_skillId, m_serial = msg.m_serial, m_targetCodeList = targets, m_time = 0 });
+            Cfgskill skill = Cfgskill.Get((int)msg.m_skillId);
+            int damage = skill != null && skill.DamagePlus != null && skill.DamagePlus.Length > 0 && skill.DamagePlus[0].Length > 0 ? skill.DamagePlus[0][0] : 10;
+            List<Thing> monsters;
+            m_Monsters.TryGetValue(s, out monsters);
+            foreach (ulong code in targets)
+            {
+                Thing m = monsters?.Find(t => t.code == code);
+                if (m == null || m.hp == 0) continue;
+                byte before = (byte)(m.hp * 100 / m.maxHp);
+                uint hit = (uint)Math.Min(damage, (int)m.hp);
+                m.hp -= hit;
+                byte after = (byte)(m.hp * 100 / m.maxHp);
+                s.Send(new GS2U_AttackResult
+                {
+                    m_userCode = msg.m_code, m_targetCode = code, m_skillId = (uint)msg.m_skillId, m_serial = msg.m_serial,
+                    m_result = new List<uint> { 0 }, m_bhp_per = after, m_ahp_per = 100, m_diffHp = -(int)hit,
+                    m_damageHp = new List<int> { (int)hit }, m_arList = new List<AttackResultList>(),
+                });
+                if (m.hp == 0)
+                {
+                    s.Send(new GS2U_Dead { m_deadActorCode = code, m_killerCode = msg.m_code, m_killerName = s.role.name, m_skillID = (uint)msg.m_skillId });
+                    monsters.Remove(m);
+                }
+            }
+        }
+
+        /// <summary>The first monster near the player strikes it down (the GM command "&amp;die").</summary>
+        void Kill(Session s)
+        {
+            if (s.role == null || s.role.dead) return;
+            List<Thing> monsters;
+            m_Monsters.TryGetValue(s, out monsters);
+            Thing killer = monsters != null && monsters.Count > 0 ? monsters[0] : null;
+            ulong killerCode = killer != null ? killer.code : 0;
+            s.role.dead = true;
+            s.role.hp = 0;
+            if (killer != null)
+                s.Send(new GS2U_AttackResult
+                {
+                    m_userCode = killerCode, m_targetCode = s.role.id, m_skillId = 0, m_serial = 0, m_result = new List<uint> { 0 },
+                    m_bhp_per = 0, m_ahp_per = 100, m_diffHp = -(int)s.role.maxHp, m_damageHp = new List<int> { (int)s.role.maxHp },
+                    m_arList = new List<AttackResultList>(),
+                });
+            s.Send(new GS2U_PlayerDead
+            {
+                m_deadTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_code = s.role.id, m_normalReviveCDTime = 10,
+                m_reviveCost = new MoneyInit { m_moneyType = 100, m_value = 10 }, m_attackCode = killerCode, m_attackName = string.Empty,
+                m_lostMoney = new List<MoneyInit>(), m_reviveType = 3, m_reviveCount = 0,
+            });
+            s.Send(new GS2U_Dead
+            {
+                m_deadActorCode = s.role.id, m_killerCode = killerCode, m_killerName = string.Empty, m_skillID = 0,
+                m_monsterID = (ushort)(killer != null ? killer.id : 0),
+            });
+        }
+
+        void Revive(Session s, bool inPlace)
+        {
+            if (s.role == null || !s.role.dead) return;
+            s.role.dead = false;
+            s.role.hp = s.role.maxHp;
+            if (!inPlace)
+            {
+                JsonObject settings = MapSettings(s.role.mapId);
+                s.role.x = (float)(settings?["x"] ?? s.role.x);
+                s.role.y = (float)(settings?["y"] ?? s.role.y);
+            }
+            s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = s.role.hp, m_maxHp = s.role.maxHp, m_curPower = 100, m_curPhys = 100 });
+        }
+
+        void LevelUp(Session s, short level)
+        {
+            if (s.role == null) return;
+            s.role.level = level;
+            s.Send(new GS2U_PlayerLevelUp { m_code = s.role.id, m_curExp = 0, m_maxExp = 100, m_addExp = 0, m_addPercent = 0, m_level = (byte)level });
+        }
+
+        static RoleTask NewTask(int id)
+        {
+            Cfgtask row = Cfgtask.Get(id);
+            int max = row != null && row.target_conf_params != null && row.target_conf_params.Length > 1 ? row.target_conf_params[1] : 1;
+            return new RoleTask { id = id, cur = 0, max = Math.Max(max, 1) };
+        }
+
+        static taskInfo Info(RoleTask t)
+        {
+            return new taskInfo { m_taskID = t.id, m_target = 0, m_curNumber = t.cur, m_maxNumber = t.max };
+        }
+
+        void AcceptTask(Session s, int id)
+        {
+            if (s.role == null || s.role.tasks.Exists(t => t.id == id) || Cfgtask.Get(id) == null) return;
+            RoleTask task = NewTask(id);
+            s.role.tasks.Add(task);
+            s.Send(new GS2U_AcceptTask { m_info = Info(task) });
+            s.Send(new GS2U_AddNewAcceptTask { m_taskID = id, m_result = 0 });
+        }
+
+        /// <summary>Hands a task in: its goal met, it goes to the submitted ones and the next of its row is accepted.</summary>
+        void SubmitTask(Session s, int id)
+        {
+            RoleTask task = s.role?.tasks.Find(t => t.id == id);
+            if (task == null || task.cur < task.max) return;
+            s.role.tasks.Remove(task);
+            s.role.doneTasks.Add(id);
+            s.Send(new GS2U_DeleteAcceptTask { m_taskID = id, m_result = 0 });
+            s.Send(new GS2U_AddNewCompleteTask { m_result = 0, m_taskID = id });
+            Cfgtask row = Cfgtask.Get(id);
+            if (row != null && row.auto_next != null)
+                foreach (int next in row.auto_next)
+                    if (next != 0) AcceptTask(s, next);
+        }
+
+        /// <summary>Counts a step of each task whose goal names this target (an NPC talked to, an object gathered).</summary>
+        void Progress(Session s, int target)
+        {
+            foreach (RoleTask task in s.role.tasks)
+            {
+                Cfgtask row = Cfgtask.Get(task.id);
+                if (row == null || row.target_conf_params == null || row.target_conf_params.Length == 0 || row.target_conf_params[0] != target) continue;
+                if (task.cur >= task.max) continue;
+                task.cur++;
+                s.Send(new GS2U_UpdateTask { m_info = Info(task) });
+            }
+        }
+
+        void Collect(Session s, ulong code)
+        {
+            List<Thing> objects;
+            Thing o = m_Objects.TryGetValue(s, out objects) ? objects.Find(t => t.code == code) : null;
+            if (o == null)
+            {
+                s.Send(new GS2U_CollectObj_Failed { m_code = code });
+                return;
+            }
+            objects.Remove(o);
+            s.role.gathered.Add(o.id);
+            s.Send(new GS2U_BroadcastDisapear { m_code = new List<ulong> { code } });
+            JsonObject map = MapSettings(s.role.mapId);
+            uint item = 0;
+            foreach (JsonNode node in map?["objects"]?.AsArray() ?? new JsonArray())
+                if ((uint)node["id"] == o.id) item = (uint)(node["item"] ?? 0);
+            if (item != 0)
+                s.Send(new GS2U_AddNormalItemToBag
+                {
+                    m_type = 0, m_code = 0, m_addNum = 1,
+                    m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
+                });
+            Progress(s, (int)o.id);
+        }
+    }
+}
