@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | quit";
+    public const string Commands = "commands: click <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | quit";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -116,6 +116,30 @@ public sealed class Host : IDisposable
             UIInput field = go?.GetComponent<UIInput>();
             if (field != null) field.value = words.Length == 3 ? words[2] : string.Empty;
             else if (go != null) output.AppendLine("no input field: " + words[1]);
+        }
+        else if (words[0] == "drag" && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 6)
+        {
+            // A finger on the screen (pixels from the bottom left) moved from one point to another and held there.
+            float[] n = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Input.Finger(true, new Vector2(n[0], n[1]));
+            RunUntil(null, Step);
+            Input.Finger(true, new Vector2(n[2], n[3]));
+            RunUntil(null, Math.Max(n[4], Step));
+            Input.Finger(false, new Vector2(n[2], n[3]));
+        }
+        else if (words[0] == "tap" && words.Length >= 2)
+        {
+            // A finger put down and lifted where the main camera shows the world object.
+            GameObject go = Find(words[1], output);
+            Camera camera = Camera.main;
+            if (go != null && camera == null) output.AppendLine("no camera");
+            else if (go != null)
+            {
+                Vector3 point = camera.WorldToScreenPoint(go.transform.position);
+                Input.Finger(true, new Vector2(point.x, point.y));
+                RunUntil(null, Step);
+                Input.Finger(false, new Vector2(point.x, point.y));
+            }
         }
         else output.AppendLine(Commands);
         return output.ToString();

@@ -1,6 +1,7 @@
 // The start: does the engine's part and no more (see Host). Standard input is the engine's input and
 // screen, one command a line:
-//   click <object path> | type <object path> <text> | wait <seconds> | screen | quit
+//   click <object path> | type <object path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <object path> |
+//   wait <seconds> | screen | quit
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

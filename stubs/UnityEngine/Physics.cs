@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics (Collider and its kinds, CharacterController, Rigidbody, Collision,
-// RaycastHit, Physics): the components keep their settings; there is no physics world, so no ray hits anything.
+// RaycastHit, Physics): the components keep their settings; there is no physics world, so no ray hits anything,
+// except the sphere cast (a tap's pick), which meets the enabled colliders' bounding boxes.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -42,6 +43,11 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(Vector3.one * radius * 2f, transform.lossyScale)); }
+        }
     }
 
     public class CapsuleCollider : Collider
@@ -49,6 +55,11 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f), transform.lossyScale)); }
+        }
     }
 
     public class MeshCollider : Collider
@@ -65,6 +76,11 @@ namespace UnityEngine
         public float height = 2f;
         public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f), transform.lossyScale)); }
+        }
 
         /// <summary>Nothing blocks the way, so the controller moves by the whole motion.</summary>
         public CollisionFlags Move(Vector3 motion)
@@ -127,6 +143,46 @@ namespace UnityEngine
             return false;
         }
 
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+        /// <summary>
+        /// The enabled colliders of active objects on the mask's layers whose bounding box, grown by the
+        /// radius, the ray meets within maxDistance; nearest first.
+        /// </summary>
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
+        {
+            System.Collections.Generic.List<RaycastHit> hits = new System.Collections.Generic.List<RaycastHit>();
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+            {
+                if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                Bounds box = collider.bounds;
+                box.Expand(radius * 2f);
+                float distance;
+                if (!Enter(ray, box, out distance) || distance > maxDistance) continue;
+                hits.Add(new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        /// <summary>Where the ray enters the box (the slab test); 0 when it starts inside.</summary>
+        static bool Enter(Ray ray, Bounds box, out float distance)
+        {
+            float near = 0f, far = float.MaxValue;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float origin = ray.origin[axis], direction = ray.direction[axis], min = box.min[axis], max = box.max[axis];
+                if (Mathf.Abs(direction) < 1e-6f)
+                {
+                    if (origin < min || origin > max) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = (min - origin) / direction, t2 = (max - origin) / direction;
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                near = Mathf.Max(near, t1);
+                far = Mathf.Min(far, t2);
+                if (near > far) { distance = 0f; return false; }
+            }
+            distance = near;
+            return true;
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the FingerGestures input library: the gestures and finger events its recognizers
-// and detectors report. None is raised here (there is no input).
+// and detectors report (raised by FingerGestures from the engine's finger).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures input library: gesture recognizers and the finger-down
-// detector. They keep their settings and a pool of gestures (MaxSimultaneousGestures of them);
-// with no input here they never recognize anything.
+// detector. They keep their settings and a pool of gestures (MaxSimultaneousGestures of them),
+// which FingerGestures fills and raises when it sees the engine's finger tap or drag.
 using System.Collections.Generic;
 using UnityEngine;
 
