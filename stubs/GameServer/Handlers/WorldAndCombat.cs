@@ -56,6 +56,7 @@ namespace GameServer.Handlers
 
         readonly Dictionary<Session, List<Thing>> m_Monsters = new Dictionary<Session, List<Thing>>();
         readonly Dictionary<Session, List<Thing>> m_Objects = new Dictionary<Session, List<Thing>>();
+        readonly Dictionary<Session, List<Thing>> m_Npcs = new Dictionary<Session, List<Thing>>();
         JsonObject m_Settings = new JsonObject();
 
         public void Register(Server server)
@@ -124,7 +125,17 @@ namespace GameServer.Handlers
             server.Gm("level", (s, words) => LevelUp(s, words.Length > 1 ? short.Parse(words[1]) : (short)(s.role.level + 1)));
 
             // NPCs and tasks.
-            server.On<U2GS_TalkToNpc>((s, msg) => s.Send(new GS2U_TalkToNpcResult { m_result = 0, m_code = msg.m_code }));
+            // Talking to an NPC counts for the tasks that name it and hands out the tasks it gives.
+            server.On<U2GS_TalkToNpc>((s, msg) =>
+            {
+                List<Thing> npcs;
+                Thing npc = m_Npcs.TryGetValue(s, out npcs) ? npcs.Find(t => t.code == msg.m_code) : null;
+                s.Send(new GS2U_TalkToNpcResult { m_result = npc != null ? 0 : 1, m_code = msg.m_code });
+                if (npc == null) return;
+                Progress(s, Cfgtask_SubType_Dialogue, (int)npc.id);
+                foreach (Cfgtask row in Cfgtask.GetAll())
+                    if (row != null && row.receive_task_npc == (int)npc.id && !s.role.doneTasks.Contains(row.id)) AcceptTask(s, row.id);
+            });
             server.On<U2GS_PlotDialogueEnd>((s, msg) => { });
             server.On<U2GS_SumbitTask>((s, msg) => SubmitTask(s, msg.m_taskID));
             server.On<U2GS_RequestHandIn>((s, msg) => SubmitTask(s, msg.m_taskID));
@@ -185,15 +196,17 @@ namespace GameServer.Handlers
             m_Monsters[s] = monsters;
             if (monsterInfos.Count > 0) s.Send(new GS2U_MonsterList { m_monster_list = monsterInfos });
 
-            List<LookInfoNpc> npcs = new List<LookInfoNpc>();
+            List<Thing> npcs = new List<Thing>();
+            List<LookInfoNpc> npcInfos = new List<LookInfoNpc>();
             n = 0;
             foreach (JsonNode node in map?["npcs"]?.AsArray() ?? new JsonArray())
-                npcs.Add(new LookInfoNpc
-                {
-                    m_code = NpcCodeBase + (++n), m_id = (uint)node["id"], m_x = (float)node["x"], m_y = (float)node["y"],
-                    m_name = string.Empty, m_title = string.Empty,
-                });
-            if (npcs.Count > 0) s.Send(new GS2U_NpcList { m_npc_list = npcs });
+            {
+                Thing npc = new Thing { code = NpcCodeBase + (++n), id = (uint)node["id"], x = (float)node["x"], y = (float)node["y"] };
+                npcs.Add(npc);
+                npcInfos.Add(new LookInfoNpc { m_code = npc.code, m_id = npc.id, m_x = npc.x, m_y = npc.y, m_name = string.Empty, m_title = string.Empty });
+            }
+            m_Npcs[s] = npcs;
+            if (npcInfos.Count > 0) s.Send(new GS2U_NpcList { m_npc_list = npcInfos });
 
             List<Thing> objects = new List<Thing>();
             List<MissionObjectInfo> objectInfos = new List<MissionObjectInfo>();
@@ -269,6 +282,7 @@ namespace GameServer.Handlers
                 });
                 if (m.hp == 0)
                 {
+                    Progress(s, Cfgtask_SubType_KillMonster, (int)m.id);
                     s.Send(new GS2U_Dead { m_deadActorCode = code, m_killerCode = msg.m_code, m_killerName = s.role.name, m_skillID = (uint)msg.m_skillId });
                     monsters.Remove(m);
                 }
@@ -326,10 +340,23 @@ namespace GameServer.Handlers
             s.Send(new GS2U_PlayerLevelUp { m_code = s.role.id, m_curExp = 0, m_maxExp = 100, m_addExp = 0, m_addPercent = 0, m_level = (byte)level });
         }
 
+        // Task kinds (the client's eTaskSubType) whose goal the stand-in counts, and where their rows name the target.
+        const int Cfgtask_SubType_KillMonster = 1;
+        const int Cfgtask_SubType_Dialogue = 2;
+        const int Cfgtask_SubType_Gather = 4;
+
+        /// <summary>The id a task's goal names: the NPC of a dialogue, the monster or the collection object.</summary>
+        static int TargetOf(Cfgtask row)
+        {
+            int[] ids = row.sub_type == Cfgtask_SubType_Dialogue ? row.target_conf_params : row.target_conf;
+            return ids != null && ids.Length > 0 ? ids[0] : 0;
+        }
+
+        /// <summary>A new task: its goal is 1, or the count its row gives a kill (target_conf[1]).</summary>
         static RoleTask NewTask(int id)
         {
             Cfgtask row = Cfgtask.Get(id);
-            int max = row != null && row.target_conf_params != null && row.target_conf_params.Length > 1 ? row.target_conf_params[1] : 1;
+            int max = row != null && row.sub_type == Cfgtask_SubType_KillMonster && row.target_conf != null && row.target_conf.Length > 1 ? row.target_conf[1] : 1;
             return new RoleTask { id = id, cur = 0, max = Math.Max(max, 1) };
         }
 
@@ -362,13 +389,13 @@ namespace GameServer.Handlers
                     if (next != 0) AcceptTask(s, next);
         }
 
-        /// <summary>Counts a step of each task whose goal names this target (an NPC talked to, an object gathered).</summary>
-        void Progress(Session s, int target)
+        /// <summary>Counts a step of each task of that kind whose goal names this target (an NPC talked to, a monster killed, an object gathered).</summary>
+        void Progress(Session s, int subType, int target)
         {
-            foreach (RoleTask task in s.role.tasks)
+            foreach (RoleTask task in s.role.tasks.ToArray())
             {
                 Cfgtask row = Cfgtask.Get(task.id);
-                if (row == null || row.target_conf_params == null || row.target_conf_params.Length == 0 || row.target_conf_params[0] != target) continue;
+                if (row == null || row.sub_type != subType || TargetOf(row) != target) continue;
                 if (task.cur >= task.max) continue;
                 task.cur++;
                 s.Send(new GS2U_UpdateTask { m_info = Info(task) });
@@ -397,7 +424,7 @@ namespace GameServer.Handlers
                     m_type = 0, m_code = 0, m_addNum = 1,
                     m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
                 });
-            Progress(s, (int)o.id);
+            Progress(s, Cfgtask_SubType_Gather, (int)o.id);
         }
     }
 }
