@@ -11,7 +11,7 @@ namespace UnityEngine
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "UITop", "UIRole", "BrameroUI", "Terrain", "TerrainObj", "TerrainMesh", "MissionObj", "SceneObject",
-            "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
+            "Role", "LocalPlayer", "RemotePlayer", "Trigger", "UnselectableObj", "UICinema", "Destroyed", "", "", "", "", "", "", "", "", "",
         };
 
         int m_Mask;

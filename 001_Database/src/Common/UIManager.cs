@@ -76,6 +76,8 @@ namespace Common
             m_root = new GameObject("UIRoot");
             m_root.layer = LayerMask.NameToLayer("UI");
             m_root.AddComponent<UIRoot>();
+            // The launcher's root went with its scene: this root delivers the updater's events now (resource loads).
+            m_root.AddComponent<Selrifen.UpdateForm.Form.RootScript>();
             UnityEngine.Object.DontDestroyOnLoad(m_root);
 
             m_camera = CreateCamera("Camera", true, 1);

@@ -238,7 +238,7 @@ namespace GameServer.Handlers
             {
                 uint id = (uint)node;
                 s.Send(new GS2U_SkillInfo { m_id = id, m_level = 1 });
-                slots.Add(new SkillSlotInfo { m_index = index++, m_skillID = id });
+                slots.Add(new SkillSlotInfo { m_index = ++index, m_skillID = id });
             }
             if (slots.Count > 0) s.Send(new GS2U_InitiativeSkillSlotInfoList { m_skillSlotList = slots });
         }
