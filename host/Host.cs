@@ -135,9 +135,11 @@ public sealed class Host : IDisposable
         {
             // A finger on the screen (pixels from the bottom left) moved from one point to another and held there.
             float[] n = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-            Input.Finger(true, new Vector2(n[0], n[1]));
-            RunUntil(null, Step);
-            Input.Finger(true, new Vector2(n[2], n[3]));
+            for (int i = 0; i <= 4; i++)
+            {
+                Input.Finger(true, Vector2.Lerp(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), i / 4f));
+                RunUntil(null, Step);
+            }
             RunUntil(null, Math.Max(n[4], Step));
             Input.Finger(false, new Vector2(n[2], n[3]));
         }

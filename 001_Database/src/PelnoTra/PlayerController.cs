@@ -2,7 +2,8 @@ namespace PelnoTra
 {
     /// <summary>
     /// 本地玩家的行为控制器：the player's input (through the blackboard the behaviour tree reads)
-    /// becomes queued actions; FreezeInput shuts the input out for a while.
+    /// becomes queued actions; FreezeInput shuts the input out for a while. It owns the input
+    /// (PlayerInput: the gestures, the control pad and the behaviour tree's run each frame).
     /// </summary>
     public class PlayerController : QActionCmdController
     {
@@ -10,6 +11,7 @@ namespace PelnoTra
         public static uint selectedVfxId = 0;
 
         private float m_freezeTime = 0f;
+        private readonly PlayerInput m_input = new PlayerInput();
 
         public PlayerController(LocalPlayer host)
             : base(host)
@@ -45,6 +47,19 @@ namespace PelnoTra
                 m_cmd.Clear();
         }
 
+        public override void Initialize()
+        {
+            base.Initialize();
+            m_input.Initialize(m_host.scene);
+            m_input.SetController(this);
+        }
+
+        public override void Uninitialize()
+        {
+            m_input.Uninitialize();
+            base.Uninitialize();
+        }
+
         public override bool QueueAction(PelroTo.ActionCmd act)
         {
             if (isFreezed)
@@ -56,6 +71,7 @@ namespace PelnoTra
         {
             if (m_freezeTime > 0f && m_freezeTime != float.MaxValue)
                 m_freezeTime -= deltaTime;
+            m_input.Update(deltaTime);
             return base.Update(deltaTime);
         }
     }

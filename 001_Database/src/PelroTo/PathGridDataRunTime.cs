@@ -73,6 +73,14 @@ namespace PelroTo
             return !m_walkable[row, column];
         }
 
+        /// <summary>The ray casts over the grid (Raycast2d) read the cells this grid loaded; outside it is blocked.</summary>
+        protected override bool _IsBlock(int column, int row)
+        {
+            if (column < 0 || column >= numberOfColumns || row < 0 || row >= numberOfRows)
+                return true;
+            return !m_walkable[row, column];
+        }
+
         public override float GetHeight_unsafe(int column, int row)
         {
             return m_height[row, column];
