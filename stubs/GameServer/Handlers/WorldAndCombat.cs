@@ -168,6 +168,11 @@ namespace GameServer.Handlers
             foreach (KeyValuePair<ushort, ulong> slot in slots) done.Add(new SubmittedTaskInfo { m_slot = slot.Key, m_value = slot.Value });
             s.Send(new GS2U_CompleteTaskList { m_list = done });
             s.Send(new GS2U_TaskList { m_list = role.tasks.ConvertAll(Info) });
+            // The battle properties the world reads: how fast the role walks, its life.
+            List<float> props = new List<float>(new float[(int)AllBattleProp.Count]);
+            props[(int)AllBattleProp.PriProp_MoveSpeed] = (float)(m_Settings["moveSpeed"] ?? 6);
+            props[(int)AllBattleProp.PriProp_HP] = role.maxHp;
+            s.Send(new GS2U_AllBattleProp { m_code = role.id, m_battlePropInfo = props });
             SendSkills(s);
             SpawnNear(s);
         }
