@@ -124,6 +124,7 @@ namespace GameServer.Handlers
             props[(int)AllBattleProp.PriProp_MagicAttack] = 20 + 5 * r.level;
             props[(int)AllBattleProp.PriProp_PhysicalDefence] = 10 + 3 * r.level;
             props[(int)AllBattleProp.PriProp_MagicDefence] = 10 + 3 * r.level;
+            props[(int)AllBattleProp.PriProp_MoveSpeed] = 6;
             return props;
         }
 

@@ -16,7 +16,6 @@ namespace GameServer
     public sealed partial class Role
     {
         public uint hp = 100;
-        public uint maxHp = 100;
         public int pkMode;
         public bool dead;
         /// <summary>The accepted tasks: id, progress, goal.</summary>
@@ -168,11 +167,6 @@ namespace GameServer.Handlers
             foreach (KeyValuePair<ushort, ulong> slot in slots) done.Add(new SubmittedTaskInfo { m_slot = slot.Key, m_value = slot.Value });
             s.Send(new GS2U_CompleteTaskList { m_list = done });
             s.Send(new GS2U_TaskList { m_list = role.tasks.ConvertAll(Info) });
-            // The battle properties the world reads: how fast the role walks, its life.
-            List<float> props = new List<float>(new float[(int)AllBattleProp.Count]);
-            props[(int)AllBattleProp.PriProp_MoveSpeed] = (float)(m_Settings["moveSpeed"] ?? 6);
-            props[(int)AllBattleProp.PriProp_HP] = role.maxHp;
-            s.Send(new GS2U_AllBattleProp { m_code = role.id, m_battlePropInfo = props });
             SendSkills(s);
             SpawnNear(s);
         }
@@ -308,7 +302,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_AttackResult
                 {
                     m_userCode = killerCode, m_targetCode = s.role.id, m_skillId = 0, m_serial = 0, m_result = new List<uint> { 0 },
-                    m_bhp_per = 0, m_ahp_per = 100, m_diffHp = -(int)s.role.maxHp, m_damageHp = new List<int> { (int)s.role.maxHp },
+                    m_bhp_per = 0, m_ahp_per = 100, m_diffHp = -(int)SessionJobs.MaxHp(s.role), m_damageHp = new List<int> { (int)SessionJobs.MaxHp(s.role) },
                     m_arList = new List<AttackResultList>(),
                 });
             s.Send(new GS2U_PlayerDead
@@ -328,14 +322,14 @@ namespace GameServer.Handlers
         {
             if (s.role == null || !s.role.dead) return;
             s.role.dead = false;
-            s.role.hp = s.role.maxHp;
+            s.role.hp = SessionJobs.MaxHp(s.role);
             if (!inPlace)
             {
                 JsonObject settings = MapSettings(s.role.mapId);
                 s.role.x = (float)(settings?["x"] ?? s.role.x);
                 s.role.y = (float)(settings?["y"] ?? s.role.y);
             }
-            s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = s.role.hp, m_maxHp = s.role.maxHp, m_curPower = 100, m_curPhys = 100 });
+            s.Send(new GS2U_PlayerRevive { m_mapId = (ushort)s.role.mapId, m_x = s.role.x, m_y = s.role.y, m_curHp = s.role.hp, m_maxHp = SessionJobs.MaxHp(s.role), m_curPower = 100, m_curPhys = 100 });
         }
 
         void LevelUp(Session s, short level)
