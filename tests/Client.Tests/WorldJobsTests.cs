@@ -1,0 +1,75 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The world jobs (issue 17) from the program's start, over the stand-in servers: walking with
+    /// the control pad, talking to an NPC through the task tracker, handing a task in.
+    /// </summary>
+    [Collection("Play")]
+    public class WorldJobsTests
+    {
+        static GameServer.Role Role()
+        {
+            return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+        }
+
+        /// <summary>The path of the task tracker's item whose description reads so (the live one of its task).</summary>
+        static string TaskItem(string desc)
+        {
+            Transform list = Object.FindObjectsOfType<Transform>().First(t => t.name == "TaskList" && t.parent.parent.parent.name == "TaskTipsPanel");
+            int k = 0;
+            for (int i = 0; i < list.childCount; i++)
+            {
+                Transform item = list.GetChild(i);
+                if (!item.gameObject.activeInHierarchy || item.name != "TaskItem(Clone)") continue;
+                k++;
+                if (item.Find("taskDesc").GetComponent<UILabel>().text == desc) return "TaskTipsPanel/Anchor/Offset/TaskList/TaskItem(Clone)#" + k;
+            }
+            return null;
+        }
+
+        // Job 7: a drag in the control pad's corner walks the role; the position it reports
+        // (U2GS_MoveTo, U2GS_StopMove) is the one the game server keeps.
+        [Fact]
+        public void ThePadWalksTheRole()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            float x = role.x;
+            Play.Do("drag 100 100 200 100 1", "wait 1");
+            Assert.True(Play.Until(() => role.x > x + 1f, 10f), "the role stayed at " + role.x);
+            Assert.Equal(role.x, PelnoTra.LPersistentData.localPlayer.position2d.x, 1);
+            // Back the other way, near the start map's NPCs again.
+            float far = role.x;
+            Play.Do("drag 200 100 100 100 1", "wait 1");
+            Assert.True(Play.Until(() => role.x < far - 1f, 10f), "the role stayed at " + role.x);
+        }
+
+        // Jobs 9 and 10: the tracker lists the main task; running it talks to the Elder (the plot
+        // lines of the show2 table), the stand-in counts the talk and the Elder hands out the side
+        // task; handing the main task in brings the next one.
+        [Fact]
+        public void TalkingToTheElderCompletesTheTaskAndTheNextComes()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            if (!role.doneTasks.Contains(1701))
+            {
+                Assert.Contains("Talk to the Elder", Host.Screen());
+                Play.Do("wait 5");
+                string talk = Play.Do("click " + TaskItem("Talk to the Village Elder"), "wait 2");
+                Assert.Contains("Village Elder", talk);
+                Assert.True(Play.Until(() => role.tasks.Exists(t => t.id == 1701 && t.cur == 1), 20f), Host.Screen());
+                Assert.Contains(role.tasks, t => t.id == 1711);
+                Play.Do("wait 1", "click " + TaskItem("Talk to the Village Elder"));
+                Assert.True(Play.Until(() => role.doneTasks.Contains(1701), 10f), Host.Screen());
+            }
+            Assert.True(Play.Until(() => TaskItem("Mine iron ore") != null, 10f), Host.Screen());
+            Assert.Contains("Iron for the forge", Host.Screen());
+            Assert.Contains("Visit the smith", Host.Screen());
+        }
+    }
+}
