@@ -145,13 +145,14 @@ public sealed class Host : IDisposable
         }
         else if (words[0] == "tap" && words.Length >= 2)
         {
-            // A finger put down and lifted where the main camera shows the world object.
+            // A finger put down and lifted where the main camera shows the world object (its collider's middle).
             GameObject go = Find(words[1], output);
             Camera camera = Camera.main;
             if (go != null && camera == null) output.AppendLine("no camera");
             else if (go != null)
             {
-                Vector3 point = camera.WorldToScreenPoint(go.transform.position);
+                Collider body = go.GetComponentInChildren<Collider>();
+                Vector3 point = camera.WorldToScreenPoint(body != null ? body.bounds.center : go.transform.position);
                 Input.Finger(true, new Vector2(point.x, point.y));
                 RunUntil(null, Step);
                 Input.Finger(false, new Vector2(point.x, point.y));

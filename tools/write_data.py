@@ -22,7 +22,8 @@ int[][], float[][] (inner arrays split by ";"). Lines starting with "#" are comm
 kept as the index of first letters and the letter tree that its reader walks.
 _LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids not listed are empty.
 maps.txt (and maps.<part>.txt): "grid <level> <columns> <rows> <cell size> [<column>,<row>;... blocked]"
-per line: a map's path grid as PathGridDataRunTime.Load reads it, at height 0, placed at the origin.
+per line: a map's path grid as PathGridDataRunTime.Load reads it, at height 0, placed at the origin;
+"stub <level> npc|monster|collection <id> <x> <z>": where the map places an object (MapInfo/Minimap).
 ErrorCode.txt (and ErrorCode.<part>.txt): "<server error code><tab><string id><tab><tip type>" per line,
 as GameLogic.ErrorCode reads them: a count, then the three numbers of each code.
 """
@@ -196,6 +197,34 @@ def write_grids():
                     out.write(data)
 
 
+def write_map_stubs():
+    """maps*.txt "stub <level> npc|monster|collection <id> <x> <z>" lines -> MapInfo/Minimap/<level>_MapInfo.bytes,
+    the map's objects as MapInfoData.MapHeader and MapBody read them (the task executers' and the world map's)."""
+    kinds = ["trigger", "npc", "monster", "spawn", "waypoint", "collection", "useable"]
+    levels = {}
+    for path in sources("maps"):
+        if not os.path.exists(path):
+            continue
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.startswith("stub "):
+                    _, level, kind, id_, x, z = line.split()[:6]
+                    levels.setdefault(level, {}).setdefault(kind, []).append((int(id_), float(x), float(z)))
+    target = os.path.join(ROOT, "Data", "StreamingAssets", "MapInfo", "Minimap")
+    for level, stubs in levels.items():
+        header_size = 4 + 4 * 3 + 12 * 3 * 4
+        table, body = b"", b""
+        for kind in kinds + ["reserved"] * 5:
+            records = stubs.get(kind, [])
+            data = b"".join(f32(x) + f32(0) + f32(z) + f32(0) + f32(0) + f32(0) + f32(1)
+                            + ("%s_%d" % (kind, i)).encode("utf-8").ljust(32, b"\0") + i32(i) for i, x, z in records)
+            table += i32(len(records)) + i32(header_size + len(body) if records else -1) + i32(len(data))
+            body += data
+        os.makedirs(target, exist_ok=True)
+        with open(os.path.join(target, level + "_MapInfo.bytes"), "wb") as out:
+            out.write(b"SCEN" + i32(1) + i32(header_size) + i32(header_size + len(body)) + table + body)
+
+
 def write_error_codes():
     rows = []
     for path in sources("ErrorCode"):
@@ -217,6 +246,7 @@ def main():
     with open(os.path.join(TARGET, "_LocaleText.bt"), "wb") as f:
         f.write(strings)
     write_grids()
+    write_map_stubs()
     with open(os.path.join(os.path.dirname(TARGET), "ErrorCode.bt"), "wb") as f:
         f.write(write_error_codes())
 

@@ -6,7 +6,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// The world jobs (issue 17) from the program's start, over the stand-in servers: walking with
-    /// the control pad, talking to an NPC through the task tracker, handing a task in.
+    /// the control pad, talking to an NPC through the task tracker, handing a task in, running to
+    /// the ore of a gathering task.
     /// </summary>
     [Collection("Play")]
     public class WorldJobsTests
@@ -70,6 +71,18 @@ namespace Client.Tests
             Assert.True(Play.Until(() => TaskItem("Mine iron ore") != null, 10f), Host.Screen());
             Assert.Contains("Iron for the forge", Host.Screen());
             Assert.Contains("Visit the smith", Host.Screen());
+        }
+
+        // Job 12, first part: the gathering task runs the role to the ore the map places (its
+        // MapInfo stub) and offers the collect button with the item's text.
+        [Fact]
+        public void TheGatherTaskRunsToTheOre()
+        {
+            TalkingToTheElderCompletesTheTaskAndTheNextComes();
+            Play.Do("click " + TaskItem("Mine iron ore"));
+            Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
+            Vector2 ore = new Vector2(10, 7);
+            Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
         }
     }
 }
