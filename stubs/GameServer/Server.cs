@@ -180,11 +180,13 @@ namespace GameServer
             BaseMessage msg;
             using (BinaryReader reader = new BinaryReader(new MemoryStream(body)))
                 msg = Codec.Read(id, reader);
+            // The chat's text travels as the client's text node, "<t=0>,,text</t>" (ChatNode.GetTransferText).
             U2GS_ChatInfo chat = msg as U2GS_ChatInfo;
+            string said = chat != null && chat.m_content != null ? System.Text.RegularExpressions.Regex.Replace(chat.m_content, "^<t=0>,,(.*)</t>$", "$1") : null;
             Action<Session, string[]> gm;
-            if (chat != null && chat.m_content != null && chat.m_content.StartsWith("&"))
+            if (said != null && said.StartsWith("&"))
             {
-                string[] words = chat.m_content.Substring(1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                string[] words = said.Substring(1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 0 && m_Gm.TryGetValue(words[0], out gm))
                 {
                     try { gm(session, words); }

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Common;
 using Xunit;
 
 namespace Client.Tests
@@ -83,6 +84,24 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
             Vector2 ore = new Vector2(10, 7);
             Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
+        }
+
+        // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
+        // command "&die" sent as world chat); the revival panel opens and reviving at the camp
+        // brings the role back with its life.
+        [Fact]
+        public void DeathOpensTheRevivalPanelAndTheRoleRevives()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&die", 0ul, "");
+            Assert.True(Play.Until(() => Play.Panel<RevivalPanel>() != null, 10f), Host.Screen());
+            Assert.True(role.dead);
+            string revival = Play.Do("wait 1");
+            Assert.Contains("Revive at camp", revival);
+            Play.Do("click RevivalPanel/Anchor/Offset/NormalMode/SureButton");
+            Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 10f), Host.Screen());
+            Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
         }
     }
 }
