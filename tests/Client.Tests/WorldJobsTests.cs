@@ -103,5 +103,19 @@ namespace Client.Tests
             Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 10f), Host.Screen());
             Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
         }
+    
+        // Job 9: tapping an NPC of the start map (twice: select, then talk) sends the talk; the
+        // stand-in's answer opens the NPC's dialogue with its name and words from the npc table.
+        [Fact]
+        public void TappingTheSmithOpensHisDialogue()
+        {
+            Play.InWorld();
+            string smith = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 2) + "]";
+            string dialogue = Play.Do("tap " + smith, "wait 1", "tap " + smith, "wait 3");
+            Assert.Contains("NpcName: Blacksmith Bram", dialogue);
+            Assert.Contains("Content: My forge is cold without iron ore.", dialogue);
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close");
+            Assert.True(Play.Until(() => Play.Panel<NewNpcDialoguePanel>() == null, 5f), Host.Screen());
+        }
     }
 }
