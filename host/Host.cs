@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | quit (a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -158,6 +158,8 @@ public sealed class Host : IDisposable
                 Input.Finger(false, new Vector2(point.x, point.y));
             }
         }
+        else if (words[0] == "drop")
+            gameServer.DropPlayers();
         else output.AppendLine(Commands);
         return output.ToString();
     }

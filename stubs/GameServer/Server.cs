@@ -75,6 +75,7 @@ namespace GameServer
         public void On<T>(Action<Session, T> handler) where T : BaseMessage
         {
             MessageType id = (MessageType)typeof(T).GetField("ID").GetValue(null);
+            if (m_Handlers.ContainsKey(id)) throw new InvalidOperationException("GameServer: two answers to " + id);
             m_Handlers[id] = (session, msg) => handler(session, (T)msg);
         }
 
@@ -96,6 +97,14 @@ namespace GameServer
         public void EnterWorld(Session session)
         {
             enteredWorld?.Invoke(session);
+        }
+
+        /// <summary>Called when a role in the world has loaded another map (U2GS_EnteredMap after an Any_ChangeMap).</summary>
+        public event Action<Session> enteredMap;
+
+        public void EnterMap(Session session)
+        {
+            enteredMap?.Invoke(session);
         }
 
         /// <summary>Runs the action at every Pump with the seconds since the last one (the server's own clock).</summary>
@@ -224,6 +233,13 @@ namespace GameServer
             Action action;
             while (m_Inbox.TryDequeue(out action)) action();
             foreach (Action<float> tick in m_Timers.ToArray()) tick(deltaTime);
+        }
+
+        /// <summary>Closes every connection to the game server's lines from the server's side, as a dropped server does.</summary>
+        public void DropPlayers()
+        {
+            foreach (Session s in m_Sessions.ToArray())
+                if (s.line != null) s.Close();
         }
 
         public void Stop()
