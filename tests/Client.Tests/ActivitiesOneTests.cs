@@ -35,9 +35,23 @@ namespace Client.Tests
             return screen;
         }
 
+        /// <summary>The stand-in opens the day's limited activities (its "&amp;activities"), once; the client's join prompts are put away.</summary>
+        static void OpenActivities()
+        {
+            Play.InWorld();
+            if (s_opened) return;
+            s_opened = true;
+            GameServer.Handlers.ActivitiesOneJobs.OpenActivities(Play.host.gameServer.Players.First(p => p.role.name == "Tester"));
+            Play.Do("wait 3");
+            Close<MessageBoxPanel>();
+        }
+
+        static bool s_opened;
+
         /// <summary>The limited tab, one activity selected, its join button.</summary>
         static string JoinLimited(string activity, float wait)
         {
+            OpenActivities();
             OpenDaily();
             return Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/2", "click " + Limited + "/dailys/grid/" + activity + "/BG",
                 "click " + Limited + "/awards/btn", "wait " + wait);
@@ -213,7 +227,7 @@ namespace Client.Tests
         [Fact]
         public void BikeRaceSignsUp()
         {
-            Play.InWorld();
+            OpenActivities();
             Game.Sig.npc.emit_NPCTalk(0, 4111);
             string panel = Play.Do("wait 0.5");
             Assert.Contains("match/me/name: Tester", panel);
