@@ -1,10 +1,10 @@
 namespace Database
 {
 	/// <summary>
-	/// Map table types: towns are the normal maps, type 1 (as PelnoTra.MapType.Open).
+	/// Map table types: towns are the normal maps, the mapsetting type of TMapType.Map (0; 1 is a copy).
 	/// </summary>
 	public enum eMapType
 	{
-		Town = 1,
+		Town = 0,
 	}
 }
