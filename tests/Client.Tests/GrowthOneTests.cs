@@ -286,7 +286,7 @@ namespace Client.Tests
         }
 
         // Job 20 (equipment): the equipment exchange (function menu) lists the level groups of the
-        // role's career; a Bronze Sword is exchanged, after the client's confirmation, for bound
+        // role's career; a Steel Sword is exchanged, after the client's confirmation, for bound
         // gold and two Strengthen Stones; the level 10 group's boots are beyond the role's level.
         [Fact]
         public void ExchangeAFixedEquipment()
@@ -294,12 +294,30 @@ namespace Client.Tests
             Play.InWorld();
             const string list = "FixedEquipExchangePanel/Anchor/Offset/EquipItem/Panel/List/";
             Has(Menu(36, "wait 1"), list + "1811/Info/Need2/Num: " + Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count) + "/[00ff00]2[-]");
-            int swords = Me.goods.Count(g => g.itemId == 318103);
+            int swords = Me.goods.Count(g => g.itemId == 318106);
             Play.Do("click " + list + "1811/BtnPoint/Button", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
-            Assert.Equal(swords + 1, Me.goods.Count(g => g.itemId == 318103));
-            Assert.True(Play.Until(() => BackpackInfoManager.Instance.GetEquipListById(318103).Count == swords + 1), Host.Screen());
+            Assert.Equal(swords + 1, Me.goods.Count(g => g.itemId == 318106));
+            Assert.True(Play.Until(() => BackpackInfoManager.Instance.GetEquipListById(318106).Count == swords + 1), Host.Screen());
             Has(Play.Do("click FixedEquipExchangePanel/Anchor/Offset/EquipOfLevel/Panel/List/2", "wait 1"), list + "1821/BtnPoint/Button/Desc: Level too low");
             Play.Do("click FixedEquipExchangePanel/Anchor/Offset/Close_Button");
+        }
+
+        // Job 20 (equipment): the equipment crafting page (function menu) lists the level 1 gear;
+        // a Steel Sword is crafted from two Iron Ingots; the Cloth Boots' five are more than the
+        // role has left, and the client's text says so.
+        [Fact]
+        public void CraftAnEquipmentFromMaterials()
+        {
+            Play.InWorld();
+            const string list = "CompoundPanel/PanelOffset/Content/Equips/Detail/Panel/List/ItemClone(Clone)";
+            int ingots = Me.goods.Where(g => g.itemId == 18042).Sum(g => g.count), swords = Me.goods.Count(g => g.itemId == 318106);
+            Has(Menu(50, "wait 1"), "ItemClone(Clone)/Name: Steel Sword");
+            Play.Do("click " + list + "#1/Make", "wait 1");
+            Assert.Equal(swords + 1, Me.goods.Count(g => g.itemId == 318106));
+            Assert.Equal(ingots - 2, Me.goods.Where(g => g.itemId == 18042).Sum(g => g.count));
+            Has(Play.Do("click " + list + "#2/Make", "wait 1"), "Not enough materials");
+            Assert.Equal(ingots - 2, Me.goods.Where(g => g.itemId == 18042).Sum(g => g.count));
+            Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
         // Job 21: the god weapon page (function menu, God weapon) activates the first weapon for a

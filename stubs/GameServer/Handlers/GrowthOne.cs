@@ -62,7 +62,7 @@ namespace GameServer.Handlers
         static readonly uint[][] s_StartItems =
         {
             new uint[] { 18001, 5 }, new uint[] { 18002, 1 }, new uint[] { 18003, 3 }, new uint[] { 18011, 5 }, new uint[] { 18012, 3 },
-            new uint[] { 18014, 5 }, new uint[] { 18015, 5 }, new uint[] { 18021, 1 }, new uint[] { 18031, 2 }, new uint[] { 18033, 2 }, new uint[] { 18041, 3 },
+            new uint[] { 18014, 5 }, new uint[] { 18015, 5 }, new uint[] { 18021, 1 }, new uint[] { 18031, 2 }, new uint[] { 18033, 2 }, new uint[] { 18041, 3 }, new uint[] { 18042, 3 },
         };
         /// <summary>The gold (WealthType.Gold) a new role has for the growth costs (bound gold comes from the settings' newRole).</summary>
         const uint StartGold = 5000;
