@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | drop | show <path> | console <command> | quit (drop: the game server closes its connections; show: sets a hidden object active, as a developer does in the editor; console: a command typed in ScriptManager's console, printing what it logs; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -133,6 +133,18 @@ public sealed class Host : IDisposable
         }
         else if (words[0] == "drop")
             gameServer.DropPlayers();
+        else if (words[0] == "show" && words.Length >= 2)
+            Find(words[1], output)?.SetActive(true);
+        else if (words[0] == "console" && words.Length >= 2)
+        {
+            // The editor's console window: the command joins the history, then runs; what it logs is printed.
+            string source = line.Trim().Substring("console".Length).Trim();
+            Application.LogCallback print = (text, stack, type) => output.AppendLine(text);
+            Application.logMessageReceived += print;
+            ScriptManager.sharedInstance.PushCmd(source);
+            ScriptManager.sharedInstance.OnConsoleCommand(source);
+            Application.logMessageReceived -= print;
+        }
         else output.AppendLine(Commands);
         return output.ToString();
     }

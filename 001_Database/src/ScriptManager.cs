@@ -313,7 +313,7 @@ public class ScriptManager : MonoBehaviour
 
     private static XPL.Status _Echo(XPL ctx)
     {
-        ctx.PopText();
+        Debug.Log(ctx.PopText());
         return XPL.Status.OK;
     }
 
@@ -345,7 +345,7 @@ public class ScriptManager : MonoBehaviour
 
     private XPL.Status _ShowHelp(XPL ctx)
     {
-        ShowHelp();
+        Debug.Log(ShowHelp());
         return XPL.Status.OK;
     }
 
@@ -426,6 +426,7 @@ public class ScriptManager : MonoBehaviour
                     {
                         System.Array.ForEach(text.Split('\n'), s =>
                         {
+                            Debug.Log(s);
                         });
                     }
                     return XPL.Status.OK;
@@ -455,6 +456,7 @@ public class ScriptManager : MonoBehaviour
                 {
                     System.Array.ForEach(text.Split('\n'), s =>
                     {
+                        Debug.Log(s);
                     });
                 }
                 return XPL.Status.OK;

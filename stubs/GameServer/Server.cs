@@ -42,6 +42,7 @@ namespace GameServer
         readonly List<Session> m_Sessions = new List<Session>();
         readonly HashSet<MessageType> m_Unhandled = new HashSet<MessageType>();
         readonly List<Action<float>> m_Timers = new List<Action<float>>();
+        readonly Dictionary<string, Action<Session, string[]>> m_Gm = new Dictionary<string, Action<Session, string[]>>();
         readonly string m_StatePath;
         TcpListener m_Login;
         volatile bool m_Running;
@@ -76,6 +77,15 @@ namespace GameServer
             MessageType id = (MessageType)typeof(T).GetField("ID").GetValue(null);
             if (m_Handlers.ContainsKey(id)) throw new InvalidOperationException("GameServer: two answers to " + id);
             m_Handlers[id] = (session, msg) => handler(session, (T)msg);
+        }
+
+        /// <summary>
+        /// Carries out the GM command "&amp;name args..." that the client sends as world chat (GMPanel's
+        /// U2GS_ChatInfo); words[0] is the name. A GM command goes to no chat handler.
+        /// </summary>
+        public void Gm(string name, Action<Session, string[]> command)
+        {
+            m_Gm[name] = command;
         }
 
         /// <summary>
@@ -179,6 +189,24 @@ namespace GameServer
             BaseMessage msg;
             using (BinaryReader reader = new BinaryReader(new MemoryStream(body)))
                 msg = Codec.Read(id, reader);
+            // The chat's text travels as the client's text node, "<t=0>,,text</t>" (ChatNode.GetTransferText).
+            U2GS_ChatInfo chat = msg as U2GS_ChatInfo;
+            string said = chat != null && chat.m_content != null ? System.Text.RegularExpressions.Regex.Replace(chat.m_content, "^<t=0>,,(.*)</t>$", "$1") : null;
+            Action<Session, string[]> gm;
+            if (said != null && said.StartsWith("&"))
+            {
+                string[] words = said.Substring(1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length > 0 && m_Gm.TryGetValue(words[0], out gm))
+                {
+                    try { gm(session, words); }
+                    catch (Exception e) { Debug.LogError("GameServer: &" + words[0] + " failed: " + e); }
+                    world.Save(m_StatePath);
+                    return;
+                }
+                // A command that no handler file carries out is refused as a system chat line.
+                session.Send(new GS2U_Chatinfo { m_channel = 6, m_content = "<t=0>,,Unknown GM command: &" + (words.Length > 0 ? words[0] : "") + "</t>" });
+                return;
+            }
             Action<Session, BaseMessage> handler;
             if (msg == null || !m_Handlers.TryGetValue(id, out handler))
             {

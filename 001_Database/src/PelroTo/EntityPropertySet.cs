@@ -158,9 +158,13 @@ namespace PelroTo
             return _Dump();
         }
 
+        /// <summary>One line a property: its id and value.</summary>
         private string _Dump()
         {
-            return string.Empty;
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (KeyValuePair<int, Value> p in m_props)
+                sb.Append(p.Key).Append(" = ").Append(p.Value).Append('\n');
+            return sb.ToString().TrimEnd('\n');
         }
     }
 }

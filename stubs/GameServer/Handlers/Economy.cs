@@ -624,7 +624,7 @@ namespace GameServer.Handlers
             s.Send(new GS2U_PlayerChangedWealth { m_type = (uint)type, m_wealth = value });
         }
 
-        static void AddMoney(Session s, WealthType type, uint amount)
+        internal static void AddMoney(Session s, WealthType type, uint amount)
         {
             SetMoney(s, type, Money(s.role, type) + amount);
         }
@@ -689,7 +689,7 @@ namespace GameServer.Handlers
         }
 
         /// <summary>Puts the items in the role's bag (on the stack of the same item, if any) and tells the client.</summary>
-        static void Give(Session s, uint itemId, uint count)
+        internal static void Give(Session s, uint itemId, uint count)
         {
             EconomyGood good = s.role.economyGoods.Find(g => g.itemId == itemId);
             if (good == null)

@@ -1,0 +1,58 @@
+using System.Linq;
+using Common;
+using Goods;
+using PelnoTra;
+using UnityEngine;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The entry points (issue 27) from the program's start, over the stand-in servers: GM commands,
+    /// the console, Lua scripts, cutscenes and updates.
+    /// </summary>
+    [Collection("Play")]
+    public class EntryPointsTests
+    {
+        const string GmInput = "GMPanel/BtnGrid/gmInputPanel/Input";
+        const string GmSend = "click GMPanel/BtnGrid/gmInputPanel/sendBtn";
+
+        // GM commands: MainLeft's hidden GM button, revealed, opens GMPanel; its command line sends
+        // world chat that the stand-in carries out (goods in the bag, money), and refuses an unknown command.
+        [Fact]
+        public void GmCommandsGoAsWorldChat()
+        {
+            Play.InWorld();
+            BackpackInfoManager bag = Singleton<BackpackInfoManager>.Instance;
+            int coupons = bag.GetItemCountInBag(7000);
+            int gold = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
+            Play.Do("show MainPanel/Left/GM", "click MainPanel/Left/GM", "click GMPanel/BtnGrid/openBtn",
+                "type " + GmInput + " &additem 7000 2", GmSend, "type " + GmInput + " &addcoin 1 1000", GmSend,
+                "type " + GmInput + " &fly 3", GmSend);
+            Assert.True(Play.Until(() => bag.GetItemCountInBag(7000) == coupons + 2 && LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold) == gold + 1000, 5f),
+                bag.GetItemCountInBag(7000) + " " + LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold) + " " + gold + Host.Screen());
+            Assert.True(Play.Until(() => Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.SYSTEM, 0, 9)
+                .Any(m => m._info.m_content.Contains("Unknown GM command: &fly")), 5f));
+            Play.Do("click GMPanel/Close_Btn");
+            Assert.Null(Play.Panel<GMPanel>());
+        }
+
+        // Console: ScriptManager's commands as its console runs them; showprops prints the local
+        // player's properties, and the history is kept in PlayerPrefs.
+        [Fact]
+        public void ConsoleRunsItsCommands()
+        {
+            Play.InWorld();
+            Assert.Contains("hello there", Play.Do("console echo hello there"));
+            Assert.Contains("showprops [code]", Play.Do("console help"));
+            Assert.Contains((int)RolebaseAttribute.Gold + " = " + LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold), Play.Do("console showprops"));
+            Play.Do("console gm &tt");
+            Assert.Contains(Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.SYSTEM, 0, 9), m => m._info.m_content.Contains("&tt"));
+            // The history is saved when the console goes away and read back by the next one (a push
+            // with the cursor on the newest entry drops the oldest, so one entry stays).
+            Object.DestroyImmediate(ScriptManager.sharedInstance);
+            Assert.Equal("gm &tt^", PlayerPrefs.GetString("_GAME_CONSOLE_CMD_RECORDS_"));
+            Assert.Equal("gm &tt", ScriptManager.sharedInstance.m_currentText);
+        }
+    }
+}
