@@ -50,6 +50,8 @@ public class ClientProxy : MonoBehaviour
 			MemoryInfoPlugin.Create();
 			BackgroundRunner.Create();
 			ModelPathMan.Create();
+			// The Lua state the scenes' scripts run in (Scene.RunScript).
+			UniLuax.LuaTasker.Initialize();
 			Networker.sharedInstance.Initialize();
 			GameSceneManager.sharedInstance.Initialize();
 			ExMethodForCinema.Initialize();

@@ -1019,7 +1019,8 @@ namespace UniLuax
 			bool filePathOverriden = false;
 			var fixFilePath = LuaTinker.FixSourceFileName (luaFilePath, out filePathOverriden, null);
 			if (!string.IsNullOrEmpty (fixFilePath)) {
-				if (thread.handle.L_LoadFile (fixFilePath) == ThreadStatus.LUA_OK) {
+				// FixSourceFileName's name is relative to the scripts' root, where it found the file.
+				if (thread.handle.L_LoadFile (LuaTinker.GetFullPath (fixFilePath)) == ThreadStatus.LUA_OK) {
 					thread.SetSourceFileName (fixFilePath);
 					return true;
 				}

@@ -1,0 +1,2 @@
+-- The script every map runs after its own.
+print("Scene script: a map was entered.")
