@@ -601,7 +601,7 @@ namespace GameServer.Handlers
             s.Send(new GS2U_PlayerChangedWealth { m_type = (uint)type, m_wealth = value });
         }
 
-        static void AddMoney(Session s, WealthType type, uint amount)
+        internal static void AddMoney(Session s, WealthType type, uint amount)
         {
             SetMoney(s, type, Money(s.role, type) + amount);
         }
@@ -653,7 +653,7 @@ namespace GameServer.Handlers
         }
 
         /// <summary>Puts the items in the role's one bag (issue 18's goods: on the stack of the same item, if any) and tells the client.</summary>
-        static void Give(Session s, uint itemId, uint count)
+        internal static void Give(Session s, uint itemId, uint count)
         {
             GrowthOneJobs.Give(s, itemId, (int)count);
         }
