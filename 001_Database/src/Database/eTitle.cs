@@ -1,10 +1,11 @@
 namespace Database
 {
 	/// <summary>
-	/// Title table types. No message or table here gives the numbers: the names in plain order.
+	/// Title table types (the titlesystem table's type1): Limite is the time-limited kind, 3, as
+	/// TitleSystemPanel keeps it apart (TType.Limite).
 	/// </summary>
 	public enum eTitle
 	{
-		Limite,
+		Limite = 3,
 	}
 }

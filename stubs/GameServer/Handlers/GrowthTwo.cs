@@ -17,6 +17,17 @@ namespace GameServer
         public int wingLevel = 1;
         public int wingExp;
         public int wingShown = 1;
+        /// <summary>Achievements by id: the step completed, the step rewarded, the count reached.</summary>
+        public Dictionary<int, int[]> achievements = new Dictionary<int, int[]>();
+        public int achievePoints;
+        /// <summary>Badge items owned, by the badge's map.</summary>
+        public Dictionary<int, List<uint>> badges = new Dictionary<int, List<uint>>();
+        /// <summary>Titles owned (word and effect titles), time-limited titles with their end (unix seconds).</summary>
+        public List<int> titles = new List<int>();
+        public Dictionary<int, uint> limitedTitles = new Dictionary<int, uint>();
+        /// <summary>The titles worn: three word slots, the colour and the floor slot; the limited one.</summary>
+        public int[] titleSlots = new int[5];
+        public int limitedTitle;
         /// <summary>The goods of these jobs in the bag, by item id.</summary>
         public Dictionary<int, int> growthGoods = new Dictionary<int, int>();
     }
@@ -29,6 +40,7 @@ namespace GameServer.Handlers
         // The bag's container numbers (Goods.ContainerType) and the money kinds (WealthType).
         const byte Bag = 1;
         const byte Diamond = 2;
+        const byte BindDiamond = 5;
 
         public void Register(Server server)
         {
@@ -40,14 +52,36 @@ namespace GameServer.Handlers
                 if (goods != null)
                     foreach (KeyValuePair<string, JsonNode> g in goods) role.growthGoods[int.Parse(g.Key)] = (int)g.Value;
                 if (!role.money.ContainsKey(Diamond)) role.money[Diamond] = (uint)(settings["diamonds"] ?? 0);
+                foreach (JsonNode a in settings["achievements"]?.AsArray() ?? new JsonArray())
+                    role.achievements[(int)a[0]] = new[] { (int)a[1], (int)a[2], (int)a[3] };
+                foreach (JsonNode t in settings["titles"]?.AsArray() ?? new JsonArray()) role.titles.Add((int)t);
+                foreach (JsonNode t in settings["limitedTitles"]?.AsArray() ?? new JsonArray())
+                    role.limitedTitles[(int)t] = Now() + (uint)Math.Max(1, Cfgtitlesystem.Get((int)t)?.time ?? 1) * 3600;
+                foreach (JsonNode b in settings["badges"]?.AsArray() ?? new JsonArray())
+                    Badges(role, (int)b[0]).Add((uint)b[1]);
             };
             server.enteredWorld += s =>
             {
+                Role r = s.role;
                 SendGoods(s);
-                Props(s, (RolebaseAttribute.PriProp_ClosetLevel, s.role.wingLevel), (RolebaseAttribute.PriProp_ClosetScore, s.role.wingExp),
-                    (RolebaseAttribute.WingLevel, s.role.wingShown));
+                Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel), (RolebaseAttribute.PriProp_ClosetScore, r.wingExp),
+                    (RolebaseAttribute.WingLevel, r.wingShown), (RolebaseAttribute.PriProp_Achieve, r.achievePoints),
+                    (RolebaseAttribute.TitleSlot1, r.titleSlots[0]), (RolebaseAttribute.TitleSlot2, r.titleSlots[1]), (RolebaseAttribute.TitleSlot3, r.titleSlots[2]),
+                    (RolebaseAttribute.TitleColorSlot, r.titleSlots[3]), (RolebaseAttribute.TitleFloorSlot, r.titleSlots[4]), (RolebaseAttribute.LimiteTitle, r.limitedTitle));
+                List<AchieveSchedule> schedules = new List<AchieveSchedule>();
+                foreach (KeyValuePair<int, int[]> a in r.achievements) schedules.Add(Schedule(a.Key, a.Value));
+                s.Send(new GS2U_AchieveScheduleList { m_scheduleList = schedules });
+                List<BadgeInfo> badges = new List<BadgeInfo>();
+                foreach (KeyValuePair<int, List<uint>> b in r.badges) badges.Add(new BadgeInfo { m_mapID = (ushort)b.Key, m_itemList = new List<uint>(b.Value) });
+                s.Send(new GS2U_BadgeInfoList { m_badgeInfoList = badges });
+                List<TitleInfo> titles = new List<TitleInfo>();
+                foreach (int t in r.titles) titles.Add(new TitleInfo { m_titleID = (ushort)t });
+                foreach (KeyValuePair<int, uint> t in r.limitedTitles) titles.Add(new TitleInfo { m_titleID = (ushort)t.Key, m_endTime = t.Value });
+                s.Send(new GS2U_OwnTitleList { m_titleInfoList = titles });
             };
             Wings(server);
+            Achievements(server);
+            Titles(server);
         }
 
         #region Wings
@@ -97,6 +131,96 @@ namespace GameServer.Handlers
             if (r.wingLevel != level) Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel));
             Props(s, (RolebaseAttribute.PriProp_ClosetScore, r.wingExp));
             s.Send(new GS2U_WingRise { m_itemID = (uint)itemId, m_expChange = gained });
+            if (r.wingLevel != level) Progress(s, WingAchievement, r.wingLevel);
+        }
+        #endregion
+
+        #region Achievements and badges
+        // The achievements that the wing's level and the goddesses' summons count.
+        const int WingAchievement = 1901;
+        const int GoddessAchievement = 1902;
+
+        static void Achievements(Server server)
+        {
+            // A claim: the next step rewarded (its points and bound diamonds), and the badge item of
+            // the achievement's collection that the role lacks.
+            server.On<U2GS_ReceiveAchieveValue>((s, msg) =>
+            {
+                int[] a;
+                Cfgachievement cfg = Cfgachievement.Get(msg.m_achieveID);
+                if (cfg == null || !s.role.achievements.TryGetValue(msg.m_achieveID, out a) || a[0] <= a[1]) return;
+                List<int> reward = cfg.GetReward(a[1]);
+                a[1]++;
+                if (reward != null && reward.Count > 2)
+                {
+                    s.role.achievePoints += reward[1];
+                    Props(s, (RolebaseAttribute.PriProp_Achieve, s.role.achievePoints));
+                    Earn(s, BindDiamond, reward[2]);
+                }
+                s.Send(new GS2U_AchieveSchedule { m_achieveID = msg.m_achieveID, m_scheduleCompleteID = (byte)a[0], m_scheduleRewardID = (byte)a[1], m_scheduleCompleteNum = (uint)a[2] });
+                foreach (Cfgachievecollection badge in Cfgachievecollection.GetAll())
+                {
+                    if (badge == null || badge.achieveid != msg.m_achieveID) continue;
+                    List<uint> owned = Badges(s.role, badge.map);
+                    int item = badge.GetItems().Find(i => !owned.Contains((uint)i));
+                    if (item == 0) continue;
+                    owned.Add((uint)item);
+                    s.Send(new GS2U_BadgeInfo { m_mapID = (ushort)badge.map, m_itemID = (uint)item });
+                }
+            });
+        }
+
+        static AchieveSchedule Schedule(int id, int[] a)
+        {
+            return new AchieveSchedule { m_achieveID = (ushort)id, m_scheduleCompleteID = (byte)a[0], m_scheduleRewardID = (byte)a[1], m_scheduleCompleteNum = (uint)a[2] };
+        }
+
+        /// <summary>An achievement's count reached: each step whose target it meets is completed, and the client told.</summary>
+        static void Progress(Session s, int id, int count)
+        {
+            Cfgachievement cfg = Cfgachievement.Get(id);
+            if (cfg == null) return;
+            int[] a;
+            if (!s.role.achievements.TryGetValue(id, out a)) s.role.achievements[id] = a = new int[3];
+            a[2] = count;
+            while (a[0] < cfg.GetStepCount() && cfg.GetTargetNum(a[0]) <= count) a[0]++;
+            s.Send(new GS2U_AchieveSchedule { m_achieveID = (ushort)id, m_scheduleCompleteID = (byte)a[0], m_scheduleRewardID = (byte)a[1], m_scheduleCompleteNum = (uint)a[2] });
+        }
+
+        static List<uint> Badges(Role r, int map)
+        {
+            List<uint> items;
+            if (!r.badges.TryGetValue(map, out items)) r.badges[map] = items = new List<uint>();
+            return items;
+        }
+        #endregion
+
+        #region Titles
+        static void Titles(Server server)
+        {
+            // The titles worn, as the title page sets them when it closes.
+            server.On<U2GS_ChangeTitleState>((s, msg) =>
+            {
+                int[] slots = { msg.m_titleSlot1, msg.m_titleSlot2, msg.m_titleSlot3, msg.m_colorSlot, msg.m_floorSlot };
+                for (int i = 0; i < slots.Length; i++)
+                    if (slots[i] == 0 || s.role.titles.Contains(slots[i])) s.role.titleSlots[i] = slots[i];
+                int[] t = s.role.titleSlots;
+                Props(s, (RolebaseAttribute.TitleSlot1, t[0]), (RolebaseAttribute.TitleSlot2, t[1]), (RolebaseAttribute.TitleSlot3, t[2]),
+                    (RolebaseAttribute.TitleColorSlot, t[3]), (RolebaseAttribute.TitleFloorSlot, t[4]));
+            });
+            // The time-limited title worn (0: none), one the role holds and that has not run out.
+            server.On<U2GS_ChangeLimiteTitleState>((s, msg) =>
+            {
+                uint end;
+                if (msg.m_titleID != 0 && (!s.role.limitedTitles.TryGetValue(msg.m_titleID, out end) || end < Now())) return;
+                s.role.limitedTitle = msg.m_titleID;
+                Props(s, (RolebaseAttribute.LimiteTitle, s.role.limitedTitle));
+            });
+        }
+
+        static uint Now()
+        {
+            return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
         #endregion
 
@@ -152,6 +276,15 @@ namespace GameServer.Handlers
             s.role.money[kind] = have - (uint)amount;
             s.Send(new GS2U_PlayerChangedWealth { m_type = kind, m_wealth = s.role.money[kind] });
             return true;
+        }
+
+        /// <summary>Gives that much of a money kind.</summary>
+        public static void Earn(Session s, byte kind, int amount)
+        {
+            uint have;
+            s.role.money.TryGetValue(kind, out have);
+            s.role.money[kind] = have + (uint)Math.Max(0, amount);
+            s.Send(new GS2U_PlayerChangedWealth { m_type = kind, m_wealth = s.role.money[kind] });
         }
 
         /// <summary>The local player's properties (RolebaseAttribute numbers), set in this order.</summary>
