@@ -28,6 +28,10 @@ namespace GameServer
         /// <summary>The titles worn: three word slots, the colour and the floor slot; the limited one.</summary>
         public int[] titleSlots = new int[5];
         public int limitedTitle;
+        /// <summary>Life skills by type (LifeSkillType): level and exp; today's uses, purchases and bought uses.</summary>
+        public Dictionary<int, int[]> lifeSkills = new Dictionary<int, int[]>();
+        public Dictionary<int, int[]> lifeSkillCounts = new Dictionary<int, int[]>();
+        public int spirit;
         /// <summary>The goods of these jobs in the bag, by item id.</summary>
         public Dictionary<int, int> growthGoods = new Dictionary<int, int>();
     }
@@ -59,6 +63,11 @@ namespace GameServer.Handlers
                     role.limitedTitles[(int)t] = Now() + (uint)Math.Max(1, Cfgtitlesystem.Get((int)t)?.time ?? 1) * 3600;
                 foreach (JsonNode b in settings["badges"]?.AsArray() ?? new JsonArray())
                     Badges(role, (int)b[0]).Add((uint)b[1]);
+                role.spirit = (int)(settings["spirit"] ?? 0);
+                for (int type = 1; type < (int)LifeSkillType.Count; type++) role.lifeSkills[type] = new[] { 1, 0 };
+                JsonObject uses = settings["lifeSkillUses"]?.AsObject();
+                if (uses != null)
+                    foreach (KeyValuePair<string, JsonNode> u in uses) role.lifeSkillCounts[int.Parse(u.Key)] = new[] { 0, 0, (int)u.Value };
             };
             server.enteredWorld += s =>
             {
@@ -78,10 +87,16 @@ namespace GameServer.Handlers
                 foreach (int t in r.titles) titles.Add(new TitleInfo { m_titleID = (ushort)t });
                 foreach (KeyValuePair<int, uint> t in r.limitedTitles) titles.Add(new TitleInfo { m_titleID = (ushort)t.Key, m_endTime = t.Value });
                 s.Send(new GS2U_OwnTitleList { m_titleInfoList = titles });
+                List<LifeSkillInfo> skills = new List<LifeSkillInfo>();
+                foreach (KeyValuePair<int, int[]> l in r.lifeSkills) skills.Add(new LifeSkillInfo { m_type = (short)l.Key, m_level = (short)l.Value[0], m_exp = l.Value[1] });
+                s.Send(new GS2U_InitLifeSkillList { m_infos = skills });
+                for (int type = 1; type < (int)LifeSkillType.Count; type++) SendUses(s, type);
+                Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit));
             };
             Wings(server);
             Achievements(server);
             Titles(server);
+            LifeSkills(server);
         }
 
         #region Wings
@@ -221,6 +236,100 @@ namespace GameServer.Handlers
         static uint Now()
         {
             return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+        #endregion
+
+        #region Life skills
+        static void LifeSkills(Server server)
+        {
+            // A use: gathering takes one of the day's uses and gives what the place yields; cooking
+            // and making take the recipe's materials (times over). Both cost spirit and give exp.
+            server.On<U2GS_UseLifeSkill>((s, msg) =>
+            {
+                int type = msg.m_type, times = Math.Max(1, (int)msg.m_times);
+                Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, LifeSkill(s.role, type)[0]);
+                Cfglifeskill_info info = msg.m_param != 0 ? Cfglifeskill_info.Get((int)msg.m_param)
+                    : skill != null && skill.product.Length > 0 ? Cfglifeskill_info.Get(skill.product[0]) : null;
+                if (info == null || info.level > LifeSkill(s.role, type)[0] || s.role.spirit < info.energy_cost * times) return;
+                bool gathering = type == (int)LifeSkillType.Fishing || type == (int)LifeSkillType.Hunting || type == (int)LifeSkillType.Mining;
+                int[] uses = Uses(s.role, type);
+                if (gathering && uses[2] - uses[0] < times) return;
+                foreach (int[] stuff in info.stuff)
+                    if (stuff.Length > 1 && Count(s.role, stuff[0]) < stuff[1] * times) return;
+                foreach (int[] stuff in info.stuff)
+                    if (stuff.Length > 1) Take(s, stuff[0], stuff[1] * times);
+                if (gathering)
+                {
+                    uses[0] += times;
+                    SendUses(s, type);
+                }
+                s.role.spirit -= info.energy_cost * times;
+                Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
+                int made = (info.get_num.Length > 0 ? info.get_num[0] : 1) * times;
+                Give(s, info.item_id, made);
+                AddLifeSkillExp(s, type, info.get_exp * times);
+                s.Send(new GS2U_GiveRewardAck { m_type = (short)type, m_infos = new List<itemInfo> { new itemInfo { m_itemID = (ushort)info.item_id, m_itemNum = (ushort)made } } });
+            });
+            // Gathering stops: the client leaves its gathering state.
+            server.On<U2GS_FinishLifeSkill>((s, msg) => s.Send(new GS2U_BreakLifeSkill { m_type = msg.m_type }));
+            // Uses bought: the skill level's offer of that many uses, at its price, while purchases are left today.
+            server.On<U2GS_LifeSkillBuyCount>((s, msg) =>
+            {
+                Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(msg.m_type, LifeSkill(s.role, msg.m_type)[0]);
+                int[] offer = skill == null ? null : Array.Find(skill.buy_times, o => o.Length > 2 && o[0] == msg.m_count);
+                int[] uses = Uses(s.role, msg.m_type);
+                if (offer == null || uses[1] >= Cfglifeskill.GetLimitTimes(msg.m_type) || !Spend(s, (byte)RoleDefine.GetWealthTypeOfUseType(offer[1]), offer[2])) return;
+                uses[1]++;
+                uses[2] += offer[0];
+                SendUses(s, msg.m_type);
+            });
+            // Spirit bought: the settings' price, the level's purchase amount.
+            server.On<U2GS_BuySpirit>((s, msg) =>
+            {
+                int[] price = Cfgglobalsetup.GetIntArray("energy_buy");
+                CfgIndexGrowth growth = CfgIndexGrowth.Get(s.role.level);
+                if (price.Length < 2 || growth == null || !Spend(s, (byte)RoleDefine.GetWealthTypeOfUseType(price[0]), price[1])) return;
+                s.role.spirit += growth.Energy_limit2;
+                Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
+            });
+        }
+
+        static int[] LifeSkill(Role r, int type)
+        {
+            int[] l;
+            if (!r.lifeSkills.TryGetValue(type, out l)) r.lifeSkills[type] = l = new[] { 1, 0 };
+            return l;
+        }
+
+        static int[] Uses(Role r, int type)
+        {
+            int[] u;
+            if (!r.lifeSkillCounts.TryGetValue(type, out u)) r.lifeSkillCounts[type] = u = new int[3];
+            return u;
+        }
+
+        /// <summary>Today's uses, purchases and bought uses of a skill: the client's numbering is (type - 1) * 3 + 1, + 2, + 3.</summary>
+        static void SendUses(Session s, int type)
+        {
+            int[] u = Uses(s.role, type);
+            List<lifeSkillCanUseCount> counts = new List<lifeSkillCanUseCount>();
+            for (int i = 0; i < 3; i++) counts.Add(new lifeSkillCanUseCount { m_type = (short)((type - 1) * 3 + 1 + i), m_count = (uint)u[i] });
+            s.Send(new GS2U_LifeSkillCanUseCount { m_listNew = counts });
+        }
+
+        /// <summary>Exp to a skill: each level's exp (skill_exp, 0 at the top) raises the level.</summary>
+        static void AddLifeSkillExp(Session s, int type, int exp)
+        {
+            int[] l = LifeSkill(s.role, type);
+            l[1] += exp;
+            Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, l[0]);
+            while (skill != null && skill.skill_exp > 0 && l[1] >= skill.skill_exp && Cfglifeskill.GetSkillDataByTypeAndLevel(type, l[0] + 1) != null)
+            {
+                l[1] -= skill.skill_exp;
+                l[0]++;
+                skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, l[0]);
+            }
+            s.Send(new GS2U_UpdateLifeSkill { m_info = new LifeSkillInfo { m_type = (short)type, m_level = (short)l[0], m_exp = l[1] } });
         }
         #endregion
 
