@@ -32,6 +32,10 @@ namespace GameServer
         public Dictionary<int, int[]> lifeSkills = new Dictionary<int, int[]>();
         public Dictionary<int, int[]> lifeSkillCounts = new Dictionary<int, int[]>();
         public int spirit;
+        /// <summary>Goddess cards by id: level, unlock progress (100: ready, 10000: unlocked), forms unlocked, form shown.</summary>
+        public Dictionary<int, int[]> goddesses = new Dictionary<int, int[]>();
+        public int goddessFighting;
+        public int liveness;
         /// <summary>The goods of these jobs in the bag, by item id.</summary>
         public Dictionary<int, int> growthGoods = new Dictionary<int, int>();
     }
@@ -64,6 +68,9 @@ namespace GameServer.Handlers
                 foreach (JsonNode b in settings["badges"]?.AsArray() ?? new JsonArray())
                     Badges(role, (int)b[0]).Add((uint)b[1]);
                 role.spirit = (int)(settings["spirit"] ?? 0);
+                role.liveness = (int)(settings["liveness"] ?? 0);
+                foreach (JsonNode g in settings["goddesses"]?.AsArray() ?? new JsonArray())
+                    role.goddesses[(int)g[0]] = new[] { (int)g[1], (int)g[2], (int)g[3], (int)g[4] };
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) role.lifeSkills[type] = new[] { 1, 0 };
                 JsonObject uses = settings["lifeSkillUses"]?.AsObject();
                 if (uses != null)
@@ -91,12 +98,17 @@ namespace GameServer.Handlers
                 foreach (KeyValuePair<int, int[]> l in r.lifeSkills) skills.Add(new LifeSkillInfo { m_type = (short)l.Key, m_level = (short)l.Value[0], m_exp = l.Value[1] });
                 s.Send(new GS2U_InitLifeSkillList { m_infos = skills });
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) SendUses(s, type);
-                Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit));
+                Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit), (RolebaseAttribute.PriProp_Liveness, r.liveness),
+                    (RolebaseAttribute.GoddessId, r.goddessFighting));
+                List<WakeInfo> cards = new List<WakeInfo>();
+                foreach (KeyValuePair<int, int[]> g in r.goddesses) cards.Add(Wake(g.Key, g.Value));
+                s.Send(new GS2U_WakeInfoList { m_wakeInfoList = cards });
             };
             Wings(server);
             Achievements(server);
             Titles(server);
             LifeSkills(server);
+            Goddesses(server);
         }
 
         #region Wings
@@ -330,6 +342,75 @@ namespace GameServer.Handlers
                 skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, l[0]);
             }
             s.Send(new GS2U_UpdateLifeSkill { m_info = new LifeSkillInfo { m_type = (short)type, m_level = (short)l[0], m_exp = l[1] } });
+        }
+        #endregion
+
+        #region Goddesses
+        static void Goddesses(Server server)
+        {
+            // A level up: an unlocked card, a next level in the table, its liveness, not past the role's level.
+            server.On<U2GS_OnKeyUpWakeInfo>((s, msg) =>
+            {
+                int[] g;
+                if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || g[1] < 10000) return;
+                Cfgtransform next = Cfgtransform.Get(BaseCareer(s.role), msg.m_cardID, g[0] + 1);
+                int cost = next != null && next.Fragment.Length > 1 ? next.Fragment[1] : int.MaxValue;
+                if (next == null || s.role.liveness < cost || g[0] + 1 > s.role.level) return;
+                s.role.liveness -= cost;
+                g[0]++;
+                Props(s, (RolebaseAttribute.PriProp_Liveness, s.role.liveness));
+                s.Send(new GS2U_WakeInfo { m_wakeInfo = Wake(msg.m_cardID, g) });
+            });
+            // A summon: an unlocked card fights, with its active skill; the goddess achievement counts it.
+            server.On<U2GS_CallGoddess>((s, msg) =>
+            {
+                int[] g;
+                if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || g[1] <= 100) return;
+                s.role.goddessFighting = msg.m_cardID;
+                Props(s, (RolebaseAttribute.GoddessId, s.role.goddessFighting));
+                Cfgtransform card = Cfgtransform.Get(BaseCareer(s.role), msg.m_cardID, g[0]);
+                s.Send(new GS2U_GoddessActiveSkill { m_skillID = card != null && card.activeSkills.Length > 0 ? (uint)card.activeSkills[0] : 0 });
+                int[] a;
+                Progress(s, GoddessAchievement, (s.role.achievements.TryGetValue(GoddessAchievement, out a) ? a[2] : 0) + 1);
+            });
+            // An unlock: a card whose progress is full (100) becomes unlocked, in its first form.
+            server.On<U2GS_UnlockCard>((s, msg) =>
+            {
+                int[] g;
+                if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || g[1] != 100) return;
+                g[1] = 10000;
+                g[2] = Math.Max(g[2], 1);
+                g[3] = Math.Max(g[3], 1);
+                s.Send(new GS2U_WakeInfo { m_wakeInfo = Wake(msg.m_cardID, g) });
+            });
+            // A form unlocked: one the table gives at or below the card's level.
+            server.On<U2GS_UnlockState>((s, msg) =>
+            {
+                int[] g;
+                Cfgtransform form = Cfgtransform.Get(msg.m_cardID, msg.m_state);
+                if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || g[1] < 10000 || form == null || form.Level > g[0]) return;
+                g[2] = Math.Max(g[2], msg.m_state);
+                s.Send(new GS2U_WakeInfo { m_wakeInfo = Wake(msg.m_cardID, g) });
+            });
+            // A transformation: the form shown, one already unlocked.
+            server.On<U2GS_ChangeState>((s, msg) =>
+            {
+                int[] g;
+                if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || msg.m_state < 1 || msg.m_state > g[2]) return;
+                g[3] = msg.m_state;
+                s.Send(new GS2U_WakeInfo { m_wakeInfo = Wake(msg.m_cardID, g) });
+            });
+        }
+
+        static WakeInfo Wake(int card, int[] g)
+        {
+            return new WakeInfo { m_cardID = (byte)card, m_level = (byte)g[0], m_activeProgress = (ushort)g[1], m_unlockStateMax = (byte)g[2], m_curState = (byte)g[3] };
+        }
+
+        /// <summary>The first career of the role's line (Cfgplayer_desc.GetBaseCareer): the goddess table's Class.</summary>
+        static int BaseCareer(Role r)
+        {
+            return Cfgplayer_desc.GetBaseCareer((int)r.career);
         }
         #endregion
 
