@@ -36,6 +36,9 @@ namespace GameServer
         public Dictionary<int, int[]> goddesses = new Dictionary<int, int[]>();
         public int goddessFighting;
         public int liveness;
+        /// <summary>The VIP level reached and the VIP levels whose reward was claimed.</summary>
+        public int vipLevel;
+        public List<int> vipRewards = new List<int>();
         /// <summary>The goods of these jobs in the bag, by item id.</summary>
         public Dictionary<int, int> growthGoods = new Dictionary<int, int>();
     }
@@ -69,6 +72,7 @@ namespace GameServer.Handlers
                     Badges(role, (int)b[0]).Add((uint)b[1]);
                 role.spirit = (int)(settings["spirit"] ?? 0);
                 role.liveness = (int)(settings["liveness"] ?? 0);
+                role.vipLevel = (int)(settings["vipLevel"] ?? 0);
                 foreach (JsonNode g in settings["goddesses"]?.AsArray() ?? new JsonArray())
                     role.goddesses[(int)g[0]] = new[] { (int)g[1], (int)g[2], (int)g[3], (int)g[4] };
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) role.lifeSkills[type] = new[] { 1, 0 };
@@ -109,6 +113,7 @@ namespace GameServer.Handlers
             Titles(server);
             LifeSkills(server);
             Goddesses(server);
+            ClassAndVip(server);
         }
 
         #region Wings
@@ -411,6 +416,33 @@ namespace GameServer.Handlers
         static int BaseCareer(Role r)
         {
             return Cfgplayer_desc.GetBaseCareer((int)r.career);
+        }
+        #endregion
+
+        #region Class change and VIP
+        // The game settings' bit of the VIP level 1 reward (GameSettingData.GameSettingType.PlayerBitVarReadOnly_GetVipRewardByLV1).
+        const uint VipRewardBit = 1936096;
+
+        static void ClassAndVip(Server server)
+        {
+            // A class change: a career of the next stage of the role's line, at the level it needs.
+            server.On<U2GS_ChangeCarrer>((s, msg) =>
+            {
+                Cfgplayer_desc next = Cfgplayer_desc.Get((int)msg.m_newCareer);
+                bool ok = next != null && Cfgplayer_desc.GetNextStageCareers((int)s.role.career).Contains((int)msg.m_newCareer) && s.role.level >= next.level_limit;
+                if (ok) s.role.career = msg.m_newCareer;
+                s.Send(new GS2U_ChangeCarrer { m_result = ok, m_newCareer = ok ? msg.m_newCareer : s.role.career });
+            });
+            // A VIP level's reward: a level reached and not yet claimed gives its items, and its bit is set.
+            server.On<U2GS_GetVipReward>((s, msg) =>
+            {
+                Cfgknighted_level vip = Cfgknighted_level.Get(msg.m_vipLevel);
+                if (vip == null || msg.m_vipLevel < 1 || msg.m_vipLevel > s.role.vipLevel || s.role.vipRewards.Contains(msg.m_vipLevel)) return;
+                s.role.vipRewards.Add(msg.m_vipLevel);
+                foreach (Cfgknighted_level.Reward reward in vip.Rewards)
+                    if (reward != null) Give(s, reward.id, reward.number);
+                s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = VipRewardBit + (uint)msg.m_vipLevel - 1, m_bitValue = true } } });
+            });
         }
         #endregion
 
