@@ -39,8 +39,28 @@ namespace GameServer
         /// <summary>The VIP level reached and the VIP levels whose reward was claimed.</summary>
         public int vipLevel;
         public List<int> vipRewards = new List<int>();
+        /// <summary>The runes held; the rune slots of the role's rune bag.</summary>
+        public List<RuneState> runes = new List<RuneState>();
+        public int runeSlots;
         /// <summary>The goods of these jobs in the bag, by item id.</summary>
         public Dictionary<int, int> growthGoods = new Dictionary<int, int>();
+    }
+}
+
+namespace GameServer
+{
+    /// <summary>A rune the role holds: where it sits (0: the rune bag, 1: the role), its level and exp, its properties.</summary>
+    public sealed class RuneState
+    {
+        public ulong uid;
+        public int runeId;
+        public int pos;
+        public int level = 1;
+        public int exp;
+        /// <summary>Base properties: property, calculation kind, value.</summary>
+        public List<float[]> baseProps = new List<float[]>();
+        /// <summary>Random properties: property, calculation kind, value, index.</summary>
+        public List<float[]> randProps = new List<float[]>();
     }
 }
 
@@ -52,6 +72,7 @@ namespace GameServer.Handlers
         const byte Bag = 1;
         const byte Diamond = 2;
         const byte BindDiamond = 5;
+        const byte Gold = 0;
 
         public void Register(Server server)
         {
@@ -73,6 +94,16 @@ namespace GameServer.Handlers
                 role.spirit = (int)(settings["spirit"] ?? 0);
                 role.liveness = (int)(settings["liveness"] ?? 0);
                 role.vipLevel = (int)(settings["vipLevel"] ?? 0);
+                if (!role.money.ContainsKey(Gold)) role.money[Gold] = (uint)(settings["gold"] ?? 0);
+                role.runeSlots = (int)(settings["runeSlots"] ?? 0);
+                foreach (JsonNode rune in settings["runes"]?.AsArray() ?? new JsonArray())
+                {
+                    RuneState r = new RuneState { uid = server.world.NewId(), runeId = (int)rune["id"], level = (int)(rune["level"] ?? 1), exp = (int)(rune["exp"] ?? 0) };
+                    foreach (JsonNode p in rune["base"]?.AsArray() ?? new JsonArray()) r.baseProps.Add(new[] { (float)p[0], 0, (float)p[1] });
+                    int index = 0;
+                    foreach (JsonNode p in rune["random"]?.AsArray() ?? new JsonArray()) r.randProps.Add(new[] { (float)p[0], 0, (float)p[1], ++index });
+                    role.runes.Add(r);
+                }
                 foreach (JsonNode g in settings["goddesses"]?.AsArray() ?? new JsonArray())
                     role.goddesses[(int)g[0]] = new[] { (int)g[1], (int)g[2], (int)g[3], (int)g[4] };
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) role.lifeSkills[type] = new[] { 1, 0 };
@@ -107,6 +138,8 @@ namespace GameServer.Handlers
                 List<WakeInfo> cards = new List<WakeInfo>();
                 foreach (KeyValuePair<int, int[]> g in r.goddesses) cards.Add(Wake(g.Key, g.Value));
                 s.Send(new GS2U_WakeInfoList { m_wakeInfoList = cards });
+                s.Send(new GS2U_RuneGrid { m_ownerID = 1, m_cur = (ushort)r.runeSlots, m_max = (ushort)r.runeSlots });
+                s.Send(new GS2U_RuneInfoList { m_runeList = r.runes.ConvertAll(Rune) });
             };
             Wings(server);
             Achievements(server);
@@ -114,6 +147,7 @@ namespace GameServer.Handlers
             LifeSkills(server);
             Goddesses(server);
             ClassAndVip(server);
+            Runes(server);
         }
 
         #region Wings
@@ -416,6 +450,114 @@ namespace GameServer.Handlers
         static int BaseCareer(Role r)
         {
             return Cfgplayer_desc.GetBaseCareer((int)r.career);
+        }
+        #endregion
+
+        #region Runes
+        // A cast waiting for its affirmation: the rune, the random property's index, its new value, the material.
+        sealed class Cast
+        {
+            public ulong target, material;
+            public int index;
+            public float value;
+        }
+
+        static readonly Dictionary<ulong, Cast> s_Casts = new Dictionary<ulong, Cast>();
+
+        static void Runes(Server server)
+        {
+            // Embedding: the runes go to the role (target 1); one of the same slot is taken off first by the client.
+            server.On<RuneEmbedOn>((s, msg) =>
+            {
+                List<RuneInfo> moved = new List<RuneInfo>();
+                foreach (ulong uid in msg.m_runeUIDs ?? new List<ulong>())
+                {
+                    RuneState r = s.role.runes.Find(x => x.uid == uid);
+                    if (r == null) continue;
+                    r.pos = (int)msg.m_targetID;
+                    moved.Add(Rune(r));
+                }
+                s.Send(new GS2U_RuneEmbedOnAck { m_targetID = msg.m_targetID, m_runeList = moved });
+            });
+            // Taking off: back to the rune bag.
+            server.On<U2GS_RuneEmbedOff>((s, msg) =>
+            {
+                List<RuneInfo> moved = new List<RuneInfo>();
+                foreach (ulong uid in msg.m_runeUIDs ?? new List<ulong>())
+                {
+                    RuneState r = s.role.runes.Find(x => x.uid == uid);
+                    if (r == null) continue;
+                    r.pos = 0;
+                    moved.Add(Rune(r));
+                }
+                s.Send(new GS2U_RuneEmbedOffAck { m_runeList = moved });
+            });
+            // A cast: the material's gold (rune_smeltcost), a new value for the chosen random property, waiting to be affirmed.
+            server.On<U2GS_RuneCast>((s, msg) =>
+            {
+                RuneState target = s.role.runes.Find(x => x.uid == msg.m_targetUID);
+                RuneState material = s.role.runes.Find(x => x.uid == msg.m_materialUID);
+                float[] prop = target?.randProps.Find(p => (uint)p[3] == msg.m_indexNumber);
+                if (prop == null || material == null || material == target || !Spend(s, Gold, Cfgrune_smeltcost.GetCost(Cfgrune.Get(material.runeId)))) return;
+                ulong flag = s.server.world.NewId();
+                s_Casts[flag] = new Cast { target = target.uid, material = material.uid, index = (int)prop[3], value = (float)Math.Round(prop[2] * 1.5f + 1) };
+                s.Send(new GS2U_RuneCastProp { m_flagID = flag, m_oldprop = Prop(prop), m_newprop = Prop(new[] { prop[0], prop[1], s_Casts[flag].value }) });
+            });
+            // The cast affirmed (the new value kept) or not: the material is used up either way.
+            server.On<U2GS_RuneCastAffirm>((s, msg) =>
+            {
+                Cast cast;
+                if (!s_Casts.TryGetValue(msg.m_flagID, out cast)) return;
+                s_Casts.Remove(msg.m_flagID);
+                RuneState target = s.role.runes.Find(x => x.uid == cast.target);
+                if (target == null) return;
+                float[] prop = target.randProps.Find(p => (int)p[3] == cast.index);
+                if (msg.m_isAffirm && prop != null) prop[2] = cast.value;
+                s.role.runes.RemoveAll(x => x.uid == cast.material);
+                s.Send(new GS2U_RuneCastAck { m_runeInfo = Rune(target), m_runeUIDS = new List<ulong> { cast.material } });
+            });
+            // Melting: the materials' exp (rune_level: the levels below theirs and their own exp, times the melt ratio)
+            // and gold (each one's level cost) go into the target, whose levels rise with it.
+            server.On<U2GS_RuneMelt>((s, msg) =>
+            {
+                RuneState target = s.role.runes.Find(x => x.uid == msg.m_targetRuneUID);
+                List<RuneState> materials = s.role.runes.FindAll(x => x != target && (msg.m_materialUIDS ?? new List<ulong>()).Contains(x.uid));
+                if (target == null || materials.Count == 0) return;
+                int exp = 0, cost = 0;
+                foreach (RuneState m in materials)
+                {
+                    Cfgrune cfg = Cfgrune.Get(m.runeId);
+                    exp += Cfgrune_level.GetLevelExp(cfg.exp_group_id, m.level, m.exp);
+                    cost += Cfgrune_level.GetByIdAndLevel(cfg.exp_group_id, m.level)?.cost ?? 0;
+                }
+                if (!Spend(s, Gold, cost)) return;
+                int group = Cfgrune.Get(target.runeId).exp_group_id;
+                target.exp += exp;
+                for (Cfgrune_level level = Cfgrune_level.GetByIdAndLevel(group, target.level);
+                     level != null && Cfgrune_level.GetByIdAndLevel(group, target.level + 1) != null && target.exp >= level.exp;
+                     level = Cfgrune_level.GetByIdAndLevel(group, target.level))
+                {
+                    target.exp -= level.exp;
+                    target.level++;
+                }
+                s.role.runes.RemoveAll(materials.Contains);
+                s.Send(new GS2U_RuneMeltAck { m_runeInfo = Rune(target), m_runeUIDS = materials.ConvertAll(m => m.uid) });
+            });
+        }
+
+        static RuneBaseProp Prop(float[] p)
+        {
+            return new RuneBaseProp { m_prop = (byte)p[0], m_calcType = (byte)p[1], m_value = p[2] };
+        }
+
+        static RuneInfo Rune(RuneState r)
+        {
+            return new RuneInfo
+            {
+                m_runeUID = r.uid, m_pos = (uint)r.pos, m_runeID = (uint)r.runeId, m_level = (byte)r.level, m_exp = (uint)r.exp, m_isBind = false,
+                m_baseProps = r.baseProps.ConvertAll(Prop),
+                m_randProps = r.randProps.ConvertAll(p => new RuneRandProp { m_prop = Prop(p), m_indexNumber = (uint)p[3] }),
+            };
         }
         #endregion
 
