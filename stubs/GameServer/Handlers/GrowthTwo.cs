@@ -111,10 +111,20 @@ namespace GameServer.Handlers
                 if (uses != null)
                     foreach (KeyValuePair<string, JsonNode> u in uses) role.lifeSkillCounts[int.Parse(u.Key)] = new[] { 0, 0, (int)u.Value };
             };
+            // The goods go after what every handler file sends at world entry (a file that keeps the
+            // bag sends it whole), at the next timer tick; the bag's slots come from here only when no
+            // other file keeps the bag (a Role.goods field).
+            List<Session> entered = new List<Session>();
+            server.Every(dt =>
+            {
+                foreach (Session s in entered) SendGoods(s);
+                entered.Clear();
+            });
             server.enteredWorld += s =>
             {
                 Role r = s.role;
-                SendGoods(s);
+                if (typeof(Role).GetField("goods") == null) SendSlots(s);
+                entered.Add(s);
                 Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel), (RolebaseAttribute.PriProp_ClosetScore, r.wingExp),
                     (RolebaseAttribute.WingLevel, r.wingShown), (RolebaseAttribute.PriProp_Achieve, r.achievePoints),
                     (RolebaseAttribute.TitleSlot1, r.titleSlots[0]), (RolebaseAttribute.TitleSlot2, r.titleSlots[1]), (RolebaseAttribute.TitleSlot3, r.titleSlots[2]),
@@ -603,6 +613,14 @@ namespace GameServer.Handlers
         static NormalItemInfo Info(int itemId, int count)
         {
             return new NormalItemInfo { m_itemID = (uint)itemId, m_itemUID = Uid(itemId), m_itemSum = (ushort)count, m_isBind = true };
+        }
+
+        /// <summary>The bag's containers (Goods.ContainerType, from the bag on): 100 slots, 30 open.</summary>
+        static void SendSlots(Session s)
+        {
+            List<BagSlot> slots = new List<BagSlot>();
+            for (int bag = Bag; bag < (int)Goods.ContainerType.Item_Location_Count; bag++) slots.Add(new BagSlot { m_max = 100, m_used = 30 });
+            s.Send(new GS2U_InitSlot { m_slots = slots });
         }
 
         /// <summary>The goods of these jobs, added to the bag the client holds (by uid: added or updated).</summary>
