@@ -35,6 +35,10 @@ namespace Client.Tests
             Assert.False(Singleton<Counted>.valid);
             Counted first = Singleton<Counted>.Instance;
             Assert.Same(first, Singleton<Counted>.Instance);
+            // Instance only makes it (its owner initializes it); Create initializes it, once.
+            Assert.Equal(0, Counted.initialized);
+            Assert.Same(first, Singleton<Counted>.Create());
+            Singleton<Counted>.Create();
             Assert.Equal(1, Counted.initialized);
 
             Singleton<Counted>.Reset();
@@ -44,7 +48,7 @@ namespace Client.Tests
             Singleton<Counted>.Destroy();
             Assert.Equal(1, Counted.uninitialized);
             Assert.False(Singleton<Counted>.valid);
-            Assert.NotSame(first, Singleton<Counted>.Instance);
+            Assert.NotSame(first, Singleton<Counted>.Create());
             Assert.Equal(2, Counted.initialized);
             Singleton<Counted>.Destroy();
         }
