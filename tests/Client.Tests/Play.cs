@@ -104,7 +104,7 @@ namespace Client.Tests
                 Do("click CreatePlayerPanel/CGBG/TopRight/SkipButton", "click CreatePlayerPanel/CareerPanel/Center/Careers/Warrior/Male",
                     "type CreatePlayerPanel/DIYPanel/Bottom/Player_Name/Input Tester", "click CreatePlayerPanel/DIYPanel/BottomRight/Next");
             else if (Panel("SelectPlayerPanel") != null)
-                Do("click SelectPlayerPanel/BottomRight/EnterGame");
+                Do("click SelectPlayerPanel/BottomRight/EnterButton");
             Assert.True(Until(() => inWorld, 60f), "not in the world: " + Host.Screen());
             return host;
         }
