@@ -112,9 +112,9 @@ namespace GameServer.Handlers
                     foreach (KeyValuePair<string, JsonNode> u in uses) role.lifeSkillCounts[int.Parse(u.Key)] = new[] { 0, 0, (int)u.Value };
             };
             // The goods go after what every handler file sends at world entry (a file that keeps the
-            // bag sends it whole), at the next timer tick; the bag's slots come from here only when no
-            // other file keeps the bag (a Role.goods field).
+            // bag sends it whole), at the next timer tick.
             List<Session> entered = new List<Session>();
+            bool initBag = (bool)(settings["initBag"] ?? false);
             server.Every(dt =>
             {
                 foreach (Session s in entered) SendGoods(s);
@@ -123,7 +123,8 @@ namespace GameServer.Handlers
             server.enteredWorld += s =>
             {
                 Role r = s.role;
-                if (typeof(Role).GetField("goods") == null) SendSlots(s);
+                // Where no other handler file sends the bag's containers, "initBag" has this one send them.
+                if (initBag) SendSlots(s);
                 entered.Add(s);
                 Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel), (RolebaseAttribute.PriProp_ClosetScore, r.wingExp),
                     (RolebaseAttribute.WingLevel, r.wingShown), (RolebaseAttribute.PriProp_Achieve, r.achievePoints),

@@ -1,0 +1,159 @@
+// Issue 20's jobs from the start: companions and home (mounts and pets, the home, the wardrobe),
+// each opened from the main panel's function menu and run against the game server stand-in.
+using Closet.UI;
+using Xunit;
+
+namespace Client.Tests
+{
+    [Collection("Play")]
+    public class CompanionsTests
+    {
+        /// <summary>Opens a function from the main panel's function menu (the system button toggles it, once in 1.5 s).</summary>
+        static string Open(int menu)
+        {
+            Play.InWorld();
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + menu, "wait 2");
+        }
+
+        /// <summary>Closes the function menu the way it was opened, leaving the main panel as it was.</summary>
+        static void CloseMenu()
+        {
+            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<MainMenuPanel>());
+        }
+
+        [Fact]
+        public void Wardrobe_BuysWearsAndLevelsUp()
+        {
+            string screen = Open(62);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            uint bound = role.money[1];
+            Assert.Contains("Item(Clone)/Name: Oak Staff", screen);
+            Assert.Contains("Item(Clone)/Name: Jade Blade", screen);
+            // Levelling up with too few points is refused by the client.
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorCenter/LevelUp", "click ClosetPanel/PanelOffset/LevelUp/levelup");
+            Assert.Contains("Not enough wardrobe points to level up", screen);
+            // Buying for ever pays the bound gold and adds the fashion's points; then it is worn.
+            Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/AnchorRight/TimeLimit/Grid/Item(Clone)#1",
+                "click ClosetPanel/PanelOffset/AnchorRight/UnLock", "wait 1");
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorRight/Btn/Dress", "wait 1");
+            Assert.Contains("AnchorCenter/LevelUp/Label: Score 10/10", screen);
+            Assert.Contains("Btn/Undress/Label: Take off", screen);
+            Assert.Equal(bound - 100, role.money[1]);
+            // The second fashion needs a token the bag lacks: the cost shows 0 of 1 and nothing is bought.
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorRight/Panel/ItemGrid/Item(Clone)#2/Btn",
+                "click ClosetPanel/PanelOffset/AnchorRight/TimeLimit/Grid/Item(Clone)#1", "click ClosetPanel/PanelOffset/AnchorRight/UnLock", "wait 1");
+            Assert.Contains("Consume/List/tmp/num: 0/[ff0000]1[-]", screen);
+            Assert.False(role.fashions.ContainsKey(9002));
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorCenter/LevelUp", "click ClosetPanel/PanelOffset/LevelUp/levelup", "wait 1");
+            Assert.Contains("LevelUp/level: 1", screen);
+            Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/Back/Close");
+            Assert.Null(Play.Panel<ClosetPanel>());
+            CloseMenu();
+        }
+    
+
+        [Fact]
+        public void Home_CreatesRenamesEntersVisitsAndLeaves()
+        {
+            // Another player of the stand-in's world with a home of its own.
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
+            Open(60);
+            string screen = Play.Do("click HomePanel/btns/infoBtn", "wait 2");
+            Assert.Contains("CreateHomePanel/PopupList/Text: Maple Street", screen);
+            // An empty name is refused by the client.
+            screen = Play.Do("click CreateHomePanel/BtnCreate");
+            Assert.Contains("Enter a name for your home", screen);
+            screen = Play.Do("type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            Assert.Contains("info/grid/HomeName/value: Sunny Nook", screen);
+            Assert.Contains("info/grid/belong/value: Tester", screen);
+            screen = Play.Do("click HomeInfoPanel/info/grid/HomeName/edit", "type HomeEditNamePanel/InputName Maple Lodge", "click HomeEditNamePanel/okBtn", "wait 1");
+            Assert.Contains("The home has a new name", screen);
+            Assert.Contains("info/grid/HomeName/value: Maple Lodge", screen);
+            // Entering loads the home map; leaving goes back to the role's map.
+            screen = Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Homestead", screen);
+            Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Name: Maple Lodge", screen);
+            // The friends' homes: visiting Rowan's loads its map and records the visit there.
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
+            Assert.Contains("FriendsPanel/Panel/grid/0/Name: Rowan", screen);
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/FriendsPanel/Panel/grid/0/VisitBtn", "wait 5");
+            Assert.Contains("OtherRoomPanel/Anchor/TopLeft/RoomInfo/Name: Rowan", screen);
+            Assert.Equal("Tester", rowan.home.visits[rowan.home.visits.Count - 1].m_roleName);
+            screen = Play.Do("click OtherRoomPanel/Anchor/TopRight/ReturnBtn", "click OtherRoomPanel/Anchor/leavePanel/back", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
+            Assert.True(Play.inWorld);
+            Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
+            CloseMenu();
+        }
+    
+        [Fact]
+        public void Pets_ListsAndRenames()
+        {
+            const string info = "MAndPPanel/Anchor/Offset/Pages/Info/";
+            const string up = info + "MAndPInfoBasePanel/Content/Attribute/Up/";
+            string screen = Open(5);
+            // The pet table's three pets in their quality groups; the fighting one is selected.
+            Assert.Contains("Content/List/quality0/Value: Fine", screen);
+            Assert.Contains("Content/List/quality2/Value: Epic", screen);
+            Assert.Contains("Attribute/Up/ButtonName/Name: Snow Wolf", screen);
+            screen = Play.Do("click " + info + "Content/List/1");
+            Assert.Contains("Attribute/Up/ButtonName/Name: Fire Fox", screen);
+            // Renaming (the fighting pet): an empty name is refused by the client.
+            screen = Play.Do("click " + up + "ButtonName1", "type MAndPReNamePanel/Anchor/Offset/InputName", "click MAndPReNamePanel/Anchor/Offset/ButtonConfirm");
+            Assert.Contains("Enter a new name", screen);
+            screen = Play.Do("type MAndPReNamePanel/Anchor/Offset/InputName Frost", "click MAndPReNamePanel/Anchor/Offset/ButtonConfirm", "wait 1");
+            Assert.Contains("PetHeadOffset\n  Name: Frost", screen);
+            Assert.Equal("Frost", Play.host.gameServer.world.RoleByName("Tester").pets[0].m_petName);
+            Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
+            Assert.Null(Play.Panel<MountAndPet.MAndPPanel>());
+            CloseMenu();
+        }
+
+        [Fact]
+        public void Partner_AnswersAnInvitationAndACall()
+        {
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            GameServer.Session me = System.Linq.Enumerable.First(server.Players, p => p.role.name == "Tester");
+            // The stand-in sends the invitation; the client's message box answers it.
+            GameServer.Handlers.CompanionsJobs.InvitePartner(me, rowan);
+            string screen = Play.Do("wait 0.5");
+            Assert.Contains("Rowan invites you into a partner circle", screen);
+            Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
+            Assert.Equal(new[] { rowan.id, me.role.id }, me.role.partners);
+            // A call for help declined: nothing moves.
+            GameServer.Handlers.CompanionsJobs.CallForHelp(me, rowan);
+            screen = Play.Do("wait 0.5");
+            Assert.Contains("Your partner Rowan asks you to come", screen);
+            Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
+            Assert.Null(Play.Panel("UIMessagePanel"));
+            Assert.True(Play.inWorld);
+        }
+
+        // The stand-in takes a fashion's money cost; with too little bound gold the buy is refused
+        // and the fashion stays locked.
+        [Fact]
+        public void Wardrobe_RefusesABuyWithoutTheMoney()
+        {
+            Open(62);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            uint bound = role.money[1];
+            role.money[1] = 10;
+            string screen = Play.Do("click ClosetPanel/PanelOffset/AnchorLeft/ItemGrid/Item(Clone)#2", "wait 1");
+            Assert.Contains("Item(Clone)/Name: Silk Robe", screen);
+            screen = Play.Do("click ClosetPanel/PanelOffset/AnchorRight/TimeLimit/Grid/Item(Clone)#1", "click ClosetPanel/PanelOffset/AnchorRight/UnLock", "wait 1");
+            Assert.False(role.fashions.ContainsKey(9003));
+            Assert.Equal(10u, role.money[1]);
+            Assert.Contains("AnchorRight/UnLock/Label: Unlock", screen);
+            role.money[1] = bound;
+            Play.Do("click ClosetPanel/PanelOffset/Back/Close");
+            CloseMenu();
+        }
+}
+}
