@@ -48,7 +48,7 @@ namespace Client.Tests
             Assert.Contains("Consume/List/tmp/num: 0/[ff0000]1[-]", screen);
             Assert.False(role.fashions.ContainsKey(9002));
             screen = Play.Do("click ClosetPanel/PanelOffset/AnchorCenter/LevelUp", "click ClosetPanel/PanelOffset/LevelUp/levelup", "wait 1");
-            Assert.Contains("LevelUp/level: 1", screen);
+            Assert.Contains("LevelUp/level: 2", screen);
             Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/Back/Close");
             Assert.Null(Play.Panel<ClosetPanel>());
             CloseMenu();

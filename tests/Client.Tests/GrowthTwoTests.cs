@@ -52,6 +52,8 @@ namespace Client.Tests
         [Fact]
         public void WingRisesWithFeathers()
         {
+            Play.InWorld();
+            using WardrobeKept kept = new WardrobeKept();
             string wing = Function(42, "click WingPanel/Anchor/Offset/Right/ItemSelect/ItemAdd");
             Assert.Contains("ListPoint1/0/Label: Feather", wing);
             Assert.Contains("ListPoint1/1/Label: Bright feather", wing);
@@ -59,7 +61,7 @@ namespace Client.Tests
             wing = Play.Do("click WingPanel/Anchor/Offset/Right/ItemAdd/ListPoint1/0", "click WingPanel/Anchor/Offset/Right/ExpAdd/1", "wait 1");
             Assert.Equal(exp + 20, WingExp());
             Assert.Equal(feathers - 1, GameServer.Handlers.GrowthTwoJobs.Count(Role, 19101));
-            Assert.Contains("ExpDesc: " + Role.wingExp + "/" + Cfgwing.Get(Role.wingLevel).exp, wing);
+            Assert.Contains("ExpDesc: " + Role.closetScore + "/" + Cfgwing.Get(Role.closetLevel).exp, wing);
 
             int bright = GameServer.Handlers.GrowthTwoJobs.Count(Role, 19102);
             List<string> raise = new List<string> { "click WingPanel/Anchor/Offset/Right/ItemSelect/ItemAdd", "click WingPanel/Anchor/Offset/Right/ItemAdd/ListPoint1/1" };
@@ -70,11 +72,30 @@ namespace Client.Tests
             CloseAll();
         }
 
+        /// <summary>
+        /// The wing's level and exp are the wardrobe's (the client reads both from the same role
+        /// properties): as a wing test found them, they are put back at its end for the wardrobe's tests.
+        /// </summary>
+        sealed class WardrobeKept : IDisposable
+        {
+            readonly GameServer.Role m_Role = Role;
+            readonly int m_Level = Role.closetLevel, m_Score = Role.closetScore;
+
+            public void Dispose()
+            {
+                m_Role.closetLevel = m_Level;
+                m_Role.closetScore = m_Score;
+                GameServer.Handlers.GrowthTwoJobs.Props(Play.host.gameServer.Players.First(p => p.role == m_Role),
+                    (RolebaseAttribute.PriProp_ClosetLevel, m_Level), (RolebaseAttribute.PriProp_ClosetScore, m_Score));
+                Play.Do("wait 0.5");
+            }
+        }
+
         /// <summary>All the exp the role's wing has taken: the levels passed and the current one's.</summary>
         static int WingExp()
         {
-            int exp = Role.wingExp;
-            for (int level = 1; level < Role.wingLevel; level++) exp += Cfgwing.Get(level).exp;
+            int exp = Role.closetScore;
+            for (int level = 1; level < Role.closetLevel; level++) exp += Cfgwing.Get(level).exp;
             return exp;
         }
 
@@ -216,10 +237,12 @@ namespace Client.Tests
             Assert.Contains("Proportion: 1/2", badges);
             CloseAll();
 
-            if (Role.wingLevel < 2)
+            if (Role.achievements[1901][0] == 0)
             {
+                using WardrobeKept kept = new WardrobeKept();
+                int level = Role.closetLevel;
                 string wing = Function(42, "click WingPanel/Anchor/Offset/Right/ItemSelect/ItemAdd", "click WingPanel/Anchor/Offset/Right/ItemAdd/ListPoint1/0");
-                for (int i = 0; i < 6 && Role.wingLevel < 2; i++) wing = Play.Do("click WingPanel/Anchor/Offset/Right/ExpAdd/1", "wait 0.5");
+                for (int i = 0; i < 6 && Role.closetLevel == level; i++) wing = Play.Do("click WingPanel/Anchor/Offset/Right/ExpAdd/1", "wait 0.5");
                 Assert.Contains("NewAchievementPanel/Anchor/Offset/ach_nameStr: Wing raiser", wing);
                 CloseAll();
             }

@@ -13,9 +13,9 @@ namespace GameServer
 {
     public sealed partial class Role
     {
-        /// <summary>Wing level (row of the wing table), its exp, and the stage shown (0: hidden).</summary>
-        public int wingLevel = 1;
-        public int wingExp;
+        /// <summary>The wing stage shown (0: hidden). The wing's level and exp are closetLevel and
+        /// closetScore (Companions.cs): the client reads both the wing's and the wardrobe's from the
+        /// same properties (PriProp_ClosetLevel, PriProp_ClosetScore).</summary>
         public int wingShown = 1;
         /// <summary>Achievements by id: the step completed, the step rewarded, the count reached.</summary>
         public Dictionary<int, int[]> achievements = new Dictionary<int, int[]>();
@@ -84,6 +84,8 @@ namespace GameServer.Handlers
                 if (goods != null)
                     foreach (KeyValuePair<string, JsonNode> g in goods) role.growthGoods[int.Parse(g.Key)] = (int)g.Value;
                 if (!role.money.ContainsKey(Diamond)) role.money[Diamond] = (uint)(settings["diamonds"] ?? 0);
+                // The first wing level (the wardrobe's level is the same property).
+                role.closetLevel = Math.Max(role.closetLevel, 1);
                 foreach (JsonNode a in settings["achievements"]?.AsArray() ?? new JsonArray())
                     role.achievements[(int)a[0]] = new[] { (int)a[1], (int)a[2], (int)a[3] };
                 foreach (JsonNode t in settings["titles"]?.AsArray() ?? new JsonArray()) role.titles.Add((int)t);
@@ -126,7 +128,7 @@ namespace GameServer.Handlers
                 // Where no other handler file sends the bag's containers, "initBag" has this one send them.
                 if (initBag) SendSlots(s);
                 entered.Add(s);
-                Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel), (RolebaseAttribute.PriProp_ClosetScore, r.wingExp),
+                Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.closetLevel), (RolebaseAttribute.PriProp_ClosetScore, r.closetScore),
                     (RolebaseAttribute.WingLevel, r.wingShown), (RolebaseAttribute.PriProp_Achieve, r.achievePoints),
                     (RolebaseAttribute.TitleSlot1, r.titleSlots[0]), (RolebaseAttribute.TitleSlot2, r.titleSlots[1]), (RolebaseAttribute.TitleSlot3, r.titleSlots[2]),
                     (RolebaseAttribute.TitleColorSlot, r.titleSlots[3]), (RolebaseAttribute.TitleFloorSlot, r.titleSlots[4]), (RolebaseAttribute.LimiteTitle, r.limitedTitle));
@@ -170,16 +172,16 @@ namespace GameServer.Handlers
             // One touch: every feather the level takes, until the level rises or they run out.
             server.On<U2GS_WingRiseOneTouch>((s, msg) =>
             {
-                Cfgwing wing = Cfgwing.Get(s.role.wingLevel);
+                Cfgwing wing = Cfgwing.Get(s.role.closetLevel);
                 if (wing == null) return;
                 foreach (int itemId in wing.use_itemID)
-                    if (s.role.wingLevel == wing.level && Count(s.role, itemId) > 0) RaiseWing(s, itemId, Count(s.role, itemId));
+                    if (s.role.closetLevel == wing.level && Count(s.role, itemId) > 0) RaiseWing(s, itemId, Count(s.role, itemId));
             });
             // The wing shown: a stage up to the one reached, 0 hides it.
             server.On<U2GS_ChangeWingLevel>((s, msg) =>
             {
                 Cfgwing stage = Cfgwing.GetByStage((int)msg.m_level);
-                if (msg.m_level != 0 && (stage == null || stage.level > s.role.wingLevel)) return;
+                if (msg.m_level != 0 && (stage == null || stage.level > s.role.closetLevel)) return;
                 s.role.wingShown = (int)msg.m_level;
                 Props(s, (RolebaseAttribute.WingLevel, s.role.wingShown));
             });
@@ -188,27 +190,27 @@ namespace GameServer.Handlers
         static void RaiseWing(Session s, int itemId, int count)
         {
             Role r = s.role;
-            Cfgwing wing = Cfgwing.Get(r.wingLevel);
+            Cfgwing wing = Cfgwing.Get(r.closetLevel);
             Cfgitem item = Cfgitem.GetFromDict(itemId);
             count = Math.Min(count, Count(r, itemId));
             if (wing == null || wing.exp < 0 || item == null || !wing.ContainUseItem(itemId) || count <= 0) return;
             if (!Spend(s, Diamond, wing.cast_money)) return;
             Take(s, itemId, count);
             int gained = item.useParam1 * count;
-            r.wingExp += gained;
-            int level = r.wingLevel;
-            while (wing != null && wing.exp >= 0 && r.wingExp >= wing.exp)
+            r.closetScore += gained;
+            int level = r.closetLevel;
+            while (wing != null && wing.exp >= 0 && r.closetScore >= wing.exp)
             {
-                r.wingExp -= wing.exp;
-                r.wingLevel++;
-                wing = Cfgwing.Get(r.wingLevel);
+                r.closetScore -= wing.exp;
+                r.closetLevel++;
+                wing = Cfgwing.Get(r.closetLevel);
             }
-            if (wing == null || wing.exp < 0) r.wingExp = 0;
+            if (wing == null || wing.exp < 0) r.closetScore = 0;
             // The level goes first: the panel redraws for the new level, then shows the exp.
-            if (r.wingLevel != level) Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.wingLevel));
-            Props(s, (RolebaseAttribute.PriProp_ClosetScore, r.wingExp));
+            if (r.closetLevel != level) Props(s, (RolebaseAttribute.PriProp_ClosetLevel, r.closetLevel));
+            Props(s, (RolebaseAttribute.PriProp_ClosetScore, r.closetScore));
             s.Send(new GS2U_WingRise { m_itemID = (uint)itemId, m_expChange = gained });
-            if (r.wingLevel != level) Progress(s, WingAchievement, r.wingLevel);
+            if (r.closetLevel != level) Progress(s, WingAchievement, r.closetLevel);
         }
         #endregion
 
