@@ -68,7 +68,7 @@ namespace Client.Tests
             for (int i = 0; i <= bright; i++) raise.AddRange(new[] { "click WingPanel/Anchor/Offset/Right/ExpAdd/1", "wait 0.5" });
             wing = Play.Do(raise.ToArray());
             Assert.Equal(0, GameServer.Handlers.GrowthTwoJobs.Count(Role, 19102));
-            Assert.Contains("No way to get it now", wing);
+            Assert.Contains("There is no way to get this here.", wing);
             CloseAll();
         }
 
