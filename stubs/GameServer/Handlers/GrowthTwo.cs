@@ -35,7 +35,9 @@ namespace GameServer
         /// <summary>Goddess cards by id: level, unlock progress (100: ready, 10000: unlocked), forms unlocked, form shown.</summary>
         public Dictionary<int, int[]> goddesses = new Dictionary<int, int[]>();
         public int goddessFighting;
-        public int liveness;
+        /// <summary>The role's liveness property (PriProp_Liveness): the store goddess levels are paid
+        /// from (today's activeness counter, GoddessLiveness, is another: Role.liveness).</summary>
+        public int livenessStore;
         /// <summary>The VIP level reached and the VIP levels whose reward was claimed.</summary>
         public int vipLevel;
         public List<int> vipRewards = new List<int>();
@@ -94,7 +96,7 @@ namespace GameServer.Handlers
                 foreach (JsonNode b in settings["badges"]?.AsArray() ?? new JsonArray())
                     Badges(role, (int)b[0]).Add((uint)b[1]);
                 role.spirit = (int)(settings["spirit"] ?? 0);
-                role.liveness = (int)(settings["liveness"] ?? 0);
+                role.livenessStore = (int)(settings["liveness"] ?? 0);
                 role.vipLevel = (int)(settings["vipLevel"] ?? 0);
                 if (!role.money.ContainsKey(Gold)) role.money[Gold] = (uint)(settings["gold"] ?? 0);
                 role.runeSlots = (int)(settings["runeSlots"] ?? 0);
@@ -146,7 +148,7 @@ namespace GameServer.Handlers
                 foreach (KeyValuePair<int, int[]> l in r.lifeSkills) skills.Add(new LifeSkillInfo { m_type = (short)l.Key, m_level = (short)l.Value[0], m_exp = l.Value[1] });
                 s.Send(new GS2U_InitLifeSkillList { m_infos = skills });
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) SendUses(s, type);
-                Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit), (RolebaseAttribute.PriProp_Liveness, r.liveness),
+                Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit), (RolebaseAttribute.PriProp_Liveness, r.livenessStore),
                     (RolebaseAttribute.GoddessId, r.goddessFighting));
                 List<WakeInfo> cards = new List<WakeInfo>();
                 foreach (KeyValuePair<int, int[]> g in r.goddesses) cards.Add(Wake(g.Key, g.Value));
@@ -407,10 +409,10 @@ namespace GameServer.Handlers
                 if (!s.role.goddesses.TryGetValue(msg.m_cardID, out g) || g[1] < 10000) return;
                 Cfgtransform next = Cfgtransform.Get(BaseCareer(s.role), msg.m_cardID, g[0] + 1);
                 int cost = next != null && next.Fragment.Length > 1 ? next.Fragment[1] : int.MaxValue;
-                if (next == null || s.role.liveness < cost || g[0] + 1 > s.role.level) return;
-                s.role.liveness -= cost;
+                if (next == null || s.role.livenessStore < cost || g[0] + 1 > s.role.level) return;
+                s.role.livenessStore -= cost;
                 g[0]++;
-                Props(s, (RolebaseAttribute.PriProp_Liveness, s.role.liveness));
+                Props(s, (RolebaseAttribute.PriProp_Liveness, s.role.livenessStore));
                 s.Send(new GS2U_WakeInfo { m_wakeInfo = Wake(msg.m_cardID, g) });
             });
             // A summon: an unlocked card fights, with its active skill; the goddess achievement counts it.
