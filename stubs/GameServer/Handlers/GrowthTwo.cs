@@ -582,12 +582,14 @@ namespace GameServer.Handlers
 
         static void ClassAndVip(Server server)
         {
-            // A class change: a career of the next stage of the role's line, at the level it needs.
+            // A class change: a career of the next stage of the role's line, at the level it needs
+            // (below it, error 1901 of ErrorCode.issue19: transfer_level_unenough).
             server.On<U2GS_ChangeCarrer>((s, msg) =>
             {
                 Cfgplayer_desc next = Cfgplayer_desc.Get((int)msg.m_newCareer);
                 bool ok = next != null && Cfgplayer_desc.GetNextStageCareers((int)s.role.career).Contains((int)msg.m_newCareer) && s.role.level >= next.level_limit;
                 if (ok) s.role.career = msg.m_newCareer;
+                else if (next != null && s.role.level < next.level_limit) s.Send(new GS2U_Error { m_errorCode = 1901, m_params = new List<string>() });
                 s.Send(new GS2U_ChangeCarrer { m_result = ok, m_newCareer = ok ? msg.m_newCareer : s.role.career });
             });
             // A VIP level's reward: a level reached and not yet claimed gives its items, and its bit is set.
