@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Common;
 using Database;
 using Network.Messages;
 using Rune;
@@ -190,6 +191,41 @@ namespace Client.Tests
             Assert.True(Role.goddesses[1][0] > level || level > 0);
             Assert.Contains("List/1/LblLevel: " + Role.goddesses[1][0], goddess);
             Assert.True(goddess.Contains("Not enough liveness") || goddess.Contains("A goddess's level cannot pass yours"), goddess);
+            CloseAll();
+        }
+
+        // Job 25: with the class trial (task 1901) under way, TransferPanel shows the Warrior's next
+        // classes and their conditions; the Berserker needs level 20 (the stand-in refuses: the
+        // client shows its message); the Knight is taken (U2GS_ChangeCarrer) and the panel shows it.
+        [Fact]
+        public void ClassIsChanged()
+        {
+            Play.InWorld();
+            CloseAll();
+            GameServer.Role role = Role;
+            uint career = role.career;
+            role.career = 101;
+            PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, 101);
+            if (Singleton<TaskManager>.Instance.QueryTaskState(1901) != TaskSys.eTaskState.Flying)
+                Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&task 1901", 0ul, "");
+            Assert.True(Play.Until(() => Singleton<TaskManager>.Instance.QueryTaskState(1901) == TaskSys.eTaskState.Flying, 5));
+
+            TransferPanel.Open();
+            string transfer = Play.Do("wait 1", "click TransferPanel/Trans/CareerTurntable/offset/CareerList/112", "wait 1.5");
+            Assert.Contains("CareerName: Berserker", transfer);
+            Assert.Contains("List/Level: Level [db543b]20[-]", transfer);
+            transfer = Play.Do("click TransferPanel/Trans/CareerDesc/Right/Transfer", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains("Your level is too low for this class.", transfer);
+            Assert.Equal(101u, role.career);
+
+            Play.Do("click TransferPanel/Trans/CareerTurntable/offset/CareerList/111", "wait 1.5");
+            transfer = Play.Do("click TransferPanel/Trans/CareerDesc/Right/Transfer", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Equal(111u, role.career);
+            Assert.Equal(111, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
+            Assert.Contains("Succeed/TopLeft/Name: Knight", transfer);
+            Play.Do("click TransferPanel/Succeed/BottomRight/Button/BG", "wait 1");
+            role.career = career;
+            PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, (int)career);
             CloseAll();
         }
 
