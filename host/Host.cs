@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | press <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -124,6 +124,14 @@ public sealed class Host : IDisposable
         if (words[0] == "screen") return Screen();
         if (words[0] == "click" && words.Length >= 2)
             Find(words[1], output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        else if (words[0] == "press" && words.Length >= 2)
+        {
+            // A finger put down on the object and lifted, as NGUI raises it: OnPress(true), OnPress(false), then OnClick.
+            GameObject go = Find(words[1], output);
+            go?.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go?.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            go?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
         else if (words[0] == "type" && words.Length >= 2)
         {
             GameObject go = Find(words[1], output);

@@ -197,6 +197,7 @@ namespace Client.Tests
         // Job 25: with the class trial (task 1901) under way, TransferPanel shows the Warrior's next
         // classes and their conditions; the Berserker needs level 20 (the stand-in refuses: the
         // client shows its message); the Knight is taken (U2GS_ChangeCarrer) and the panel shows it.
+        // Nothing in the client opens TransferPanel, so the test opens it (its Open()).
         [Fact]
         public void ClassIsChanged()
         {
@@ -211,21 +212,23 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Singleton<TaskManager>.Instance.QueryTaskState(1901) == TaskSys.eTaskState.Flying, 5));
 
             TransferPanel.Open();
-            string transfer = Play.Do("wait 1", "click TransferPanel/Trans/CareerTurntable/offset/CareerList/112", "wait 1.5");
+            string transfer = Play.Do("wait 1", "press TransferPanel/Trans/CareerTurntable/offset/CareerList/112", "wait 1.5");
             Assert.Contains("CareerName: Berserker", transfer);
             Assert.Contains("List/Level: Level [db543b]20[-]", transfer);
             transfer = Play.Do("click TransferPanel/Trans/CareerDesc/Right/Transfer", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
             Assert.Contains("Your level is too low for this class.", transfer);
             Assert.Equal(101u, role.career);
 
-            Play.Do("click TransferPanel/Trans/CareerTurntable/offset/CareerList/111", "wait 1.5");
+            Play.Do("press TransferPanel/Trans/CareerTurntable/offset/CareerList/111", "wait 1.5");
             transfer = Play.Do("click TransferPanel/Trans/CareerDesc/Right/Transfer", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
             Assert.Equal(111u, role.career);
             Assert.Equal(111, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career));
-            Assert.Contains("Succeed/TopLeft/Name: Knight", transfer);
+            Assert.Contains("Bottom/Desc: You are now a Knight!", transfer);
+            Assert.Contains("Bottom/Reward/Name: Feather", transfer);
             Play.Do("click TransferPanel/Succeed/BottomRight/Button/BG", "wait 1");
             role.career = career;
             PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, (int)career);
+            Network.Networker.Instance.SendMessage(new U2GS_DropTask { m_taskID = 1901 });
             CloseAll();
         }
 

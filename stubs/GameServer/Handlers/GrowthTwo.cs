@@ -583,12 +583,13 @@ namespace GameServer.Handlers
         static void ClassAndVip(Server server)
         {
             // A class change: a career of the next stage of the role's line, at the level it needs
-            // (below it, error 1901 of ErrorCode.issue19: transfer_level_unenough).
+            // (below it, error 1901 of ErrorCode.issue19: transfer_level_unenough); the new class's gift.
             server.On<U2GS_ChangeCarrer>((s, msg) =>
             {
                 Cfgplayer_desc next = Cfgplayer_desc.Get((int)msg.m_newCareer);
                 bool ok = next != null && Cfgplayer_desc.GetNextStageCareers((int)s.role.career).Contains((int)msg.m_newCareer) && s.role.level >= next.level_limit;
                 if (ok) s.role.career = msg.m_newCareer;
+                if (ok) foreach (int[] gift in next.gift) Give(s, gift[0], gift[1]);
                 else if (next != null && s.role.level < next.level_limit) s.Send(new GS2U_Error { m_errorCode = 1901, m_params = new List<string>() });
                 s.Send(new GS2U_ChangeCarrer { m_result = ok, m_newCareer = ok ? msg.m_newCareer : s.role.career });
             });
