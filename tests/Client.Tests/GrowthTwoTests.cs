@@ -35,7 +35,7 @@ namespace Client.Tests
         {
             typeof(WingPanel), typeof(WingOneTouch), typeof(RunePanel), typeof(RuneTips), typeof(RuneCastEndPanel), typeof(TransformPanel), typeof(TransferPanel),
             typeof(AchievementPanel), typeof(BadgeObjectPanel), typeof(NewAchievementPanel), typeof(NewBadgeItemPanel), typeof(ImproveFoece.ImproveForcePanel),
-            typeof(LifeSkillPanel), typeof(LifeSkillBuyPanel), typeof(LifeSkillBuySpiritPanel), typeof(VipPanel), typeof(ItemJumpPanel), typeof(MessageBoxPanel),
+            typeof(LifeSkillPanel), typeof(LifeSkillBuyPanel), typeof(LifeSkillBuySpiritPanel), typeof(VipPanel), typeof(UIScene).Assembly.GetType("KnightRewardPanel"), typeof(RechargeActivityPanel), typeof(ItemJumpPanel), typeof(MessageBoxPanel),
         };
 
         /// <summary>Closes the panels of these jobs that are open.</summary>
@@ -341,7 +341,8 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 30: the VIP icon of the head opens the VIP panel: the level and what each level gives.
+        // Job 30: the VIP icon of the head opens the VIP panel: the level and what each level gives;
+        // a charge reward tier's VIP cell opens KnightRewardPanel with that level's privileges.
         [Fact]
         public void VipPanelShowsTheLevels()
         {
@@ -352,6 +353,13 @@ namespace Client.Tests
             Assert.Contains("Top up 100 more to reach the next level", vip);
             Assert.Contains("Name: VIP 1", vip);
             Assert.Contains("1.One more wing raise a day", vip);
+            CloseAll();
+
+            // The charge rewards' first tier shows its VIP level; its cell opens KnightRewardPanel.
+            string knight = Function(30, "click RechargeActivityPanel/Anchor/Activities/List/Grid/0/Bg", "wait 1",
+                "click RechargeActivityPanel/Anchor/Pages/CumulativeCharge/Rewards/List/Grid/0/List/Grid/knight", "wait 1");
+            Assert.Contains("KnightRewardPanel/Anchor/Name: VIP 1", knight);
+            Assert.Contains("Grid/Item/Desc: 1.One more wing raise a day", knight);
             CloseAll();
         }
 
