@@ -65,7 +65,7 @@ class PanelLogicManager : Singleton<PanelLogicManager>
     public void EnterGameCreateMsg()
     {
         Singleton<CharacterAttributePLogic>.Instance.EnterGameCreateMsg();
-        Singleton<SkillPanelLogic>.Instance.EnterGameCreateMsg();
+        Singleton<SkillPanelLogic>.Create().EnterGameCreateMsg();
         Singleton<GuardSkyCityPanelLogic>.Instance.EnterGameCreateMsg();
         Singleton<PetRoundBattleResultLogic>.Instance.EnterGameCreateMsg();
         Goods.BackpackInfoManager.Instance.Initialize();
