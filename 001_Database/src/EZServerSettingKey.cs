@@ -1,7 +1,7 @@
 /// <summary>
-/// Keys of the server settings (GameSettingData). No message or table here gives the numbers: the names in plain order.
+/// Keys of the server settings (GameSettingData); the login days are PlayerVarReadOnly_AccLoginDayAll, the key ThirtyDaysLandingManager reads.
 /// </summary>
 public enum EZServerSettingKey
 {
-    TOTAL_LOGIN_DAYS,
+    TOTAL_LOGIN_DAYS = 25021,
 }

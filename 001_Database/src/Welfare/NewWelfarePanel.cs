@@ -47,7 +47,7 @@ namespace Welfare
                 vfxObj = btnTrs.FindChild("Vfx").gameObject;
                 highSpr = btnTrs.Find("Check").GetComponent<UISprite>();
                 //按钮是否开启
-                isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.ShowNoVfx;
+                isShow = MainMenuPanel.IsMenuActive(info.openconditions, info.parameter) && info.showType != WelfareShowType.NoShow;
 
                 switch (type)
                 {
