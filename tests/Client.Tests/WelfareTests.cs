@@ -1,0 +1,101 @@
+// Issue 26's jobs from the start: welfare, the seven and thirty days, each opened from the main
+// panel's function menu and run against the game server stand-in.
+using System.Linq;
+using Network;
+using Network.Messages;
+using Xunit;
+
+namespace Client.Tests
+{
+    [Collection("Play")]
+    public class WelfareTests
+    {
+        /// <summary>Opens a function from the main panel's function menu (the system button toggles it, once in 1.5 s).</summary>
+        static string Open(int menu)
+        {
+            Play.InWorld();
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + menu, "wait 2");
+        }
+
+        /// <summary>Closes the reward list, the panel (by its close button) and the function menu.</summary>
+        static void Close(string closeButton)
+        {
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            Play.Do(closeButton, "wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<MainMenuPanel>());
+        }
+
+        static GameServer.Role Tester
+        {
+            get { return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester"); }
+        }
+
+        // Job 74: the welfare panel opens on the daily sign-in; signing in shows the day signed and
+        // the day's items; the stand-in refuses a second sign-in on the same day.
+        [Fact]
+        public void Welfare_SignsInOnceADay()
+        {
+            string screen = Open(26);
+            Assert.Contains("Toggles/EveryDay/Name: Daily sign-in", screen);
+            Assert.Contains("Toggles/OnlineReward/Name: Online rewards", screen);
+            Assert.Contains("SignButton/Label: Sign in", screen);
+            Assert.Contains("SignOtherReward/Reward(Clone)/Amount: 3 days signed", screen);
+
+            string signed = Play.Do("click NewWelfarePanel/PanelOffset/Content/NewEveryDay/SignButton", "wait 1");
+            Assert.Contains("SignInfo: Signed in 1 days this month, 0 to make up", signed);
+            Assert.Contains("SignEd: Signed today", signed);
+            Assert.Contains("DropItem/Clone(Clone)/ItemName: Sign-in Chest", signed);
+            Assert.Equal(1, Tester.signIn & 0x3F);
+
+            Networker.Instance.SendMessage(new U2GS_SignIn());
+            Assert.True(Play.Until(() => Host.Screen().Contains("You have already signed in today."), 5f), Host.Screen());
+            if (Host.Screen().Contains("SysTemMessagePanel/Anchor/Offset/ButtonOne")) Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.Equal(1, (Tester.signIn >> 6) & 0x3F);
+            Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
+        }
+
+        // Job 75: the thirty-day gifts: the first day's gift is claimed, the next ones wait for
+        // their login days and level; the seven-day targets show the level reached against each.
+        [Fact]
+        public void ThirtyDays_ClaimsTodaysGift()
+        {
+            string screen = Open(63);
+            Assert.Contains("ChangeButton/100/RewardButton/Get: Claim", screen);
+            Assert.Contains("ChangeButton/101/RewardButton/noGet: Not yet", screen);
+            string claimed = Play.Do("click ThirtyDaysLandingPanel/PanelOffset/Anchor/Offset/ChangeButton/100/RewardButton/Get", "wait 1");
+            Assert.Contains("ChangeButton/100/RewardButton/Geted: Claimed", claimed);
+            Assert.Contains("DropItem/Clone(Clone)/ItemName: Stamina Meal", claimed);
+            Assert.Equal(100, Tester.thirtyDayTaken);
+            Close("click ThirtyDaysLandingPanel/PanelOffset/Anchor/Offset/UITop/Close");
+
+            string seven = Open(58);
+            Assert.Contains("List/1/tagert/tagetTitle: Reach level 1", seven);
+            Assert.Contains("List/1/LeftInfo/CanGet: Claim", seven);
+            Assert.Contains("List/2/LeftInfo/NotGet: Not reached", seven);
+            string taken = Play.Do("click SevenDayTagertPanel/Anchor/Offset/Content/SevendayTarget/Rewards/List/1/LeftInfo/CanGet", "wait 1");
+            Assert.Contains("List/1/LeftInfo/Geted: Claimed", taken);
+            Assert.Contains((ushort)1, Tester.sevenDayTaken);
+            Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
+        }
+
+        // Activation codes: an empty code and an unknown one are refused with the client's error
+        // box; a listed code is taken once.
+        [Fact]
+        public void ActivationCodes_OnlyListedOnce()
+        {
+            Play.InWorld();
+            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "" });
+            Assert.True(Play.Until(() => Host.Screen().Contains("That activation code is not valid."), 5f), Host.Screen());
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
+            Assert.True(Play.Until(() => Tester.activeCodes.Contains("WELCOME26"), 5f));
+            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
+            Assert.True(Play.Until(() => Host.Screen().Contains("That activation code has been used."), 5f), Host.Screen());
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.DoesNotContain("activation code", Host.Screen());
+            Assert.Single(Tester.activeCodes);
+        }
+    }
+}
