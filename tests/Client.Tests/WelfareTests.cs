@@ -97,5 +97,15 @@ namespace Client.Tests
             Assert.DoesNotContain("activation code", Host.Screen());
             Assert.Single(Tester.activeCodes);
         }
+
+        // Job 83: a notice the server sends scrolls across the marquee.
+        [Fact]
+        public void Marquee_ShowsTheServersNotice()
+        {
+            Play.InWorld();
+            foreach (GameServer.Session s in Play.host.gameServer.Players)
+                s.Send(new GS2U_NoticeAdd { m_notice = new System.Collections.Generic.List<NoticeInfo> { new NoticeInfo { m_id = 2602, m_type = 1, m_content = "The mail box opens at noon.", m_duration = 60 } } });
+            Assert.True(Play.Until(() => Host.Screen().Contains("MarqueePanel/Anchor/Offset/Panel/Describe(Clone)") && Host.Screen().Contains("The mail box opens at noon."), 10f), Host.Screen());
+        }
     }
 }
