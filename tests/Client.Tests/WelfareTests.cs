@@ -80,6 +80,25 @@ namespace Client.Tests
             Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
         }
 
+        // Job 80: the settings change the picture quality, power saving and mail from friends only;
+        // saving (after the client's confirmation) keeps them in PlayerPrefs and on the stand-in.
+        [Fact]
+        public void Settings_SavedLocallyAndOnTheServer()
+        {
+            string screen = Open(16);
+            Assert.Contains("music_Component/Detail/Label_Font: Music", screen);
+            Assert.Contains("hangContents/ConfigureOption/LockPos/24_n_1: Lock position", screen);
+            const string P = "click GameSettingPanel/PanelOffset/";
+            string high = Play.Do(P + "Contents/ImageQuality/viewEffect/high", P + "hangContents/OtherSetting/mailOnlyFriend_Component/Switch",
+                P + "Contents/sameScreenCount/powerSavingMode_Component/Switch", "click GameSettingPanel/Anchor/Offset/1_Save_Btn", "wait 1");
+            Assert.Contains("viewEffect/high/selected: (selected)", high);
+            Assert.Contains("InformationText/Text: Save the settings and close?", high);
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => Tester.switches.ContainsKey((uint)GameSettingData.GameSettingType.PlayerBitVar_OnlyReceiveFriendMail), 5f));
+            Assert.Equal(3, UnityEngine.PlayerPrefs.GetInt(GameSettingData.GameSettingLocalSave.GameSetting_EffectLOD_Skill.ToString(), 0));
+            Close("click GameSettingPanel/PublicUI/TopLeft/Close");
+        }
+
         // Activation codes: an empty code and an unknown one are refused with the client's error
         // box; a listed code is taken once.
         [Fact]
