@@ -5,6 +5,7 @@
   Data/Source/_LocaleText.txt -> Data/StreamingAssets/Database/CHT/_LocaleText.bt
   Data/Source/maps.txt        -> Data/StreamingAssets/PathGridRunTime/<level>_PathGrid.bytes
   Data/Source/ErrorCode.txt   -> Data/StreamingAssets/Database/ErrorCode.bt
+  Data/Source/Help.txt        -> Data/StreamingAssets/FileRoot/Help.bt
 
 Each may have parts beside it (config.<part>.txt, _LocaleText.<part>.txt), read after it in name
 order: the rows of a table named in several files are joined (its column types must be the same),
@@ -25,6 +26,9 @@ maps.txt (and maps.<part>.txt): "grid <level> <columns> <rows> <cell size> [<col
 per line: a map's path grid as PathGridDataRunTime.Load reads it, at height 0, placed at the origin.
 ErrorCode.txt (and ErrorCode.<part>.txt): "<server error code><tab><string id><tab><tip type>" per line,
 as GameLogic.ErrorCode reads them: a count, then the three numbers of each code.
+Help.txt (and Help.<part>.txt): "<group><tab><help id><tab><string id>" per line, the help pages'
+tree as HelpManager.LoadFileTree reads it: a count of groups, then each group's name, its count of
+pages and each page's help id (a Cfghelp id) and the string id of its text.
 """
 import glob
 import os
@@ -209,6 +213,21 @@ def write_error_codes():
     return i32(len(rows)) + b"".join(i32(c) + i32(t) + i32(k) for c, t, k in rows)
 
 
+def write_help():
+    groups = {}
+    for path in sources("Help"):
+        if not os.path.exists(path):
+            continue
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.strip() == "" or line.startswith("#"):
+                    continue
+                group, page, content = line.split("\t")[:3]
+                groups.setdefault(group, []).append((page, int(content)))
+    return i32(len(groups)) + b"".join(text(g) + i32(len(p)) + b"".join(text(n) + i32(c) for n, c in p)
+                                       for g, p in groups.items())
+
+
 def main():
     os.makedirs(TARGET, exist_ok=True)
     config, strings = write_config(), write_strings()
@@ -219,6 +238,11 @@ def main():
     write_grids()
     with open(os.path.join(os.path.dirname(TARGET), "ErrorCode.bt"), "wb") as f:
         f.write(write_error_codes())
+    help_tree = write_help()
+    if help_tree != i32(0):
+        os.makedirs(os.path.join(os.path.dirname(os.path.dirname(TARGET)), "FileRoot"), exist_ok=True)
+        with open(os.path.join(os.path.dirname(os.path.dirname(TARGET)), "FileRoot", "Help.bt"), "wb") as f:
+            f.write(help_tree)
 
 
 if __name__ == "__main__":

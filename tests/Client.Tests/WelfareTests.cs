@@ -99,6 +99,23 @@ namespace Client.Tests
             Close("click GameSettingPanel/PublicUI/TopLeft/Close");
         }
 
+        // Job 81: the settings panel's Help button opens its help group (PanelHelp), the first page
+        // shown; another page's button shows its text.
+        [Fact]
+        public void Help_ShowsThePanelsPages()
+        {
+            Open(16);
+            string help = Play.Do("click GameSettingPanel/PublicUI/TopLeft/Help", "wait 1");
+            Assert.Contains("HelpPanel/Anchor/Offset/Contain/Name: Display", help);
+            Assert.Contains("Contain/Panel/Desc: Quality: low, medium or high", help);
+            string page = Play.Do("click HelpPanel/Anchor/Offset/SwitchBtn/BtnTree/Battery", "wait 1");
+            Assert.Contains("HelpPanel/Anchor/Offset/Contain/Name: Battery", page);
+            Assert.Contains("Contain/Panel/Desc: Power saving lowers the frame rate", page);
+            Play.Do("click HelpPanel/Anchor/Offset/CloseButton", "wait 1");
+            Assert.Null(Play.Panel<HelpPanel>());
+            Close("click GameSettingPanel/PublicUI/TopLeft/Close");
+        }
+
         // Activation codes: an empty code and an unknown one are refused with the client's error
         // box; a listed code is taken once.
         [Fact]
