@@ -5,6 +5,7 @@
 // main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin) answer beside it.
 // Sign-in answers with the one account its settings name ("account": token, user id, user name), with
 // no password and no account service behind it; the store lists its settings' "payList", payments answer unpaid.
+// A picture saved to the gallery is copied to the data folder's Gallery.
 using System;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -217,6 +218,14 @@ namespace PlatformSdk
                         string bill = "local-" + (++s_Bills);
                         s_PaidOrders[bill] = Convert.ToInt32(args[11]);
                         UnitySendMessage("onSuccess", new JsonObject { ["billNo"] = bill, ["accessToken"] = Setting("clientId") }.ToJsonString());
+                        return null;
+                    }
+                case "SavePicToGallery":
+                    {
+                        // The phone's gallery: a copy of the picture (args: its path, its name) in the data folder's Gallery.
+                        string gallery = Path.Combine(Application.persistentDataPath, "Gallery");
+                        Directory.CreateDirectory(gallery);
+                        File.Copy(args[0].ToString(), Path.Combine(gallery, args[1] + ".png"), true);
                         return null;
                     }
                 case "RequestPermission":

@@ -116,6 +116,22 @@ namespace Client.Tests
             Close("click GameSettingPanel/PublicUI/TopLeft/Close");
         }
 
+        // Job 82: photo mode from the main panel's camera button: a photo taken (the engine's blank
+        // picture of the screen) is saved to the game's photo folder and through the platform to the gallery.
+        [Fact]
+        public void Camera_SavesAPhotoToTheGallery()
+        {
+            Play.InWorld();
+            string gallery = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Gallery");
+            int before = System.IO.Directory.Exists(gallery) ? System.IO.Directory.GetFiles(gallery).Length : 0;
+            Assert.Contains("CameraPanel/right/play: Take photo", Play.Do("click MainPanel/Bottom/BottomNode/Chat/camera", "wait 1"));
+            string saved = Play.Do("click CameraPanel/right/play", "wait 1", "click CameraPanel/picPanel/tweenScale/save", "wait 1");
+            Assert.Contains("SystemInfoPanel/Anchor/Offset/Describe(Clone): [00ff00]The photo is saved to your gallery.", saved);
+            Assert.Equal(before + 1, System.IO.Directory.GetFiles(gallery, "*.png").Length);
+            Play.Do("click CameraPanel/left/close", "wait 1");
+            Assert.Null(Play.Panel<CameraPanel>());
+        }
+
         // Activation codes: an empty code and an unknown one are refused with the client's error
         // box; a listed code is taken once.
         [Fact]
