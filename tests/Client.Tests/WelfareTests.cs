@@ -132,6 +132,30 @@ namespace Client.Tests
             Assert.Null(Play.Panel<CameraPanel>());
         }
 
+        // Job 76: the operation activities the stand-in runs: the top-up total (nothing paid, so
+        // not reached) and the spending rebate, whose first tier is claimed once.
+        [Fact]
+        public void OperationActivities_RebateClaimedOnce()
+        {
+            Play.InWorld();
+            // The activities' tiers come a moment after world entry (the main panel's activity bar asks for them).
+            OperationActivity.OperationActivityManager om = OperationActivity.OperationActivityManager.Instance;
+            Assert.True(Play.Until(() => om.GetDataByType(OperationActivity.OperationActivityType.CumulativeRecharge) != null
+                && om.CheckOpen(OperationActivity.OperationActivityType.CumulativeRecharge), 10f));
+            string screen = Open(71);
+            Assert.Contains("Toggles/CumulativeRecharge/Name: Top-up total", screen);
+            Assert.Contains("LeftInfo/Describe: Top up 60 diamonds (0/60)", screen);
+            Assert.DoesNotContain("LeftInfo/NotGet: Claim", screen);
+            string rebate = Play.Do("click OperationActivityPanel/PublicUI/TogglesOffset/Toggles/RechargeRebate", "wait 1");
+            Assert.Contains("LeftInfo/Describe: Use 100 diamonds (150/100)", rebate);
+            Assert.Contains("LeftInfo/CanGet: Not reached", rebate);
+            string claimed = Play.Do("click OperationActivityPanel/PanelOffset/Content/RechargeRebate/Rewards/List/Copy(Clone)#1/LeftInfo/NotGet", "wait 1");
+            Assert.Contains("LeftInfo/Geted: Claimed", claimed);
+            Assert.DoesNotContain("LeftInfo/NotGet: Claim", claimed);
+            Assert.Equal(new uint[] { 2611 }, Tester.businessTaken);
+            Close("click OperationActivityPanel/PublicUI/TopLeft/Close");
+        }
+
         // Activation codes: an empty code and an unknown one are refused with the client's error
         // box; a listed code is taken once.
         [Fact]

@@ -428,9 +428,10 @@ namespace GameServer.Handlers
                             m_id = (uint)b["id"], m_platformItemID = "local/" + b["item"] + "/" + b["item"], m_name = b["name"].ToString(), m_des = string.Empty,
                             m_pic = string.Empty, m_activityType = RechargeMoney, m_claimNum = 1, m_rewardCoinType = (byte)WealthType.Diamond, m_rewardCoinNum = (uint)b["bonus"],
                         });
+                // The operation activities' tiers (issue 26's welfare file) beside them.
+                list.AddRange(WelfareJobs.Businesses(server, msg.m_activityType));
                 s.Send(new GS2U_BusinessInfo { m_lists = list });
-                s.Send(msg.m_activityType == RechargeMoney ? RechargeClaims(server, s.role)
-                    : new GS2U_BusinessPlayerInfo { m_activityType = msg.m_activityType, m_claimConsume = new List<CoinConsume>(), m_claimNum = new List<ActivityNum>() });
+                s.Send(msg.m_activityType == RechargeMoney ? RechargeClaims(server, s.role) : WelfareJobs.BusinessPlayerInfo(s, msg.m_activityType));
             });
             // A charge reward (type 2, the accumulated charge's tier): its diamonds reached, above the tier taken.
             server.On<U2GS_RechargeGettingEvent>((s, msg) =>
