@@ -33,7 +33,7 @@ namespace Client.Tests
         }
 
         // Job 74: the welfare panel opens on the daily sign-in; signing in shows the day signed and
-        // the day's items; the stand-in refuses a second sign-in on the same day.
+        // the day's items; the stand-in refuses a second sign-in on the same day. Then the online rewards.
         [Fact]
         public void Welfare_SignsInOnceADay()
         {
@@ -53,6 +53,18 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("You have already signed in today."), 5f), Host.Screen());
             if (Host.Screen().Contains("SysTemMessagePanel/Anchor/Offset/ButtonOne")) Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
             Assert.Equal(1, (Tester.signIn >> 6) & 0x3F);
+
+            // The online rewards: the one whose minutes are reached is claimed once; the stand-in
+            // refuses the one not yet reached.
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            const string L = "NewWelfarePanel/PanelOffset/Content/OnlineReward/Rewards/List/";
+            string page = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/OnlineReward#1", "wait 1");
+            Assert.Contains("List/1/LeftInfo/Text: Online 10 minutes", page);
+            Assert.Contains("List/2/LeftInfo/Text: Online 30 minutes", page);
+            string claimed = Play.Do("click " + L + "1/LeftInfo/NotGet", "wait 1", "click " + L + "2/LeftInfo/NotGet", "wait 1");
+            Assert.Contains("List/1/LeftInfo/Geted: Claimed", claimed);
+            Assert.Contains("List/2/LeftInfo/NotGet: Claim", claimed);
+            Assert.Equal(1UL, Tester.onlineRewards);
             Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
         }
 
