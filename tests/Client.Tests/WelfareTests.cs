@@ -1,6 +1,7 @@
 // Issue 26's jobs from the start: welfare, the seven and thirty days, each opened from the main
 // panel's function menu and run against the game server stand-in.
 using System.Linq;
+using Common;
 using Network;
 using Network.Messages;
 using Xunit;
@@ -186,13 +187,12 @@ namespace Client.Tests
             Assert.Single(Tester.activeCodes);
         }
 
-        // Job 83: a notice the server sends scrolls across the marquee.
+        // Job 83: a notice the server sends (its GM command "&notice", sent as world chat) scrolls across the marquee.
         [Fact]
         public void Marquee_ShowsTheServersNotice()
         {
             Play.InWorld();
-            foreach (GameServer.Session s in Play.host.gameServer.Players)
-                s.Send(new GS2U_NoticeAdd { m_notice = new System.Collections.Generic.List<NoticeInfo> { new NoticeInfo { m_id = 2602, m_type = 1, m_content = "The mail box opens at noon.", m_duration = 60 } } });
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&notice The mail box opens at noon.", 0ul, "");
             Assert.True(Play.Until(() => Host.Screen().Contains("MarqueePanel/Anchor/Offset/Panel/Describe(Clone)") && Host.Screen().Contains("The mail box opens at noon."), 10f), Host.Screen());
         }
     }
