@@ -155,5 +155,34 @@ namespace Client.Tests
             Play.Do("click ClosetPanel/PanelOffset/Back/Close");
             CloseMenu();
         }
+
+        // Job 78: in its own home, the role puts a pet into the pet yard (BreedPanel, from HomePanel),
+        // finds no food to feed it with, and takes it back.
+        [Fact]
+        public void Homestead_PutsAPetInTheYardAndTakesItBack()
+        {
+            Open(60);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            if (role.home == null)
+                Play.Do("click HomePanel/btns/infoBtn", "wait 1", "type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            else Play.Do("click HomePanel/btns/infoBtn", "wait 1");
+            Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5", "wait 1.6", "click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/60", "wait 1");
+            string screen = Play.Do("click HomePanel/btns/levelBtn", "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Snow Wolf", screen);
+            Assert.Contains("Item(Clone)/LblName: Fire Fox", screen);
+            screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 1");
+            Assert.Contains("Btns/Btn2/Label: Feed", screen);
+            Assert.Single(role.home.farming);
+            // No food in the bag: the client says so and sends nothing.
+            screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn2", "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Meat Bone", screen);
+            screen = Play.Do("click BuyFoodPanel/List/Item(Clone)#1/Btn", "wait 0.5");
+            Assert.Contains("You have no pet food", screen);
+            Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 0.5", "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Empty(role.home.farming);
+            Play.Do("click BreedPanel/Anchor/Info/BtnExit", "click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            Assert.True(Play.inWorld);
+            CloseMenu();
+        }
 }
 }
