@@ -184,5 +184,25 @@ namespace Client.Tests
             Assert.True(Play.inWorld);
             CloseMenu();
         }
+
+        // Job 31: the second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
+        [Fact]
+        public void Pets_SwitchesTheFightingPet()
+        {
+            const string info = "MAndPPanel/Anchor/Offset/Pages/Info/";
+            Open(5);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            Play.Do("click " + info + "Content/List/1", "click " + info + "MAndPInfoBasePanel/Content/Attribute/Up/ButtonChange", "wait 1");
+            Assert.Equal(2, role.pets.Find(p => p.m_petID == 9202).m_status);
+            Assert.Equal(0, role.pets.Find(p => p.m_petID == 9201).m_status);
+            MountAndPet.MAndPManager pets = Common.Singleton<MountAndPet.MAndPManager>.Instance;
+            Assert.Equal("9201:Rest,9202:BattleIn", string.Join(",", pets.MAPetList.GetRange(0, 2).ConvertAll(n => n.ID + ":" + n.Status)));
+            // Back to the first pet, as the other tests expect.
+            pets.SwitchPet(9201);
+            Play.Do("wait 1");
+            Assert.Equal(2, role.pets.Find(p => p.m_petID == 9201).m_status);
+            Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
+            CloseMenu();
+        }
 }
 }

@@ -164,6 +164,7 @@ namespace MountAndPet
 			MAndPInfoPanel.SetStartUpInfo(0, m_starBar);
 
 			UIEventListener.Get(m_buttonUpdate.gameObject).onClick += OnButtonUpdate;
+			UIEventListener.Get(m_buttonChange.gameObject).onClick += OnButtonChange;
 
 			stuffStar = transform.Find("Up/Stuff").gameObject;
 			UIEventListener.Get(stuffStar).onClick += OnButtonStuff;
