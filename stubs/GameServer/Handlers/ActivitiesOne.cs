@@ -83,6 +83,8 @@ namespace GameServer.Handlers
                 role.actionPoint = 100;
             };
             server.enteredWorld += EnterWorld;
+            server.Gm("battlefield", (s, words) => s.Send(new GS2U_synch_lsbattlefield_state { m_state = 1 }));
+            server.Gm("activities", (s, words) => OpenActivities(s));
 
             // 53 Daily hub: activeness chests, action points, entering an activity's map.
             server.On<U2GS_ReceiveDailyActiveAward>((s, msg) =>
@@ -760,13 +762,7 @@ namespace GameServer.Handlers
                     new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERARENAOPEN, m_bitValue = true },
                 },
             });
-            // The limited activities of today: the king war is under way, the battle royale and the
-            // bike race take sign-ups, the dark land is not open yet; the disordered world opens.
-            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
-            SendState(s, ActivityType.Race, 0, ActivityState.starting);
-            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
             SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
-            s.Send(new GS2U_synch_lsbattlefield_state { m_state = 1 });
 
             // The bosses: the first is up, the second was killed and comes back in ten minutes.
             ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -779,6 +775,18 @@ namespace GameServer.Handlers
                 },
             });
             s.Send(new GS2U_BossBattleState { m_flag = (byte)BossTimeState.NEW_BATTLE, m_mapID = WorldBossMap });
+        }
+
+        /// <summary>
+        /// The limited activities of the day open (the GM command "&amp;activities"): the king war is
+        /// under way, the battle royale and the bike race take sign-ups. The disordered world opens
+        /// on "&amp;battlefield".
+        /// </summary>
+        public static void OpenActivities(Session s)
+        {
+            SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
+            SendState(s, ActivityType.Race, 0, ActivityState.starting);
+            SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
         }
 
         static void SendState(Session s, ActivityType type, uint mapId, ActivityState phase)

@@ -1,0 +1,121 @@
+using System.Linq;
+using UnityEngine;
+using Common;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The world jobs (issue 17) from the program's start, over the stand-in servers: walking with
+    /// the control pad, talking to an NPC through the task tracker, handing a task in, running to
+    /// the ore of a gathering task.
+    /// </summary>
+    [Collection("Play")]
+    public class WorldJobsTests
+    {
+        static GameServer.Role Role()
+        {
+            return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+        }
+
+        /// <summary>The path of the task tracker's item whose description reads so (the live one of its task).</summary>
+        static string TaskItem(string desc)
+        {
+            Transform list = Object.FindObjectsOfType<Transform>().First(t => t.name == "TaskList" && t.parent.parent.parent.name == "TaskTipsPanel");
+            int k = 0;
+            for (int i = 0; i < list.childCount; i++)
+            {
+                Transform item = list.GetChild(i);
+                if (!item.gameObject.activeInHierarchy || item.name != "TaskItem(Clone)") continue;
+                k++;
+                if (item.Find("taskDesc").GetComponent<UILabel>().text == desc) return "TaskTipsPanel/Anchor/Offset/TaskList/TaskItem(Clone)#" + k;
+            }
+            return null;
+        }
+
+        // Job 7: a drag in the control pad's corner walks the role; the position it reports
+        // (U2GS_MoveTo, U2GS_StopMove) is the one the game server keeps.
+        [Fact]
+        public void ThePadWalksTheRole()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            float x = role.x;
+            Play.Do("drag 100 100 200 100 1", "wait 1");
+            Assert.True(Play.Until(() => role.x > x + 1f, 10f), "the role stayed at " + role.x);
+            Assert.Equal(role.x, PelnoTra.LPersistentData.localPlayer.position2d.x, 1);
+            // Back the other way, near the start map's NPCs again.
+            float far = role.x;
+            Play.Do("drag 200 100 100 100 1", "wait 1");
+            Assert.True(Play.Until(() => role.x < far - 1f, 10f), "the role stayed at " + role.x);
+        }
+
+        // Jobs 9 and 10: the tracker lists the main task; running it talks to the Elder (the plot
+        // lines of the show2 table), the stand-in counts the talk and the Elder hands out the side
+        // task; handing the main task in brings the next one.
+        [Fact]
+        public void TalkingToTheElderCompletesTheTaskAndTheNextComes()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            if (!role.doneTasks.Contains(1701))
+            {
+                Assert.Contains("Talk to the Elder", Host.Screen());
+                Play.Do("wait 5");
+                string talk = Play.Do("click " + TaskItem("Talk to the Village Elder"), "wait 2");
+                Assert.Contains("Village Elder", talk);
+                Assert.True(Play.Until(() => role.tasks.Exists(t => t.id == 1701 && t.cur == 1), 20f), Host.Screen());
+                Assert.Contains(role.tasks, t => t.id == 1711);
+                Play.Do("wait 1", "click " + TaskItem("Talk to the Village Elder"));
+                Assert.True(Play.Until(() => role.doneTasks.Contains(1701), 10f), Host.Screen());
+            }
+            Assert.True(Play.Until(() => TaskItem("Mine iron ore") != null, 10f), Host.Screen());
+            Assert.Contains("Iron for the forge", Host.Screen());
+            Assert.Contains("Visit the smith", Host.Screen());
+        }
+
+        // Job 12, first part: the gathering task runs the role to the ore the map places (its
+        // MapInfo stub) and offers the collect button with the item's text.
+        [Fact]
+        public void TheGatherTaskRunsToTheOre()
+        {
+            TalkingToTheElderCompletesTheTaskAndTheNextComes();
+            Play.Do("click " + TaskItem("Mine iron ore"));
+            Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
+            Vector2 ore = new Vector2(10, 7);
+            Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
+        }
+
+        // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
+        // command "&die" sent as world chat); the revival panel opens and reviving at the camp
+        // brings the role back with its life.
+        [Fact]
+        public void DeathOpensTheRevivalPanelAndTheRoleRevives()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&die", 0ul, "");
+            Assert.True(Play.Until(() => Play.Panel<RevivalPanel>() != null, 10f), Host.Screen());
+            Assert.True(role.dead);
+            string revival = Play.Do("wait 1");
+            Assert.Contains("Revive at camp", revival);
+            Play.Do("click RevivalPanel/Anchor/Offset/NormalMode/SureButton");
+            Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 10f), Host.Screen());
+            Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
+        }
+    
+        // Job 9: tapping an NPC of the start map (twice: select, then talk) sends the talk; the
+        // stand-in's answer opens the NPC's dialogue with its name and words from the npc table.
+        [Fact]
+        public void TappingTheSmithOpensHisDialogue()
+        {
+            Play.InWorld();
+            string smith = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 2) + "]";
+            string dialogue = Play.Do("tap " + smith, "wait 1", "tap " + smith, "wait 3");
+            Assert.Contains("NpcName: Blacksmith Bram", dialogue);
+            Assert.Contains("Content: My forge is cold without iron ore.", dialogue);
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close");
+            Assert.True(Play.Until(() => Play.Panel<NewNpcDialoguePanel>() == null, 5f), Host.Screen());
+        }
+    }
+}
