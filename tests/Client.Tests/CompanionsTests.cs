@@ -163,7 +163,8 @@ namespace Client.Tests
         {
             Open(60);
             GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
-            if (role.home == null)
+            bool created = role.home == null;
+            if (created)
                 Play.Do("click HomePanel/btns/infoBtn", "wait 1", "type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
             else Play.Do("click HomePanel/btns/infoBtn", "wait 1");
             Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5", "wait 1.6", "click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/60", "wait 1");
@@ -182,6 +183,8 @@ namespace Client.Tests
             Assert.Empty(role.home.farming);
             Play.Do("click BreedPanel/Anchor/Info/BtnExit", "click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
             Assert.True(Play.inWorld);
+            // The home made here goes again, so the home test still finds the role without one.
+            if (created) role.home = null;
             CloseMenu();
         }
 
