@@ -207,5 +207,37 @@ namespace Client.Tests
             Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
             CloseMenu();
         }
+
+        // Job 32: the pet territories (function menu): the role's two territories, their records
+        // (a plunder by another role), and a plunder search that finds that role's territory.
+        [Fact]
+        public void PetTerritory_ListsRecordsAndSearches()
+        {
+            const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            GameServer.Role role = server.world.RoleByName("Tester");
+            uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (rowan.territories.Count == 0)
+                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            if (role.territoryDefences.Count == 0)
+                role.territoryDefences.Add(new Network.Messages.TerritoryHistoryCell { m_roleID = rowan.id, m_roleName = "Rowan", m_time = now - 60, m_territoryID = 1, m_cfgReward = 1, m_count1 = 2, m_count2 = 1 });
+            string screen = Open(55);
+            Assert.Contains("txt: Territory 1", screen);
+            Assert.Contains("txt: Territory 2", screen);
+            Assert.Contains("main/petCount/value: 2/2", screen);
+            screen = Play.Do("click " + main + "main/btns/recordBtn", "wait 1");
+            System.IO.File.WriteAllText("/tmp/r20/t1.txt", screen);
+            Assert.Contains("name: Rowan", screen);
+            Assert.Contains("desc: Defended territory 1", screen);
+            Play.Do("click PetTerritoryRecordPanel/Anchor/ButtonClose");
+            screen = Play.Do("click " + main + "main/btns/robBtn", "wait 6.5");
+            System.IO.File.WriteAllText("/tmp/r20/t2.txt", screen);
+            Assert.Contains("territory/name/nameLabel: Rowan", screen);
+            Play.Do("click " + main + "searchPanel/panel/btns/backBtn", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
 }
 }
