@@ -228,14 +228,16 @@ namespace Client.Tests
             Assert.Contains("txt: Territory 2", screen);
             Assert.Contains("main/petCount/value: 2/2", screen);
             screen = Play.Do("click " + main + "main/btns/recordBtn", "wait 1");
-            System.IO.File.WriteAllText("/tmp/r20/t1.txt", screen);
             Assert.Contains("name: Rowan", screen);
             Assert.Contains("desc: Defended territory 1", screen);
             Play.Do("click PetTerritoryRecordPanel/Anchor/ButtonClose");
             screen = Play.Do("click " + main + "main/btns/robBtn", "wait 6.5");
-            System.IO.File.WriteAllText("/tmp/r20/t2.txt", screen);
             Assert.Contains("territory/name/nameLabel: Rowan", screen);
-            Play.Do("click " + main + "searchPanel/panel/btns/backBtn", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            // Plundering it: the defenders' power shows; attacking with no pet chosen is refused.
+            screen = Play.Do("click " + main + "searchPanel/panel/btns/robBtn", "wait 0.5", "click " + main + "robPanel/attackBtn");
+            Assert.Contains("defenceFight/value: 200", screen);
+            Assert.Contains("Choose the pets that fight first", screen);
+            Play.Do("click " + main + "robPanel/backBtn", "click " + main + "searchPanel/panel/btns/backBtn", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
             Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
         }
