@@ -237,7 +237,18 @@ namespace Client.Tests
             screen = Play.Do("click " + main + "searchPanel/panel/btns/robBtn", "wait 0.5", "click " + main + "robPanel/attackBtn");
             Assert.Contains("defenceFight/value: 200", screen);
             Assert.Contains("Choose the pets that fight first", screen);
-            Play.Do("click " + main + "robPanel/backBtn", "click " + main + "searchPanel/panel/btns/backBtn", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            // The role's pets fill the places; the attack loads the battle map and shows the spoils.
+            Play.Do("click " + main + "robPanel/attack/1/bg", "wait 0.5", "click " + main + "editePet/oneKeyBtn", "click " + main + "editePet/saveBtn");
+            screen = Play.Do("click " + main + "robPanel/attackBtn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Pet territory", screen);
+            Assert.Contains("awardPanel/grid/itemTmp(Clone)/Num: x2", screen);
+            Assert.Equal(1u, rowan.territories[0].m_rewardCount1);
+            Assert.Equal("Rowan", role.territoryAttacks[role.territoryAttacks.Count - 1].m_roleName);
+            screen = Play.Do("click PetTerritoryResultPanel/Anchor/btn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
+            Assert.True(Play.inWorld);
+            // Back in the world, the territory panel shows again.
+            Play.Do("click PetTerritoryPanel/PublicUI/TopLeft/Close");
             Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
         }
