@@ -76,7 +76,7 @@ namespace Client.Tests
             Assert.Contains("info/grid/HomeName/value: Maple Lodge", screen);
             // Entering loads the home map; leaving goes back to the role's map.
             screen = Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
-            Assert.Contains("MapName/BackPanel/Name: Homestead", screen);
+            Assert.NotNull(Play.Panel<HomesteadPanel>());
             Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Name: Maple Lodge", screen);
             // The friends' homes: visiting Rowan's loads its map and records the visit there.
             screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
