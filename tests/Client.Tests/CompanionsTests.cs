@@ -76,7 +76,7 @@ namespace Client.Tests
             Assert.Contains("info/grid/HomeName/value: Maple Lodge", screen);
             // Entering loads the home map; leaving goes back to the role's map.
             screen = Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
-            Assert.Contains("MapName/BackPanel/Name: Homestead", screen);
+            Assert.NotNull(Play.Panel<HomesteadPanel>());
             Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Name: Maple Lodge", screen);
             // The friends' homes: visiting Rowan's loads its map and records the visit there.
             screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
@@ -153,6 +153,103 @@ namespace Client.Tests
             Assert.Contains("AnchorRight/UnLock/Label: Unlock", screen);
             role.money[1] = bound;
             Play.Do("click ClosetPanel/PanelOffset/Back/Close");
+            CloseMenu();
+        }
+
+        // Job 78: in its own home, the role puts a pet into the pet yard (BreedPanel, from HomePanel),
+        // finds no food to feed it with, and takes it back.
+        [Fact]
+        public void Homestead_PutsAPetInTheYardAndTakesItBack()
+        {
+            Open(60);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = role.home == null;
+            if (created)
+                Play.Do("click HomePanel/btns/infoBtn", "wait 1", "type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            else Play.Do("click HomePanel/btns/infoBtn", "wait 1");
+            Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5", "wait 1.6", "click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/60", "wait 1");
+            string screen = Play.Do("click HomePanel/btns/levelBtn", "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Snow Wolf", screen);
+            Assert.Contains("Item(Clone)/LblName: Fire Fox", screen);
+            screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 1");
+            Assert.Contains("Btns/Btn2/Label: Feed", screen);
+            Assert.Single(role.home.farming);
+            // No food in the bag: the client says so and sends nothing.
+            screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn2", "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Meat Bone", screen);
+            screen = Play.Do("click BuyFoodPanel/List/Item(Clone)#1/Btn", "wait 0.5");
+            Assert.Contains("You have no pet food", screen);
+            Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 0.5", "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Empty(role.home.farming);
+            Play.Do("click BreedPanel/Anchor/Info/BtnExit", "click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            Assert.True(Play.inWorld);
+            // The home made here goes again, so the home test still finds the role without one.
+            if (created) role.home = null;
+            CloseMenu();
+        }
+
+        // Job 31: the second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
+        [Fact]
+        public void Pets_SwitchesTheFightingPet()
+        {
+            const string info = "MAndPPanel/Anchor/Offset/Pages/Info/";
+            Open(5);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            Play.Do("click " + info + "Content/List/1", "click " + info + "MAndPInfoBasePanel/Content/Attribute/Up/ButtonChange", "wait 1");
+            Assert.Equal(2, role.pets.Find(p => p.m_petID == 9202).m_status);
+            Assert.Equal(0, role.pets.Find(p => p.m_petID == 9201).m_status);
+            MountAndPet.MAndPManager pets = Common.Singleton<MountAndPet.MAndPManager>.Instance;
+            Assert.Equal("9201:Rest,9202:BattleIn", string.Join(",", pets.MAPetList.GetRange(0, 2).ConvertAll(n => n.ID + ":" + n.Status)));
+            // Back to the first pet, as the other tests expect.
+            pets.SwitchPet(9201);
+            Play.Do("wait 1");
+            Assert.Equal(2, role.pets.Find(p => p.m_petID == 9201).m_status);
+            Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
+            CloseMenu();
+        }
+
+        // Job 32: the pet territories (function menu): the role's two territories, their records
+        // (a plunder by another role), and a plunder search that finds that role's territory.
+        [Fact]
+        public void PetTerritory_ListsRecordsAndSearches()
+        {
+            const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            GameServer.Role role = server.world.RoleByName("Tester");
+            uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (rowan.territories.Count == 0)
+                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            if (role.territoryDefences.Count == 0)
+                role.territoryDefences.Add(new Network.Messages.TerritoryHistoryCell { m_roleID = rowan.id, m_roleName = "Rowan", m_time = now - 60, m_territoryID = 1, m_cfgReward = 1, m_count1 = 2, m_count2 = 1 });
+            string screen = Open(55);
+            Assert.Contains("txt: Territory 1", screen);
+            Assert.Contains("txt: Territory 2", screen);
+            Assert.Contains("main/petCount/value: 2/2", screen);
+            screen = Play.Do("click " + main + "main/btns/recordBtn", "wait 1");
+            Assert.Contains("name: Rowan", screen);
+            Assert.Contains("desc: Defended territory 1", screen);
+            Play.Do("click PetTerritoryRecordPanel/Anchor/ButtonClose");
+            screen = Play.Do("click " + main + "main/btns/robBtn", "wait 6.5");
+            Assert.Contains("territory/name/nameLabel: Rowan", screen);
+            // Plundering it: the defenders' power shows; attacking with no pet chosen is refused.
+            screen = Play.Do("click " + main + "searchPanel/panel/btns/robBtn", "wait 0.5", "click " + main + "robPanel/attackBtn");
+            Assert.Contains("defenceFight/value: 200", screen);
+            Assert.Contains("Choose the pets that fight first", screen);
+            // The role's pets fill the places; the attack loads the battle map and shows the spoils.
+            Play.Do("click " + main + "robPanel/attack/1/bg", "wait 0.5", "click " + main + "editePet/oneKeyBtn", "click " + main + "editePet/saveBtn");
+            screen = Play.Do("click " + main + "robPanel/attackBtn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Pet territory", screen);
+            Assert.Contains("awardPanel/grid/itemTmp(Clone)/Num: x2", screen);
+            Assert.Equal(1u, rowan.territories[0].m_rewardCount1);
+            Assert.Equal("Rowan", role.territoryAttacks[role.territoryAttacks.Count - 1].m_roleName);
+            screen = Play.Do("click PetTerritoryResultPanel/Anchor/btn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
+            Assert.True(Play.inWorld);
+            // Back in the world, the territory panel shows again.
+            Play.Do("click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
         }
 }
