@@ -39,7 +39,7 @@ namespace Client.Tests
             Play.Do("click ClosetPanel/PanelOffset/LevelUp/close", "click ClosetPanel/PanelOffset/AnchorRight/TimeLimit/Grid/Item(Clone)#1",
                 "click ClosetPanel/PanelOffset/AnchorRight/UnLock", "wait 1");
             screen = Play.Do("click ClosetPanel/PanelOffset/AnchorRight/Btn/Dress", "wait 1");
-            Assert.Contains("AnchorCenter/LevelUp/Label: Score 10/10", screen);
+            Assert.True(screen.Contains("AnchorCenter/LevelUp/Label: Score 10/10"), screen);
             Assert.Contains("Btn/Undress/Label: Take off", screen);
             Assert.Equal(bound - 100, role.money[1]);
             // The second fashion needs a token the bag lacks: the cost shows 0 of 1 and nothing is bought.
