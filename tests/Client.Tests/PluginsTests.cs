@@ -59,7 +59,9 @@ public class PluginsTests
     [Fact]
     public void LuaTinkerCallsAFunctionThatLuaTaskerLoaded()
     {
-        Assert.True(UniLuax.LuaTasker.Initialize());
+        // The client starts Lua once (ClientProxy); when the play host has run, its state is used.
+        bool own = UniLuax.LuaTasker.Initialize();
+        Assert.NotNull(UniLuax.LuaTasker.GetLuaMainThread());
         try
         {
             Assert.Equal(UniLuax.LuaTasker.ResultCode.OK, UniLuax.LuaTasker.RunStringOnMainThread("_G.area = function(w, h) return w * h + 1 end"));
@@ -67,7 +69,7 @@ public class PluginsTests
         }
         finally
         {
-            UniLuax.LuaTasker.Uninitialize();
+            if (own) UniLuax.LuaTasker.Uninitialize();
         }
     }
 
