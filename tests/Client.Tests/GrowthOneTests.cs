@@ -52,6 +52,19 @@ namespace Client.Tests
             return Play.Do(commands);
         }
 
+        /// <summary>
+        /// Wears the Iron Sword (a new role wears no weapon) or takes it off again, with the
+        /// client's own move message; the weapon tests leave the role without it, as they found it.
+        /// </summary>
+        static void Sword(bool worn)
+        {
+            GameServer.Good sword = Me.goods.First(g => g.itemId == 318101);
+            byte target = worn ? (byte)ContainerType.Item_Location_Dress : (byte)ContainerType.Item_Location_Equip_Bag;
+            if (sword.bag == target) return;
+            Network.Networker.Instance.SendMessage(new Network.Messages.MoveGoods { m_itemUID = sword.uid, m_source = sword.bag, m_target = target });
+            Assert.True(Play.Until(() => (BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Dress, 318101) != null) == worn), Host.Screen());
+        }
+
         static string Close(string output)
         {
             Play.Do("click PlayerInfoPanel/PublicUI/TopLeft/Close");
@@ -163,6 +176,7 @@ namespace Client.Tests
         public void StrengthenAndStarUpTheWornWeapon()
         {
             Play.InWorld();
+            Sword(true);
             Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify", "wait 1");
             string refined = Play.Do("click " + Intensify + "Refining/RefiningOne", "wait 3", "click " + Intensify + "Refining/RefiningOne", "wait 3");
             Has(refined, "Refining/Part/CurLevel: +2");
@@ -177,6 +191,7 @@ namespace Client.Tests
             Assert.Equal((byte)2, Me.starLevels[0]);
             Play.Do("click ItemJumpPanel/Anchor/Offset/CloseBtn");
             Close("");
+            Sword(false);
         }
 
         // Job 17: recasting raises the weapon's two recast attributes, the advanced recast one of
@@ -185,6 +200,7 @@ namespace Client.Tests
         public void RecastAndWashTheWornWeapon()
         {
             Play.InWorld();
+            Sword(true);
             Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify",
                 "click " + Intensify + "Toggles/Recast", "wait 1");
             float before = Me.recasts[1].m_recastInfo[0].m_propValue;
@@ -204,6 +220,7 @@ namespace Client.Tests
             float kept = Me.goods.First(g => g.bag == 6 && g.itemId == 318101).props.First(p => p.m_propType == 3).m_propValue;
             Has(washed, "SmeltProp/prop0/OldValue: +" + (int)(kept + 0.5f));
             Close("");
+            Sword(false);
         }
 
         // Job 18: a Ruby and a Sapphire are inlaid into the weapon's red and blue holes; the Ruby
@@ -213,6 +230,7 @@ namespace Client.Tests
         public void GemsInlayAndUpgrade()
         {
             Play.InWorld();
+            Sword(true);
             Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify",
                 "click " + Intensify + "Toggles/InlayGem", "wait 1");
             string list = Play.Do("click " + Intensify + "InlayGem/HoleList/0/InlayBtn", "wait 1");
@@ -233,6 +251,7 @@ namespace Client.Tests
             Has(tips, "GemItem(Clone)/level: lv.2");
             Play.Do("click EquipTipsPanel/Anchor/Offset/ButtonClose");
             Close("");
+            Sword(false);
         }
 
         // Job 19: the bag's resolve button opens the resolve panel; the settings' blue quality makes

@@ -66,7 +66,7 @@ namespace GameServer.Handlers
         };
         /// <summary>The gold (WealthType.Gold) a new role has for the growth costs (bound gold comes from the settings' newRole).</summary>
         const uint StartGold = 5000;
-        static readonly uint[][] s_StartEquips = { new uint[] { 318101, 1 }, new uint[] { 318102, 0 }, new uint[] { 318103, 0 }, new uint[] { 318104, 0 }, new uint[] { 318105, 0 } };
+        static readonly uint[][] s_StartEquips = { new uint[] { 318101, 0 }, new uint[] { 318102, 0 }, new uint[] { 318103, 0 }, new uint[] { 318104, 0 }, new uint[] { 318105, 0 } };
 
         public void Register(Server server)
         {
