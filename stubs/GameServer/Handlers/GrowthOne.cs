@@ -84,6 +84,17 @@ namespace GameServer.Handlers
                 role.money[Gold] = Money(role, Gold) + StartGold;
             };
             server.enteredWorld += SendState;
+            // The skills go a second after world entry: the client's skill logic binds its handlers
+            // when its world state starts (PanelLogicManager.Initialize), after the map's entry is sent.
+            server.Every(dt =>
+            {
+                foreach (Session s in s_SkillsDue.Keys.ToList())
+                    if ((s_SkillsDue[s] -= dt) <= 0)
+                    {
+                        s_SkillsDue.Remove(s);
+                        if (!s.closed && s.role != null) SendSkillState(s);
+                    }
+            });
 
             // Job 13: skills.
             server.On<U2GS_UpSkill>(UpSkill);
@@ -230,14 +241,7 @@ namespace GameServer.Handlers
             s.Send(new GS2U_InitSlot { m_slots = slots });
             for (byte bag = Bag; bag < Containers; bag++)
                 if (bag != Recycle) SendContainer(s, bag);
-            SendSkills(s);
-            List<OpenSlot> open = new List<OpenSlot>();
-            for (byte i = 1; i <= 4; i++) open.Add(new OpenSlot { m_slot = i, m_type = 0 });
-            OpenSlot_List openList = new OpenSlot_List();
-            openList.AddRange(open);
-            s.Send(new GS2U_OpenSlotList { m_slotList = openList });
-            s.Send(new GS2U_InitiativeSkillSlotInfoList { m_skillSlotList = s.role.skillSlots.Select(p => new SkillSlotInfo { m_index = p.Key, m_skillID = p.Value }).ToList() });
-            SendSkillPoints(s);
+            s_SkillsDue[s] = 1f;
             SendProps(s);
             List<EquipRefineLevel> refines = new List<EquipRefineLevel>();
             List<EquipUpStarInfo> stars = new List<EquipUpStarInfo>();
@@ -265,6 +269,20 @@ namespace GameServer.Handlers
                 weapons.Add(new GodWeaponInfo { m_weaponID = id, m_weaponLevel = level, m_skillLevel = skill });
             }
             s.Send(new GS2U_InitGodWeapon { m_infos = weapons });
+        }
+
+        static readonly Dictionary<Session, float> s_SkillsDue = new Dictionary<Session, float>();
+
+        static void SendSkillState(Session s)
+        {
+            SendSkills(s);
+            List<OpenSlot> open = new List<OpenSlot>();
+            for (byte i = 1; i <= 4; i++) open.Add(new OpenSlot { m_slot = i, m_type = 0 });
+            OpenSlot_List openList = new OpenSlot_List();
+            openList.AddRange(open);
+            s.Send(new GS2U_OpenSlotList { m_slotList = openList });
+            s.Send(new GS2U_InitiativeSkillSlotInfoList { m_skillSlotList = s.role.skillSlots.Select(p => new SkillSlotInfo { m_index = p.Key, m_skillID = p.Value }).ToList() });
+            SendSkillPoints(s);
         }
 
         /// <summary>
