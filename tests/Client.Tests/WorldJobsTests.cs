@@ -86,6 +86,23 @@ namespace Client.Tests
             Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
         }
 
+        // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
+        // the progress bar with the object's text; U2GS_CollectObj reaches the stand-in, the herb
+        // leaves the ground and enters the bag.
+        [Fact]
+        public void TappingTheDroppedHerbPicksItUp()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            if (role.gathered.Contains(802)) return;
+            int before = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002);
+            string herb = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 2) + "]";
+            string bar = Play.Do("tap " + herb, "wait 1", "tap " + herb, "wait 1");
+            Assert.Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering...", bar);
+            Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
+            Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
+        }
+
         // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.

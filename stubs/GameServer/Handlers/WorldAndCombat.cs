@@ -420,7 +420,7 @@ namespace GameServer.Handlers
             if (item != 0)
                 s.Send(new GS2U_AddNormalItemToBag
                 {
-                    m_type = 0, m_code = 0, m_addNum = 1,
+                    m_type = 1, m_code = 0, m_addNum = 1,
                     m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
                 });
             Progress(s, Cfgtask_SubType_Gather, (int)o.id);
