@@ -328,6 +328,9 @@ public class MainMenuPanel : UIScene
         UIEventListener.Get(closeBtn).onClick = OnClose;
 
         CreateButtons();
+        // The main panel paused the guide while the menu opens; the open menu lets it go on (as
+        // the activity row does once it has slid out), so a guide step may point into the menu.
+        GuideSys.GuideSysManager.GetInstance().ReStart(this);
         Game.Sig.mission.slot_AddNewCompleteTask += OnTaskCompleted;
         Game.Sig.property.slot_LevelUpTo += OnLevelUpTo;
     }

@@ -103,6 +103,23 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
         }
 
+        // Job 11: the stand-in's level-up to 10 (GM command "&level 10") starts the guide of that
+        // level (guideAction 1701): its dialog and finger on the main panel's system button, a click there opens the function menu and the finger moves to its
+        // close button, whose click ends the guide.
+        [Fact]
+        public void TheLevelUpStartsTheGuideAndItsStepsEnd()
+        {
+            Play.InWorld();
+            // An NPC's dialogue left open hides the main panel, and the guide waits for its target.
+            if (Play.Panel<NewNpcDialoguePanel>() != null) Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close", "wait 1");
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level 10", 0ul, "");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Label: New functions are open: tap the menu."), 10f), Host.Screen());
+            Play.Do("click MainPanel/BottomLeft/System", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
+            Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn", "wait 1");
+            Assert.True(Play.Until(() => !Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
+        }
+
         // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.
