@@ -120,6 +120,18 @@ namespace Client.Tests
             Assert.True(Play.Until(() => !Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
         }
 
+        // Job 8, targeting: tapping the wolf the stand-in placed near the player selects it; the
+        // main panel's head of the other shows its name and level from the monster table.
+        [Fact]
+        public void TappingTheWolfTargetsIt()
+        {
+            Play.InWorld();
+            string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
+            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
+            Play.Do("wait 2", "tap " + wolf, "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Forest Wolf\n  Level: 3"), 5f), Host.Screen());
+        }
+
         // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.
