@@ -132,6 +132,22 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Forest Wolf\n  Level: 3"), 5f), Host.Screen());
         }
 
+        // Job 8, PK mode: the head's mode button opens the modes; picking Slaughter (team mode)
+        // asks the stand-in, whose answer sets the role's mode, the button's label and the prompt;
+        // back to Peace after.
+        [Fact]
+        public void ThePkModeChangesThroughTheHead()
+        {
+            Play.InWorld();
+            const string Switch = "MainPanel/TopLeft/MyHeadOffset/SwitchNode/";
+            Play.Do("click " + Switch + "playermode_button", "wait 1", "click " + Switch + "ModeChange/mode_button_2", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("mode_label: Slaughter"), 5f), Host.Screen());
+            Assert.Equal((int)PelnoTra.PKFlag.TeamMode, Role().pkMode);
+            Assert.Contains("PK mode: Slaughter", Host.Screen());
+            Play.Do("click " + Switch + "playermode_button", "wait 1", "click " + Switch + "ModeChange/mode_button_1", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("mode_label: Peace"), 5f), Host.Screen());
+        }
+
         // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.
