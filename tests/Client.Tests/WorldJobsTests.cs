@@ -97,8 +97,8 @@ namespace Client.Tests
             if (role.gathered.Contains(802)) return;
             int before = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002);
             string herb = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 2) + "]";
-            string bar = Play.Do("tap " + herb, "wait 1", "tap " + herb, "wait 1");
-            Assert.Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering...", bar);
+            Play.Do("tap " + herb, "wait 1", "tap " + herb);
+            Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
             Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
             Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
         }
@@ -166,6 +166,25 @@ namespace Client.Tests
             Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
         }
     
+        // Job 8, revive in place: the paid button (10 gold, the stand-in's revive cost) brings the
+        // role back at once where it fell (away from the camp: a walk first).
+        [Fact]
+        public void RevivingInPlaceKeepsThePosition()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            Play.Do("drag 100 100 100 200 1", "wait 1");
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&die", 0ul, "");
+            Assert.True(Play.Until(() => Play.Panel<RevivalPanel>() != null, 10f), Host.Screen());
+            float x = role.x, y = role.y;
+            Assert.NotEqual(10f, y);
+            Play.Do("wait 1", "click RevivalPanel/Anchor/Offset/NormalMode/SureButton2/SureButton2");
+            Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 3f), Host.Screen());
+            Assert.Equal(x, role.x);
+            Assert.Equal(y, role.y);
+            Play.Do("drag 100 200 100 100 1", "wait 1");
+        }
+
         // Job 9: tapping an NPC of the start map (twice: select, then talk) sends the talk; the
         // stand-in's answer opens the NPC's dialogue with its name and words from the npc table.
         [Fact]

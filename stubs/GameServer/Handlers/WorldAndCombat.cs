@@ -309,7 +309,7 @@ namespace GameServer.Handlers
             {
                 m_deadTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_code = s.role.id, m_normalReviveCDTime = 10,
                 m_reviveCost = new MoneyInit { m_moneyType = 100, m_value = 10 }, m_attackCode = killerCode, m_attackName = string.Empty,
-                m_lostMoney = new List<MoneyInit>(), m_reviveType = 3, m_reviveCount = 0,
+                m_lostMoney = new List<MoneyInit>(), m_reviveType = 7, m_reviveCount = 0,
             });
             s.Send(new GS2U_Dead
             {
