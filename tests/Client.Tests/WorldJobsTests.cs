@@ -110,6 +110,7 @@ namespace Client.Tests
         public void TheLevelUpStartsTheGuideAndItsStepsEnd()
         {
             Play.InWorld();
+            short level = Role().level;
             // An NPC's dialogue left open hides the main panel, and the guide waits for its target.
             if (Play.Panel<NewNpcDialoguePanel>() != null) Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close", "wait 1");
             Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level 10", 0ul, "");
@@ -118,6 +119,9 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
             Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn", "wait 1");
             Assert.True(Play.Until(() => !Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
+            // Back to the level the other jobs expect.
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level " + level, 0ul, "");
+            Assert.True(Play.Until(() => PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) == level, 5f), Host.Screen());
         }
 
         // Job 8, targeting: tapping the wolf the stand-in placed near the player selects it; the
