@@ -309,7 +309,7 @@ namespace GameServer.Handlers
             {
                 m_deadTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_code = s.role.id, m_normalReviveCDTime = 10,
                 m_reviveCost = new MoneyInit { m_moneyType = 100, m_value = 10 }, m_attackCode = killerCode, m_attackName = string.Empty,
-                m_lostMoney = new List<MoneyInit>(), m_reviveType = 3, m_reviveCount = 0,
+                m_lostMoney = new List<MoneyInit>(), m_reviveType = 7, m_reviveCount = 0,
             });
             s.Send(new GS2U_Dead
             {
@@ -420,7 +420,7 @@ namespace GameServer.Handlers
             if (item != 0)
                 s.Send(new GS2U_AddNormalItemToBag
                 {
-                    m_type = 0, m_code = 0, m_addNum = 1,
+                    m_type = 1, m_code = 0, m_addNum = 1,
                     m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
                 });
             Progress(s, Cfgtask_SubType_Gather, (int)o.id);
