@@ -323,10 +323,10 @@ namespace GameServer.Handlers
             return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
-        /// <summary>A role's code in the world: its id while it is online, 0 while offline.</summary>
+        /// <summary>A role's code in the world: its id while it is online (the stand-in's players always are), 0 while offline.</summary>
         ulong CodeOf(Role r)
         {
-            return SessionOf(r.id) != null ? r.id : 0;
+            return SessionOf(r.id) != null || m_settings.players.Any(p => p.name == r.name) ? r.id : 0;
         }
 
         static string Text(string content)
@@ -695,6 +695,103 @@ namespace GameServer.Handlers
         #region ID card and head picture (job 38)
         void RegisterCard(Server server)
         {
+            server.On<U2GS_Identity_Request>((s, msg) =>
+            {
+                Role r = RoleById(msg.m_id);
+                if (r == null) return;
+                IdCard c = r.card;
+                Guild guild = GuildOf(r);
+                s.Send(new GS2U_Identity_Ack
+                {
+                    m_id = r.id, m_code = CodeOf(r), m_name = r.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex,
+                    m_like = c.like, m_charm = c.charm, m_familyName = guild?.name ?? string.Empty, m_idi_age = c.age, m_idi_birthmonth = c.birthMonth,
+                    m_idi_birthday = c.birthDay, m_idi_zodiac = c.zodiac, m_idi_bloodType = c.blood, m_idi_hometown1 = c.homeProvince, m_idi_hometown2 = c.homeCity,
+                    m_idi_location1 = c.locProvince, m_idi_location2 = c.locCity, m_idi_sign = c.sign ?? string.Empty, m_idi_face = c.face.ToList(),
+                    m_idi_listTag = c.tags.ToList(), m_idi_listPic = c.face.Count > 0 ? new List<MD5> { new MD5 { m_md5 = c.face.ToList() } } : new List<MD5>(),
+                });
+            });
+            // Each edit is kept and comes back as it was sent.
+            server.On<U2GS2U_IdentityEditAge>((s, msg) => { s.role.card.age = msg.m_idi_age; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditBirth>((s, msg) => { s.role.card.birthMonth = msg.m_idi_birthmonth; s.role.card.birthDay = msg.m_idi_birthday; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditZodiac>((s, msg) => { s.role.card.zodiac = msg.m_idi_zodiac; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditBloodType>((s, msg) => { s.role.card.blood = msg.m_idi_bloodType; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditHometown>((s, msg) => { s.role.card.homeProvince = msg.m_idi_hometown1; s.role.card.homeCity = msg.m_idi_hometown2; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditLocation>((s, msg) => { s.role.card.locProvince = msg.m_idi_location1; s.role.card.locCity = msg.m_idi_location2; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditSign>((s, msg) => { s.role.card.sign = msg.m_idi_sign ?? string.Empty; s.Send(msg); });
+            server.On<U2GS2U_IdentityEditFace>((s, msg) => { s.role.card.face = msg.m_idi_face ?? new List<byte>(); s.Send(msg); });
+            server.On<U2GS_IdentityEditTagAdd_Request>((s, msg) =>
+            {
+                foreach (byte tag in msg.m_idi_listTag ?? new List<byte>())
+                    if (!s.role.card.tags.Contains(tag)) s.role.card.tags.Add(tag);
+                s.Send(new GS2U_IdentityEditTag_Ack { m_idi_listTag = s.role.card.tags.ToList() });
+            });
+            server.On<U2GS_IdentityEditTagDel_Request>((s, msg) =>
+            {
+                s.role.card.tags.Remove(msg.m_idi_tag);
+                s.Send(new GS2U_IdentityEditTag_Ack { m_idi_listTag = s.role.card.tags.ToList() });
+            });
+            // The head picture comes in chunks: the begin asks for the data, the last chunk completes it.
+            server.On<U2GS_IdentityPicUploadBegin_Request>((s, msg) =>
+            {
+                m_pictureUploads[Key(msg.m_md5)] = new List<byte>();
+                s.Send(new GS2U_IdentityPicUpload_Ack { m_md5 = msg.m_md5, m_isComplete = false });
+            });
+            server.On<U2GS_IdentityPicUploadData_Request>((s, msg) =>
+            {
+                List<byte> data;
+                if (!m_pictureUploads.TryGetValue(Key(msg.m_md5), out data)) return;
+                data.AddRange(msg.m_data ?? new List<byte>());
+                if (msg.m_index + 1 < msg.m_count) return;
+                m_pictureUploads.Remove(Key(msg.m_md5));
+                s.role.card.picture = Convert.ToBase64String(data.ToArray());
+                s.role.card.face = msg.m_md5.ToList();
+                s.Send(new GS2U_IdentityPicUpload_Ack { m_md5 = msg.m_md5, m_isComplete = true });
+            });
+            // Which roles' pictures differ from what the client holds.
+            server.On<U2GS2U_RequestRoleHeadPic>((s, msg) =>
+            {
+                List<RoleHeadPic> changed = new List<RoleHeadPic>();
+                foreach (RoleHeadPic head in msg.m_heads ?? new List<RoleHeadPic>())
+                {
+                    Role r = RoleById(head.m_roleID);
+                    if (r != null && r.card.picture != null && Key(r.card.face) != Key(head.m_md5)) changed.Add(new RoleHeadPic { m_roleID = r.id, m_md5 = r.card.face.ToList() });
+                }
+                if (changed.Count > 0) s.Send(new U2GS2U_RequestRoleHeadPic { m_heads = changed });
+            });
+            server.On<U2GS_IdentityPicDownloadBegin_Request>((s, msg) => SendPictureChunk(s, msg.m_md5, RoleById(msg.m_id), 0));
+            server.On<U2GS_IdentityPicDownloadContinue_Request>((s, msg) =>
+            {
+                int next;
+                m_downloads.TryGetValue(s.role.id + ":" + Key(msg.m_md5), out next);
+                Role owner = AllRoles().FirstOrDefault(r => r.card.picture != null && Key(r.card.face) == Key(msg.m_md5));
+                SendPictureChunk(s, msg.m_md5, owner, next);
+            });
+        }
+
+        const int PictureChunk = 4096;
+        readonly Dictionary<string, int> m_downloads = new Dictionary<string, int>();
+
+        static string Key(IEnumerable<byte> md5)
+        {
+            return md5 == null ? string.Empty : Convert.ToHexString(md5.ToArray());
+        }
+
+        void SendPictureChunk(Session s, List<byte> md5, Role owner, int index)
+        {
+            if (owner == null || owner.card.picture == null)
+            {
+                s.Send(new GS2U_IdentityPicDownloadError_Ack { m_md5 = md5, m_error = 1 });
+                return;
+            }
+            byte[] data = Convert.FromBase64String(owner.card.picture);
+            int count = Math.Max(1, (data.Length + PictureChunk - 1) / PictureChunk);
+            int start = index * PictureChunk;
+            s.Send(new GS2U_IdentityPicDownloadData_Ack
+            {
+                m_md5 = owner.card.face.ToList(), m_size = (uint)data.Length, m_count = (ushort)count, m_index = (ushort)index,
+                m_data = data.Skip(start).Take(PictureChunk).ToList(),
+            });
+            m_downloads[s.role.id + ":" + Key(md5)] = index + 1;
         }
         #endregion
 
@@ -825,6 +922,108 @@ namespace GameServer.Handlers
         #region Teams (job 40)
         void RegisterTeams(Server server)
         {
+            // The team operations (CS_Team_OP and the panels' numbers): 1 create, 2 and 18 invite,
+            // 3 join a team, 6 the team's copy map, 8 leave, 9 searchable, 13 stop matching,
+            // 15 join a player's team; the others (hall opened, recruit, ready, assist) need no answer.
+            server.On<U2GS_TeamOp>((s, msg) =>
+            {
+                Team team = TeamOf(s.role.id);
+                switch (msg.m_operateType)
+                {
+                    case 1:
+                        if (team != null) return;
+                        team = new Team { id = NewId(), leader = s.role.id, map = (int)msg.m_operatedID };
+                        team.members.Add(s.role.id);
+                        m_teams[team.id] = team;
+                        SendTeam(s, team);
+                        break;
+                    case 2:
+                    case 18:
+                        Invite(s, team, RoleById(msg.m_operatedID));
+                        break;
+                    case 3:
+                        Team wanted;
+                        if (team == null && m_teams.TryGetValue(msg.m_operatedID, out wanted)) Join(s, wanted);
+                        break;
+                    case 15:
+                        Team theirs = TeamOf(msg.m_operatedID);
+                        if (team == null && theirs != null) Join(s, theirs);
+                        break;
+                    case 6:
+                        if (team == null || team.leader != s.role.id) return;
+                        team.map = (int)msg.m_operatedID;
+                        SendTo(team.members, new GS2U_UpdateTeamInfo { m_base = TeamBase(team) });
+                        break;
+                    case 9:
+                        if (team == null || team.leader != s.role.id) return;
+                        team.searched = (int)msg.m_operatedID;
+                        SendTo(team.members, new GS2U_UpdateTeamInfo { m_base = TeamBase(team) });
+                        break;
+                    case 8:
+                        if (team != null) Leave(s, team);
+                        break;
+                    case 13:
+                        s.Send(new GS2U_QuickTeamMatchAck { m_result = 0, m_startTime = 0 });
+                        break;
+                }
+            });
+            server.On<U2GS_QueryTeamList>((s, msg) =>
+            {
+                List<int> maps = msg.m_mapIDList ?? new List<int>();
+                s.Send(new GS2U_QueryTeamListAck { m_teamSnapshot = m_teams.Values.Where(t => !t.members.Contains(s.role.id) && (maps.Count == 0 || maps.Contains(t.map))).Select(Snapshot).ToList() });
+            });
+            server.On<U2GS_QueryTeamListThisLine>((s, msg) =>
+            {
+                List<TeamSnapshot> list = m_teams.Values.Where(t => !t.members.Contains(s.role.id)).Select(Snapshot).ToList();
+                s.Send(new GS2U_QueryTeamListThisLineAck { m_teamSnapshot = list.Count > 0 ? list : null });
+            });
+            // Quick matching puts the player into the first team waiting for one of the maps.
+            server.On<U2GS_QuickTeamMatch>((s, msg) =>
+            {
+                List<ushort> maps = msg.m_mapList ?? new List<ushort>();
+                Team found = m_teams.Values.FirstOrDefault(t => !t.members.Contains(s.role.id) && t.members.Count < 4 && (maps.Count == 0 || maps.Contains((ushort)t.map)));
+                s.Send(new GS2U_QuickTeamMatchAck { m_result = 2, m_startTime = Now() });
+                if (found != null && TeamOf(s.role.id) == null) Join(s, found);
+            });
+            server.On<U2GS_QuickJoinTeam>((s, msg) =>
+            {
+                Team theirs = TeamOf(msg.m_roleID);
+                if (theirs != null && TeamOf(s.role.id) == null) Join(s, theirs);
+            });
+            server.On<U2GS_AckInviteJoinTeam>((s, msg) =>
+            {
+                Team theirs = TeamOf(msg.m_inviterPlayerID);
+                if (msg.m_isAgree == 1 && theirs != null && TeamOf(s.role.id) == null) Join(s, theirs);
+            });
+            // Players to invite: 1 recommended, 2 friends, 3 guild members, 4 nearby.
+            server.On<U2GS_QueryRoleList>((s, msg) =>
+            {
+                IEnumerable<Role> roles = msg.m_queryType == 2 ? s.role.friends.Select(RoleById)
+                    : msg.m_queryType == 3 ? (GuildOf(s.role)?.members.Select(RoleById) ?? Enumerable.Empty<Role>())
+                    : Others(s.role);
+                Team team = TeamOf(s.role.id);
+                List<OnlineMemberSnapshot> list = roles.Where(r => r != null && r.id != s.role.id && (team == null || !team.members.Contains(r.id)))
+                    .Select(r => new OnlineMemberSnapshot
+                    {
+                        m_playerID = r.id, m_code = r.id, m_guildID = GuildOf(r)?.id ?? 0, m_playerName = r.name, m_guildName = GuildOf(r)?.name ?? string.Empty,
+                        m_career = r.career, m_level = (ushort)r.level, m_friendState = (byte)(s.role.friends.Contains(r.id) ? 1 : 0), m_race = (byte)r.race,
+                        m_sex = (byte)r.sex, m_head = r.head, m_force = (uint)(r.level * 100),
+                    }).ToList();
+                s.Send(new GS2U_QueryRoleListAck { m_queryType = msg.m_queryType, m_playerList = list });
+            });
+            server.On<U2GS_NearbyPlayer_Request>((s, msg) =>
+            {
+                s.Send(new GS2U_NearbyPlayer_Ack
+                {
+                    m_list = Others(s.role).Select(r => new NotTeamMemberInfo { m_id = r.id, m_name = r.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head, m_serverID = 1 }).ToList(),
+                });
+            });
+            // A member reminds the leader to start.
+            server.On<U2GS_NoticeLeader>((s, msg) =>
+            {
+                Team team = TeamOf(s.role.id);
+                if (team != null) SessionOf(team.leader)?.Send(new GS2U_ReceiveNotice { m_sendRoleName = s.role.name, m_mapID = (ushort)team.map });
+            });
         }
 
         Team TeamOf(ulong roleId)
@@ -832,14 +1031,313 @@ namespace GameServer.Handlers
             return m_teams.Values.FirstOrDefault(t => t.members.Contains(roleId));
         }
 
+        /// <summary>An invitation: the stand-in's players join at once, a player online is asked.</summary>
+        void Invite(Session s, Team team, Role other)
+        {
+            if (team == null || other == null || TeamOf(other.id) != null || team.members.Count >= 4) return;
+            Session online = SessionOf(other.id);
+            if (online != null)
+            {
+                online.Send(new GS2U_InviteUJoinTeam
+                {
+                    m_copyMapID = team.map, m_inviterPlayerID = s.role.id, m_inviterPlayerName = s.role.name, m_guildID = GuildOf(s.role)?.id ?? 0,
+                    m_guildName = GuildOf(s.role)?.name ?? string.Empty, m_friendState = (byte)(other.friends.Contains(s.role.id) ? 1 : 0),
+                });
+                return;
+            }
+            team.members.Add(other.id);
+            SendTo(team.members, new GS2U_NewMemberJoin { m_info = MemberInfo(other) });
+        }
+
+        void Join(Session s, Team team)
+        {
+            if (team.members.Count >= 4) return;
+            team.members.Add(s.role.id);
+            foreach (ulong id in team.members)
+                if (id != s.role.id) SessionOf(id)?.Send(new GS2U_NewMemberJoin { m_info = MemberInfo(s.role) });
+            SendTeam(s, team);
+        }
+
+        /// <summary>Leaving: a leader hands the team to the next member; a team with no player left is gone.</summary>
+        void Leave(Session s, Team team)
+        {
+            team.members.Remove(s.role.id);
+            bool dissolved = team.leader == s.role.id && !team.members.Any(id => SessionOf(id) != null);
+            if (dissolved) m_teams.Remove(team.id);
+            else
+            {
+                if (team.leader == s.role.id) team.leader = team.members[0];
+                foreach (ulong id in team.members)
+                {
+                    Session member = SessionOf(id);
+                    if (member == null) continue;
+                    member.Send(new GS2U_TeammateLeave { m_teammateID = s.role.id });
+                    member.Send(new GS2U_UpdateTeamInfo { m_base = TeamBase(team) });
+                }
+            }
+            s.Send(new GS2U_TeamReset { m_reason = dissolved ? 0 : 2 });
+            SendProps(s);
+        }
+
         void SendTeam(Session s, Team team)
         {
+            s.Send(new GS2U_MyTeamInfo { m_base = TeamBase(team), m_infos = team.members.Select(RoleById).Where(r => r != null).Select(MemberInfo).ToList() });
+            SendProps(s);
+        }
+
+        static TeamBaseInfo TeamBase(Team team)
+        {
+            return new TeamBaseInfo { m_teamID = team.id, m_leaderID = team.leader, m_copyMapID = team.map, m_canBeSearched = team.searched, m_searchStartTime = team.searched != 0 ? Now() : 0 };
+        }
+
+        TeamMemberInfo MemberInfo(Role r)
+        {
+            Guild guild = GuildOf(r);
+            return new TeamMemberInfo
+            {
+                m_playerID = r.id, m_code = r.id, m_playerName = r.name, m_guildID = guild?.id ?? 0, m_guildName = guild?.name ?? string.Empty, m_force = (ulong)(r.level * 100),
+                m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head, m_hpPercent = 100, m_mapID = (ushort)r.mapId,
+                m_x = r.x, m_y = r.y, m_customInfo = string.Empty, m_copyMapLeftCount = 1, m_actionPoint = 100, m_serverID = 1,
+            };
+        }
+
+        TeamSnapshot Snapshot(Team team)
+        {
+            return new TeamSnapshot
+            {
+                m_base = TeamBase(team),
+                m_members = team.members.Select(RoleById).Where(r => r != null).Select(r => new TeamMemberSnapshot
+                {
+                    m_playerID = r.id, m_code = r.id, m_playerName = r.name, m_career = r.career, m_level = (ushort)r.level, m_race = (byte)r.race, m_sex = (byte)r.sex,
+                    m_head = r.head, m_force = (ulong)(r.level * 100), m_guildID = GuildOf(r)?.id ?? 0,
+                }).ToList(),
+            };
         }
         #endregion
 
         #region Guilds (job 41)
         void RegisterGuilds(Server server)
         {
+            server.On<U2GS_GuildList>((s, msg) =>
+            {
+                ulong applied = AppliedGuild(s.role);
+                List<GuildInfo> list = m_guilds.Values.Select(g =>
+                {
+                    GuildInfo info = GuildInfoOf(g);
+                    info.m_isRequest = (byte)(g.id == applied ? 1 : 0);
+                    return info;
+                }).ToList();
+                s.Send(new GS2U_GuildList { m_nowPage = 1, m_maxPage = 1, m_guildInfoList = list });
+            });
+            // Another guild's details: the guild form with no title of the player's.
+            server.On<U2GS_RequestGuildInfo_Request>((s, msg) =>
+            {
+                Guild guild;
+                if (m_guilds.TryGetValue(msg.m_guildID, out guild)) s.Send(Form(guild, null));
+            });
+            server.On<U2GS_OpenGuildForm>((s, msg) => SendMyGuild(s));
+            server.On<U2GS_CreateGuild>((s, msg) =>
+            {
+                if (GuildOf(s.role) != null || string.IsNullOrEmpty(msg.m_guildName) || m_guilds.Values.Any(g => g.name == msg.m_guildName)) return;
+                Guild guild = new Guild { id = NewId(), name = msg.m_guildName, leader = s.role.id, icon = msg.m_denoter, notice = msg.m_guildNotice ?? string.Empty };
+                AddMember(guild, s.role, Patriarch);
+                foreach (string name in m_settings.guildApplicants) AddId(guild.applicants, RoleId(name));
+                m_guilds[guild.id] = guild;
+                m_applied.Remove(s.role.id);
+                SendMyGuild(s);
+            });
+            server.On<U2GS_RequestJoinGuild>((s, msg) =>
+            {
+                if (GuildOf(s.role) != null || !m_guilds.ContainsKey(msg.m_guildID)) return;
+                ulong before = AppliedGuild(s.role);
+                Guild old;
+                if (m_guilds.TryGetValue(before, out old)) old.applicants.Remove(s.role.id);
+                m_applied[s.role.id] = msg.m_guildID;
+                AddId(m_guilds[msg.m_guildID].applicants, s.role.id);
+                s.Send(new GS2U_RequestJoinGuild_Ack { m_guildID = msg.m_guildID, m_cancelID = before });
+            });
+            // Quick join: the first guild with room takes the player in.
+            server.On<U2GS_Guild_FastJoin_Request>((s, msg) =>
+            {
+                Guild guild = m_guilds.Values.FirstOrDefault(g => g.members.Count < MaxGuildMembers);
+                if (GuildOf(s.role) != null || guild == null) return;
+                guild.applicants.Remove(s.role.id);
+                m_applied.Remove(s.role.id);
+                AddMember(guild, s.role, Member);
+                s.Send(new GS2U_Guild_FastJoin_Ack { m_guildID = guild.id });
+                SendMyGuild(s);
+            });
+            server.On<U2GS_RequestLookMemberList>((s, msg) => SendMembers(s));
+            server.On<U2GS_RequestJoinGuildList>((s, msg) => SendApplications(s));
+            server.On<U2GS_DealRequestJoin>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null || s.role.guildTitle < 3) return;
+                foreach (ulong id in msg.m_roleIDs ?? new List<ulong>())
+                {
+                    if (!guild.applicants.Remove(id)) continue;
+                    Role applicant = RoleById(id);
+                    m_applied.Remove(id);
+                    if (msg.m_agree == 1 && applicant != null && GuildOf(applicant) == null && guild.members.Count < MaxGuildMembers) AddMember(guild, applicant, Member);
+                }
+                SendApplications(s);
+                RefreshGuild(guild);
+            });
+            server.On<U2GS_ChangeNotice>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null || s.role.guildTitle != Patriarch) return;
+                guild.notice = msg.m_guildNotice ?? string.Empty;
+                SendTo(guild.members, new GS2U_ChangeNotice { m_guildNotice = guild.notice });
+            });
+            server.On<U2GS_ChangeDenoter>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null || s.role.guildTitle != Patriarch) return;
+                guild.icon = msg.m_denoter;
+                SendTo(guild.members, new GS2U_ChangeDenoter { m_guildID = guild.id, m_denoter = guild.icon });
+            });
+            // One-key recruiting: a notice on the world channel, then the wait before the next one.
+            server.On<U2GS_OneKeyRecruit_Request>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null) return;
+                if (guild.recruitCd > Now())
+                {
+                    s.Send(new GS2U_OneKeyRecruit_Ack { m_cd = guild.recruitCd - Now(), m_ret = 1 });
+                    return;
+                }
+                guild.recruitCd = Now() + 60;
+                GS2U_Chatinfo info = ChatFrom(s.role, (sbyte)ChatChannel.WORLD, string.Format("<t=11>{0},{1},{2}</t>", s.role.id, guild.id, guild.name));
+                foreach (Session p in m_server.Players) p.Send(info);
+                s.Send(new GS2U_OneKeyRecruit_Ack { m_cd = 60, m_ret = 0 });
+            });
+            server.On<U2GS_ChangeLeader>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                Role target = RoleById(msg.m_targetRoleID);
+                if (guild == null || s.role.guildTitle != Patriarch || target == null || !guild.members.Contains(target.id)) return;
+                guild.leader = target.id;
+                SetTitle(guild, target, Patriarch);
+                SetTitle(guild, s.role, Member);
+                SendTo(guild.members, new GS2U_GivePower { m_targetRoleID = target.id, m_guileLevel = Patriarch });
+                RefreshGuild(guild);
+            });
+            server.On<U2GS_GivePower>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                Role target = RoleById(msg.m_targetRoleID);
+                if (guild == null || s.role.guildTitle != Patriarch || target == null || !guild.members.Contains(target.id) || msg.m_guileLevel >= Patriarch) return;
+                SetTitle(guild, target, msg.m_guileLevel);
+                SendTo(guild.members, new GS2U_GivePower { m_targetRoleID = target.id, m_guileLevel = msg.m_guileLevel });
+            });
+            server.On<U2GS_KickGuild>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                Role target = RoleById(msg.m_targetRoleID);
+                if (guild == null || s.role.guildTitle < 3 || target == null || target.id == s.role.id || !guild.members.Contains(target.id)) return;
+                RemoveMember(guild, target);
+                Session kicked = SessionOf(target.id);
+                if (kicked != null) SendMyGuild(kicked);
+                RefreshGuild(guild);
+            });
+            server.On<U2GS_ExitGuild>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null || guild.leader == s.role.id) return;
+                RemoveMember(guild, s.role);
+                SendMyGuild(s);
+                RefreshGuild(guild);
+            });
+            server.On<U2GS_DeleteGuild>((s, msg) =>
+            {
+                Guild guild = GuildOf(s.role);
+                if (guild == null || guild.leader != s.role.id) return;
+                m_guilds.Remove(guild.id);
+                foreach (Role member in guild.members.Select(RoleById).Where(r => r != null).ToList())
+                {
+                    RemoveMember(guild, member);
+                    Session online = SessionOf(member.id);
+                    if (online != null) SendMyGuild(online);
+                }
+            });
+        }
+
+        readonly Dictionary<ulong, ulong> m_applied = new Dictionary<ulong, ulong>();
+
+        ulong AppliedGuild(Role r)
+        {
+            ulong id;
+            return m_applied.TryGetValue(r.id, out id) ? id : 0;
+        }
+
+        GuildInfo GuildInfoOf(Guild g)
+        {
+            return new GuildInfo
+            {
+                m_guildID = g.id, m_guildName = g.name, m_guildLevel = g.level, m_denoter = g.icon, m_fightForce = (uint)g.members.Count * 1000,
+                m_memberNumber = (uint)g.members.Count, m_maxMemberNumber = MaxGuildMembers, m_leaderName = RoleById(g.leader)?.name ?? string.Empty, m_leaderRoleID = g.leader,
+            };
+        }
+
+        /// <summary>The guild form; for a member it carries the member's title and the applications' count, for others none.</summary>
+        GS2U_OpenGuildForm Form(Guild g, Role member)
+        {
+            return new GS2U_OpenGuildForm
+            {
+                m_guildID = g.id, m_guildName = g.name, m_guildLevel = g.level, m_fightForce = (uint)g.members.Count * 1000, m_memberNumber = (uint)g.members.Count,
+                m_maxMemberNumber = MaxGuildMembers, m_resource = 100, m_liveness = 10, m_notice = g.notice, m_denoter = g.icon, m_shopLevel = 1,
+                m_requestJoinNum = member != null ? (uint)g.applicants.Count : 0, m_selfContribute = 0, m_selfGuildLevel = member != null ? member.guildTitle : (byte)0,
+                m_cd = g.recruitCd > Now() ? g.recruitCd - Now() : 0,
+            };
+        }
+
+        void SetTitle(Guild guild, Role r, byte title)
+        {
+            guild.titles[r.id] = title;
+            r.guildTitle = title;
+        }
+
+        void RemoveMember(Guild guild, Role r)
+        {
+            guild.members.Remove(r.id);
+            guild.titles.Remove(r.id);
+            r.guildId = 0;
+            r.guildTitle = 0;
+        }
+
+        /// <summary>The members online see the guild as it is now.</summary>
+        void RefreshGuild(Guild guild)
+        {
+            foreach (ulong id in guild.members)
+            {
+                Session online = SessionOf(id);
+                if (online == null) continue;
+                SendMyGuild(online);
+                SendMembers(online);
+            }
+        }
+
+        void SendMembers(Session s)
+        {
+            Guild guild = GuildOf(s.role);
+            List<GuildMemberInfo> list = guild == null ? new List<GuildMemberInfo>() : guild.members.Select(RoleById).Where(r => r != null).Select(r => new GuildMemberInfo
+            {
+                m_roleID = r.id, m_roleCode = r.id, m_roleName = r.name, m_roleGuildLevel = r.guildTitle, m_liveness = 10, m_combatNum = (uint)(r.level * 100),
+                m_offlineTime = 0, m_vipLevel = 0, m_playerLevel = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head,
+            }).ToList();
+            s.Send(new GS2U_RequestLookMemberList { m_nowPage = 1, m_maxPage = 1, m_memberList = list });
+        }
+
+        void SendApplications(Session s)
+        {
+            Guild guild = GuildOf(s.role);
+            List<GuildApplyMemberInfo> list = guild == null ? new List<GuildApplyMemberInfo>() : guild.applicants.Select(RoleById).Where(r => r != null).Select(r => new GuildApplyMemberInfo
+            {
+                m_roleID = r.id, m_roleCode = r.id, m_roleName = r.name, m_combatNum = (uint)(r.level * 100), m_vipLevel = 0, m_playerLevel = (ushort)r.level,
+                m_applyTime = Now(), m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head,
+            }).ToList();
+            s.Send(new GS2U_RequestJoinGuildList { m_requestList = list });
         }
 
         Guild GuildOf(Role r)
@@ -856,14 +1354,89 @@ namespace GameServer.Handlers
             r.guildTitle = title;
         }
 
+        /// <summary>The player's guild form (an empty one, guild 0, when the player has none), and the guild on the role's properties.</summary>
         void SendMyGuild(Session s)
         {
+            Guild guild = GuildOf(s.role);
+            s.Send(guild != null ? Form(guild, s.role) : new GS2U_OpenGuildForm { m_guildName = string.Empty, m_notice = string.Empty });
+            SendProps(s);
+        }
+
+        /// <summary>The guild and team on the role's properties (the chat channels read them).</summary>
+        void SendProps(Session s)
+        {
+            Guild guild = GuildOf(s.role);
+            Team team = TeamOf(s.role.id);
+            s.Send(new GS2U_PropSync
+            {
+                m_code = s.role.id,
+                m_ints = new PropInt_List(0),
+                m_int64s = new PropInt64_List(2) { new PropInt64 { m_index = (ushort)RolebaseAttribute.GuildID, m_value = guild?.id ?? 0 }, new PropInt64 { m_index = (ushort)RolebaseAttribute.TeamID, m_value = team?.id ?? 0 } },
+                m_floats = new PropFloat_List(0),
+                m_strs = new List<PropString> { new PropString { m_index = (ushort)RolebaseAttribute.GuildName, m_value = guild?.name ?? string.Empty } },
+            });
         }
         #endregion
 
         #region GM commands
+        /// <summary>
+        /// What only the server starts, on the player's GM command: "&amp;friendapply" (a player
+        /// applies to be a friend), "&amp;mail" (a mail arrives), "&amp;teaminvite" (a team invites
+        /// the player), "&amp;teamnotice" (a team mate reminds the leader), "&amp;guildapply" (a
+        /// player applies to the player's guild), "&amp;voice" (a voice message on the world channel).
+        /// </summary>
         void RegisterGm()
         {
+            GmCommands.On("friendapply", (s, args) =>
+            {
+                Role other = Others(s.role).FirstOrDefault(r => !s.role.friends.Contains(r.id) && !s.role.applicants.Contains(r.id));
+                if (other == null) return;
+                s.role.applicants.Add(other.id);
+                SendApplicants(s);
+            });
+            GmCommands.On("mail", (s, args) =>
+            {
+                Role from = Others(s.role).FirstOrDefault();
+                MailRecord mail = new MailRecord
+                {
+                    id = NewMailId(), fromId = from?.id ?? 0, from = from?.name ?? string.Empty, title = args.Length > 1 ? string.Join(" ", args.Skip(1)) : "Mail", text = "",
+                    sent = (ulong)Now(), items = m_settings.mails.SelectMany(m => m.items).Take(1).Select(i => new uint[] { i[0], i[1], (uint)NewMailId() }).ToList(),
+                };
+                s.role.mails.Add(mail);
+                s.Send(new GS2U_MailInfo { m_mailInfoList = new List<MailInfo> { MailInfoOf(mail) } });
+            });
+            GmCommands.On("teaminvite", (s, args) =>
+            {
+                Team team = m_teams.Values.FirstOrDefault(t => !t.members.Contains(s.role.id) && t.members.Count < 4 && SessionOf(t.leader) == null);
+                Role leader = team == null ? null : RoleById(team.leader);
+                if (leader == null) return;
+                s.Send(new GS2U_InviteUJoinTeam
+                {
+                    m_copyMapID = team.map, m_inviterPlayerID = leader.id, m_inviterPlayerName = leader.name, m_guildID = GuildOf(leader)?.id ?? 0,
+                    m_guildName = GuildOf(leader)?.name ?? string.Empty, m_friendState = (byte)(s.role.friends.Contains(leader.id) ? 1 : 0),
+                });
+            });
+            GmCommands.On("teamnotice", (s, args) =>
+            {
+                Team team = TeamOf(s.role.id);
+                Role member = team?.members.Where(id => id != s.role.id).Select(RoleById).FirstOrDefault(r => r != null);
+                if (team == null || team.leader != s.role.id || member == null) return;
+                s.Send(new GS2U_ReceiveNotice { m_sendRoleName = member.name, m_mapID = (ushort)team.map });
+            });
+            GmCommands.On("guildapply", (s, args) =>
+            {
+                Guild guild = GuildOf(s.role);
+                Role other = guild == null ? null : Others(s.role).FirstOrDefault(r => GuildOf(r) == null && !guild.applicants.Contains(r.id));
+                if (other == null) return;
+                guild.applicants.Add(other.id);
+                SendMyGuild(s);
+                SendApplications(s);
+            });
+            GmCommands.On("voice", (s, args) =>
+            {
+                Role from = Others(s.role).FirstOrDefault();
+                if (from != null) PostVoice(from, ChatChannel.WORLD);
+            });
         }
         #endregion
     }
