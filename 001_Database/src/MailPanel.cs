@@ -11,6 +11,7 @@ public class MailPanel : UIScene
     UIButton m_getMailBut;
     UIToggle m_writeMailToggle;
     GetMailComponent m_getMailComponent;
+    WriteMailComponent m_writeMailComponent;
     GameObject m_reply;
     UILabel pageLabel;
 
@@ -37,6 +38,14 @@ public class MailPanel : UIScene
         }
     }
 
+    public WriteMailComponent writeMailComponent
+    {
+        get
+        {
+            return m_writeMailComponent;
+        }
+    }
+
     /// <summary>
     /// 打开部件面板
     /// </summary>
@@ -49,6 +58,7 @@ public class MailPanel : UIScene
         MailPanelLogic.Instance.DealMailIcon(false);
         MainPrompt.SetPrompt(TMenuType.Mail, false);
         m_getMailComponent = UnityUtils.RequireComponent<GetMailComponent>(this.rootGameObject);
+        m_writeMailComponent = UnityUtils.RequireComponent<WriteMailComponent>(this.rootGameObject);
 
         //Control button
         Transform offsetTransform = NGUITools.FindChild(this.rootTransform, "Anchor/Offset");
@@ -141,6 +151,7 @@ public class MailPanel : UIScene
     void ClickWriteBtn(GameObject obj)
     {
         pageLabel.text = TextManager.GetText_S(TextDef.mail_sendMail_show);
+        m_writeMailComponent.InitComponent();
     }
 
     void OnClick_ReplyButton(GameObject go)

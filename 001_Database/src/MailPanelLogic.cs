@@ -416,6 +416,11 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
     }
     public void AckForSendMail(bool isOk, string receiverName)
     {
+        MailPanel mailP = Singleton<FriendsManager>.Instance.GetMail();
+        if (mailP != null)
+        {
+            mailP.writeMailComponent.SendMailTip(isOk, receiverName);
+        }
     }
     public bool CheckMailItem(MailDetail mailDetail)
     {

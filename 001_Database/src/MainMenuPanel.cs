@@ -160,7 +160,15 @@ public class MainMenuPanel : UIScene
                 Singleton<SinglePanelMgr>.Instance.GetResolvePanel();
                 break;
             case TMenuType.Guild:
-                Guild.MyGuildPanel.Open();
+                // With no guild the guilds to apply to are listed (GuildManager opens them with the list).
+                if (Singleton<Guild.GuildManager>.Instance.guildID == 0)
+                {
+                    Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_GuildList { m_requestPageNumber = 1u });
+                }
+                else
+                {
+                    Guild.MyGuildPanel.Open();
+                }
                 break;
             case TMenuType.Setting:
                 Game.GlobalUI.sharedInstance.Get<GameSetting>();

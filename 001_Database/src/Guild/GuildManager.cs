@@ -61,6 +61,8 @@ namespace Guild
             m_msgReg = new NetMessageReg(
                 NetMessageReg.Bind<GS2U_GuildList>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_OpenGuildForm>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_RequestJoinGuild_Ack>(OnNetMessage),
+                NetMessageReg.Bind<GS2U_OneKeyRecruit_Ack>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_RefreshGuildProp>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_RequestLookMemberList>(OnNetMessage),
                 NetMessageReg.Bind<GS2U_RequestJoinGuildList>(OnNetMessage),
@@ -262,10 +264,52 @@ namespace Guild
             {
                 otherPanel.UpdateUI();
             }
+            // The list was asked for to be shown: a player with no guild sees the guilds to apply
+            // to, a member the other guilds.
+            if (applyPanel == null && otherPanel == null)
+            {
+                if (guildID == 0)
+                {
+                    ApplyGuildPanel.Open();
+                }
+                else
+                {
+                    OtherGuildPanel.Open();
+                }
+            }
         }
 
         private void OnNetMessage(GS2U_OpenGuildForm msg)
         {
+            // Another guild's form (no title of the player's in it) is the detail of a listed guild.
+            if (msg.m_guildID != 0 && msg.m_guildID != guildID && msg.m_selfGuildLevel == 0)
+            {
+                ApplyGuildPanel applyPanel = UIManager.Instance.FindUISceneByType<ApplyGuildPanel>(false);
+                if (applyPanel != null)
+                {
+                    applyPanel.UpdateTopUI(msg);
+                }
+                OtherGuildPanel otherPanel = UIManager.Instance.FindUISceneByType<OtherGuildPanel>(false);
+                if (otherPanel != null)
+                {
+                    otherPanel.UpdateTopUI(msg);
+                }
+                return;
+            }
+            // Guild 0: the player left the guild, was removed or the guild was disbanded.
+            if (msg.m_guildID == 0)
+            {
+                bool hadGuild = guildID != 0;
+                UninitializeData();
+                MyGuildMemberPanel.Close();
+                MyGuildPanel.Close();
+                if (hadGuild)
+                {
+                    Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Guild, RedPointType.GuildUpgrade);
+                }
+                return;
+            }
+            bool joined = guildID == 0;
             guildID = msg.m_guildID;
             guildName = msg.m_guildName;
             guildLevel = msg.m_guildLevel;
@@ -283,6 +327,61 @@ namespace Guild
             recruitCD = msg.m_cd;
             Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Guild, RedPointType.GuildUpgrade);
             RefreshMyGuild();
+            // A guild just created or joined: the lists and the creation close, the guild shows.
+            if (joined)
+            {
+                CreateGuildPanel create = UIManager.Instance.FindUISceneByType<CreateGuildPanel>(false);
+                if (create != null)
+                {
+                    UIManager.Instance.CloseScene(create);
+                }
+                ApplyGuildPanel applyPanel = UIManager.Instance.FindUISceneByType<ApplyGuildPanel>(false);
+                if (applyPanel != null)
+                {
+                    UIManager.Instance.CloseScene(applyPanel);
+                }
+                OtherGuildPanel otherPanel = UIManager.Instance.FindUISceneByType<OtherGuildPanel>(false);
+                if (otherPanel != null)
+                {
+                    UIManager.Instance.CloseScene(otherPanel);
+                }
+                MyGuildPanel.Open();
+            }
+        }
+
+        private void OnNetMessage(GS2U_RequestJoinGuild_Ack msg)
+        {
+            // The application is marked on the listed guild; one made before to another guild is withdrawn.
+            for (int i = 0; i < listGuildInfo.Count; i++)
+            {
+                if (listGuildInfo[i].m_guildID == msg.m_guildID)
+                {
+                    listGuildInfo[i].m_isRequest = 1;
+                }
+                else if (listGuildInfo[i].m_guildID == msg.m_cancelID)
+                {
+                    listGuildInfo[i].m_isRequest = 0;
+                }
+            }
+            ApplyGuildPanel applyPanel = UIManager.Instance.FindUISceneByType<ApplyGuildPanel>(false);
+            if (applyPanel != null)
+            {
+                applyPanel.UpdateGuildList(msg.m_guildID, msg.m_cancelID);
+            }
+            OtherGuildPanel otherPanel = UIManager.Instance.FindUISceneByType<OtherGuildPanel>(false);
+            if (otherPanel != null)
+            {
+                otherPanel.UpdateGuildList(msg.m_guildID, msg.m_cancelID);
+            }
+        }
+
+        private void OnNetMessage(GS2U_OneKeyRecruit_Ack msg)
+        {
+            recruitCD = msg.m_cd;
+            if (msg.m_ret == 0)
+            {
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.guild_recruit_success), null, null, 0, MsgPriority.Low, true, true);
+            }
         }
 
         private void OnNetMessage(GS2U_RefreshGuildProp msg)

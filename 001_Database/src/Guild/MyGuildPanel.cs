@@ -115,6 +115,18 @@ namespace Guild
 				}
 				ChangeGuildNoticePanel.Open();
 			};
+			// Tapping the flag lets the patriarch pick another one (icons 1 to 6, as the icon panel lists them).
+			UIEventListener.Get(this.spIcon.gameObject).onClick = delegate(GameObject _go)
+			{
+				if (Singleton<GuildManager>.Instance.guildTitle != 9)
+				{
+					return;
+				}
+				ChangeGuildIconPanel.OpenWith(Vector3.zero, delegate(int index)
+				{
+					Networker.Instance.SendMessage(new U2GS_ChangeDenoter { m_guildID = Singleton<GuildManager>.Instance.guildID, m_denoter = (byte)(index + 1) });
+				});
+			};
 			GameObject gameObject = base.rootTransform.Find("BtnEnter").gameObject;
 			// The enter button is hidden when the current map is a guild facilities map. If there
 			// is no active scene, the button stays visible.
