@@ -2048,9 +2048,7 @@ public class NewFriendsPanel : MaximizeBasePanel
             obj2.transform.parent = mailPanel;
             obj2.transform.localPosition = Vector3.zero;
             obj2.transform.localScale = Vector3.one;
-            // The mail page is a panel whose view is the loaded mail object: it is set up from it.
-            mail = UnityUtils.RequireComponent<MailPanel>(mailPanel.gameObject);
-            mail.SetUIGameObject(obj2);
+            mail = UnityUtils.RequireComponent<MailPanel>(obj2);
         }
     }
 

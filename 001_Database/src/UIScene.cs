@@ -97,6 +97,19 @@ public class UIScene : MonoBehaviour
     {
     }
 
+    void Start()
+    {
+        // A scene that a parent panel puts on an object of its own view (not opened through
+        // UIManager) is its own view.
+        if (!isAddByUIManager && !m_hasLoaded && !m_hasClosed)
+        {
+            _rootGameObject = gameObject;
+            _rootTransform = transform;
+            m_hasLoaded = true;
+            OnUIResLoaded();
+        }
+    }
+
     void Update()
     {
         // OnStart waits for the view, which may arrive after the first frame.
