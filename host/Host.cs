@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | wait <seconds> | screen | quit";
+    public const string Commands = "commands: click <path> | type <path> <text> | press <path> down|up | wait <seconds> | screen | quit";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -110,6 +110,8 @@ public sealed class Host : IDisposable
         if (words[0] == "screen") return Screen();
         if (words[0] == "click" && words.Length >= 2)
             Find(words[1], output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        else if (words[0] == "press" && words.Length == 3 && (words[2] == "down" || words[2] == "up"))
+            Find(words[1], output)?.SendMessage("OnPress", words[2] == "down", SendMessageOptions.DontRequireReceiver);
         else if (words[0] == "type" && words.Length >= 2)
         {
             GameObject go = Find(words[1], output);

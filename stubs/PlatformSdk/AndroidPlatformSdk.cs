@@ -179,6 +179,11 @@ namespace PlatformSdk
                 case "doPay":
                     UnitySendMessage("onFail", "unpaid");
                     return null;
+                case "JoinTalkRoom":
+                    // The room (mode, room id, role id) holds the player alone: its members, then the player speaking.
+                    UnitySendMessage("OnTalkRoomMember", args[2].ToString());
+                    UnitySendMessage("OnTalkRoomMemberStatus", args[2] + ",voice,1");
+                    return null;
                 case "RequestPermission":
                     UnitySendMessage("OnPermissionRequest", args[0] + "|true|" + args[1]);
                     return null;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio (AudioClip, AudioSource, AudioListener, Microphone): state is kept,
-// no sound is played and there is no recording device.
+// no sound is played, and the one recording device records silence.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -59,14 +59,34 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour { }
 
+    /// <summary>
+    /// One stand-in recording device: a recording is a clip of the length asked for, silent, that
+    /// fills as the game time passes, until End or its length is reached.
+    /// </summary>
     public static class Microphone
     {
-        /// <summary>No recording device exists.</summary>
-        public static string[] devices { get { return new string[0]; } }
+        const string Device = "Stand-in microphone";
+        static AudioClip s_Clip;
+        static float s_Start;
+        static bool s_Loop;
 
-        /// <summary>Null: there is no device to record from.</summary>
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) { return null; }
-        public static void End(string deviceName) { }
-        public static bool IsRecording(string deviceName) { return false; }
+        public static string[] devices { get { return new[] { Device }; } }
+
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            if (lengthSec <= 0 || frequency <= 0)
+                return null;
+            s_Clip = AudioClip.Create(Device, lengthSec * frequency, 1, frequency, false);
+            s_Start = Time.time;
+            s_Loop = loop;
+            return s_Clip;
+        }
+
+        public static void End(string deviceName) { s_Clip = null; }
+
+        public static bool IsRecording(string deviceName)
+        {
+            return s_Clip != null && (s_Loop || Time.time - s_Start < s_Clip.length);
+        }
     }
 }
