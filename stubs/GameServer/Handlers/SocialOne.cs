@@ -25,6 +25,8 @@ namespace GameServer
         public IdCard card = new IdCard();
         public ulong guildId;
         public byte guildTitle;
+        /// <summary>The stacks this stand-in put in the bag (mail attachments), by item uid: item id, count.</summary>
+        public Dictionary<ulong, uint[]> givenItems = new Dictionary<ulong, uint[]>();
     }
 
     public sealed class MailRecord
@@ -568,12 +570,13 @@ namespace GameServer.Handlers
                     m_index = msg.m_index, m_data = msg.m_data, m_relation = 0,
                 });
             });
-            // A gift: the item leaves the bag, the receiver's charm grows.
+            // A gift: the items leave the bag, the receiver's charm grows by their value (the item's useParam1).
             server.On<U2GS_Gift_Request>((s, msg) =>
             {
                 Role other = RoleById(msg.m_tarRoleID);
-                if (other == null) return;
-                uint charm = (uint)msg.m_itemCount;
+                if (other == null || !TakeItem(s, msg.m_itemID, msg.m_itemCount)) return;
+                Database.Cfgitem cfg = Database.Cfgitem.Get(msg.m_itemID);
+                uint charm = (uint)(msg.m_itemCount * Math.Max(1, cfg != null ? cfg.useParam1 : 1));
                 other.card.charm += charm;
                 GiftRecord gift = new GiftRecord { from = s.role.id, to = other.id, item = msg.m_itemID, count = msg.m_itemCount, time = Now() };
                 s.role.gifts.Add(gift);
@@ -904,11 +907,35 @@ namespace GameServer.Handlers
         /// <summary>An item into the bag (a new stack, as the bag's add message tells it).</summary>
         void GiveItem(Session s, uint itemId, uint count)
         {
+            ulong uid = m_server.world.NewId();
+            s.role.givenItems[uid] = new uint[] { itemId, count };
             s.Send(new GS2U_AddNormalItemToBag
             {
                 m_type = 1, m_code = 0, m_addNum = count,
-                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = itemId, m_itemUID = m_server.world.NewId(), m_itemSum = (ushort)count, m_isBind = true } },
+                m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = itemId, m_itemUID = uid, m_itemSum = (ushort)count, m_isBind = true } },
             });
+        }
+
+        /// <summary>Takes items out of the stacks this stand-in gave; false when they are not there.</summary>
+        bool TakeItem(Session s, uint itemId, uint count)
+        {
+            List<KeyValuePair<ulong, uint[]>> stacks = s.role.givenItems.Where(g => g.Value[0] == itemId).ToList();
+            if (stacks.Sum(g => (long)g.Value[1]) < count) return false;
+            foreach (KeyValuePair<ulong, uint[]> stack in stacks)
+            {
+                if (count == 0) break;
+                uint taken = Math.Min(count, stack.Value[1]);
+                stack.Value[1] -= taken;
+                count -= taken;
+                if (stack.Value[1] == 0)
+                {
+                    s.role.givenItems.Remove(stack.Key);
+                    s.Send(new GS2U_DeleteGoods { m_type = 1, m_goodsUIDs = new List<ulong> { stack.Key } });
+                }
+                else
+                    s.Send(new GS2U_UpdateNormalItem { m_type = 1, m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = itemId, m_itemUID = stack.Key, m_itemSum = (ushort)stack.Value[1], m_isBind = true } } });
+            }
+            return true;
         }
 
         void GiveGold(Session s, uint gold)
