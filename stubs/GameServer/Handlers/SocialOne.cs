@@ -598,7 +598,7 @@ namespace GameServer.Handlers
                     if (r == null) continue;
                     float dist = Distance(msg.m_lat, msg.m_lng, o.lat, o.lng);
                     if (dist <= msg.m_dist)
-                        near.Add(new LBSRole { m_id = r.id, m_name = r.name, m_server = s.line.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head, m_face = new List<byte>(), m_lat = o.lat, m_lng = o.lng, m_dist = dist });
+                        near.Add(new LBSRole { m_id = r.id, m_name = r.name, m_server = s.line.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex, m_head = r.head, m_face = new List<byte>(), m_maxForceAll = (ulong)(r.level * 100), m_lat = o.lat, m_lng = o.lng, m_dist = dist });
                 }
                 s.Send(new GS2U_LBS_BesideRole_Ack { m_lat = msg.m_lat, m_lng = msg.m_lng, m_dist = msg.m_dist, m_listRole = near.Count > 0 ? near : null });
             });
