@@ -279,6 +279,8 @@ namespace GameServer.Handlers
             });
             s.Send(new GS2U_MailInfo { m_mailInfoList = s.role.mails.Select(MailInfoOf).ToList() });
             s.Send(new GS2U_GiftHistory_Sync { m_listHistory = new List<GiftHistory>(), m_nameTables = new List<NameTable>(), m_listItemID = new List<ushort>(), m_listItemCount = new List<ushort>() });
+            // The guild battle's state, which the guild panel reads (phase 0: no battle now).
+            s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.NewGuildBattle, m_mapID = 0, m_phase = 0 });
             SendMyGuild(s);
             Team team = TeamOf(s.role.id);
             if (team != null) SendTeam(s, team);
