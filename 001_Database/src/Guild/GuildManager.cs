@@ -301,6 +301,11 @@ namespace Guild
             {
                 bool hadGuild = guildID != 0;
                 UninitializeData();
+                MyGuildApplyPanel applications = UIManager.Instance.FindUISceneByType<MyGuildApplyPanel>(false);
+                if (applications != null)
+                {
+                    UIManager.Instance.CloseScene(applications, true);
+                }
                 MyGuildMemberPanel.Close();
                 MyGuildPanel.Close();
                 if (hadGuild)

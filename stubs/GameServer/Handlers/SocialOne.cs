@@ -1237,7 +1237,7 @@ namespace GameServer.Handlers
                     return;
                 }
                 guild.recruitCd = Now() + 60;
-                GS2U_Chatinfo info = ChatFrom(s.role, (sbyte)ChatChannel.WORLD, string.Format("<t=11>{0},{1},{2}</t>", s.role.id, guild.id, guild.name));
+                GS2U_Chatinfo info = ChatFrom(s.role, (sbyte)ChatChannel.WORLD, string.Format("<t=11>{0},{1},{2}</t> is recruiting: tap its name to join.", s.role.id, guild.name, guild.id));
                 foreach (Session p in m_server.Players) p.Send(info);
                 s.Send(new GS2U_OneKeyRecruit_Ack { m_cd = 60, m_ret = 0 });
             });
@@ -1325,6 +1325,8 @@ namespace GameServer.Handlers
         {
             guild.titles[r.id] = title;
             r.guildTitle = title;
+            Session online = SessionOf(r.id);
+            if (online != null) SendProps(online);
         }
 
         void RemoveMember(Guild guild, Role r)
@@ -1399,7 +1401,7 @@ namespace GameServer.Handlers
             s.Send(new GS2U_PropSync
             {
                 m_code = s.role.id,
-                m_ints = new PropInt_List(0),
+                m_ints = new PropInt_List(1) { new PropInt { m_index = (ushort)RolebaseAttribute.GuildLevel, m_value = guild != null ? s.role.guildTitle : 0 } },
                 m_int64s = new PropInt64_List(2) { new PropInt64 { m_index = (ushort)RolebaseAttribute.GuildID, m_value = guild?.id ?? 0 }, new PropInt64 { m_index = (ushort)RolebaseAttribute.TeamID, m_value = team?.id ?? 0 } },
                 m_floats = new PropFloat_List(0),
                 m_strs = new List<PropString> { new PropString { m_index = (ushort)RolebaseAttribute.GuildName, m_value = guild?.name ?? string.Empty } },
