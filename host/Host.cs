@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | press <path> down|up | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | type <path> <text> | press <path> down|up | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -122,8 +122,11 @@ public sealed class Host : IDisposable
         if (words.Length == 0) return string.Empty;
         StringBuilder output = new StringBuilder();
         if (words[0] == "screen") return Screen();
+        // A click or press comes through the UI's event camera, as NGUI's events do.
+        UICamera.current = UICamera.eventHandler;
+        UICamera.currentCamera = UICamera.mainCamera;
         if (words[0] == "click" && words.Length >= 2)
-            Find(words[1], output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Find(string.Join(" ", words, 1, words.Length - 1), output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         else if (words[0] == "press" && words.Length == 3 && (words[2] == "down" || words[2] == "up"))
             Find(words[1], output)?.SendMessage("OnPress", words[2] == "down", SendMessageOptions.DontRequireReceiver);
         else if (words[0] == "type" && words.Length >= 2)

@@ -1,7 +1,8 @@
 /// <summary>
-/// Kinds of chat message. No message or table here gives the numbers: the names in plain order.
+/// Kinds of chat message. A voice message goes out as a chat node of this type, which the chat
+/// views draw as TNodeType.Audio.
 /// </summary>
 public enum ChatMessageType
 {
-    CMT_AUDIO,
+    CMT_AUDIO = TNodeType.Audio,
 }

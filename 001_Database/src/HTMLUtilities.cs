@@ -812,7 +812,8 @@ public class HTMLUtilities
     /// <summary>
     /// Sets up one sprite piece under the line and returns it. Image nodes with a frame rate in
     /// m_param2 animate through every sprite that shares the name prefix, using m_param3 as the
-    /// loop value. ImageEx becomes a clickable picture link, and ChannelEx becomes a channel icon.
+    /// loop value. ImageEx becomes a clickable picture link, Audio a clickable voice message (it
+    /// plays), and ChannelEx becomes a channel icon.
     /// The piece is centred at curWidth plus half its width and offy minus half its height.
     /// </summary>
     private static GameObject DrawImgae(GameObject line, GameObject trunk, ChatNode curNode, UIAtlas atlas, UIEventListener.VoidDelegate event_call, string sprName, float curWidth, float offy, float oldmaxHeight, ref float maxHeight)
@@ -848,7 +849,7 @@ public class HTMLUtilities
         }
 
         // 处理超链接
-        if (curNode.m_type == (int)TNodeType.ImageEx && event_call != null)
+        if ((curNode.m_type == (int)TNodeType.ImageEx || curNode.m_type == (int)TNodeType.Audio) && event_call != null)
         {
             spr.spriteName = sprName;
             BoxCollider bc = NGUITools.AddMissingComponent<BoxCollider>(trunk);
