@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | press <path> down|up | wait <seconds> | screen | drop | quit (drop: the game server closes its connections; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | type <path> <text> | submit <path> | press <path> down|up | wait <seconds> | screen | drop | quit (submit: Enter in a text field; drop: the game server closes its connections; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -135,6 +135,11 @@ public sealed class Host : IDisposable
             UIInput field = go?.GetComponent<UIInput>();
             if (field != null) field.value = words.Length == 3 ? words[2] : string.Empty;
             else if (go != null) output.AppendLine("no input field: " + words[1]);
+        }
+        else if (words[0] == "submit" && words.Length >= 2)
+        {
+            UIInput field = Find(string.Join(" ", words, 1, words.Length - 1), output)?.GetComponent<UIInput>();
+            if (field != null) field.Submit();
         }
         else if (words[0] == "drop")
             gameServer.DropPlayers();

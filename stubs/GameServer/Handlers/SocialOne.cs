@@ -268,15 +268,10 @@ namespace GameServer.Handlers
 
         void EnterWorld(Session s)
         {
-            // The chat channels the client shows (the player's settings words), and the nearby-players tab.
-            s.Send(new GS2U_VariantInfo
-            {
-                m_variantList = new List<VariantInfo>
-                {
-                    new VariantInfo { m_index = (ushort)(1769603 / 32), m_value = 0xF8 },
-                    new VariantInfo { m_index = (ushort)(1673663 / 32), m_value = 1u << (1673663 % 32) },
-                },
-            });
+            // The chat channels the client shows (the player's settings bits 1769603 to 1769607), the
+            // nearby-players tab (1673663) and the character panel's ID card tab (1673637).
+            List<uint> on = new List<uint> { 1769603, 1769604, 1769605, 1769606, 1769607, 1673663, 1673637 };
+            s.Send(new Any_UpdateBitVariant { m_updateVariantList = on.Select(bit => new SwitchVariantInfo { m_bitIndex = bit, m_bitValue = true }).ToList() });
             s.Send(new GS2U_MailInfo { m_mailInfoList = s.role.mails.Select(MailInfoOf).ToList() });
             s.Send(new GS2U_GiftHistory_Sync { m_listHistory = new List<GiftHistory>(), m_nameTables = new List<NameTable>(), m_listItemID = new List<ushort>(), m_listItemCount = new List<ushort>() });
             // The guild battle's state, which the guild panel reads (phase 0: no battle now).
