@@ -190,7 +190,6 @@ namespace GameServer.Handlers
             m_server = server;
             JsonNode section = server.settings["socialOne"];
             if (section != null) m_settings = JsonSerializer.Deserialize<Settings>(section.ToJsonString()) ?? new Settings();
-            SeedOthers();
 
             server.world.roleCreated += (role, start) => SeedRole(role);
             server.enteredWorld += EnterWorld;
@@ -206,9 +205,16 @@ namespace GameServer.Handlers
         }
 
         #region World: the other players, a new role's social state, the state sent at world entry
-        /// <summary>The other players of the settings, as roles of the stand-in's own account.</summary>
+        bool m_seeded;
+
+        /// <summary>
+        /// The other players of the settings, as roles of the stand-in's own account, their guilds and
+        /// teams; made when the first role is created or enters the world, so a fresh world has no roles.
+        /// </summary>
         void SeedOthers()
         {
+            if (m_seeded) return;
+            m_seeded = true;
             Account others = m_server.world.AccountOf("socialOne:others");
             foreach (Other o in m_settings.players)
             {
@@ -251,6 +257,7 @@ namespace GameServer.Handlers
         void SeedRole(Role role)
         {
             if (m_server == null || m_settings.players.Any(p => p.name == role.name)) return;
+            SeedOthers();
             foreach (string name in m_settings.friends) AddId(role.friends, RoleId(name));
             foreach (string name in m_settings.strangers) AddId(role.strangers, RoleId(name));
             foreach (string name in m_settings.applicants) AddId(role.applicants, RoleId(name));
@@ -268,6 +275,7 @@ namespace GameServer.Handlers
 
         void EnterWorld(Session s)
         {
+            SeedOthers();
             // The chat channels the client shows (the player's settings bits 1769603 to 1769607), the
             // nearby-players tab (1673663) and the character panel's ID card tab (1673637).
             List<uint> on = new List<uint> { 1769603, 1769604, 1769605, 1769606, 1769607, 1673663, 1673637 };

@@ -1,0 +1,131 @@
+using System.Linq;
+using Common;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The social jobs, part one (issue 21), from the program's start over the stand-in servers:
+    /// chat, voice, friends, the ID card, mail, teams and guilds. The other players are the roles
+    /// the game server stand-in seeds from its settings ("socialOne": Aria, Bram, Cato, Dana, Evan
+    /// and Fay, two guilds and two teams); a new role starts with two friends, a stranger, a
+    /// friend application and two mails.
+    /// </summary>
+    [Collection("Play")]
+    public class SocialOneTests
+    {
+        const string Input = "ChatPanel/Anchor/Input-Panel/BtnNode/Input";
+        const string Send = "ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send";
+        const string Mail = "NewFriendsPanel/PanelOffset/Anchor/eamilPanel/mail(Clone)/Anchor/Offset/";
+        const string Friends = "NewFriendsPanel/PanelOffset/Anchor/friendPanel/";
+        const string Team = "NewTeamPanel/PanelOffset/NewTeamPanel/";
+
+        static GameServer.Role Me => Play.host.gameServer.Players.First().role;
+
+        static ulong Id(string name) => Play.host.gameServer.world.RoleByName(name).id;
+
+        /// <summary>The screen comes to show the text (a prompt waits for the one before it).</summary>
+        static void Shows(string text, float seconds = 8f)
+        {
+            Assert.True(Play.Until(() => Host.Screen().Contains(text), seconds), "no \"" + text + "\": " + Host.Screen());
+        }
+
+        static string Chat(string text)
+        {
+            return Play.Do("type " + Input + " " + text, "click " + Send, "wait 1");
+        }
+
+        /// <summary>Clicks the chat's voice message of that role (the chat's Audio node), as the player taps it.</summary>
+        static string PlayVoiceOf(ulong roleId)
+        {
+            UIEventListener voice = UnityEngine.Object.FindObjectsOfType<UIEventListener>().LastOrDefault(l => l.name == "Audio" && l.gameObject.activeInHierarchy
+                && l.parameter is ChatNode node && node.m_param3 == roleId.ToString());
+            Assert.True(voice != null, Host.Screen());
+            voice.SendMessage("OnClick");
+            return Play.Do("wait 0.5");
+        }
+
+        static void LeaveTeam()
+        {
+            if (Singleton<NewTeamManager>.Instance.myTeamInfo == null) return;
+            Singleton<NewTeamManager>.Instance.RequestTeamOp(8, 0, 0);
+            Assert.True(Play.Until(() => Singleton<NewTeamManager>.Instance.myTeamInfo == null, 5f), Host.Screen());
+            NewTeamPanel.Close();
+        }
+
+        // Job 35: a world message comes back from the stand-in into the world channel and the
+        // main panel's chat line; an emote goes out as the chat's image node; the team channel
+        // carries a message to the team; the chat settings' filter hides the world channel.
+        [Fact]
+        public void ChatWorldTeamEmoteAndFilter()
+        {
+            Play.InWorld();
+            string world = Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1") + Chat("Hello world");
+            Assert.Contains("Text/New Game Object/Text: [000000]Hello world[-]", world);
+            Assert.Contains("ItemClone(Clone)/Text/New Game Object/Text: [FFFFFF]Hello world[-]", world);
+
+            Play.Do("click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Insert", "wait 1", "click InsertPanel/Anchor/FacePanel/Mask/Child/&03",
+                "click InsertPanel/Anchor/Close", "click " + Send, "wait 1");
+            Assert.EndsWith(",&03</t>", Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content);
+
+            Play.Do("click TeamFasterPanel/Anchor/Offset/ToggleGroup/Team", "click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            Assert.NotNull(Singleton<NewTeamManager>.Instance.myTeamInfo);
+            NewTeamPanel.Close();
+            string team = Play.Do("click ChatPanel/Anchor/Channel-Grid/C_TEAM", "wait 1") + Chat("Team up");
+            Assert.Contains("[000000]Team up[-]", team);
+            Assert.Equal(ChatChannel.TEAM, Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.TEAM, 0, 1, 0).Last()._channel);
+            LeaveTeam();
+
+            Play.Do("click ChatPanel/Anchor/Channel-Grid/B_WORLD", "click ChatPanel/Anchor/Input-Panel/Button-Setting", "wait 1",
+                "click ChatSetting/Anchor/Offset/Panel/grid/World", "click ChatSetting/Anchor/Offset/Close", "wait 1");
+            Assert.DoesNotContain("Filtered out", Chat("Filtered out"));
+            Play.Do("click ChatPanel/Anchor/Input-Panel/Button-Setting", "wait 1", "click ChatSetting/Anchor/Offset/Panel/grid/World",
+                "click ChatSetting/Anchor/Offset/Close", "click ChatPanel/Anchor/Button-Close", "wait 1");
+            Assert.True(Singleton<ChatManager>.Instance.setting[(int)ChatChannel.WORLD]);
+        }
+
+        // Job 35's mistake: an empty message is refused by the client and nothing reaches the server.
+        [Fact]
+        public void EmptyChatIsNotSent()
+        {
+            Play.InWorld();
+            int before = Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1000, 0).Count;
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type " + Input, "click " + Send);
+            Shows("The content can not be empty.");
+            Assert.Equal(before, Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1000, 0).Count);
+            Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1");
+        }
+
+        // Job 36: holding the voice button (over two seconds, the shortest clip sent) records through the microphone (AudioRecordPanel);
+        // released, the clip goes up in chunks and comes back as a voice message, which plays
+        // (AudioPlayPanel) when clicked; another player's voice is fetched from the server to
+        // play; the team's talk room is joined and left through the platform.
+        [Fact]
+        public void VoiceRecordedSentPlayedAndTalkRoom()
+        {
+            Play.InWorld();
+            string recording = Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1",
+                "press ChatPanel/Anchor/Input-Panel/BtnNode/Voice down", "wait 3");
+            Assert.Contains("AudioRecordPanel/Anchor/Desc: Recording... release to send", recording);
+            Play.Do("press ChatPanel/Anchor/Input-Panel/BtnNode/Voice up");
+            Assert.True(Play.Until(() => Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content.StartsWith("<t=7>"), 10f), Host.Screen());
+            Play.Do("wait 1");
+            Assert.Contains("AudioPlayPanel/Anchor/Desc:", PlayVoiceOf(Me.id));
+
+            Play.Do("wait 2");
+            Chat("&voice");
+            Assert.Contains("AudioPlayPanel/Anchor/Desc:", PlayVoiceOf(Id("Aria")));
+            Play.Do("wait 2", "click ChatPanel/Anchor/Button-Close", "wait 1");
+
+            Play.Do("click TeamFasterPanel/Anchor/Offset/ToggleGroup/Team", "click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            NewTeamPanel.Close();
+            Play.Do("click MainPanel/Bottom/BottomNode/YMTalkOffset/VoiceButton", "click MainPanel/Bottom/BottomNode/YMTalkOffset/Channel/ChannelList/2");
+            Shows("You joined the team's talk room.");
+            Assert.Equal(Singleton<NewTeamManager>.Instance.myTeamInfo.m_base.m_teamID.ToString(), Singleton<YMTalkManager>.Instance.CurRoomId);
+            Play.Do("click MainPanel/Bottom/BottomNode/YMTalkOffset/VoiceButton", "click MainPanel/Bottom/BottomNode/YMTalkOffset/Channel/ChannelList/4");
+            Shows("You left the talk room.");
+            Assert.Equal("", Singleton<YMTalkManager>.Instance.CurRoomId);
+            LeaveTeam();
+        }
+    }
+}
