@@ -127,5 +127,85 @@ namespace Client.Tests
             Assert.Equal("", Singleton<YMTalkManager>.Instance.CurRoomId);
             LeaveTeam();
         }
+
+        // Job 37: the friends list from the stand-in; an application accepted (ApplyFriendPanel);
+        // a player found by name and added; a friend's chat answered; a friend blacklisted and
+        // taken back; the nearby players at the AMap position, nearest first.
+        [Fact]
+        public void FriendsListAddApplicationChatBlacklistAndNearby()
+        {
+            Play.InWorld();
+            string list = Play.Do("click MainPanel/Bottom/BottomNode/Chat/Social", "wait 1", "click NewFriendsPanel/PublicUI/TogglesOffset/Toggles/A_FriendList", "wait 1");
+            Assert.Contains(Friends + "LeftList/Friend/panel/" + Id("Aria") + "/", list);
+            Assert.Contains(Friends + "LeftList/Friend/panel/" + Id("Bram") + "/", list);
+
+            if (Me.applicants.Count == 0) Chat("&friendapply");
+            ulong applicant = Me.applicants.First();
+            Play.Do("click " + Friends + "applyBtn", "wait 1", "click ApplyFriendPanel/Anchor/Commonpanel/grid/" + applicant + "/agreeBtn", "wait 1", "click ApplyFriendPanel/Anchor/Title/Close");
+            Assert.Contains(applicant, Me.friends);
+
+            string found = Play.Do("click " + Friends + "addBtn", "wait 1", "type NewFriendsPanel/PanelOffset/Anchor/addPanel/up/Input Cato",
+                "click NewFriendsPanel/PanelOffset/Anchor/addPanel/up/Button", "wait 1");
+            Assert.Contains("addPanel/down/panel/grid/" + Id("Cato") + "/", found);
+            Play.Do("click NewFriendsPanel/PanelOffset/Anchor/addPanel/down/panel/grid/" + Id("Cato") + "/addBtn", "wait 1", "click NewFriendsPanel/PanelOffset/Anchor/addPanel/closeBtn");
+            Assert.Contains(Id("Cato"), Me.friends);
+
+            Play.Do("click " + Friends + "LeftList/Friend/panel/" + Id("Aria") + "/Background", "wait 1", "type " + Friends + "chat/Input/Input Hi Aria",
+                "click " + Friends + "chat/Input/Button-Send");
+            Shows("Hi Aria");
+            Shows("otherTmp(Clone)/content/Text: [Aria] ");
+
+            Play.Do("click " + Friends + "LeftList/Friend/panel/" + Id("Bram") + "/headBg", "wait 1", "click NewFriendInfoPanel/Anchor/Button/btns/8Black", "wait 1",
+                "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains(Id("Bram"), Me.blacklist);
+            Play.Do("click " + Friends + "Tittle/BlackList", "wait 1", "click " + Friends + "LeftList/BlackList/panel/" + Id("Bram") + "/Background", "wait 1",
+                "click " + Friends + "chat/Black/ButtonForgive", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1", "click " + Friends + "Tittle/Friend");
+            Assert.DoesNotContain(Id("Bram"), Me.blacklist);
+
+            System.Environment.SetEnvironmentVariable("AMAP_LATITUDE", "31.2305");
+            System.Environment.SetEnvironmentVariable("AMAP_LONGITUDE", "121.4737");
+            Play.Do("click NewFriendsPanel/PublicUI/TogglesOffset/Toggles/F_LBS");
+            Shows("Aria");
+            string nearby = Host.Screen();
+            Assert.True(nearby.IndexOf("Aria") < nearby.IndexOf("Bram"), nearby);
+            Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
+        }
+
+        // Job 39: the two mails the stand-in holds; one read, its attachment taken into the bag;
+        // take all deletes the read ones (U2GS_GetDeleteMails); a mail sent to another role.
+        [Fact]
+        public void MailReadTakeDeleteAndSend()
+        {
+            Play.InWorld();
+            if (Me.mails.Count == 0) Chat("&mail");
+            string list = Play.Do("click MainPanel/Bottom/BottomNode/Chat/Social", "wait 1", "click NewFriendsPanel/PublicUI/TogglesOffset/Toggles/D_Eamil", "wait 1");
+            Assert.Contains("Left_List/List/Grid/1/", list);
+            GameServer.MailRecord first = Me.mails.First(m => m.items.Count > 0);
+            Play.Do("click " + Mail + "Get_Mail/Content/Left_List/List/Grid/1", "wait 1");
+            Assert.True(Me.mails.First(m => m.id == first.id).read);
+            Play.Do("click " + Mail + "Get_Mail/Content/Right_Content/Mail_Content/Goods/GetAll_Button", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.DoesNotContain(Me.mails, m => m.id == first.id);
+
+            Play.Do("click " + Mail + "MailButton/Write_Mail", "wait 1",
+                "type " + Mail + "Write_Mail/Content/Right_Content/Describel/Name/Value Aria", "type " + Mail + "Write_Mail/Content/Right_Content/Describel/Theme/Value Thanks",
+                "type " + Mail + "Write_Mail/Content/Right_Content/Mail_Content/Input Thank you.", "click " + Mail + "Write_Mail/Content/Right_Content/Send_Button");
+            Shows("Mail sent.");
+            Assert.Contains(Play.host.gameServer.world.RoleByName("Aria").mails, m => m.title == "Thanks" && m.from == Me.name);
+            Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
+        }
+
+        // Job 39's mistake: a mail with no receiver is refused by the client.
+        [Fact]
+        public void MailWithNoReceiverIsRefused()
+        {
+            Play.InWorld();
+            int sent = Play.host.gameServer.world.accounts.SelectMany(a => a.roles).Sum(r => r.mails.Count);
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/Social", "wait 1", "click NewFriendsPanel/PublicUI/TogglesOffset/Toggles/D_Eamil", "wait 1",
+                "click " + Mail + "MailButton/Write_Mail", "wait 1", "type " + Mail + "Write_Mail/Content/Right_Content/Describel/Name/Value",
+                "click " + Mail + "Write_Mail/Content/Right_Content/Send_Button");
+            Shows("Enter a receiver.");
+            Assert.Equal(sent, Play.host.gameServer.world.accounts.SelectMany(a => a.roles).Sum(r => r.mails.Count));
+            Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
+        }
     }
 }
