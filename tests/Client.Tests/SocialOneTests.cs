@@ -207,5 +207,166 @@ namespace Client.Tests
             Assert.Equal(sent, Play.host.gameServer.world.accounts.SelectMany(a => a.roles).Sum(r => r.mails.Count));
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
         }
+
+        static void ShowTeamList()
+        {
+            TeamFasterPanel list = Play.Panel<TeamFasterPanel>();
+            Assert.True(list != null, Host.Screen());
+            list.SwitchVisible(true);
+        }
+
+        // Job 40: an invitation the stand-in sends (&teaminvite) answered from the main panel's
+        // invitation list, the team shown, the leader reminded, the team left.
+        [Fact]
+        public void TeamInvitationAnsweredLeaderRemindedAndLeft()
+        {
+            Play.InWorld();
+            LeaveTeam();
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1");
+            Chat("&teaminvite");
+            string invites = Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1", "click MainPanel/Bottom/BottomNode/ShowGrid/teamInvite", "wait 1");
+            Assert.Contains("NewTeamInvitationPanel/panel/grid/0/Name: Dana", invites);
+            string team = Play.Do("click NewTeamInvitationPanel/panel/grid/0/acceptBtn", "wait 2");
+            Assert.Contains("/info/Name: Dana", team);
+            Assert.Contains("/info/Name: Evan", team);
+            Assert.Contains("/info/Name: " + Me.name, team);
+            ulong teamId = Singleton<NewTeamManager>.Instance.myTeamInfo.m_base.m_teamID;
+
+            Play.Do("click " + Team + "rightBottom/btnGrid/noticeLeaderBtn", "wait 1");
+            Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("NoticeLeader_" + Me.id + "_" + teamId));
+            Play.Do("click " + Team + "rightBottom/btnGrid/leaveBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Null(Singleton<NewTeamManager>.Instance.myTeamInfo);
+            Assert.Null(Play.Panel<NewTeamPanel>());
+        }
+
+        // Job 40: a team created from the main panel's team list; a friend and a nearby player
+        // invited (NewTeamRecommendPanel); then the hall's nearby teams, one joined.
+        [Fact]
+        public void TeamCreatedInvitesAndHallJoin()
+        {
+            Play.InWorld();
+            LeaveTeam();
+            ShowTeamList();
+            string created = Play.Do("click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            Assert.Contains("/info/Name: " + Me.name, created);
+            string friends = Play.Do("click " + Team + "center/members/1/add", "wait 1", "click NewTeamRecommendPanel/SwitchButton/Friend", "wait 1");
+            Assert.Contains("NewTeamRecommendPanel/panel/grid/0/Name: Aria", friends);
+            Play.Do("click NewTeamRecommendPanel/panel/grid/0/invitationBtn", "wait 1", "click NewTeamRecommendPanel/SwitchButton/Near", "wait 1",
+                "click NewTeamRecommendPanel/panel/grid/0/invitationBtn", "wait 1", "click NewTeamRecommendPanel/close", "wait 1");
+            Assert.Equal(3, Singleton<NewTeamManager>.Instance.myTeamInfo.m_infos.Count);
+            Assert.Contains("/info/Name: Aria", Host.Screen());
+            LeaveTeam();
+
+            ShowTeamList();
+            string nearby = Play.Do("click TeamFasterPanel/Anchor/Offset/TeamList/noteam/teamHall", "wait 1", "click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/leftBottom/nearbyBtn", "wait 1");
+            System.Text.RegularExpressions.Match dana = System.Text.RegularExpressions.Regex.Match(nearby, @"nearbyPanel/panel/grid/(\d+)/Name: Leader: Dana");
+            Assert.True(dana.Success, nearby);
+            string joined = Play.Do("click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/nearbyPanel/panel/grid/" + dana.Groups[1].Value + "/joinBtn", "wait 2");
+            Assert.Contains("/info/Name: Dana", joined);
+            Assert.Null(Play.Panel<NewTeamHallPanel>());
+            LeaveTeam();
+        }
+
+        static void LeaveGuild()
+        {
+            Guild.GuildManager guilds = Singleton<Guild.GuildManager>.Instance;
+            if (guilds.guildID == 0) return;
+            if (guilds.guildTitle == 9) Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_DeleteGuild());
+            else Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_ExitGuild());
+            Assert.True(Play.Until(() => guilds.guildID == 0, 5f), Host.Screen());
+        }
+
+        static string GuildList()
+        {
+            string list = Play.Do("click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/15", "wait 1");
+            Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+            return list + Host.Screen();
+        }
+
+        // Job 41: with no guild, the guild list; a guild created and shown; its applications
+        // (from the stand-in) accepted; a recruit notice; the notice and icon changed; a member
+        // promoted up to the leadership, another kicked out; the guild left; a second guild disbanded.
+        [Fact]
+        public void GuildCreatedManagedLeftAndDisbanded()
+        {
+            Play.InWorld();
+            LeaveGuild();
+            string list = GuildList();
+            Assert.Contains("List/List/Row/Lbl1: Dawn Riders", list);
+            Assert.Contains("List/List/Row(Clone)/Lbl1: Night Owls", list);
+            string created = Play.Do("click ApplyGuildPanel/PanelOffset/BtnCreate", "wait 1", "type CreateGuildPanel/Top/LblName Heroes", "click CreateGuildPanel/BtnCreate", "wait 2");
+            Assert.Contains("MyGuildPanel/Top/LblName: Heroes", created);
+            Assert.Null(Play.Panel("ApplyGuildPanel"));
+
+            string applications = Play.Do("click MyGuildPanel/BtnRYGL", "wait 1", "click MyGuildMemberPanel/btnGrid/BtnApplyList", "wait 1");
+            Assert.Contains("MyGuildApplyPanel/List/List/Row/Lbl1: Aria", applications);
+            Play.Do("click MyGuildApplyPanel/List/List/Row/BtnOk", "wait 1", "click MyGuildApplyPanel/List/List/Row/BtnOk", "wait 1", "click MyGuildApplyPanel/BtnRecruit");
+            Shows("Recruiting notice sent.");
+            string members = Play.Do("click MyGuildApplyPanel/BtnReturn", "wait 1");
+            Assert.Contains("grid/Row(Clone)/Lbl2: Aria", members);
+            Assert.Contains("grid/Row(Clone)/Lbl2: Bram", members);
+
+            string notice = Play.Do("click MyGuildMemberPanel/BtnReturn", "wait 1", "click MyGuildPanel/Top/LblDesc", "wait 1", "type ChangeGuildNoticePanel/LblDesc Train at dusk",
+                "click ChangeGuildNoticePanel/BtnOk", "wait 1", "click MyGuildPanel/Top/SpLogo", "wait 1", "click ChangeGuildIconPanel/SpIcon3", "wait 1");
+            Assert.Contains("MyGuildPanel/Top/LblDesc: Train at dusk", notice);
+            Assert.Equal(3, (int)Singleton<Guild.GuildManager>.Instance.denoter);
+
+            Play.Do("click MyGuildPanel/BtnRYGL", "wait 1", "click MyGuildMemberPanel/List/List/grid/Row(Clone)#2", "click MyGuildMemberPanel/List/MemberMenu/Btn3", "wait 1",
+                "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Equal(0ul, Play.host.gameServer.world.RoleByName("Bram").guildId);
+            Play.Do("click MyGuildMemberPanel/List/List/grid/Row(Clone)", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1",
+                "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Contains("grid/Row/Lbl1: Member", Host.Screen());
+            Assert.Equal(9, Play.host.gameServer.world.RoleByName("Aria").guildTitle);
+            Play.Do("click MyGuildMemberPanel/btnGrid/BtnExit", "wait 1", "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Equal(0ul, Singleton<Guild.GuildManager>.Instance.guildID);
+            Assert.Null(Play.Panel("MyGuildMemberPanel"));
+
+            GuildList();
+            Play.Do("click ApplyGuildPanel/PanelOffset/BtnCreate", "wait 1", "type CreateGuildPanel/Top/LblName Second", "click CreateGuildPanel/BtnCreate", "wait 2",
+                "click MyGuildPanel/BtnRYGL", "wait 1", "click MyGuildMemberPanel/btnGrid/BtnExit", "wait 1", "click ConfirmPanel/BtnOk", "wait 1");
+            Assert.Equal(0ul, Singleton<Guild.GuildManager>.Instance.guildID);
+            Assert.Null(Play.Panel("MyGuildPanel"));
+        }
+
+        // Job 41's mistake: a guild with no name is refused by the client.
+        [Fact]
+        public void GuildWithNoNameIsRefused()
+        {
+            Play.InWorld();
+            LeaveGuild();
+            GuildList();
+            Play.Do("click ApplyGuildPanel/PanelOffset/BtnCreate", "wait 1", "type CreateGuildPanel/Top/LblName", "click CreateGuildPanel/BtnCreate");
+            Shows("Enter a guild name.");
+            Assert.Equal(0ul, Me.guildId);
+            Play.Do("click CreateGuildPanel/Static/ButtonClose", "click ApplyGuildPanel/PanelOffset/Static/ButtonClose", "wait 1");
+        }
+
+        // Job 38: the ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in
+        // and come back into the client's card, as RoleIDCard sends them; tags are added and deleted.
+        // (The card's page is the character panel's, issue 18's view.)
+        [Fact]
+        public void IdCardEditsComeBackAndTags()
+        {
+            Play.InWorld();
+            FriendsManager friends = Singleton<FriendsManager>.Instance;
+            friends.RequestCardInfoByID(Me.id, true);
+            Assert.True(Play.Until(() => friends.playerCardInfo != null, 5f));
+            friends.EditAge(25);
+            friends.EditBirth(5, 12);
+            friends.EditZodiac(2);
+            friends.EditHometown(1, 1);
+            friends.EditSign("See you at dusk");
+            Assert.True(Play.Until(() => friends.playerCardInfo.m_idi_sign == "See you at dusk", 5f));
+            Network.Messages.GS2U_Identity_Ack card = friends.playerCardInfo;
+            Assert.Equal(new[] { 25, 5, 12, 2, 1, 1 }, new[] { card.m_idi_age, card.m_idi_birthmonth, card.m_idi_birthday, card.m_idi_zodiac, card.m_idi_hometown1, card.m_idi_hometown2 }.Select(b => (int)b));
+            Assert.Equal("See you at dusk", Me.card.sign);
+
+            friends.AddTab(new System.Collections.Generic.List<byte> { 1, 2 });
+            Assert.True(Play.Until(() => friends.playerCardInfo.m_idi_listTag != null && friends.playerCardInfo.m_idi_listTag.Count == 2, 5f));
+            friends.DeleteTab(1);
+            Assert.True(Play.Until(() => friends.playerCardInfo.m_idi_listTag.SequenceEqual(new byte[] { 2 }), 5f));
+            Assert.Equal(new byte[] { 2 }, Me.card.tags);
+        }
     }
 }
