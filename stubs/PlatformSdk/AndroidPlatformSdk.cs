@@ -2,7 +2,8 @@
 // PlatformInterface calls through AndroidJavaClass("com.unity3d.player.UnityPlayer").currentActivity.
 // It answers from its settings (PlatformSdk.json beside it, or the file PLATFORM_SDK_SETTINGS names)
 // and sends its callbacks the way the SDK does, with UnitySendMessage to SDK_Object, delivered on the
-// main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin) answer beside it.
+// main thread by DeliverMessages. The game's own utility plugins (MemoryUtils, the phone-info plugin, the picture
+// plugin ClipImg) answer beside it.
 // Sign-in answers with the one account its settings name ("account": token, user id, user name), with
 // no password and no account service behind it; payments answer unpaid.
 using System;
@@ -48,6 +49,7 @@ namespace PlatformSdk
         /// <summary>UnitySendMessage: hands the queued callbacks to SDK_Object, as the engine does once a frame.</summary>
         public static void DeliverMessages()
         {
+            ClipImg.Deliver();
             while (true)
             {
                 KeyValuePair<string, string> message;
@@ -83,6 +85,8 @@ namespace PlatformSdk
                 return MobileInfo(member);
             if (target.className == MemoryUtils.ClassName && kind == "CallStatic")
                 return MemoryUtils.Answer(member, args);
+            if (target.className == ClipImg.ClassName && kind == "CallStatic")
+                return ClipImg.Answer(member, args);
             // The activity's meta-data (getPackageManager().getActivityInfo(...).metaData), from the settings' "metaData".
             if (target.className == ActivityClass && member == "getPackageManager")
                 return new AndroidJavaObject(PackageManagerClass);

@@ -343,7 +343,8 @@ namespace Client.Tests
         }
 
         // Job 38: the ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in
-        // and come back into the client's card, as RoleIDCard sends them; tags are added and deleted.
+        // and come back into the client's card, as RoleIDCard sends them; tags are added and deleted;
+        // a head picture is uploaded.
         // (The card's page is the character panel's, issue 18's view.)
         [Fact]
         public void IdCardEditsComeBackAndTags()
@@ -367,6 +368,17 @@ namespace Client.Tests
             friends.DeleteTab(1);
             Assert.True(Play.Until(() => friends.playerCardInfo.m_idi_listTag.SequenceEqual(new byte[] { 2 }), 5f));
             Assert.Equal(new byte[] { 2 }, Me.card.tags);
+
+            // The head picture the platform's picture dialog gives (NotifyChoosedPhoto) goes up in
+            // chunks and becomes the card's face.
+            string photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "social-photo.png");
+            System.IO.File.WriteAllBytes(photo, System.Convert.FromBase64String(Photo));
+            Singleton<Friends.RoleHeadPicManager>.Instance.UploadHeadPic(photo);
+            Assert.True(Play.Until(() => Me.card.face.Count == 16 && friends.playerCardInfo.m_idi_face != null && friends.playerCardInfo.m_idi_face.Count == 16, 10f));
+            Assert.Equal(Photo, Me.card.picture);
         }
+
+        // A 64 by 64 PNG.
+        const string Photo = "iVBORw0KGgoAAAANSUhEUgAAAEAAAABACAIAAAAlC+aJAAAAeklEQVR4nO3PUQkAIBTAwBfHiEY0liH8OITBAtzm7PV1wwUNaEEDWtCAFjSgBQ1oQQNa0IAWNKAFDWhBA1rQgBY0oAUNaEEDWtCAFjSgBQ1oQQNa0IAWNKAFDWhBA1rQgBY0oAUNaEEDWtCAFjSgBQ1oQQNa0IAWPHYBAOaBS/AeSBkAAAAASUVORK5CYII=";
     }
 }
