@@ -151,7 +151,11 @@ public class MainMenuPanel : UIScene
                 MountAndPet.PetTerritoryPanel.Open(sonType);
                 break;
             case TMenuType.Team:
-                NewTeamPanel.Open();
+                // With no team, the team hall (as the team list's button and the daily panel open it).
+                if (Singleton<NewTeamManager>.Instance.myTeamInfo == null)
+                    NewTeamHallPanel.Open(0);
+                else
+                    NewTeamPanel.Open();
                 break;
             case TMenuType.Bussy:
                 Bussiness.BussyPanel.Open();

@@ -332,23 +332,24 @@ namespace Guild
             recruitCD = msg.m_cd;
             Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Guild, RedPointType.GuildUpgrade);
             RefreshMyGuild();
-            // A guild just created or joined: the lists and the creation close, the guild shows.
-            if (joined)
+            // A guild just created or joined from the guild lists: the lists and the creation close,
+            // the guild shows. (The guild a player has at world entry opens nothing.)
+            CreateGuildPanel create = UIManager.Instance.FindUISceneByType<CreateGuildPanel>(false);
+            ApplyGuildPanel listPanel = UIManager.Instance.FindUISceneByType<ApplyGuildPanel>(false);
+            OtherGuildPanel othersPanel = UIManager.Instance.FindUISceneByType<OtherGuildPanel>(false);
+            if (joined && (create != null || listPanel != null || othersPanel != null))
             {
-                CreateGuildPanel create = UIManager.Instance.FindUISceneByType<CreateGuildPanel>(false);
                 if (create != null)
                 {
                     UIManager.Instance.CloseScene(create);
                 }
-                ApplyGuildPanel applyPanel = UIManager.Instance.FindUISceneByType<ApplyGuildPanel>(false);
-                if (applyPanel != null)
+                if (listPanel != null)
                 {
-                    UIManager.Instance.CloseScene(applyPanel);
+                    UIManager.Instance.CloseScene(listPanel);
                 }
-                OtherGuildPanel otherPanel = UIManager.Instance.FindUISceneByType<OtherGuildPanel>(false);
-                if (otherPanel != null)
+                if (othersPanel != null)
                 {
-                    UIManager.Instance.CloseScene(otherPanel);
+                    UIManager.Instance.CloseScene(othersPanel);
                 }
                 MyGuildPanel.Open();
             }

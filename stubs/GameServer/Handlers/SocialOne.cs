@@ -108,6 +108,7 @@ namespace GameServer.Handlers
             public List<string> applicants { get; set; } = new List<string>();
             public List<string> guildApplicants { get; set; } = new List<string>();
             public List<TeamSeed> teams { get; set; } = new List<TeamSeed>();
+            public string startGuildLeader { get; set; }
         }
 
         sealed class Other
@@ -206,6 +207,8 @@ namespace GameServer.Handlers
 
         #region World: the other players, a new role's social state, the state sent at world entry
         bool m_seeded;
+        Guild m_startGuild;
+        byte m_startTitle;
 
         /// <summary>
         /// The other players of the settings, as roles of the stand-in's own account, their guilds and
@@ -238,6 +241,20 @@ namespace GameServer.Handlers
                 }
                 m_guilds[guild.id] = guild;
             }
+            // The guild a new role starts in, where the settings give one (socialTwo's "guild", whose
+            // boss the guild boss job fights): its id, name and level, and the role's title in it; its
+            // leader is the seeded player startGuildLeader; the roles kept in it come back into it.
+            JsonNode start = m_server.settings["socialTwo"]?["guild"];
+            Role startLeader = m_server.world.RoleByName(m_settings.startGuildLeader ?? string.Empty);
+            if (start != null && startLeader != null)
+            {
+                m_startGuild = new Guild { id = (ulong)start["id"], name = start["name"].ToString(), leader = startLeader.id, level = (byte)(int)(start["level"] ?? 1) };
+                m_startTitle = (byte)(int)(start["title"] ?? Member);
+                AddMember(m_startGuild, startLeader, Patriarch);
+                foreach (Role kept in m_server.world.accounts.SelectMany(a => a.roles).Where(r => r.guildId == m_startGuild.id && r != startLeader).ToList())
+                    AddMember(m_startGuild, kept, kept.guildTitle);
+                m_guilds[m_startGuild.id] = m_startGuild;
+            }
             foreach (TeamSeed t in m_settings.teams)
             {
                 Role leader = m_server.world.RoleByName(t.leader);
@@ -261,6 +278,7 @@ namespace GameServer.Handlers
             foreach (string name in m_settings.friends) AddId(role.friends, RoleId(name));
             foreach (string name in m_settings.strangers) AddId(role.strangers, RoleId(name));
             foreach (string name in m_settings.applicants) AddId(role.applicants, RoleId(name));
+            if (m_startGuild != null) AddMember(m_startGuild, role, m_startTitle);
             ulong sent = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             foreach (MailSeed m in m_settings.mails)
             {
