@@ -53,6 +53,22 @@ namespace Client.Tests
             NewTeamPanel.Close();
         }
 
+        /// <summary>The function menu's team button: with no team, the team hall (the start map is a field map, which hides the team list).</summary>
+        static string TeamHall()
+        {
+            string hall = Play.Do("click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/10", "wait 1");
+            // The system button toggles the menu (and the function menu with it).
+            if (Play.Panel<MainPanel>().m_isShowSystem) Play.Do("wait 1", "click MainPanel/BottomLeft/System", "wait 1");
+            Assert.True(Play.Panel<NewTeamHallPanel>() != null, hall);
+            return hall + Host.Screen();
+        }
+
+        static string CreateTeam()
+        {
+            TeamHall();
+            return Play.Do("click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/rightBottom/creatTeamBtn", "wait 2");
+        }
+
         // Job 35: a world message comes back from the stand-in into the world channel and the
         // main panel's chat line; an emote goes out as the chat's image node; the team channel
         // carries a message to the team; the chat settings' filter hides the world channel.
@@ -68,7 +84,7 @@ namespace Client.Tests
                 "click InsertPanel/Anchor/Close", "click " + Send, "wait 1");
             Assert.EndsWith(",&03</t>", Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content);
 
-            Play.Do("click TeamFasterPanel/Anchor/Offset/ToggleGroup/Team", "click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            CreateTeam();
             Assert.NotNull(Singleton<NewTeamManager>.Instance.myTeamInfo);
             NewTeamPanel.Close();
             string team = Play.Do("click ChatPanel/Anchor/Channel-Grid/C_TEAM", "wait 1") + Chat("Team up");
@@ -108,7 +124,7 @@ namespace Client.Tests
                 "press ChatPanel/Anchor/Input-Panel/BtnNode/Voice down", "wait 3");
             Assert.Contains("AudioRecordPanel/Anchor/Desc: Recording... release to send", recording);
             Play.Do("press ChatPanel/Anchor/Input-Panel/BtnNode/Voice up");
-            Assert.True(Play.Until(() => Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content.StartsWith("<t=7>"), 10f), Host.Screen());
+            Assert.True(Play.Until(() => Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).LastOrDefault()?._info.m_content.StartsWith("<t=7>") == true, 10f), Host.Screen());
             Play.Do("wait 1");
             Assert.Contains("AudioPlayPanel/Anchor/Desc:", PlayVoiceOf(Me.id));
 
@@ -117,7 +133,7 @@ namespace Client.Tests
             Assert.Contains("AudioPlayPanel/Anchor/Desc:", PlayVoiceOf(Id("Aria")));
             Play.Do("wait 2", "click ChatPanel/Anchor/Button-Close", "wait 1");
 
-            Play.Do("click TeamFasterPanel/Anchor/Offset/ToggleGroup/Team", "click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            CreateTeam();
             NewTeamPanel.Close();
             Play.Do("click MainPanel/Bottom/BottomNode/YMTalkOffset/VoiceButton", "click MainPanel/Bottom/BottomNode/YMTalkOffset/Channel/ChannelList/2");
             Shows("You joined the team's talk room.");
@@ -208,13 +224,6 @@ namespace Client.Tests
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
         }
 
-        static void ShowTeamList()
-        {
-            TeamFasterPanel list = Play.Panel<TeamFasterPanel>();
-            Assert.True(list != null, Host.Screen());
-            list.SwitchVisible(true);
-        }
-
         // Job 40: an invitation the stand-in sends (&teaminvite) answered from the main panel's
         // invitation list, the team shown, the leader reminded, the team left.
         [Fact]
@@ -239,15 +248,14 @@ namespace Client.Tests
             Assert.Null(Play.Panel<NewTeamPanel>());
         }
 
-        // Job 40: a team created from the main panel's team list; a friend and a nearby player
+        // Job 40: a team created from the function menu's team hall; a friend and a nearby player
         // invited (NewTeamRecommendPanel); then the hall's nearby teams, one joined.
         [Fact]
         public void TeamCreatedInvitesAndHallJoin()
         {
             Play.InWorld();
             LeaveTeam();
-            ShowTeamList();
-            string created = Play.Do("click TeamFasterPanel/Anchor/Offset/TeamList/noteam/creatTeam", "wait 2");
+            string created = CreateTeam();
             Assert.Contains("/info/Name: " + Me.name, created);
             string friends = Play.Do("click " + Team + "center/members/1/add", "wait 1", "click NewTeamRecommendPanel/SwitchButton/Friend", "wait 1");
             Assert.Contains("NewTeamRecommendPanel/panel/grid/0/Name: Aria", friends);
@@ -257,8 +265,8 @@ namespace Client.Tests
             Assert.Contains("/info/Name: Aria", Host.Screen());
             LeaveTeam();
 
-            ShowTeamList();
-            string nearby = Play.Do("click TeamFasterPanel/Anchor/Offset/TeamList/noteam/teamHall", "wait 1", "click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/leftBottom/nearbyBtn", "wait 1");
+            TeamHall();
+            string nearby = Play.Do("click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/leftBottom/nearbyBtn", "wait 1");
             System.Text.RegularExpressions.Match dana = System.Text.RegularExpressions.Regex.Match(nearby, @"nearbyPanel/panel/grid/(\d+)/Name: Leader: Dana");
             Assert.True(dana.Success, nearby);
             string joined = Play.Do("click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/nearbyPanel/panel/grid/" + dana.Groups[1].Value + "/joinBtn", "wait 2");
@@ -274,6 +282,18 @@ namespace Client.Tests
             if (guilds.guildTitle == 9) Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_DeleteGuild());
             else Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_ExitGuild());
             Assert.True(Play.Until(() => guilds.guildID == 0, 5f), Host.Screen());
+        }
+
+        /// <summary>Back into the guild a new role starts in (socialTwo's, whose boss another job fights): applied to, then taken in (&amp;guildaccept).</summary>
+        static void BackToStartGuild()
+        {
+            ulong start = (ulong)Play.host.gameServer.settings["socialTwo"]["guild"]["id"];
+            Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_RequestJoinGuild { m_guildID = start });
+            Play.Do("wait 1", "click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1");
+            Chat("&guildaccept");
+            Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1");
+            Assert.True(Play.Until(() => Singleton<Guild.GuildManager>.Instance.guildID == start && Singleton<Guild.GuildManager>.Instance.selfGuildLevel >= 3, 5f), Host.Screen());
+            Assert.Null(Play.Panel("MyGuildPanel"));
         }
 
         static string GuildList()
@@ -327,6 +347,7 @@ namespace Client.Tests
                 "click MyGuildPanel/BtnRYGL", "wait 1", "click MyGuildMemberPanel/btnGrid/BtnExit", "wait 1", "click ConfirmPanel/BtnOk", "wait 1");
             Assert.Equal(0ul, Singleton<Guild.GuildManager>.Instance.guildID);
             Assert.Null(Play.Panel("MyGuildPanel"));
+            BackToStartGuild();
         }
 
         // Job 41's mistake: a guild with no name is refused by the client.
@@ -340,6 +361,7 @@ namespace Client.Tests
             Shows("Enter a guild name.");
             Assert.Equal(0ul, Me.guildId);
             Play.Do("click CreateGuildPanel/Static/ButtonClose", "click ApplyGuildPanel/PanelOffset/Static/ButtonClose", "wait 1");
+            BackToStartGuild();
         }
 
         // Job 38: the ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Network.Messages;
 
 namespace GameServer
@@ -70,27 +69,6 @@ namespace GameServer
         public uint charm;
         /// <summary>The head picture, as uploaded (base64), by its md5.</summary>
         public string picture;
-    }
-
-    /// <summary>GM commands: world chat beginning with '&amp;' (as GMPanel sends), by the command's first word.</summary>
-    public static class GmCommands
-    {
-        static readonly Dictionary<string, Action<Session, string[]>> s_commands = new Dictionary<string, Action<Session, string[]>>(StringComparer.OrdinalIgnoreCase);
-
-        public static void On(string name, Action<Session, string[]> command)
-        {
-            s_commands[name] = command;
-        }
-
-        /// <summary>Runs "&amp;name arg ..." if it names a command; false otherwise.</summary>
-        public static bool Run(Session s, string text)
-        {
-            string[] words = text.TrimStart('&').Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            Action<Session, string[]> command;
-            if (words.Length == 0 || !s_commands.TryGetValue(words[0], out command)) return false;
-            command(s, words);
-            return true;
-        }
     }
 }
 
@@ -367,8 +345,6 @@ namespace GameServer.Handlers
             server.On<U2GS_ChatInfo>((s, msg) =>
             {
                 if (s.role == null) return;
-                Match command = Regex.Match(msg.m_content ?? string.Empty, @"^<t=0>,,(&[^<]*)</t>$");
-                if (command.Success && GmCommands.Run(s, command.Groups[1].Value)) return;
                 GS2U_Chatinfo info = ChatFrom(s.role, msg.m_channel, msg.m_content);
                 switch ((ChatChannel)msg.m_channel)
                 {
@@ -1435,18 +1411,19 @@ namespace GameServer.Handlers
         /// What only the server starts, on the player's GM command: "&amp;friendapply" (a player
         /// applies to be a friend), "&amp;mail" (a mail arrives), "&amp;teaminvite" (a team invites
         /// the player), "&amp;teamnotice" (a team mate reminds the leader), "&amp;guildapply" (a
-        /// player applies to the player's guild), "&amp;voice" (a voice message on the world channel).
+        /// player applies to the player's guild), "&amp;guildaccept" (the guild applied to takes the
+        /// player in), "&amp;voice" (a voice message on the world channel).
         /// </summary>
         void RegisterGm()
         {
-            GmCommands.On("friendapply", (s, args) =>
+            m_server.Gm("friendapply", (s, args) =>
             {
                 Role other = Others(s.role).FirstOrDefault(r => !s.role.friends.Contains(r.id) && !s.role.applicants.Contains(r.id));
                 if (other == null) return;
                 s.role.applicants.Add(other.id);
                 SendApplicants(s);
             });
-            GmCommands.On("mail", (s, args) =>
+            m_server.Gm("mail", (s, args) =>
             {
                 Role from = Others(s.role).FirstOrDefault();
                 MailRecord mail = new MailRecord
@@ -1457,7 +1434,7 @@ namespace GameServer.Handlers
                 s.role.mails.Add(mail);
                 s.Send(new GS2U_MailInfo { m_mailInfoList = new List<MailInfo> { MailInfoOf(mail) } });
             });
-            GmCommands.On("teaminvite", (s, args) =>
+            m_server.Gm("teaminvite", (s, args) =>
             {
                 Team team = m_teams.Values.FirstOrDefault(t => !t.members.Contains(s.role.id) && t.members.Count < 4 && SessionOf(t.leader) == null);
                 Role leader = team == null ? null : RoleById(team.leader);
@@ -1468,14 +1445,14 @@ namespace GameServer.Handlers
                     m_guildName = GuildOf(leader)?.name ?? string.Empty, m_friendState = (byte)(s.role.friends.Contains(leader.id) ? 1 : 0),
                 });
             });
-            GmCommands.On("teamnotice", (s, args) =>
+            m_server.Gm("teamnotice", (s, args) =>
             {
                 Team team = TeamOf(s.role.id);
                 Role member = team?.members.Where(id => id != s.role.id).Select(RoleById).FirstOrDefault(r => r != null);
                 if (team == null || team.leader != s.role.id || member == null) return;
                 s.Send(new GS2U_ReceiveNotice { m_sendRoleName = member.name, m_mapID = (ushort)team.map });
             });
-            GmCommands.On("guildapply", (s, args) =>
+            m_server.Gm("guildapply", (s, args) =>
             {
                 Guild guild = GuildOf(s.role);
                 Role other = guild == null ? null : Others(s.role).FirstOrDefault(r => GuildOf(r) == null && !guild.applicants.Contains(r.id));
@@ -1484,7 +1461,19 @@ namespace GameServer.Handlers
                 SendMyGuild(s);
                 SendApplications(s);
             });
-            GmCommands.On("voice", (s, args) =>
+            // The guild the player applied to takes them in (its leader accepts); the guild a new
+            // role starts in gives back the title it starts with.
+            m_server.Gm("guildaccept", (s, args) =>
+            {
+                Guild guild;
+                if (GuildOf(s.role) != null || !m_guilds.TryGetValue(AppliedGuild(s.role), out guild)) return;
+                guild.applicants.Remove(s.role.id);
+                m_applied.Remove(s.role.id);
+                AddMember(guild, s.role, guild == m_startGuild ? m_startTitle : Member);
+                SendMyGuild(s);
+                RefreshGuild(guild);
+            });
+            m_server.Gm("voice", (s, args) =>
             {
                 Role from = Others(s.role).FirstOrDefault();
                 if (from != null) PostVoice(from, ChatChannel.WORLD);
