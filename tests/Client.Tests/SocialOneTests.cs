@@ -53,14 +53,25 @@ namespace Client.Tests
             NewTeamPanel.Close();
         }
 
+        /// <summary>
+        /// A function of the function menu (opened with the system button, which toggles it and
+        /// takes a click each 1.5 seconds), the menu closed again.
+        /// </summary>
+        static string Menu(int id)
+        {
+            MainPanel main = Play.Panel<MainPanel>();
+            if (main.m_isShowSystem) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1.6");
+            string shown = Play.Do("click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/" + id, "wait 1");
+            if (main.m_isShowSystem) Play.Do("wait 0.6", "click MainPanel/BottomLeft/System", "wait 1");
+            return shown + Host.Screen();
+        }
+
         /// <summary>The function menu's team button: with no team, the team hall (the start map is a field map, which hides the team list).</summary>
         static string TeamHall()
         {
-            string hall = Play.Do("click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/10", "wait 1");
-            // The system button toggles the menu (and the function menu with it).
-            if (Play.Panel<MainPanel>().m_isShowSystem) Play.Do("wait 1", "click MainPanel/BottomLeft/System", "wait 1");
+            string hall = Menu(10);
             Assert.True(Play.Panel<NewTeamHallPanel>() != null, hall);
-            return hall + Host.Screen();
+            return hall;
         }
 
         static string CreateTeam()
@@ -298,9 +309,7 @@ namespace Client.Tests
 
         static string GuildList()
         {
-            string list = Play.Do("click MainPanel/BottomLeft/System", "wait 1", "click MainMenuPanel/Anchor/Offset/Grid/15", "wait 1");
-            Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
-            return list + Host.Screen();
+            return Menu(15);
         }
 
         // Job 41: with no guild, the guild list; a guild created and shown; its applications
