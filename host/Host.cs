@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | type <path> <text> | submit <path> | press <path> down|up | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | quit (submit: Enter in a text field; drop: the game server closes its connections; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | press <path> [down|up] | type <path> <text> | submit <path> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | show <path> | console <command> | quit (press: down and up and a click, or only down or up; submit: Enter in a text field; drop: the game server closes its connections; show: sets a hidden object active, as a developer does in the editor; console: a command typed in ScriptManager's console, printing what it logs; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -129,6 +129,14 @@ public sealed class Host : IDisposable
             Find(string.Join(" ", words, 1, words.Length - 1), output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         else if (words[0] == "press" && words.Length == 3 && (words[2] == "down" || words[2] == "up"))
             Find(words[1], output)?.SendMessage("OnPress", words[2] == "down", SendMessageOptions.DontRequireReceiver);
+        else if (words[0] == "press" && words.Length >= 2)
+        {
+            // A finger put down on the object and lifted, as NGUI raises it: OnPress(true), OnPress(false), then OnClick.
+            GameObject go = Find(words[1], output);
+            go?.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go?.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            go?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
         else if (words[0] == "type" && words.Length >= 2)
         {
             GameObject go = Find(words[1], output);
@@ -170,6 +178,18 @@ public sealed class Host : IDisposable
         }
         else if (words[0] == "drop")
             gameServer.DropPlayers();
+        else if (words[0] == "show" && words.Length >= 2)
+            Find(words[1], output)?.SetActive(true);
+        else if (words[0] == "console" && words.Length >= 2)
+        {
+            // The editor's console window: the command joins the history, then runs; what it logs is printed.
+            string source = line.Trim().Substring("console".Length).Trim();
+            Application.LogCallback print = (text, stack, type) => output.AppendLine(text);
+            Application.logMessageReceived += print;
+            ScriptManager.sharedInstance.PushCmd(source);
+            ScriptManager.sharedInstance.OnConsoleCommand(source);
+            Application.logMessageReceived -= print;
+        }
         else output.AppendLine(Commands);
         return output.ToString();
     }
