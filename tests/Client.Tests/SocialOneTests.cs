@@ -343,9 +343,13 @@ namespace Client.Tests
             Play.Do("click MyGuildPanel/BtnRYGL", "wait 1", "click MyGuildMemberPanel/List/List/grid/Row(Clone)#2", "click MyGuildMemberPanel/List/MemberMenu/Btn3", "wait 1",
                 "click ConfirmPanel/BtnOk", "wait 1");
             Assert.Equal(0ul, Play.host.gameServer.world.RoleByName("Bram").guildId);
-            Play.Do("click MyGuildMemberPanel/List/List/grid/Row(Clone)", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1",
-                "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "click ConfirmPanel/BtnOk", "wait 1");
-            Assert.Contains("grid/Row/Lbl1: Member", Host.Screen());
+            for (int title = 2; title <= 3; title++)
+            {
+                Play.Do("click MyGuildMemberPanel/List/List/grid/Row(Clone)", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "wait 0.5", "click ConfirmPanel/BtnOk", "wait 1");
+                Assert.True(Play.Until(() => Play.host.gameServer.world.RoleByName("Aria").guildTitle == title, 5f), Host.Screen());
+            }
+            Play.Do("click MyGuildMemberPanel/List/List/grid/Row(Clone)", "click MyGuildMemberPanel/List/MemberMenu/Btn1", "wait 0.5", "click ConfirmPanel/BtnOk", "wait 1");
+            Shows("grid/Row/Lbl1: Member");
             Assert.Equal(9, Play.host.gameServer.world.RoleByName("Aria").guildTitle);
             Play.Do("click MyGuildMemberPanel/btnGrid/BtnExit", "wait 1", "click ConfirmPanel/BtnOk", "wait 1");
             Assert.Equal(0ul, Singleton<Guild.GuildManager>.Instance.guildID);
