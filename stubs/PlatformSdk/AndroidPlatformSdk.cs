@@ -6,6 +6,7 @@
 // plugin ClipImg) answer beside it.
 // Sign-in answers with the one account its settings name ("account": token, user id, user name), with
 // no password and no account service behind it; the store lists its settings' "payList", payments answer unpaid.
+// A picture saved to the gallery is copied to the data folder's Gallery.
 using System;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -228,6 +229,14 @@ namespace PlatformSdk
                     UnitySendMessage("OnTalkRoomMember", args[2].ToString());
                     UnitySendMessage("OnTalkRoomMemberStatus", args[2] + ",voice,1");
                     return null;
+                case "SavePicToGallery":
+                    {
+                        // The phone's gallery: a copy of the picture (args: its path, its name) in the data folder's Gallery.
+                        string gallery = Path.Combine(Application.persistentDataPath, "Gallery");
+                        Directory.CreateDirectory(gallery);
+                        File.Copy(args[0].ToString(), Path.Combine(gallery, args[1] + ".png"), true);
+                        return null;
+                    }
                 case "RequestPermission":
                     UnitySendMessage("OnPermissionRequest", args[0] + "|true|" + args[1]);
                     return null;
