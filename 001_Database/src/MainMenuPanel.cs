@@ -151,7 +151,11 @@ public class MainMenuPanel : UIScene
                 MountAndPet.PetTerritoryPanel.Open(sonType);
                 break;
             case TMenuType.Team:
-                NewTeamPanel.Open();
+                // With no team, the team hall (as the team list's button and the daily panel open it).
+                if (Singleton<NewTeamManager>.Instance.myTeamInfo == null)
+                    NewTeamHallPanel.Open(0);
+                else
+                    NewTeamPanel.Open();
                 break;
             case TMenuType.Bussy:
                 Bussiness.BussyPanel.Open();
@@ -160,7 +164,15 @@ public class MainMenuPanel : UIScene
                 Singleton<SinglePanelMgr>.Instance.GetResolvePanel();
                 break;
             case TMenuType.Guild:
-                Guild.MyGuildPanel.Open();
+                // With no guild the guilds to apply to are listed (GuildManager opens them with the list).
+                if (Singleton<Guild.GuildManager>.Instance.guildID == 0)
+                {
+                    Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_GuildList { m_requestPageNumber = 1u });
+                }
+                else
+                {
+                    Guild.MyGuildPanel.Open();
+                }
                 break;
             case TMenuType.Setting:
                 Game.GlobalUI.sharedInstance.Get<GameSetting>();
