@@ -36,9 +36,19 @@ namespace GameServer.Handlers
             {
                 // Job 72: the sky city's guard is under way when the role arrives (its time left).
                 OpenSkyCity(s, SkyCitySeconds);
-                // Job 73: a special event of the start map's schedule.
-                StartSpecificEvent(s);
+                // Job 73: a special event of the start map's schedule, once the role stands in the world.
+                m_EventDue[s] = SpecificEventDelay;
             };
+            server.Every(dt =>
+            {
+                foreach (Session s in new List<Session>(m_EventDue.Keys))
+                    if (s.closed) m_EventDue.Remove(s);
+                    else if ((m_EventDue[s] -= dt) <= 0)
+                    {
+                        m_EventDue.Remove(s);
+                        StartSpecificEvent(s);
+                    }
+            });
             RegisterHandbook(server);
         }
 
@@ -111,6 +121,8 @@ namespace GameServer.Handlers
 
         /// <summary>The schedule of the start map whose event 2 (the goddess's strike) the role may use.</summary>
         const uint SpecificSchedule = 2501;
+        const float SpecificEventDelay = 3f;
+        readonly Dictionary<Session, float> m_EventDue = new Dictionary<Session, float>();
 
         public static void StartSpecificEvent(Session s)
         {
