@@ -11,6 +11,14 @@ namespace GameServer
 {
     public sealed partial class Role
     {
+        /// <summary>The trials tower (job 64): best floor, the floor to fight next, first-kill rewards taken up to, clears today, coins.</summary>
+        public ushort trialRecord;
+        public ushort trialFloor = 1;
+        public ushort trialReward;
+        public uint trialClears;
+        public uint trialCoins;
+        /// <summary>The map the role left for the tower (0: not in the tower).</summary>
+        public uint trialReturnMap;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
         public Dictionary<ushort, HandbookRecord> handbook = new Dictionary<ushort, HandbookRecord>();
     }
@@ -50,7 +58,122 @@ namespace GameServer.Handlers
                     }
             });
             RegisterHandbook(server);
+            RegisterTrials(server);
+            server.Every(dt =>
+            {
+                foreach (KeyValuePair<Session, Later> due in new List<KeyValuePair<Session, Later>>(m_Later))
+                    if (due.Key.closed) m_Later.Remove(due.Key);
+                    else if ((due.Value.seconds -= dt) <= 0)
+                    {
+                        m_Later.Remove(due.Key);
+                        due.Value.action(due.Key);
+                    }
+            });
         }
+
+        /// <summary>What the stand-in does for a session a little later (the next step of its activity), one at a time.</summary>
+        sealed class Later
+        {
+            public float seconds;
+            public Action<Session> action;
+        }
+
+        readonly Dictionary<Session, Later> m_Later = new Dictionary<Session, Later>();
+
+        void After(Session s, float seconds, Action<Session> action)
+        {
+            m_Later[s] = new Later { seconds = seconds, action = action };
+        }
+
+        /// <summary>Moves the role to a map: the client loads it and stands in it.</summary>
+        static void ChangeMap(Session s, uint mapId)
+        {
+            s.role.mapId = mapId;
+            s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
+        }
+
+        #region Job 64: the trials tower
+
+        const uint TowerMap = 2511;
+        /// <summary>Seconds from entering a floor to its boss falling (the stand-in's word for the fight).</summary>
+        const float FloorFight = 4f;
+
+        static void SendTrial(Session s)
+        {
+            Role r = s.role;
+            s.Send(new GS2U_InitWarriorTrialAck
+            {
+                m_record = r.trialRecord, m_cur = r.trialFloor, m_max = (ushort)Database.Cfgwarriortrial.rowCount,
+                m_coin = r.trialCoins, m_maxReward = r.trialReward, m_curCount = r.trialClears,
+            });
+        }
+
+        void RegisterTrials(Server server)
+        {
+            server.On<U2GS_WarriorTrialInit>((s, msg) => SendTrial(s));
+            // The floor to fight next, in the tower map; its boss falls a few seconds in.
+            server.On<U2GS_BeginWarriorTrial>((s, msg) =>
+            {
+                Database.Cfgwarriortrial floor = Database.Cfgwarriortrial.Get(s.role.trialFloor);
+                if (floor == null || s.role.trialReturnMap != 0) return;
+                s.role.trialReturnMap = s.role.mapId;
+                ChangeMap(s, (uint)floor.mapid);
+                After(s, 3f, BeginFloor);
+            });
+            // The next floor, in the same tower (after the lift).
+            server.On<U2GS_GoonCopyMap>((s, msg) =>
+            {
+                if (s.role.trialReturnMap != 0 && Database.Cfgwarriortrial.Get(s.role.trialFloor) != null) After(s, 1f, BeginFloor);
+            });
+            // The last floor done: back to the map the role came from.
+            server.On<U2GS_CompleteWarriorTrail>((s, msg) => LeaveTower(s));
+            server.On<U2GS_SweepWarriorTrial>((s, msg) =>
+            {
+                Role r = s.role;
+                for (; r.trialFloor <= r.trialRecord; r.trialFloor++)
+                    r.trialCoins += (uint)Database.Cfgwarriortrial.Get(r.trialFloor).coinnum;
+                s.Send(new GS2U_SweepWarriorTrialSuccess { m_record = r.trialRecord, m_cur = r.trialFloor, m_coin = r.trialCoins });
+            });
+            // A first-kill reward is taken in floor order, up to the best floor.
+            server.On<U2GS_WarriorFirstKillReward_Request>((s, msg) =>
+            {
+                Role r = s.role;
+                Database.Cfgwarriortrial floor = Database.Cfgwarriortrial.Get(msg.m_id);
+                bool ok = floor != null && msg.m_id > r.trialReward && msg.m_id <= r.trialRecord && floor.arrFirstkillaward.Length > 0;
+                if (ok) r.trialReward = msg.m_id;
+                s.Send(new GS2U_WarriorFirstKillReward_Ack { m_isOK = ok, m_maxReward = r.trialReward });
+            });
+        }
+
+        void BeginFloor(Session s)
+        {
+            Database.Cfgwarriortrial floor = Database.Cfgwarriortrial.Get(s.role.trialFloor);
+            if (floor == null) return;
+            s.Send(new GS2U_InitWarriorTrialMissionInfo { m_missionID = s.role.trialFloor, m_time = (ushort)floor.maxTime });
+            After(s, FloorFight, WinFloor);
+        }
+
+        static void WinFloor(Session s)
+        {
+            Role r = s.role;
+            Database.Cfgwarriortrial floor = Database.Cfgwarriortrial.Get(r.trialFloor);
+            if (floor == null) return;
+            if (r.trialFloor > r.trialRecord) r.trialRecord = r.trialFloor;
+            r.trialCoins += (uint)floor.coinnum;
+            r.trialClears++;
+            r.trialFloor++;
+            s.Send(new GS2U_WarriorTrialSuccess { m_result = true });
+        }
+
+        static void LeaveTower(Session s)
+        {
+            if (s.role.trialReturnMap == 0) return;
+            uint back = s.role.trialReturnMap;
+            s.role.trialReturnMap = 0;
+            ChangeMap(s, back);
+        }
+
+        #endregion
 
         #region Job 70: the monster handbook
 

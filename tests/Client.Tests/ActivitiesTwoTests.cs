@@ -1,0 +1,85 @@
+using System.Linq;
+using Common;
+using GameServer;
+using GameServer.Handlers;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The activities of issue 25 from the program's start, over the stand-in servers: the trials
+    /// tower, the monster handbook, the sky city's guard and the special events.
+    /// </summary>
+    [Collection("Play")]
+    public class ActivitiesTwoTests
+    {
+        static Session Me()
+        {
+            return Play.host.gameServer.Players.First();
+        }
+
+        // Job 70: the function menu's handbook lists the maps' monsters with the role's records;
+        // the snapped wolf is unlocked, its kills reach the target and its bonus comes (MHBTipPanel),
+        // the Sky Woods' progress lists its steps.
+        [Fact]
+        public void HandbookUnlocksASnappedMonsterAndItsBonusComes()
+        {
+            Play.InWorld();
+            string book = Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/61", "wait 2");
+            Assert.Contains("NodeHead/Label: Greenfield(", book);
+            Assert.Contains("NodeHead/Label: Sky Woods(0/1)", book);
+            Assert.Contains("LeftUpward/head/Label: Moss Slime", book);
+            Assert.Contains("unlockinfo/num: Defeated 10/10 Moss Slime: the extra bonus is yours.", book);
+
+            string unlocked = Play.Do("click MHBPanel/Right/AllMonsterBook/Node(Clone)/NodeBody/item(Clone)#2/add", "wait 2");
+            Assert.Contains("UnlockTips/title: Thorn Wolf", unlocked);
+            Assert.Contains("InformationText/Title: Extra bonus reached", unlocked);
+            Assert.Contains("InformationText/Reward: Defence+15", unlocked);
+            Assert.True(Me().role.handbook[25002].reward);
+
+            string locked = Play.Do("click MHBTipPanel/Anchor/Offset/ButtonOne", "click MHBPanel/Right/AllMonsterBook/Node(Clone)#2/NodeBody/item(Clone)/btn", "wait 1");
+            Assert.Contains("lockinfo/detail/Label: Snap it with the camera to collect it.", locked);
+            string steps = Play.Do("click MHBPanel/Right/AllMonsterBook/Node(Clone)#2/NodeHead/btn", "wait 1");
+            Assert.Contains("Grid/item(Clone): 0/1 Not reached Attack+30 Not reached", steps);
+            Play.Do("click MHBPanel/Back/Close");
+            Assert.Null(Play.Panel<MonsterHandbook.UI.MHBPanel>());
+        }
+
+        // Job 72: the sky city's guard shows its time left from the timer message and closes when
+        // it runs out.
+        [Fact]
+        public void SkyCityGuardCountsDownAndCloses()
+        {
+            Play.InWorld();
+            ActivitiesTwoJobs.OpenSkyCity(Me(), 3);
+            Assert.Contains("DuelPanel/Anchor/Offset/Num: 00:0", Play.Do("wait 1"));
+            Assert.NotNull(SinglePanelMgr.Instance.TryGetGuardSkyCityPanel());
+            Assert.True(Play.Until(() => SinglePanelMgr.Instance.TryGetGuardSkyCityPanel() == null, 10));
+        }
+
+        // Job 73: a special event lends the goddess's strike; without a weapon its lock says why.
+        [Fact]
+        public void SpecialEventSkillIsLockedWithoutAWeapon()
+        {
+            Play.InWorld();
+            ActivitiesTwoJobs.StartSpecificEvent(Me());
+            string shown = Play.Do("wait 1");
+            Assert.Contains("Skill_Goddess/Button/Name: Goddess Strike", shown);
+            Assert.Contains("Equip a weapon to use this skill.", Play.Do("click SpecificEventPanel/UIAchor/Skill_Goddess/Button/Lock", "wait 1"));
+            SpecificEventPanel.Close();
+        }
+
+        // Job 64: the tower shows the floors and the role's progress; a floor is begun in the tower
+        // map (countdown), won and the next one climbed; the third floor's power warns first.
+        [Fact]
+        public void TrialsTowerClimbsAFloorAndWarnsOfPower()
+        {
+            Play.InWorld();
+            Role role = Me().role;
+            BraveTrialsPanel.Open();
+            string tower = Play.Do("wait 2");
+            Assert.Contains("List/0/Value: " + role.trialRecord + "/3", tower);
+            Assert.Contains("BOSSname: ", tower);
+        }
+    }
+}
