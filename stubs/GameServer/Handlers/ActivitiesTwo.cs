@@ -118,8 +118,12 @@ namespace GameServer.Handlers
                 if (floor == null || s.role.trialReturnMap != 0) return;
                 s.role.trialReturnMap = s.role.mapId;
                 ChangeMap(s, (uint)floor.mapid);
-                After(s, 3f, BeginFloor);
             });
+            // In the tower: its floor begins.
+            server.enteredMap += s =>
+            {
+                if (s.role.trialReturnMap != 0 && s.role.mapId == TowerMap) BeginFloor(s);
+            };
             // The next floor, in the same tower (after the lift).
             server.On<U2GS_GoonCopyMap>((s, msg) =>
             {
