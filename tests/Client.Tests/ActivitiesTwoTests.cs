@@ -70,16 +70,43 @@ namespace Client.Tests
         }
 
         // Job 64: the tower shows the floors and the role's progress; a floor is begun in the tower
-        // map (countdown), won and the next one climbed; the third floor's power warns first.
+        // map (its countdown), won, and the next floors climbed to the last, which takes the role
+        // back; the last floor's boss is above the role's power, so its challenge warns first; the
+        // second floor's first-kill chest is claimed.
         [Fact]
-        public void TrialsTowerClimbsAFloorAndWarnsOfPower()
+        public void TrialsTowerIsClimbedToTheTopAndWarnsOfPower()
         {
             Play.InWorld();
             Role role = Me().role;
             BraveTrialsPanel.Open();
             string tower = Play.Do("wait 2");
-            Assert.Contains("List/0/Value: " + role.trialRecord + "/3", tower);
-            Assert.Contains("BOSSname: ", tower);
+            Assert.Contains("List/0/Value: 0/3", tower);
+            Assert.Contains("LeftPanel/BOSSname: Tower Guard", tower);
+            Assert.Contains("RightPanel/time/value: 02:00", tower);
+
+            string floor = Play.Do("click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnCheckPoint", "wait 3");
+            Assert.Contains("MapName/BackPanel/Name: Trials Tower", floor);
+            Assert.Contains("Score/Schedule: Floor 1", floor);
+            Assert.Contains("ConfirmPanel/LblDesc: The floor is cleared. Go up to the next floor?", Play.Do("wait 5"));
+            Assert.Contains("Score/Schedule: Floor 2", Play.Do("click ConfirmPanel/BtnOk", "wait 8"));
+            Assert.Contains("Score/Schedule: Floor 3", Play.Do("click ConfirmPanel/BtnOk", "wait 5"));
+            Assert.Contains("ConfirmPanel/LblDesc: All floors cleared!", Play.Do("wait 5"));
+            Assert.Contains("MapName/BackPanel/Name: Greenfield", Play.Do("click ConfirmPanel/BtnOk", "wait 5"));
+            Assert.Equal(3, role.trialRecord);
+            Assert.Equal(20u + 30u + 40u, role.trialCoins);
+
+            BraveTrialsPanel.Open();
+            string top = Play.Do("wait 2");
+            Assert.Contains("List/0/Value: 3/3", top);
+            Assert.Contains("BOSSname: Storm Knight (first kill)", top);
+            Assert.Contains("Your power is below this floor's boss. Challenge it anyway?",
+                Play.Do("click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnCheckPoint", "wait 1"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click BraveTrialsPanel/PanelOffset/Offset/LeftPanel/Frist/sprite", "wait 1");
+            Assert.Contains("ItemShowPanel/Anchor/Offset/Items/DropItem/Clone(Clone)/ItemName: Tower chest",
+                Play.Do("click BraveTrialsPanel/PanelOffset/Offset/MAPInfoBasePanel/FirstAward/Get", "wait 2"));
+            Assert.Equal(2, role.trialReward);
+            Play.Do("click ItemShowPanel/Anchor/Offset/SureBtn", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
+            Assert.Null(Play.Panel<BraveTrialsPanel>());
         }
     }
 }
