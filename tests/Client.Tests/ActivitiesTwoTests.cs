@@ -108,5 +108,25 @@ namespace Client.Tests
             Play.Do("click ItemShowPanel/Anchor/Offset/SureBtn", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
             Assert.Null(Play.Panel<BraveTrialsPanel>());
         }
+
+        // Job 71: a treasure map's use (the bag's use button) shows where the treasure lies; Go
+        // flies the player to that map (U2GS_DigTransferMap) and walks to the spot.
+        [Fact]
+        public void TreasureMapFliesToItsSpot()
+        {
+            Play.InWorld();
+            Singleton<SinglePanelMgr>.Instance.TreasurePanel.SetInfo(new Goods.ItemInfo { m_id = 25301 });
+            string map = Play.Do("wait 1");
+            Assert.Contains("Text_Offset/Quality: ★★", map);
+            Assert.Contains("Text_Offset/Level: 10", map);
+            Assert.Contains("Text_Offset/Location: Sky Woods", map);
+            string there = Play.Do("click TreasurePanel/CenterAnchor/Button_Offset/Go_Btn", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Sky Woods", there);
+            Assert.Equal(2501u, Me().role.mapId);
+            Assert.Null(Play.Panel<Treasure.TreasurePanel>());
+            Me().Send(new Network.Messages.Any_ChangeMap { m_mapId = 1001, m_lineID = 1, m_x = 10, m_y = 10 });
+            Me().role.mapId = 1001;
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
+        }
     }
 }

@@ -83,7 +83,12 @@ namespace Treasure
 			if (cfg == null)
 				return;
 
-			ResourcePatch.CheckSceneAssetFile(cfg.id, cfg.GetLevelName());
+			// With the map's scene at hand, the player flies to the treasure's spot and the map closes.
+			if (ResourcePatch.CheckSceneAssetFile(cfg.id, cfg.GetLevelName()))
+			{
+				PelnoTra.Scene.Transfer2Pos((uint)m_mapId, m_posX, m_posY);
+				UIManager.Instance.CloseScene(this);
+			}
 		}
 
 		/// <summary>

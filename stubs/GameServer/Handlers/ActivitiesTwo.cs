@@ -59,6 +59,11 @@ namespace GameServer.Handlers
             });
             RegisterHandbook(server);
             RegisterTrials(server);
+            // Job 71 (and every fly to a map of the client's action sequences): the role is taken there.
+            server.On<U2GS_DigTransferMap>((s, msg) =>
+            {
+                if (Database.Cfgmapsetting.Get((int)msg.m_mapId) != null && msg.m_mapId != s.role.mapId) ChangeMap(s, msg.m_mapId);
+            });
             server.Every(dt =>
             {
                 foreach (KeyValuePair<Session, Later> due in new List<KeyValuePair<Session, Later>>(m_Later))
