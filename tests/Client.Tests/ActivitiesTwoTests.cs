@@ -128,5 +128,24 @@ namespace Client.Tests
             Me().role.mapId = 1001;
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
+
+        // Job 69: talking to the rift keeper asks for its rift: the entries left and the time it
+        // stays open; entering takes the role into the rift and uses an entry.
+        [Fact]
+        public void RiftKeeperOpensTheRift()
+        {
+            Play.InWorld();
+            uint entries = Me().role.riftEntries;
+            Game.Sig.npc.emit_NPCTalk(77001, 25401);
+            string rift = Play.Do("wait 1");
+            Assert.Contains("RiftPanel/Anchor/Offset/IncomeTips: Entries left today: " + entries, rift);
+            Assert.Contains("RiftPanel/Anchor/Offset/TimeTips: The rift closes in 6", rift);
+            string inside = Play.Do("click RiftPanel/Anchor/Offset/ButtonConfirm", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Rift of Shadows", inside);
+            Assert.Equal(entries - 1, Me().role.riftEntries);
+            Me().Send(new Network.Messages.Any_ChangeMap { m_mapId = 1001, m_lineID = 1, m_x = 10, m_y = 10 });
+            Me().role.mapId = 1001;
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
+        }
     }
 }

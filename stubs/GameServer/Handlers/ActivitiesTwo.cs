@@ -19,6 +19,8 @@ namespace GameServer
         public uint trialCoins;
         /// <summary>The map the role left for the tower (0: not in the tower).</summary>
         public uint trialReturnMap;
+        /// <summary>Entries into the rift left today (job 69).</summary>
+        public uint riftEntries = 3;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
         public Dictionary<ushort, HandbookRecord> handbook = new Dictionary<ushort, HandbookRecord>();
     }
@@ -59,6 +61,18 @@ namespace GameServer.Handlers
             });
             RegisterHandbook(server);
             RegisterTrials(server);
+            // Job 69: the rift keeper's rift (its entries left, the seconds it stays open) and entering it.
+            server.On<U2GS_RequestRiftNpcInfo>((s, msg) => s.Send(new GS2U_RequestRiftNpcInfo
+            {
+                m_npcCode = msg.m_npcCode, m_npcID = RiftKeeper, m_surplusTimes = s.role.riftEntries, m_disappearTime = RiftSeconds,
+                m_groupID = msg.m_npcCode, m_bitplaneMapID = RiftMap,
+            }));
+            server.On<U2GS_RequestEnterRift>((s, msg) =>
+            {
+                if (s.role.riftEntries == 0 || msg.m_bitplaneMapID != RiftMap) return;
+                s.role.riftEntries--;
+                ChangeMap(s, RiftMap);
+            });
             // Job 71 (and every fly to a map of the client's action sequences): the role is taken there.
             server.On<U2GS_DigTransferMap>((s, msg) =>
             {
@@ -96,6 +110,10 @@ namespace GameServer.Handlers
             s.role.mapId = mapId;
             s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
         }
+
+        const uint RiftKeeper = 25401;
+        const uint RiftMap = 2521;
+        const uint RiftSeconds = 60;
 
         #region Job 64: the trials tower
 
