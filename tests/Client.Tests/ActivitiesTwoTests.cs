@@ -147,5 +147,32 @@ namespace Client.Tests
             Me().role.mapId = 1001;
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
+
+        // Job 65: the agency master's escort panel shows the day's escorts and rewards; escorting
+        // alone takes the role onto the escort road, where the convoy may be strengthened with a
+        // banner bought for diamonds (the gold one costs more than the role has), then the convoy
+        // arrives with its goods.
+        [Fact]
+        public void ConvoyIsEscortedAlone()
+        {
+            Play.InWorld();
+            Game.Sig.npc.emit_NPCTalk(77002, 397);
+            string agency = Play.Do("wait 1");
+            Assert.Contains("AlevelEscort/ADescription: Reward: 15W coins", agency);
+            Assert.Contains("AlevelEscort/Anum: " + Me().role.escortsSolo + "/3", agency);
+            Assert.Contains("SlevelEscort/Snum: " + Me().role.escortsTeam + "/2", agency);
+
+            string road = Play.Do("click EscortPanel/Offset/EscortProperty/AlevelEscort/ASureButton", "wait 4");
+            Assert.Contains("MapName/BackPanel/Name: Escort Road", road);
+            Assert.Contains("Tips/Item_1/Detail/25503/Num: 1", road);
+            Assert.Contains("Not enough diamonds.", Play.Do("click BuyAttributePanel/Anchor/Offset/NormalMode/Tips/Item_1/Switch",
+                "click BuyAttributePanel/Anchor/Offset/NormalMode/BtnBuy", "wait 1"));
+            Assert.Contains("AllEscortOverItem/Value/Label: 150000", Play.Do("wait 6"));
+            Assert.Equal(1u, Me().role.escortsSolo);
+            Me().Send(new Network.Messages.Any_ChangeMap { m_mapId = 1001, m_lineID = 1, m_x = 10, m_y = 10 });
+            Me().role.mapId = 1001;
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
+            Assert.Null(Play.Panel<EscortOverPanel>());
+        }
     }
 }

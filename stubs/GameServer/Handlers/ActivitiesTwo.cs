@@ -19,6 +19,11 @@ namespace GameServer
         public uint trialCoins;
         /// <summary>The map the role left for the tower (0: not in the tower).</summary>
         public uint trialReturnMap;
+        /// <summary>Escorts done today, alone and as a team; the map left for the escort road (job 65).</summary>
+        public uint escortsSolo;
+        public uint escortsTeam;
+        public uint escortReturnMap;
+        public ushort escortType;
         /// <summary>Entries into the rift left today (job 69).</summary>
         public uint riftEntries = 3;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
@@ -46,6 +51,9 @@ namespace GameServer.Handlers
             {
                 // Job 72: the sky city's guard is under way when the role arrives (its time left).
                 OpenSkyCity(s, SkyCitySeconds);
+                // Job 65: the escort agency is open; the escorts done today.
+                s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = EscortOpen, m_bitValue = true } } });
+                SendEscortCounts(s);
                 // Job 73: a special event of the start map's schedule, once the role stands in the world.
                 m_EventDue[s] = SpecificEventDelay;
             };
@@ -61,6 +69,7 @@ namespace GameServer.Handlers
             });
             RegisterHandbook(server);
             RegisterTrials(server);
+            RegisterEscort(server);
             // Job 69: the rift keeper's rift (its entries left, the seconds it stays open) and entering it.
             server.On<U2GS_RequestRiftNpcInfo>((s, msg) => s.Send(new GS2U_RequestRiftNpcInfo
             {
@@ -114,6 +123,68 @@ namespace GameServer.Handlers
         const uint RiftKeeper = 25401;
         const uint RiftMap = 2521;
         const uint RiftSeconds = 60;
+
+        #region Job 65: the escort convoy
+
+        /// <summary>The server's switch of the escort agency (TaskManager opens EscortPanel with it on).</summary>
+        const uint EscortOpen = 1673639;
+        const uint EscortMap = 6001;
+        /// <summary>Seconds on the road until the convoy arrives.</summary>
+        const float EscortRoad = 6f;
+
+        static void SendEscortCounts(Session s)
+        {
+            s.Send(new GS2U_SendPlayerDailyCountList
+            {
+                m_playerDailyCountList = new List<PlayerDailyCount>
+                {
+                    new PlayerDailyCount { m_dailyType = (uint)Daily.DailyLogicType.ESCORT_TIME, m_dailyID = 2, m_dailyValue = s.role.escortsSolo },
+                    new PlayerDailyCount { m_dailyType = (uint)Daily.DailyLogicType.ESCORT_TIME, m_dailyID = 3, m_dailyValue = s.role.escortsTeam },
+                },
+            });
+        }
+
+        void RegisterEscort(Server server)
+        {
+            server.On<U2GS_RequestEscortSolo>((s, msg) => StartEscort(s, 1));
+            server.On<U2GS_RequestEscortTeam>((s, msg) => StartEscort(s, 2));
+            // On the road: the convoy may be strengthened (the banners), then it arrives.
+            server.enteredMap += s =>
+            {
+                if (s.role.escortReturnMap == 0 || s.role.mapId != EscortMap) return;
+                s.Send(new GS2U_CurEscortType { m_escortType = s.role.escortType });
+                After(s, EscortRoad, EndEscort);
+            };
+        }
+
+        void StartEscort(Session s, ushort type)
+        {
+            int[][] limit = Database.Cfgglobalsetup.GetIntArray_2d(type == 1 ? "escort_singleplayer_num" : "escort_multiplayer_num");
+            uint done = type == 1 ? s.role.escortsSolo : s.role.escortsTeam;
+            if (s.role.escortReturnMap != 0 || limit == null || done >= limit[0][1]) return;
+            if (type == 1) s.role.escortsSolo++;
+            else s.role.escortsTeam++;
+            s.role.escortType = type;
+            s.role.escortReturnMap = s.role.mapId;
+            ChangeMap(s, EscortMap);
+        }
+
+        /// <summary>The convoy arrived: its reward, and the egg the bandits dropped on the way.</summary>
+        static void EndEscort(Session s)
+        {
+            int[][] reward = Database.Cfgglobalsetup.GetIntArray_2d(s.role.escortType == 1 ? "escort_singleplayer_reward" : "escort_multiplayer_reward");
+            s.Send(new GS2U_EscortResult
+            {
+                m_escortType = s.role.escortType, m_endReason = 0, m_isSuccess = true,
+                m_rewards = new List<EscortResultReward> { new EscortResultReward { m_moneyType = 1, m_money = (uint)reward[0][1], m_perValue = 1 } },
+                m_plunder = new List<EscortPlunderMoney>(),
+            });
+            s.Send(new GS2U_TriggerEventResult { m_eventID = 1 });
+            s.role.escortReturnMap = 0;
+            SendEscortCounts(s);
+        }
+
+        #endregion
 
         #region Job 64: the trials tower
 
