@@ -1,8 +1,8 @@
 /// <summary>
-/// Indexes of the server's global switch bits (GameSettingData). No message or table here gives
-/// the numbers: the names in plain order.
+/// Indexes of the server's global switch bits (GameSettingData), as GameSettingData.GameSettingType
+/// numbers them.
 /// </summary>
 public static class ENUM_GLOBALBIT
 {
-    public const uint Available_Floating = 0;
+    public const uint Available_Floating = (uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Floating;
 }

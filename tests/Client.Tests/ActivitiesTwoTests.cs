@@ -105,7 +105,7 @@ namespace Client.Tests
             Assert.Contains("ItemShowPanel/Anchor/Offset/Items/DropItem/Clone(Clone)/ItemName: Tower chest",
                 Play.Do("click BraveTrialsPanel/PanelOffset/Offset/MAPInfoBasePanel/FirstAward/Get", "wait 2"));
             Assert.Equal(2, role.trialReward);
-            Play.Do("click ItemShowPanel/Anchor/Offset/SureBtn", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
+            Play.Do("click ItemShowPanel/Anchor/Offset/BG", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
             Assert.Null(Play.Panel<BraveTrialsPanel>());
         }
 
@@ -173,6 +173,30 @@ namespace Client.Tests
             Me().role.mapId = 1001;
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
             Assert.Null(Play.Panel<EscortOverPanel>());
+        }
+
+        // Job 68: the stone book (the main panel's stone button opens it on field maps) turns to
+        // the piece whose reward waits, with its clues; the reward is claimed; the catalog lists
+        // both stones, and the one not found yet says so.
+        [Fact]
+        public void FloatingStoneRewardIsClaimed()
+        {
+            Play.InWorld();
+            Assert.True(Play.Until(() => Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(ENUM_GLOBALBIT.Available_Floating), 10));
+            FloatingStonePanel.Open();
+            string piece = Play.Do("wait 3");
+            Assert.Contains("Stone/Left/Stone/Name: Stone of Dawn", piece);
+            Assert.Contains("ClueList/1/Name: Main clues", piece);
+            Assert.Contains("Rewards/GetReward: Claim", piece);
+            Assert.Contains("ItemName: Tower coin", Play.Do("click FloatingStonePanel/Stone/Right/Rewards/GetReward", "wait 2"));
+            Assert.True(Me().role.floatingRewards[1]);
+            Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            Assert.Null(Play.Panel<ItemShowPanel>());
+            Assert.Contains("This is the first page.", Play.Do("click FloatingStonePanel/Static/Option/Pre", "wait 1"));
+            string catalog = Play.Do("click FloatingStonePanel/Static/Option/Catalog", "wait 3");
+            Assert.Contains("AllStone/ListLeft/Clone(Clone)/Name: Stone of Dusk", catalog);
+            Assert.Contains("This stone is not found yet.", Play.Do("click FloatingStonePanel/AllStone/ListLeft/Clone(Clone)/Bg", "wait 1"));
+            FloatingStonePanel.Close();
         }
     }
 }

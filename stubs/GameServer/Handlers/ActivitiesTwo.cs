@@ -24,6 +24,10 @@ namespace GameServer
         public uint escortsTeam;
         public uint escortReturnMap;
         public ushort escortType;
+        /// <summary>The floating stones (job 68): the clue followed now, the clues done, the pieces' rewards (piece → taken).</summary>
+        public uint floatingClue = 201;
+        public List<uint> floatingCluesDone = new List<uint> { 101, 102, 201 };
+        public Dictionary<uint, bool> floatingRewards = new Dictionary<uint, bool> { { 1, false } };
         /// <summary>Entries into the rift left today (job 69).</summary>
         public uint riftEntries = 3;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
@@ -54,7 +58,7 @@ namespace GameServer.Handlers
                 // Job 65: the escort agency is open; the escorts done today.
                 s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = EscortOpen, m_bitValue = true } } });
                 SendEscortCounts(s);
-                // Job 73: a special event of the start map's schedule, once the role stands in the world.
+                // Once the role stands in the world (its main panel shows the map): jobs 68 and 73.
                 m_EventDue[s] = SpecificEventDelay;
             };
             server.Every(dt =>
@@ -64,12 +68,24 @@ namespace GameServer.Handlers
                     else if ((m_EventDue[s] -= dt) <= 0)
                     {
                         m_EventDue.Remove(s);
+                        // Job 68: the floating stones are open; the clues of the piece followed and the pieces' rewards.
+                        s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = FloatingOpen, m_bitValue = true } } });
+                        SendFloating(s, true);
+                        // Job 73: a special event of the start map's schedule.
                         StartSpecificEvent(s);
                     }
             });
             RegisterHandbook(server);
             RegisterTrials(server);
             RegisterEscort(server);
+            // Job 68: a piece's reward, once for a piece whose clues are done.
+            server.On<U2GS_RequestFloatingAward>((s, msg) =>
+            {
+                bool taken;
+                bool ok = s.role.floatingRewards.TryGetValue(msg.m_pieceID, out taken) && !taken;
+                if (ok) s.role.floatingRewards[msg.m_pieceID] = true;
+                s.Send(new GS2U_ReceiveFloatingAward { m_isSuccss = ok, m_reward = new FloatingAward { m_pieceID = msg.m_pieceID, m_isGeted = ok || taken } });
+            });
             // Job 69: the rift keeper's rift (its entries left, the seconds it stays open) and entering it.
             server.On<U2GS_RequestRiftNpcInfo>((s, msg) => s.Send(new GS2U_RequestRiftNpcInfo
             {
@@ -123,6 +139,26 @@ namespace GameServer.Handlers
         const uint RiftKeeper = 25401;
         const uint RiftMap = 2521;
         const uint RiftSeconds = 60;
+
+        #region Job 68: floating-stone clues
+
+        /// <summary>The server's switch of the floating stones (the main panel's stone button and the stone book).</summary>
+        const uint FloatingOpen = 1673670;
+
+        static void SendFloating(Session s, bool init)
+        {
+            List<Conditions> clues = new List<Conditions>();
+            Database.CfgFloatingClue now = Database.CfgFloatingClue.Get((int)s.role.floatingClue);
+            foreach (Database.CfgFloatingClue clue in Database.CfgFloatingClue.GetAll())
+                if (now != null && clue.pieceid == now.pieceid)
+                    clues.Add(new Conditions { m_cluesID = (uint)clue.id, m_condComplete = s.role.floatingCluesDone.Contains((uint)clue.id) });
+            s.Send(new GS2U_FloatingSchedule { m_lastcluesID = s.role.floatingClue, m_isInit = init, m_condList = clues });
+            List<FloatingAward> rewards = new List<FloatingAward>();
+            foreach (KeyValuePair<uint, bool> r in s.role.floatingRewards) rewards.Add(new FloatingAward { m_pieceID = r.Key, m_isGeted = r.Value });
+            s.Send(new GS2U_FloatingAward { m_rewardList = rewards });
+        }
+
+        #endregion
 
         #region Job 65: the escort convoy
 
