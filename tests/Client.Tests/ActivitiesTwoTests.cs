@@ -69,7 +69,7 @@ namespace Client.Tests
             SpecificEventPanel.Close();
         }
 
-        // Job 64: the tower shows the floors and the role's progress; a floor is begun in the tower
+        // Job 64: the daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
         // map (its countdown), won, and the next floors climbed to the last, which takes the role
         // back; the last floor's boss is above the role's power, so its challenge warns first; the
         // second floor's first-kill chest is claimed.
@@ -78,8 +78,7 @@ namespace Client.Tests
         {
             Play.InWorld();
             Role role = Me().role;
-            BraveTrialsPanel.Open();
-            string tower = Play.Do("wait 2");
+            string tower = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/2/btn", "wait 2");
             Assert.Contains("List/0/Value: 0/3", tower);
             Assert.Contains("LeftPanel/BOSSname: Tower Guard", tower);
             Assert.Contains("RightPanel/time/value: 02:00", tower);
@@ -107,6 +106,7 @@ namespace Client.Tests
             Assert.Equal(2, role.trialReward);
             Play.Do("click ItemShowPanel/Anchor/Offset/BG", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
             Assert.Null(Play.Panel<BraveTrialsPanel>());
+            if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }
 
         // Job 71: a treasure map's use (the bag's use button) shows where the treasure lies; Go
@@ -143,8 +143,7 @@ namespace Client.Tests
             string inside = Play.Do("click RiftPanel/Anchor/Offset/ButtonConfirm", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Rift of Shadows", inside);
             Assert.Equal(entries - 1, Me().role.riftEntries);
-            Me().Send(new Network.Messages.Any_ChangeMap { m_mapId = 1001, m_lineID = 1, m_x = 10, m_y = 10 });
-            Me().role.mapId = 1001;
+            Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
@@ -169,8 +168,7 @@ namespace Client.Tests
                 "click BuyAttributePanel/Anchor/Offset/NormalMode/BtnBuy", "wait 1"));
             Assert.Contains("AllEscortOverItem/Value/Label: 150000", Play.Do("wait 6"));
             Assert.Equal(1u, Me().role.escortsSolo);
-            Me().Send(new Network.Messages.Any_ChangeMap { m_mapId = 1001, m_lineID = 1, m_x = 10, m_y = 10 });
-            Me().role.mapId = 1001;
+            Play.Do("click EscortOverPanel/Anchor/Offset/NormalMode/SureButton");
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
             Assert.Null(Play.Panel<EscortOverPanel>());
         }

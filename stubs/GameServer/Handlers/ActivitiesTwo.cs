@@ -17,7 +17,7 @@ namespace GameServer
         public ushort trialReward;
         public uint trialClears;
         public uint trialCoins;
-        /// <summary>The map the role left for the tower (0: not in the tower).</summary>
+        /// <summary>The map the role left for the tower (0: not in the tower; leaving it is issue 24's U2GS_LeaveCopyMap).</summary>
         public uint trialReturnMap;
         /// <summary>Escorts done today, alone and as a team; the map left for the escort road (job 65).</summary>
         public uint escortsSolo;
@@ -96,7 +96,7 @@ namespace GameServer.Handlers
             {
                 if (s.role.riftEntries == 0 || msg.m_bitplaneMapID != RiftMap) return;
                 s.role.riftEntries--;
-                ChangeMap(s, RiftMap);
+                EnterMap(s, RiftMap);
             });
             // Job 71 (and every fly to a map of the client's action sequences): the role is taken there.
             server.On<U2GS_DigTransferMap>((s, msg) =>
@@ -127,6 +127,13 @@ namespace GameServer.Handlers
         void After(Session s, float seconds, Action<Session> action)
         {
             m_Later[s] = new Later { seconds = seconds, action = action };
+        }
+
+        /// <summary>Takes the role into an activity's map, from which leaving (U2GS_LeaveCopyMap) brings it back.</summary>
+        static void EnterMap(Session s, uint mapId)
+        {
+            if (s.role.returnMapId == 0) s.role.returnMapId = s.role.mapId;
+            ChangeMap(s, mapId);
         }
 
         /// <summary>Moves the role to a map: the client loads it and stands in it.</summary>
@@ -202,7 +209,7 @@ namespace GameServer.Handlers
             else s.role.escortsTeam++;
             s.role.escortType = type;
             s.role.escortReturnMap = s.role.mapId;
-            ChangeMap(s, EscortMap);
+            EnterMap(s, EscortMap);
         }
 
         /// <summary>The convoy arrived: its reward, and the egg the bandits dropped on the way.</summary>
@@ -247,12 +254,13 @@ namespace GameServer.Handlers
                 Database.Cfgwarriortrial floor = Database.Cfgwarriortrial.Get(s.role.trialFloor);
                 if (floor == null || s.role.trialReturnMap != 0) return;
                 s.role.trialReturnMap = s.role.mapId;
-                ChangeMap(s, (uint)floor.mapid);
+                EnterMap(s, (uint)floor.mapid);
             });
-            // In the tower: its floor begins.
+            // In the tower: its floor begins; out of it (left or finished), the trial is over.
             server.enteredMap += s =>
             {
                 if (s.role.trialReturnMap != 0 && s.role.mapId == TowerMap) BeginFloor(s);
+                else s.role.trialReturnMap = 0;
             };
             // The next floor, in the same tower (after the lift).
             server.On<U2GS_GoonCopyMap>((s, msg) =>
@@ -304,6 +312,7 @@ namespace GameServer.Handlers
             if (s.role.trialReturnMap == 0) return;
             uint back = s.role.trialReturnMap;
             s.role.trialReturnMap = 0;
+            s.role.returnMapId = 0;
             ChangeMap(s, back);
         }
 
