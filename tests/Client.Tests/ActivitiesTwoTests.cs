@@ -173,7 +173,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<EscortOverPanel>());
         }
 
-        // Job 68: the stone book (the main panel's stone button opens it on field maps) turns to
+        // Job 68: the main panel's stone button opens the stone book, turned to
         // the piece whose reward waits, with its clues; the reward is claimed; the catalog lists
         // both stones, and the one not found yet says so.
         [Fact]
@@ -181,8 +181,7 @@ namespace Client.Tests
         {
             Play.InWorld();
             Assert.True(Play.Until(() => Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(ENUM_GLOBALBIT.Available_Floating), 10));
-            FloatingStonePanel.Open();
-            string piece = Play.Do("wait 3");
+            string piece = Play.Do("click MainPanel/TopRight/FloatingStoneTips", "wait 3");
             Assert.Contains("Stone/Left/Stone/Name: Stone of Dawn", piece);
             Assert.Contains("ClueList/1/Name: Main clues", piece);
             Assert.Contains("Rewards/GetReward: Claim", piece);
