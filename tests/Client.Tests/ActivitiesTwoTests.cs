@@ -195,5 +195,31 @@ namespace Client.Tests
             Assert.Contains("This stone is not found yet.", Play.Do("click FloatingStonePanel/AllStone/ListLeft/Clone(Clone)/Bg", "wait 1"));
             FloatingStonePanel.Close();
         }
+
+        // Job 66: the all-people quiz from the daily panel's limited list: joining shows the
+        // question of the moment and the ranking; an empty answer is refused by the client; a
+        // wrong answer shows without its mark, a right one with its order and the score, and the
+        // next question follows.
+        [Fact]
+        public void QuizIsJoinedAndAnswered()
+        {
+            Play.InWorld();
+            const string Limited = "DailyPanel/PanelOffset/limit/LimitList(Clone)";
+            const string Input = "AllPeopleAnswerPanel/PanelOffset/rightBottom/Input/";
+            string quiz = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PublicUI/TogglesOffset/Toggles/2",
+                "click " + Limited + "/dailys/grid/AllPeopleAnswer/BG", "click " + Limited + "/awards/btn", "wait 2");
+            Assert.Contains("center/Question: What colour is the sky city's stone at dawn?", quiz);
+            Assert.Contains("grid/copyTmp(Clone)/Name: Lina", quiz);
+            Assert.Contains("The content can not be empty.", Play.Do("click " + Input + "ButtonSend", "wait 0.5"));
+            string wrong = Play.Do("type " + Input + "Input it is silver", "click " + Input + "ButtonSend", "wait 1");
+            Assert.Contains("grid/meTmp(Clone)/chat: it is silver", wrong);
+            Assert.DoesNotContain("Award/Answer: Rank", wrong);
+            string right = Play.Do("type " + Input + "Input gold", "click " + Input + "ButtonSend", "wait 4");
+            Assert.Contains("grid/meTmp(Clone)/Award/Answer: Rank 3", right);
+            Assert.Contains("left/meTmp/Score: 5", right);
+            Assert.Contains("center/Question: How many floors has the trials tower?", right);
+            AllPeopleAnswerPanel.Close();
+            if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
+        }
     }
 }

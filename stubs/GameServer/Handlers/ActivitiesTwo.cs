@@ -28,6 +28,9 @@ namespace GameServer
         public uint floatingClue = 201;
         public List<uint> floatingCluesDone = new List<uint> { 101, 102, 201 };
         public Dictionary<uint, bool> floatingRewards = new Dictionary<uint, bool> { { 1, false } };
+        /// <summary>The all-people quiz (job 66): the question now, the score, right answers.</summary>
+        public uint quizQuestion;
+        public uint quizScore;
         /// <summary>Entries into the rift left today (job 69).</summary>
         public uint riftEntries = 3;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
@@ -55,6 +58,8 @@ namespace GameServer.Handlers
             {
                 // Job 72: the sky city's guard is under way when the role arrives (its time left).
                 OpenSkyCity(s, SkyCitySeconds);
+                // Job 66: the all-people quiz is running.
+                s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.QuastionAndAnswer, m_phase = (short)Daily.ActivityState.underway });
                 // Job 65: the escort agency is open; the escorts done today.
                 s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = EscortOpen, m_bitValue = true } } });
                 SendEscortCounts(s);
@@ -78,6 +83,7 @@ namespace GameServer.Handlers
             RegisterHandbook(server);
             RegisterTrials(server);
             RegisterEscort(server);
+            RegisterQuiz(server);
             // Job 68: a piece's reward, once for a piece whose clues are done.
             server.On<U2GS_RequestFloatingAward>((s, msg) =>
             {
@@ -146,6 +152,71 @@ namespace GameServer.Handlers
         const uint RiftKeeper = 25401;
         const uint RiftMap = 2521;
         const uint RiftSeconds = 60;
+
+        #region Job 66: the all-people quiz
+
+        /// <summary>The quiz's other players (their score), who answer before the role.</summary>
+        static readonly string[] QuizOthers = { "Lina", "Oskar" };
+        const uint QuizSeconds = 30;
+
+        void RegisterQuiz(Server server)
+        {
+            // Joining the running quiz: its room, the question of the moment and the ranking.
+            server.On<U2GS_ApplyAnswer>((s, msg) =>
+            {
+                if (s.role.quizQuestion == 0 || Database.Cfgallplayerquestion.Get((int)s.role.quizQuestion) == null) s.role.quizQuestion = 1;
+                s.Send(new GS2U_ApplyAnswerResult { m_result = 0, m_roomID = 1, m_endTime = 0 });
+                SendQuestion(s);
+            });
+            // An answer (the table says whether it is right); a right one scores by its order, and
+            // the next question follows; after the last, the ranking is final.
+            server.On<U2GS_PlayerAnswer>((s, msg) =>
+            {
+                Database.Cfgallplayerquestion q = Database.Cfgallplayerquestion.Get((int)s.role.quizQuestion);
+                if (q == null || msg.m_questionID != s.role.quizQuestion) return;
+                bool right = Right(q, msg.m_answers);
+                uint order = (uint)QuizOthers.Length + 1;
+                s.Send(new GS2U_PlayerAnswer
+                {
+                    m_roleID = s.role.id, m_questionID = msg.m_questionID, m_isright = right, m_answers = msg.m_answers, m_isFirstAnser = right ? order : 0,
+                    m_roleName = s.role.name, m_level = (byte)s.role.level, m_career = s.role.career, m_sex = (byte)s.role.sex, m_race = (byte)s.role.race,
+                    m_head = s.role.head, m_isVoice = msg.m_isVoice,
+                });
+                if (!right) return;
+                int[][] steps = Database.Cfgglobalsetup.GetIntArray_2d("allplayerquestion_integral");
+                s.role.quizScore += (uint)steps[Math.Min(steps.Length - 1, (int)order - 1)][1];
+                SendRank(s, false);
+                s.role.quizQuestion++;
+                bool last = Database.Cfgallplayerquestion.Get((int)s.role.quizQuestion) == null;
+                After(s, 3f, last ? (Action<Session>)(x => SendRank(x, true)) : SendQuestion);
+            });
+        }
+
+        static bool Right(Database.Cfgallplayerquestion q, string answer)
+        {
+            foreach (string a in new[] { q.answer1, q.answer2, q.answer3, q.answer4 })
+                if (!string.IsNullOrEmpty(a) && answer.Contains(a)) return true;
+            return false;
+        }
+
+        static void SendQuestion(Session s)
+        {
+            s.Send(new GS2U_AllAnswerQuestion { m_questionID = s.role.quizQuestion, m_startTime = QuizSeconds });
+            SendRank(s, false);
+        }
+
+        /// <summary>The ranking: the others' scores and the role's; over, it is the quiz's end.</summary>
+        static void SendRank(Session s, bool over)
+        {
+            List<ActivityAnswerRankData> rank = new List<ActivityAnswerRankData>();
+            for (int i = 0; i < QuizOthers.Length; i++) rank.Add(new ActivityAnswerRankData { m_name = QuizOthers[i], m_value = (uint)(20 - 5 * i) * s.role.quizQuestion });
+            rank.Add(new ActivityAnswerRankData { m_name = s.role.name, m_value = s.role.quizScore });
+            rank.Sort((a, b) => b.m_value.CompareTo(a.m_value));
+            s.Send(new GS2U_MyAnswerRank { m_ranking = (ushort)(rank.FindIndex(r => r.m_name == s.role.name) + 1), m_value = s.role.quizScore });
+            s.Send(new GS2U_AnswerRank { m_data = rank, m_isover = over });
+        }
+
+        #endregion
 
         #region Job 68: floating-stone clues
 
