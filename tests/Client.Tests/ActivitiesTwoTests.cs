@@ -221,5 +221,27 @@ namespace Client.Tests
             AllPeopleAnswerPanel.Close();
             if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }
+
+        // Job 68: the function menu's word collection lists the rewards with the words in the bag;
+        // one is exchanged (its words go, the day's count rises, the reward shows); the other,
+        // short of words, is refused.
+        [Fact]
+        public void WordsAreExchangedForAReward()
+        {
+            Play.InWorld();
+            Assert.True(Play.Until(() => Singleton<CollectFontManager>.Instance.ListReward != null && MainMenuPanel.IsMenuActive(TMenuType.Collectword), 10));
+            uint sky = Me().role.words[25601];
+            const string List = "CollectFontPanel/PanelOffset/AwardPanel/list/";
+            string words = Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/81", "wait 2");
+            Assert.True(words.Contains(List + "2/m_list/25601/count: [FF0000]" + sky + "[-][4C4C4C]/3[-]"), words);
+            string done = Play.Do("click " + List + "1/GetBtn", "wait 1");
+            Assert.Contains("ItemName: Tower coin", done);
+            Assert.Contains(List + "1/m_list/25601/count: [4C4C4C]" + (sky - 1) + "/[-]", done);
+            Play.Do("click ItemShowPanel/Anchor/Offset/SureBtn", "click " + List + "2/GetBtn", "wait 1");
+            Assert.Equal(sky - 1, Me().role.words[25601]);
+            Assert.False(Me().role.wordExchanges.ContainsKey(2));
+            Play.Do("click CollectFontPanel/PublicUI/TopLeft/Close", "wait 0.5");
+            Assert.Null(Play.Panel<CollectFontPanel>());
+        }
     }
 }

@@ -31,6 +31,11 @@ namespace GameServer
         /// <summary>The all-people quiz (job 66): the question now, the score, right answers.</summary>
         public uint quizQuestion;
         public uint quizScore;
+        /// <summary>The square dance (job 67): the dance called now (0: not dancing).</summary>
+        public uint dance;
+        /// <summary>The word collection (job 68): the words in the bag by item id; each reward's exchanges today.</summary>
+        public Dictionary<uint, uint> words = new Dictionary<uint, uint>();
+        public Dictionary<uint, uint> wordExchanges = new Dictionary<uint, uint>();
         /// <summary>Entries into the rift left today (job 69).</summary>
         public uint riftEntries = 3;
         /// <summary>Monster handbook records by monster id (job 70).</summary>
@@ -53,13 +58,19 @@ namespace GameServer.Handlers
     {
         public void Register(Server server)
         {
-            server.world.roleCreated += (role, start) => SeedHandbook(role);
+            server.world.roleCreated += (role, start) =>
+            {
+                SeedHandbook(role);
+                foreach (uint word in Words) role.words[word] = 2;
+            };
             server.enteredWorld += s =>
             {
                 // Job 72: the sky city's guard is under way when the role arrives (its time left).
                 OpenSkyCity(s, SkyCitySeconds);
                 // Job 66: the all-people quiz is running.
                 s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.QuastionAndAnswer, m_phase = (short)Daily.ActivityState.underway });
+                // Job 67: the square dance is under way.
+                s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.SquareDance, m_phase = (short)Daily.ActivityState.underway });
                 // Job 65: the escort agency is open; the escorts done today.
                 s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = EscortOpen, m_bitValue = true } } });
                 SendEscortCounts(s);
@@ -73,9 +84,18 @@ namespace GameServer.Handlers
                     else if ((m_EventDue[s] -= dt) <= 0)
                     {
                         m_EventDue.Remove(s);
-                        // Job 68: the floating stones are open; the clues of the piece followed and the pieces' rewards.
-                        s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = FloatingOpen, m_bitValue = true } } });
+                        // Job 68: the floating stones and the word collection are open (one switch word);
+                        // the clues of the piece followed and the pieces' rewards; the words, the rewards and the exchanges.
+                        s.Send(new Any_UpdateBitVariant
+                        {
+                            m_updateVariantList = new List<SwitchVariantInfo>
+                            {
+                                new SwitchVariantInfo { m_bitIndex = FloatingOpen, m_bitValue = true },
+                                new SwitchVariantInfo { m_bitIndex = WordsOpen, m_bitValue = true },
+                            },
+                        });
                         SendFloating(s, true);
+                        SendWords(s);
                         // Job 73: a special event of the start map's schedule.
                         StartSpecificEvent(s);
                     }
@@ -84,6 +104,8 @@ namespace GameServer.Handlers
             RegisterTrials(server);
             RegisterEscort(server);
             RegisterQuiz(server);
+            RegisterDance(server);
+            RegisterWords(server);
             // Job 68: a piece's reward, once for a piece whose clues are done.
             server.On<U2GS_RequestFloatingAward>((s, msg) =>
             {
@@ -107,7 +129,10 @@ namespace GameServer.Handlers
             // Job 71 (and every fly to a map of the client's action sequences): the role is taken there.
             server.On<U2GS_DigTransferMap>((s, msg) =>
             {
-                if (Database.Cfgmapsetting.Get((int)msg.m_mapId) != null && msg.m_mapId != s.role.mapId) ChangeMap(s, msg.m_mapId);
+                if (Database.Cfgmapsetting.Get((int)msg.m_mapId) == null || msg.m_mapId == s.role.mapId) return;
+                // The dance square's arrival is its dance area.
+                if (msg.m_mapId == DanceMap) ToSquare(s);
+                else ChangeMap(s, msg.m_mapId);
             });
             server.Every(dt =>
             {
@@ -214,6 +239,169 @@ namespace GameServer.Handlers
             rank.Sort((a, b) => b.m_value.CompareTo(a.m_value));
             s.Send(new GS2U_MyAnswerRank { m_ranking = (ushort)(rank.FindIndex(r => r.m_name == s.role.name) + 1), m_value = s.role.quizScore });
             s.Send(new GS2U_AnswerRank { m_data = rank, m_isover = over });
+        }
+
+        #endregion
+
+        #region Job 67: square dancing
+
+        const uint DanceMap = 2;
+        /// <summary>The four dances (BubbleExpression rows, TSDPanel's green, yellow, red and blue).</summary>
+        static readonly uint[] Dances = { 2501, 2502, 2503, 2504 };
+        /// <summary>Seconds from a dance shown to the next one called (the client counts them down).</summary>
+        const byte DanceSeconds = 3;
+        /// <summary>Where the square's dance area is (TSDScene's centre).</summary>
+        const float DanceX = 114, DanceY = 151;
+
+        void RegisterDance(Server server)
+        {
+            // Applying: on the square, the four dances and the one called now; from elsewhere the
+            // role is taken to the square's dance area first and gets them once it stands there.
+            server.On<U2GS_ApplyDance>((s, msg) =>
+            {
+                if (s.role.dance == 0) s.role.dance = Dances[0];
+                if (s.role.mapId == DanceMap) SendDances(s);
+                else
+                {
+                    m_Dancing.Add(s);
+                    if (s.role.returnMapId == 0) s.role.returnMapId = s.role.mapId;
+                    ToSquare(s);
+                }
+            });
+            server.enteredMap += s =>
+            {
+                if (s.role.mapId == DanceMap && m_Dancing.Remove(s)) SendDances(s);
+            };
+            // A dance chosen: right if it is the one called. A right one is shown (U2GS_ShowAction):
+            // the count to the next dance runs, then the next one is called.
+            server.On<U2GS_SelectDanceID>((s, msg) => s.Send(new GS2U_SelectDanceID { m_danceID = msg.m_danceID, m_correct = msg.m_danceID == s.role.dance }));
+            server.On<U2GS_ShowAction>((s, msg) =>
+            {
+                if (msg.m_actionIndex != s.role.dance) return;
+                s.role.dance = Dances[(Array.IndexOf(Dances, s.role.dance) + 1) % Dances.Length];
+                s.Send(new GS2U_SwitchDance { m_second = DanceSeconds });
+                After(s, DanceSeconds, SendDances);
+            });
+            server.On<U2GS_BreakDance>((s, msg) => s.Send(new GS2U_BreakDance { m_roleID = s.role.id }));
+            // Leaving the dance area (2, also the panel's quit) ends the dance: back to where the role came from.
+            server.On<U2GS_DanceArea>((s, msg) =>
+            {
+                if (msg.m_type != 2 || s.role.mapId != DanceMap) return;
+                m_Later.Remove(s);
+                uint back = s.role.returnMapId != 0 ? s.role.returnMapId : s.role.mapId;
+                s.role.returnMapId = 0;
+                if (back != DanceMap) ChangeMap(s, back);
+            });
+        }
+
+        readonly HashSet<Session> m_Dancing = new HashSet<Session>();
+
+        static void SendDances(Session s)
+        {
+            s.Send(new GS2U_ActionList { m_danceIDs = new List<uint>(Dances), m_correctID = s.role.dance });
+        }
+
+        /// <summary>Takes the role to the square, where it arrives in the dance area.</summary>
+        static void ToSquare(Session s)
+        {
+            s.role.mapId = DanceMap;
+            s.Send(new Any_ChangeMap { m_mapId = DanceMap, m_lineID = (uint)s.line.id, m_x = DanceX, m_y = DanceY });
+        }
+
+        #endregion
+
+        #region Job 68: the word collection
+
+        /// <summary>The server's switch of the word collection (the function menu's button).</summary>
+        const uint WordsOpen = 1673672;
+        /// <summary>The words (items of type 55): Sky, City.</summary>
+        static readonly uint[] Words = { 25601, 25602 };
+
+        /// <summary>The rewards: words needed, reward, exchanges a day.</summary>
+        static List<collectionWords_RewardCfg> WordRewards()
+        {
+            return new List<collectionWords_RewardCfg>
+            {
+                new collectionWords_RewardCfg
+                {
+                    m_id = 1, m_group = 1, m_collect_num = 2,
+                    m_listNeed = new List<itemIdAndCount> { new itemIdAndCount { m_itemID = 25601, m_count = 1 }, new itemIdAndCount { m_itemID = 25602, m_count = 1 } },
+                    m_listReward = new List<itemIdAndCount> { new itemIdAndCount { m_itemID = 25201, m_count = 5 } },
+                },
+                new collectionWords_RewardCfg
+                {
+                    m_id = 2, m_group = 1, m_collect_num = 1,
+                    m_listNeed = new List<itemIdAndCount> { new itemIdAndCount { m_itemID = 25601, m_count = 3 } },
+                    m_listReward = new List<itemIdAndCount> { new itemIdAndCount { m_itemID = 25202, m_count = 1 } },
+                },
+            };
+        }
+
+        /// <summary>The words' places in the bag this session.</summary>
+        readonly Dictionary<Session, Dictionary<uint, ulong>> m_WordUids = new Dictionary<Session, Dictionary<uint, ulong>>();
+
+        void SendWords(Session s)
+        {
+            DateTime today = DateTime.Today;
+            s.Send(new GS2U_CollectionWords_Sync
+            {
+                m_state = new collectionWords_State
+                {
+                    m_group = 1, m_ver = 1, m_info_1 = "Collect words from {0} to {1}.", m_info_2 = "Trade the words you find for rewards.",
+                    m_open_y_m_d = new List<uint> { (uint)today.Year, (uint)today.Month, (uint)today.Day }, m_limit_time = 48, m_word_limit = 99,
+                },
+                m_listRewardCfg = WordRewards(),
+            });
+            Dictionary<uint, ulong> uids = new Dictionary<uint, ulong>();
+            List<NormalItemInfo> items = new List<NormalItemInfo>();
+            foreach (KeyValuePair<uint, uint> word in s.role.words)
+            {
+                if (word.Value == 0) continue;
+                uids[word.Key] = s.server.world.NewId();
+                items.Add(new NormalItemInfo { m_itemID = word.Key, m_itemUID = uids[word.Key], m_itemSum = (ushort)word.Value });
+            }
+            m_WordUids[s] = uids;
+            if (items.Count > 0) s.Send(new GS2U_AddNormalItemToBag { m_type = 1, m_code = 0, m_addNum = 0, m_items = items });
+            SendExchanges(s);
+        }
+
+        static void SendExchanges(Session s)
+        {
+            List<PlayerDailyCount> counts = new List<PlayerDailyCount>();
+            foreach (collectionWords_RewardCfg reward in WordRewards())
+            {
+                uint done;
+                s.role.wordExchanges.TryGetValue(reward.m_id, out done);
+                counts.Add(new PlayerDailyCount { m_dailyType = (uint)Daily.TDailyCounter.DailyType_EveryDay_Get_CollectWordsAward, m_dailyID = reward.m_id, m_dailyValue = done });
+            }
+            s.Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = counts });
+        }
+
+        void RegisterWords(Server server)
+        {
+            // An exchange: the words go from the bag, the day's count rises; refused without the words or past the day's limit.
+            server.On<U2GS_RequestCollectionWordsAward>((s, msg) =>
+            {
+                collectionWords_RewardCfg reward = WordRewards().Find(r => r.m_id == msg.m_requestAwardID);
+                uint done = 0;
+                bool ok = reward != null && (!s.role.wordExchanges.TryGetValue(reward.m_id, out done) || done < reward.m_collect_num)
+                    && reward.m_listNeed.TrueForAll(n => s.role.words.ContainsKey(n.m_itemID) && s.role.words[n.m_itemID] >= n.m_count);
+                if (ok)
+                {
+                    Dictionary<uint, ulong> uids;
+                    m_WordUids.TryGetValue(s, out uids);
+                    foreach (itemIdAndCount need in reward.m_listNeed)
+                    {
+                        uint left = s.role.words[need.m_itemID] -= need.m_count;
+                        ulong uid = uids != null && uids.ContainsKey(need.m_itemID) ? uids[need.m_itemID] : 0;
+                        if (left == 0) s.Send(new GS2U_DeleteGoods { m_type = 1, m_goodsUIDs = new List<ulong> { uid } });
+                        else s.Send(new GS2U_UpdateNormalItem { m_type = 1, m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = need.m_itemID, m_itemUID = uid, m_itemSum = (ushort)left } } });
+                    }
+                    s.role.wordExchanges[reward.m_id] = done + 1;
+                    SendExchanges(s);
+                }
+                s.Send(new GS2U_RequestCollectionWordsAwardAck { m_requestAwardID = msg.m_requestAwardID, m_isSuccess = ok });
+            });
         }
 
         #endregion
