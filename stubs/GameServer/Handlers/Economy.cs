@@ -90,6 +90,8 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_InitGainLuckyCoinInfo { m_gainLuckyCoinInfoList = new List<GainLuckyCoinInfo>(), m_count = s.role.luckyCoins, m_time = Now() });
                 s.Send(new GS2U_MysteriousShop { m_lvlPhase = MysteriousPhase, m_residueTime = 3600, m_items = Mysterious(s.role), m_freshMSShopDaimond = RefreshPrice() });
                 SendChargeState(s);
+                // The mall's top-up switch: its word also holds the activity switches, so it is sent rather than left to the client's default.
+                s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_MallRecharge, m_bitValue = true } } });
                 if ((bool)(economy["initBag"] ?? false)) SendSlots(s);
                 m_BagDue[s] = 1f;
                 s.Send(new GS2U_PropSync
