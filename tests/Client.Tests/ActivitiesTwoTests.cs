@@ -18,6 +18,14 @@ namespace Client.Tests
             return Play.host.gameServer.Players.First();
         }
 
+        /// <summary>Opens a function of the main panel's system menu (the system button toggles the menu; it waits 1.5 s between clicks).</summary>
+        static string Menu(string function)
+        {
+            Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            if (Play.Panel<MainMenuPanel>() == null) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + function, "wait 2");
+        }
+
         // Job 70: the function menu's handbook lists the maps' monsters with the role's records;
         // the snapped wolf is unlocked, its kills reach the target and its bonus comes (MHBTipPanel),
         // the Sky Woods' progress lists its steps.
@@ -25,7 +33,7 @@ namespace Client.Tests
         public void HandbookUnlocksASnappedMonsterAndItsBonusComes()
         {
             Play.InWorld();
-            string book = Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/61", "wait 2");
+            string book = Menu("61");
             Assert.Contains("NodeHead/Label: Greenfield(", book);
             Assert.Contains("NodeHead/Label: Sky Woods(0/1)", book);
             Assert.Contains("LeftUpward/head/Label: Moss Slime", book);
@@ -232,8 +240,8 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Singleton<CollectFontManager>.Instance.ListReward != null && MainMenuPanel.IsMenuActive(TMenuType.Collectword), 10));
             uint sky = Me().role.words[25601];
             const string List = "CollectFontPanel/PanelOffset/AwardPanel/list/";
-            string words = Play.Do("click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/81", "wait 2");
-            Assert.True(words.Contains(List + "2/m_list/25601/count: [FF0000]" + sky + "[-][4C4C4C]/3[-]"), words);
+            string words = Menu("81");
+            Assert.Contains(List + "2/m_list/25601/count: [FF0000]" + sky + "[-][4C4C4C]/3[-]", words);
             string done = Play.Do("click " + List + "1/GetBtn", "wait 1");
             Assert.Contains("ItemName: Tower coin", done);
             Assert.Contains(List + "1/m_list/25601/count: [4C4C4C]" + (sky - 1) + "/[-]", done);
@@ -242,6 +250,35 @@ namespace Client.Tests
             Assert.False(Me().role.wordExchanges.ContainsKey(2));
             Play.Do("click CollectFontPanel/PublicUI/TopLeft/Close", "wait 0.5");
             Assert.Null(Play.Panel<CollectFontPanel>());
+        }
+
+        // Job 67: the limited list's square dance leads to its host; her dialogue's "Square dance"
+        // takes the role to the square with the four dances; a wrong dance is not taken, the
+        // called one is (the count to the next one runs); leaving the dance brings the role back.
+        [Fact]
+        public void SquareDanceIsJoinedDancedAndLeft()
+        {
+            Play.InWorld();
+            const string Limited = "DailyPanel/PanelOffset/limit/LimitList(Clone)";
+            string host = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 3) + "]";
+            string talk = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PublicUI/TogglesOffset/Toggles/2",
+                "click " + Limited + "/dailys/grid/Guild_Count/BG", "click " + Limited + "/awards/btn", "wait 3", "tap " + host, "wait 1", "tap " + host, "wait 2");
+            Assert.Contains("NewNpcPanel/NpcName: Dance Host Mira", talk);
+            string square = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 5");
+            Assert.Contains("MapName/BackPanel/Name: Dance Square", square);
+            Assert.Contains("TimelimitedSquareDancing/Anchor/Bar/Label: Dance exp 0/1000", square);
+
+            string[] buttons = { "greenBtn", "yellowBtn", "redBtn", "blueBtn" };
+            uint called = Me().role.dance;
+            int right = (int)(called - 2501);
+            Play.Do("click TimelimitedSquareDancing/Anchor/" + buttons[(right + 1) % 4], "wait 1");
+            Assert.Equal(called, Me().role.dance);
+            Assert.Contains("countdownLabel: Next dance in 3s", Play.Do("click TimelimitedSquareDancing/Anchor/" + buttons[right], "wait 1.2"));
+            Assert.NotEqual(called, Me().role.dance);
+
+            Play.Do("click TimelimitedSquareDancing/Anchor/QuitBtn");
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
+            Assert.Null(Play.Panel<TSDPanel>());
         }
     }
 }

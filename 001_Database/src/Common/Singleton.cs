@@ -1,9 +1,10 @@
 namespace Common
 {
 	/// <summary>
-	/// Lazy singleton for plain classes: Instance creates on first use, Create builds it ahead of
-	/// time, Destroy lets it go, and Reset asks a live instance to reload itself. Every live
-	/// instance is listed in SingletonReg until it is destroyed.
+	/// Lazy singleton for plain classes: Instance creates on first use (its owner calls Initialize,
+	/// as PanelLogicManager does for the feature managers), Create builds it ahead of time and
+	/// initializes it, Destroy lets it go, and Reset asks a live instance to reload itself. Every
+	/// live instance is listed in SingletonReg until it is destroyed.
 	/// </summary>
 	public class Singleton<T> where T : class, new()
 	{
@@ -15,7 +16,8 @@ namespace Common
 			{
 				if (s_instance == null)
 				{
-					Create();
+					s_instance = new T();
+					SingletonReg.Register(typeof(T));
 				}
 				return s_instance;
 			}
@@ -30,8 +32,9 @@ namespace Common
 		}
 
 		/// <summary>
-		/// Creates the instance if there is none. The instance is stored before Initialize runs,
-		/// so Initialize may read Instance without building a second one.
+		/// Creates the instance if there is none and initializes it, once (an instance that Instance
+		/// made earlier is initialized here). The instance is stored before Initialize runs, so
+		/// Initialize may read Instance without building a second one.
 		/// </summary>
 		public static T Create()
 		{
@@ -39,14 +42,17 @@ namespace Common
 			{
 				s_instance = new T();
 				SingletonReg.Register(typeof(T));
-				Singleton<T> singleton = s_instance as Singleton<T>;
-				if (singleton != null)
-				{
-					singleton.Initialize();
-				}
+			}
+			Singleton<T> singleton = s_instance as Singleton<T>;
+			if (singleton != null && !singleton.m_created)
+			{
+				singleton.m_created = true;
+				singleton.Initialize();
 			}
 			return s_instance;
 		}
+
+		private bool m_created;
 
 		/// <summary>
 		/// Uninitializes and drops the instance; the next Instance builds a fresh one. Does

@@ -67,6 +67,8 @@ namespace GameServer.Handlers
                 if (first != 0) role.tasks.Add(NewTask(first));
             };
             server.enteredWorld += EnterWorld;
+            // Every later map the role enters (by any handler's map change) gets its objects again.
+            server.enteredMap += SpawnNear;
 
             // Moving: the client walks by itself and reports where it goes; the stand-in keeps it.
             server.On<U2GS_MoveTo>((s, msg) =>
@@ -253,7 +255,6 @@ namespace GameServer.Handlers
             s.role.x = (float)(settings?["x"] ?? 0);
             s.role.y = (float)(settings?["y"] ?? 0);
             s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
-            SpawnNear(s);
         }
 
         void UseSkill(Session s, C2S_PlayerUseSkill msg)
