@@ -253,7 +253,7 @@ namespace Client.Tests
         }
 
         // Job 67: the limited list's square dance leads to its host; her dialogue's "Square dance"
-        // takes the role to the square with the four dances; a wrong dance is not taken, the
+        // takes the role to the square (its dancers there) with the four dances; a wrong dance is not taken, the
         // called one is (the count to the next one runs); leaving the dance brings the role back.
         [Fact]
         public void SquareDanceIsJoinedDancedAndLeft()
@@ -267,6 +267,7 @@ namespace Client.Tests
             string square = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Dance Square", square);
             Assert.Contains("TimelimitedSquareDancing/Anchor/Bar/Label: Dance exp 0/1000", square);
+            Assert.Contains(WorldState.activeScene.FindAll<PelnoTra.Npc>(), n => n.entityId == 2591);
 
             string[] buttons = { "greenBtn", "yellowBtn", "redBtn", "blueBtn" };
             uint called = Me().role.dance;

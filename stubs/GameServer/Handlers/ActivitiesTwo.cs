@@ -256,7 +256,8 @@ namespace GameServer.Handlers
         void RegisterDance(Server server)
         {
             // Applying: on the square, the four dances and the one called now; from elsewhere the
-            // role is taken to the square's dance area first and gets them once it stands there.
+            // role is taken to the square's dance area first and gets them once it stands there
+            // (with the square's dancers, GameServer.json).
             server.On<U2GS_ApplyDance>((s, msg) =>
             {
                 if (s.role.dance == 0) s.role.dance = Dances[0];
@@ -270,7 +271,7 @@ namespace GameServer.Handlers
             });
             server.enteredMap += s =>
             {
-                if (s.role.mapId == DanceMap && m_Dancing.Remove(s)) SendDances(s);
+                if (s.role.mapId == DanceMap && m_Dancing.Remove(s)) After(s, 0.5f, SendDances);
             };
             // A dance chosen: right if it is the one called. A right one is shown (U2GS_ShowAction):
             // the count to the next dance runs, then the next one is called.
