@@ -281,5 +281,27 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
             Assert.Null(Play.Panel<TSDPanel>());
         }
+
+        // Job 65: the Chaos Chamber lists the convoys on the road with their robberies; a convoy
+        // robbed as often as it may be is refused; robbing another takes the role onto the road.
+        [Fact]
+        public void ConvoyIsRobbed()
+        {
+            Play.InWorld();
+            const string Bars = "PlunderPanel/Offset/PlunderProperty/AlevelPlunder/";
+            Game.Sig.npc.emit_NPCTalk(77003, 403);
+            string list = Play.Do("wait 1");
+            Assert.Contains(Bars + "PlunderBar_0/Consumption_0: Lina's convoy", list);
+            Assert.Contains(Bars + "PlunderBar_1/txtPlundernum_0: 3/3", list);
+            string refused = Play.Do("click " + Bars + "PlunderBar_1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 1");
+            Assert.Contains("This convoy has been robbed too often already.", refused);
+
+            Game.Sig.npc.emit_NPCTalk(77003, 403);
+            string road = Play.Do("wait 1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
+            Assert.Contains("MapName/BackPanel/Name: Escort Road", road);
+            Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
+            Assert.Null(Play.Panel<PlunderPanel>());
+        }
     }
 }

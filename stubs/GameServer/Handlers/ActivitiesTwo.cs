@@ -451,6 +451,21 @@ namespace GameServer.Handlers
         {
             server.On<U2GS_RequestEscortSolo>((s, msg) => StartEscort(s, 1));
             server.On<U2GS_RequestEscortTeam>((s, msg) => StartEscort(s, 2));
+            // The Chaos Chamber: the convoys on the road; robbing one takes the role onto the road to
+            // it, a convoy robbed as often as it may be is refused.
+            server.On<U2GS_RequestEscortList>((s, msg) => s.Send(new GS2U_ReturnEscortList { m_etlist = m_Convoys }));
+            server.On<U2GS_RequestEscortRob>((s, msg) =>
+            {
+                EscortTeam convoy = m_Convoys.Find(c => c.m_sequenceNumber == msg.m_sequenceNumber);
+                if (convoy == null) return;
+                if (convoy.m_cur_RobNumber >= convoy.m_max_RobNumber)
+                {
+                    s.Send(new GS2U_Error { m_errorCode = ConvoyRobbedOut, m_params = new List<string>() });
+                    return;
+                }
+                convoy.m_cur_RobNumber++;
+                EnterMap(s, EscortMap);
+            });
             // On the road: the convoy may be strengthened (the banners), then it arrives.
             server.enteredMap += s =>
             {
@@ -459,6 +474,15 @@ namespace GameServer.Handlers
                 After(s, EscortRoad, EndEscort);
             };
         }
+
+        /// <summary>Other players' convoys on the road (their robberies so far, of at most three).</summary>
+        readonly List<EscortTeam> m_Convoys = new List<EscortTeam>
+        {
+            new EscortTeam { m_roleID = 9201, m_sequenceNumber = 1, m_cur_RobNumber = 1, m_max_RobNumber = 3, m_roleName = "Lina" },
+            new EscortTeam { m_roleID = 9202, m_sequenceNumber = 2, m_cur_RobNumber = 3, m_max_RobNumber = 3, m_roleName = "Oskar" },
+        };
+        /// <summary>The error of a convoy robbed as often as it may be (ErrorCode.issue25.txt).</summary>
+        const uint ConvoyRobbedOut = 2521;
 
         void StartEscort(Session s, ushort type)
         {
