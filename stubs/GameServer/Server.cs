@@ -203,6 +203,9 @@ namespace GameServer
                     world.Save(m_StatePath);
                     return;
                 }
+                // A command that no handler file carries out is refused as a system chat line.
+                session.Send(new GS2U_Chatinfo { m_channel = 6, m_content = "<t=0>,,Unknown GM command: &" + (words.Length > 0 ? words[0] : "") + "</t>" });
+                return;
             }
             Action<Session, BaseMessage> handler;
             if (msg == null || !m_Handlers.TryGetValue(id, out handler))
