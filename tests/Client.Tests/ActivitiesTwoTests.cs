@@ -73,7 +73,9 @@ namespace Client.Tests
             ActivitiesTwoJobs.StartSpecificEvent(Me());
             string shown = Play.Do("wait 1");
             Assert.Contains("Skill_Goddess/Button/Name: Goddess Strike", shown);
-            Assert.Contains("Equip a weapon to use this skill.", Play.Do("click SpecificEventPanel/UIAchor/Skill_Goddess/Button/Lock", "wait 1"));
+            // (Other jobs' tests may have given the role a weapon.)
+            if (PelnoTra.LPersistentData.localPlayer.props.GetBaseProp<int>(RolebaseAttribute.__EquipmentIDBegin) == 0)
+                Assert.Contains("Equip a weapon to use this skill.", Play.Do("click SpecificEventPanel/UIAchor/Skill_Goddess/Button/Lock", "wait 1"));
             SpecificEventPanel.Close();
         }
 
