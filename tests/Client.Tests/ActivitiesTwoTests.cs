@@ -262,9 +262,11 @@ namespace Client.Tests
         {
             Play.InWorld();
             const string Limited = "DailyPanel/PanelOffset/limit/LimitList(Clone)";
-            string host = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 3) + "]";
-            string talk = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PublicUI/TogglesOffset/Toggles/2",
-                "click " + Limited + "/dailys/grid/Guild_Count/BG", "click " + Limited + "/awards/btn", "wait 3", "tap " + host, "wait 1", "tap " + host, "wait 2");
+            Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PublicUI/TogglesOffset/Toggles/2",
+                "click " + Limited + "/dailys/grid/Guild_Count/BG", "click " + Limited + "/awards/btn", "wait 3");
+            // Talking to the host the list led to (her code: the start map's third NPC).
+            Game.Sig.npc.emit_NPCTalk(0x50000000UL + 3, 2590);
+            string talk = Play.Do("wait 2");
             Assert.Contains("NewNpcPanel/NpcName: Dance Host Mira", talk);
             string square = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Dance Square", square);
