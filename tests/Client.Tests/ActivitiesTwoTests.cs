@@ -240,7 +240,7 @@ namespace Client.Tests
         {
             Play.InWorld();
             Assert.True(Play.Until(() => Singleton<CollectFontManager>.Instance.ListReward != null && MainMenuPanel.IsMenuActive(TMenuType.Collectword), 10));
-            uint sky = Me().role.words[25601];
+            uint sky = (uint)GrowthOneJobs.Count(Me().role, 25601);
             const string List = "CollectFontPanel/PanelOffset/AwardPanel/list/";
             string words = Menu("81");
             Assert.Contains(List + "2/m_list/25601/count: [FF0000]" + sky + "[-][4C4C4C]/3[-]", words);
@@ -248,7 +248,7 @@ namespace Client.Tests
             Assert.Contains("ItemName: Tower coin", done);
             Assert.Contains(List + "1/m_list/25601/count: [4C4C4C]" + (sky - 1) + "/[-]", done);
             Play.Do("click ItemShowPanel/Anchor/Offset/SureBtn", "click " + List + "2/GetBtn", "wait 1");
-            Assert.Equal(sky - 1, Me().role.words[25601]);
+            Assert.Equal(sky - 1, (uint)GrowthOneJobs.Count(Me().role, 25601));
             Assert.False(Me().role.wordExchanges.ContainsKey(2));
             Play.Do("click CollectFontPanel/PublicUI/TopLeft/Close", "wait 0.5");
             Assert.Null(Play.Panel<CollectFontPanel>());

@@ -294,7 +294,7 @@ namespace Client.Tests
             string page = Menu(51, "wait 1");
             Has(page, "ItemList/Panel/List/p_1/Name: Stones");
             Has(page, "Detail/NeedMaterial/0/Item(Clone)/Num: 0/[ff0000]5[-]");
-            Has(Play.Do("click " + items + "Detail/MakeButton", "wait 1"), "Not enough materials");
+            Has(Play.Do("wait 3", "click " + items + "Detail/MakeButton", "wait 1"), "Not enough materials");
             Assert.DoesNotContain(Me.goods, g => g.itemId == 18013);
 
             int stones = Me.goods.First(g => g.itemId == 18011).count, recast = Me.goods.First(g => g.itemId == 18014).count;

@@ -33,7 +33,7 @@ namespace GameServer
         public uint quizScore;
         /// <summary>The square dance (job 67): the dance called now (0: not dancing).</summary>
         public uint dance;
-        /// <summary>The word collection (job 68): the words in the bag by item id; each reward's exchanges today.</summary>
+        /// <summary>The word collection (job 68): the words not yet put in the role's bag, by item id; each reward's exchanges today.</summary>
         public Dictionary<uint, uint> words = new Dictionary<uint, uint>();
         public Dictionary<uint, uint> wordExchanges = new Dictionary<uint, uint>();
         /// <summary>Entries into the rift left today (job 69).</summary>
@@ -338,9 +338,6 @@ namespace GameServer.Handlers
             };
         }
 
-        /// <summary>The words' places in the bag this session.</summary>
-        readonly Dictionary<Session, Dictionary<uint, ulong>> m_WordUids = new Dictionary<Session, Dictionary<uint, ulong>>();
-
         void SendWords(Session s)
         {
             DateTime today = DateTime.Today;
@@ -353,16 +350,13 @@ namespace GameServer.Handlers
                 },
                 m_listRewardCfg = WordRewards(),
             });
-            Dictionary<uint, ulong> uids = new Dictionary<uint, ulong>();
-            List<NormalItemInfo> items = new List<NormalItemInfo>();
-            foreach (KeyValuePair<uint, uint> word in s.role.words)
+            // The words go into the role's one bag (issue 18's goods), so a resent bag keeps them.
+            foreach (KeyValuePair<uint, uint> word in new List<KeyValuePair<uint, uint>>(s.role.words))
             {
                 if (word.Value == 0) continue;
-                uids[word.Key] = s.server.world.NewId();
-                items.Add(new NormalItemInfo { m_itemID = word.Key, m_itemUID = uids[word.Key], m_itemSum = (ushort)word.Value });
+                GrowthOneJobs.Give(s, word.Key, (int)word.Value);
+                s.role.words[word.Key] = 0;
             }
-            m_WordUids[s] = uids;
-            if (items.Count > 0) s.Send(new GS2U_AddNormalItemToBag { m_type = 1, m_code = 0, m_addNum = 0, m_items = items });
             SendExchanges(s);
         }
 
@@ -386,18 +380,11 @@ namespace GameServer.Handlers
                 collectionWords_RewardCfg reward = WordRewards().Find(r => r.m_id == msg.m_requestAwardID);
                 uint done = 0;
                 bool ok = reward != null && (!s.role.wordExchanges.TryGetValue(reward.m_id, out done) || done < reward.m_collect_num)
-                    && reward.m_listNeed.TrueForAll(n => s.role.words.ContainsKey(n.m_itemID) && s.role.words[n.m_itemID] >= n.m_count);
+                    && reward.m_listNeed.TrueForAll(n => GrowthOneJobs.Count(s.role, n.m_itemID) >= n.m_count);
                 if (ok)
                 {
-                    Dictionary<uint, ulong> uids;
-                    m_WordUids.TryGetValue(s, out uids);
                     foreach (itemIdAndCount need in reward.m_listNeed)
-                    {
-                        uint left = s.role.words[need.m_itemID] -= need.m_count;
-                        ulong uid = uids != null && uids.ContainsKey(need.m_itemID) ? uids[need.m_itemID] : 0;
-                        if (left == 0) s.Send(new GS2U_DeleteGoods { m_type = 1, m_goodsUIDs = new List<ulong> { uid } });
-                        else s.Send(new GS2U_UpdateNormalItem { m_type = 1, m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = need.m_itemID, m_itemUID = uid, m_itemSum = (ushort)left } } });
-                    }
+                        GrowthOneJobs.Take(s, need.m_itemID, (int)need.m_count);
                     s.role.wordExchanges[reward.m_id] = done + 1;
                     SendExchanges(s);
                 }

@@ -362,13 +362,13 @@ namespace GameServer.Handlers
             s.Send(new GS2U_PlayerChangedWealth { m_type = kind, m_wealth = value, m_reason = 0 });
         }
 
-        static int Count(Role role, uint itemId)
+        public static int Count(Role role, uint itemId)
         {
             return role.goods.Where(g => g.itemId == itemId && g.bag != Storage && g.bag != EquipStorage && g.bag != Dress && g.bag != Recycle).Sum(g => g.count);
         }
 
         /// <summary>Takes the items from the bag stacks; false (and nothing taken) if there are too few.</summary>
-        static bool Take(Session s, uint itemId, int count)
+        public static bool Take(Session s, uint itemId, int count)
         {
             if (Count(s.role, itemId) < count) return false;
             foreach (Good g in s.role.goods.Where(g => g.itemId == itemId && g.bag == BagOf(itemId)).ToList())
