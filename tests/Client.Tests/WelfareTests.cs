@@ -66,6 +66,22 @@ namespace Client.Tests
             Assert.Contains("List/1/LeftInfo/Geted: Claimed", claimed);
             Assert.Contains("List/2/LeftInfo/NotGet: Claim", claimed);
             Assert.Equal(1UL, Tester.onlineRewards);
+
+            // The money tree: two shakes give the level's gold twice and the first box's; at the
+            // day's limit the stand-in refuses a shake.
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            const string T = "NewWelfarePanel/PanelOffset/Content/MoneyTree/";
+            uint gold = Tester.money[(byte)WealthType.Gold];
+            string tree = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/MoneyTree", "wait 1");
+            Assert.Contains("title: Each shake gives 500 gold (0/10 today)", tree);
+            string shaken = Play.Do("click " + T + "Buttons/ButtonThree", "wait 1.2", "click " + T + "Buttons/ButtonThree", "wait 1");
+            Assert.Contains("title: Each shake gives 500 gold (2/10 today)", shaken);
+            Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
+            Tester.shakes = 10;
+            Networker.Instance.SendMessage(new U2GS_MoneyTree());
+            Play.Do("wait 1");
+            Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
+            Tester.shakes = 2;
             Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
         }
 

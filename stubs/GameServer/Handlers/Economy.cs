@@ -611,7 +611,7 @@ namespace GameServer.Handlers
         /// Takes the price; bound diamonds (bound gold) that fall short are made up from diamonds
         /// (gold). False (nothing taken) when the role can't pay.
         /// </summary>
-        static bool Pay(Session s, WealthType type, uint price)
+        internal static bool Pay(Session s, WealthType type, uint price)
         {
             uint have = Money(s.role, type);
             if (type == WealthType.BindDiamond || type == WealthType.BindGold)
