@@ -185,21 +185,23 @@ namespace Client.Tests
             Close("click OperationActivityPanel/PublicUI/TopLeft/Close");
         }
 
-        // Activation codes: an empty code and an unknown one are refused with the client's error
-        // box; a listed code is taken once.
+        // Activation codes, from the code clerk's dialogue (ActivationCodeInputPanel): an empty
+        // code is refused with the client's error box; a listed code is taken once.
         [Fact]
         public void ActivationCodes_OnlyListedOnce()
         {
             Play.InWorld();
-            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "" });
-            Assert.True(Play.Until(() => Host.Screen().Contains("That activation code is not valid."), 5f), Host.Screen());
-            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
-            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
+            string clerk = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 3) + "]";
+            Assert.Contains("Btn1/Label: Exchange a gift code", Play.Do("tap " + clerk, "wait 1", "tap " + clerk, "wait 3"));
+            Assert.Contains("ActivationCodeInputPanel/Label: Type your activation code", Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 1"));
+            Assert.Contains("That activation code is not valid.", Play.Do("click ActivationCodeInputPanel/Commit_Button", "wait 1"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2.5", "type ActivationCodeInputPanel/Input/Input_Label WELCOME26", "click ActivationCodeInputPanel/Commit_Button");
             Assert.True(Play.Until(() => Tester.activeCodes.Contains("WELCOME26"), 5f));
             Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
             Assert.True(Play.Until(() => Host.Screen().Contains("That activation code has been used."), 5f), Host.Screen());
-            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
-            Assert.DoesNotContain("activation code", Host.Screen());
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click ActivationCodeInputPanel/Close_Button", "click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close", "wait 1");
+            Assert.Null(Play.Panel<ActivationCodeInputPanel>());
+            Assert.Null(Play.Panel<NewNpcDialoguePanel>());
             Assert.Single(Tester.activeCodes);
         }
 
