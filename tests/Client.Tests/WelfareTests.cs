@@ -82,6 +82,22 @@ namespace Client.Tests
             Play.Do("wait 1");
             Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
             Tester.shakes = 2;
+
+            // The resource retrieval: a missed activity retrieved in full for its diamonds (twice
+            // its items), then shown as done; the stand-in refuses it a second time.
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            const string R = "NewWelfarePanel/PanelOffset/Content/GoddessRefindRes/ListRefindRes/0/";
+            string res = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/GoddessRefindRes#1", "wait 1");
+            Assert.Contains("ListRefindRes/0/Name: Guild affairs", res);
+            Assert.Contains("ListRefindRes/0/Cost: 20", res);
+            Assert.Contains("Spend 20 diamonds for the full retrieval?", Play.Do("click " + R + "ButtonDiamond", "wait 0.5"));
+            string got = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains("ListRefindRes/0/Finish: Retrieved", got);
+            Assert.Contains("Exp Scroll", got);
+            Assert.Equal(new uint[] { 2601 }, Tester.retrieved);
+            Networker.Instance.SendMessage(new U2GS_RefindResOne { m_id = 2601, m_type = 1 });
+            Play.Do("wait 1");
+            Assert.Single(Tester.retrieved);
             Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
         }
 
