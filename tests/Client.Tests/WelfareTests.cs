@@ -178,7 +178,7 @@ namespace Client.Tests
         }
 
         // Job 76: the operation activities the stand-in runs: the top-up total (nothing paid, so
-        // not reached) and the spending rebate, whose first tier is claimed once.
+        // not reached) and the spending rebate, whose first tier is claimed once; the first top-up page.
         [Fact]
         public void OperationActivities_RebateClaimedOnce()
         {
@@ -199,6 +199,16 @@ namespace Client.Tests
             Assert.DoesNotContain("LeftInfo/NotGet: Claim", claimed);
             Assert.Equal(new uint[] { 2611 }, Tester.businessTaken);
             Close("click OperationActivityPanel/PublicUI/TopLeft/Close");
+
+            // The first top-up: nothing paid, so its button goes to the top-up page and the
+            // stand-in refuses the gift.
+            Assert.Contains("FristRechargePanel/Money/value: Topped up 0 of 10 diamonds", Open(73));
+            Assert.Contains("RechargePanel/PanelOffset/List/Grid/ItemClone(Clone)/Title: 60 Diamonds", Play.Do("click FristRechargePanel/Btn", "wait 2"));
+            om.RequestGetGift(2631);
+            Play.Do("wait 1");
+            Assert.DoesNotContain(2631u, Tester.businessTaken);
+            UIManager.Instance.CloseScene(UIManager.Instance.FindUISceneByTypeName("RechargePanel"));
+            Close("click FristRechargePanel/Static/Close");
         }
 
         // Activation codes, from the code clerk's dialogue (ActivationCodeInputPanel): an empty
