@@ -151,7 +151,11 @@ public class MainMenuPanel : UIScene
                 MountAndPet.PetTerritoryPanel.Open(sonType);
                 break;
             case TMenuType.Team:
-                NewTeamPanel.Open();
+                // With no team, the team hall (as the team list's button and the daily panel open it).
+                if (Singleton<NewTeamManager>.Instance.myTeamInfo == null)
+                    NewTeamHallPanel.Open(0);
+                else
+                    NewTeamPanel.Open();
                 break;
             case TMenuType.Bussy:
                 Bussiness.BussyPanel.Open();
@@ -160,7 +164,15 @@ public class MainMenuPanel : UIScene
                 Singleton<SinglePanelMgr>.Instance.GetResolvePanel();
                 break;
             case TMenuType.Guild:
-                Guild.MyGuildPanel.Open();
+                // With no guild the guilds to apply to are listed (GuildManager opens them with the list).
+                if (Singleton<Guild.GuildManager>.Instance.guildID == 0)
+                {
+                    Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_GuildList { m_requestPageNumber = 1u });
+                }
+                else
+                {
+                    Guild.MyGuildPanel.Open();
+                }
                 break;
             case TMenuType.Setting:
                 Game.GlobalUI.sharedInstance.Get<GameSetting>();
@@ -328,6 +340,9 @@ public class MainMenuPanel : UIScene
         UIEventListener.Get(closeBtn).onClick = OnClose;
 
         CreateButtons();
+        // The main panel paused the guide while the menu opens; the open menu lets it go on (as
+        // the activity row does once it has slid out), so a guide step may point into the menu.
+        GuideSys.GuideSysManager.GetInstance().ReStart(this);
         Game.Sig.mission.slot_AddNewCompleteTask += OnTaskCompleted;
         Game.Sig.property.slot_LevelUpTo += OnLevelUpTo;
     }

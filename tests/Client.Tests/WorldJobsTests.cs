@@ -86,6 +86,72 @@ namespace Client.Tests
             Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
         }
 
+        // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
+        // the progress bar with the object's text; U2GS_CollectObj reaches the stand-in, the herb
+        // leaves the ground and enters the bag.
+        [Fact]
+        public void TappingTheDroppedHerbPicksItUp()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            if (role.gathered.Contains(802)) return;
+            int before = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002);
+            string herb = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 2) + "]";
+            Play.Do("tap " + herb, "wait 1", "tap " + herb);
+            Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
+            Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
+            Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
+        }
+
+        // Job 11: the stand-in's level-up to 10 (GM command "&level 10") starts the guide of that
+        // level (guideAction 1701): its dialog and finger on the main panel's system button, a click there opens the function menu and the finger moves to its
+        // close button, whose click ends the guide.
+        [Fact]
+        public void TheLevelUpStartsTheGuideAndItsStepsEnd()
+        {
+            Play.InWorld();
+            short level = Role().level;
+            // An NPC's dialogue left open hides the main panel, and the guide waits for its target.
+            if (Play.Panel<NewNpcDialoguePanel>() != null) Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close", "wait 1");
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level 10", 0ul, "");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Label: New functions are open: tap the menu."), 10f), Host.Screen());
+            Play.Do("click MainPanel/BottomLeft/System", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
+            Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn", "wait 1");
+            Assert.True(Play.Until(() => !Host.Screen().Contains("Label: Close the menu to go on."), 10f), Host.Screen());
+            // Back to the level the other jobs expect.
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level " + level, 0ul, "");
+            Assert.True(Play.Until(() => PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) == level, 5f), Host.Screen());
+        }
+
+        // Job 8, targeting: tapping the wolf the stand-in placed near the player selects it; the
+        // main panel's head of the other shows its name and level from the monster table.
+        [Fact]
+        public void TappingTheWolfTargetsIt()
+        {
+            Play.InWorld();
+            string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
+            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
+            Play.Do("wait 2", "tap " + wolf, "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Forest Wolf\n  Level: 3"), 5f), Host.Screen());
+        }
+
+        // Job 8, PK mode: the head's mode button opens the modes; picking Slaughter (team mode)
+        // asks the stand-in, whose answer sets the role's mode, the button's label and the prompt;
+        // back to Peace after.
+        [Fact]
+        public void ThePkModeChangesThroughTheHead()
+        {
+            Play.InWorld();
+            const string Switch = "MainPanel/TopLeft/MyHeadOffset/SwitchNode/";
+            Play.Do("click " + Switch + "playermode_button", "wait 1", "click " + Switch + "ModeChange/mode_button_2", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("mode_label: Slaughter"), 5f), Host.Screen());
+            Assert.Equal((int)PelnoTra.PKFlag.TeamMode, Role().pkMode);
+            Assert.Contains("PK mode: Slaughter", Host.Screen());
+            Play.Do("click " + Switch + "playermode_button", "wait 1", "click " + Switch + "ModeChange/mode_button_1", "wait 1");
+            Assert.True(Play.Until(() => Host.Screen().Contains("mode_label: Peace"), 5f), Host.Screen());
+        }
+
         // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.
@@ -104,6 +170,25 @@ namespace Client.Tests
             Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
         }
     
+        // Job 8, revive in place: the paid button (10 gold, the stand-in's revive cost) brings the
+        // role back at once where it fell (away from the camp: a walk first).
+        [Fact]
+        public void RevivingInPlaceKeepsThePosition()
+        {
+            Play.InWorld();
+            GameServer.Role role = Role();
+            Play.Do("drag 100 100 100 200 1", "wait 1");
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&die", 0ul, "");
+            Assert.True(Play.Until(() => Play.Panel<RevivalPanel>() != null, 10f), Host.Screen());
+            float x = role.x, y = role.y;
+            Assert.NotEqual(10f, y);
+            Play.Do("wait 1", "click RevivalPanel/Anchor/Offset/NormalMode/SureButton2/SureButton2");
+            Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 3f), Host.Screen());
+            Assert.Equal(x, role.x);
+            Assert.Equal(y, role.y);
+            Play.Do("drag 100 200 100 100 1", "wait 1");
+        }
+
         // Job 9: tapping an NPC of the start map (twice: select, then talk) sends the talk; the
         // stand-in's answer opens the NPC's dialogue with its name and words from the npc table.
         [Fact]

@@ -67,6 +67,8 @@ namespace GameServer.Handlers
                 if (first != 0) role.tasks.Add(NewTask(first));
             };
             server.enteredWorld += EnterWorld;
+            // Every later map the role enters (by any handler's map change) gets its objects again.
+            server.enteredMap += SpawnNear;
 
             // Moving: the client walks by itself and reports where it goes; the stand-in keeps it.
             server.On<U2GS_MoveTo>((s, msg) =>
@@ -253,7 +255,6 @@ namespace GameServer.Handlers
             s.role.x = (float)(settings?["x"] ?? 0);
             s.role.y = (float)(settings?["y"] ?? 0);
             s.Send(new Any_ChangeMap { m_mapId = mapId, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
-            SpawnNear(s);
         }
 
         void UseSkill(Session s, C2S_PlayerUseSkill msg)
@@ -309,7 +310,7 @@ namespace GameServer.Handlers
             {
                 m_deadTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_code = s.role.id, m_normalReviveCDTime = 10,
                 m_reviveCost = new MoneyInit { m_moneyType = 100, m_value = 10 }, m_attackCode = killerCode, m_attackName = string.Empty,
-                m_lostMoney = new List<MoneyInit>(), m_reviveType = 3, m_reviveCount = 0,
+                m_lostMoney = new List<MoneyInit>(), m_reviveType = 7, m_reviveCount = 0,
             });
             s.Send(new GS2U_Dead
             {
@@ -420,7 +421,7 @@ namespace GameServer.Handlers
             if (item != 0)
                 s.Send(new GS2U_AddNormalItemToBag
                 {
-                    m_type = 0, m_code = 0, m_addNum = 1,
+                    m_type = 1, m_code = 0, m_addNum = 1,
                     m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
                 });
             Progress(s, Cfgtask_SubType_Gather, (int)o.id);
