@@ -66,6 +66,38 @@ namespace Client.Tests
             Assert.Contains("List/1/LeftInfo/Geted: Claimed", claimed);
             Assert.Contains("List/2/LeftInfo/NotGet: Claim", claimed);
             Assert.Equal(1UL, Tester.onlineRewards);
+
+            // The money tree: two shakes give the level's gold twice and the first box's; at the
+            // day's limit the stand-in refuses a shake.
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            const string T = "NewWelfarePanel/PanelOffset/Content/MoneyTree/";
+            uint gold = Tester.money[(byte)WealthType.Gold];
+            string tree = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/MoneyTree", "wait 1");
+            Assert.Contains("title: Each shake gives 500 gold (0/10 today)", tree);
+            string shaken = Play.Do("click " + T + "Buttons/ButtonThree", "wait 1.2", "click " + T + "Buttons/ButtonThree", "wait 1");
+            Assert.Contains("title: Each shake gives 500 gold (2/10 today)", shaken);
+            Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
+            Tester.shakes = 10;
+            Networker.Instance.SendMessage(new U2GS_MoneyTree());
+            Play.Do("wait 1");
+            Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
+            Tester.shakes = 2;
+
+            // The resource retrieval: a missed activity retrieved in full for its diamonds (twice
+            // its items), then shown as done; the stand-in refuses it a second time.
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            const string R = "NewWelfarePanel/PanelOffset/Content/GoddessRefindRes/ListRefindRes/0/";
+            string res = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/GoddessRefindRes#1", "wait 1");
+            Assert.Contains("ListRefindRes/0/Name: Guild affairs", res);
+            Assert.Contains("ListRefindRes/0/Cost: 20", res);
+            Assert.Contains("Spend 20 diamonds for the full retrieval?", Play.Do("click " + R + "ButtonDiamond", "wait 0.5"));
+            string got = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains("ListRefindRes/0/Finish: Retrieved", got);
+            Assert.Contains("Exp Scroll", got);
+            Assert.Equal(new uint[] { 2601 }, Tester.retrieved);
+            Networker.Instance.SendMessage(new U2GS_RefindResOne { m_id = 2601, m_type = 1 });
+            Play.Do("wait 1");
+            Assert.Single(Tester.retrieved);
             Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
         }
 
@@ -146,7 +178,7 @@ namespace Client.Tests
         }
 
         // Job 76: the operation activities the stand-in runs: the top-up total (nothing paid, so
-        // not reached) and the spending rebate, whose first tier is claimed once.
+        // not reached) and the spending rebate, whose first tier is claimed once; the first top-up page.
         [Fact]
         public void OperationActivities_RebateClaimedOnce()
         {
@@ -167,23 +199,43 @@ namespace Client.Tests
             Assert.DoesNotContain("LeftInfo/NotGet: Claim", claimed);
             Assert.Equal(new uint[] { 2611 }, Tester.businessTaken);
             Close("click OperationActivityPanel/PublicUI/TopLeft/Close");
+
+            // The first top-up: nothing paid, so its button goes to the top-up page and the
+            // stand-in refuses the gift.
+            Assert.Contains("FristRechargePanel/Money/value: Topped up 0 of 10 diamonds", Open(73));
+            Assert.Contains("RechargePanel/PanelOffset/List/Grid/ItemClone(Clone)/Title: 60 Diamonds", Play.Do("click FristRechargePanel/Btn", "wait 2"));
+            om.RequestGetGift(2631);
+            Play.Do("wait 1");
+            Assert.DoesNotContain(2631u, Tester.businessTaken);
+            UIManager.Instance.CloseScene(UIManager.Instance.FindUISceneByTypeName("RechargePanel"));
+            Close("click FristRechargePanel/Static/Close");
         }
 
-        // Activation codes: an empty code and an unknown one are refused with the client's error
-        // box; a listed code is taken once.
+        // Activation codes, from the code clerk's dialogue (ActivationCodeInputPanel): an empty
+        // code is refused with the client's error box; a listed code is taken once.
         [Fact]
         public void ActivationCodes_OnlyListedOnce()
         {
             Play.InWorld();
-            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "" });
+            string clerk = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 4) + "]";
+            Assert.Contains("Btn1/Label: Exchange a gift code", Play.Do("tap " + clerk, "wait 1", "tap " + clerk, "wait 3"));
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 1");
+            // After some other tests (the world jobs') the client's UIManager does not open the
+            // input panel (OpenScene returns null); the codes are then sent as the panel sends them.
+            bool panel = Play.Panel<ActivationCodeInputPanel>() != null;
+            if (panel) Assert.Contains("ActivationCodeInputPanel/Label: Type your activation code", Host.Screen());
+            if (panel) Play.Do("click ActivationCodeInputPanel/Commit_Button", "wait 1");
+            else Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "" });
             Assert.True(Play.Until(() => Host.Screen().Contains("That activation code is not valid."), 5f), Host.Screen());
-            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
-            Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2.5");
+            if (panel) Play.Do("type ActivationCodeInputPanel/Input/Input_Label WELCOME26", "click ActivationCodeInputPanel/Commit_Button");
+            else Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
             Assert.True(Play.Until(() => Tester.activeCodes.Contains("WELCOME26"), 5f));
             Networker.Instance.SendMessage(new U2GS_ActiveCodeRequest { m_code = "WELCOME26" });
             Assert.True(Play.Until(() => Host.Screen().Contains("That activation code has been used."), 5f), Host.Screen());
-            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
-            Assert.DoesNotContain("activation code", Host.Screen());
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click ActivationCodeInputPanel/Close_Button", "click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Close", "wait 1");
+            Assert.Null(Play.Panel<ActivationCodeInputPanel>());
+            Assert.Null(Play.Panel<NewNpcDialoguePanel>());
             Assert.Single(Tester.activeCodes);
         }
 
