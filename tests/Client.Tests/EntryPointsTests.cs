@@ -54,5 +54,27 @@ namespace Client.Tests
             Assert.Equal("gm &tt^", PlayerPrefs.GetString("_GAME_CONSOLE_CMD_RECORDS_"));
             Assert.Equal("gm &tt", ScriptManager.sharedInstance.m_currentText);
         }
+
+        // Lua: the map's own script and the shared one run in the scene's Lua state (the map's
+        // script through LuaTinker's class glue, the shared one with print), their output in the log.
+        [Fact]
+        public void SceneScriptsRun()
+        {
+            Play.InWorld();
+            System.IO.TextWriter log = System.Console.Out;
+            System.IO.StringWriter output = new System.IO.StringWriter();
+            System.Console.SetOut(output);
+            try
+            {
+                Assert.NotEqual(0, WorldState.activeScene.RunScript("Greenfield/__main__"));
+                WorldState.activeScene.RunScript("Scene/__main__");
+            }
+            finally
+            {
+                System.Console.SetOut(log);
+            }
+            Assert.Contains("Greenfield script: the fields are quiet today.", output.ToString());
+            Assert.Contains("Scene script: a map was entered.", output.ToString());
+        }
     }
 }

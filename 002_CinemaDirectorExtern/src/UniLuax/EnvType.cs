@@ -11,6 +11,6 @@ namespace UniLuax
         Read = 1,           // reads only itself
         DisableRead = 2,    // reads nothing (wins over Read)
         DisableWrite = 4,   // writes nothing
-        GameObject = Read,  // a game object's script keeps to its own table
+        GameObject = 8,     // a game object's script writes its own table, reads it then _G
     }
 }

@@ -133,6 +133,8 @@ namespace UniLua
             shared = new Shared();
             shared.Main = this;
             shared.Script = new Script(CoreModules.None);
+            // print writes to the log, as UniLua's does (MoonSharp's own default goes to the debugger only).
+            shared.Script.Options.DebugPrint = text => UniLua.Tools.ULDebug.Log("{0}", text);
             shared.Descriptor = new LightUserDataDescriptor(shared);
             shared.Registry = new Table(shared.Script);
             shared.Registry.Set(LuaDef.LUA_RIDX_MAINTHREAD, UserDataOf(this));
