@@ -1,9 +1,19 @@
 // Game server stand-in, issue 27: the entry points. GMPanel's commands (world chat beginning with
 // '&'): &additem <item> <count> puts goods in the bag, &addcoin <type> <amount> adds money (the
-// panel's types count from 1: 1 gold, 2 bound gold, 3 diamonds, 6 bound diamonds).
+// panel's types count from 1: 1 gold, 2 bound gold, 3 diamonds, 6 bound diamonds). &cinema <animation>
+// starts a cutscene (a copy map's schedule would); the client's word that it is over is kept on the role.
 using System;
 using System.Collections.Generic;
 using Network.Messages;
+
+namespace GameServer
+{
+    public sealed partial class Role
+    {
+        /// <summary>The last cutscene the client said it played to the end (U2GS_CopyMapSchedulePlayAnimationOver).</summary>
+        public uint animationOver;
+    }
+}
 
 namespace GameServer.Handlers
 {
@@ -23,6 +33,8 @@ namespace GameServer.Handlers
                 },
             });
             server.Gm("additem", (s, words) => EconomyJobs.Give(s, uint.Parse(words[1]), words.Length > 2 ? uint.Parse(words[2]) : 1u));
+            server.Gm("cinema", (s, words) => s.Send(new GS2U_CopyMapSchedulePlayAnimation { m_animationID = uint.Parse(words[1]) }));
+            server.On<U2GS_CopyMapSchedulePlayAnimationOver>((s, msg) => s.role.animationOver = msg.m_animationID);
             server.Gm("addcoin", (s, words) => EconomyJobs.AddMoney(s, (WealthType)(int.Parse(words[1]) - 1), uint.Parse(words[2])));
         }
     }
