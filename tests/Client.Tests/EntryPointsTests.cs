@@ -37,6 +37,28 @@ namespace Client.Tests
             Assert.Null(Play.Panel<GMPanel>());
         }
 
+        // Cutscenes: entering a map whose mapsetting row names an animation (2702, the Intro) plays it
+        // in CinemaPanel and the skip ends it; a cutscene the stand-in starts (&cinema) tells it its end.
+        [Fact]
+        public void CutscenesPlayAndSkip()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+            role.animationOver = 0;
+            Play.Do("show MainPanel/Left/GM", "click MainPanel/Left/GM", "click GMPanel/BtnGrid/openBtn",
+                "type " + GmInput + " &goto 2702", GmSend, "click GMPanel/Close_Btn");
+            Assert.True(Play.Until(() => Play.Panel<CinemaPanel>() != null, 30f), Host.Screen());
+            Play.Do("click UICinemaPanel/TopRight/SpriteLabel");
+            Assert.True(Play.Until(() => Play.inWorld && WorldState.activeScene.mapId == 2702 && Play.Panel<CinemaPanel>() == null, 30f), Host.Screen());
+            Assert.Equal(0u, role.animationOver);
+            Play.Do("click MainPanel/Left/GM", "click GMPanel/BtnGrid/openBtn", "type " + GmInput + " &cinema 2701", GmSend, "click GMPanel/Close_Btn");
+            Assert.True(Play.Until(() => Play.Panel<CinemaPanel>() != null, 10f), Host.Screen());
+            Play.Do("click UICinemaPanel/TopRight/SpriteLabel");
+            Assert.True(Play.Until(() => role.animationOver == 2701 && Play.Panel<CinemaPanel>() == null, 5f), Host.Screen());
+            Play.Do("click MainPanel/Left/GM", "click GMPanel/BtnGrid/openBtn", "type " + GmInput + " &goto 1001", GmSend, "click GMPanel/Close_Btn");
+            Assert.True(Play.Until(() => Play.inWorld && WorldState.activeScene.mapId == 1001, 30f), Host.Screen());
+        }
+
         // Console: ScriptManager's commands as its console runs them; showprops prints the local
         // player's properties, and the history is kept in PlayerPrefs.
         [Fact]

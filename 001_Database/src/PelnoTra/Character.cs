@@ -2791,7 +2791,7 @@ namespace PelnoTra
             if (mounted)
                 return;
             CtrCmd cmd = SimplePool<CtrCmd>.sharedInstance.Allocate();
-            fsm.TryTransTo((uint)EntityState.Meditation, cmd);
+            fsm.TryTransTo((uint)EntityState.Rest, cmd);
             fsm.Update(0);
         }
 		
