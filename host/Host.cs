@@ -44,8 +44,12 @@ public sealed class Host : IDisposable
         foreach (string xml in new[] { localXml, Path.Combine(Application.persistentDataPath, "StreamingAssets", "LocalVersion.xml") })
             if (updatePort != versionUrl.Port && File.Exists(xml))
                 File.WriteAllText(xml, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(xml), "127\\.0\\.0\\.1:\\d+", "127.0.0.1:" + updatePort));
-        updateServer = new UpdateServer.FolderServer(Path.Combine(repo, "Data", "UpdateServer"), updatePort);
-        updateServer.Start();
+        // UPDATE_SERVER_DIR names the folder the update stand-in serves (a newer resource version, say); a folder
+        // that doesn't exist leaves the update server unreachable.
+        string updateFolder = Environment.GetEnvironmentVariable("UPDATE_SERVER_DIR") ?? Path.Combine(repo, "Data", "UpdateServer");
+        updateServer = new UpdateServer.FolderServer(updateFolder, updatePort);
+        if (Directory.Exists(updateFolder))
+            updateServer.Start();
 
         // The login server listens where the platform's server list points; with free ports the list is rewritten to it.
         string sdkSettings = Environment.GetEnvironmentVariable("PLATFORM_SDK_SETTINGS") ?? Path.Combine(AppContext.BaseDirectory, "PlatformSdk.json");

@@ -1,7 +1,12 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Common;
 using Goods;
 using PelnoTra;
+using Selrifen.UpdateForm.Form;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +62,48 @@ namespace Client.Tests
             Assert.True(Play.Until(() => role.animationOver == 2701 && Play.Panel<CinemaPanel>() == null, 5f), Host.Screen());
             Play.Do("click MainPanel/Left/GM", "click GMPanel/BtnGrid/openBtn", "type " + GmInput + " &goto 1001", GmSend, "click GMPanel/Close_Btn");
             Assert.True(Play.Until(() => Play.inWorld && WorldState.activeScene.mapId == 1001, 30f), Host.Screen());
+        }
+
+        // Updates: the program's start (a process of its own) over an update stand-in serving a newer
+        // resource version (the folder UPDATE_SERVER_DIR names) shows the update form, downloads the
+        // newer file and the start screen shows the new version; over none, the updater's failure box.
+        static string Start(string served)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "start-" + Path.GetRandomFileName());
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(System.AppContext.BaseDirectory, "host")) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.Environment["UNITY_DATA_DIR"] = data;
+            start.Environment["HOST_FREE_PORTS"] = "1";
+            start.Environment["UPDATE_SERVER_DIR"] = served;
+            using (Process host = Process.Start(start))
+            {
+                host.ErrorDataReceived += (o, e) => { };
+                host.BeginErrorReadLine();
+                // The form shows for a moment (the files are small): the screen is looked at every 0.05 s.
+                host.StandardInput.Write("wait 2.5\n" + string.Concat(Enumerable.Repeat("screen\nwait 0.05\n", 50)) + "wait 3\nscreen\nquit\n");
+                string screen = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                string script = Path.Combine(data, "Persistent", "StreamingAssets", "Lua", "Scene", "__main__.lua");
+                return screen + (File.Exists(script) ? File.ReadAllText(script) : "");
+            }
+        }
+
+        [Fact]
+        public void StartUpdatesToTheServedVersionOrShowsTheFailure()
+        {
+            string served = Path.Combine(Path.GetTempPath(), "update-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(served, "Lua", "Scene"));
+            string script = "print(\"Scene script: resources 1.0.1.\")\n";
+            File.WriteAllText(Path.Combine(served, "Lua", "Scene", "__main__.lua"), script);
+            File.WriteAllText(Path.Combine(served, "RemoteVersion.xml"), "<version_info><app_version>1.0</app_version><res_version>1.0.1</res_version><file path=\"Lua/Scene/__main__.lua\" version=\"2\" size=\""
+                + script.Length + "\" md5=\"" + System.Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(script))).ToLowerInvariant() + "\"/></version_info>");
+
+            string updated = Start(served);
+            Assert.Contains("UIRoot/UIUpdateForm", updated);
+            Assert.Contains("ServerListPanel/BottomRight/Offset/ResVersion: GV1.0.1", updated);
+            Assert.EndsWith(script, updated);
+            string failed = Start(Path.Combine(served, "none"));
+            Assert.Contains("UIMsgBoxForm\n  Content: " + string.Format(UMTextLocalize.GetString(UMTextDef.init_res_failed), UMTextLocalize.GetString(UMTextDef.download_rxml_failed)), failed);
+            Assert.DoesNotContain(script, failed);
         }
 
         // Console: ScriptManager's commands as its console runs them; showprops prints the local
