@@ -66,7 +66,8 @@ namespace Client.Tests
 
         // Updates: the program's start (a process of its own) over an update stand-in serving a newer
         // resource version (the folder UPDATE_SERVER_DIR names) shows the update form, downloads the
-        // newer file and the start screen shows the new version; over none, the updater's failure box.
+        // newer script and the start screen shows the new version; the Old Shrine's scene (listed in
+        // MapInfo/AllSceneModelPath.bt) comes by the background download. Over none, the updater's failure box.
         static string Start(string served)
         {
             string data = Path.Combine(Path.GetTempPath(), "start-" + Path.GetRandomFileName());
@@ -82,28 +83,36 @@ namespace Client.Tests
                 host.StandardInput.Write("wait 2.5\n" + string.Concat(Enumerable.Repeat("screen\nwait 0.05\n", 50)) + "wait 3\nscreen\nquit\n");
                 string screen = host.StandardOutput.ReadToEnd();
                 host.WaitForExit();
-                string script = Path.Combine(data, "Persistent", "StreamingAssets", "Lua", "Scene", "__main__.lua");
-                return screen + (File.Exists(script) ? File.ReadAllText(script) : "");
+                foreach (string file in Served)
+                    if (File.Exists(Path.Combine(data, "Persistent", "StreamingAssets", file))) screen += File.ReadAllText(Path.Combine(data, "Persistent", "StreamingAssets", file));
+                return screen;
             }
         }
+
+        static readonly string[] Served = { "Lua/Scene/__main__.lua", "ab/scenes/output/shrine.upg" };
 
         [Fact]
         public void StartUpdatesToTheServedVersionOrShowsTheFailure()
         {
             string served = Path.Combine(Path.GetTempPath(), "update-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(served, "Lua", "Scene"));
-            string script = "print(\"Scene script: resources 1.0.1.\")\n";
-            File.WriteAllText(Path.Combine(served, "Lua", "Scene", "__main__.lua"), script);
-            File.WriteAllText(Path.Combine(served, "RemoteVersion.xml"), "<version_info><app_version>1.0</app_version><res_version>1.0.1</res_version><file path=\"Lua/Scene/__main__.lua\" version=\"2\" size=\""
-                + script.Length + "\" md5=\"" + System.Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(script))).ToLowerInvariant() + "\"/></version_info>");
+            string[] contents = { "print(\"Scene script: resources 1.0.1.\")\n", "Old Shrine, resources 1.0.1\n" };
+            string files = "";
+            for (int i = 0; i < Served.Length; i++)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(served, Served[i])));
+                File.WriteAllText(Path.Combine(served, Served[i]), contents[i]);
+                files += "<file path=\"" + Served[i] + "\" version=\"2\" size=\"" + contents[i].Length + "\" md5=\""
+                    + System.Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(contents[i]))).ToLowerInvariant() + "\"/>";
+            }
+            File.WriteAllText(Path.Combine(served, "RemoteVersion.xml"), "<version_info><app_version>1.0</app_version><res_version>1.0.1</res_version>" + files + "</version_info>");
 
             string updated = Start(served);
             Assert.Contains("UIRoot/UIUpdateForm", updated);
             Assert.Contains("ServerListPanel/BottomRight/Offset/ResVersion: GV1.0.1", updated);
-            Assert.EndsWith(script, updated);
+            Assert.EndsWith(contents[0] + contents[1], updated);
             string failed = Start(Path.Combine(served, "none"));
             Assert.Contains("UIMsgBoxForm\n  Content: " + string.Format(UMTextLocalize.GetString(UMTextDef.init_res_failed), UMTextLocalize.GetString(UMTextDef.download_rxml_failed)), failed);
-            Assert.DoesNotContain(script, failed);
+            Assert.DoesNotContain(contents[0], failed);
         }
 
         // Console: ScriptManager's commands as its console runs them; showprops prints the local
