@@ -69,6 +69,9 @@ public class ResUpdateReward : MonoBehaviour
 
         WelfarePanel welfarepanel = UIManager.Instance.FindUISceneByType<WelfarePanel>(false);
         ResUpdateReward resUpdateReward = welfarepanel == null ? null : welfarepanel.resUpdateReward;
+        // The function menu opens NewWelfarePanel, whose page is the same script.
+        NewWelfarePanel newWelfare = UIManager.Instance.FindUISceneByType<NewWelfarePanel>(false);
+        if (resUpdateReward == null && newWelfare != null) resUpdateReward = newWelfare.resUpdateReward;
         if (resUpdateReward != null)
         {
             resUpdateReward.UpdateUI();

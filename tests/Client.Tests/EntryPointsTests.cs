@@ -115,6 +115,31 @@ namespace Client.Tests
             Assert.DoesNotContain(contents[0], failed);
         }
 
+        // Updates, in the world: the welfare panel's update rewards (the packed client holds all three
+        // resource stages): the stand-in's two stages show; the first is claimed, its goods in the bag, and shows claimed.
+        [Fact]
+        public void UpdateRewardIsClaimed()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+            BackpackInfoManager bag = Singleton<BackpackInfoManager>.Instance;
+            int meals = bag.GetItemCountInBag(26002);
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            const string Page = "NewWelfarePanel/PanelOffset/Content/ResUpdate/";
+            string screen = Play.Do("click MainMenuPanel/Anchor/Offset/Grid/26", "wait 2", "click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/ResUpdate", "wait 1");
+            Assert.Contains(Page + "Cur: Every resource stage is downloaded.", screen);
+            Assert.Contains(Page + "List/Grid/Stage/Name: Update reward, stage one", screen);
+            Assert.Contains(Page + "List/Grid/Stage(Clone)/Name: Update reward, stage two", screen);
+            screen = Play.Do("click " + Page + "List/Grid/Stage/Get", "wait 1");
+            Assert.True(Play.Until(() => bag.GetItemCountInBag(26002) == meals + 2, 5f), screen);
+            Assert.Contains(Page + "List/Grid/Stage(Clone)/Name: Update reward, stage one", Host.Screen());
+            Assert.Contains(Page + "List/Grid/Stage(Clone)/Geted: Claimed", Host.Screen());
+            Assert.Equal(new byte[] { 1 }, role.updateRewards);
+            if (Play.Panel<ItemShowPanel>() != null) Play.Do("click ItemShowPanel/Anchor/Offset/BG");
+            Play.Do("click NewWelfarePanel/PublicUI/TopLeft/Close", "wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+        }
+
         // Console: ScriptManager's commands as its console runs them; showprops prints the local
         // player's properties, and the history is kept in PlayerPrefs.
         [Fact]
