@@ -134,8 +134,9 @@ namespace UnityEngine
             return false;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+        /// <summary>The enabled colliders of active objects on the mask's layers whose bounding box the ray meets within maxDistance; nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return SphereCastAll(ray, 0f, maxDistance, layerMask); }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return SphereCastAll(ray, 0f, maxDistance, DefaultRaycastLayers); }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
         {

@@ -188,6 +188,43 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        // Job 78: a planter in the role's own home yard: a tap on it offers the seeds (SeedPanel); once
+        // planted its menu (PlantOpMenuPanel) fertilises the plant and harvests it.
+        [Fact]
+        public void Homestead_PlantsFertilisesAndHarvests()
+        {
+            Open(60);
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role role = server.world.RoleByName("Tester");
+            bool created = role.home == null;
+            if (created)
+                Play.Do("click HomePanel/btns/infoBtn", "wait 1", "type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            else Play.Do("click HomePanel/btns/infoBtn", "wait 1");
+            Network.Messages.HomeLayoutInfo planter = new Network.Messages.HomeLayoutInfo { m_uid = server.world.NewId(), m_roleID = role.id, m_itemID = 3001, m_gridID = 141 };
+            role.home.furniture.Add(planter);
+            Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
+            // The planter stands before the door, where the role arrives.
+            const string tap = "tap [FurnitureManager]/[Furniture]/Furniture_3001";
+            string screen = Play.Do(tap, "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Sunflower Seed", screen);
+            Assert.Contains("Item(Clone)/LblName: Wheat Seed", screen);
+            Play.Do("click SeedPanel/List/Item(Clone)#1/Btn", "wait 1");
+            Network.Messages.Plant plant = Assert.Single(role.home.plants);
+            Assert.Equal(1, plant.m_id);
+            screen = Play.Do(tap, "wait 1", "click PlantOpMenuPanel/Btn2");
+            Assert.Contains("PlantInfo: Plant: Sunflower", screen);
+            Assert.Contains("SpItem1/LblName: Compost", screen);
+            Play.Do("click PlantOpMenuPanel/Fertilization/SpItem1", "wait 1");
+            Assert.Equal(1, plant.m_compostCount);
+            Play.Do(tap, "wait 1", "click PlantOpMenuPanel/Btn5", "wait 1");
+            Assert.Empty(role.home.plants);
+            Play.Do("click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            Assert.True(Play.inWorld);
+            role.home.furniture.Remove(planter);
+            if (created) role.home = null;
+            CloseMenu();
+        }
+
         // Job 31: the second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
         [Fact]
         public void Pets_SwitchesTheFightingPet()

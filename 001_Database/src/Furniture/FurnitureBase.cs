@@ -601,6 +601,7 @@ namespace Furniture
                 case FurnitureFunctionType.SOFA:
                 case FurnitureFunctionType.CARPET:
                 case FurnitureFunctionType.MISSON:
+                case FurnitureFunctionType.Plant:
                     layer = PelroTo.LayerUtils.MissionObjection;
                     break;
             }
