@@ -225,6 +225,23 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        // Job 31: riding: the fighting pet follows the role on its map; the main panel's mount button
+        // rides it (U2GS_OnMountPet) and, pressed again, gets off (U2GS_OffMountPet).
+        [Fact]
+        public void Pets_RidesTheFightingPetAndGetsOff()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            PelnoTra.LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
+            Assert.True(Play.Until(() => player.FindSystemPet() != null, 5f));
+            Play.Do("click MainPanel/TopLeft/PetHeadOffset/Mount", "wait 3");
+            Assert.True(role.mounted);
+            Assert.True(player.mounted);
+            Play.Do("click MainPanel/TopLeft/PetHeadOffset/Mount", "wait 1");
+            Assert.False(role.mounted);
+            Assert.False(player.mounted);
+        }
+
         // Job 31: the second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
         [Fact]
         public void Pets_SwitchesTheFightingPet()
