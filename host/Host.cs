@@ -19,7 +19,7 @@ using UnityEngine;
 public sealed class Host : IDisposable
 {
     public const float Step = 1f / 30f;
-    public const string Commands = "commands: click <path> | press <path> | type <path> <text> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | show <path> | console <command> | quit (drop: the game server closes its connections; show: sets a hidden object active, as a developer does in the editor; console: a command typed in ScriptManager's console, printing what it logs; a path starts at a root object or at an open panel's name; name#k is the k-th child of that name)";
+    public const string Commands = "commands: click <path> | press <path> [down|up] | type <path> <text> | submit <path> | drag <x0> <y0> <x1> <y1> <seconds> | tap <path> | wait <seconds> | screen | drop | show <path> | console <command> | quit (press: down and up and a click, or only down or up; submit: Enter in a text field; drop: the game server closes its connections; show: sets a hidden object active, as a developer does in the editor; console: a command typed in ScriptManager's console, printing what it logs; a path starts at a root object or at an open panel's name, a clicked one may hold spaces; name#k is the k-th child of that name)";
 
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
@@ -122,8 +122,13 @@ public sealed class Host : IDisposable
         if (words.Length == 0) return string.Empty;
         StringBuilder output = new StringBuilder();
         if (words[0] == "screen") return Screen();
+        // A click or press comes through the UI's event camera, as NGUI's events do.
+        UICamera.current = UICamera.eventHandler;
+        UICamera.currentCamera = UICamera.mainCamera;
         if (words[0] == "click" && words.Length >= 2)
-            Find(words[1], output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Find(string.Join(" ", words, 1, words.Length - 1), output)?.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        else if (words[0] == "press" && words.Length == 3 && (words[2] == "down" || words[2] == "up"))
+            Find(words[1], output)?.SendMessage("OnPress", words[2] == "down", SendMessageOptions.DontRequireReceiver);
         else if (words[0] == "press" && words.Length >= 2)
         {
             // A finger put down on the object and lifted, as NGUI raises it: OnPress(true), OnPress(false), then OnClick.
@@ -138,6 +143,11 @@ public sealed class Host : IDisposable
             UIInput field = go?.GetComponent<UIInput>();
             if (field != null) field.value = words.Length == 3 ? words[2] : string.Empty;
             else if (go != null) output.AppendLine("no input field: " + words[1]);
+        }
+        else if (words[0] == "submit" && words.Length >= 2)
+        {
+            UIInput field = Find(string.Join(" ", words, 1, words.Length - 1), output)?.GetComponent<UIInput>();
+            if (field != null) field.Submit();
         }
         else if (words[0] == "drag" && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 6)
         {
