@@ -342,8 +342,6 @@ public class WorldState : GameStateBase
         m_smoother.Add(deltaTime);
         deltaTime = m_smoother.Get();
         Singleton<PanelLogicManager>.Instance.Tick(deltaTime);
-        // Starts the cutscenes queued by the server and the loads waiting for the local player.
-        Singleton<CinemaManager>.Instance.Refrash();
 
         if (m_scene != null)
         {
