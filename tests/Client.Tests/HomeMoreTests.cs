@@ -1,0 +1,92 @@
+// Issue 20's home, more: decorating the role's own home through the build panel (BuildRoomPanel,
+// from MyRoomPanel's decorate button) and upgrading the home (LevelHomePanel), from the start.
+using Xunit;
+
+namespace Client.Tests
+{
+    [Collection("Play")]
+    public class HomeMoreTests
+    {
+        const string Build = "BuildRoomPanel/Anchor/";
+
+        /// <summary>Into the role's own home from the function menu (a home is made first when there is none); true when it was made here.</summary>
+        static bool EnterHome(GameServer.Role role)
+        {
+            Play.InWorld();
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            Play.Do("click MainMenuPanel/Anchor/Offset/Grid/60", "wait 2");
+            bool created = role.home == null;
+            if (created)
+                Play.Do("click HomePanel/btns/infoBtn", "wait 1", "type CreateHomePanel/NameInput Sunny Nook", "click CreateHomePanel/BtnCreate", "wait 1");
+            else Play.Do("click HomePanel/btns/infoBtn", "wait 1");
+            Play.Do("click HomeInfoPanel/info/BtnEnter", "wait 5");
+            Assert.NotNull(Play.Panel<MyRoomPanel>());
+            return created;
+        }
+
+        /// <summary>Leaves the home and closes the home panels and the function menu, as the home tests do.</summary>
+        static void LeaveHome(GameServer.Role role, bool created)
+        {
+            Play.Do("click MyRoomPanel/Anchor/TopRight/ReturnBtn", "wait 5");
+            Assert.True(Play.inWorld);
+            if (created) role.home = null;
+            Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose", "wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+        }
+
+        // Job 77: two pieces from the role's furniture placed and the layout saved
+        // (U2GS_SaveFurniTrueScheme); in build mode again, one is selected and removed.
+        [Fact]
+        public void Home_PlacesTwoPiecesSavesAndRemovesOne()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = EnterHome(role);
+            var kept = new System.Collections.Generic.List<Network.Messages.HomeLayoutInfo>(role.home.furniture);
+            int before = kept.Count;
+            string screen = Play.Do("click MyRoomPanel/Anchor/TopRight/DecorationBtn", "wait 1");
+            Assert.Contains("Decorate the home? The build mode opens.", screen);
+            screen = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains("FurnPanel/Class/FurnPanel/3001/Count: 2", screen);
+            Assert.Contains("FurnPanel/Class/FurnPanel/3002/Count: 1", screen);
+            screen = Play.Do("click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3001", "wait 0.5");
+            Assert.Contains("InfoPanel/Name: Planter", screen);
+            Play.Do("click " + Build + "BottomRight/EditorPanel/1", "click " + Build + "BottomLeft/ControlPanel/RBtn", "click " + Build + "BottomLeft/ControlPanel/RBtn",
+                "click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3002", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/1");
+            screen = Play.Do("click " + Build + "TopRight/SaveBtn", "click " + Build + "Center/1/LevelLine/SureBtn", "wait 1");
+            Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/stylish: 5/", screen);
+            Assert.Equal(before + 2, role.home.furniture.Count);
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FurnitureBtn", "wait 0.5");
+            Assert.Contains("Clone(Clone)/Name: [FFFFFF]Flower Bed[-]", screen);
+            // The flower bed, two cells right of the planter: the cursor on it offers to select it.
+            Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/CloseBtn", "click MyRoomPanel/Anchor/TopRight/DecorationBtn", "wait 1",
+                "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            screen = Play.Do("click " + Build + "BottomLeft/ControlPanel/RBtn", "click " + Build + "BottomLeft/ControlPanel/RBtn", "wait 0.5");
+            Assert.Contains("EditorPanel/4/Label: Select", screen);
+            screen = Play.Do("click " + Build + "BottomRight/EditorPanel/4", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/2", "wait 1");
+            Assert.Contains("The layout is saved.", screen);
+            Assert.Equal(before + 1, role.home.furniture.Count);
+            Assert.DoesNotContain(role.home.furniture, f => f.m_itemID == 3002);
+            Play.Do("click " + Build + "TopRight/ReturnBtn", "click " + Build + "Center/2/LevelLine/ReplyBtn", "wait 1");
+            Assert.Null(Play.Panel<BuildRoomPanel>());
+            role.home.furniture.RemoveAll(f => !kept.Contains(f));
+            LeaveHome(role, created);
+        }
+
+        // Job 77: the home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome).
+        [Fact]
+        public void Home_Upgrades()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = EnterHome(role);
+            uint level = role.home.level;
+            string screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/LevelBtn", "wait 1");
+            Assert.Contains("LevelLine/Clone(Clone)/material: Name Card", screen);
+            screen = Play.Do("click LevelRoomPanel/Anchor/LevelLine/Clone(Clone)/Btn", "wait 1");
+            Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Level: " + (level + 1), screen);
+            role.home.level = level;
+            LeaveHome(role, created);
+        }
+    }
+}
