@@ -51,7 +51,10 @@ namespace Client.Tests
             Assert.Contains("FurnPanel/Class/FurnPanel/3002/Count: 1", screen);
             screen = Play.Do("click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3001", "wait 0.5");
             Assert.Contains("InfoPanel/Name: Planter", screen);
-            Play.Do("click " + Build + "BottomRight/EditorPanel/1", "click " + Build + "BottomLeft/ControlPanel/RBtn", "click " + Build + "BottomLeft/ControlPanel/RBtn",
+            // The flower bed on the planter's cell is refused; two cells further it is placed.
+            screen = Play.Do("click " + Build + "BottomRight/EditorPanel/1", "click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3002", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/1");
+            Assert.Contains("InformationText/Text: It can't be placed here.", screen);
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click " + Build + "BottomLeft/ControlPanel/RBtn", "click " + Build + "BottomLeft/ControlPanel/RBtn",
                 "click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3002", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/1");
             screen = Play.Do("click " + Build + "TopRight/SaveBtn", "click " + Build + "Center/1/LevelLine/SureBtn", "wait 1");
             Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/stylish: 5/", screen);
@@ -70,6 +73,31 @@ namespace Client.Tests
             Play.Do("click " + Build + "TopRight/ReturnBtn", "click " + Build + "Center/2/LevelLine/ReplyBtn", "wait 1");
             Assert.Null(Play.Panel<BuildRoomPanel>());
             role.home.furniture.RemoveAll(f => !kept.Contains(f));
+            LeaveHome(role, created);
+        }
+
+        // Job 78 from the start: a planter of the role's own placed before the door, where the role
+        // arrives (three cells right and three down from the middle), is tapped and planted.
+        [Fact]
+        public void Homestead_PlantsInAPlanterPlacedThroughTheClient()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = EnterHome(role);
+            var kept = new System.Collections.Generic.List<Network.Messages.HomeLayoutInfo>(role.home.furniture);
+            Play.Do("click MyRoomPanel/Anchor/TopRight/DecorationBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            for (int i = 0; i < 3; i++) Play.Do("click " + Build + "BottomLeft/ControlPanel/RBtn", "click " + Build + "BottomLeft/ControlPanel/BBtn");
+            Play.Do("click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3001", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/1",
+                "click " + Build + "TopRight/SaveBtn", "click " + Build + "Center/1/LevelLine/SureBtn", "wait 1");
+            Network.Messages.HomeLayoutInfo planter = Assert.Single(role.home.furniture, f => !kept.Contains(f));
+            Assert.Equal(141, planter.m_gridID);
+            string screen = Play.Do("tap [FurnitureManager]/[Furniture]/Furniture_3001", "wait 1");
+            Assert.Contains("Item(Clone)/LblName: Sunflower Seed", screen);
+            Play.Do("click SeedPanel/List/Item(Clone)#1/Btn", "wait 1");
+            Network.Messages.Plant plant = Assert.Single(role.home.plants);
+            Assert.Equal(planter.m_uid, plant.m_itemUid);
+            role.home.plants.Clear();
+            role.home.furniture.Remove(planter);
             LeaveHome(role, created);
         }
 
