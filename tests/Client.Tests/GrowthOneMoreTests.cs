@@ -43,5 +43,33 @@ namespace Client.Tests
             Has(page, "Detail/NeedMaterial/0/Item(Clone)/Num: 0/[ff0000]5[-]");
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
+
+        // Job 20 (resources): the crystal merchant's talk offers the magic crystal exchange, the
+        // shop's exchange page lists the merchant's goods; a Strengthen Stone is exchanged for ten
+        // diamonds after the client's confirmation; the Hero Elixir's five Refine Essences are more
+        // than the role has, and the client's text says there is no way to get them here.
+        [Fact]
+        public void TheCrystalMerchantExchangesAResource()
+        {
+            Play.InWorld();
+            const string page = "NewShopPanel/PanelOffset/ResExchangePanel/";
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(1851);
+            string merchant = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            Has(Play.Do("tap " + merchant, "wait 1", "tap " + merchant, "wait 2"), "Btn1/Label: Magic crystal exchange");
+            string shop = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 2");
+            Has(shop, "Package/Panel/Sprite(Clone)/18011/Name: Strengthen Stone");
+            Has(shop, "Package/Panel/Sprite(Clone)/18002/Name: Hero Elixir");
+            int stones = Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count);
+            uint diamonds = Me.money[2];
+            Has(Play.Do("click " + page + "BuyInfo/BuyButton", "wait 1"), "Exchange 1 x Strengthen Stone for [99ff00]Diamond * 10[-]");
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Equal(stones + 1, Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count));
+            Assert.Equal(diamonds - 10, Me.money[2]);
+            Has(Host.Screen(), "BuyInfo/Remain/RemainNum: 4");
+            int elixirs = Me.goods.Where(g => g.itemId == 18002).Sum(g => g.count);
+            Has(Play.Do("click " + page + "Package/Panel/Sprite(Clone)/18002", "wait 0.5", "click " + page + "BuyInfo/BuyButton", "wait 1"), "There is no way to get this here.");
+            Assert.Equal(elixirs, Me.goods.Where(g => g.itemId == 18002).Sum(g => g.count));
+            Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
+        }
     }
 }

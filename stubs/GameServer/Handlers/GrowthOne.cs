@@ -702,7 +702,8 @@ namespace GameServer.Handlers
             int done;
             s.role.exchanged.TryGetValue(msg.m_id, out done);
             s.role.exchanged[msg.m_id] = done + count;
-            s.Send(new GS2U_ExchangeResult { m_id = msg.m_id, m_itemCount = (ushort)count });
+            // The client keeps the count as what is left of the exchange's limit (as the list gives it).
+            s.Send(new GS2U_ExchangeResult { m_id = msg.m_id, m_itemCount = (ushort)Math.Max(0, (row.maxchange > 0 ? row.maxchange : ushort.MaxValue) - done - count) });
         }
 
         /// <summary>Crafting an ItemTinker row combinNum times from its payItem (an equipment of those given by uid, an item or money).</summary>
