@@ -1,11 +1,12 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
     /// Character growth, part one, what was left of job 20 (issue 18), from the program's start over
-    /// the stand-in servers: the crafting panel's Runes page and the crystal merchant's exchange.
+    /// the stand-in servers: the crafting panel's Runes page and the crystal merchant's exchange; job 21's weapon materials copy.
     /// </summary>
     [Collection("Play")]
     public class GrowthOneMoreTests
@@ -70,6 +71,30 @@ namespace Client.Tests
             Has(Play.Do("click " + page + "Package/Panel/Sprite(Clone)/18002", "wait 0.5", "click " + page + "BuyInfo/BuyButton", "wait 1"), "There is no way to get this here.");
             Assert.Equal(elixirs, Me.goods.Where(g => g.itemId == 18002).Sum(g => g.count));
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
+        }
+
+        // Job 21 (materials): the daily list's weapon materials copy takes the role into the spirit
+        // area; WeaponMaterialPanel counts down to the wave, and at its end shows the cleared area
+        // with its rewards (two God Weapon Shards and an Iron Ingot, given to the bag); its leave
+        // button takes the role back.
+        [Fact]
+        public void TheWeaponMaterialsCopyShowsItsRewards()
+        {
+            Play.InWorld();
+            const string grid = "DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/";
+            int shards = Me.goods.Where(g => g.itemId == 18041).Sum(g => g.count);
+            string daily = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1");
+            Match row = Regex.Match(daily, @"dailys/grid/(\d+)/name: Weapon materials");
+            Assert.True(row.Success, daily);
+            Play.Do("click " + grid + row.Groups[1].Value + "/btn", "wait 1");
+            Assert.Equal(9902u, Me.mapId);
+            Assert.NotNull(Play.Panel<WeaponMaterialPanel>());
+            Assert.True(Play.Until(() => Host.Screen().Contains("WeaponMaterialPanel/Anchor/result/tittle: The spirit area is cleared!"), 15f), Host.Screen());
+            Has(Host.Screen(), "result/awardPanel/grid/itemTmp(Clone)/Num: 2");
+            Assert.Equal(shards + 2, Me.goods.Where(g => g.itemId == 18041).Sum(g => g.count));
+            Play.Do("click WeaponMaterialPanel/Anchor/result/btn");
+            Assert.True(Play.Until(() => Me.mapId == 1001 && WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10f));
+            Play.Do("wait 1");
         }
     }
 }
