@@ -73,7 +73,9 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
 
-        // Job 21 (materials): the daily list's weapon materials copy takes the role into the spirit
+        // Job 21 (materials): the god weapon page tells where its shards come from: an inactive
+        // weapon's material names the weapon materials copy, a level short of shards jumps ("Ways to
+        // get": Daily) to the daily list. Its weapon materials copy takes the role into the spirit
         // area; WeaponMaterialPanel counts down to the wave, and at its end shows the cleared area
         // with its rewards (two God Weapon Shards and an Iron Ingot, given to the bag); its leave
         // button takes the role back.
@@ -83,7 +85,26 @@ namespace Client.Tests
             Play.InWorld();
             const string grid = "DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/";
             int shards = Me.goods.Where(g => g.itemId == 18041).Sum(g => g.count);
-            string daily = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1");
+            MainPanel main = Play.Panel<MainPanel>();
+            bool shown = main.m_isShowSystem;
+            if (!shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1");
+            string weapon = Play.Do("click MainMenuPanel/Anchor/Offset/Grid/34", "wait 1");
+            if (main.m_isShowSystem && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
+            ushort level;
+            string daily;
+            if (Me.weaponLevels.TryGetValue(1, out level) && level >= 2)
+            {
+                // The level's fifty shards are short (the god weapon test raised it to 2).
+                string jump = Play.Do("click WeaponImprovePanel/Anchor/Offset/Content/BaseInfo/LvUp/Buttons/WeaponImpro", "wait 1");
+                Has(jump, "ItemJumpPanel/Anchor/Offset/Tips/Clone(Clone)/Label: Daily");
+                daily = Play.Do("click ItemJumpPanel/Anchor/Offset/Tips/Clone(Clone)", "wait 1");
+            }
+            else
+            {
+                Has(weapon, "BaseDesc/Material/bag/Name: Won in the weapon materials copy (daily list).");
+                daily = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1");
+            }
+            if (Play.Panel<WeaponImprovePanel>() != null) Play.Do("click WeaponImprovePanel/Anchor/Offset/CloseButton");
             Match row = Regex.Match(daily, @"dailys/grid/(\d+)/name: Weapon materials");
             Assert.True(row.Success, daily);
             Play.Do("click " + grid + row.Groups[1].Value + "/btn", "wait 1");
