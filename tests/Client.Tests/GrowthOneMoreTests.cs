@@ -5,8 +5,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Character growth, part one, what was left of job 20 (issue 18), from the program's start over
-    /// the stand-in servers: the crafting panel's Runes page and the crystal merchant's exchange; job 21's weapon materials copy.
+    /// Character growth, part one, what was left of jobs 20 and 21 (issue 18), from the program's
+    /// start over the stand-in servers: the crafting panel's Runes page, the crystal merchant's
+    /// exchange, the weapon materials copy.
     /// </summary>
     [Collection("Play")]
     public class GrowthOneMoreTests
