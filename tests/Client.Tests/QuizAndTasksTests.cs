@@ -44,5 +44,38 @@ namespace Client.Tests
                 if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
             }
         }
+
+        // Job 10: the guild panel's task button takes on the guild's loop task (after the client's
+        // own box); the task panel opens on it, on the guild page; its give-up button (after the
+        // box) drops it at the stand-in and the page shows it given up, without its buttons.
+        [Fact]
+        public void GuildLoopTaskIsTakenAndGivenUp()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.Players.First().role;
+            const string Page = "TaskPanel/PanelOffset/Switch/Guild/";
+            Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            if (Play.Panel<MainMenuPanel>() == null) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            Play.Do("click MainMenuPanel/Anchor/Offset/Grid/15", "wait 2");
+            try
+            {
+                Assert.Contains("InformationText/Text: Take on the guild's tasks? 20 left today.", Play.Do("click MyGuildPanel/BtnGH", "wait 1"));
+                string page = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+                Assert.Contains("Guild task accepted.", page);
+                Assert.Contains("TogglesOffset/Toggles/3/Name: Daily", page);
+                Assert.Contains(Page + "RightBottom/TaskContent/Target: Hunt a Forest Wolf for the guild(0/1)", page);
+                Assert.Equal(2501, role.loopTask);
+                Assert.Contains("InformationText/Text: Give up this guild task?", Play.Do("click " + Page + "Below/giveUpbtn", "wait 1"));
+                string after = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+                Assert.True(role.loopTaskGivenUp);
+                Assert.DoesNotContain(role.tasks, t => t.id == 2501);
+                Assert.DoesNotContain(Page + "Below/giveUpbtn/Label", after);
+            }
+            finally
+            {
+                if (Play.Panel("TaskPanel") != null) UIManager.Instance.CloseScene(Play.Panel("TaskPanel"));
+                if (Play.Panel("MyGuildPanel") != null) UIManager.Instance.CloseScene(Play.Panel("MyGuildPanel"));
+            }
+        }
     }
 }

@@ -107,7 +107,8 @@ namespace TaskSys
         Six = 6,
         Seven = 7,
         Eighth = 8,
-        Main,
-        Poetry,
+        // The task panel lists its categories from Main to Poetry: the first and the last sort index.
+        Main = First,
+        Poetry = Eighth,
     };
 }
