@@ -8,7 +8,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// The leftovers of issues 25 and 17 from the program's start: the quiz's voice channel through
-    /// the YIM stand-in, and the guild's loop task in the task panel, given up.
+    /// the YIM stand-in, the chaos field's battle panels, and the guild's loop task in the task
+    /// panel, given up.
     /// </summary>
     [Collection("Play")]
     public class QuizAndTasksTests
@@ -76,6 +77,36 @@ namespace Client.Tests
                 if (Play.Panel("TaskPanel") != null) UIManager.Instance.CloseScene(Play.Panel("TaskPanel"));
                 if (Play.Panel("MyGuildPanel") != null) UIManager.Instance.CloseScene(Play.Panel("MyGuildPanel"));
             }
+        }
+
+        // Job 69: the herald's daily enter (DailyType 8, the battle) takes the role into the chaos
+        // field, an all-field battle copy: BattlePanel opens on entering; its tap asks for the kill
+        // ranking and BattleRankPanel lists it; leaving the copy brings the role back.
+        [Fact]
+        public void ChaosFieldShowsTheBattleAndItsKillRanking()
+        {
+            Play.InWorld();
+            string herald = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + 5) + "]";
+            Assert.Contains("NewNpcPanel/NpcName: Herald Tor", Play.Do("tap " + herald, "wait 1", "tap " + herald, "wait 3"));
+            try
+            {
+                string field = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 4");
+                Assert.Contains("MapName/BackPanel/Name: Chaos Field", field);
+                Assert.Contains("BattlePanel/Anchor/Bg/Label: Kill ranking", field);
+                string rank = Play.Do("click BattlePanel/Anchor/Bg", "wait 1");
+                Assert.Contains("BattleRankPanel/Anchor/Rank/List/Grid/1/Value: 10", rank);
+                Assert.Contains("BattleRankPanel/Anchor/Rank/List/Grid/2/Value: 7", rank);
+                Play.Do("click BattleRankPanel/Anchor/Bg", "wait 0.5");
+                Assert.Null(Play.Panel("BattleRankPanel"));
+            }
+            finally
+            {
+                Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 4");
+                // Leaving the field keeps BattlePanel (the client only logs there): closed here.
+                if (Play.Panel("BattlePanel") != null) UIManager.Instance.CloseScene(Play.Panel("BattlePanel"));
+                if (Play.Panel("NewNpcDialoguePanel") != null) UIManager.Instance.CloseScene(Play.Panel("NewNpcDialoguePanel"));
+            }
+            Assert.Equal(1001u, Play.host.gameServer.Players.First().role.mapId);
         }
     }
 }

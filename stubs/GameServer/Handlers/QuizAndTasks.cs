@@ -1,4 +1,6 @@
-// Game server stand-in, the leftovers of issues 25 and 17: the guild's loop task (guild affairs).
+// Game server stand-in, the leftovers of issues 25 and 17: the chaos field (the herald NPC's daily
+// enter sends the battle request; the role is taken into the field's map, left as issue 24's
+// copies are left), and the guild's loop task (guild affairs).
 // Accepting it hands out a loop task of the table (another one after a task given up) and opens
 // its state; giving it up drops it and marks it given up. The loop tasks are the task rows of
 // type 3 (everyday).
@@ -24,8 +26,17 @@ namespace GameServer.Handlers
         const byte LoopDoing = 0, LoopGivenUp = 2;
         const byte SyncStartOneKey = 2;
 
+        const uint ChaosField = 2595;
+
         public void Register(Server server)
         {
+            server.On<U2GS_RequestJoinHDBattle>((s, msg) =>
+            {
+                if (s.role == null || s.role.mapId == ChaosField) return;
+                if (s.role.returnMapId == 0) s.role.returnMapId = s.role.mapId;
+                s.role.mapId = ChaosField;
+                s.Send(new Any_ChangeMap { m_mapId = ChaosField, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
+            });
             server.On<U2GS_RequestAcceptLoopTask>((s, msg) =>
             {
                 if (s.role == null) return;
