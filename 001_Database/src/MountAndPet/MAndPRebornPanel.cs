@@ -221,8 +221,9 @@ namespace MountAndPet
 
         void OnClose(GameObject go)
         {
-            UIManager.Instance.CloseScene(this);
+            // The info panel opens first: closing clears m_data (OnPreDestroy).
             RidePetInfoPanel.Open(m_data);
+            UIManager.Instance.CloseScene(this);
         }
 
         /// <summary>
