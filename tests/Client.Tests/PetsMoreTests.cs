@@ -110,5 +110,27 @@ namespace Client.Tests
             Assert.Null(Play.Panel("RideablePetSkillUpPanel"));
             Close();
         }
+        [Fact]
+        public void Pets_AssistSetAndTakenBack()
+        {
+            Play.InWorld();
+            const string assist = "RidePetPanel/PanelOffset/RidePetPanel/Pages/Assist/RidePetAssistPanel(Clone)/Offset/Assist/";
+            // The pet head opens the pets' page; its Assist tab lists the owned pets and the slots.
+            Play.Do("click MainPanel/TopLeft/PetHeadOffset/Head", "wait 1", "click RidePetPanel/PublicUI/TogglesOffset/Toggles/Assist", "wait 0.5");
+            var role = Play.host.gameServer.world.RoleByName("Tester");
+            // The fighting pet is refused; the other takes the first slot.
+            string screen = Play.Do("click " + assist + "PetList/0", "wait 0.5", "click " + assist + "PetList/1", "wait 1");
+            Assert.Contains("The fighting pet cannot assist", screen);
+            Assert.Contains(assist + "AssistPetList/AssistPet/Assist_1/lv: ", screen);
+            ushort helper = role.assistPets[1];
+            Assert.NotEqual(0, helper);
+            Assert.Equal(1, role.pets.Find(p => p.m_petID == helper).m_status);
+            // A second tap takes it back.
+            screen = Play.Do("click " + assist + "PetList/0", "wait 0.5", "click " + assist + "PetList/1", "wait 1");
+            Assert.Equal(0, role.assistPets[1]);
+            Assert.DoesNotContain(assist + "AssistPetList/AssistPet/Assist_1/lv: ", screen);
+            Play.Do("click RidePetPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<RidePetPanel>());
+        }
     }
 }
