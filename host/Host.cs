@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
@@ -262,6 +263,11 @@ public sealed class Host : IDisposable
         UILabel label = node.GetComponent<UILabel>();
         if (panel != null && label != null && label.isVisible && !string.IsNullOrEmpty(label.text))
             text.Append("  ").Append(PathOf(node, panel)).Append(": ").Append(label.text.Replace("\n", " ")).Append('\n');
+        // A number drawn from sprites (the HUD's damage figures): the characters it shows.
+        UIArrayTexture figures = node.GetComponent<UIArrayTexture>();
+        string shown = figures != null && figures.isVisible ? typeof(UIArrayTexture).GetField("mShowStr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(figures) as string : null;
+        if (panel != null && !string.IsNullOrEmpty(shown))
+            text.Append("  ").Append(PathOf(node, panel)).Append(": ").Append(shown).Append('\n');
         for (int i = 0; i < node.childCount; i++) Walk(node.GetChild(i), underUIRoot, panel, text);
     }
 

@@ -161,6 +161,8 @@ namespace GameServer.Handlers
             props[(int)AllBattleProp.PriProp_PhysicalDefence] = 10 + 3 * r.level;
             props[(int)AllBattleProp.PriProp_MagicDefence] = 10 + 3 * r.level;
             props[(int)AllBattleProp.PriProp_MoveSpeed] = 6;
+            // The skills' cool-downs at their full length (the factor the client multiplies them by).
+            props[(int)AllBattleProp.PriProp_SkillMinusCDFactor] = 1;
             return props;
         }
 

@@ -191,7 +191,7 @@ namespace GameServer.Handlers
                 monsterInfos.Add(new LookInfoMonster
                 {
                     m_code = m.code, m_id = id, m_name = string.Empty, m_x = m.x, m_y = m.y, m_targetX = m.x, m_targetY = m.y,
-                    m_move_speed = 0, m_attack_speed = 1, m_hp_per = 100, m_camp = 0, m_level = (short)(row != null ? row.Level : 1),
+                    m_move_speed = 0, m_attack_speed = 1, m_hp_per = 100, m_camp = 5 /* Camp.CampMonsterEnemies: hostile */, m_level = (short)(row != null ? row.Level : 1),
                 });
             }
             m_Monsters[s] = monsters;
@@ -278,7 +278,7 @@ namespace GameServer.Handlers
                 {
                     m_userCode = msg.m_code, m_targetCode = code, m_skillId = (uint)msg.m_skillId, m_serial = msg.m_serial,
                     m_result = new List<uint> { 0 }, m_bhp_per = after, m_ahp_per = 100, m_diffHp = -(int)hit,
-                    m_damageHp = new List<int> { (int)hit }, m_arList = new List<AttackResultList>(),
+                    m_damageHp = new List<int> { -(int)hit }, m_arList = new List<AttackResultList>(),
                 });
                 if (m.hp == 0)
                 {
