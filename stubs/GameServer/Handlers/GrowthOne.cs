@@ -228,13 +228,13 @@ namespace GameServer.Handlers
 
         static void SendState(Session s)
         {
-            // The career's skills at level 1, the first two in slots 1 and 2 (the career is set after roleCreated).
+            // The career's skills at level 1, the first in slot 1 (the career is set after roleCreated).
             if (s.role.skills.Count == 0)
             {
                 foreach (Cfgskill skill in Cfgskill.GetAll())
                     if (skill != null && skill.SkillClass == s.role.career && skill.Hiden == 0 && skill.BaseLevel <= s.role.level) s.role.skills[(uint)skill.SkillID] = 1;
-                uint slot = 0;
-                foreach (uint id in s.role.skills.Keys.OrderBy(k => k).Take(2)) s.role.skillSlots[++slot] = id;
+                uint first = s.role.skills.Keys.OrderBy(k => k).FirstOrDefault();
+                if (first != 0) s.role.skillSlots[1] = first;
             }
             List<BagSlot> slots = new List<BagSlot>();
             for (byte bag = Bag; bag < Containers; bag++) slots.Add(new BagSlot { m_max = MaxSlots(bag), m_used = Open(s.role, bag) });

@@ -303,7 +303,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_AttackResult
                 {
                     m_userCode = killerCode, m_targetCode = s.role.id, m_skillId = 0, m_serial = 0, m_result = new List<uint> { 0 },
-                    m_bhp_per = 0, m_ahp_per = 100, m_diffHp = -(int)SessionJobs.MaxHp(s.role), m_damageHp = new List<int> { (int)SessionJobs.MaxHp(s.role) },
+                    m_bhp_per = 0, m_ahp_per = 100, m_diffHp = -(int)SessionJobs.MaxHp(s.role), m_damageHp = new List<int> { -(int)SessionJobs.MaxHp(s.role) },
                     m_arList = new List<AttackResultList>(),
                 });
             s.Send(new GS2U_PlayerDead
