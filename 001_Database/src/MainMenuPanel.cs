@@ -146,6 +146,9 @@ public class MainMenuPanel : UIScene
             case TMenuType.PetPackage:
                 MountAndPet.RidePetPanel.Open();
                 break;
+            case TMenuType.PetPVE:
+                MountAndPet.PetActivityPanel.Open(sonType == 1);
+                break;
             case TMenuType.PetTerritoryExploit:
             case TMenuType.PetTerritoryRob:
                 MountAndPet.PetTerritoryPanel.Open(sonType);
