@@ -16,8 +16,8 @@ namespace GameServer
         /// <summary>The PvE formation and the PvP defence formation (pet ids).</summary>
         public List<ushort> petPveTeam = new List<ushort>();
         public List<ushort> petPvpTeam = new List<ushort>();
-        /// <summary>The PvP cities the role holds.</summary>
-        public List<byte> petPvpCities = new List<byte>();
+        /// <summary>The PvP cities the role holds and the pets guarding each.</summary>
+        public Dictionary<byte, List<ushort>> petPvpCities = new Dictionary<byte, List<ushort>>();
         public ushort petPvpPoint;
     }
 }
@@ -26,7 +26,7 @@ namespace GameServer.Handlers
 {
     public sealed class PetActivitiesJobs : IHandlers
     {
-        const int PvePowerMax = 60;
+        const int PvePowerMax = 100;
         // A pet's power when its record carries none.
         const int PetPowerPlain = 200;
 
@@ -40,7 +40,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_AckStandSort { m_petList = s.role.petPveTeam });
             };
 
-            // PvE: the formation, a stage's battle (its result comes after the battle's end), a sweep.
+            // PvE: the formation, a stage's battle, a sweep.
             server.On<U2GS_StandSort>((s, msg) =>
             {
                 s.role.petPveTeam = Team(s, msg.m_petList);
@@ -53,12 +53,8 @@ namespace GameServer.Handlers
                 s.role.petPvePower -= stage.cost;
                 s.Send(new GS2U_UpdatePower { m_power = s.role.petPvePower });
                 bool won = s.role.petPveTeam.Count > 0 && Power(s, s.role.petPveTeam) >= stage.monsterpower;
-                var init = new List<TurnBattleInit>();
-                for (int i = 0; i < s.role.petPveTeam.Count; i++)
-                    init.Add(new TurnBattleInit { m_id = s.role.petPveTeam[i], m_type = 1, m_camp = 0, m_pos = (byte)i, m_hp = 1000 });
-                for (int i = 0; stage.monster != null && i < stage.monster.Length; i++)
-                    init.Add(new TurnBattleInit { m_id = (ulong)stage.monster[i], m_type = 2, m_camp = 1, m_pos = (byte)i, m_hp = 1000 });
-                var result = new GS2U_PVEBattleResult { m_res = (sbyte)(won ? 1 : 0), m_itemList = new List<PveItem>() };
+                // The client reads 0 as won.
+                var result = new GS2U_PVEBattleResult { m_res = (sbyte)(won ? 0 : 1), m_itemList = new List<PveItem>() };
                 if (won)
                 {
                     result.m_coin = stage.money;
@@ -67,16 +63,8 @@ namespace GameServer.Handlers
                     s.role.petPveStars[(ushort)stage.id] = 3;
                     SendCatalog(s);
                 }
-                s.role.petPveResult = result;
-                s.Send(new GS2U_TrunBattleInitList { m_il = init });
-            });
-            // The battle's reports: none (the outcome is plain); the turn is over at once.
-            server.On<U2GS_RequestBattleAck>((s, msg) => s.Send(new GS2U_ResponseBattleAck()));
-            server.On<U2GS_RequestBattleEnd>((s, msg) =>
-            {
-                if (msg.m_type != 0 || s.role.petPveResult == null) return;
-                s.Send(s.role.petPveResult);
-                s.role.petPveResult = null;
+                // No round battle (its battlefield and actors are not here): the outcome at once.
+                s.Send(result);
             });
             server.On<U2GS_PetPveSweep>((s, msg) =>
             {
@@ -109,14 +97,16 @@ namespace GameServer.Handlers
                 Cfgpet_pvp cfg = Cfgpet_pvp.Get(msg.m_cityID);
                 if (cfg == null || s.role.petPvpTeam.Count == 0) return;
                 bool won = Power(s, s.role.petPvpTeam) >= CityForce(cfg);
-                if (won && !s.role.petPvpCities.Contains(msg.m_cityID))
+                if (won)
                 {
-                    s.role.petPvpCities.Add(msg.m_cityID);
+                    // The formation now guards the city (the client then empties its defence slots).
+                    s.role.petPvpCities[msg.m_cityID] = s.role.petPvpTeam;
+                    s.role.petPvpTeam = new List<ushort>();
                     s.role.petPvpPoint += (ushort)cfg.integral;
                 }
                 s.Send(new GS2U_PvpBattleResult
                 {
-                    m_res = (sbyte)(won ? 1 : 0), m_coin = won ? 500 : 0, m_exp = 0, m_pi = City(s, cfg),
+                    m_res = (sbyte)(won ? 0 : 1), m_coin = won ? 500 : 0, m_exp = 0, m_pi = City(s, cfg),
                 });
             });
         }
@@ -161,23 +151,15 @@ namespace GameServer.Handlers
 
         static PvPCityInfo City(Session s, Cfgpet_pvp cfg)
         {
-            bool mine = s.role.petPvpCities.Contains((byte)cfg.id);
+            List<ushort> guards;
+            bool mine = s.role.petPvpCities.TryGetValue((byte)cfg.id, out guards);
             return new PvPCityInfo
             {
-                m_cityID = (byte)cfg.id, m_force = mine ? (uint)Power(s, s.role.petPvpTeam) : CityForce(cfg),
+                m_cityID = (byte)cfg.id, m_force = mine ? (uint)Power(s, guards) : CityForce(cfg),
                 m_roleID = mine ? s.role.id : 0, m_roleName = mine ? s.role.name : "",
-                m_cityHp = 100, m_cityMax = 100, m_petList = mine ? s.role.petPvpTeam : new List<ushort>(),
+                m_cityHp = 100, m_cityMax = 100, m_petList = mine ? guards : new List<ushort>(),
             };
         }
     }
 }
 
-namespace GameServer
-{
-    public sealed partial class Role
-    {
-        /// <summary>The PvE result waiting for the battle's end (not saved).</summary>
-        [System.Text.Json.Serialization.JsonIgnore]
-        public GS2U_PVEBattleResult petPveResult;
-    }
-}
