@@ -62,7 +62,7 @@ namespace Client.Tests
             Formation("PetPVPBattlePanel/Anchor/MyTeam/List/0");
             Assert.Equal(2, Play.host.gameServer.world.RoleByName("Tester").petPvpTeam.Count);
             screen = Play.Do("click PetPVPBattlePanel/Anchor/Operate/ButtonBattle", "wait 2");
-            Assert.Contains("WinPoint/WinTitlePoint/WinTitle: Victory", screen);
+            Assert.Contains("WinPoint/WinTitlePoint/WinTitle: Wave cleared", screen);
             Assert.Contains("Map/List/0/Other/Name: Tester", screen);
             Assert.Contains("MyInfo/MyCapture: 1", screen);
             Play.Do("click PetRoundBattleResultPanel/Anchor/Offset/Point/BtnPoint/Quit_Button", "wait 1");
