@@ -15,6 +15,8 @@ namespace GameServer
         /// <summary>The loop task of the day: its id (0: none yet), and whether it was given up.</summary>
         public int loopTask;
         public bool loopTaskGivenUp;
+        /// <summary>Whether the loop task was handed in by the one-key raise.</summary>
+        public bool loopTaskDone;
     }
 }
 
@@ -24,7 +26,8 @@ namespace GameServer.Handlers
     {
         const int EverydayTask = 3;
         const byte LoopDoing = 0, LoopGivenUp = 2;
-        const byte SyncStartOneKey = 2;
+        const byte SyncStartOneKey = 2, SyncOneKeyHandInAll = 3;
+        const byte OneKeyLevelUp = 4, LoopDone = 1;
 
         const uint ChaosField = 2595;
 
@@ -40,7 +43,7 @@ namespace GameServer.Handlers
             server.On<U2GS_RequestAcceptLoopTask>((s, msg) =>
             {
                 if (s.role == null) return;
-                if (s.role.loopTask == 0 || s.role.loopTaskGivenUp)
+                if (s.role.loopTask == 0 || s.role.loopTaskGivenUp || s.role.loopTaskDone)
                 {
                     Cfgtask row = null;
                     foreach (Cfgtask r in Cfgtask.GetAll())
@@ -48,6 +51,7 @@ namespace GameServer.Handlers
                     if (row == null) return;
                     s.role.loopTask = row.id;
                     s.role.loopTaskGivenUp = false;
+                    s.role.loopTaskDone = false;
                     RoleTask task = new RoleTask { id = row.id, cur = 0, max = row.target_conf != null && row.target_conf.Length > 1 ? row.target_conf[1] : 1 };
                     s.role.tasks.RemoveAll(t => t.id == row.id);
                     s.role.tasks.Add(task);
@@ -56,9 +60,19 @@ namespace GameServer.Handlers
                 }
                 SyncLoopTask(s, SyncStartOneKey);
             });
-            // Operation 0 gives the loop task up; the others (refreshes, stars) are not asked for by the jobs.
+            // Operation 0 gives the loop task up; operation 4 (the one-key raise to five stars) completes
+            // the loop's tasks and hands them all in (the client's reward panel); the others
+            // (refreshes, stars) are not asked for by the jobs.
             server.On<U2GS_RequestOperateLoopTask>((s, msg) =>
             {
+                if (s.role != null && msg.m_opType == OneKeyLevelUp && msg.m_taskID == s.role.loopTask && !s.role.loopTaskGivenUp)
+                {
+                    s.role.tasks.RemoveAll(t => t.id == msg.m_taskID);
+                    s.role.loopTaskDone = true;
+                    SyncLoopTask(s, SyncOneKeyHandInAll);
+                    s.Send(new GS2U_DeleteAcceptTask { m_taskID = msg.m_taskID, m_result = 0 });
+                    return;
+                }
                 if (s.role == null || msg.m_opType != 0 || msg.m_taskID != s.role.loopTask || s.role.loopTaskGivenUp) return;
                 s.role.tasks.RemoveAll(t => t.id == msg.m_taskID);
                 s.role.loopTaskGivenUp = true;
@@ -74,7 +88,7 @@ namespace GameServer.Handlers
             RoleTask task = s.role.tasks.Find(t => t.id == s.role.loopTask) ?? new RoleTask { id = s.role.loopTask, cur = 0, max = 1 };
             List<LoopTaskState> list = new List<LoopTaskState>
             {
-                new LoopTaskState { m_taskID = (ushort)task.id, m_state = s.role.loopTaskGivenUp ? LoopGivenUp : LoopDoing, m_task = Info(task) },
+                new LoopTaskState { m_taskID = (ushort)task.id, m_state = s.role.loopTaskGivenUp ? LoopGivenUp : s.role.loopTaskDone ? LoopDone : LoopDoing, m_task = Info(task) },
             };
             s.Send(new GS2U_SyncStateLoopTask { m_list = list, m_state = state, m_allFive = 0 });
         }
