@@ -294,7 +294,7 @@ public class MainMenuPanel : UIScene
                 OperationActivity.OperationActivityPanel.Open();
                 break;
             case TMenuType.CashGift:
-                OperationActivity.CashGiftPanel.Open();
+                OperationActivity.CashGiftPanel.OpenCashPanel();
                 break;
             case TMenuType.FirstCharge:
                 OperationActivity.FristRechargePanel.Open();

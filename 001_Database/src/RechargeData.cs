@@ -262,12 +262,13 @@ public class RechargeData
         try
         {
             // all fans out over each concrete type from cash to other, giving the callback one
-            // call per type; this relies on those enum values being contiguous.
+            // call per type; this relies on those enum values being contiguous (all itself lies
+            // among them and is skipped).
             if(type == TRechargeType.all)
             {
                 for (TRechargeType i = TRechargeType.cash; i <= TRechargeType.other; ++i)
                 {
-                    GetPayData(i, call);                    
+                    if (i != TRechargeType.all) GetPayData(i, call);                    
                 }
             }
             else

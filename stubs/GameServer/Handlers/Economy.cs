@@ -107,7 +107,10 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_ItemBuyRequest2>((s, msg) =>
             {
-                uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, true);
+                // The growth fund (issue 26) gives no item: its gifts open.
+                bool fund = WelfareMoreJobs.IsGrowthFund(msg.m_db_id);
+                uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, !fund);
+                if (fund && bought > 0) WelfareMoreJobs.FundBought(s);
                 s.Send(new GS2U_MallBuyResult2 { m_db_id = msg.m_db_id, m_buyCount = bought });
             });
             // The push offers' limits: the push goods (mall menu 6) bought so far.
@@ -411,6 +414,7 @@ namespace GameServer.Handlers
             // A charge reward (type 2, the accumulated charge's tier): its diamonds reached, above the tier taken.
             server.On<U2GS_RechargeGettingEvent>((s, msg) =>
             {
+                if (msg.m_type == WelfareMoreJobs.GrowGiftClaim) { WelfareMoreJobs.ClaimGrowGift(s, msg.m_grade); return; }
                 CfgRechargeAccumulation row = CfgRechargeAccumulation.Get((int)msg.m_grade);
                 if (msg.m_type != 2 || row == null || s.role.charged < row.diamond || msg.m_grade <= s.role.chargeRewardLevel) return;
                 s.role.chargeRewardLevel = msg.m_grade;

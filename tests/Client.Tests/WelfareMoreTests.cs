@@ -1,0 +1,69 @@
+// Issue 26's rest from the start: the welfare panel's growth gifts and the cash gift packs, each
+// opened from the main panel's function menu and run against the game server stand-in.
+using System.Linq;
+using Xunit;
+
+namespace Client.Tests
+{
+    [Collection("Play")]
+    public class WelfareMoreTests
+    {
+        static string Open(int menu)
+        {
+            Play.InWorld();
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + menu, "wait 2");
+        }
+
+        static void CloseMenu()
+        {
+            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<MainMenuPanel>());
+        }
+
+        static GameServer.Role Tester
+        {
+            get { return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester"); }
+        }
+
+        // Job 74: the growth gifts: a gift is refused before the fund is bought; the fund bought
+        // (98 diamonds), the gift of a level reached is received once, the next waits for level 10.
+        [Fact]
+        public void GrowthGifts_BuyTheFundThenClaim()
+        {
+            const string G = "NewWelfarePanel/PanelOffset/Content/GrowingGift/";
+            Open(26);
+            string page = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/GrowGift", "wait 1");
+            Assert.Contains("Left/Title/Label: Buy the fund for 98 diamonds", page);
+            Assert.Contains("Left/GiftShow/List/2/Button/Label: Level too low", page);
+            Assert.Contains("Buy the growth fund first.", Play.Do("click " + G + "Left/GiftShow/List/1/Button", "wait 1"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+
+            uint bound = Tester.money[(byte)WealthType.BindDiamond];
+            string got = Play.Do("click " + G + "Right/BuyBtn", "wait 1", "click " + G + "Left/GiftShow/List/1/Button", "wait 1");
+            Assert.Contains("Left/GiftShow/List/1/Received: Received", got);
+            Assert.Equal(0x10001u, Tester.growGift);
+            Assert.Equal(bound + 100, Tester.money[(byte)WealthType.BindDiamond]);
+            Play.Do("click NewWelfarePanel/PublicUI/TopLeft/Close");
+            CloseMenu();
+        }
+
+        // Job 76: the cash gift packs list the stand-in's CashGiftBag tiers; buying one goes to the
+        // platform, which answers unpaid, so nothing is bought.
+        [Fact]
+        public void CashGifts_ListedAndUnpaid()
+        {
+            string screen = Open(72);
+            Assert.Contains("CashGiftPanel/ListPanel/List/2641/Buy: Buy for 6 USD", screen);
+            Assert.Contains("CashGiftPanel/ListPanel/List/2642/title/Des: Scroll pack", screen);
+            string after = Play.Do("click CashGiftPanel/ListPanel/List/2641/Buy", "wait 1");
+            Assert.Contains("CashGiftPanel/ListPanel/List/2641/Des: Bought 0/1", after);
+            Assert.DoesNotContain(2641u, Tester.businessTaken);
+            Assert.Contains("Leave the gift packs?", Play.Do("click CashGiftPanel/Static/Close", "wait 0.5"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+            Assert.Null(Play.Panel<OperationActivity.CashGiftPanel>());
+            CloseMenu();
+        }
+    }
+}
