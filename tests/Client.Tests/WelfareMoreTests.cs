@@ -1,5 +1,5 @@
-// Issue 26's rest from the start: the welfare panel's growth gifts and the cash gift packs, each
-// opened from the main panel's function menu and run against the game server stand-in.
+// Issue 26's rest from the start: the welfare panel's growth gifts, the cash gift packs and the
+// group buy, each opened from the main panel's function menu and run against the game server stand-in.
 using System.Linq;
 using Xunit;
 
@@ -63,6 +63,31 @@ namespace Client.Tests
             Assert.Contains("Leave the gift packs?", Play.Do("click CashGiftPanel/Static/Close", "wait 0.5"));
             Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
             Assert.Null(Play.Panel<OperationActivity.CashGiftPanel>());
+            CloseMenu();
+        }
+
+        // Job 76: the group buy: goods bought at the tier's price give the items and the score;
+        // a score reward reached is taken once, the next waits for its score.
+        [Fact]
+        public void GroupBuy_BuyGoodsThenScoreReward()
+        {
+            const string D = "OperationActivityPanel/PanelOffset/Content/DiscountPanel(Clone)/Anchor/Offset/";
+            Open(71);
+            string page = Play.Do("click OperationActivityPanel/PublicUI/TogglesOffset/Toggles/GroupBuy", "wait 2");
+            Assert.Contains(D.Substring(D.IndexOf("Anchor")) + "info/item/name: Exp Scroll pack", page);
+            Assert.Contains("Anchor/Offset/panel/grid/1/name: Gift Pack bundle", page);
+            uint diamonds = Tester.money[(byte)WealthType.Diamond];
+            string bought = Play.Do("click " + D + "info/buy/btn", "wait 0.5", "click " + D + "noticePanel/ok", "wait 1");
+            Assert.Contains("AwardPanel/award/panel/grid/item(Clone)/name: Exp Scroll", bought);
+            Assert.Contains("Anchor/Offset/score/Value: 10", bought);
+            Assert.Equal(diamonds - 80, Tester.money[(byte)WealthType.Diamond]);
+
+            Play.Do("click AwardPanel/award/mask", "wait 0.5", "click " + D + "info/scoreBtn", "wait 0.5");
+            string got = Play.Do("click " + D + "scroeAwardPanel/panel/grid/0/get", "wait 1");
+            Assert.Contains("scroeAwardPanel/panel/grid/1/get/desc: Received", got);
+            Assert.Contains("scroeAwardPanel/panel/grid/0/get/desc: Not reached", got);
+            Assert.Equal(new[] { 1 }, Tester.groupRewards);
+            Play.Do("click AwardPanel/award/mask", "wait 0.5", "click " + D + "scroeAwardPanel/close", "click OperationActivityPanel/PublicUI/TopLeft/Close");
             CloseMenu();
         }
     }
