@@ -1,5 +1,6 @@
-// Issue 26's rest from the start: the welfare panel's growth gifts, the cash gift packs and the
-// group buy, each opened from the main panel's function menu and run against the game server stand-in.
+// Issue 26's rest from the start: the welfare panel's growth gifts, the cash gift packs, the group
+// buy and reporting a player, each opened from the main panel's function menu and run against the
+// game server stand-in.
 using System.Linq;
 using Xunit;
 
@@ -89,6 +90,25 @@ namespace Client.Tests
             Assert.Equal(new[] { 1 }, Tester.groupRewards);
             Play.Do("click AwardPanel/award/mask", "wait 0.5", "click " + D + "scroeAwardPanel/close", "click OperationActivityPanel/PublicUI/TopLeft/Close");
             CloseMenu();
+        }
+
+        // Job 81: a ranked role's ID card (its head picture downloaded) offers the report; the
+        // report confirmed reaches the stand-in.
+        [Fact]
+        public void ReportAPlayer_FromTheInspectedCard()
+        {
+            const string C = "CheckOtherPanel/PanelOffset/Card/card(Clone)/Anchor/cardPanel/";
+            Open(23);
+            Play.Do("click RankPanel/PanelOffset/Rank/List/Grid/001_Bran/Bg", "wait 1", "click RankPanel/PanelOffset/Rank/List/Grid/001_Bran/Bg", "wait 1");
+            Play.Do("click MutualPanel/Anchor/Option/CheckInfo", "wait 2");
+            string card = Play.Do("click CheckOtherPanel/PublicUI/TogglesOffset/Toggles/Card_Button", "wait 3");
+            Assert.Contains("Anchor/cardPanel/detail/name: Bran", card);
+            Assert.Contains("Anchor/cardPanel/ReportBtn: Report", card);
+            Assert.Contains("Report Bran's picture?", Play.Do("click " + C + "ReportBtn", "wait 0.5"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
+            Assert.Contains(Play.host.gameServer.world.RoleByName("Bran").id, Tester.reported);
+            Play.Do("click CheckOtherPanel/PublicUI/TopLeft/Close", "click RankPanel/PublicUI/TopLeft/Close", "click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<CheckOtherPanel>());
         }
     }
 }

@@ -700,18 +700,10 @@ namespace GameServer.Handlers
             server.On<U2GS_Identity_Request>((s, msg) =>
             {
                 Role r = RoleById(msg.m_id);
-                if (r == null) return;
-                IdCard c = r.card;
-                Guild guild = GuildOf(r);
-                s.Send(new GS2U_Identity_Ack
-                {
-                    m_id = r.id, m_code = CodeOf(r), m_name = r.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex,
-                    m_like = c.like, m_charm = c.charm, m_familyName = guild?.name ?? string.Empty, m_idi_age = c.age, m_idi_birthmonth = c.birthMonth,
-                    m_idi_birthday = c.birthDay, m_idi_zodiac = c.zodiac, m_idi_bloodType = c.blood, m_idi_hometown1 = c.homeProvince, m_idi_hometown2 = c.homeCity,
-                    m_idi_location1 = c.locProvince, m_idi_location2 = c.locCity, m_idi_sign = c.sign ?? string.Empty, m_idi_face = c.face.ToList(),
-                    m_idi_listTag = c.tags.ToList(), m_idi_listPic = c.face.Count > 0 ? new List<MD5> { new MD5 { m_md5 = c.face.ToList() } } : new List<MD5>(),
-                });
+                if (r != null) s.Send(Card(r));
             });
+            // The inspect panel's card page (issue 26's report a player) asks for it too.
+            CardOf = Card;
             // Each edit is kept and comes back as it was sent.
             server.On<U2GS2U_IdentityEditAge>((s, msg) => { s.role.card.age = msg.m_idi_age; s.Send(msg); });
             server.On<U2GS2U_IdentityEditBirth>((s, msg) => { s.role.card.birthMonth = msg.m_idi_birthmonth; s.role.card.birthDay = msg.m_idi_birthday; s.Send(msg); });
@@ -769,6 +761,24 @@ namespace GameServer.Handlers
                 SendPictureChunk(s, msg.m_md5, owner, next);
             });
         }
+
+        /// <summary>The role's ID card as GS2U_Identity_Ack tells it.</summary>
+        GS2U_Identity_Ack Card(Role r)
+        {
+            IdCard c = r.card;
+            Guild guild = GuildOf(r);
+            return new GS2U_Identity_Ack
+            {
+                m_id = r.id, m_code = CodeOf(r), m_name = r.name, m_level = (ushort)r.level, m_career = r.career, m_race = (byte)r.race, m_sex = (byte)r.sex,
+                m_like = c.like, m_charm = c.charm, m_familyName = guild?.name ?? string.Empty, m_idi_age = c.age, m_idi_birthmonth = c.birthMonth,
+                m_idi_birthday = c.birthDay, m_idi_zodiac = c.zodiac, m_idi_bloodType = c.blood, m_idi_hometown1 = c.homeProvince, m_idi_hometown2 = c.homeCity,
+                m_idi_location1 = c.locProvince, m_idi_location2 = c.locCity, m_idi_sign = c.sign ?? string.Empty, m_idi_face = c.face.ToList(),
+                m_idi_listTag = c.tags.ToList(), m_idi_listPic = c.face.Count > 0 ? new List<MD5> { new MD5 { m_md5 = c.face.ToList() } } : new List<MD5>(),
+            };
+        }
+
+        /// <summary>The ID card of a role (SocialTwo's inspect answer for the card page).</summary>
+        internal static Func<Role, GS2U_Identity_Ack> CardOf;
 
         const int PictureChunk = 4096;
         readonly Dictionary<string, int> m_downloads = new Dictionary<string, int>();

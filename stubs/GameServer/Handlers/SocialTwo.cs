@@ -535,6 +535,12 @@ namespace GameServer.Handlers
             {
                 Role r = RoleById(msg.m_roleID);
                 if (r == null) return;
+                // The card page: the role's ID card (issue 26: its report button).
+                if (msg.m_view_type == (byte)CheckOtherType.Card)
+                {
+                    s.Send(SocialOneJobs.CardOf(r));
+                    return;
+                }
                 if (msg.m_view_type == (byte)CheckOtherType.Pet)
                 {
                     // The seeded pets: one fighting (status 2), the others assisting in their slots.

@@ -3,7 +3,8 @@
 // once for its diamonds) and the cash gift packs (OperationActivity's CashGiftBag and
 // OnlinePromotion tiers of the settings' "welfare.business", sent at world entry) and the group
 // buy (the settings' "welfare.groupBuy": goods whose price falls as all roles buy more, and score
-// rewards).
+// rewards); the other players' head pictures of the settings' "welfare.photos" (role name: picture,
+// base64), which the inspect panel's card page needs before it offers to report the player.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +32,9 @@ namespace GameServer.Handlers
         /// <summary>GameSettingType.PlayerVarReadOnly_KoreaGift.</summary>
         const ushort KoreaGiftVariant = 25014;
         /// <summary>The switches: GlobalBitVarReadOnly_GrowUp (the growth gifts page), _Business_CashGift (the cash gift menu).</summary>
-        static readonly uint[] Switches = { 1673630, 1673658, GroupBuySwitch };
+        static readonly uint[] Switches = { 1673630, 1673658, GroupBuySwitch, InspectCardSwitch };
+        /// <summary>GameSetting.kZhanKaiEnable: the inspect panel's card page.</summary>
+        const uint InspectCardSwitch = 1673675;
         /// <summary>GlobalBitVarReadOnly_GroupBuy.</summary>
         const uint GroupBuySwitch = 1673673;
         /// <summary>U2GS_RechargeGettingEvent's type for a growth gift (GrowGift).</summary>
@@ -56,6 +59,18 @@ namespace GameServer.Handlers
                 // The group buy's times and goods (state 0: no page opens), so its tab shows.
                 if (GroupBuy(server) != null) s.Send(GroupBuyInfo(s, 0));
             };
+
+            // The other players' head pictures, once their roles exist (SocialOne makes them).
+            server.Every(dt =>
+            {
+                foreach (KeyValuePair<string, JsonNode> p in server.settings["welfare"]?["photos"]?.AsObject() ?? new JsonObject())
+                {
+                    Role r = server.world.RoleByName(p.Key);
+                    if (r == null || r.card.picture != null) continue;
+                    r.card.picture = p.Value.ToString();
+                    r.card.face = System.Security.Cryptography.MD5.HashData(Convert.FromBase64String(r.card.picture)).ToList();
+                }
+            });
 
             // The group buy's page: the goods, the rewards and the role's own progress.
             server.On<U2GS_GroupBuyWhenOpen>((s, msg) => { if (GroupBuy(server) != null) s.Send(GroupBuyInfo(s, 2)); });
