@@ -1472,7 +1472,7 @@ public class GameSettingData : Singleton<GameSettingData>
             }break;
             case GameSettingType.GlobalBitVarReadOnly_Hide_MobileBind:
             {
-				Welfare.WelfarePanel.showByCommand_mobileBind = value;
+				Welfare.WelfarePanel.showByCommand_mobileBind = Welfare.NewWelfarePanel.showByCommand_mobileBind = value;
             }break;
             case GameSettingType.PlayerBitVar_OnlyReceiveFriendMail:
             {
