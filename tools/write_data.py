@@ -25,6 +25,8 @@ _LocaleText.txt: "<id><tab><text>" per line (the id is the TextDef number); ids 
 maps.txt (and maps.<part>.txt): "grid <level> <columns> <rows> <cell size> [<column>,<row>;... blocked]"
 per line: a map's path grid as PathGridDataRunTime.Load reads it, at height 0, placed at the origin;
 "stub <level> npc|monster|collection <id> <x> <z>": where the map places an object (MapInfo/Minimap).
+"transfer <level> <name> <x> <z> <type> <subType> <destination> <box size>": a transfer point of the map's
+scene objects (MapInfo/<level>_MapInfo.xml, as ObjectSerializer.DeserializeTree reads the map editor's file).
 ErrorCode.txt (and ErrorCode.<part>.txt): "<server error code><tab><string id><tab><tip type>" per line,
 as GameLogic.ErrorCode reads them: a count, then the three numbers of each code.
 Help.txt (and Help.<part>.txt): "<group><tab><help id><tab><string id>" per line, the help pages'
@@ -229,6 +231,32 @@ def write_map_stubs():
             out.write(b"SCEN" + i32(1) + i32(header_size) + i32(header_size + len(body)) + table + body)
 
 
+def write_scene_objects():
+    """maps*.txt "transfer" lines -> MapInfo/<level>_MapInfo.xml: a TransferTrigger object each, with its
+    position, its trigger box and its fields, as ObjectSerializer writes and reads them."""
+    levels = {}
+    for path in sources("maps"):
+        if not os.path.exists(path):
+            continue
+        with open(path, encoding="utf-8") as f:
+            for line in f.read().splitlines():
+                if line.startswith("transfer "):
+                    levels.setdefault(line.split()[1], []).append(line.split()[2:9])
+    for level, objects in levels.items():
+        xml = '<Object type="Object" name="[SceneObjects]">\n'
+        for name, x, z, kind, sub, destination, box in objects:
+            xml += ('<Object type="Object" name="%s">\n'
+                    '<component type="Transform" valueType="UnityEngine.Transform" value="%s,0,%s,0,0,0,1"/>\n'
+                    '<component type="BoxCollider" valueType="UnityEngine.BoxCollider" value="True,0,0,0,%s,2,%s"/>\n'
+                    '<component type="Component" valueType="MapElement.TransferTrigger">\n'
+                    '<type type="Enum" valueType="MapElement.TransferTrigger+TransferType" value="%s"/>\n'
+                    '<subType type="Enum" valueType="MapElement.TransferTrigger+TransferSubType" value="%s"/>\n'
+                    '<destination type="String" valueType="System.String" value="%s"/>\n'
+                    '</component>\n</Object>\n') % (name, x, z, box, box, kind, sub, destination)
+        with open(os.path.join(ROOT, "Data", "StreamingAssets", "MapInfo", level + "_MapInfo.xml"), "w", encoding="utf-8") as out:
+            out.write(xml + "</Object>\n")
+
+
 def write_error_codes():
     rows = []
     for path in sources("ErrorCode"):
@@ -266,6 +294,7 @@ def main():
         f.write(strings)
     write_grids()
     write_map_stubs()
+    write_scene_objects()
     with open(os.path.join(os.path.dirname(TARGET), "ErrorCode.bt"), "wb") as f:
         f.write(write_error_codes())
     help_tree = write_help()

@@ -449,6 +449,7 @@ namespace MapElement
                 writer.Write(terrainPos);
                 writer.Write(speed);
                 writer.Write(transferWithMount);
+                writer.Dispose();
 
                 // The command is also set as user data on the parent of the current state, so the
                 // jump state can get it even when the transition below is delayed.

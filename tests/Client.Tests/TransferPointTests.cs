@@ -1,0 +1,53 @@
+using System.Linq;
+using Common;
+using MapElement;
+using UnityEngine;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The start map's transfer point (issue 17 job 7) from the program's start, over the stand-in
+    /// servers: its double-tap button on the main panel jumps the role to the far pad (the trigger's
+    /// destination), the landing point goes to the game server (U2GS_Telesport), and the far pad's
+    /// button jumps it back.
+    /// </summary>
+    [Collection("Play")]
+    public class TransferPointTests
+    {
+        const string Button = "click MainPanel/TriggerBtns/TransferTriggerBtn(Clone)#1";
+
+        static GameServer.Role Role()
+        {
+            return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester");
+        }
+
+        static bool Landed(float x, float z)
+        {
+            Vector3 at = GameUtil.GetLocalPlayer().transform.position;
+            return !TransferTrigger.isInJump && Mathf.Abs(at.x - x) < 1f && Mathf.Abs(at.z - z) < 1f
+                && Mathf.Abs(Role().x - x) < 1f && Mathf.Abs(Role().y - z) < 1f;
+        }
+
+        static string Where()
+        {
+            return "player " + GameUtil.GetLocalPlayer().transform.position + ", role " + Role().x + "," + Role().y + "\n" + Host.Screen();
+        }
+
+        // Job 7: two taps of the start pad's button (one tap within 0.3 s of the other) start the
+        // jump under the transfer mask; the role lands past the far pad (44, 40), and the far pad's
+        // button takes it back past the start pad (11, 10).
+        [Fact]
+        public void TheTransferPointJumpsToItsDestinationAndBack()
+        {
+            Play.InWorld();
+            Assert.True(Play.Until(() => Play.inWorld && GameObject.Find("JumpPad_Start").GetComponent<TransferTrigger>().TriggerBtn.activeSelf, 20f), Where());
+            Assert.Contains("TransferTriggerMaskPanel", Play.Do(Button, Button));
+            Assert.True(Play.Until(() => Landed(44.74f, 40.67f), 20f), Where());
+            Assert.DoesNotContain("TransferTriggerMaskPanel", Play.Do("wait 0.5"));
+
+            Play.Do(Button, Button);
+            Assert.True(Play.Until(() => Landed(10.26f, 9.33f), 20f), Where());
+        }
+    }
+}
