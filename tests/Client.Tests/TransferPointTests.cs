@@ -16,6 +16,7 @@ namespace Client.Tests
     public class TransferPointTests
     {
         const string Button = "click MainPanel/TriggerBtns/TransferTriggerBtn(Clone)#1";
+        const string Stop = "drag 100 110 100 100 0.2";
 
         static GameServer.Role Role()
         {
@@ -44,10 +45,15 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Play.inWorld && GameObject.Find("JumpPad_Start").GetComponent<TransferTrigger>().TriggerBtn.activeSelf, 20f), Where());
             Assert.Contains("TransferTriggerMaskPanel", Play.Do(Button, Button));
             Assert.True(Play.Until(() => Landed(44.74f, 40.67f), 20f), Where());
-            Assert.DoesNotContain("TransferTriggerMaskPanel", Play.Do("wait 0.5"));
+            // A landing walks on to the last walk's target (FlyTo's continued move target, here the
+            // first landing itself); a short pull of the joystick towards the pad drops it, as a
+            // player would, so the way back stays where it lands.
+            Assert.DoesNotContain("TransferTriggerMaskPanel", Play.Do("wait 1", Stop));
 
             Play.Do(Button, Button);
             Assert.True(Play.Until(() => Landed(10.26f, 9.33f), 20f), Where());
+            Play.Do("wait 2");
+            Assert.True(Vector3.Distance(GameUtil.GetLocalPlayer().transform.position, new Vector3(10.26f, 0, 9.33f)) < 3f, Where());
         }
     }
 }
