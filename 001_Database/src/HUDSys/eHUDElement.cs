@@ -7,7 +7,8 @@ public enum eHUDElement : int
 {
     nameplate = 0,
     title,
-    Title,
+    /// <summary>HUDManager.SetTitle's name for the title element (the same element).</summary>
+    Title = title,
     guildName,
     bloodBar,
     skinBar,
