@@ -310,34 +310,9 @@ namespace GameServer.Handlers
         {
             // A use: gathering takes one of the day's uses and gives what the place yields; cooking
             // and making take the recipe's materials (times over). Both cost spirit and give exp.
-            server.On<U2GS_UseLifeSkill>((s, msg) =>
-            {
-                int type = msg.m_type, times = Math.Max(1, (int)msg.m_times);
-                Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, LifeSkill(s.role, type)[0]);
-                Cfglifeskill_info info = msg.m_param != 0 ? Cfglifeskill_info.Get((int)msg.m_param)
-                    : skill != null && skill.product.Length > 0 ? Cfglifeskill_info.Get(skill.product[0]) : null;
-                if (info == null || info.level > LifeSkill(s.role, type)[0] || s.role.spirit < info.energy_cost * times) return;
-                bool gathering = type == (int)LifeSkillType.Fishing || type == (int)LifeSkillType.Hunting || type == (int)LifeSkillType.Mining;
-                int[] uses = Uses(s.role, type);
-                if (gathering && uses[2] - uses[0] < times) return;
-                foreach (int[] stuff in info.stuff)
-                    if (stuff.Length > 1 && Count(s.role, stuff[0]) < stuff[1] * times) return;
-                foreach (int[] stuff in info.stuff)
-                    if (stuff.Length > 1) Take(s, stuff[0], stuff[1] * times);
-                if (gathering)
-                {
-                    uses[0] += times;
-                    SendUses(s, type);
-                }
-                s.role.spirit -= info.energy_cost * times;
-                Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
-                int made = (info.get_num.Length > 0 ? info.get_num[0] : 1) * times;
-                Give(s, info.item_id, made);
-                AddLifeSkillExp(s, type, info.get_exp * times);
-                s.Send(new GS2U_GiveRewardAck { m_type = (short)type, m_infos = new List<itemInfo> { new itemInfo { m_itemID = (ushort)info.item_id, m_itemNum = (ushort)made } } });
-            });
+            server.On<U2GS_UseLifeSkill>((s, msg) => UseLifeSkill(s, msg));
             // Gathering stops: the client leaves its gathering state.
-            server.On<U2GS_FinishLifeSkill>((s, msg) => s.Send(new GS2U_BreakLifeSkill { m_type = msg.m_type }));
+            server.On<U2GS_FinishLifeSkill>((s, msg) => GrowthTwoMoreJobs.StopGathering(s, msg.m_type));
             // Uses bought: the skill level's offer of that many uses, at its price, while purchases are left today.
             server.On<U2GS_LifeSkillBuyCount>((s, msg) =>
             {
@@ -358,6 +333,37 @@ namespace GameServer.Handlers
                 s.role.spirit += growth.Energy_limit2;
                 Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
             });
+        }
+
+        /// <summary>A use: true when it was made. At a fishing spot (the client names the spot's NPC) the
+        /// first catch also starts the gathering (GrowthTwoMore.cs).</summary>
+        internal static bool UseLifeSkill(Session s, U2GS_UseLifeSkill msg)
+        {
+            int type = msg.m_type, times = Math.Max(1, (int)msg.m_times);
+            Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, LifeSkill(s.role, type)[0]);
+            Cfglifeskill_info info = msg.m_param != 0 ? Cfglifeskill_info.Get((int)msg.m_param)
+                : skill != null && skill.product.Length > 0 ? Cfglifeskill_info.Get(skill.product[0]) : null;
+            if (info == null || info.level > LifeSkill(s.role, type)[0] || s.role.spirit < info.energy_cost * times) return false;
+            bool gathering = type == (int)LifeSkillType.Fishing || type == (int)LifeSkillType.Hunting || type == (int)LifeSkillType.Mining;
+            int[] uses = Uses(s.role, type);
+            if (gathering && uses[2] - uses[0] < times) return false;
+            foreach (int[] stuff in info.stuff)
+                if (stuff.Length > 1 && Count(s.role, stuff[0]) < stuff[1] * times) return false;
+            foreach (int[] stuff in info.stuff)
+                if (stuff.Length > 1) Take(s, stuff[0], stuff[1] * times);
+            if (gathering)
+            {
+                uses[0] += times;
+                SendUses(s, type);
+            }
+            s.role.spirit -= info.energy_cost * times;
+            Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
+            int made = (info.get_num.Length > 0 ? info.get_num[0] : 1) * times;
+            Give(s, info.item_id, made);
+            AddLifeSkillExp(s, type, info.get_exp * times);
+            s.Send(new GS2U_GiveRewardAck { m_type = (short)type, m_infos = new List<itemInfo> { new itemInfo { m_itemID = (ushort)info.item_id, m_itemNum = (ushort)made } } });
+            if (gathering && msg.m_npcCode != 0) GrowthTwoMoreJobs.StartGathering(s, type);
+            return true;
         }
 
         static int[] LifeSkill(Role r, int type)

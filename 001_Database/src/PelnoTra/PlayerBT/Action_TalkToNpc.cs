@@ -77,6 +77,12 @@ namespace PelnoTra.PlayerBT
                 {
                     sn.LookAt(board.controller.host.position);
                 }
+                // A fishing spot reached is the life skill's place: its button shows while the
+                // player stays near (PlayerBT's CheckNearByNpc).
+                if (sn.IsLifeSkillNpc())
+                {
+                    board.Write_LifeSkillNpc(sn);
+                }
                 // Flag value 1 marks the selected object as handled.
                 board.Write_SelectObjectHandleFlag(1);
             }
