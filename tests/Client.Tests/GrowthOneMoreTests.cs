@@ -34,11 +34,10 @@ namespace Client.Tests
         {
             Play.InWorld();
             const string runes = "CompoundPanel/PanelOffset/Content/Runes/ItemList/Panel/List/";
-            MainPanel main = Play.Panel<MainPanel>();
-            bool shown = main.m_isShowSystem;
-            if (!shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1");
+            bool shown = Play.Panel<MainMenuPanel>() != null;
+            for (int i = 0; i < 3 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             string page = Play.Do("click MainMenuPanel/Anchor/Offset/Grid/45", "wait 1");
-            if (main.m_isShowSystem && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
+            if (Play.Panel<MainMenuPanel>() != null && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
             Has(page, "CompoundPanel/PanelOffset/Content/Runes\n  ItemList/Panel/List/p_5/Name: Rune stones");
             page = Play.Do("click " + runes + "p_5", "wait 0.5", "click " + runes + "1852", "wait 0.5");
             Has(page, "List/1852/Name: Frost Rune Stone");
@@ -86,11 +85,10 @@ namespace Client.Tests
             Play.InWorld();
             const string grid = "DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/";
             int shards = Me.goods.Where(g => g.itemId == 18041).Sum(g => g.count);
-            MainPanel main = Play.Panel<MainPanel>();
-            bool shown = main.m_isShowSystem;
-            if (!shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 1");
+            bool shown = Play.Panel<MainMenuPanel>() != null;
+            for (int i = 0; i < 3 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             string weapon = Play.Do("click MainMenuPanel/Anchor/Offset/Grid/34", "wait 1");
-            if (main.m_isShowSystem && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
+            if (Play.Panel<MainMenuPanel>() != null && !shown) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "wait 0.5");
             ushort level;
             string daily;
             if (Me.weaponLevels.TryGetValue(1, out level) && level >= 2)
