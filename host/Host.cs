@@ -25,6 +25,7 @@ public sealed class Host : IDisposable
     public readonly string repo;
     public readonly UpdateServer.FolderServer updateServer;
     public readonly GameServer.Server gameServer;
+    public readonly GameServer.SmsService smsService;
 
     /// <param name="dataFolder">the application's data folder (null: UNITY_DATA_DIR, else unity-data/ here).</param>
     /// <param name="freePorts">run the servers on free ports instead of the ones the settings name (for tests).</param>
@@ -61,9 +62,14 @@ public sealed class Host : IDisposable
         if (freePorts)
             foreach (GameServer.Line line in gameServer.lines) line.port = FreePort();
         gameServer.Start();
+        // The platform's sign-in service (EveData "auth", the phone binding's SMS codes) at its port, or a free one.
+        Uri auth = new Uri(sdk["eveData"]["auth"].ToString());
+        smsService = new GameServer.SmsService(freePorts ? FreePort() : auth.Port);
+        smsService.Start();
         if (freePorts)
         {
             entry["port"] = gameServer.loginPort.ToString();
+            sdk["eveData"]["auth"] = smsService.address;
             sdkSettings = Path.Combine(EngineLoop.DataFolder, "PlatformSdk.json");
             File.WriteAllText(sdkSettings, sdk.ToJsonString());
         }
@@ -294,5 +300,6 @@ public sealed class Host : IDisposable
         EngineLoop.RunFrame(Step);
         gameServer.Stop();
         updateServer.Stop();
+        smsService.Dispose();
     }
 }
