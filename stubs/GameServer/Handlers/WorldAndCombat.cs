@@ -137,7 +137,16 @@ namespace GameServer.Handlers
                 foreach (Cfgtask row in Cfgtask.GetAll())
                     if (row != null && row.receive_task_npc == (int)npc.id && !s.role.doneTasks.Contains(row.id)) AcceptTask(s, row.id);
             });
-            server.On<U2GS_PlotDialogueEnd>((s, msg) => { });
+            // The plot of the seer's plane is over: her task is done and handed in, the role goes back (PlotDialogue).
+            server.On<U2GS_PlotDialogueEnd>((s, msg) =>
+            {
+                RoleTask task = s.role?.mapId == PlotDialogue.Plane ? s.role.tasks.Find(t => t.id == PlotDialogue.Task) : null;
+                if (task == null) return;
+                task.cur = task.max;
+                s.Send(new GS2U_UpdateTask { m_info = Info(task) });
+                SubmitTask(s, task.id);
+                PlotDialogue.Back(s);
+            });
             server.On<U2GS_SumbitTask>((s, msg) => SubmitTask(s, msg.m_taskID));
             server.On<U2GS_RequestHandIn>((s, msg) => SubmitTask(s, msg.m_taskID));
             server.On<U2GS_DropTask>((s, msg) =>
