@@ -1,8 +1,8 @@
 // Game server stand-in, issue 26 job 74: the welfare panel's phone binding. SmsService stands in for the
 // platform's sign-in service at the address the platform's EveData names ("auth"): MobileBind posts the
 // number to its "send", and it answers with a verify id; it sends no SMS, the code it made stays readable
-// here (SmsService.Sent). At world entry the switch that shows the page (1673603, Hide_MobileBind) and the
-// page's state (sign-in slot 8); U2GS_BindPhone binds when the code matches the one sent to that number,
+// here (SmsService.Sent). At world entry the switch that shows the page (1673603, Hide_MobileBind), and the
+// page's state (sign-in slot 8, in Welfare.cs's GS2U_SignIn); U2GS_BindPhone binds when the code matches the one sent to that number,
 // BindPhoneAwardGet takes the reward once.
 using System;
 using System.Collections.Concurrent;
@@ -87,14 +87,10 @@ namespace GameServer.Handlers
 
         public void Register(Server server)
         {
-            server.enteredWorld += s =>
+            server.enteredWorld += s => s.Send(new Any_UpdateBitVariant
             {
-                s.Send(new Any_UpdateBitVariant
-                {
-                    m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = MobileBindSwitch, m_bitValue = true } },
-                });
-                SendState(s);
-            };
+                m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = MobileBindSwitch, m_bitValue = true } },
+            });
             server.On<U2GS_BindPhone>((s, msg) =>
             {
                 if (s.role.phone != 0) return;
@@ -116,22 +112,15 @@ namespace GameServer.Handlers
             });
         }
 
-        /// <summary>The page's state in the sign-in list's slot 8: UnCheck (not bound), Check (bound), Checked (reward taken).</summary>
-        static void SendState(Session s)
+        /// <summary>The page's state in the sign-in list's slot 8 (sent with the daily sign-in's, Welfare.cs): UnCheck (not bound), Check (bound), Checked (reward taken).</summary>
+        public static SignInInfo State(Role r)
         {
-            Role r = s.role;
             byte state = r.phone == 0 ? UnCheck : r.phoneRewardTaken ? Checked : Check;
-            s.Send(new GS2U_SignIn
+            return new SignInInfo
             {
-                m_time = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                m_info_list = new List<SignInInfo>
-                {
-                    new SignInInfo { m_signType = MobileBindSlot, m_signState = state, m_itemList = new List<SignItem>
-                    {
-                        new SignItem { m_itemID = 26001, m_itemNumber = 2 }, new SignItem { m_itemID = 26002, m_itemNumber = 1 },
-                    } },
-                },
-            });
+                m_signType = MobileBindSlot, m_signState = state,
+                m_itemList = new List<SignItem> { new SignItem { m_itemID = 26001, m_itemNumber = 2 }, new SignItem { m_itemID = 26002, m_itemNumber = 1 } },
+            };
         }
     }
 }
