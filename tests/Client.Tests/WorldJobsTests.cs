@@ -88,7 +88,7 @@ namespace Client.Tests
 
         // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
         // the progress bar with the object's text; U2GS_CollectObj reaches the stand-in, the herb
-        // leaves the ground and enters the bag.
+        // leaves the ground and enters the bag; moving first cancels it.
         [Fact]
         public void TappingTheDroppedHerbPicksItUp()
         {
@@ -97,6 +97,13 @@ namespace Client.Tests
             if (role.gathered.Contains(802)) return;
             int before = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002);
             string herb = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 2) + "]";
+            // A step with the pad while the bar fills cancels the gathering (the mistake).
+            Play.Do("tap " + herb, "wait 1", "tap " + herb);
+            Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
+            Play.Do("drag 100 100 200 100 0.3");
+            Assert.True(Play.Until(() => !Host.Screen().Contains("Gathering..."), 3f), Host.Screen());
+            Play.Do("drag 200 100 100 100 0.3", "wait 3");
+            Assert.DoesNotContain(802u, role.gathered);
             Play.Do("tap " + herb, "wait 1", "tap " + herb);
             Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
             Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
