@@ -88,7 +88,9 @@ namespace Client.Tests
         {
             Play.InWorld();
             Role role = Me().role;
-            string tower = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1", "click DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/2/btn", "wait 2");
+            string list = Play.Do("click MainPanel/TopRight/PlayMethod", "wait 1");
+            string row = System.Text.RegularExpressions.Regex.Match(list, @"dailys/grid/(\d+)/name: Trials tower").Groups[1].Value;
+            string tower = Play.Do("click DailyPanel/PanelOffset/daily/DailyList(Clone)/dailys/grid/" + row + "/btn", "wait 2");
             Assert.Contains("List/0/Value: 0/3", tower);
             Assert.Contains("LeftPanel/BOSSname: Tower Guard", tower);
             Assert.Contains("RightPanel/time/value: 02:00", tower);

@@ -32,7 +32,7 @@ namespace Client.Tests
         static string Menu(int id)
         {
             Play.InWorld();
-            if (Play.Panel<MainMenuPanel>() == null) Play.Do("click MainPanel/BottomLeft/System");
+            for (int i = 0; i < 3 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + id, "wait 1");
         }
 
