@@ -32,6 +32,13 @@ namespace Client.Tests
         static string Menu(int id)
         {
             Play.InWorld();
+            // Other jobs' tests spend the role's diamonds: enough for these goods, less than the dear one.
+            int diamonds = Money(RolebaseAttribute.Diamond);
+            if (diamonds < 200)
+            {
+                Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&addcoin 3 " + (200 - diamonds), 0ul, "");
+                Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) >= 200, 5f));
+            }
             for (int i = 0; i < 3 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + id, "wait 1");
         }
