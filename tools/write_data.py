@@ -241,7 +241,8 @@ def write_scene_objects():
         with open(path, encoding="utf-8") as f:
             for line in f.read().splitlines():
                 if line.startswith("transfer "):
-                    levels.setdefault(line.split()[1], []).append(line.split()[2:9])
+                    words = line.split()
+                    levels.setdefault(words[1], []).append(words[2:9])
     for level, objects in levels.items():
         xml = '<Object type="Object" name="[SceneObjects]">\n'
         for name, x, z, kind, sub, destination, box in objects:

@@ -366,7 +366,7 @@ namespace GameServer.Handlers
             return true;
         }
 
-        static int[] LifeSkill(Role r, int type)
+        internal static int[] LifeSkill(Role r, int type)
         {
             int[] l;
             if (!r.lifeSkills.TryGetValue(type, out l)) r.lifeSkills[type] = l = new[] { 1, 0 };

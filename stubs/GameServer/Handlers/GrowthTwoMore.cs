@@ -34,11 +34,17 @@ namespace GameServer.Handlers
         /// <summary>The skill level's buff (lifeskill.buff) on the role: the client gathers while it lasts.</summary>
         internal static void StartGathering(Session s, int type)
         {
-            Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(type, s.role.lifeSkills.TryGetValue(type, out int[] l) ? l[0] : 1);
+            Cfglifeskill skill = Skill(s.role, type);
             if (skill == null || skill.buff == 0 || s.role.gatheringBuff != 0) return;
             s.role.gatheringType = type;
             s.role.gatheringBuff = s.server.world.NewId();
             s.Send(new GS2U_BuffInfo { m_code = s.role.id, m_buffUID = s.role.gatheringBuff, m_buffID = (uint)skill.buff, m_level = 1, m_flag = 0 });
+        }
+
+        /// <summary>The row of the role's level of that life skill.</summary>
+        static Cfglifeskill Skill(Role r, int type)
+        {
+            return Cfglifeskill.GetSkillDataByTypeAndLevel(type, GrowthTwoJobs.LifeSkill(r, type)[0]);
         }
 
         /// <summary>The gathering ends: its buff comes off and the client leaves its gathering state.</summary>
@@ -46,7 +52,7 @@ namespace GameServer.Handlers
         {
             if (s.role.gatheringBuff != 0)
             {
-                Cfglifeskill skill = Cfglifeskill.GetSkillDataByTypeAndLevel(s.role.gatheringType, s.role.lifeSkills.TryGetValue(s.role.gatheringType, out int[] l) ? l[0] : 1);
+                Cfglifeskill skill = Skill(s.role, s.role.gatheringType);
                 s.Send(new GS2U_BuffInfo { m_code = s.role.id, m_buffUID = s.role.gatheringBuff, m_buffID = (uint)(skill != null ? skill.buff : 0), m_level = 1, m_flag = 1 });
                 s.role.gatheringBuff = 0;
             }
