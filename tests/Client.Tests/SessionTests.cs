@@ -11,19 +11,26 @@ namespace Client.Tests
     public class SessionTests
     {
         // Job 3: a new account gets character creation; an empty name gets the client's own
-        // warning and nothing is sent; the created role enters the world and the main panel shows
+        // warning and nothing is sent, a seeded player's name is refused; the created role enters the world and the main panel shows
         // its name and level 1, from what the game server keeps.
         [Fact]
         public void CreatedRoleEntersTheWorld()
         {
             Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null || Play.inWorld, 60f), Host.Screen());
-            if (!Play.inWorld && Play.host.gameServer.world.accounts.All(a => a.roles.Count == 0))
+            GameServer.World world = Play.host.gameServer.world;
+            if (!Play.inWorld && world.RoleByName("Tester") == null)
             {
+                int roles = world.accounts.Sum(a => a.roles.Count);
                 string warning = Play.Do("click ServerListPanel/Bottom/Offset/EnterGame", "wait 2", "click CreatePlayerPanel/CGBG/TopRight/SkipButton",
                     "click CreatePlayerPanel/CareerPanel/Center/Careers/Warrior/Male", "type CreatePlayerPanel/DIYPanel/Bottom/Player_Name/Input",
                     "click CreatePlayerPanel/DIYPanel/BottomRight/Next");
                 Assert.Contains("Please type a name.", warning);
-                Assert.All(Play.host.gameServer.world.accounts, a => Assert.Empty(a.roles));
+                Play.Do("click SysTemMessagePanel/Anchor/Offset/Close");
+                // A seeded player's name is taken: the server refuses it and the seeded role stays as it was.
+                string taken = Play.Do("type CreatePlayerPanel/DIYPanel/Bottom/Player_Name/Input Aria", "click CreatePlayerPanel/DIYPanel/BottomRight/Next", "wait 1");
+                Assert.Contains("That name is taken.", taken);
+                Assert.Equal(roles, world.accounts.Sum(a => a.roles.Count));
+                Assert.Equal(12, world.RoleByName("Aria").level);
                 Play.Do("click SysTemMessagePanel/Anchor/Offset/Close");
             }
             Play.InWorld();

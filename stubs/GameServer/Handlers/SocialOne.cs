@@ -172,6 +172,7 @@ namespace GameServer.Handlers
 
             server.world.roleCreated += (role, start) => SeedRole(role);
             server.enteredWorld += EnterWorld;
+            server.Every(seconds => SeedOthers());
 
             RegisterChat(server);
             RegisterVoice(server);
@@ -190,7 +191,8 @@ namespace GameServer.Handlers
 
         /// <summary>
         /// The other players of the settings, as roles of the stand-in's own account, their guilds and
-        /// teams; made when the first role is created or enters the world, so a fresh world has no roles.
+        /// teams; made at the server's first frame (every handler registered), before any role is
+        /// created, so their names are taken and no role of a player is ever one of them.
         /// </summary>
         void SeedOthers()
         {
@@ -199,7 +201,7 @@ namespace GameServer.Handlers
             Account others = m_server.world.AccountOf("socialOne:others");
             foreach (Other o in m_settings.players)
             {
-                Role role = m_server.world.RoleByName(o.name) ?? m_server.world.NewRole(others, o.name);
+                Role role = others.roles.Find(r => r.name == o.name) ?? m_server.world.NewRole(others, o.name);
                 role.level = o.level;
                 role.career = o.career;
                 role.race = o.race;
@@ -251,7 +253,7 @@ namespace GameServer.Handlers
         /// <summary>A new role starts with the settings' friends, a stranger, an application and two mails.</summary>
         void SeedRole(Role role)
         {
-            if (m_server == null || m_settings.players.Any(p => p.name == role.name)) return;
+            if (m_server == null || m_server.world.AccountOf("socialOne:others").roles.Contains(role)) return;
             SeedOthers();
             foreach (string name in m_settings.friends) AddId(role.friends, RoleId(name));
             foreach (string name in m_settings.strangers) AddId(role.strangers, RoleId(name));
