@@ -174,7 +174,7 @@ public class RolePetHead : UIScene
 
     public void Destroy()
     {
-        UnInitDelegate();
+        OnPreDestroy();
     }
 
     /// <summary>
