@@ -1,8 +1,9 @@
 // Game server stand-in, issue 16: the session jobs. The login server's sign-in and line list, the
 // game server's login, the role list, creating, renaming and deleting roles, entering the world
-// with the state the main panel reads, the heartbeat and the line change.
+// with the state the main panel reads, the heartbeat and the line change; the in-game notice.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using Network.Messages;
 
 namespace GameServer
@@ -118,6 +119,18 @@ namespace GameServer.Handlers
                 if (s.role == null || msg.m_lineID < 1 || msg.m_lineID > MapLines) return;
                 s.role.mapLine = msg.m_lineID;
                 s.Send(new Any_ChangeMap { m_mapId = s.role.mapId, m_lineID = s.role.mapLine, m_x = s.role.x, m_y = s.role.y });
+            });
+            // The in-game notice (NoticePanel): the settings' notice of the type asked for, with its sign.
+            server.On<U2GS_XmlNoticeRequest>((s, msg) =>
+            {
+                GS2U_XmlNoticeResponse answer = new GS2U_XmlNoticeResponse { m_type = msg.m_type };
+                foreach (JsonNode n in s.server.settings["xmlNotices"]?.AsArray() ?? new JsonArray())
+                    if ((int)n["type"] == msg.m_type)
+                    {
+                        answer.m_content = n["content"].ToJsonString();
+                        answer.m_sign = n["sign"].ToString();
+                    }
+                s.Send(answer);
             });
             server.On<Any_PlayerLogout>((s, msg) => s.Close());
             server.On<U2GS_HeartBeatReal>((s, msg) => { });
