@@ -1,10 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using Common;
+using UnityEngine;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
-    /// The session jobs (issue 16) from the program's start, over the stand-in servers: sign in,
+    /// The session jobs (issues 16, 31) from the program's start, over the stand-in servers: sign in,
     /// the server list, create a role and enter the world, the main panel's function menu, log out.
     /// </summary>
     [Collection("Play")]
@@ -60,6 +64,34 @@ namespace Client.Tests
             Play.Do("click StartGameNoticePanel/ToptRightAnchor/Close");
         }
 
+        // Job 6: the settings' Back to login asks first (its Cancel keeps the role in the world);
+        // its OK goes back to the start screen, as the function menu's Quit does.
+        [Fact]
+        public void SettingsBackToLoginReturnsToTheServerList()
+        {
+            Play.InWorld();
+            for (int i = 0; i < 2 && Play.Panel<MainMenuPanel>() == null; i++) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            Play.Do("click MainMenuPanel/Anchor/Offset/Grid/16", "wait 2");
+            string box = Play.Do("click GameSettingPanel/PanelOffset/Other_Btn/BackLogin", "wait 1");
+            Assert.Contains("InformationText/Text: Go back to the login screen?", box);
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonTwo", "wait 6");
+            Assert.True(Play.inWorld, Host.Screen());
+            Play.Do("click GameSettingPanel/PanelOffset/Other_Btn/BackLogin", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
+            Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null, 20f), Host.Screen());
+            Assert.False(Play.inWorld);
+        }
+
+        /// <summary>Runs the steps and returns the exceptions the client logged meanwhile.</summary>
+        static List<string> Exceptions(Action steps)
+        {
+            List<string> thrown = new List<string>();
+            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) thrown.Add(condition + "\n" + stack); };
+            Application.logMessageReceived += log;
+            try { steps(); }
+            finally { Application.logMessageReceived -= log; }
+            return thrown;
+        }
+
         static void ToRoleList()
         {
             Play.InWorld();
@@ -71,7 +103,7 @@ namespace Client.Tests
 
         // Job 4: the role list lists the account's roles; a second role is created from it (and
         // enters the world), renamed and deleted, each change shown by the list, then the first
-        // role enters the world again.
+        // role enters the world again, with no exception (the main panel of the entry before is gone).
         [Fact]
         public void RoleListCreatesRenamesDeletesAndEnters()
         {
@@ -95,24 +127,54 @@ namespace Client.Tests
             Assert.Contains("PlayerList/2/Add: New role", deleted);
             Assert.DoesNotContain(account.roles, r => r.name == "Dale");
 
-            Play.Do("click SelectPlayerPanel/Left/PlayerList/1/Icon", "click SelectPlayerPanel/BottomRight/EnterButton");
-            Assert.True(Play.Until(() => Play.inWorld), Host.Screen());
+            List<string> thrown = Exceptions(() =>
+            {
+                Play.Do("click SelectPlayerPanel/Left/PlayerList/1/Icon", "click SelectPlayerPanel/BottomRight/EnterButton");
+                Assert.True(Play.Until(() => Play.inWorld), Host.Screen());
+                Play.Do("wait 3");
+            });
             Assert.Contains("Name: Tester", Host.Screen());
+            Assert.Empty(thrown);
         }
 
         // Job 5: when the game server drops the connection the client offers to reconnect; its
-        // reconnect logs in again and the role is back in the world.
+        // reconnect logs in again and the role is back in the world, with no exception; a role of
+        // the notice's level (8) gets the in-game notice (NoticePanel), which closes.
         [Fact]
         public void DroppedConnectionReconnectsToTheWorld()
         {
             Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            short level = role.level;
+            if (level < NoticePanel.autoShowLevel) Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level 8", 0ul, "");
+            Assert.True(Play.Until(() => role.level >= NoticePanel.autoShowLevel, 5f));
             MainPanel before = Play.Panel<MainPanel>();
-            Play.Do("drop");
-            Assert.True(Play.Until(() => Play.Panel<ReconnectTipsPanel>() != null), Host.Screen());
-            Assert.Contains("The connection to the server was lost.", Host.Screen());
-            Play.Do("wait 11", "click ReconnectTipsPanel/Anchor/Offset/ReconnectBtn");
-            Assert.True(Play.Until(() => Play.inWorld && Play.Panel<MainPanel>() != before), Host.Screen());
-            Assert.Contains("Name: Tester", Host.Screen());
+            try
+            {
+                List<string> thrown = Exceptions(() =>
+                {
+                    Play.Do("drop");
+                    Assert.True(Play.Until(() => Play.Panel<ReconnectTipsPanel>() != null), Host.Screen());
+                    Assert.Contains("The connection to the server was lost.", Host.Screen());
+                    Play.Do("wait 11", "click ReconnectTipsPanel/Anchor/Offset/ReconnectBtn");
+                    Assert.True(Play.Until(() => Play.inWorld && Play.Panel<MainPanel>() != before && Play.Panel<NoticePanel>() != null), Host.Screen());
+                    Play.Do("wait 2");
+                });
+                string notice = Host.Screen();
+                Assert.Contains("Name: Tester", notice);
+                Assert.Contains("New_Substance/DragableLabel_Component/Label: This build: the in-game notice", notice);
+                Assert.Contains("ContentPanel/Frame/DragableLabel/Label: This week in the fields", notice);
+                Play.Do("click NoticePanel/Anchor/Offset/Other_Btn/Close_Button", "wait 1");
+                Assert.Null(Play.Panel<NoticePanel>());
+                Assert.Empty(thrown);
+            }
+            finally
+            {
+                // Back to the level the other jobs expect.
+                Play.InWorld();
+                if (level < NoticePanel.autoShowLevel) Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level " + level, 0ul, "");
+                Play.Until(() => role.level == level, 5f);
+            }
         }
     }
 }
