@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using Common;
 using Goods;
 using Xunit;
 
@@ -170,15 +171,16 @@ namespace Client.Tests
         }
 
         // Job 16: the equipment page (character sheet, Equipment) strengthens the worn weapon
-        // twice with Strengthen Stones and stars it up twice with Star Stones; the third star
-        // needs 50 stones, which the client sends to where Star Stones come from.
+        // twice with Strengthen Stones (the stones' effects fly once loaded, with no exception) and
+        // stars it up twice with Star Stones; the third star needs 50 stones, which the client
+        // sends to where Star Stones come from.
         [Fact]
         public void StrengthenAndStarUpTheWornWeapon()
         {
             Play.InWorld();
             Sword(true);
             Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify", "wait 1");
-            string refined = Play.Do("click " + Intensify + "Refining/RefiningOne", "wait 3", "click " + Intensify + "Refining/RefiningOne", "wait 3");
+            string refined = Play.DoClean("click " + Intensify + "Refining/RefiningOne", "wait 3", "click " + Intensify + "Refining/RefiningOne", "wait 3");
             Has(refined, "Refining/Part/CurLevel: +2");
             Assert.Equal((byte)2, Me.refineLevels[0]);
 
@@ -191,6 +193,28 @@ namespace Client.Tests
             Assert.Equal((byte)2, Me.starLevels[0]);
             Play.Do("click ItemJumpPanel/Anchor/Offset/CloseBtn");
             Close("");
+            Sword(false);
+        }
+
+        // Job 16: with no Strengthen Stone left, strengthening sends the player to where the stones
+        // come from and the level stays; the stones come back by the GM command.
+        [Fact]
+        public void StrengthenWithoutStonesShowsWhereTheyComeFrom()
+        {
+            Play.InWorld();
+            Sword(true);
+            int stones = GameServer.Handlers.GrowthOneJobs.Count(Me, 18011);
+            Assert.True(GameServer.Handlers.GrowthOneJobs.Take(Play.host.gameServer.Players.First(s => s.role == Me), 18011, stones));
+            byte level;
+            Me.refineLevels.TryGetValue(0, out level);
+            Menu(1, "click PlayerInfoPanel/PublicUI/TogglesOffset/Toggles/Intensify", "wait 1");
+            string jump = Play.DoClean("click " + Intensify + "Refining/RefiningOne", "wait 1");
+            Has(jump, "ItemJumpPanel/Anchor/Offset/ItemName: Strengthen Stone");
+            Has(jump, "Refining/Part/CurLevel: +" + level);
+            Play.Do("click ItemJumpPanel/Anchor/Offset/CloseBtn");
+            Close("");
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&additem 18011 " + stones, 0ul, "");
+            Assert.True(Play.Until(() => GameServer.Handlers.GrowthOneJobs.Count(Me, 18011) == stones), Host.Screen());
             Sword(false);
         }
 

@@ -1304,12 +1304,14 @@ namespace PlayerInfo_Panel
                 _vfx.transform.localPosition = Vector3.zero;//面板
                 _vfx.transform.localScale = Scale;
                 _vfx.transform.localEulerAngles = Vector3.one;
+                PlayBethelMove(temp, start_endpoint, waypoints, time, speedmode);
             });
+        }
+        // The loaded effect flies along its path and is unloaded once it has arrived.
+        private void PlayBethelMove(VFXBase temp, List<Transform> start_endpoint, List<Transform> waypoints, float time, float speedmode)
+        {
             var bethelmove = temp.gameObject.AddMissingComponent<BethelMove>();
             bethelmove.PlayAgain();
-            // The load callback above sets temp; this line dereferences temp right after LoadVFX
-            // returns, so it relies on the callback having already run synchronously. If the
-            // effect loads later, temp is still null here.
             bethelmove.InitBethelMove(temp.gameObject, start_endpoint[0].position, GetRomPiont(waypoints[0]), GetRomPiont(waypoints[1]),
                 start_endpoint[1].position, time,
                 delegate ()
