@@ -192,7 +192,7 @@ public class RuneTips : UIScene
         TipsSet.SetPos(clickObj, base.rootTransform, spBg);
         // The root collider is moved back against the panel's offset so it stays over the screen
         // behind the panel and a click there closes the tooltip.
-        GetComponent<BoxCollider>().center = -base.rootTransform.localPosition;
+        rootGameObject.GetComponent<BoxCollider>().center = -base.rootTransform.localPosition;
     }
 
     /// <summary>
