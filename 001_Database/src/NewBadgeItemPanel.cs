@@ -41,7 +41,7 @@ public class NewBadgeItemPanel : UIScene
         }
     }
 
-    protected override void OnStart()
+    protected override void OnUIResLoaded()
     {
         Transform offset = this.rootTransform.FindChild("Offset").transform;
         Transform badgeItem = offset.transform.FindChild("BadgeItem");
