@@ -92,12 +92,6 @@ public class LifeSkillBuySpiritPanel : UIScene
     protected override void OnStart()
     {
         base.OnStart();
-        int count = Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_SpiritValue);
-        int maxCount = Database.Cfgglobalsetup.GetInt("energy_buytimes");
-        // Purchases left today = configured maximum minus today's counter; with a maximum of 5 and
-        // 2 used, 3 are left. It can go negative when the counter is above the maximum.
-        m_residueTimes = maxCount - count;
-
         UIEventListener.Get(m_okBtn).onClick = OnClick_Buy;
         UIEventListener.Get(m_cancelBtn).onClick = OnClick_Close;
     }
@@ -122,8 +116,11 @@ public class LifeSkillBuySpiritPanel : UIScene
             TextManager.GetText_S(TextDef.energy_tittle2) : TextManager.GetText_S(TextDef.energy_tittle1);
         m_staticText.text = directBuy ?
             string.Format(TextManager.GetText_S(TextDef.energy_buy), Database.CfgIndexGrowth.Get(PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level)).Energy_limit2) : TextManager.GetText_S(TextDef.energy_less);
-        // m_residueTimes is set in OnStart; if Init runs before OnStart it still holds 0 or the
-        // value from an earlier open.
+        int count = Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_SpiritValue);
+        int maxCount = Database.Cfgglobalsetup.GetInt("energy_buytimes");
+        // Purchases left today = configured maximum minus today's counter; with a maximum of 5 and
+        // 2 used, 3 are left. It can go negative when the counter is above the maximum.
+        m_residueTimes = maxCount - count;
         m_residueText.text = string.Format(TextManager.GetText_S(TextDef.energy_buytimes), m_residueTimes);
         
         // "energy_buy" is {currency use-type, cost}.

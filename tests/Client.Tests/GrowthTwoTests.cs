@@ -123,7 +123,8 @@ namespace Client.Tests
         // Job 23: the rune panel (as the bag's rune pouch opens it) lists the role's runes; the
         // recommended ones are embedded (RuneEmbedOn), one is taken off from its tips
         // (U2GS_RuneEmbedOff); from a rune's tips it is melted with another (U2GS_RuneMelt) and
-        // cast with another (U2GS_RuneCast, RuneCastEndPanel, U2GS_RuneCastAffirm).
+        // cast with another (U2GS_RuneCast, RuneCastEndPanel, U2GS_RuneCastAffirm). The tips and
+        // the melt page show with no exception.
         [Fact]
         public void RunesAreEmbeddedMeltedAndCast()
         {
@@ -139,16 +140,16 @@ namespace Client.Tests
 
             // The worn stone rune (slot 2): its tips, then taken off.
             GameServer.RuneState stone = Role.runes.First(r => r.runeId == 1904);
-            runes = Play.Do("click RunePanel/Pages/Player/LeftRuneItem2", "wait 0.5");
+            runes = Play.DoClean("click RunePanel/Pages/Player/LeftRuneItem2", "wait 0.5");
             Assert.Contains("RuneTipsPanel/Top/Name: Stone rune", runes);
             Play.Do("click RuneTipsPanel/BtnXX", "wait 1");
             Assert.Equal(0, stone.pos);
 
             // Melt: the flame rune takes the stone rune's exp and reaches level 2.
             GameServer.RuneState flame = Role.runes.First(r => r.runeId == 1901);
-            Play.Do("click RunePanel/BgBag/Grid/RuneItem(Clone)#" + BagSlot(flame.uid), "wait 0.5", "click RuneTipsPanel/BtnMelt", "wait 0.5",
+            Play.DoClean("click RunePanel/BgBag/Grid/RuneItem(Clone)#" + BagSlot(flame.uid), "wait 0.5", "click RuneTipsPanel/BtnMelt", "wait 0.5",
                 "click RunePanel/BgBag/Grid/RuneItem(Clone)#" + BagSlot(stone.uid), "wait 0.5");
-            runes = Play.Do("click RunePanel/Pages/Melt/BtnDo", "wait 1");
+            runes = Play.DoClean("click RunePanel/Pages/Melt/BtnDo", "wait 1");
             Assert.DoesNotContain(Role.runes, r => r.uid == stone.uid);
             Assert.Equal(2, flame.level);
             Assert.Contains("Pages/Melt/LeftRuneItem/LblLv: LV.2", runes);
@@ -255,7 +256,8 @@ namespace Client.Tests
         }
 
         // Job 27: the achievement page lists the achievements with their progress; the finished
-        // one is claimed (U2GS_ReceiveAchieveValue: points, bound diamonds, a badge); the badge
+        // one is claimed (U2GS_ReceiveAchieveValue: points, bound diamonds, a badge, which
+        // NewBadgeItemPanel pops with its name and share done); the badge
         // page's collection opens BadgeObjectPanel; raising the wing a level finishes the other,
         // and NewAchievementPanel pops.
         [Fact]
@@ -270,6 +272,8 @@ namespace Client.Tests
                 achievements = Play.Do("click AchievementPanel/PanelOffset/Anchor/Offset/AchievePanel/DetailList/DetailItem(Clone)_1902/Button", "wait 1");
                 Assert.Equal(points + 10, Role.achievePoints);
                 Assert.Contains("AchieveNum: " + Role.achievePoints + "/20", achievements);
+                Assert.Contains("NewBadgeItemPanel/Offset/BadgeItem/Name: Goddess badges", achievements);
+                Assert.Contains("BadgeItem/Percent: Done " + Role.badges[2].Count * 50 + " %", achievements);
             }
             string badges = Play.Do("click AchievementPanel/PublicUI/TogglesOffset/Toggles/BadgeTog", "wait 1", "click AchievementPanel/PanelOffset/Anchor/Offset/BadgePanel/BadgeList/BadgeItem_2", "wait 1");
             Assert.Contains("BadgeObjectPanel/Offset/Labels/InstanceName: Goddess badges", badges);
@@ -307,7 +311,8 @@ namespace Client.Tests
 
         // Job 29: the life skill page lists the skills; with no bait the client offers to buy
         // (U2GS_LifeSkillBuyCount adds uses); cooking a recipe (U2GS_UseLifeSkill) takes its
-        // materials and spirit and shows what was made; spirit is bought (U2GS_BuySpirit).
+        // materials and spirit and shows what was made; spirit is bought (U2GS_BuySpirit), the
+        // purchases left today shown from the first open.
         [Fact]
         public void LifeSkillsAreUsedAndBought()
         {
@@ -334,9 +339,11 @@ namespace Client.Tests
                 Assert.Contains("SubPage_MakingResult/Name: Fish soup", life);
                 Play.Do("click LifeSkillPanel/PanelOffset/SubPage_MakingResult/OK");
             }
-            int spirit = Role.spirit;
-            life = Play.Do("click LifeSkillPanel/PublicUI/TopRight/Spirit/Add", "wait 1", "click LifeSkillBuySpiritPanel/Anchor/Offset/OK", "wait 1");
+            int spirit = Role.spirit, bought = Role.spiritBuys;
+            Assert.Contains("ResidueText: Purchases left today: " + (3 - bought), Play.Do("click LifeSkillPanel/PublicUI/TopRight/Spirit/Add", "wait 1"));
+            life = Play.Do("click LifeSkillBuySpiritPanel/Anchor/Offset/OK", "wait 1");
             Assert.Equal(spirit + 50, Role.spirit);
+            Assert.Equal(bought + 1, Role.spiritBuys);
             Assert.Contains("Spirit/Value: " + Role.spirit + "/100", life);
             CloseAll();
         }

@@ -32,6 +32,8 @@ namespace GameServer
         public Dictionary<int, int[]> lifeSkills = new Dictionary<int, int[]>();
         public Dictionary<int, int[]> lifeSkillCounts = new Dictionary<int, int[]>();
         public int spirit;
+        /// <summary>Spirit bought today (the daily counter DailyType_SpiritValue).</summary>
+        public int spiritBuys;
         /// <summary>Goddess cards by id: level, unlock progress (100: ready, 10000: unlocked), forms unlocked, form shown.</summary>
         public Dictionary<int, int[]> goddesses = new Dictionary<int, int[]>();
         public int goddessFighting;
@@ -150,6 +152,7 @@ namespace GameServer.Handlers
                 for (int type = 1; type < (int)LifeSkillType.Count; type++) SendUses(s, type);
                 Props(s, (RolebaseAttribute.PriProp_SpiritValue, r.spirit), (RolebaseAttribute.PriProp_Liveness, r.livenessStore),
                     (RolebaseAttribute.GoddessId, r.goddessFighting));
+                SendSpiritBuys(s);
                 List<WakeInfo> cards = new List<WakeInfo>();
                 foreach (KeyValuePair<int, int[]> g in r.goddesses) cards.Add(Wake(g.Key, g.Value));
                 s.Send(new GS2U_WakeInfoList { m_wakeInfoList = cards });
@@ -332,6 +335,8 @@ namespace GameServer.Handlers
                 if (price.Length < 2 || growth == null || !Spend(s, (byte)RoleDefine.GetWealthTypeOfUseType(price[0]), price[1])) return;
                 s.role.spirit += growth.Energy_limit2;
                 Props(s, (RolebaseAttribute.PriProp_SpiritValue, s.role.spirit));
+                s.role.spiritBuys++;
+                SendSpiritBuys(s);
             });
         }
 
@@ -387,6 +392,11 @@ namespace GameServer.Handlers
             List<lifeSkillCanUseCount> counts = new List<lifeSkillCanUseCount>();
             for (int i = 0; i < 3; i++) counts.Add(new lifeSkillCanUseCount { m_type = (short)((type - 1) * 3 + 1 + i), m_count = (uint)u[i] });
             s.Send(new GS2U_LifeSkillCanUseCount { m_listNew = counts });
+        }
+
+        static void SendSpiritBuys(Session s)
+        {
+            s.Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = new List<PlayerDailyCount> { new PlayerDailyCount { m_dailyType = (uint)Daily.TDailyCounter.DailyType_SpiritValue, m_dailyValue = (uint)s.role.spiritBuys } } });
         }
 
         /// <summary>Exp to a skill: each level's exp (skill_exp, 0 at the top) raises the level.</summary>
