@@ -401,6 +401,11 @@ namespace Guild
             selfContribute = msg.m_selfContribute;
             Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.GuildUpgrade);
             RefreshMyGuild();
+            GuildShopPanel shop = UIManager.Instance.FindUISceneByType<GuildShopPanel>(false);
+            if (shop != null)
+            {
+                shop.UpdateContribute();
+            }
         }
 
         private void OnNetMessage(GS2U_RequestLookMemberList msg)

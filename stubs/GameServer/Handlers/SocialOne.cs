@@ -74,7 +74,7 @@ namespace GameServer
 
 namespace GameServer.Handlers
 {
-    public sealed class SocialOneJobs : IHandlers
+    public sealed partial class SocialOneJobs : IHandlers
     {
         sealed class Settings
         {
@@ -128,7 +128,7 @@ namespace GameServer.Handlers
         }
 
         /// <summary>A guild: the seeded ones and those the players create (kept while the server runs).</summary>
-        sealed class Guild
+        sealed partial class Guild
         {
             public ulong id;
             public string name;
@@ -182,6 +182,7 @@ namespace GameServer.Handlers
             RegisterTeams(server);
             RegisterGuilds(server);
             RegisterGm();
+            RegisterGuildActivities(server);
         }
 
         #region World: the other players, a new role's social state, the state sent at world entry
@@ -1324,8 +1325,8 @@ namespace GameServer.Handlers
             return new GS2U_OpenGuildForm
             {
                 m_guildID = g.id, m_guildName = g.name, m_guildLevel = g.level, m_fightForce = (uint)g.members.Count * 1000, m_memberNumber = (uint)g.members.Count,
-                m_maxMemberNumber = MaxGuildMembers, m_resource = 100, m_liveness = 10, m_notice = g.notice, m_denoter = g.icon, m_shopLevel = 1,
-                m_requestJoinNum = member != null ? (uint)g.applicants.Count : 0, m_selfContribute = 0, m_selfGuildLevel = member != null ? member.guildTitle : (byte)0,
+                m_maxMemberNumber = MaxGuildMembers, m_resource = g.resource, m_liveness = g.liveness, m_notice = g.notice, m_denoter = g.icon, m_shopLevel = 1,
+                m_requestJoinNum = member != null ? (uint)g.applicants.Count : 0, m_selfContribute = member != null ? member.guildContribute : 0, m_selfGuildLevel = member != null ? member.guildTitle : (byte)0,
                 m_cd = g.recruitCd > Now() ? g.recruitCd - Now() : 0,
             };
         }

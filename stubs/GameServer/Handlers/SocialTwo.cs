@@ -697,7 +697,7 @@ namespace GameServer.Handlers
         void SendGuild(Session s)
         {
             JsonNode guild = m_Settings["guild"];
-            if (guild == null) return;
+            if (guild == null || s.role.guildId != 0) return;
             s.Send(new GS2U_OpenGuildForm
             {
                 m_guildID = (ulong)guild["id"], m_guildName = guild["name"].ToString(), m_guildLevel = (byte)(int)(guild["level"] ?? 1),
