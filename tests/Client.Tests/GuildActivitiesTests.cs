@@ -75,7 +75,7 @@ namespace Client.Tests
                 string applied = Play.Do("click GuildBattlePanel/signUp/signUpBtn", "wait 1");
                 Assert.Contains("GuildBattlePanel/List/List/" + Guilds.guildID + "/Lbl1: Moonlight", applied);
                 Assert.Contains("GuildBattlePanel/battle/myself/name: Moonlight", applied);
-                Assert.Equal(funds - 50, Guilds.resource);
+                Assert.Contains("MyGuildPanel/Top/LblMoney: " + (funds - 50), applied);
                 Play.Do("click GuildBattlePanel/battle/battleBtn");
                 Shows("Your guild has signed up already; the battle has not begun.");
                 Assert.Equal(funds - 50, Guilds.resource);
@@ -105,7 +105,7 @@ namespace Client.Tests
                 lina = Row(given, "Lina");
                 Assert.Contains("grid/" + lina + "/process/num: 1/5", given);
                 Assert.Contains("grid/" + lina + "/tips: You have given.", given);
-                Assert.Equal(funds + 10, Guilds.resource);
+                Assert.Contains("MyGuildMemberPanel/Top/LblMoney: " + (funds + 10), given);
                 Assert.Equal(contribution + 5, Guilds.selfContribute);
                 Assert.Equal(shards - 1, InBag(13601));
             }
@@ -159,7 +159,7 @@ namespace Client.Tests
                 Play.Do("click " + Donations + lina + "/contributeBtn", "wait 0.5");
                 string given = Play.Do(Confirm, "wait 2");
                 Assert.Contains("grid/" + Row(given, "Lina") + "/process/num: 1/2", given);
-                Assert.Equal(funds + 10, Guilds.resource);
+                Assert.Contains("MyGuildMemberPanel/Top/LblMoney: " + (funds + 10), given);
                 Assert.Equal(contribution + 5, Guilds.selfContribute);
                 Assert.Equal(shards - 1, InBag(13601));
             }
@@ -218,8 +218,9 @@ namespace Client.Tests
                 Play.Do("click MyGuildPanel/BtnSC");
                 Shows("The shop opens at guild level 3.");
                 Assert.Contains("Upgrade for 20 liveness and 200 wealth to level 3?", Play.Do("click MyGuildPanel/BtnJTSJ", "wait 0.5"));
-                Assert.Contains("MyGuildPanel/Top/LblLV: 3", Play.Do(Confirm, "wait 2"));
-                Assert.Equal(funds - 200, Guilds.resource);
+                string upgraded = Play.Do(Confirm, "wait 2");
+                Assert.Contains("MyGuildPanel/Top/LblLV: 3", upgraded);
+                Assert.Contains("MyGuildPanel/Top/LblMoney: " + (funds - 200), upgraded);
 
                 string shop = Play.Do("click MyGuildPanel/BtnSC", "wait 1");
                 Assert.Contains("GuildShopPanel/Anchor/Offset/List/Row/Name: Guild Ration", shop);

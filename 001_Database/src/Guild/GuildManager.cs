@@ -401,6 +401,11 @@ namespace Guild
             selfContribute = msg.m_selfContribute;
             Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.GuildUpgrade);
             RefreshMyGuild();
+            MyGuildMemberPanel members = UIManager.Instance.FindUISceneByType<MyGuildMemberPanel>(false);
+            if (members != null)
+            {
+                members.UpdateTopUI();
+            }
             GuildShopPanel shop = UIManager.Instance.FindUISceneByType<GuildShopPanel>(false);
             if (shop != null)
             {
