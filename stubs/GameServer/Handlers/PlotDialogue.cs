@@ -39,12 +39,17 @@ namespace GameServer.Handlers
         const float Delay = 1f;
         readonly Dictionary<Session, float> m_Waited = new Dictionary<Session, float>();
 
-        /// <summary>Takes the role back from the plane to the start map, whose NPCs, monsters and objects the client dropped on leaving it.</summary>
+        /// <summary>
+        /// Takes the role back from the plane to the start map: the client leaves the plane in place
+        /// (dropping the map's NPCs, monsters and objects, and hiding the task list as on leaving a
+        /// plane for a map that is no starting point), then enters the start map as any map change,
+        /// whose scene entry shows the task list again and answers U2GS_EnteredMap (the objects come back).
+        /// </summary>
         public static void Back(Session s)
         {
             s.role.mapId = Home;
             s.Send(new Any_ChangeMap { m_mapId = Home, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
-            s.server.EnterMap(s);
+            s.Send(new Any_ChangeMap { m_mapId = Home, m_lineID = (uint)s.line.id, m_x = s.role.x, m_y = s.role.y });
         }
     }
 }
