@@ -1,5 +1,7 @@
 using Database;
 using MapElement;
+using PelnoTra;
+using Common;
 
 namespace TaskSys
 {
@@ -49,16 +51,26 @@ namespace TaskSys
             AddAction_SetTaskStory(eTaskStage.ArravalTarget);
             mRootActuator.NextActuator = new Actuator(() =>
             {
-                TaskUIModule.Instance().ShowCollectBtn(true, itemId, () => { mGathered = true; });
+                // The button gathers as a tap on the point does: the point becomes the auto target.
+                TaskUIModule.Instance().ShowCollectBtn(true, itemId, () =>
+                {
+                    Collection point = GameUtil.GetEntitiesFromWorldState<Collection>()?.Find(c => c.id == collectionId);
+                    if (point != null)
+                    {
+                        LPersistentData.backboard.Write_AutoMissTarget(point.code);
+                        mGathered = true;
+                    }
+                });
                 return true;
             });
             mRootActuator.NextActuator = new Actuator(() =>
             {
-                if (!mGathered)
+                // A tap on the point may have gathered it instead; the button is hidden by CloseReadbar.
+                if (!mGathered && mTaskInterface.TaskState() != eTaskState.Completed)
                 {
                     return false;
                 }
-                TaskUIModule.Instance().ShowCollectBtn(false);
+                TaskUIModule.Instance().CloseReadbar();
                 return true;
             });
             AddAction_SetTaskDoingStory();

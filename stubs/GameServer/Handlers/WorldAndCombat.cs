@@ -147,6 +147,8 @@ namespace GameServer.Handlers
                 SubmitTask(s, task.id);
                 PlotDialogue.Back(s);
             });
+            // The arrival at a task's target asks for the task's buff; the task rows give none.
+            server.On<U2GS_TriggerTaskBuff>((s, msg) => { });
             server.On<U2GS_SumbitTask>((s, msg) => SubmitTask(s, msg.m_taskID));
             server.On<U2GS_RequestHandIn>((s, msg) => SubmitTask(s, msg.m_taskID));
             server.On<U2GS_DropTask>((s, msg) =>
