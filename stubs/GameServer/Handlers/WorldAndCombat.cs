@@ -1,10 +1,10 @@
 // Game server stand-in, issue 17: the world and combat jobs. Moving (the position the client reports
 // is kept), teleporting to another map (its minimum level checked), the world's objects near the
 // player at world entry (a monster, the start map's NPCs, a collection object), skills hitting the
-// monster with the damage of the skill's row, the player killed by the GM command "&die" and revived,
-// the PK mode, talking to NPCs, the role's tasks (accept, hand in, submit, drop), the level-up that
-// unlocks functions ("&level N") and gathering the collection object into the bag. The ids of the
-// objects and tasks come from GameServer.json's "worldJobs" section.
+// monster with the damage of the skill's row (a killed one gives its drop rows), the player killed
+// by the GM command "&die" and revived, the PK mode, talking to NPCs, the role's tasks (accept, hand
+// in, submit, drop), the level-up that unlocks functions ("&level N") and gathering the collection
+// object into the bag. The ids of the objects and tasks come from GameServer.json's "worldJobs" section.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -294,10 +294,25 @@ namespace GameServer.Handlers
                 if (m.hp == 0)
                 {
                     Progress(s, Cfgtask_SubType_KillMonster, (int)m.id);
+                    Loot(s, m);
                     s.Send(new GS2U_Dead { m_deadActorCode = code, m_killerCode = msg.m_code, m_killerName = s.role.name, m_skillID = (uint)msg.m_skillId });
                     monsters.Remove(m);
                 }
             }
+        }
+
+        /// <summary>The killed monster's drop: the item rows of its DropList in the drop table, each at its least count, sent as from the monster (its code).</summary>
+        void Loot(Session s, Thing m)
+        {
+            Cfgmonster row = Cfgmonster.Get((int)m.id);
+            if (row == null || row.DropList == 0) return;
+            foreach (Cfgdrop drop in Cfgdrop.GetAll())
+                if (drop.dropId == row.DropList && drop.dropType == 1)
+                    s.Send(new GS2U_AddNormalItemToBag
+                    {
+                        m_type = 1, m_code = m.code, m_addNum = (uint)drop.min,
+                        m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = (uint)drop.dataId, m_itemUID = s.server.world.NewId(), m_itemSum = (ushort)drop.min } },
+                    });
         }
 
         /// <summary>The first monster near the player strikes it down (the GM command "&amp;die").</summary>
