@@ -13,8 +13,9 @@ namespace Client.Tests
     {
         // The seer's talk (her plot dialogue) gives her vision task; the stand-in takes the role into
         // the vision's plane, where the client reloads the start map's scene in place and sends
-        // U2GS_PlotDialogueEnd; its answer hands the task in and brings the role back to the start
-        // map, whose NPCs come again.
+        // U2GS_PlotDialogueEnd; its answer hands the task in and brings the role back: out of the
+        // plane in place, then onto the start map as any map change, whose scene entry shows the task
+        // list again (leaving the plane hid it) and whose NPCs come again.
         [Fact]
         public void TheSeersVisionEndsWithThePlotDialogueEnd()
         {
@@ -28,10 +29,12 @@ namespace Client.Tests
             Game.Sig.scene.slot_ChangeMap += changed;
             try
             {
-                Play.Do("tap " + seer, "wait 1", "tap " + seer, "wait 0.5");
-                Assert.Contains("NewNpcPanel/NpcName: Seer Ilsa", Host.Screen());
-                Assert.True(Play.Until(() => maps.Count == 2 && role.doneTasks.Contains(GameServer.Handlers.PlotDialogue.Task), 10f), Host.Screen());
-                Assert.Equal(new List<int> { 1791, 1001 }, maps);
+                // Her words show until the return's map change closes them.
+                Play.Do("tap " + seer);
+                Assert.True(Play.Until(() => Host.Screen().Contains("NewNpcPanel/NpcName: Seer Ilsa"), 3f), Host.Screen());
+                Assert.True(Play.Until(() => maps.Count == 3 && role.doneTasks.Contains(GameServer.Handlers.PlotDialogue.Task), 10f), Host.Screen());
+                Assert.Equal(new List<int> { 1791, 1001, 1001 }, maps);
+                Assert.True(Play.Until(() => Host.Screen().Contains("TaskTipsPanel/Anchor/Offset/ToggleGroup/Task: Tasks"), 10f), Host.Screen());
                 Assert.Equal(1001u, role.mapId);
                 Assert.True(Play.Until(() => UnityEngine.GameObject.Find(seer) != null, 5f), Host.Screen());
             }

@@ -7,8 +7,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// The world jobs (issue 17) from the program's start, over the stand-in servers: walking with
-    /// the control pad, talking to an NPC through the task tracker, handing a task in, running to
-    /// the ore of a gathering task.
+    /// the control pad, talking to an NPC through the task tracker, handing a task in, gathering
+    /// the ore of a gathering task, the loot of a killed monster.
     /// </summary>
     [Collection("Play")]
     public class WorldJobsTests
@@ -69,21 +69,40 @@ namespace Client.Tests
                 Play.Do("wait 1", "click " + TaskItem("Talk to the Village Elder"));
                 Assert.True(Play.Until(() => role.doneTasks.Contains(1701), 10f), Host.Screen());
             }
+            // The ore's job (below) may have gone on to the next task.
+            if (role.doneTasks.Contains(1702)) return;
             Assert.True(Play.Until(() => TaskItem("Mine iron ore") != null, 10f), Host.Screen());
             Assert.Contains("Iron for the forge", Host.Screen());
             Assert.Contains("Visit the smith", Host.Screen());
         }
 
-        // Job 12, first part: the gathering task runs the role to the ore the map places (its
-        // MapInfo stub) and offers the collect button with the item's text.
+        // Job 12 and the main line's ore step: the gathering task runs the role to the ore the map
+        // places (its MapInfo stub) and offers the collect button with the item's text; the button
+        // starts the gathering bar, and a step with the pad while it fills cancels it (the mistake).
+        // A tap on the ore (select, then act) gathers it as the herb's does: the step is done, handed
+        // in from the tracker, and the chain goes on to the wolf hunt.
         [Fact]
-        public void TheGatherTaskRunsToTheOre()
+        public void TheGatherTaskGathersTheOreAndTheChainGoesOn()
         {
             TalkingToTheElderCompletesTheTaskAndTheNextComes();
+            GameServer.Role role = Role();
+            if (role.doneTasks.Contains(1702)) return;
             Play.Do("click " + TaskItem("Mine iron ore"));
             Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
             Vector2 ore = new Vector2(10, 7);
             Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
+            Play.Do("click TaskActionUI/AnchorBT/CollectRT/Button");
+            Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Mining..."), 10f), Host.Screen());
+            Play.Do("drag 100 100 200 100 0.3");
+            Assert.True(Play.Until(() => !Host.Screen().Contains("Mining..."), 3f), Host.Screen());
+            Play.Do("drag 200 100 100 100 0.3", "wait 3");
+            Assert.DoesNotContain(801u, role.gathered);
+            string point = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 1) + "]";
+            Play.Do("tap " + point, "wait 1", "tap " + point);
+            Assert.True(Play.Until(() => role.tasks.Exists(t => t.id == 1702 && t.cur == 1), 15f), Host.Screen());
+            Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7001) > 0, 5f), Host.Screen());
+            Play.Do("wait 1", "click " + TaskItem("Mine iron ore"));
+            Assert.True(Play.Until(() => TaskItem("Hunt a Forest Wolf") != null, 10f), Host.Screen());
         }
 
         // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
@@ -108,6 +127,24 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
             Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
             Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
+        }
+
+        // Job 12, loot: the wolf the role kills (a tap selects it, a tap on the selected wolf attacks)
+        // drops its fang, the row of its DropList: the bag takes it from the wolf and says so.
+        [Fact]
+        public void TheKilledWolfDropsItsFangIntoTheBag()
+        {
+            Play.InWorld();
+            int before = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7011);
+            string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
+            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
+            Play.Do("wait 1", "tap " + wolf, "wait 1", "tap " + wolf);
+            Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7011) == before + 1, 90f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("Wolf Fang[-]  x1"), 5f), Host.Screen());
+            // The wolf back for the other jobs (once its body is gone): the start map's monsters placed again, as on entering it.
+            Assert.True(Play.Until(() => Host.Find(wolf) == null, 20f), Host.Screen());
+            Play.host.gameServer.EnterMap(Play.host.gameServer.Players.First());
+            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
         }
 
         // Job 11: the stand-in's level-up to 10 (GM command "&level 10") starts the guide of that
