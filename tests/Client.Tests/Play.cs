@@ -75,22 +75,24 @@ namespace Client.Tests
             return output.Append(Host.Screen()).ToString();
         }
 
+        /// <summary>The exceptions (text and stack) the client logs while the steps run.</summary>
+        public static List<string> Thrown(Action steps)
+        {
+            List<string> thrown = new List<string>();
+            Application.LogCallback keep = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text + "\n" + stack); };
+            Application.logMessageReceived += keep;
+            try { steps(); }
+            finally { Application.logMessageReceived -= keep; }
+            return thrown;
+        }
+
         /// <summary>Runs the commands as Do does, failing when the client logs an exception meanwhile.</summary>
         public static string DoClean(params string[] commands)
         {
-            List<string> exceptions = new List<string>();
-            Application.LogCallback keep = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + stack); };
-            Application.logMessageReceived += keep;
-            try
-            {
-                string output = Do(commands);
-                Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-                return output;
-            }
-            finally
-            {
-                Application.logMessageReceived -= keep;
-            }
+            string output = null;
+            List<string> thrown = Thrown(() => output = Do(commands));
+            Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+            return output;
         }
 
         /// <summary>The client's state is the world, with the main panel showing the local player.</summary>

@@ -82,16 +82,6 @@ namespace Client.Tests
         }
 
         /// <summary>Runs the steps and returns the exceptions the client logged meanwhile.</summary>
-        static List<string> Exceptions(Action steps)
-        {
-            List<string> thrown = new List<string>();
-            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) thrown.Add(condition + "\n" + stack); };
-            Application.logMessageReceived += log;
-            try { steps(); }
-            finally { Application.logMessageReceived -= log; }
-            return thrown;
-        }
-
         static void ToRoleList()
         {
             Play.InWorld();
@@ -127,14 +117,14 @@ namespace Client.Tests
             Assert.Contains("PlayerList/2/Add: New role", deleted);
             Assert.DoesNotContain(account.roles, r => r.name == "Dale");
 
-            List<string> thrown = Exceptions(() =>
+            List<string> thrown = Play.Thrown(() =>
             {
                 Play.Do("click SelectPlayerPanel/Left/PlayerList/1/Icon", "click SelectPlayerPanel/BottomRight/EnterButton");
                 Assert.True(Play.Until(() => Play.inWorld), Host.Screen());
                 Play.Do("wait 3");
             });
             Assert.Contains("Name: Tester", Host.Screen());
-            Assert.Empty(thrown);
+            Assert.True(thrown.Count == 0, string.Join("\n", thrown));
         }
 
         // Job 5: when the game server drops the connection the client offers to reconnect; its
@@ -151,7 +141,7 @@ namespace Client.Tests
             MainPanel before = Play.Panel<MainPanel>();
             try
             {
-                List<string> thrown = Exceptions(() =>
+                List<string> thrown = Play.Thrown(() =>
                 {
                     Play.Do("drop");
                     Assert.True(Play.Until(() => Play.Panel<ReconnectTipsPanel>() != null), Host.Screen());
@@ -166,7 +156,7 @@ namespace Client.Tests
                 Assert.Contains("ContentPanel/Frame/DragableLabel/Label: This week in the fields", notice);
                 Play.Do("click NoticePanel/Anchor/Offset/Other_Btn/Close_Button", "wait 1");
                 Assert.Null(Play.Panel<NoticePanel>());
-                Assert.Empty(thrown);
+                Assert.True(thrown.Count == 0, string.Join("\n", thrown));
             }
             finally
             {
