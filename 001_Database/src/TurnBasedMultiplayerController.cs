@@ -112,7 +112,8 @@ public class TurnBasedMultiplayerController : MonoBehaviour
 
             // Slots are read as "groups/group1/point1" through "point10"; reading stops at the
             // first missing point, so each camp has at most 10 slots.
-            GameObject battlefiledModel = PelroTo.GameAssetsLoader.LoadModelFromFile(m_battleFieldPath).gameObject;
+            // Loaded at once: the pool's loader answers a bundle's model only a frame later.
+            GameObject battlefiledModel = Instantiate(Res.ResManager.Instance.SyncLoadAsset(m_battleFieldPath)) as GameObject;
             if (battlefiledModel != null)
             {
                 battlefiledModel.transform.parent = this.transform;

@@ -110,6 +110,18 @@ public class UIScene : MonoBehaviour
     }
 
     /// <summary>
+    /// A part goes with its panel's view, which DestroyThis closes: the part's OnPreDestroy runs then.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (!isAddByUIManager && m_hasLoaded && !m_hasClosed)
+        {
+            m_hasClosed = true;
+            OnPreDestroy();
+        }
+    }
+
+    /// <summary>
     /// Called when a full-screen scene opened over this one hides it.
     /// </summary>
     public virtual void OnInsertToList()

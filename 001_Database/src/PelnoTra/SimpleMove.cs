@@ -150,7 +150,8 @@ namespace PelnoTra
                 Vector2 moveDir = Vector2.zero;
                 Vector2 moveDestPosition = Vector2.zero;
                 Vector2 currPosition = m_host.position2d;
-                if (m_cmd != null)
+                // Once the controller has moved on (a stop on arrival), the command is no longer a move to read.
+                if (m_cmd != null && (ActionCmdId)m_cmd.id == ActionCmdId.SimpleMove)
                 {
                     m_cmdType = (ActionCmdId)m_cmd.id;
                     using (var reader = m_cmd.CreateReader())

@@ -140,6 +140,8 @@ namespace PelroTo
                 m_cmd.action = cur;
                 m_cmdFromAction = true;
                 bool finished = m_translator == null || m_translator.ActionCmd_Translate(cur.m_cmd, m_cmd);
+                // NoAction, the idle command queued ahead of a command's actions, asks for the idle state and is done.
+                if (cur.m_cmd.GetId() == ActionCmdId.NoAction) { m_cmd.SetId(ActionCmdId.NoAction); finished = true; }
                 if (finished && !cur.isOver) {
                     cur.Finish();
                     if (m_translator != null)
