@@ -253,8 +253,10 @@ public class MainMenuPanel : UIScene
                 RedEnvelopePanel.Open();
                 break;
             case TMenuType.Lottery:
-            case TMenuType.LotteryForm:
                 TreasurehousePanel.Open();
+                break;
+            case TMenuType.LotteryForm:
+                Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_OpenLotteryForm());
                 break;
             case TMenuType.DateCity:
                 DateUndergroundCity.Open();

@@ -306,5 +306,49 @@ namespace Client.Tests
             Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
         }
+
+        // Job 33: the servants' draw from the function menu (row 40 asks for the form): two gold draws
+        // give the gold pool's prizes in turn and fill its total; the reward panel closes back to the form.
+        [Fact]
+        public void Servants_DrawsTwiceAndGoesBackToTheForm()
+        {
+            const string reward = "ForServantRewardPanel/Offset/";
+            string screen = Open(40);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            ulong pond = ulong.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"txtProgressive_0: (\d+)").Groups[1].Value);
+            uint gold = role.money[0];
+            screen = Play.Do("click ForServantsPanel/Offset/InnerPanelBg/Preview_0/Drag", "wait 1", "click " + reward + "Btns/onceLetteryBtn/Bg", "wait 0.5");
+            Assert.Contains("Draw once for 20 gold?", screen);
+            string[] prizes = role.draws % 2 == 0 ? new[] { "18001/Num: 2", "18003/Num: 1" } : new[] { "18003/Num: 1", "18001/Num: 2" };
+            screen = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+            Assert.Contains("itemOneList/item_0/" + prizes[0], screen);
+            screen = Play.Do("click " + reward + "Btns/onceLetteryBtn/Bg", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+            Assert.Contains("itemOneList/item_0/" + prizes[1], screen);
+            Assert.Equal(gold - 40, role.money[0]);
+            screen = Play.Do("click " + reward + "Btns/CloseBtn", "wait 1");
+            Assert.Contains("Progressive/txtProgressive_0: " + (pond + 40) + " gold", screen);
+            Play.Do("click ForServantsPanel/Offset/Btns/CloseBtn");
+            Assert.Null(Play.Panel<ForServantsPanel>());
+            CloseMenu();
+        }
+
+        // Job 33's mistake: ten diamond draws cost more diamonds than the role has; the client says so
+        // and nothing is drawn or paid.
+        [Fact]
+        public void Servants_RefusesADrawWithoutItsCost()
+        {
+            Open(40);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            Assert.True(PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond) < 450);
+            int draws = role.draws;
+            uint diamonds = role.money[2];
+            string screen = Play.Do("click ForServantsPanel/Offset/InnerPanelBg/Preview_1/Drag", "wait 1", "click ForServantRewardPanel/Offset/Btns/tenLetteryBtn/Bg", "wait 1");
+            Assert.Contains("Not enough diamonds.", screen);
+            Assert.Equal(draws, role.draws);
+            Assert.Equal(diamonds, role.money[2]);
+            Play.Do("click ForServantRewardPanel/Offset/Btns/CloseBtn", "wait 1", "click ForServantsPanel/Offset/Btns/CloseBtn");
+            Assert.Null(Play.Panel<ForServantsPanel>());
+            CloseMenu();
+        }
 }
 }
