@@ -114,24 +114,40 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        /// <summary>A world chat line typed in the chat panel (a GM command, as GMPanel sends them), the panel closed again.</summary>
+        static void Chat(string text)
+        {
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input " + text,
+                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
+        }
+
+        // Job 34: on &partnerinvite the role's first friend outside its circle invites it: Aria's
+        // invitation accepted, Bram's refused; on &partnercall Aria calls, and the role flies to her.
         [Fact]
-        public void Partner_AnswersAnInvitationAndACall()
+        public void Partner_AcceptsAnInvitationRefusesAnotherAndAnswersACall()
         {
             Play.InWorld();
-            GameServer.Server server = Play.host.gameServer;
-            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
-            GameServer.Session me = System.Linq.Enumerable.First(server.Players, p => p.role.name == "Tester");
-            // The stand-in sends the invitation; the client's message box answers it.
-            GameServer.Handlers.CompanionsJobs.InvitePartner(me, rowan);
-            string screen = Play.Do("wait 0.5");
-            Assert.Contains("Rowan invites you into a partner circle", screen);
+            GameServer.World world = Play.host.gameServer.world;
+            GameServer.Role me = world.RoleByName("Tester"), aria = world.RoleByName("Aria");
+            Chat("&partnerinvite");
+            Assert.Contains("Aria invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
-            Assert.Equal(new[] { rowan.id, me.role.id }, me.role.partners);
-            // A call for help declined: nothing moves.
-            GameServer.Handlers.CompanionsJobs.CallForHelp(me, rowan);
-            screen = Play.Do("wait 0.5");
-            Assert.Contains("Your partner Rowan asks you to come", screen);
+            Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            Chat("&partnerinvite");
+            Assert.Contains("Bram invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
+            Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            // Aria calls from elsewhere on the map; coming flies the role to her.
+            float ax = aria.x, ay = aria.y;
+            aria.x = me.x + 3;
+            aria.y = me.y + 2;
+            Chat("&partnercall");
+            Assert.Contains("Your partner Aria asks you to come", Host.Screen());
+            Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 1");
+            Assert.Equal(aria.x, me.x);
+            Assert.Equal(aria.y, me.y);
+            aria.x = ax;
+            aria.y = ay;
             Assert.Null(Play.Panel("UIMessagePanel"));
             Assert.True(Play.inWorld);
         }
