@@ -366,5 +366,54 @@ namespace Client.Tests
             Assert.Null(Play.Panel<ForServantsPanel>());
             CloseMenu();
         }
+
+        // Job 32: a territory explored from the territory panel's Explore: two hours, easy, the two
+        // pets the pet editor fills in; the territory shows its countdown and rewards, no pet is free.
+        [Fact]
+        public void PetTerritory_ExploresWithTwoPets()
+        {
+            const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
+            Open(55);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            uint gold = role.money[0];
+            string screen = Play.Do("click " + main + "main/territoryPanel/0/exploitBtn", "wait 1");
+            Assert.Contains("exploitSelect\n  time/grid/2: 2 hours", screen);
+            Assert.Contains("level/grid/1: Easy", screen);
+            Assert.Contains("info/cost/value: 20", screen);
+            Play.Do("click " + main + "exploitSelect/pets/1/bg", "wait 0.5", "click " + main + "editePet/oneKeyBtn", "click " + main + "editePet/saveBtn", "wait 0.5");
+            screen = Play.Do("click " + main + "exploitSelect/exploitBtn", "wait 1");
+            Assert.Contains("main/petCount/value: 0/2", screen);
+            Assert.Contains("territoryPanel/0\n  txt: Territory 1\n  exploitCountDown/value: 0", screen);
+            Assert.Contains("items/grid/0/Num: 2", screen);
+            Assert.Equal(gold - 20, role.money[0]);
+            Assert.Equal(2, role.petTerritories.Count);
+            // The exploration ends here, so the other territory tests find the pets free.
+            role.territories.RemoveAll(t => t.m_territoryID == 1);
+            role.petTerritories.Clear();
+            Common.Singleton<MountAndPet.MAndPManager>.Instance.RequestQueryTerritoryInfo(false);
+            Play.Do("wait 0.5", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
+
+        // Job 32: a plunder search that finds no territory in exploration says so (error 3501).
+        [Fact]
+        public void PetTerritory_SearchFindingNoTerritorySaysSo()
+        {
+            Open(55);
+            var others = new System.Collections.Generic.Dictionary<GameServer.Role, System.Collections.Generic.List<Network.Messages.TerritoryInfo>>();
+            foreach (GameServer.Account a in Play.host.gameServer.world.accounts)
+                foreach (GameServer.Role r in a.roles)
+                {
+                    others[r] = r.territories;
+                    r.territories = new System.Collections.Generic.List<Network.Messages.TerritoryInfo>();
+                }
+            string screen = Play.Do("click PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/main/btns/robBtn", "wait 7");
+            foreach (var o in others) o.Key.territories = o.Value;
+            Assert.Contains("No territory to plunder was found.", screen);
+            Play.Do("click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
 }
 }
