@@ -101,20 +101,57 @@ namespace Client.Tests
             LeaveHome(role, created);
         }
 
-        // Job 77: the home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome).
+        // Job 77: the home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome):
+        // refused while its material (a Name Card) is missing; done once &additem gives one.
         [Fact]
-        public void Home_Upgrades()
+        public void Home_UpgradeRefusedWithoutItsMaterialThenDone()
         {
             Play.InWorld();
             GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
             bool created = EnterHome(role);
             uint level = role.home.level;
+            Assert.Equal(0, GameServer.Handlers.GrowthOneJobs.Count(role, 9102));
             string screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/LevelBtn", "wait 1");
             Assert.Contains("LevelLine/Clone(Clone)/material: Name Card", screen);
+            Assert.Contains("LevelLine/Clone(Clone)/Num: [ff4f4f](0/1)[-]", screen);
+            screen = Play.Do("click LevelRoomPanel/Anchor/LevelLine/Clone(Clone)/Btn", "wait 1");
+            Assert.Contains("Not enough materials", screen);
+            Assert.Equal(level, role.home.level);
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input &additem 9102 1",
+                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/LevelBtn", "wait 1");
+            Assert.Contains("LevelLine/Clone(Clone)/Num: [54cf60](1/1)[-]", screen);
             screen = Play.Do("click LevelRoomPanel/Anchor/LevelLine/Clone(Clone)/Btn", "wait 1");
             Assert.Contains("MyRoomPanel/Anchor/TopLeft/RoomInfo/Level: " + (level + 1), screen);
+            Assert.Equal(0, GameServer.Handlers.GrowthOneJobs.Count(role, 9102));
             role.home.level = level;
             LeaveHome(role, created);
         }
-    }
+    
+
+        // Job 77: a friend's furnished home, its owner not decorating, is visited from MyRoomPanel's
+        // friends list (the row's decorating flag is the owner's build mode, not its furniture).
+        [Fact]
+        public void Home_VisitsAFurnishedHome()
+        {
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role role = server.world.RoleByName("Tester");
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
+            Network.Messages.HomeLayoutInfo piece = new Network.Messages.HomeLayoutInfo { m_uid = server.world.NewId(), m_roleID = rowan.id, m_itemID = 3002, m_gridID = 141 };
+            rowan.home.furniture.Add(piece);
+            bool created = EnterHome(role);
+            string screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
+            Assert.Contains("FriendsPanel/Panel/grid/0/Name: Rowan", screen);
+            screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/FriendsPanel/Panel/grid/0/VisitBtn", "wait 5");
+            Assert.Contains("OtherRoomPanel/Anchor/TopLeft/RoomInfo/Name: Rowan", screen);
+            Play.Do("click OtherRoomPanel/Anchor/TopRight/ReturnBtn", "click OtherRoomPanel/Anchor/leavePanel/back", "wait 5");
+            Assert.True(Play.inWorld);
+            rowan.home.furniture.Remove(piece);
+            if (created) role.home = null;
+            Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose", "wait 1.6", "click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
+        }
+}
 }
