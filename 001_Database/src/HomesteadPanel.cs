@@ -102,7 +102,11 @@ public class HomesteadPanel : UIScene
 
     void Update()
     {
-        // plantation and breed are set in OnUIResLoaded; Update assumes that has already run.
+        // plantation and breed are set in OnUIResLoaded and cleared on closing; a panel closed
+        // earlier in this frame (leaving the home) still gets this Update once and skips it, as
+        // UIScene.Update does.
+        if (hasClosed)
+            return;
         plantation.Update();
         breed.Update();
     }

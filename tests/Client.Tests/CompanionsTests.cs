@@ -62,6 +62,7 @@ namespace Client.Tests
             GameServer.Server server = Play.host.gameServer;
             GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
             rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
+            System.Action clean = HomeMoreTests.NoExceptions();
             Open(60);
             string screen = Play.Do("click HomePanel/btns/infoBtn", "wait 2");
             Assert.Contains("CreateHomePanel/PopupList/Text: Maple Street", screen);
@@ -89,6 +90,7 @@ namespace Client.Tests
             Assert.True(Play.inWorld);
             Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
             CloseMenu();
+            clean();
         }
     
         [Fact]

@@ -24,6 +24,15 @@ namespace Client.Tests
             return created;
         }
 
+        /// <summary>Starts keeping the exceptions the client logs; the action returned stops and fails on any kept.</summary>
+        internal static System.Action NoExceptions()
+        {
+            var thrown = new System.Collections.Generic.List<string>();
+            UnityEngine.Application.LogCallback keep = (text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text + "\n" + stack); };
+            UnityEngine.Application.logMessageReceived += keep;
+            return () => { UnityEngine.Application.logMessageReceived -= keep; Assert.True(thrown.Count == 0, string.Join("\n", thrown)); };
+        }
+
         /// <summary>Leaves the home and closes the home panels and the function menu, as the home tests do.</summary>
         static void LeaveHome(GameServer.Role role, bool created)
         {
@@ -35,11 +44,13 @@ namespace Client.Tests
         }
 
         // Job 77: two pieces from the role's furniture placed and the layout saved
-        // (U2GS_SaveFurniTrueScheme); in build mode again, one is selected and removed.
+        // (U2GS_SaveFurniTrueScheme); in build mode again, one is selected and removed; the home
+        // left, with no exception on the way.
         [Fact]
         public void Home_PlacesTwoPiecesSavesAndRemovesOne()
         {
             Play.InWorld();
+            System.Action clean = NoExceptions();
             GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
             bool created = EnterHome(role);
             var kept = new System.Collections.Generic.List<Network.Messages.HomeLayoutInfo>(role.home.furniture);
@@ -74,6 +85,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<BuildRoomPanel>());
             role.home.furniture.RemoveAll(f => !kept.Contains(f));
             LeaveHome(role, created);
+            clean();
         }
 
         // Job 78 from the start: a planter of the role's own placed before the door, where the role

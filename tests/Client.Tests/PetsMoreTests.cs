@@ -132,5 +132,22 @@ namespace Client.Tests
             Play.Do("click RidePetPanel/PublicUI/TopLeft/Close");
             Assert.Null(Play.Panel<RidePetPanel>());
         }
-    }
+    
+
+        // Job 31: a pet state chosen from the pet head's list: resting puts the fighting pet away
+        // (U2GS_HideMountPet), fighting calls it back (U2GS_ShowMountPet).
+        [Fact]
+        public void Pets_StateChosenFromTheHead()
+        {
+            Play.InWorld();
+            System.Action clean = HomeMoreTests.NoExceptions();
+            const string head = "MainPanel/TopLeft/PetHeadOffset/";
+            Network.Messages.PetBaseInfo pet = Play.host.gameServer.world.RoleByName("Tester").pets.Find(p => p.m_status >= 2);
+            Play.Do("click " + head + "RecallBtn", "wait 0.5", "click " + head + "States/List/3", "wait 1");
+            Assert.Equal(3, pet.m_status);
+            Play.Do("click " + head + "RecallBtn", "wait 0.5", "click " + head + "States/List/0", "wait 1");
+            Assert.Equal(2, pet.m_status);
+            clean();
+        }
+}
 }

@@ -437,10 +437,11 @@ namespace Furniture
         /// <param name="newLevel"></param>
         public void UpgradeHomeSize(int newLevel)
         {
-            // An unchanged level is ignored. Otherwise the new cells are appended after the
-            // current last id, because ids run ring by ring outward and a bigger room only adds
-            // outer rings.
-            if (m_houseLevel == newLevel)
+            // An unchanged level is ignored, and so is a home whose cells aren't built (outside
+            // the home map: its info renamed or upgraded from HomeInfoPanel). Otherwise the new
+            // cells are appended after the current last id, because ids run ring by ring outward
+            // and a bigger room only adds outer rings.
+            if (m_houseLevel == newLevel || m_homeCellList.Count == 0)
                 return;
             m_houseLevel = newLevel;
             Database.Cfghome_level homeLvConfig = Database.Cfghome_level.Get(m_houseLevel);

@@ -282,7 +282,8 @@ namespace Furniture
                     LPersistentData.localPlayer.gameObject.SetActive(true);
                     LPersistentData.localPlayer.fsm.TransTo((uint)EntityState.Idle, null);
                 }
-                UIManager.Instance.FindUISceneByType<HUDPanel>(false).gameObject.SetActive(true);
+                // The head-up display hidden on entering build mode is found among the hidden scenes.
+                UIManager.Instance.FindUISceneByType<HUDPanel>().gameObject.SetActive(true);
             }
         }
 

@@ -88,6 +88,13 @@ namespace Furniture
                     return;
                 }
 
+                // A skin unloaded while its model loaded (the cursor's, placed in the same frame)
+                // has no root left: the model goes back.
+                if (m_roots == null)
+                {
+                    GameAssetsLoader.Unload(trans);
+                    return;
+                }
                 // The pooled transform is reset and then given identity local values so that it
                 // sits exactly on the root, which carries the grid position and rotation.
                 UnityUtils.Reset(trans);
