@@ -62,6 +62,7 @@ namespace Client.Tests
             GameServer.Server server = Play.host.gameServer;
             GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
             rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
+            System.Action clean = HomeMoreTests.NoExceptions();
             Open(60);
             string screen = Play.Do("click HomePanel/btns/infoBtn", "wait 2");
             Assert.Contains("CreateHomePanel/PopupList/Text: Maple Street", screen);
@@ -89,6 +90,7 @@ namespace Client.Tests
             Assert.True(Play.inWorld);
             Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose");
             CloseMenu();
+            clean();
         }
     
         [Fact]
@@ -114,24 +116,40 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        /// <summary>A world chat line typed in the chat panel (a GM command, as GMPanel sends them), the panel closed again.</summary>
+        static void Chat(string text)
+        {
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input " + text,
+                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
+        }
+
+        // Job 34: on &partnerinvite the role's first friend outside its circle invites it: Aria's
+        // invitation accepted, Bram's refused; on &partnercall Aria calls, and the role flies to her.
         [Fact]
-        public void Partner_AnswersAnInvitationAndACall()
+        public void Partner_AcceptsAnInvitationRefusesAnotherAndAnswersACall()
         {
             Play.InWorld();
-            GameServer.Server server = Play.host.gameServer;
-            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
-            GameServer.Session me = System.Linq.Enumerable.First(server.Players, p => p.role.name == "Tester");
-            // The stand-in sends the invitation; the client's message box answers it.
-            GameServer.Handlers.CompanionsJobs.InvitePartner(me, rowan);
-            string screen = Play.Do("wait 0.5");
-            Assert.Contains("Rowan invites you into a partner circle", screen);
+            GameServer.World world = Play.host.gameServer.world;
+            GameServer.Role me = world.RoleByName("Tester"), aria = world.RoleByName("Aria");
+            Chat("&partnerinvite");
+            Assert.Contains("Aria invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
-            Assert.Equal(new[] { rowan.id, me.role.id }, me.role.partners);
-            // A call for help declined: nothing moves.
-            GameServer.Handlers.CompanionsJobs.CallForHelp(me, rowan);
-            screen = Play.Do("wait 0.5");
-            Assert.Contains("Your partner Rowan asks you to come", screen);
+            Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            Chat("&partnerinvite");
+            Assert.Contains("Bram invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
+            Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            // Aria calls from elsewhere on the map; coming flies the role to her.
+            float ax = aria.x, ay = aria.y;
+            aria.x = me.x + 3;
+            aria.y = me.y + 2;
+            Chat("&partnercall");
+            Assert.Contains("Your partner Aria asks you to come", Host.Screen());
+            Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 1");
+            Assert.Equal(aria.x, me.x);
+            Assert.Equal(aria.y, me.y);
+            aria.x = ax;
+            aria.y = ay;
             Assert.Null(Play.Panel("UIMessagePanel"));
             Assert.True(Play.inWorld);
         }
@@ -302,6 +320,99 @@ namespace Client.Tests
             Assert.Contains("MapName/BackPanel/Name: Greenfield", screen);
             Assert.True(Play.inWorld);
             // Back in the world, the territory panel shows again.
+            Play.Do("click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
+
+        // Job 33: the servants' draw from the function menu (row 40 asks for the form): two gold draws
+        // give the gold pool's prizes in turn and fill its total; the reward panel closes back to the form.
+        [Fact]
+        public void Servants_DrawsTwiceAndGoesBackToTheForm()
+        {
+            const string reward = "ForServantRewardPanel/Offset/";
+            string screen = Open(40);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            ulong pond = ulong.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"txtProgressive_0: (\d+)").Groups[1].Value);
+            uint gold = role.money[0];
+            screen = Play.Do("click ForServantsPanel/Offset/InnerPanelBg/Preview_0/Drag", "wait 1", "click " + reward + "Btns/onceLetteryBtn/Bg", "wait 0.5");
+            Assert.Contains("Draw once for 20 gold?", screen);
+            string[] prizes = role.draws % 2 == 0 ? new[] { "18001/Num: 2", "18003/Num: 1" } : new[] { "18003/Num: 1", "18001/Num: 2" };
+            screen = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+            Assert.Contains("itemOneList/item_0/" + prizes[0], screen);
+            screen = Play.Do("click " + reward + "Btns/onceLetteryBtn/Bg", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
+            Assert.Contains("itemOneList/item_0/" + prizes[1], screen);
+            Assert.Equal(gold - 40, role.money[0]);
+            screen = Play.Do("click " + reward + "Btns/CloseBtn", "wait 1");
+            Assert.Contains("Progressive/txtProgressive_0: " + (pond + 40) + " gold", screen);
+            Play.Do("click ForServantsPanel/Offset/Btns/CloseBtn");
+            Assert.Null(Play.Panel<ForServantsPanel>());
+            CloseMenu();
+        }
+
+        // Job 33's mistake: ten diamond draws cost more diamonds than the role has; the client says so
+        // and nothing is drawn or paid.
+        [Fact]
+        public void Servants_RefusesADrawWithoutItsCost()
+        {
+            Open(40);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            Assert.True(PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond) < 450);
+            int draws = role.draws;
+            uint diamonds = role.money[2];
+            string screen = Play.Do("click ForServantsPanel/Offset/InnerPanelBg/Preview_1/Drag", "wait 1", "click ForServantRewardPanel/Offset/Btns/tenLetteryBtn/Bg", "wait 1");
+            Assert.Contains("Not enough diamonds.", screen);
+            Assert.Equal(draws, role.draws);
+            Assert.Equal(diamonds, role.money[2]);
+            Play.Do("click ForServantRewardPanel/Offset/Btns/CloseBtn", "wait 1", "click ForServantsPanel/Offset/Btns/CloseBtn");
+            Assert.Null(Play.Panel<ForServantsPanel>());
+            CloseMenu();
+        }
+
+        // Job 32: a territory explored from the territory panel's Explore: two hours, easy, the two
+        // pets the pet editor fills in; the territory shows its countdown and rewards, no pet is free.
+        [Fact]
+        public void PetTerritory_ExploresWithTwoPets()
+        {
+            const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
+            Open(55);
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            uint gold = role.money[0];
+            string screen = Play.Do("click " + main + "main/territoryPanel/0/exploitBtn", "wait 1");
+            Assert.Contains("exploitSelect\n  time/grid/2: 2 hours", screen);
+            Assert.Contains("level/grid/1: Easy", screen);
+            Assert.Contains("info/cost/value: 20", screen);
+            Play.Do("click " + main + "exploitSelect/pets/1/bg", "wait 0.5", "click " + main + "editePet/oneKeyBtn", "click " + main + "editePet/saveBtn", "wait 0.5");
+            screen = Play.Do("click " + main + "exploitSelect/exploitBtn", "wait 1");
+            Assert.Contains("main/petCount/value: 0/2", screen);
+            Assert.Contains("territoryPanel/0\n  txt: Territory 1\n  exploitCountDown/value: 0", screen);
+            Assert.Contains("items/grid/0/Num: 2", screen);
+            Assert.Equal(gold - 20, role.money[0]);
+            Assert.Equal(2, role.petTerritories.Count);
+            // The exploration ends here, so the other territory tests find the pets free.
+            role.territories.RemoveAll(t => t.m_territoryID == 1);
+            role.petTerritories.Clear();
+            Common.Singleton<MountAndPet.MAndPManager>.Instance.RequestQueryTerritoryInfo(false);
+            Play.Do("wait 0.5", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
+
+        // Job 32: a plunder search that finds no territory in exploration says so (error 3501).
+        [Fact]
+        public void PetTerritory_SearchFindingNoTerritorySaysSo()
+        {
+            Open(55);
+            var others = new System.Collections.Generic.Dictionary<GameServer.Role, System.Collections.Generic.List<Network.Messages.TerritoryInfo>>();
+            foreach (GameServer.Account a in Play.host.gameServer.world.accounts)
+                foreach (GameServer.Role r in a.roles)
+                {
+                    others[r] = r.territories;
+                    r.territories = new System.Collections.Generic.List<Network.Messages.TerritoryInfo>();
+                }
+            string screen = Play.Do("click PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/main/btns/robBtn", "wait 7");
+            foreach (var o in others) o.Key.territories = o.Value;
+            Assert.Contains("No territory to plunder was found.", screen);
             Play.Do("click PetTerritoryPanel/PublicUI/TopLeft/Close");
             Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
