@@ -142,6 +142,30 @@ namespace Client.Tests
             }
         }
 
+        // The prayers' own Wish: the pet picker lists the pets' shards; the Snow Wolf's is wished for
+        // and shows as the role's own wish, 0/5; a second wish is refused by the client.
+        [Fact]
+        public void WishPostedFromThePetPickerOnce()
+        {
+            GuildPanel();
+            const string Picker = "MyGuildMemberPanel/wishPanel/wishPanel/";
+            try
+            {
+                Assert.Contains("panel/grid/1/text: 0/10", Play.Do("click MyGuildPanel/BtnQY", "wait 2", "click MyGuildMemberPanel/wishPanel/wishBtn", "wait 1"));
+                Assert.Contains("Wish for 5 shards of Snow Wolf?", Play.Do("click " + Picker + "panel/grid/0", "wait 0.5"));
+                string wished = Play.Do(Confirm, "wait 2", "click " + Picker + "mask");
+                Assert.Contains("myself/name: Tester", wished);
+                Assert.Contains("myself/process/num: 0/5", wished);
+                Play.Do("click MyGuildMemberPanel/wishPanel/wishBtn");
+                Shows("You have made your wish today.");
+                Assert.DoesNotContain("panel/grid/0/text", Host.Screen());
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
         // Donations: the members' requests for their loop tasks' items; one Spirit Shard given to
         // Lina's raises her request's count, the guild's funds and the role's contribution.
         [Fact]

@@ -101,8 +101,14 @@ namespace GameServer.Handlers
                 SendTo(guild.members, BattleList(guild));
             });
 
-            // Prayers: the members' wishes; one of the wished item given from the bag (once a wish).
+            // Prayers: the members' wishes, the role's own once; one of the wished item given from the bag (once a wish).
             server.On<U2GS_Guild_OpenSupplication_Request>((s, msg) => SendWishes(s));
+            server.On<U2GS_Guild_Supplicate_Request>((s, msg) =>
+            {
+                if (GuildOf(s.role) == null || s.role.wishItem != 0 || WishSize(msg.m_itemID) == 0) return;
+                s.role.wishItem = msg.m_itemID;
+                s.Send(new GS2U_Guild_Supplicate_Ack { m_itemID = msg.m_itemID });
+            });
             server.On<U2GS_Guild_SupplicateGive_Request>((s, msg) =>
             {
                 Guild guild = GuildOf(s.role);
