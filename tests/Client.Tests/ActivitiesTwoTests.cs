@@ -18,6 +18,16 @@ namespace Client.Tests
             return Play.host.gameServer.Players.First();
         }
 
+        /// <summary>Taps an NPC of the start map twice (picked, then talked to once the role has walked to it).</summary>
+        static string Talk(uint npcId)
+        {
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.FindAll<PelnoTra.Npc>().Any(n => n.entityId == npcId), 10));
+            UnityEngine.Transform t = WorldState.activeScene.FindAll<PelnoTra.Npc>().First(n => n.entityId == npcId).transform;
+            string path = t.name;
+            for (UnityEngine.Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+            return Play.Do("tap " + path, "wait 1", "tap " + path, "wait 3");
+        }
+
         /// <summary>Opens a function of the main panel's system menu (the system button toggles the menu; it waits 1.5 s between clicks).</summary>
         static string Menu(string function)
         {
@@ -94,6 +104,8 @@ namespace Client.Tests
             Assert.Contains("List/0/Value: 0/3", tower);
             Assert.Contains("LeftPanel/BOSSname: Tower Guard", tower);
             Assert.Contains("RightPanel/time/value: 02:00", tower);
+            // The floor's boss stands in the preview (its model's height places it).
+            Assert.NotNull(Host.Find("BraveTrialsPanel/PanelOffset/Offset/MAPInfoBasePanel/Info/Preview/Role").GetComponentInChildren<UnityEngine.CharacterController>());
 
             string floor = Play.Do("click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnCheckPoint", "wait 3");
             Assert.Contains("MapName/BackPanel/Name: Trials Tower", floor);
@@ -141,17 +153,16 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 69: talking to the rift keeper asks for its rift: the entries left and the time it
+        // Job 69: talking to the rift keeper on the start map asks for its rift: the entries left and the time it
         // stays open; entering takes the role into the rift and uses an entry.
         [Fact]
         public void RiftKeeperOpensTheRift()
         {
             Play.InWorld();
             uint entries = Me().role.riftEntries;
-            Game.Sig.npc.emit_NPCTalk(77001, 25401);
-            string rift = Play.Do("wait 1");
+            string rift = Talk(25401);
             Assert.Contains("RiftPanel/Anchor/Offset/IncomeTips: Entries left today: " + entries, rift);
-            Assert.Contains("RiftPanel/Anchor/Offset/TimeTips: The rift closes in 6", rift);
+            Assert.Matches("RiftPanel/Anchor/Offset/TimeTips: The rift closes in 5[0-9] s", rift);
             string inside = Play.Do("click RiftPanel/Anchor/Offset/ButtonConfirm", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Rift of Shadows", inside);
             Assert.Equal(entries - 1, Me().role.riftEntries);
@@ -159,7 +170,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 65: the agency master's escort panel shows the day's escorts and rewards; escorting
+        // Job 65: the agency master's (on the start map) escort panel shows the day's escorts and rewards; escorting
         // alone takes the role onto the escort road, where the convoy may be strengthened with a
         // banner bought for diamonds (the gold one costs more than the role has), then the convoy
         // arrives with its goods.
@@ -167,8 +178,7 @@ namespace Client.Tests
         public void ConvoyIsEscortedAlone()
         {
             Play.InWorld();
-            Game.Sig.npc.emit_NPCTalk(77002, 397);
-            string agency = Play.Do("wait 1");
+            string agency = Talk(397);
             Assert.Contains("AlevelEscort/ADescription: Reward: 15W coins", agency);
             Assert.Contains("AlevelEscort/Anum: " + Me().role.escortsSolo + "/3", agency);
             Assert.Contains("SlevelEscort/Snum: " + Me().role.escortsTeam + "/2", agency);
@@ -288,22 +298,21 @@ namespace Client.Tests
             Assert.Null(Play.Panel<TSDPanel>());
         }
 
-        // Job 65: the Chaos Chamber lists the convoys on the road with their robberies; a convoy
+        // Job 65: the Chaos Chamber's master on the start map lists the convoys on the road with their robberies; a convoy
         // robbed as often as it may be is refused; robbing another takes the role onto the road.
         [Fact]
         public void ConvoyIsRobbed()
         {
             Play.InWorld();
             const string Bars = "PlunderPanel/Offset/PlunderProperty/AlevelPlunder/";
-            Game.Sig.npc.emit_NPCTalk(77003, 403);
-            string list = Play.Do("wait 1");
+            string list = Talk(403);
             Assert.Contains(Bars + "PlunderBar_0/Consumption_0: Lina's convoy", list);
             Assert.Contains(Bars + "PlunderBar_1/txtPlundernum_0: 3/3", list);
             string refused = Play.Do("click " + Bars + "PlunderBar_1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 1");
             Assert.Contains("This convoy has been robbed too often already.", refused);
 
-            Game.Sig.npc.emit_NPCTalk(77003, 403);
-            string road = Play.Do("wait 1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
+            Talk(403);
+            string road = Play.Do("click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
             Assert.Contains("MapName/BackPanel/Name: Escort Road", road);
             Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
