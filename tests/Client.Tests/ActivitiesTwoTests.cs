@@ -92,7 +92,8 @@ namespace Client.Tests
         // Job 64: the daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
         // map (its countdown), won, and the next floors climbed to the last, which takes the role
         // back; the last floor's boss is above the role's power, so its challenge warns first; the
-        // second floor's first-kill chest is claimed.
+        // second floor's first-kill chest is claimed. The next day the floors count from the first
+        // again: a sweep takes the cleared ones at once (their coins); then none is left to sweep.
         [Fact]
         public void TrialsTowerIsClimbedToTheTopAndWarnsOfPower()
         {
@@ -129,6 +130,18 @@ namespace Client.Tests
                 Play.Do("click BraveTrialsPanel/PanelOffset/Offset/MAPInfoBasePanel/FirstAward/Get", "wait 2"));
             Assert.Equal(2, role.trialReward);
             Play.Do("click ItemShowPanel/Anchor/Offset/BG", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
+            Assert.Null(Play.Panel<BraveTrialsPanel>());
+
+            role.trialDay--;
+            BraveTrialsPanel.Open();
+            Play.Do("wait 2", "click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnSweepCheckPoint", "wait 1");
+            Assert.Contains("CopyClearPanel/Anchor/Offset/Title/Label: Trials Tower", Play.Do("click CopyClearPanel/Anchor/Offset/warriortrialBtn/btnSweep", "wait 1"));
+            Assert.Equal(4, role.trialFloor);
+            Assert.Equal(2u * (20u + 30u + 40u), role.trialCoins);
+            Assert.Contains("There are no floors left to sweep today.", Play.Do("wait 2", "click CopyClearPanel/Anchor/Offset/warriortrialBtn/btnSweep", "wait 1"));
+            Assert.Equal(2u * (20u + 30u + 40u), role.trialCoins);
+            Play.Do("click CopyClearPanel/Anchor/Offset/Close", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
+            Assert.Null(Play.Panel<CopyClearPanel>());
             Assert.Null(Play.Panel<BraveTrialsPanel>());
             if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }

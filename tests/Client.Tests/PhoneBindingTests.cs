@@ -17,7 +17,7 @@ namespace Client.Tests
         }
 
         // The page shows the reward; an empty number and a wrong code are refused; the code sent binds the
-        // phone, then the reward is taken.
+        // phone (the page turns to its claim), then the reward is taken into the bag.
         [Fact]
         public void PhoneBinding_BindsWithTheSentCode()
         {
@@ -39,13 +39,24 @@ namespace Client.Tests
 
             Play.Do("type " + Page + "InputVerify " + code, "click " + Page + "InputVerify/Button", "wait 1");
             Assert.Equal(13800138000UL, Tester.phone);
-            Play.Do("click " + Page + "ReceiveButton", "wait 1");
+            Assert.False(Enabled("InputVerify/Button"));
+            Assert.True(Enabled("ReceiveButton"));
+            int chests = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(26001);
+            Assert.Contains("Sign-in Chest[-]  x2", Play.Do("click " + Page + "ReceiveButton", "wait 1"));
             Assert.True(Tester.phoneRewardTaken);
+            Assert.Equal(chests + 2, Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(26001));
+            Assert.False(Enabled("ReceiveButton"));
 
             if (Host.Screen().Contains("SysTemMessagePanel/Anchor/Offset/ButtonOne")) Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne");
             Play.Do("click NewWelfarePanel/PublicUI/TopLeft/Close", "wait 1.6", "click MainPanel/BottomLeft/System");
             if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
             Assert.Null(Play.Panel<MainMenuPanel>());
+        }
+
+        /// <summary>Whether a button of the page takes clicks (the page greys a button and turns its collider off).</summary>
+        static bool Enabled(string button)
+        {
+            return Host.Find(Page + button).GetComponent<UnityEngine.BoxCollider>().enabled;
         }
     }
 }

@@ -118,11 +118,59 @@ namespace Client.Tests
             string seven = Open(58);
             Assert.Contains("List/1/tagert/tagetTitle: Reach level 1", seven);
             Assert.Contains("List/1/LeftInfo/CanGet: Claim", seven);
-            Assert.Contains("List/2/LeftInfo/NotGet: Not reached", seven);
             string taken = Play.Do("click SevenDayTagertPanel/Anchor/Offset/Content/SevendayTarget/Rewards/List/1/LeftInfo/CanGet", "wait 1");
             Assert.Contains("List/1/LeftInfo/Geted: Claimed", taken);
             Assert.Contains((ushort)1, Tester.sevenDayTaken);
             Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
+        }
+
+        // Job 75: the seven-day targets and the welfare page's seven-day missions count the role's own
+        // level; one not reached is refused (as the panels would send it), and claimed once the level is reached.
+        [Fact]
+        public void SevenDays_ClaimedOnlyWhenReached()
+        {
+            Play.InWorld();
+            short level = Tester.level;
+            Level(4);
+            string seven = Open(58);
+            Assert.Contains("List/2/tagert/curtaget: (4/[ff0000]5[-])", seven);
+            Assert.Contains("List/2/LeftInfo/NotGet: Not reached", seven);
+            Networker.Instance.SendMessage(new U2GS_SevenDayAimReward_Request { m_id = 2 });
+            Play.Do("wait 1");
+            Assert.DoesNotContain((ushort)2, Tester.sevenDayTaken);
+            Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
+
+            // (The page is a panel of its own: its labels are shown from it.)
+            const string Page = "NewWelfarePanel/PanelOffset/Content/SevendayTarget/", M = "Rewards/List/2/";
+            Open(26);
+            string missions = Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/SevendayTarget", "wait 1");
+            Assert.Contains("TitlePrompt: Day 1 of your first seven", missions);
+            Assert.Contains(M + "txtProgress: Progress: 4/5", missions);
+            Assert.Contains(M + "LeftInfo/NotGet/Text: Go", missions);
+            Networker.Instance.SendMessage(new U2GS_SevenMissionCompletion { m_missionid = 2 });
+            Play.Do("wait 1");
+            Assert.DoesNotContain((ushort)2, Tester.sevenMissionsTaken);
+
+            Level(5);
+            int meals = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(26002);
+            Play.Do("click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/MoneyTree", "click NewWelfarePanel/PublicUI/TogglesOffset/Toggles/SevendayTarget", "wait 1");
+            Assert.Contains(M + "LeftInfo/Geted: Claimed", Play.Do("click " + Page + M + "LeftInfo/NotGet", "wait 1"));
+            Assert.Equal(meals + 2, Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(26002));
+            Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
+
+            Assert.Contains("List/2/tagert/curtaget: (5/[00ff00]5[-])", Open(58));
+            Assert.Contains("List/2/LeftInfo/Geted: Claimed", Play.Do("click SevenDayTagertPanel/Anchor/Offset/Content/SevendayTarget/Rewards/List/2/LeftInfo/CanGet", "wait 1"));
+            Assert.Contains((ushort)2, Tester.sevenDayTaken);
+            Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
+            Level(level);
+        }
+
+        /// <summary>The role's level by the GM command (world chat "&level").</summary>
+        static void Level(short level)
+        {
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&level " + level, 0ul, "");
+            Assert.True(Play.Until(() => PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) == level, 5f));
+            Play.Do("wait 0.5");
         }
 
         // Job 80: the settings change the picture quality, power saving and mail from friends only;

@@ -11,12 +11,13 @@ namespace GameServer
 {
     public sealed partial class Role
     {
-        /// <summary>The trials tower (job 64): best floor, the floor to fight next, first-kill rewards taken up to, clears today, coins.</summary>
+        /// <summary>The trials tower (job 64): best floor, the floor to fight next, first-kill rewards taken up to, clears today, coins; the day of the year they count for.</summary>
         public ushort trialRecord;
         public ushort trialFloor = 1;
         public ushort trialReward;
         public uint trialClears;
         public uint trialCoins;
+        public int trialDay;
         /// <summary>The map the role left for the tower (0: not in the tower; leaving it is issue 24's U2GS_LeaveCopyMap).</summary>
         public uint trialReturnMap;
         /// <summary>Escorts done today, alone and as a team; the map left for the escort road (job 65).</summary>
@@ -506,9 +507,19 @@ namespace GameServer.Handlers
         /// <summary>Seconds from entering a floor to its boss falling (the stand-in's word for the fight).</summary>
         const float FloorFight = 4f;
 
+        /// <summary>A new day: the floors count again from the first (the tower panel's hint), the clears from none.</summary>
+        static void NewTrialDay(Role r)
+        {
+            if (r.trialDay == DateTime.UtcNow.DayOfYear) return;
+            r.trialDay = DateTime.UtcNow.DayOfYear;
+            r.trialFloor = 1;
+            r.trialClears = 0;
+        }
+
         static void SendTrial(Session s)
         {
             Role r = s.role;
+            NewTrialDay(r);
             s.Send(new GS2U_InitWarriorTrialAck
             {
                 m_record = r.trialRecord, m_cur = r.trialFloor, m_max = (ushort)Database.Cfgwarriortrial.rowCount,
@@ -540,9 +551,11 @@ namespace GameServer.Handlers
             });
             // The last floor done: back to the map the role came from.
             server.On<U2GS_CompleteWarriorTrail>((s, msg) => LeaveTower(s));
+            // A sweep: the floors from the next one up to the best floor, their coins at once.
             server.On<U2GS_SweepWarriorTrial>((s, msg) =>
             {
                 Role r = s.role;
+                NewTrialDay(r);
                 for (; r.trialFloor <= r.trialRecord; r.trialFloor++)
                     r.trialCoins += (uint)Database.Cfgwarriortrial.Get(r.trialFloor).coinnum;
                 s.Send(new GS2U_SweepWarriorTrialSuccess { m_record = r.trialRecord, m_cur = r.trialFloor, m_coin = r.trialCoins });

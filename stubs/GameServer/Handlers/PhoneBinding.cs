@@ -3,7 +3,7 @@
 // number to its "send", and it answers with a verify id; it sends no SMS, the code it made stays readable
 // here (SmsService.Sent). At world entry the switch that shows the page (1673603, Hide_MobileBind), and the
 // page's state (sign-in slot 8, in Welfare.cs's GS2U_SignIn); U2GS_BindPhone binds when the code matches the one sent to that number,
-// BindPhoneAwardGet takes the reward once.
+// BindPhoneAwardGet takes the reward (the page's items, into the bag) once.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -108,6 +108,7 @@ namespace GameServer.Handlers
             {
                 if (s.role.phone == 0 || s.role.phoneRewardTaken) return;
                 s.role.phoneRewardTaken = true;
+                foreach (SignItem item in State(s.role).m_itemList) EconomyJobs.Give(s, item.m_itemID, item.m_itemNumber);
                 s.Send(new BindPhoneAwardGet());
             });
         }
