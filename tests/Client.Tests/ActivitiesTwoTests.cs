@@ -18,14 +18,30 @@ namespace Client.Tests
             return Play.host.gameServer.Players.First();
         }
 
-        /// <summary>Taps an NPC of the start map twice (picked, then talked to once the role has walked to it).</summary>
-        static string Talk(uint npcId)
+        /// <summary>Taps an NPC of the start map twice (picked, then talked to once the role has walked to it) until its panel opens.</summary>
+        static string Talk(uint npcId, string panel)
         {
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.FindAll<PelnoTra.Npc>().Any(n => n.entityId == npcId), 10));
             UnityEngine.Transform t = WorldState.activeScene.FindAll<PelnoTra.Npc>().First(n => n.entityId == npcId).transform;
             string path = t.name;
             for (UnityEngine.Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
-            return Play.Do("tap " + path, "wait 1", "tap " + path, "wait 3");
+            // Out of sight, the role walks toward it with the control pad first (a drag right walks east, up north).
+            for (int i = 0; i < 20; i++)
+            {
+                UnityEngine.Vector3 to = t.position - WorldState.activeScene.GetLocalPlayer().position;
+                UnityEngine.Vector2 way = new UnityEngine.Vector2(to.x, to.z);
+                if (way.magnitude < 6) break;
+                way = way.normalized * 100;
+                Play.Do("drag 100 100 " + (int)(100 + way.x) + " " + (int)(100 + way.y) + " 0.5");
+            }
+            // (Just back on the map, the role may not take the first taps.)
+            for (int i = 0; i < 3 && Play.Panel(panel) == null; i++)
+            {
+                Play.Do("tap " + path, "wait 1", "tap " + path);
+                Play.Until(() => Play.Panel(panel) != null, 5);
+            }
+            Assert.True(Play.Panel(panel) != null, Host.Screen());
+            return Play.Do("wait 1");
         }
 
         /// <summary>Opens a function of the main panel's system menu (the system button toggles the menu; it waits 1.5 s between clicks).</summary>
@@ -173,9 +189,9 @@ namespace Client.Tests
         {
             Play.InWorld();
             uint entries = Me().role.riftEntries;
-            string rift = Talk(25401);
+            string rift = Talk(25401, "RiftPanel");
             Assert.Contains("RiftPanel/Anchor/Offset/IncomeTips: Entries left today: " + entries, rift);
-            Assert.Matches("RiftPanel/Anchor/Offset/TimeTips: The rift closes in 5[0-9] s", rift);
+            Assert.Matches("RiftPanel/Anchor/Offset/TimeTips: The rift closes in (5[0-9]|60) s", rift);
             string inside = Play.Do("click RiftPanel/Anchor/Offset/ButtonConfirm", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Rift of Shadows", inside);
             Assert.Equal(entries - 1, Me().role.riftEntries);
@@ -191,7 +207,7 @@ namespace Client.Tests
         public void ConvoyIsEscortedAlone()
         {
             Play.InWorld();
-            string agency = Talk(397);
+            string agency = Talk(397, "EscortPanel");
             Assert.Contains("AlevelEscort/ADescription: Reward: 15W coins", agency);
             Assert.Contains("AlevelEscort/Anum: " + Me().role.escortsSolo + "/3", agency);
             Assert.Contains("SlevelEscort/Snum: " + Me().role.escortsTeam + "/2", agency);
@@ -318,13 +334,13 @@ namespace Client.Tests
         {
             Play.InWorld();
             const string Bars = "PlunderPanel/Offset/PlunderProperty/AlevelPlunder/";
-            string list = Talk(403);
+            string list = Talk(403, "PlunderPanel");
             Assert.Contains(Bars + "PlunderBar_0/Consumption_0: Lina's convoy", list);
             Assert.Contains(Bars + "PlunderBar_1/txtPlundernum_0: 3/3", list);
             string refused = Play.Do("click " + Bars + "PlunderBar_1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 1");
             Assert.Contains("This convoy has been robbed too often already.", refused);
 
-            Talk(403);
+            Talk(403, "PlunderPanel");
             string road = Play.Do("click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
             Assert.Contains("MapName/BackPanel/Name: Escort Road", road);
             Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
