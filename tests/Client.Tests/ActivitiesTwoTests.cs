@@ -18,6 +18,32 @@ namespace Client.Tests
             return Play.host.gameServer.Players.First();
         }
 
+        /// <summary>Taps an NPC of the start map twice (picked, then talked to once the role has walked to it) until its panel opens.</summary>
+        static string Talk(uint npcId, string panel)
+        {
+            Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.FindAll<PelnoTra.Npc>().Any(n => n.entityId == npcId), 10));
+            UnityEngine.Transform t = WorldState.activeScene.FindAll<PelnoTra.Npc>().First(n => n.entityId == npcId).transform;
+            string path = t.name;
+            for (UnityEngine.Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+            // Out of sight, the role walks toward it with the control pad first (a drag right walks east, up north).
+            for (int i = 0; i < 20; i++)
+            {
+                UnityEngine.Vector3 to = t.position - WorldState.activeScene.GetLocalPlayer().position;
+                UnityEngine.Vector2 way = new UnityEngine.Vector2(to.x, to.z);
+                if (way.magnitude < 6) break;
+                way = way.normalized * 100;
+                Play.Do("drag 100 100 " + (int)(100 + way.x) + " " + (int)(100 + way.y) + " 0.5");
+            }
+            // (Just back on the map, the role may not take the first taps.)
+            for (int i = 0; i < 3 && Play.Panel(panel) == null; i++)
+            {
+                Play.Do("tap " + path, "wait 1", "tap " + path);
+                Play.Until(() => Play.Panel(panel) != null, 5);
+            }
+            Assert.True(Play.Panel(panel) != null, Host.Screen());
+            return Play.Do("wait 1");
+        }
+
         /// <summary>Opens a function of the main panel's system menu (the system button toggles the menu; it waits 1.5 s between clicks).</summary>
         static string Menu(string function)
         {
@@ -82,7 +108,8 @@ namespace Client.Tests
         // Job 64: the daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
         // map (its countdown), won, and the next floors climbed to the last, which takes the role
         // back; the last floor's boss is above the role's power, so its challenge warns first; the
-        // second floor's first-kill chest is claimed.
+        // second floor's first-kill chest is claimed. The next day the floors count from the first
+        // again: a sweep takes the cleared ones at once (their coins); then none is left to sweep.
         [Fact]
         public void TrialsTowerIsClimbedToTheTopAndWarnsOfPower()
         {
@@ -94,6 +121,8 @@ namespace Client.Tests
             Assert.Contains("List/0/Value: 0/3", tower);
             Assert.Contains("LeftPanel/BOSSname: Tower Guard", tower);
             Assert.Contains("RightPanel/time/value: 02:00", tower);
+            // The floor's boss stands in the preview (its model's height places it).
+            Assert.NotNull(Host.Find("BraveTrialsPanel/PanelOffset/Offset/MAPInfoBasePanel/Info/Preview/Role").GetComponentInChildren<UnityEngine.CharacterController>());
 
             string floor = Play.Do("click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnCheckPoint", "wait 3");
             Assert.Contains("MapName/BackPanel/Name: Trials Tower", floor);
@@ -118,6 +147,18 @@ namespace Client.Tests
             Assert.Equal(2, role.trialReward);
             Play.Do("click ItemShowPanel/Anchor/Offset/BG", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
             Assert.Null(Play.Panel<BraveTrialsPanel>());
+
+            role.trialDay--;
+            BraveTrialsPanel.Open();
+            Play.Do("wait 2", "click BraveTrialsPanel/PanelOffset/Offset/RightPanel/Atrribute/btnSweepCheckPoint", "wait 1");
+            Assert.Contains("CopyClearPanel/Anchor/Offset/Title/Label: Trials Tower", Play.Do("click CopyClearPanel/Anchor/Offset/warriortrialBtn/btnSweep", "wait 1"));
+            Assert.Equal(4, role.trialFloor);
+            Assert.Equal(2u * (20u + 30u + 40u), role.trialCoins);
+            Assert.Contains("There are no floors left to sweep today.", Play.Do("wait 2", "click CopyClearPanel/Anchor/Offset/warriortrialBtn/btnSweep", "wait 1"));
+            Assert.Equal(2u * (20u + 30u + 40u), role.trialCoins);
+            Play.Do("click CopyClearPanel/Anchor/Offset/Close", "click BraveTrialsPanel/PanelOffset/Offset/ButtonClose");
+            Assert.Null(Play.Panel<CopyClearPanel>());
+            Assert.Null(Play.Panel<BraveTrialsPanel>());
             if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }
 
@@ -141,17 +182,16 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 69: talking to the rift keeper asks for its rift: the entries left and the time it
+        // Job 69: talking to the rift keeper on the start map asks for its rift: the entries left and the time it
         // stays open; entering takes the role into the rift and uses an entry.
         [Fact]
         public void RiftKeeperOpensTheRift()
         {
             Play.InWorld();
             uint entries = Me().role.riftEntries;
-            Game.Sig.npc.emit_NPCTalk(77001, 25401);
-            string rift = Play.Do("wait 1");
+            string rift = Talk(25401, "RiftPanel");
             Assert.Contains("RiftPanel/Anchor/Offset/IncomeTips: Entries left today: " + entries, rift);
-            Assert.Contains("RiftPanel/Anchor/Offset/TimeTips: The rift closes in 6", rift);
+            Assert.Matches("RiftPanel/Anchor/Offset/TimeTips: The rift closes in (5[0-9]|60) s", rift);
             string inside = Play.Do("click RiftPanel/Anchor/Offset/ButtonConfirm", "wait 5");
             Assert.Contains("MapName/BackPanel/Name: Rift of Shadows", inside);
             Assert.Equal(entries - 1, Me().role.riftEntries);
@@ -159,7 +199,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 65: the agency master's escort panel shows the day's escorts and rewards; escorting
+        // Job 65: the agency master's (on the start map) escort panel shows the day's escorts and rewards; escorting
         // alone takes the role onto the escort road, where the convoy may be strengthened with a
         // banner bought for diamonds (the gold one costs more than the role has), then the convoy
         // arrives with its goods.
@@ -167,8 +207,7 @@ namespace Client.Tests
         public void ConvoyIsEscortedAlone()
         {
             Play.InWorld();
-            Game.Sig.npc.emit_NPCTalk(77002, 397);
-            string agency = Play.Do("wait 1");
+            string agency = Talk(397, "EscortPanel");
             Assert.Contains("AlevelEscort/ADescription: Reward: 15W coins", agency);
             Assert.Contains("AlevelEscort/Anum: " + Me().role.escortsSolo + "/3", agency);
             Assert.Contains("SlevelEscort/Snum: " + Me().role.escortsTeam + "/2", agency);
@@ -288,22 +327,21 @@ namespace Client.Tests
             Assert.Null(Play.Panel<TSDPanel>());
         }
 
-        // Job 65: the Chaos Chamber lists the convoys on the road with their robberies; a convoy
+        // Job 65: the Chaos Chamber's master on the start map lists the convoys on the road with their robberies; a convoy
         // robbed as often as it may be is refused; robbing another takes the role onto the road.
         [Fact]
         public void ConvoyIsRobbed()
         {
             Play.InWorld();
             const string Bars = "PlunderPanel/Offset/PlunderProperty/AlevelPlunder/";
-            Game.Sig.npc.emit_NPCTalk(77003, 403);
-            string list = Play.Do("wait 1");
+            string list = Talk(403, "PlunderPanel");
             Assert.Contains(Bars + "PlunderBar_0/Consumption_0: Lina's convoy", list);
             Assert.Contains(Bars + "PlunderBar_1/txtPlundernum_0: 3/3", list);
             string refused = Play.Do("click " + Bars + "PlunderBar_1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 1");
             Assert.Contains("This convoy has been robbed too often already.", refused);
 
-            Game.Sig.npc.emit_NPCTalk(77003, 403);
-            string road = Play.Do("wait 1", "click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
+            Talk(403, "PlunderPanel");
+            string road = Play.Do("click PlunderPanel/Offset/PlunderProperty/SlevelPlunder/PlunderButton", "wait 4");
             Assert.Contains("MapName/BackPanel/Name: Escort Road", road);
             Play.Do("click MainPanel/TopRight/ActivityOffset/LeaveCopyMap", "wait 0.5", "click SysTemMessagePanel/Anchor/Offset/ButtonOne");
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
