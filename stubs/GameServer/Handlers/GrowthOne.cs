@@ -389,22 +389,22 @@ namespace GameServer.Handlers
             s.Send(new GS2U_DeleteGoods { m_type = g.bag, m_goodsUIDs = new List<ulong> { g.uid } });
         }
 
-        /// <summary>Adds items (to a stack of the same id, else a new one) or one equipment per count.</summary>
-        internal static void Give(Session s, uint itemId, int count)
+        /// <summary>Adds items (to a stack of the same id, else a new one) or one equipment per count; code: the monster that dropped them (0: none).</summary>
+        internal static void Give(Session s, uint itemId, int count, ulong code = 0)
         {
             if (Cfgequipment.GetFromDict((int)itemId) != null)
             {
                 for (int i = 0; i < count; i++)
                 {
                     Good equip = NewGood(s.server.world, s.role, itemId, 1);
-                    s.Send(new GS2U_AddEquipItemToBag { m_type = equip.bag, m_code = 0, m_items = new List<EquipItemInfo> { EquipInfoOf(equip) } });
+                    s.Send(new GS2U_AddEquipItemToBag { m_type = equip.bag, m_code = code, m_items = new List<EquipItemInfo> { EquipInfoOf(equip) } });
                 }
                 return;
             }
             Good good = s.role.goods.Find(g => g.itemId == itemId && g.bag == BagOf(itemId));
             if (good != null) good.count += (ushort)count;
             else good = NewGood(s.server.world, s.role, itemId, (ushort)count);
-            s.Send(new GS2U_AddNormalItemToBag { m_type = good.bag, m_code = 0, m_addNum = (uint)count, m_items = new List<NormalItemInfo> { ItemInfoOf(good) } });
+            s.Send(new GS2U_AddNormalItemToBag { m_type = good.bag, m_code = code, m_addNum = (uint)count, m_items = new List<NormalItemInfo> { ItemInfoOf(good) } });
         }
 
         #endregion

@@ -308,11 +308,7 @@ namespace GameServer.Handlers
             if (row == null || row.DropList == 0) return;
             foreach (Cfgdrop drop in Cfgdrop.GetAll())
                 if (drop.dropId == row.DropList && drop.dropType == 1)
-                    s.Send(new GS2U_AddNormalItemToBag
-                    {
-                        m_type = 1, m_code = m.code, m_addNum = (uint)drop.min,
-                        m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = (uint)drop.dataId, m_itemUID = s.server.world.NewId(), m_itemSum = (ushort)drop.min } },
-                    });
+                    GrowthOneJobs.Give(s, (uint)drop.dataId, drop.min, m.code);
         }
 
         /// <summary>The first monster near the player strikes it down (the GM command "&amp;die").</summary>
