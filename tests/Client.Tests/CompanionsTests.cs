@@ -1,5 +1,7 @@
 // Issue 20's jobs from the start: companions and home (mounts and pets, the home, the wardrobe),
 // each opened from the main panel's function menu and run against the game server stand-in.
+using System;
+using System.Linq;
 using Closet.UI;
 using Xunit;
 
@@ -123,28 +125,33 @@ namespace Client.Tests
                 "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
         }
 
-        // Job 34: on &partnerinvite the role's first friend outside its circle invites it: Aria's
-        // invitation accepted, Bram's refused; on &partnercall Aria calls, and the role flies to her.
+        // Job 34: on &partnerinvite the role's first friend outside its circle invites it: the first
+        // invitation accepted, the next friend's refused; on &partnercall the partner calls, and the
+        // role flies to it.
         [Fact]
         public void Partner_AcceptsAnInvitationRefusesAnotherAndAnswersACall()
         {
             Play.InWorld();
             GameServer.World world = Play.host.gameServer.world;
-            GameServer.Role me = world.RoleByName("Tester"), aria = world.RoleByName("Aria");
+            GameServer.Role me = world.RoleByName("Tester");
+            // The inviter is the first friend outside the circle (the friend list as the other jobs left it).
+            Func<GameServer.Role> inviter = () => me.friends.Select(id => world.accounts.SelectMany(a => a.roles).FirstOrDefault(r => r.id == id))
+                .First(r => r != null && !me.partners.Contains(r.id));
+            GameServer.Role aria = inviter();
             Chat("&partnerinvite");
-            Assert.Contains("Aria invites you into a partner circle", Host.Screen());
+            Assert.Contains(aria.name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
             Assert.Equal(new[] { aria.id, me.id }, me.partners);
             Chat("&partnerinvite");
-            Assert.Contains("Bram invites you into a partner circle", Host.Screen());
+            Assert.Contains(inviter().name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
             Assert.Equal(new[] { aria.id, me.id }, me.partners);
-            // Aria calls from elsewhere on the map; coming flies the role to her.
+            // The partner calls from elsewhere on the map; coming flies the role there.
             float ax = aria.x, ay = aria.y;
             aria.x = me.x + 3;
             aria.y = me.y + 2;
             Chat("&partnercall");
-            Assert.Contains("Your partner Aria asks you to come", Host.Screen());
+            Assert.Contains("Your partner " + aria.name + " asks you to come", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 1");
             Assert.Equal(aria.x, me.x);
             Assert.Equal(aria.y, me.y);
