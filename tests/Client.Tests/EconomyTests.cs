@@ -91,13 +91,17 @@ namespace Client.Tests
             Close(Play.Panel<NewShopPanel>());
         }
 
-        // Job 49: a shop NPC's goods (what its dialogue asks for) and the carry-store's (what the
-        // bag's shop button asks for), from the npcstore table; two goods bought in bound gold.
+        // Job 49: the peddler's goods (his dialogue's shop button) and the carry-store's (what the
+        // bag's shop button asks for), from the npcstore table; two goods bought in bound gold; a
+        // good dearer than the role's gold is refused with the client's text.
         [Fact]
         public void NpcShopAndCarryStoreSellTheirGoods()
         {
             Play.InWorld();
-            Singleton<NPCShop>.Instance.RequestItemList(1, 1);
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(3701);
+            string peddler = "tap [Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            Assert.Contains("Btn1/Label: Shop", Play.Do(peddler, "wait 1", peddler, "wait 3"));
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1");
             Assert.True(Play.Until(() => Play.Panel<NPCShopContainerPanel>() != null), Host.Screen());
             string shop = Play.Do("wait 1");
             Assert.Contains("Sprite/1/Name: Healing Potion", shop);
@@ -107,6 +111,10 @@ namespace Client.Tests
             Assert.Contains("Buy 1 x Mana Potion for 80?", Play.Do("click " + Offset + "Package/Panel/Sprite/2", "click " + Offset + "BuyInfo/BuyButton"));
             Play.Do(Confirm);
             Assert.True(Play.Until(() => Money(RolebaseAttribute.BindGold) + Money(RolebaseAttribute.Gold) == gold - 80 && InBag(23012) == potions + 1), Host.Screen());
+            int crystals = InBag(23014);
+            Play.Do("click " + Offset + "Package/Panel/Sprite/4", "click " + Offset + "BuyInfo/BuyButton", Confirm);
+            Assert.True(Play.Until(() => Host.Screen().Contains("Not enough resources."), 5f), Host.Screen());
+            Assert.Equal(crystals, InBag(23014));
             Close(Play.Panel<NPCShopContainerPanel>());
 
             CarryStorePanel.Open();
