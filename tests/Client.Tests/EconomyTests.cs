@@ -43,6 +43,15 @@ namespace Client.Tests
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + id, "wait 1");
         }
 
+        /// <summary>Talks to the peddler on the start map (npc 3701), whose dialogue has the shop and the lucky draw.</summary>
+        static string Peddler()
+        {
+            Play.InWorld();
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(3701);
+            string peddler = "tap [Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            return Play.Do(peddler, "wait 1", peddler, "wait 3");
+        }
+
         static void Close(UIScene panel)
         {
             if (panel != null) UIManager.Instance.CloseScene(panel);
@@ -97,10 +106,7 @@ namespace Client.Tests
         [Fact]
         public void NpcShopAndCarryStoreSellTheirGoods()
         {
-            Play.InWorld();
-            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(3701);
-            string peddler = "tap [Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
-            Assert.Contains("Btn1/Label: Shop", Play.Do(peddler, "wait 1", peddler, "wait 3"));
+            Assert.Contains("Btn1/Label: Shop", Peddler());
             Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1");
             Assert.True(Play.Until(() => Play.Panel<NPCShopContainerPanel>() != null), Host.Screen());
             string shop = Play.Do("wait 1");
@@ -202,14 +208,15 @@ namespace Client.Tests
             Close(Play.Panel<RechargeActivityPanel>());
         }
 
-        // Job 52: lucky coins draw the Lottery table's prizes until none is left, then the client's
-        // text; the treasure house's free draw shows its prize and a draw dearer than the diamonds
-        // held gets the client's text; a star-moon box bought in the mall opens with its key.
+        // Job 52: lucky coins (the peddler's lucky draw) draw the Lottery table's prizes until none
+        // is left, then the client's text; the treasure house's free draw shows its prize and a
+        // draw dearer than the diamonds held gets the client's text; a star-moon box bought in the
+        // mall opens with its key.
         [Fact]
         public void LotteriesDrawAndRefuseWithoutTheCost()
         {
-            Play.InWorld();
-            Singleton<SinglePanelMgr>.Instance.GetLuckyIconPanel();
+            Assert.Contains("Btn2/Label: Lucky draw", Peddler());
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn2");
             Assert.True(Play.Until(() => Play.Panel<LuckyCoinPanel>() != null), Host.Screen());
             Play.Do("wait 0.5");
             const string Draw = "click LuckyCoinPanel/Anchor/Offset/Btn/GoButton";
