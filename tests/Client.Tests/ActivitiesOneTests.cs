@@ -222,20 +222,25 @@ namespace Client.Tests
             Close<BattleRoyaleEnterPanel>();
         }
 
-        // Job 61: talking to the race marshal opens BikeRaceEnterPanel; signing up closes it
-        // with the client's note, and the stand-in counts the role in.
+        // Job 61: the limited tab's Join walks to the race marshal on the start map, whose talk
+        // opens BikeRaceEnterPanel; signing up closes it with the client's note; on the race map
+        // the riders' ranks, then the result (the role over the line in its time, the stand-in's
+        // rider not) show; the result's button leaves.
         [Fact]
-        public void BikeRaceSignsUp()
+        public void BikeRaceIsRunToItsResult()
         {
-            OpenActivities();
-            Game.Sig.npc.emit_NPCTalk(0, 4111);
-            string panel = Play.Do("wait 0.5");
-            Assert.Contains("match/me/name: Tester", panel);
+            JoinLimited("BikeRace", 1);
+            Assert.True(Play.Until(() => Play.Panel<BikeRaceEnterPanel>() != null, 30f), Host.Screen());
+            Assert.Contains("match/me/name: Tester", Host.Screen());
             Assert.Contains("Signed up for the bike race.", Play.Do("click BikeRaceEnterPanel/Anchor/Offset/Content/matchBtn", "wait 0.5"));
             Assert.True(Role().raceTime >= 0f);
             Assert.True(Play.Until(() => MapId() == 2441, 30f), Host.Screen());
-            Assert.True(Play.Until(() => Role().raceTime < 0f, 40f));
-            BackToField();
+            const string Race = "ActivityProcessPanel/Anchor/offset/process/BikeRacePanel(Clone)/Anchor/";
+            Assert.True(Play.Until(() => Host.Screen().Contains("info/rank/grid/20/name: Lancelot"), 30f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("result/myself/time: 00:15"), 30f), Host.Screen());
+            Assert.Contains("result/panel/grid/tmp(Clone)/time: Unfinished", Host.Screen());
+            Play.Do("click " + Race + "result/close");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
         // Job 62: the dark land's button asks for the camps (the role has none), choosing one asks

@@ -433,26 +433,35 @@ namespace GameServer.Handlers
                     if (s.closed || s.role.raceTime < 0f) continue;
                     float before = s.role.raceTime;
                     s.role.raceTime += dt;
-                    if (before < 5f && s.role.raceTime >= 5f)
-                    {
-                        EnterMap(s, RaceMap);
-                        s.Send(new GS2U_RaceType_Sync { m_type = 0 });
-                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_READY, m_sec = 5, m_info = RaceRanks(s) });
-                    }
+                    if (before < 5f && s.role.raceTime >= 5f) EnterMap(s, RaceMap);
                     if (before < 10f && s.role.raceTime >= 10f)
                     {
                         s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_BEGIN, m_sec = 0, m_timeBegin = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_info = RaceRanks(s) });
-                        s.role.raceItems = new List<byte> { 1, 2 };
-                        foreach (byte item in s.role.raceItems)
+                        s.role.raceItems = new List<byte>();
+                        foreach (byte item in new byte[] { 1, 2 })
+                        {
+                            s.role.raceItems.Add(item);
                             s.Send(new GS2U_RaceMapItem_Sync { m_applyID = s.role.id, m_roleID = s.role.id, m_getOrUse = true, m_itemID = item, m_item = RaceItems(s) });
+                        }
                     }
                     if (before < 25f && s.role.raceTime >= 25f)
                     {
+                        // The role is over the line (all its laps, 15 s after the start); the stand-in's rider is not.
                         s.role.raceTime = -1f;
-                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_END, m_sec = 0, m_info = RaceRanks(s) });
+                        uint begin = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 15;
+                        List<RaceTeamEx> ranks = RaceRanks(s);
+                        ranks[0].m_sort = new RaceTeamSort { m_laps = (byte)Cfgglobalsetup.GetIntArray("race_laps")[0], m_milestone = 0, m_time = begin * 1000UL + 15000 };
+                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_END, m_sec = 0, m_timeBegin = begin, m_info = ranks });
                     }
                 }
             });
+            // The race's countdown once the client has loaded its map (the loading closes the panels open before).
+            server.enteredMap += s =>
+            {
+                if (s.role.mapId != RaceMap || s.role.raceTime < 0f) return;
+                s.Send(new GS2U_RaceType_Sync { m_type = 0 });
+                s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_READY, m_sec = 5, m_info = RaceRanks(s) });
+            };
             // 62 Dark land: the role's own standing, the two camps to choose from, choosing one,
             // the gates of the land, entering by one, the camps' ranks.
             server.On<U2GS_SelfDarkness>((s, msg) => SendSelfDarkness(s));
