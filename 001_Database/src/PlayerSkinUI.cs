@@ -808,7 +808,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
 
     public void UpdateSkinAnimEvent()
     {
-        if (skin != null)
+        if (skin != null && skin.animEventDispatcher != null)
         {
             // Queued anim events are dispatched only when this method is called.
             skin.animEventDispatcher.HandleEventQueue();

@@ -1,5 +1,6 @@
 using System.Linq;
 using Common;
+using UnityEngine;
 using Xunit;
 
 namespace Client.Tests
@@ -160,17 +161,40 @@ namespace Client.Tests
             BackToField();
         }
 
-        // Job 57: a duel that the stand-in's sparring partner asks for is refused with the box's
-        // cancel button, which answers 0.
+        // Job 57: the stand-in's players stand on the start map; one is tapped and its head's menu
+        // invites it to a duel: Lina (a friend) accepts, the countdown runs and the duel is won;
+        // Bran (no friend) refuses, and the client shows the server's error.
         [Fact]
-        public void DuelRequestIsRefused()
+        public void DuelIsFoughtAndRefused()
         {
             Play.InWorld();
-            GameServer.Session session = Play.host.gameServer.Players.First(p => p.role.name == "Tester");
-            GameServer.Handlers.ActivitiesOneJobs.AskDuel(session);
-            Assert.True(Play.Until(() => Host.Screen().Contains("Sparring partner invites you to a duel."), 10f), Host.Screen());
-            Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
-            Assert.Equal((byte)0, Role().duelAnswers.Last());
+            BackToField();
+            Assert.Contains("DuelPanel/Anchor/Offset/Num: ", Duel("Lina"));
+            Assert.True(Play.Until(() => Host.Screen().Contains("DuelPanel/Anchor/Offset/Result: You won the duel!"), 15f), Host.Screen());
+            Duel("Bran");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Bran declined your duel."), 5f), Host.Screen());
+        }
+
+        /// <summary>
+        /// Walks to the stand-in's player of that name with the control pad (strokes toward where the
+        /// camera shows it), taps it, opens its head's menu and invites it to a duel.
+        /// </summary>
+        static string Duel(string name)
+        {
+            GameServer.Role other = Play.host.gameServer.world.RoleByName(name);
+            for (int i = 0; i < 8; i++)
+            {
+                Transform camera = Camera.main.transform;
+                Vector3 way = new Vector3(other.x, 0f, other.y) - PelnoTra.LPersistentData.localPlayer.transform.position;
+                way.y = 0f;
+                if (way.magnitude < 4f) break;
+                Vector3 forward = new Vector3(camera.forward.x, 0f, camera.forward.z).normalized, right = new Vector3(camera.right.x, 0f, camera.right.z).normalized;
+                Vector2 stroke = new Vector2(Vector3.Dot(way, right), Vector3.Dot(way, forward)).normalized * 50f;
+                Play.Do(string.Format("drag 100 100 {0} {1} {2}", (int)(100 + stroke.x), (int)(100 + stroke.y), Mathf.Min(way.magnitude / 8f, 2f)), "wait 0.3");
+            }
+            string player = "tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + other.id + "]";
+            Assert.Contains("OtherHeadOffset\n  Name: " + name, Play.Do(player, "wait 1").Replace("\r", ""));
+            return Play.Do("click MainPanel/TopLeft/OtherHeadOffset/Head", "wait 1", "click RoleLookInfo/Offset/BtnInfo/InviteDuel", "wait 1");
         }
 
         // Job 58: the cross-server arena's button opens ArenaPreparePanel; matching finds the

@@ -197,14 +197,22 @@ namespace GameServer.Handlers
                 s.role.kingWorships++;
                 SendCounters(s);
             });
-            // 57 Duel: an invitation to a role; one of the stand-in's roles accepts at once (a player's
-            // session gets the request to answer); a request the stand-in sends can be refused.
+            // 57 Duel: an invitation to a role; one of the stand-in's roles answers at once, a friend
+            // accepting, another role refusing (a player's session gets the request to answer, and
+            // its refusal goes back to the inviter).
             server.On<U2GS_BattleLearn>((s, msg) =>
             {
                 Session other = SessionOf(server, msg.m_code);
                 if (other != null)
                 {
                     other.Send(new GS2U_BattleLearnRequest { m_code = s.role.id, m_name = s.role.name });
+                    return;
+                }
+                Role role = RoleOf(server, msg.m_code);
+                if (role != null && !s.role.socialFriends.Contains(role.id))
+                {
+                    s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = role.id, m_name = s.role.name, m_targetName = role.name, m_result = 3 });
+                    s.Send(new GS2U_Error { m_errorCode = DuelRefused, m_params = new List<string> { role.name } });
                     return;
                 }
                 StartDuel(s, msg.m_code);
@@ -232,7 +240,7 @@ namespace GameServer.Handlers
                     if (before < 8f && s.role.duelTime >= 8f)
                     {
                         s.role.duelTime = -1f;
-                        s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = s.role.duelWith, m_name = s.role.name, m_targetName = DuelName, m_result = 1 });
+                        s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = s.role.duelWith, m_name = s.role.name, m_targetName = RoleOf(server, s.role.duelWith)?.name ?? DuelName, m_result = 1 });
                     }
                 }
             });
@@ -596,21 +604,24 @@ namespace GameServer.Handlers
         /// <summary>The stand-in's role that duels (its entity code is any the client names that no session has).</summary>
         const string DuelName = "Sparring partner";
 
+        /// <summary>A duel refused by one of the stand-in's roles (ErrorCode.issue37).</summary>
+        const uint DuelRefused = 3701;
+
+        /// <summary>A role of the stand-in's world by its id (a player's entity code on the map), or null.</summary>
+        static Role RoleOf(Server server, ulong code)
+        {
+            foreach (Account a in server.world.accounts)
+                foreach (Role r in a.roles)
+                    if (r.id == code) return r;
+            return null;
+        }
+
         static Session SessionOf(Server server, ulong code)
         {
             foreach (Session p in server.Players)
                 if (!p.closed && p.role.id == code) return p;
             return null;
         }
-
-        /// <summary>The stand-in's sparring partner asks the role for a duel (it answers with U2GS_BattleLearnAck).</summary>
-        public static void AskDuel(Session s)
-        {
-            s.Send(new GS2U_BattleLearnRequest { m_code = DuelPartner, m_name = DuelName });
-        }
-
-        /// <summary>The entity code of the stand-in's sparring partner.</summary>
-        const ulong DuelPartner = 100002491;
 
         /// <summary>Both sides agreed: the duel's countdown starts.</summary>
         static void StartDuel(Session s, ulong with)

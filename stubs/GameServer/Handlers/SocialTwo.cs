@@ -71,6 +71,7 @@ namespace GameServer.Handlers
                 role.closeness = (uint)(m_Settings["closeness"] ?? 0);
             };
             server.enteredWorld += EnteredWorld;
+            server.enteredMap += ShowOthers;
 
             RegisterRanks(server);
             RegisterRedEnvelopes(server);
@@ -102,7 +103,7 @@ namespace GameServer.Handlers
                     role = new Role
                     {
                         id = m_Server.world.NewId(), name = name, level = (short)(int)(seed["level"] ?? 1), sex = (sbyte)(int)(seed["sex"] ?? 0),
-                        race = like.race, career = like.career, head = like.head, mapId = like.mapId, x = like.x + 2, y = like.y + 2,
+                        race = like.race, career = like.career, head = like.head, mapId = like.mapId, x = like.x + 6 + 2 * others.Count, y = like.y,
                     };
                     account.roles.Add(role);
                 }
@@ -129,15 +130,7 @@ namespace GameServer.Handlers
             // Other roles' sheets may be viewed (the server's switch GlobalBitVarReadOnly_RPView).
             s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = RPView, m_bitValue = true } } });
 
-            // The seeded roles stand beside the player on its map, where it can click them.
-            if ((bool)(m_Settings["onMap"] ?? false))
-                foreach (Role o in others)
-                    s.Send(new GS2U_LookInfoPlayer
-                    {
-                        m_code = o.id, m_roleID = o.id, m_name = o.name, m_x = o.x, m_y = o.y, m_race = o.race, m_career = o.career, m_sex = o.sex,
-                        m_camp = o.camp, m_head = o.head, m_move_speed = 5, m_level = o.level, m_hp_per = 100, m_otherCode = o.id,
-                        m_servername = s.line.name, m_myServerName = s.line.name,
-                    });
+            ShowOthers(s);
 
             // The server's clock (seconds from 1970), which the wedding day is counted against.
             s.Send(new GS2U_SyncServerTime { m_time = Now() });
@@ -182,6 +175,20 @@ namespace GameServer.Handlers
                     s.Send(new GS2U_AddNormalItemToBag { m_type = 1, m_code = 0, m_addNum = (uint)items.Count, m_items = items });
                 });
             }
+        }
+
+        /// <summary>The seeded roles stand on their map (the one the player first entered), where it can click them.</summary>
+        void ShowOthers(Session s)
+        {
+            if (!(bool)(m_Settings["onMap"] ?? false)) return;
+            foreach (Role o in Others(s.role))
+                if (o.mapId == s.role.mapId)
+                    s.Send(new GS2U_LookInfoPlayer
+                    {
+                        m_code = o.id, m_roleID = o.id, m_name = o.name, m_x = o.x, m_y = o.y, m_race = o.race, m_career = o.career, m_sex = o.sex,
+                        m_camp = o.camp, m_head = o.head, m_move_speed = 5, m_level = o.level, m_hp_per = 100, m_otherCode = o.id,
+                        m_servername = s.line.name, m_myServerName = s.line.name,
+                    });
         }
 
         static void SendMoney(Session s, byte type)
