@@ -126,18 +126,29 @@ namespace Client.Tests
             BackToField();
         }
 
-        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state.
+        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state (the
+        // killed one counts down to its return); its challenge walks to the stone giant, whose
+        // owner the head shows; a skill on it hits.
         [Fact]
-        public void WildBossesAreListed()
+        public void WildBossIsFound()
         {
             OpenDaily();
             string bosses = Play.Do("click " + Daily + "/dailys/grid/1/btn", "wait 1");
             Assert.Contains("Item(Clone)/Name: Stone giant", bosses);
             Assert.Contains("Item(Clone)/Name: Fire drake", bosses);
+            Assert.Contains("Item(Clone)/State: 00:0", bosses);
             Assert.Contains("CurBoss/BossName/Label: Stone giant", bosses);
             Assert.Contains("KillBossCount/Name: 5/5", bosses);
-            Close<WildBossPanel>();
-            Close<NewDailyPanel>();
+            Play.Do("click WildBossPanel/PanelOffset/ButtonChallenge", "wait 6");
+            Assert.Null(Play.Panel<WildBossPanel>());
+            Assert.Contains("WildBossBelongToPanel/Offset/Name: Tester", Host.Screen());
+            PelnoTra.Monster boss = WorldState.activeScene.FindAll<PelnoTra.Monster>().First(m => m.entityId == 2451);
+            WalkTo(boss.transform.position);
+            string tap = "tap [Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + boss.code + "]";
+            Assert.Contains("OtherHeadOffset\n  Name: Stone giant", Play.Do(tap, "wait 1").Replace("\r", ""));
+            Play.Do("press MainPanel/BottomRight/SkillOffset/AllSkill/Skill_0/Button");
+            Assert.True(Play.Until(() => Host.Screen().Contains("HUDPanel/RemovableShow/Combat(Clone): "), 3f), Host.Screen());
+            Play.Do("drag 100 100 100 110 0.2", "wait 1");
         }
 
         // Job 56: ArenaPanel shows the stand-in's ladder targets; a challenge asks first, then
@@ -175,23 +186,26 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("Bran declined your duel."), 5f), Host.Screen());
         }
 
-        /// <summary>
-        /// Walks to the stand-in's player of that name with the control pad (strokes toward where the
-        /// camera shows it), taps it, opens its head's menu and invites it to a duel.
-        /// </summary>
-        static string Duel(string name)
+        /// <summary>Walks the role with the control pad to near the world point (strokes toward where the camera shows it).</summary>
+        static void WalkTo(Vector3 target)
         {
-            GameServer.Role other = Play.host.gameServer.world.RoleByName(name);
             for (int i = 0; i < 8; i++)
             {
                 Transform camera = Camera.main.transform;
-                Vector3 way = new Vector3(other.x, 0f, other.y) - PelnoTra.LPersistentData.localPlayer.transform.position;
+                Vector3 way = target - PelnoTra.LPersistentData.localPlayer.transform.position;
                 way.y = 0f;
-                if (way.magnitude < 4f) break;
+                if (way.magnitude < 4f) return;
                 Vector3 forward = new Vector3(camera.forward.x, 0f, camera.forward.z).normalized, right = new Vector3(camera.right.x, 0f, camera.right.z).normalized;
                 Vector2 stroke = new Vector2(Vector3.Dot(way, right), Vector3.Dot(way, forward)).normalized * 50f;
                 Play.Do(string.Format("drag 100 100 {0} {1} {2}", (int)(100 + stroke.x), (int)(100 + stroke.y), Mathf.Min(way.magnitude / 8f, 2f)), "wait 0.3");
             }
+        }
+
+        /// <summary>Walks to the stand-in's player of that name, taps it, opens its head's menu and invites it to a duel.</summary>
+        static string Duel(string name)
+        {
+            GameServer.Role other = Play.host.gameServer.world.RoleByName(name);
+            WalkTo(new Vector3(other.x, 0f, other.y));
             string player = "tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + other.id + "]";
             Assert.Contains("OtherHeadOffset\n  Name: " + name, Play.Do(player, "wait 1").Replace("\r", ""));
             return Play.Do("click MainPanel/TopLeft/OtherHeadOffset/Head", "wait 1", "click RoleLookInfo/Offset/BtnInfo/InviteDuel", "wait 1");

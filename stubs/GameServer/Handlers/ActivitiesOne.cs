@@ -784,8 +784,9 @@ namespace GameServer.Handlers
             });
             SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
 
-            // The bosses: the first is up, the second was killed and comes back in ten minutes.
-            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            // The bosses: the first is up, the second was killed and comes back in ten minutes (the
+            // server's clock: seconds from the year 0, as GameTime.GetCurServeTime counts).
+            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameTime.daysFrom;
             s.Send(new GS2U_InitWildBossInfo
             {
                 m_infos = new List<WildBossInfo>
