@@ -212,7 +212,8 @@ namespace Client.Tests
         }
 
         // Job 58: the cross-server arena's button opens ArenaPreparePanel; matching finds the
-        // stand-in's opponent, whose arena map and roles show.
+        // stand-in's opponent, whose arena map and roles show; the result lists both fighters and
+        // its button leaves.
         [Fact]
         public void CrossServerArenaMatches()
         {
@@ -224,10 +225,13 @@ namespace Client.Tests
             bool arrived = false;
             Assert.True(Play.Until(() => (arrived |= MapId() == 6018) && Role().crossArenaWins > wins, 40f),
                 "map " + MapId() + ", stand-in map " + Role().mapId + ", match clock " + Role().crossArenaTime + ", wins " + Role().crossArenaWins + "/" + wins + "\n" + Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("Grid/RankItemClone(Clone)/0: Morgana"), 5f), Host.Screen());
+            Assert.Contains("ArenaResultPanel/Anchor/Info/Value: Victory", Host.Screen());
+            Assert.Contains("Grid/RankItemClone(Clone)/0: Tester", Host.Screen());
+            Play.Do("click ArenaResultPanel/Anchor/Button");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
             Close<ArenaPreparePanel>();
             Close<ArenaInfoPanel>();
-            Close<ArenaResultPanel>();
-            BackToField();
         }
 
         // Job 59: the king war joins from the limited tab into its temple, where the buff panel

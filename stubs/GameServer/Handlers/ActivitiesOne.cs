@@ -244,8 +244,9 @@ namespace GameServer.Handlers
                     }
                 }
             });
-            // 58 Cross-server arena: matching (a match is found after 3 s: the arena map and its
-            // roles), the battle's list at its end, the ranks.
+            // 58 Cross-server arena: the role ready in its team, matching (a match is found after 3 s:
+            // the arena map and its roles), the battle's list at its end, the ranks.
+            server.On<U2GS_ReadyArena>((s, msg) => s.Send(new ArenaTeamMemberPrepare { m_id = s.role.id, m_isPrepare = true }));
             server.On<U2GS_StartArena>((s, msg) =>
             {
                 s.role.crossArenaTime = 0f;
