@@ -235,7 +235,9 @@ namespace Client.Tests
         }
 
         // Job 59: the king war joins from the limited tab into its temple, where the buff panel
-        // opens; one stack is bought; buying all is more copper than the role has.
+        // opens; one stack is bought; buying all is more copper than the role has. The kill ranks
+        // show, then the result (the new king, the ranks); its leave button brings the main panel
+        // back in the field.
         [Fact]
         public void KingWarBuffsAreBought()
         {
@@ -248,7 +250,13 @@ namespace Client.Tests
             Assert.Contains("You don't have that many diamonds.", Play.Do("click BuyBuffPanel/Self/BuyAll", "wait 0.5"));
             Assert.Equal(2502, Role().kingAttackBuff);
             Close<BuyBuffPanel>();
-            BackToField();
+            Assert.True(Play.Until(() => Host.Screen().Contains("BossBattleRankPanel/Anchor/Offset/List/0/Name: Gawain"), 30f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("KingWarResultPanel/ModelShow/Bottom/Offset/Name: Gawain"), 30f), Host.Screen());
+            Assert.Null(Play.Panel<MainPanel>());
+            Assert.True(Play.Until(() => Host.Screen().Contains("HurtStatistics/Center/Close/Text: Leave("), 15f), Host.Screen());
+            Assert.Contains("HurtStatistics/Center/SelfHurt/Hurt: 3", Host.Screen());
+            Play.Do("click KingWarResultPanel/HurtStatistics/Center/Close");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
         // Job 60: the battle royale joins from the limited tab into its sign-up panel with the

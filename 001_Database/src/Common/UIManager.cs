@@ -42,6 +42,11 @@ namespace Common
         /// </summary>
         private List<UIScene> m_maximizeList = new List<UIScene>();
 
+        /// <summary>
+        /// Open scenes that hid the others (bIsHideOtherScene); closing one shows the others again.
+        /// </summary>
+        private List<UIScene> m_hidingList = new List<UIScene>();
+
         public GameObject root { get { return m_root; } }
         public UICanvas sharedCanvas { get { return m_sharedCanvas; } }
         public Camera camera { get { return m_camera; } }
@@ -131,8 +136,8 @@ namespace Common
         #region Open
         /// <summary>
         /// Opens the panel whose view is at resourcePath. open_action_mask (or needMask) shows the
-        /// UI mask while it is open; bIsHideOtherScene hides the other panels first. Null when there
-        /// is no UI root or the view can't be loaded. Views load synchronously and panels are
+        /// UI mask while it is open; bIsHideOtherScene hides the other panels until it closes. Null
+        /// when there is no UI root or the view can't be loaded. Views load synchronously and panels are
         /// ordered by their depth, with no back stack, so bIsAsync, bIsDestroy, unique,
         /// showBehind, bStackAction, sortDepth and addToBackStack change nothing here.
         /// </summary>
@@ -167,6 +172,10 @@ namespace Common
                 return null;
             }
 
+            if (bIsHideOtherScene)
+            {
+                m_hidingList.Add(scene);
+            }
             if (scene.sceneType == UISceneType.Maximize)
             {
                 if (m_maximizeList.Count > 0)
@@ -244,10 +253,15 @@ namespace Common
         }
 
         /// <summary>
-        /// Uncovers the full-screen scene under a closing one and tells the listeners.
+        /// Uncovers the full-screen scene under a closing one (or all of them, under one that hid
+        /// the others) and tells the listeners.
         /// </summary>
         private void OnSceneClosing(UIScene scene)
         {
+            if (m_hidingList.Remove(scene))
+            {
+                ShowAll();
+            }
             int index = m_maximizeList.IndexOf(scene);
             if (index >= 0)
             {

@@ -333,6 +333,8 @@ namespace GameServer.Handlers
             server.On<U2GS_KingBattleGetBuffInfo>((s, msg) => SendKingBuffs(s));
             server.On<U2GS_KingBattleBuyAttackerBuff>((s, msg) => BuyKingBuff(s, false));
             server.On<U2GS_KingBattleBuyAttackerBuffOneKey>((s, msg) => BuyKingBuff(s, true));
+            // The war's kill ranking (the rank panel asks for type 5 every second while it is open).
+            server.On<U2GS_RequestActivityMapRank>((s, msg) => SendKingRanks(s, msg.m_type));
             server.On<U2GS_GuardianDeclaration>((s, msg) =>
             {
                 s.role.guardianDeclaration = msg.m_declaration;
@@ -354,15 +356,7 @@ namespace GameServer.Handlers
                         s.role.kingWarTime = -1f;
                         s.role.kingKills = 3;
                         s.Send(new GS2U_MyKillNumber { m_type = 0, m_killNumber = s.role.kingKills });
-                        s.Send(new GS2U_ActivityMapRankData
-                        {
-                            m_type = 0,
-                            m_data = new List<ActivityMapRankData>
-                            {
-                                new ActivityMapRankData { m_name = "Gawain", m_value = 5 },
-                                new ActivityMapRankData { m_name = s.role.name, m_value = s.role.kingKills },
-                            },
-                        });
+                        SendKingRanks(s, 0);
                         s.Send(new GS2U_KingBattleResult
                         {
                             m_isKing = false, m_isNewKing = true, m_killNumOrHurt = s.role.kingKills, m_days = 1, m_declaration = "The temple is mine.",
@@ -636,6 +630,21 @@ namespace GameServer.Handlers
         static void SendKingBuffs(Session s)
         {
             s.Send(new GS2U_KingBattleBuffInfo { m_attackerBuffcfgID = (ulong)s.role.kingAttackBuff, m_defenderBuffcfgID = 2511, m_mirrorBuffcfgID = 2521 });
+        }
+
+        /// <summary>The king war's kills by role: the stand-in's Gawain and the role, and the role's own place.</summary>
+        static void SendKingRanks(Session s, byte type)
+        {
+            s.Send(new GS2U_ActivityMapRankData
+            {
+                m_type = type,
+                m_data = new List<ActivityMapRankData>
+                {
+                    new ActivityMapRankData { m_name = "Gawain", m_value = 5 },
+                    new ActivityMapRankData { m_name = s.role.name, m_value = s.role.kingKills },
+                },
+            });
+            s.Send(new GS2U_MyRankingAndDamage { m_type = type, m_ranking = (ushort)(s.role.kingKills > 5 ? 1 : 2), m_damage = s.role.kingKills });
         }
 
         /// <summary>One more stack of the attacker's buff, or all up to the top (oneKeyBuyCfgID), paid in copper.</summary>
