@@ -51,6 +51,8 @@ namespace GameServer
         public ushort kingKills;
         public float kingWarTime = -1f;
         public string guardianDeclaration = string.Empty;
+        /// <summary>The cross-server battle: its clock (-1: not in it).</summary>
+        public float hdBattleTime = -1f;
         /// <summary>The battle royale: signed up (its clock, -1: not), in the safe area.</summary>
         public float royaleTime = -1f;
         public bool royaleSafe;
@@ -366,6 +368,45 @@ namespace GameServer.Handlers
                     }
                 }
             });
+            // The cross-server battle (with the king war in the limited list): its field, where the
+            // phase and the top ten before it begins show; the time left and the exploits on
+            // request; 20 s in it ends with our side's exploits and the servers' ranking.
+            server.On<U2GS_RequestHDBattle>((s, msg) =>
+            {
+                EnterMap(s, CrossBattleMap);
+                s.role.hdBattleTime = 0f;
+            });
+            server.enteredMap += s =>
+            {
+                if (s.role.mapId != CrossBattleMap || s.role.hdBattleTime < 0f) return;
+                s.Send(new GS2U_HDBattlePhase { m_phase = 1, m_param1 = 0, m_param2 = 3 });
+                SendHDExploits(s, 0);
+            };
+            server.On<U2GS_RequestHDBattleCD>((s, msg) => s.Send(new GS2U_HDBattleCD { m_time = (ushort)Math.Max(0f, CrossBattleSeconds - s.role.hdBattleTime) }));
+            server.On<U2GS_RequestHDBattleExploits>((s, msg) => SendHDExploits(s, (byte)(s.role.hdBattleTime < 0f ? 1 : 0)));
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.closed || s.role.hdBattleTime < 0f) continue;
+                    float before = s.role.hdBattleTime;
+                    s.role.hdBattleTime += dt;
+                    if (before < CrossBattleSeconds && s.role.hdBattleTime >= CrossBattleSeconds)
+                    {
+                        s.role.hdBattleTime = -1f;
+                        s.Send(new GS2U_HDBattlePhase { m_phase = 2, m_param1 = 3, m_param2 = 3 });
+                        SendHDExploits(s, 1);
+                        s.Send(new GS2U_CrosBattleExploits
+                        {
+                            m_ranks = new List<CrosBattleExploit>
+                            {
+                                new CrosBattleExploit { m_rankID = 1, m_career = 1, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_force = 9800, m_exploit = 420 },
+                                new CrosBattleExploit { m_rankID = 2, m_career = s.role.career, m_roleID = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_force = 1200, m_exploit = 60 },
+                            },
+                        });
+                    }
+                }
+            });
             // 60 Battle royale: signing up and cancelling, the best power, the match 5 s after
             // signing up (its map, its preparation with the equipment panel), the safe area.
             server.On<U2GS_HisoryForce_Request>((s, msg) => s.Send(new GS2U_HisoryForce_Ack { m_maxAll = s.role.bestForce, m_maxNotPet = s.role.bestForce }));
@@ -675,6 +716,23 @@ namespace GameServer.Handlers
             });
         }
 
+        /// <summary>The cross-server battle's map (DailyManager.m_crossServerMapId) and its length.</summary>
+        const uint CrossBattleMap = 6016;
+        const float CrossBattleSeconds = 20f;
+
+        /// <summary>The cross-server battle's exploits: before it, the top ten (the stand-in's two); after it, our side's (the role's).</summary>
+        static void SendHDExploits(Session s, byte type)
+        {
+            List<HDBattleExploit> list = type == 0
+                ? new List<HDBattleExploit>
+                {
+                    new HDBattleExploit { m_rankID = 1, m_camp = 2, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_killNum = 12, m_asKillNum = 1, m_exploit = 420 },
+                    new HDBattleExploit { m_rankID = 2, m_camp = 1, m_roleID = 2472, m_name = "Tristan", m_servername = "Line 1", m_killNum = 9, m_asKillNum = 2, m_exploit = 310 },
+                }
+                : new List<HDBattleExploit> { new HDBattleExploit { m_rankID = 1, m_camp = 1, m_roleID = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_killNum = 2, m_asKillNum = 1, m_exploit = 60 } };
+            s.Send(new GS2U_HDBattleExploits { m_type = type, m_exploits = list });
+        }
+
         /// <summary>The battle royale's map.</summary>
         const uint RoyaleMap = 2431;
 
@@ -809,13 +867,14 @@ namespace GameServer.Handlers
         }
 
         /// <summary>
-        /// The limited activities of the day open (the GM command "&amp;activities"): the king war is
-        /// under way, the battle royale and the bike race take sign-ups. The disordered world opens
-        /// on "&amp;battlefield".
+        /// The limited activities of the day open (the GM command "&amp;activities"): the king war and
+        /// the cross-server battle are under way, the battle royale and the bike race take sign-ups.
+        /// The disordered world opens on "&amp;battlefield".
         /// </summary>
         public static void OpenActivities(Session s)
         {
             SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
+            s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERBATTLEOPEN, m_bitValue = true } } });
             SendState(s, ActivityType.Race, 0, ActivityState.starting);
             SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
         }
