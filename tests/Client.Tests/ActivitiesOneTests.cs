@@ -106,7 +106,8 @@ namespace Client.Tests
         }
 
         // Job 54: the gold copy's button opens CopyPanel with the copies of the map table; entering
-        // one loads its map, the stand-in's progress and result show; the main panel leaves it.
+        // one loads its map, the stand-in's progress and result show, with the copy's two drops
+        // (their tips name them); the main panel leaves it.
         [Fact]
         public void CopyIsEnteredAndCleared()
         {
@@ -121,6 +122,12 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("Past/Gold: 500"), 10f), Host.Screen());
             Assert.Contains("CopyProcessPanel/Anchor/Offset/process: 2/2", Host.Screen());
             Assert.Equal(1, Role().copyEntries[2401]);
+            const string Drop = "click CopyResultPanel/Anchor/Offset/Items/DropItem/Clone(Clone)#";
+            Assert.True(Play.Until(() => Host.Find("CopyResultPanel/Anchor/Offset/Items/DropItem/Clone(Clone)#2") != null, 10f), Host.Screen());
+            Assert.DoesNotContain("No items this time.", Host.Screen());
+            Assert.Contains("ItemTipsPanel/Anchor/Offset/Top/Name: Gold coins", Play.Do(Drop + "1", "wait 0.5"));
+            Assert.Contains("ItemTipsPanel/Anchor/Offset/Top/Name: Boss crystal", Play.Do(Drop + "2", "wait 0.5"));
+            Close<ItemTips>();
             Close<CopyResultPanel>();
             Close<CopyProcessPanel>();
             BackToField();

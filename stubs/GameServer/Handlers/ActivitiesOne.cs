@@ -141,6 +141,8 @@ namespace GameServer.Handlers
                 s.role.copyTime = 0f;
                 s.Send(new GS2U_CopyMapProcess { m_curSchedule = 1, m_allSchedule = 2, m_scheduleList = new List<CopyObj>() });
             });
+            // The goddess a copy guards (CopyProcessPanel follows her life): none in these copies.
+            server.On<U2GS_RequestGoddessCode>((s, msg) => s.Send(new GS2U_RequestGoddessCodeAck { m_goddessCode = 0 }));
             // Leaving a copy's map, or a home's (CompanionsJobs).
             server.On<U2GS_LeaveCopyMap>((s, msg) =>
             {
@@ -592,7 +594,12 @@ namespace GameServer.Handlers
                         int id = (int)s.role.mapId, best;
                         ushort seconds = 6;
                         if (!s.role.copyScores.TryGetValue(id, out best) || best == 0 || seconds < best) s.role.copyScores[id] = seconds;
-                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = new List<CopyMapDropItem> { new CopyMapDropItem { m_itemUID = server.world.NewId(), m_itemID = 24004, m_number = 1, m_quality = 3, m_isBind = true } } });
+                        // The drops: one of each item the copy's map shows as its drops.
+                        List<CopyMapDropItem> drops = new List<CopyMapDropItem>();
+                        foreach (int[] row in Cfgmapsetting.Get(id)?.drop_show ?? new int[0][])
+                            foreach (int item in row)
+                                drops.Add(new CopyMapDropItem { m_itemUID = server.world.NewId(), m_itemID = (ushort)item, m_number = 1, m_quality = (byte)(Cfgitem.GetFromDict(item)?.quality ?? 0), m_isBind = true });
+                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = drops });
                         s.role.copyTime = -1f;
                     }
                 }
