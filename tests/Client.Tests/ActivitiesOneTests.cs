@@ -77,7 +77,9 @@ namespace Client.Tests
 
         // Job 53: the daily panel lists the activities of the daily and limited tables with their
         // counts and times; a reached activeness chest opens (the stand-in keeps it), one whose
-        // points are not reached only shows its item; action points are bought through the box.
+        // points are not reached only shows its item; stamina is bought through the box at the
+        // action_buy price of the day's buy (bound diamonds first) up to the day's limit, past
+        // which the client refuses, and so does the stand-in.
         [Fact]
         public void DailyHubListsActivitiesAndOpensReachedChests()
         {
@@ -97,11 +99,21 @@ namespace Client.Tests
             Assert.DoesNotContain((ushort)100, Role().activeChests);
             Assert.NotNull(Play.Panel<ItemTips>());
             Close<ItemTips>();
-            int points = Role().actionPoint;
-            Assert.Contains("for 50 stamina?", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add"));
-            string bought = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
-            Assert.Equal(points + 50, Role().actionPoint);
-            Assert.Contains("Vitality/Value: " + (points + 50), bought);
+            for (int buys = Role().actionPointBuys; buys < 5; buys++)
+            {
+                int points = Role().actionPoint, price = buys < 2 ? 10 : 20;
+                uint diamonds = Role().money[(byte)WealthType.BindDiamond] + Role().money[(byte)WealthType.Diamond];
+                Assert.Contains("Spend " + price + " diamonds for 50 stamina?", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add"));
+                string bought = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+                Assert.Equal(points + 50, Role().actionPoint);
+                Assert.Equal(diamonds - price, Role().money[(byte)WealthType.BindDiamond] + Role().money[(byte)WealthType.Diamond]);
+                Assert.Contains("Vitality/Value: " + (points + 50), bought);
+            }
+            int full = Role().actionPoint;
+            Assert.Contains("No more purchases today.", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add", "wait 0.5"));
+            Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_buy_action_point());
+            Play.Do("wait 1");
+            Assert.Equal(full, Role().actionPoint);
             Close<NewDailyPanel>();
         }
 

@@ -97,8 +97,14 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_ReceiveDailyActiveAwardResult { m_dailyActivityValue = msg.m_dailyActivityValue });
             });
             server.On<U2GS_get_action_point_info>((s, msg) => SendActionPoint(s));
+            // Stamina for diamonds (bound ones first): the day's next buy at its action_buy price
+            // ([from buy, price] rows), up to action_buytime buys a day.
             server.On<U2GS_buy_action_point>((s, msg) =>
             {
+                int price = 0;
+                foreach (int[] row in Cfgglobalsetup.GetIntArray_2d("action_buy") ?? new int[0][])
+                    if (row.Length >= 2 && row[0] <= s.role.actionPointBuys + 1) price = row[1];
+                if (s.role.actionPointBuys >= Cfgglobalsetup.GetInt("action_buytime") || !EconomyJobs.Pay(s, WealthType.BindDiamond, (uint)price)) return;
                 s.role.actionPoint += Cfgglobalsetup.GetInt("action_point_buy") > 0 ? Cfgglobalsetup.GetInt("action_point_buy") : 50;
                 s.role.actionPointBuys++;
                 SendActionPoint(s);
@@ -896,7 +902,8 @@ namespace GameServer.Handlers
             List<PlayerDailyCount> counts = new List<PlayerDailyCount>
             {
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.GoddessLiveness, m_dailyID = 0, m_dailyValue = (uint)s.role.liveness },
-                new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.Action_Piont_Buy_Number, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
+                // The stamina bought today, the count the client's Copy.buyTimes takes.
+                new PlayerDailyCount { m_dailyType = (uint)DailyLogicType.COPY_BUYTIMES, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
                 new PlayerDailyCount { m_dailyType = (uint)DailyLogicType.TOP_RANK_CHEER_REQ, m_dailyID = 1, m_dailyValue = (uint)s.role.kingWorships },
             };
             foreach (KeyValuePair<int, int> e in s.role.copyEntries)
