@@ -1,5 +1,6 @@
 using System.Linq;
 using Common;
+using UnityEngine;
 using Xunit;
 
 namespace Client.Tests
@@ -76,7 +77,9 @@ namespace Client.Tests
 
         // Job 53: the daily panel lists the activities of the daily and limited tables with their
         // counts and times; a reached activeness chest opens (the stand-in keeps it), one whose
-        // points are not reached only shows its item; action points are bought through the box.
+        // points are not reached only shows its item; stamina is bought through the box at the
+        // action_buy price of the day's buy (bound diamonds first) up to the day's limit, past
+        // which the client refuses, and so does the stand-in.
         [Fact]
         public void DailyHubListsActivitiesAndOpensReachedChests()
         {
@@ -96,16 +99,27 @@ namespace Client.Tests
             Assert.DoesNotContain((ushort)100, Role().activeChests);
             Assert.NotNull(Play.Panel<ItemTips>());
             Close<ItemTips>();
-            int points = Role().actionPoint;
-            Assert.Contains("for 50 stamina?", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add"));
-            string bought = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
-            Assert.Equal(points + 50, Role().actionPoint);
-            Assert.Contains("Vitality/Value: " + (points + 50), bought);
+            for (int buys = Role().actionPointBuys; buys < 5; buys++)
+            {
+                int points = Role().actionPoint, price = buys < 2 ? 10 : 20;
+                uint diamonds = Role().money[(byte)WealthType.BindDiamond] + Role().money[(byte)WealthType.Diamond];
+                Assert.Contains("Spend " + price + " diamonds for 50 stamina?", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add"));
+                string bought = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+                Assert.Equal(points + 50, Role().actionPoint);
+                Assert.Equal(diamonds - price, Role().money[(byte)WealthType.BindDiamond] + Role().money[(byte)WealthType.Diamond]);
+                Assert.Contains("Vitality/Value: " + (points + 50), bought);
+            }
+            int full = Role().actionPoint;
+            Assert.Contains("No more purchases today.", Play.Do("click DailyPanel/PublicUI/TopRight/Vitality/Add", "wait 0.5"));
+            Network.Networker.Instance.SendMessage(new Network.Messages.U2GS_buy_action_point());
+            Play.Do("wait 1");
+            Assert.Equal(full, Role().actionPoint);
             Close<NewDailyPanel>();
         }
 
         // Job 54: the gold copy's button opens CopyPanel with the copies of the map table; entering
-        // one loads its map, the stand-in's progress and result show; the main panel leaves it.
+        // one loads its map, the stand-in's progress and result show, with the copy's two drops
+        // (their tips name them); the main panel leaves it.
         [Fact]
         public void CopyIsEnteredAndCleared()
         {
@@ -120,23 +134,40 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("Past/Gold: 500"), 10f), Host.Screen());
             Assert.Contains("CopyProcessPanel/Anchor/Offset/process: 2/2", Host.Screen());
             Assert.Equal(1, Role().copyEntries[2401]);
+            const string Drop = "click CopyResultPanel/Anchor/Offset/Items/DropItem/Clone(Clone)#";
+            Assert.True(Play.Until(() => Host.Find("CopyResultPanel/Anchor/Offset/Items/DropItem/Clone(Clone)#2") != null, 10f), Host.Screen());
+            Assert.DoesNotContain("No items this time.", Host.Screen());
+            Assert.Contains("ItemTipsPanel/Anchor/Offset/Top/Name: Gold coins", Play.Do(Drop + "1", "wait 0.5"));
+            Assert.Contains("ItemTipsPanel/Anchor/Offset/Top/Name: Boss crystal", Play.Do(Drop + "2", "wait 0.5"));
+            Close<ItemTips>();
             Close<CopyResultPanel>();
             Close<CopyProcessPanel>();
             BackToField();
         }
 
-        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state.
+        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state (the
+        // killed one counts down to its return); its challenge walks to the stone giant, whose
+        // owner the head shows; a skill on it hits.
         [Fact]
-        public void WildBossesAreListed()
+        public void WildBossIsFound()
         {
             OpenDaily();
             string bosses = Play.Do("click " + Daily + "/dailys/grid/1/btn", "wait 1");
             Assert.Contains("Item(Clone)/Name: Stone giant", bosses);
             Assert.Contains("Item(Clone)/Name: Fire drake", bosses);
+            Assert.Contains("Item(Clone)/State: 00:0", bosses);
             Assert.Contains("CurBoss/BossName/Label: Stone giant", bosses);
             Assert.Contains("KillBossCount/Name: 5/5", bosses);
-            Close<WildBossPanel>();
-            Close<NewDailyPanel>();
+            Play.Do("click WildBossPanel/PanelOffset/ButtonChallenge", "wait 6");
+            Assert.Null(Play.Panel<WildBossPanel>());
+            Assert.Contains("WildBossBelongToPanel/Offset/Name: Tester", Host.Screen());
+            PelnoTra.Monster boss = WorldState.activeScene.FindAll<PelnoTra.Monster>().First(m => m.entityId == 2451);
+            WalkTo(boss.transform.position);
+            string tap = "tap [Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + boss.code + "]";
+            Assert.Contains("OtherHeadOffset\n  Name: Stone giant", Play.Do(tap, "wait 1").Replace("\r", ""));
+            Play.Do("press MainPanel/BottomRight/SkillOffset/AllSkill/Skill_0/Button");
+            Assert.True(Play.Until(() => Host.Screen().Contains("HUDPanel/RemovableShow/Combat(Clone): "), 3f), Host.Screen());
+            Play.Do("drag 100 100 100 110 0.2", "wait 1");
         }
 
         // Job 56: ArenaPanel shows the stand-in's ladder targets; a challenge asks first, then
@@ -160,21 +191,48 @@ namespace Client.Tests
             BackToField();
         }
 
-        // Job 57: a duel that the stand-in's sparring partner asks for is refused with the box's
-        // cancel button, which answers 0.
+        // Job 57: the stand-in's players stand on the start map; one is tapped and its head's menu
+        // invites it to a duel: Lina (a friend) accepts, the countdown runs and the duel is won;
+        // Bran (no friend) refuses, and the client shows the server's error.
         [Fact]
-        public void DuelRequestIsRefused()
+        public void DuelIsFoughtAndRefused()
         {
             Play.InWorld();
-            GameServer.Session session = Play.host.gameServer.Players.First(p => p.role.name == "Tester");
-            GameServer.Handlers.ActivitiesOneJobs.AskDuel(session);
-            Assert.True(Play.Until(() => Host.Screen().Contains("Sparring partner invites you to a duel."), 10f), Host.Screen());
-            Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
-            Assert.Equal((byte)0, Role().duelAnswers.Last());
+            BackToField();
+            Assert.Contains("DuelPanel/Anchor/Offset/Num: ", Duel("Lina"));
+            Assert.True(Play.Until(() => Host.Screen().Contains("DuelPanel/Anchor/Offset/Result: You won the duel!"), 15f), Host.Screen());
+            Duel("Bran");
+            Assert.True(Play.Until(() => Host.Screen().Contains("Bran declined your duel."), 5f), Host.Screen());
+        }
+
+        /// <summary>Walks the role with the control pad to near the world point (strokes toward where the camera shows it).</summary>
+        static void WalkTo(Vector3 target)
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                Transform camera = Camera.main.transform;
+                Vector3 way = target - PelnoTra.LPersistentData.localPlayer.transform.position;
+                way.y = 0f;
+                if (way.magnitude < 4f) return;
+                Vector3 forward = new Vector3(camera.forward.x, 0f, camera.forward.z).normalized, right = new Vector3(camera.right.x, 0f, camera.right.z).normalized;
+                Vector2 stroke = new Vector2(Vector3.Dot(way, right), Vector3.Dot(way, forward)).normalized * 50f;
+                Play.Do(string.Format("drag 100 100 {0} {1} {2}", (int)(100 + stroke.x), (int)(100 + stroke.y), Mathf.Min(way.magnitude / 8f, 2f)), "wait 0.3");
+            }
+        }
+
+        /// <summary>Walks to the stand-in's player of that name, taps it, opens its head's menu and invites it to a duel.</summary>
+        static string Duel(string name)
+        {
+            GameServer.Role other = Play.host.gameServer.world.RoleByName(name);
+            WalkTo(new Vector3(other.x, 0f, other.y));
+            string player = "tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + other.id + "]";
+            Assert.Contains("OtherHeadOffset\n  Name: " + name, Play.Do(player, "wait 1").Replace("\r", ""));
+            return Play.Do("click MainPanel/TopLeft/OtherHeadOffset/Head", "wait 1", "click RoleLookInfo/Offset/BtnInfo/InviteDuel", "wait 1");
         }
 
         // Job 58: the cross-server arena's button opens ArenaPreparePanel; matching finds the
-        // stand-in's opponent, whose arena map and roles show.
+        // stand-in's opponent, whose arena map and roles show; the result lists both fighters and
+        // its button leaves.
         [Fact]
         public void CrossServerArenaMatches()
         {
@@ -186,14 +244,19 @@ namespace Client.Tests
             bool arrived = false;
             Assert.True(Play.Until(() => (arrived |= MapId() == 6018) && Role().crossArenaWins > wins, 40f),
                 "map " + MapId() + ", stand-in map " + Role().mapId + ", match clock " + Role().crossArenaTime + ", wins " + Role().crossArenaWins + "/" + wins + "\n" + Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("Grid/RankItemClone(Clone)/0: Morgana"), 5f), Host.Screen());
+            Assert.Contains("ArenaResultPanel/Anchor/Info/Value: Victory", Host.Screen());
+            Assert.Contains("Grid/RankItemClone(Clone)/0: Tester", Host.Screen());
+            Play.Do("click ArenaResultPanel/Anchor/Button");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
             Close<ArenaPreparePanel>();
             Close<ArenaInfoPanel>();
-            Close<ArenaResultPanel>();
-            BackToField();
         }
 
         // Job 59: the king war joins from the limited tab into its temple, where the buff panel
-        // opens; one stack is bought; buying all is more copper than the role has.
+        // opens; one stack is bought; buying all is more copper than the role has. The kill ranks
+        // show, then the result (the new king, the ranks); its leave button brings the main panel
+        // back in the field.
         [Fact]
         public void KingWarBuffsAreBought()
         {
@@ -206,7 +269,13 @@ namespace Client.Tests
             Assert.Contains("You don't have that many diamonds.", Play.Do("click BuyBuffPanel/Self/BuyAll", "wait 0.5"));
             Assert.Equal(2502, Role().kingAttackBuff);
             Close<BuyBuffPanel>();
-            BackToField();
+            Assert.True(Play.Until(() => Host.Screen().Contains("BossBattleRankPanel/Anchor/Offset/List/0/Name: Gawain"), 30f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("KingWarResultPanel/ModelShow/Bottom/Offset/Name: Gawain"), 30f), Host.Screen());
+            Assert.Null(Play.Panel<MainPanel>());
+            Assert.True(Play.Until(() => Host.Screen().Contains("HurtStatistics/Center/Close/Text: Leave("), 15f), Host.Screen());
+            Assert.Contains("HurtStatistics/Center/SelfHurt/Hurt: 3", Host.Screen());
+            Play.Do("click KingWarResultPanel/HurtStatistics/Center/Close");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
         // Job 60: the battle royale joins from the limited tab into its sign-up panel with the
@@ -222,20 +291,25 @@ namespace Client.Tests
             Close<BattleRoyaleEnterPanel>();
         }
 
-        // Job 61: talking to the race marshal opens BikeRaceEnterPanel; signing up closes it
-        // with the client's note, and the stand-in counts the role in.
+        // Job 61: the limited tab's Join walks to the race marshal on the start map, whose talk
+        // opens BikeRaceEnterPanel; signing up closes it with the client's note; on the race map
+        // the riders' ranks, then the result (the role over the line in its time, the stand-in's
+        // rider not) show; the result's button leaves.
         [Fact]
-        public void BikeRaceSignsUp()
+        public void BikeRaceIsRunToItsResult()
         {
-            OpenActivities();
-            Game.Sig.npc.emit_NPCTalk(0, 4111);
-            string panel = Play.Do("wait 0.5");
-            Assert.Contains("match/me/name: Tester", panel);
+            JoinLimited("BikeRace", 1);
+            Assert.True(Play.Until(() => Play.Panel<BikeRaceEnterPanel>() != null, 30f), Host.Screen());
+            Assert.Contains("match/me/name: Tester", Host.Screen());
             Assert.Contains("Signed up for the bike race.", Play.Do("click BikeRaceEnterPanel/Anchor/Offset/Content/matchBtn", "wait 0.5"));
             Assert.True(Role().raceTime >= 0f);
             Assert.True(Play.Until(() => MapId() == 2441, 30f), Host.Screen());
-            Assert.True(Play.Until(() => Role().raceTime < 0f, 40f));
-            BackToField();
+            const string Race = "ActivityProcessPanel/Anchor/offset/process/BikeRacePanel(Clone)/Anchor/";
+            Assert.True(Play.Until(() => Host.Screen().Contains("info/rank/grid/20/name: Lancelot"), 30f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("result/myself/time: 00:15"), 30f), Host.Screen());
+            Assert.Contains("result/panel/grid/tmp(Clone)/time: Unfinished", Host.Screen());
+            Play.Do("click " + Race + "result/close");
+            Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
         // Job 62: the dark land's button asks for the camps (the role has none), choosing one asks

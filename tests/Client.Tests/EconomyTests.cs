@@ -43,6 +43,15 @@ namespace Client.Tests
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + id, "wait 1");
         }
 
+        /// <summary>Talks to the peddler on the start map (npc 3701), whose dialogue has the shop and the lucky draw.</summary>
+        static string Peddler()
+        {
+            Play.InWorld();
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(3701);
+            string peddler = "tap [Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            return Play.Do(peddler, "wait 1", peddler, "wait 3");
+        }
+
         static void Close(UIScene panel)
         {
             if (panel != null) UIManager.Instance.CloseScene(panel);
@@ -91,13 +100,14 @@ namespace Client.Tests
             Close(Play.Panel<NewShopPanel>());
         }
 
-        // Job 49: a shop NPC's goods (what its dialogue asks for) and the carry-store's (what the
-        // bag's shop button asks for), from the npcstore table; two goods bought in bound gold.
+        // Job 49: the peddler's goods (his dialogue's shop button) and the carry-store's (what the
+        // bag's shop button asks for), from the npcstore table; two goods bought in bound gold; a
+        // good dearer than the role's gold is refused with the client's text.
         [Fact]
         public void NpcShopAndCarryStoreSellTheirGoods()
         {
-            Play.InWorld();
-            Singleton<NPCShop>.Instance.RequestItemList(1, 1);
+            Assert.Contains("Btn1/Label: Shop", Peddler());
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1");
             Assert.True(Play.Until(() => Play.Panel<NPCShopContainerPanel>() != null), Host.Screen());
             string shop = Play.Do("wait 1");
             Assert.Contains("Sprite/1/Name: Healing Potion", shop);
@@ -107,6 +117,10 @@ namespace Client.Tests
             Assert.Contains("Buy 1 x Mana Potion for 80?", Play.Do("click " + Offset + "Package/Panel/Sprite/2", "click " + Offset + "BuyInfo/BuyButton"));
             Play.Do(Confirm);
             Assert.True(Play.Until(() => Money(RolebaseAttribute.BindGold) + Money(RolebaseAttribute.Gold) == gold - 80 && InBag(23012) == potions + 1), Host.Screen());
+            int crystals = InBag(23014);
+            Play.Do("click " + Offset + "Package/Panel/Sprite/4", "click " + Offset + "BuyInfo/BuyButton", Confirm);
+            Assert.True(Play.Until(() => Host.Screen().Contains("Not enough resources."), 5f), Host.Screen());
+            Assert.Equal(crystals, InBag(23014));
             Close(Play.Panel<NPCShopContainerPanel>());
 
             CarryStorePanel.Open();
@@ -194,14 +208,15 @@ namespace Client.Tests
             Close(Play.Panel<RechargeActivityPanel>());
         }
 
-        // Job 52: lucky coins draw the Lottery table's prizes until none is left, then the client's
-        // text; the treasure house's free draw shows its prize and a draw dearer than the diamonds
-        // held gets the client's text; a star-moon box bought in the mall opens with its key.
+        // Job 52: lucky coins (the peddler's lucky draw) draw the Lottery table's prizes until none
+        // is left, then the client's text; the treasure house's free draw shows its prize and a
+        // draw dearer than the diamonds held gets the client's text; a star-moon box bought in the
+        // mall opens with its key.
         [Fact]
         public void LotteriesDrawAndRefuseWithoutTheCost()
         {
-            Play.InWorld();
-            Singleton<SinglePanelMgr>.Instance.GetLuckyIconPanel();
+            Assert.Contains("Btn2/Label: Lucky draw", Peddler());
+            Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn2");
             Assert.True(Play.Until(() => Play.Panel<LuckyCoinPanel>() != null), Host.Screen());
             Play.Do("wait 0.5");
             const string Draw = "click LuckyCoinPanel/Anchor/Offset/Btn/GoButton";

@@ -51,6 +51,8 @@ namespace GameServer
         public ushort kingKills;
         public float kingWarTime = -1f;
         public string guardianDeclaration = string.Empty;
+        /// <summary>The cross-server battle: its clock (-1: not in it).</summary>
+        public float hdBattleTime = -1f;
         /// <summary>The battle royale: signed up (its clock, -1: not), in the safe area.</summary>
         public float royaleTime = -1f;
         public bool royaleSafe;
@@ -95,8 +97,14 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_ReceiveDailyActiveAwardResult { m_dailyActivityValue = msg.m_dailyActivityValue });
             });
             server.On<U2GS_get_action_point_info>((s, msg) => SendActionPoint(s));
+            // Stamina for diamonds (bound ones first): the day's next buy at its action_buy price
+            // ([from buy, price] rows), up to action_buytime buys a day.
             server.On<U2GS_buy_action_point>((s, msg) =>
             {
+                int price = 0;
+                foreach (int[] row in Cfgglobalsetup.GetIntArray_2d("action_buy") ?? new int[0][])
+                    if (row.Length >= 2 && row[0] <= s.role.actionPointBuys + 1) price = row[1];
+                if (s.role.actionPointBuys >= Cfgglobalsetup.GetInt("action_buytime") || !EconomyJobs.Pay(s, WealthType.BindDiamond, (uint)price)) return;
                 s.role.actionPoint += Cfgglobalsetup.GetInt("action_point_buy") > 0 ? Cfgglobalsetup.GetInt("action_point_buy") : 50;
                 s.role.actionPointBuys++;
                 SendActionPoint(s);
@@ -139,6 +147,8 @@ namespace GameServer.Handlers
                 s.role.copyTime = 0f;
                 s.Send(new GS2U_CopyMapProcess { m_curSchedule = 1, m_allSchedule = 2, m_scheduleList = new List<CopyObj>() });
             });
+            // The goddess a copy guards (CopyProcessPanel follows her life): none in these copies.
+            server.On<U2GS_RequestGoddessCode>((s, msg) => s.Send(new GS2U_RequestGoddessCodeAck { m_goddessCode = 0 }));
             // Leaving a copy's map, or a home's (CompanionsJobs).
             server.On<U2GS_LeaveCopyMap>((s, msg) =>
             {
@@ -197,14 +207,22 @@ namespace GameServer.Handlers
                 s.role.kingWorships++;
                 SendCounters(s);
             });
-            // 57 Duel: an invitation to a role; one of the stand-in's roles accepts at once (a player's
-            // session gets the request to answer); a request the stand-in sends can be refused.
+            // 57 Duel: an invitation to a role; one of the stand-in's roles answers at once, a friend
+            // accepting, another role refusing (a player's session gets the request to answer, and
+            // its refusal goes back to the inviter).
             server.On<U2GS_BattleLearn>((s, msg) =>
             {
                 Session other = SessionOf(server, msg.m_code);
                 if (other != null)
                 {
                     other.Send(new GS2U_BattleLearnRequest { m_code = s.role.id, m_name = s.role.name });
+                    return;
+                }
+                Role role = RoleOf(server, msg.m_code);
+                if (role != null && !s.role.socialFriends.Contains(role.id))
+                {
+                    s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = role.id, m_name = s.role.name, m_targetName = role.name, m_result = 3 });
+                    s.Send(new GS2U_Error { m_errorCode = DuelRefused, m_params = new List<string> { role.name } });
                     return;
                 }
                 StartDuel(s, msg.m_code);
@@ -232,12 +250,13 @@ namespace GameServer.Handlers
                     if (before < 8f && s.role.duelTime >= 8f)
                     {
                         s.role.duelTime = -1f;
-                        s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = s.role.duelWith, m_name = s.role.name, m_targetName = DuelName, m_result = 1 });
+                        s.Send(new GS2U_BattleLearnResult { m_code = s.role.id, m_targetCode = s.role.duelWith, m_name = s.role.name, m_targetName = RoleOf(server, s.role.duelWith)?.name ?? DuelName, m_result = 1 });
                     }
                 }
             });
-            // 58 Cross-server arena: matching (a match is found after 3 s: the arena map and its
-            // roles), the battle's list at its end, the ranks.
+            // 58 Cross-server arena: the role ready in its team, matching (a match is found after 3 s:
+            // the arena map and its roles), the battle's list at its end, the ranks.
+            server.On<U2GS_ReadyArena>((s, msg) => s.Send(new ArenaTeamMemberPrepare { m_id = s.role.id, m_isPrepare = true }));
             server.On<U2GS_StartArena>((s, msg) =>
             {
                 s.role.crossArenaTime = 0f;
@@ -324,6 +343,8 @@ namespace GameServer.Handlers
             server.On<U2GS_KingBattleGetBuffInfo>((s, msg) => SendKingBuffs(s));
             server.On<U2GS_KingBattleBuyAttackerBuff>((s, msg) => BuyKingBuff(s, false));
             server.On<U2GS_KingBattleBuyAttackerBuffOneKey>((s, msg) => BuyKingBuff(s, true));
+            // The war's kill ranking (the rank panel asks for type 5 every second while it is open).
+            server.On<U2GS_RequestActivityMapRank>((s, msg) => SendKingRanks(s, msg.m_type));
             server.On<U2GS_GuardianDeclaration>((s, msg) =>
             {
                 s.role.guardianDeclaration = msg.m_declaration;
@@ -345,20 +366,51 @@ namespace GameServer.Handlers
                         s.role.kingWarTime = -1f;
                         s.role.kingKills = 3;
                         s.Send(new GS2U_MyKillNumber { m_type = 0, m_killNumber = s.role.kingKills });
-                        s.Send(new GS2U_ActivityMapRankData
-                        {
-                            m_type = 0,
-                            m_data = new List<ActivityMapRankData>
-                            {
-                                new ActivityMapRankData { m_name = "Gawain", m_value = 5 },
-                                new ActivityMapRankData { m_name = s.role.name, m_value = s.role.kingKills },
-                            },
-                        });
+                        SendKingRanks(s, 0);
                         s.Send(new GS2U_KingBattleResult
                         {
                             m_isKing = false, m_isNewKing = true, m_killNumOrHurt = s.role.kingKills, m_days = 1, m_declaration = "The temple is mine.",
                             m_name = "Gawain", m_roleID = 2482, m_career = 1, m_race = 1, m_sex = 0, m_head = 1,
                             m_fashionIDs = new List<int>(), m_equipIDList = new List<PlayerKingBattleEquip>(), m_equipLevelList = new List<PlayerKingBattleEquipLevel>(),
+                        });
+                    }
+                }
+            });
+            // The cross-server battle (with the king war in the limited list): its field, where the
+            // phase and the top ten before it begins show; the time left and the exploits on
+            // request; 20 s in it ends with our side's exploits and the servers' ranking.
+            server.On<U2GS_RequestHDBattle>((s, msg) =>
+            {
+                EnterMap(s, CrossBattleMap);
+                s.role.hdBattleTime = 0f;
+            });
+            server.enteredMap += s =>
+            {
+                if (s.role.mapId != CrossBattleMap || s.role.hdBattleTime < 0f) return;
+                s.Send(new GS2U_HDBattlePhase { m_phase = 1, m_param1 = 0, m_param2 = 3 });
+                SendHDExploits(s, 0);
+            };
+            server.On<U2GS_RequestHDBattleCD>((s, msg) => s.Send(new GS2U_HDBattleCD { m_time = (ushort)Math.Max(0f, CrossBattleSeconds - s.role.hdBattleTime) }));
+            server.On<U2GS_RequestHDBattleExploits>((s, msg) => SendHDExploits(s, (byte)(s.role.hdBattleTime < 0f ? 1 : 0)));
+            server.Every(dt =>
+            {
+                foreach (Session s in server.Players)
+                {
+                    if (s.closed || s.role.hdBattleTime < 0f) continue;
+                    float before = s.role.hdBattleTime;
+                    s.role.hdBattleTime += dt;
+                    if (before < CrossBattleSeconds && s.role.hdBattleTime >= CrossBattleSeconds)
+                    {
+                        s.role.hdBattleTime = -1f;
+                        s.Send(new GS2U_HDBattlePhase { m_phase = 2, m_param1 = 3, m_param2 = 3 });
+                        SendHDExploits(s, 1);
+                        s.Send(new GS2U_CrosBattleExploits
+                        {
+                            m_ranks = new List<CrosBattleExploit>
+                            {
+                                new CrosBattleExploit { m_rankID = 1, m_career = 1, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_force = 9800, m_exploit = 420 },
+                                new CrosBattleExploit { m_rankID = 2, m_career = s.role.career, m_roleID = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_force = 1200, m_exploit = 60 },
+                            },
                         });
                     }
                 }
@@ -433,26 +485,35 @@ namespace GameServer.Handlers
                     if (s.closed || s.role.raceTime < 0f) continue;
                     float before = s.role.raceTime;
                     s.role.raceTime += dt;
-                    if (before < 5f && s.role.raceTime >= 5f)
-                    {
-                        EnterMap(s, RaceMap);
-                        s.Send(new GS2U_RaceType_Sync { m_type = 0 });
-                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_READY, m_sec = 5, m_info = RaceRanks(s) });
-                    }
+                    if (before < 5f && s.role.raceTime >= 5f) EnterMap(s, RaceMap);
                     if (before < 10f && s.role.raceTime >= 10f)
                     {
                         s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_BEGIN, m_sec = 0, m_timeBegin = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), m_info = RaceRanks(s) });
-                        s.role.raceItems = new List<byte> { 1, 2 };
-                        foreach (byte item in s.role.raceItems)
+                        s.role.raceItems = new List<byte>();
+                        foreach (byte item in new byte[] { 1, 2 })
+                        {
+                            s.role.raceItems.Add(item);
                             s.Send(new GS2U_RaceMapItem_Sync { m_applyID = s.role.id, m_roleID = s.role.id, m_getOrUse = true, m_itemID = item, m_item = RaceItems(s) });
+                        }
                     }
                     if (before < 25f && s.role.raceTime >= 25f)
                     {
+                        // The role is over the line (all its laps, 15 s after the start); the stand-in's rider is not.
                         s.role.raceTime = -1f;
-                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_END, m_sec = 0, m_info = RaceRanks(s) });
+                        uint begin = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 15;
+                        List<RaceTeamEx> ranks = RaceRanks(s);
+                        ranks[0].m_sort = new RaceTeamSort { m_laps = (byte)Cfgglobalsetup.GetIntArray("race_laps")[0], m_milestone = 0, m_time = begin * 1000UL + 15000 };
+                        s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_END, m_sec = 0, m_timeBegin = begin, m_info = ranks });
                     }
                 }
             });
+            // The race's countdown once the client has loaded its map (the loading closes the panels open before).
+            server.enteredMap += s =>
+            {
+                if (s.role.mapId != RaceMap || s.role.raceTime < 0f) return;
+                s.Send(new GS2U_RaceType_Sync { m_type = 0 });
+                s.Send(new GS2U_RaceMapState_Sync { m_type = 0, m_state = (byte)RaceMapState.RACE_STATE_READY, m_sec = 5, m_info = RaceRanks(s) });
+            };
             // 62 Dark land: the role's own standing, the two camps to choose from, choosing one,
             // the gates of the land, entering by one, the camps' ranks.
             server.On<U2GS_SelfDarkness>((s, msg) => SendSelfDarkness(s));
@@ -539,7 +600,12 @@ namespace GameServer.Handlers
                         int id = (int)s.role.mapId, best;
                         ushort seconds = 6;
                         if (!s.role.copyScores.TryGetValue(id, out best) || best == 0 || seconds < best) s.role.copyScores[id] = seconds;
-                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = new List<CopyMapDropItem> { new CopyMapDropItem { m_itemUID = server.world.NewId(), m_itemID = 24004, m_number = 1, m_quality = 3, m_isBind = true } } });
+                        // The drops: one of each item the copy's map shows as its drops.
+                        List<CopyMapDropItem> drops = new List<CopyMapDropItem>();
+                        foreach (int[] row in Cfgmapsetting.Get(id)?.drop_show ?? new int[0][])
+                            foreach (int item in row)
+                                drops.Add(new CopyMapDropItem { m_itemUID = server.world.NewId(), m_itemID = (ushort)item, m_number = 1, m_quality = (byte)(Cfgitem.GetFromDict(item)?.quality ?? 0), m_isBind = true });
+                        s.Send(new GS2U_CopyMapResult { m_copyMapID = (ushort)id, m_second = seconds, m_goldReward = 500, m_expReward = 200, m_dropItems = drops });
                         s.role.copyTime = -1f;
                     }
                 }
@@ -587,21 +653,24 @@ namespace GameServer.Handlers
         /// <summary>The stand-in's role that duels (its entity code is any the client names that no session has).</summary>
         const string DuelName = "Sparring partner";
 
+        /// <summary>A duel refused by one of the stand-in's roles (ErrorCode.issue37).</summary>
+        const uint DuelRefused = 3701;
+
+        /// <summary>A role of the stand-in's world by its id (a player's entity code on the map), or null.</summary>
+        static Role RoleOf(Server server, ulong code)
+        {
+            foreach (Account a in server.world.accounts)
+                foreach (Role r in a.roles)
+                    if (r.id == code) return r;
+            return null;
+        }
+
         static Session SessionOf(Server server, ulong code)
         {
             foreach (Session p in server.Players)
                 if (!p.closed && p.role.id == code) return p;
             return null;
         }
-
-        /// <summary>The stand-in's sparring partner asks the role for a duel (it answers with U2GS_BattleLearnAck).</summary>
-        public static void AskDuel(Session s)
-        {
-            s.Send(new GS2U_BattleLearnRequest { m_code = DuelPartner, m_name = DuelName });
-        }
-
-        /// <summary>The entity code of the stand-in's sparring partner.</summary>
-        const ulong DuelPartner = 100002491;
 
         /// <summary>Both sides agreed: the duel's countdown starts.</summary>
         static void StartDuel(Session s, ulong with)
@@ -615,6 +684,21 @@ namespace GameServer.Handlers
         static void SendKingBuffs(Session s)
         {
             s.Send(new GS2U_KingBattleBuffInfo { m_attackerBuffcfgID = (ulong)s.role.kingAttackBuff, m_defenderBuffcfgID = 2511, m_mirrorBuffcfgID = 2521 });
+        }
+
+        /// <summary>The king war's kills by role: the stand-in's Gawain and the role, and the role's own place.</summary>
+        static void SendKingRanks(Session s, byte type)
+        {
+            s.Send(new GS2U_ActivityMapRankData
+            {
+                m_type = type,
+                m_data = new List<ActivityMapRankData>
+                {
+                    new ActivityMapRankData { m_name = "Gawain", m_value = 5 },
+                    new ActivityMapRankData { m_name = s.role.name, m_value = s.role.kingKills },
+                },
+            });
+            s.Send(new GS2U_MyRankingAndDamage { m_type = type, m_ranking = (ushort)(s.role.kingKills > 5 ? 1 : 2), m_damage = s.role.kingKills });
         }
 
         /// <summary>One more stack of the attacker's buff, or all up to the top (oneKeyBuyCfgID), paid in copper.</summary>
@@ -643,6 +727,23 @@ namespace GameServer.Handlers
             {
                 m_changes = new List<MoneyChanges> { new MoneyChanges { m_code = s.role.id, m_moneys = new List<MoneyInit> { new MoneyInit { m_moneyType = type, m_value = value } } } },
             });
+        }
+
+        /// <summary>The cross-server battle's map (DailyManager.m_crossServerMapId) and its length.</summary>
+        const uint CrossBattleMap = 6016;
+        const float CrossBattleSeconds = 20f;
+
+        /// <summary>The cross-server battle's exploits: before it, the top ten (the stand-in's two); after it, our side's (the role's).</summary>
+        static void SendHDExploits(Session s, byte type)
+        {
+            List<HDBattleExploit> list = type == 0
+                ? new List<HDBattleExploit>
+                {
+                    new HDBattleExploit { m_rankID = 1, m_camp = 2, m_roleID = 2471, m_name = "Morgana", m_servername = "Line 2", m_killNum = 12, m_asKillNum = 1, m_exploit = 420 },
+                    new HDBattleExploit { m_rankID = 2, m_camp = 1, m_roleID = 2472, m_name = "Tristan", m_servername = "Line 1", m_killNum = 9, m_asKillNum = 2, m_exploit = 310 },
+                }
+                : new List<HDBattleExploit> { new HDBattleExploit { m_rankID = 1, m_camp = 1, m_roleID = s.role.id, m_name = s.role.name, m_servername = s.line.name, m_killNum = 2, m_asKillNum = 1, m_exploit = 60 } };
+            s.Send(new GS2U_HDBattleExploits { m_type = type, m_exploits = list });
         }
 
         /// <summary>The battle royale's map.</summary>
@@ -764,8 +865,9 @@ namespace GameServer.Handlers
             });
             SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
 
-            // The bosses: the first is up, the second was killed and comes back in ten minutes.
-            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            // The bosses: the first is up, the second was killed and comes back in ten minutes (the
+            // server's clock: seconds from the year 0, as GameTime.GetCurServeTime counts).
+            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameTime.daysFrom;
             s.Send(new GS2U_InitWildBossInfo
             {
                 m_infos = new List<WildBossInfo>
@@ -778,13 +880,14 @@ namespace GameServer.Handlers
         }
 
         /// <summary>
-        /// The limited activities of the day open (the GM command "&amp;activities"): the king war is
-        /// under way, the battle royale and the bike race take sign-ups. The disordered world opens
-        /// on "&amp;battlefield".
+        /// The limited activities of the day open (the GM command "&amp;activities"): the king war and
+        /// the cross-server battle are under way, the battle royale and the bike race take sign-ups.
+        /// The disordered world opens on "&amp;battlefield".
         /// </summary>
         public static void OpenActivities(Session s)
         {
             SendState(s, ActivityType.KingWarWorld, 8001, ActivityState.underway);
+            s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = (uint)GameSettingData.ServerEnumIndex.CROSSSERVERBATTLEOPEN, m_bitValue = true } } });
             SendState(s, ActivityType.Race, 0, ActivityState.starting);
             SendState(s, ActivityType.BattleRoyale, 0, ActivityState.starting);
         }
@@ -799,7 +902,8 @@ namespace GameServer.Handlers
             List<PlayerDailyCount> counts = new List<PlayerDailyCount>
             {
                 new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.GoddessLiveness, m_dailyID = 0, m_dailyValue = (uint)s.role.liveness },
-                new PlayerDailyCount { m_dailyType = (uint)TDailyCounter.Action_Piont_Buy_Number, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
+                // The stamina bought today, the count the client's Copy.buyTimes takes.
+                new PlayerDailyCount { m_dailyType = (uint)DailyLogicType.COPY_BUYTIMES, m_dailyID = 0, m_dailyValue = (uint)s.role.actionPointBuys },
                 new PlayerDailyCount { m_dailyType = (uint)DailyLogicType.TOP_RANK_CHEER_REQ, m_dailyID = 1, m_dailyValue = (uint)s.role.kingWorships },
             };
             foreach (KeyValuePair<int, int> e in s.role.copyEntries)
