@@ -76,6 +76,7 @@ namespace Client.Tests
             Assert.Contains("title: Each shake gives 500 gold (0/10 today)", tree);
             string shaken = Play.Do("click " + T + "Buttons/ButtonThree", "wait 1.2", "click " + T + "Buttons/ButtonThree", "wait 1");
             Assert.Contains("title: Each shake gives 500 gold (2/10 today)", shaken);
+            Assert.Contains("DropItem/Clone(Clone)/ItemName: Gold", shaken);
             Assert.Equal(gold + 1100, Tester.money[(byte)WealthType.Gold]);
             Tester.shakes = 10;
             Networker.Instance.SendMessage(new U2GS_MoneyTree());
