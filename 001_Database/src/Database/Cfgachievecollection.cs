@@ -242,14 +242,14 @@ public class Cfgachievecollection
 		return ret;
 	}
 	/// <summary>
-	/// CacheAll always returns true, so this is the row count, after forcing every row to be
-	/// decoded.
+	/// The badge items of every row, as the owned count (AchievementManager) counts them.
 	/// </summary>
 	public static int GetTotalItemsCount()
 	{
-		if(CacheAll())
-			return _rowCount;
-		return 0;
+		int count = 0;
+		foreach (Cfgachievecollection row in GetAll())
+			count += row.items.Length;
+		return count;
 	}
 
 }
