@@ -164,6 +164,12 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_MapBossInfo { m_mapID = boss.m_mapID, m_bossID = boss.m_bossID, m_name = s.role.name, m_isTeam = false, m_refreshTime = 0, m_code = msg.m_targetCode });
             });
             server.On<U2GS_EnterBossBattle>((s, msg) => EnterMap(s, WorldBossMap));
+            // The fire drake is killed again whenever it is back, so the list counts down to its return.
+            server.Every(dt =>
+            {
+                if (KillDrake())
+                    foreach (Session s in server.Players) s.Send(new GS2U_NoticeWildBossDead { m_info = s_WildBosses[1] });
+            });
 
             // 56 Arena: the ladder's three targets above the role (players of the stand-in's own,
             // LadderRole ids), a challenge (the arena map, its countdown, the fight's end), battle
@@ -619,6 +625,16 @@ namespace GameServer.Handlers
             new WildBossInfo { m_bossID = 2452, m_mapID = 1001, m_refreshTime = 0 },
         };
         const uint WorldBossMap = 22;
+
+        /// <summary>The fire drake, back (its time passed), is killed again: it comes back in ten minutes (the
+        /// server's clock: seconds from the year 0, as GameTime.GetCurServeTime counts).</summary>
+        static bool KillDrake()
+        {
+            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameTime.daysFrom;
+            if (s_WildBosses[1].m_refreshTime > now) return false;
+            s_WildBosses[1].m_refreshTime = now + 600;
+            return true;
+        }
         /// <summary>The ladder's arena map (ArenaPanel.msr_arenaMapID) and challenges a day.</summary>
         const uint ArenaMap = 184;
         const int LadderChallenges = 10;
@@ -865,17 +881,9 @@ namespace GameServer.Handlers
             });
             SendState(s, ActivityType.DarkLand, 0, ActivityState.normal);
 
-            // The bosses: the first is up, the second was killed and comes back in ten minutes (the
-            // server's clock: seconds from the year 0, as GameTime.GetCurServeTime counts).
-            ulong now = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameTime.daysFrom;
-            s.Send(new GS2U_InitWildBossInfo
-            {
-                m_infos = new List<WildBossInfo>
-                {
-                    new WildBossInfo { m_bossID = s_WildBosses[0].m_bossID, m_mapID = s_WildBosses[0].m_mapID, m_refreshTime = 0 },
-                    new WildBossInfo { m_bossID = s_WildBosses[1].m_bossID, m_mapID = s_WildBosses[1].m_mapID, m_refreshTime = now + 600 },
-                },
-            });
+            // The bosses: the first is up, the second was killed and comes back at its time.
+            KillDrake();
+            s.Send(new GS2U_InitWildBossInfo { m_infos = new List<WildBossInfo>(s_WildBosses) });
             s.Send(new GS2U_BossBattleState { m_flag = (byte)BossTimeState.NEW_BATTLE, m_mapID = WorldBossMap });
         }
 
