@@ -298,6 +298,10 @@ namespace Client.Tests
         [Fact]
         public void BikeRaceIsRunToItsResult()
         {
+            // The role starts on foot beside the marshal, so Join's walk to him is short.
+            Play.InWorld();
+            BackToField();
+            WalkTo(WorldState.activeScene.FindAll<PelnoTra.Npc>().First(n => n.id == 4111).transform.position);
             JoinLimited("BikeRace", 1);
             Assert.True(Play.Until(() => Play.Panel<BikeRaceEnterPanel>() != null, 30f), Host.Screen());
             Assert.Contains("match/me/name: Tester", Host.Screen());
