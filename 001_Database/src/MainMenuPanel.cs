@@ -419,6 +419,12 @@ public class MainMenuPanel : UIScene
 
     public void OnClose(GameObject go)
     {
+        // The main panel folds its system menu as its system button does (that closes this menu too).
+        MainPanel mainPanel = UIManager.Instance.FindUISceneByType<MainPanel>();
+        if (mainPanel != null)
+        {
+            mainPanel.CloseBottomLeftFunc(false);
+        }
         UIManager.Instance.CloseScene(this);
     }
     #endregion

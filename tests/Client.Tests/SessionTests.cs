@@ -46,12 +46,16 @@ namespace Client.Tests
         }
 
         // Jobs 84 and 6: the system button opens the function menu with a button per open
-        // function; its Quit goes back to the start screen, whose sign-in leads to the server list.
+        // function; closed by its own close button, one tap opens it again; its Quit goes back
+        // to the start screen, whose sign-in leads to the server list.
         [Fact]
         public void FunctionMenuQuitsToTheServerList()
         {
             Play.InWorld();
-            string menu = Play.Do("click MainPanel/BottomLeft/System");
+            if (Play.Panel<MainMenuPanel>() == null) Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
+            Play.Do("wait 1.6", "click MainMenuPanel/Anchor/Offset/CloseBtn");
+            Assert.Null(Play.Panel<MainMenuPanel>());
+            string menu = Play.Do("wait 1.6", "click MainPanel/BottomLeft/System");
             Assert.Contains("Grid/2/Name: Bag", menu);
             Assert.Contains("Grid/17/Name: Quit", menu);
             Play.Do("click MainMenuPanel/Anchor/Offset/Grid/17");
@@ -110,6 +114,10 @@ namespace Client.Tests
                 "type Rename/Input Dale", "click Rename/Confirm", "wait 1");
             Assert.Contains("PlayerList/2/Name: Dale", renamed);
             GameServer.Account account = Play.host.gameServer.world.accounts.First(a => a.roles.Any(r => r.name == "Dale"));
+            // A second rename in the same visit opens the dialog again, which checks the name.
+            string empty = Play.Do("click SelectPlayerPanel/Left/PlayerList/1/Icon", "click SelectPlayerPanel/Bottom/RenameButton", "click Rename/Confirm", "wait 1");
+            Assert.Contains("InformationText/Text: Please type a name.", empty);
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click Rename/Cancel", "click SelectPlayerPanel/Left/PlayerList/2/Icon");
 
             string deleted = Play.Do("click SelectPlayerPanel/Left/Delete", "type DeletePlayerPanel/Anchor/Offset/Delete_Content/Input Dale",
                 "click DeletePlayerPanel/Anchor/Offset/Confirm_Button", "wait 1");

@@ -195,7 +195,8 @@ namespace Common
 
         #region Find
         /// <summary>
-        /// The first open scene of type T; include_inactive false skips hidden ones.
+        /// The first open scene of type T; include_inactive false skips hidden ones. A scene whose
+        /// view was destroyed (a panel that destroys its own view) is not found: opening loads it again.
         /// </summary>
         public T FindUISceneByType<T>(bool include_inactive = true) where T : UIScene
         {
@@ -207,7 +208,7 @@ namespace Common
             for (int i = 0; i < canvas.childCount; ++i)
             {
                 T scene = canvas.GetChild(i).GetComponent<T>();
-                if (scene == null || scene.hasClosed)
+                if (scene == null || scene.hasClosed || (scene.hasLoaded && scene.rootGameObject == null))
                 {
                     continue;
                 }
