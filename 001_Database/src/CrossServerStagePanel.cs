@@ -24,7 +24,9 @@ public class CrossServerStagePanel : UIScene
         s_phase = msg.m_phase;
         s_param1 = msg.m_param1;
         s_param2 = msg.m_param2;
-        CrossServerStagePanel panel = Game.GlobalUI.sharedInstance.TryGet<CrossServerStagePanel>(Game.GlobalUI.GroupId.Default);
+        // The panels that the map change opens close with the load, so in the battle map the phase opens them again.
+        CrossServerStagePanel panel = Daily.DailyManager.CurMapIsCrossBattle() ? Game.GlobalUI.sharedInstance.Get<CrossServerStagePanel>(Game.GlobalUI.GroupId.Default)
+            : Game.GlobalUI.sharedInstance.TryGet<CrossServerStagePanel>(Game.GlobalUI.GroupId.Default);
         if (panel != null && panel.hasLoaded)
         {
             panel.ShowStage();
@@ -44,6 +46,10 @@ public class CrossServerStagePanel : UIScene
         m_restTime = offset.Find("RestTime").GetComponent<UILabel>();
         UIEventListener.Get(offset.Find("ExploitBtn").gameObject).onClick = OnClickExploit;
         ShowStage();
+        if (Daily.DailyManager.CurMapIsCrossBattle())
+        {
+            Game.GlobalUI.sharedInstance.Get<CrossServerBattleTipsPanel>(Game.GlobalUI.GroupId.Default).SetMapInfo(WorldState.activeScene.mapId);
+        }
         // The time left is asked for when the panel opens; SetRestTime brings the answer.
         Networker.Instance.SendMessage(new U2GS_RequestHDBattleCD());
     }

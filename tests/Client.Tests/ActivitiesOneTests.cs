@@ -278,6 +278,35 @@ namespace Client.Tests
             Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
+        // Job 59: the cross-server battle joins from the limited tab on a Monday at 21:05 by the
+        // stand-in's clock (set here); in its field the stage panel shows the stand-in's phase and
+        // the time left beside the tips, its button asks for the exploits; leaving closes both.
+        [Fact]
+        public void CrossServerBattleShowsItsStage()
+        {
+            Play.InWorld();
+            GameServer.Session me = Play.host.gameServer.Players.First(p => p.role.name == "Tester");
+            me.Send(new Network.Messages.GS2U_SyncServerTime { m_time = (uint)new System.DateTimeOffset(2026, 12, 7, 21, 5, 0, System.TimeSpan.Zero).ToUnixTimeSeconds() });
+            try
+            {
+                JoinLimited("CrossServerBattle", 0.5f);
+                Assert.True(Play.Until(() => Play.Panel<CrossServerStagePanel>() != null && Play.Panel<CrossServerBattleTipsPanel>() != null, 30f), Host.Screen());
+                Assert.Equal(6016u, MapId());
+                Assert.Contains("CrossServerStagePanel/Anchor/Offset/Params: 0/3", Host.Screen());
+                Assert.Matches("Offset/RestTime: 00:1[0-9]", Host.Screen());
+                Close<CrossServerExploitPanel>();
+                Assert.Contains("CrossServerExploitPanel/Anchor/Offset/List/0/Name: Morgana", Play.Do("click CrossServerStagePanel/Anchor/Offset/ExploitBtn", "wait 0.5"));
+                Assert.True(Play.Until(() => Host.Screen().Contains("CrossServerStagePanel/Anchor/Offset/Phase: 2"), 30f), Host.Screen());
+                BackToField();
+                Assert.Null(Play.Panel<CrossServerStagePanel>());
+                Assert.Null(Play.Panel<CrossServerBattleTipsPanel>());
+            }
+            finally
+            {
+                me.Send(new Network.Messages.GS2U_SyncServerTime { m_time = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+            }
+        }
+
         // Job 60: the battle royale joins from the limited tab into its sign-up panel with the
         // rank rewards and the stand-in's best power; a role without a weapon may not sign up.
         [Fact]
