@@ -403,6 +403,12 @@ namespace GameServer.Handlers
                 foreach (Session s in server.Players)
                 {
                     if (s.closed || s.role.hdBattleTime < 0f) continue;
+                    // A role that left the field has left the battle: it ends nothing for it.
+                    if (s.role.mapId != CrossBattleMap)
+                    {
+                        s.role.hdBattleTime = -1f;
+                        continue;
+                    }
                     float before = s.role.hdBattleTime;
                     s.role.hdBattleTime += dt;
                     if (before < CrossBattleSeconds && s.role.hdBattleTime >= CrossBattleSeconds)
