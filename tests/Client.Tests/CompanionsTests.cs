@@ -112,6 +112,9 @@ namespace Client.Tests
             Assert.Contains("Enter a new name", screen);
             screen = Play.Do("type MAndPReNamePanel/Anchor/Offset/InputName Frost", "click MAndPReNamePanel/Anchor/Offset/ButtonConfirm", "wait 1");
             Assert.Contains("PetHeadOffset\n  Name: Frost", screen);
+            // The pet in the world (put away by a visit to a home before, or shown: "<Tester> Frost" over its head) takes the new name.
+            PelnoTra.Pet pet = WorldState.activeScene.GetLocalPlayer().FindSystemPet();
+            if (pet != null) Assert.Equal("Frost", pet.props.GetBaseProp<string>(RolebaseAttribute.Name));
             Assert.Equal("Frost", Play.host.gameServer.world.RoleByName("Tester").pets[0].m_petName);
             Play.Do("click MAndPPanel/Anchor/Offset/ButtonClose");
             Assert.Null(Play.Panel<MountAndPet.MAndPPanel>());

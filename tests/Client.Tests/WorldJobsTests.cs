@@ -50,7 +50,8 @@ namespace Client.Tests
             Assert.True(Play.Until(() => role.x < far - 1f, 10f), "the role stayed at " + role.x);
         }
 
-        // Jobs 9 and 10: the tracker lists the main task; running it talks to the Elder (the plot
+        // Jobs 9 and 10: the tracker lists the main task; the ore tapped first is gathered before
+        // its task (it stands again after a while); running the task talks to the Elder (the plot
         // lines of the show2 table), the stand-in counts the talk and the Elder hands out the side
         // task; handing the main task in brings the next one.
         [Fact]
@@ -61,6 +62,10 @@ namespace Client.Tests
             if (!role.doneTasks.Contains(1701))
             {
                 Assert.Contains("Talk to the Elder", Host.Screen());
+                string ore = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 1) + "]";
+                Assert.True(Play.Until(() => Host.Find(ore) != null, 10f), Host.Screen());
+                Play.Do("wait 1", "tap " + ore, "wait 1", "tap " + ore);
+                Assert.True(Play.Until(() => role.gathered.Contains(801), 15f), Host.Screen());
                 Play.Do("wait 5");
                 string talk = Play.Do("click " + TaskItem("Talk to the Village Elder"), "wait 2");
                 Assert.Contains("Village Elder", talk);
@@ -77,10 +82,10 @@ namespace Client.Tests
         }
 
         // Job 12 and the main line's ore step: the gathering task runs the role to the ore the map
-        // places (its MapInfo stub) and offers the collect button with the item's text; the button
-        // starts the gathering bar, and a step with the pad while it fills cancels it (the mistake).
-        // A tap on the ore (select, then act) gathers it as the herb's does: the step is done, handed
-        // in from the tracker, and the chain goes on to the wolf hunt.
+        // places (its MapInfo stub; gathered before, it stands again) and offers the collect button
+        // with the item's text; the button starts the gathering bar, and a step with the pad while it
+        // fills cancels it (the mistake). The task and its button again gather it: the step is done,
+        // handed in from the tracker, and the chain goes on to the wolf hunt.
         [Fact]
         public void TheGatherTaskGathersTheOreAndTheChainGoesOn()
         {
@@ -88,7 +93,7 @@ namespace Client.Tests
             GameServer.Role role = Role();
             if (role.doneTasks.Contains(1702)) return;
             Play.Do("click " + TaskItem("Mine iron ore"));
-            Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 30f), Host.Screen());
             Vector2 ore = new Vector2(10, 7);
             Assert.True((PelnoTra.LPersistentData.localPlayer.position2d - ore).magnitude < 3.5f);
             Play.Do("click TaskActionUI/AnchorBT/CollectRT/Button");
@@ -97,8 +102,9 @@ namespace Client.Tests
             Assert.True(Play.Until(() => !Host.Screen().Contains("Mining..."), 3f), Host.Screen());
             Play.Do("drag 200 100 100 100 0.3", "wait 3");
             Assert.DoesNotContain(801u, role.gathered);
-            string point = "[Root]/[SceneRoot]/[EntityContainer]/[Collection]/[Collection_" + (0x60000000UL + 1) + "]";
-            Play.Do("tap " + point, "wait 1", "tap " + point);
+            Play.Do("click " + TaskItem("Mine iron ore"));
+            Assert.True(Play.Until(() => Host.Screen().Contains("CollectRT/Label: A lump of iron ore for the forge."), 20f), Host.Screen());
+            Play.Do("click TaskActionUI/AnchorBT/CollectRT/Button");
             Assert.True(Play.Until(() => role.tasks.Exists(t => t.id == 1702 && t.cur == 1), 15f), Host.Screen());
             Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7001) > 0, 5f), Host.Screen());
             Play.Do("wait 1", "click " + TaskItem("Mine iron ore"));
@@ -107,7 +113,8 @@ namespace Client.Tests
 
         // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
         // the progress bar with the object's text; U2GS_CollectObj reaches the stand-in, the herb
-        // leaves the ground and enters the bag; moving first cancels it.
+        // leaves the ground and enters the bag; moving first cancels it. The bag keeps the gathered
+        // herb and ore after Quit to the role list and entering again.
         [Fact]
         public void TappingTheDroppedHerbPicksItUp()
         {
@@ -127,6 +134,17 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("ProgressBarPanel/Anchor/Offset/Label: Gathering..."), 10f), Host.Screen());
             Assert.True(Play.Until(() => role.gathered.Contains(802), 10f), Host.Screen());
             Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1, 5f), Host.Screen());
+            int ore = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7001);
+            // Quit from the camp (struck down, revived there), where the other jobs expect the map's monsters placed on entering it.
+            Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&die", 0ul, "");
+            Assert.True(Play.Until(() => Play.Panel<RevivalPanel>() != null, 10f), Host.Screen());
+            Play.Do("wait 1", "click RevivalPanel/Anchor/Offset/NormalMode/SureButton");
+            Assert.True(Play.Until(() => !role.dead && Play.Panel<RevivalPanel>() == null, 10f), Host.Screen());
+            Play.Do("wait 1.6", "click MainPanel/BottomLeft/System", "click MainMenuPanel/Anchor/Offset/Grid/17");
+            Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null), Host.Screen());
+            Play.InWorld();
+            Assert.True(Play.Until(() => Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7002) == before + 1
+                && Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7001) == ore, 10f), Host.Screen());
         }
 
         // Job 12, loot: the wolf the role kills (a tap selects it, a tap on the selected wolf attacks)

@@ -22,7 +22,8 @@ namespace GameServer
         public List<RoleTask> tasks = new List<RoleTask>();
         /// <summary>The submitted tasks' ids.</summary>
         public List<int> doneTasks = new List<int>();
-        /// <summary>The collection objects gathered (their ids), so they stay gone.</summary>
+        /// <summary>The collection objects gathered (their ids) that don't stand again yet (a new start of the stand-in places them all).</summary>
+        [System.Text.Json.Serialization.JsonIgnore]
         public List<uint> gathered = new List<uint>();
     }
 
@@ -47,6 +48,8 @@ namespace GameServer.Handlers
             public float y;
             public uint hp;
             public uint maxHp;
+            /// <summary>A gathered object: the seconds until it stands again.</summary>
+            public float back;
         }
 
         const ulong MonsterCodeBase = 0x40000000UL;
@@ -56,6 +59,10 @@ namespace GameServer.Handlers
         readonly Dictionary<Session, List<Thing>> m_Monsters = new Dictionary<Session, List<Thing>>();
         readonly Dictionary<Session, List<Thing>> m_Objects = new Dictionary<Session, List<Thing>>();
         readonly Dictionary<Session, List<Thing>> m_Npcs = new Dictionary<Session, List<Thing>>();
+        /// <summary>The gathered objects, with their role and map, until they stand again.</summary>
+        readonly List<Tuple<Thing, Role, uint>> m_Gone = new List<Tuple<Thing, Role, uint>>();
+        /// <summary>A gathered object of the map stands again after this while, so a task that needs it can always be done.</summary>
+        const float StandAgainSeconds = 10f;
         JsonObject m_Settings = new JsonObject();
 
         public void Register(Server server)
@@ -160,8 +167,25 @@ namespace GameServer.Handlers
             });
             server.Gm("task", (s, words) => AcceptTask(s, int.Parse(words[1])));
 
-            // Gathering: the object goes, its item enters the bag.
+            // Gathering: the object goes, its item enters the bag; after a while it stands again where it stood.
             server.On<U2GS_CollectObj>((s, msg) => Collect(s, msg.m_code));
+            server.Every(dt =>
+            {
+                foreach (Tuple<Thing, Role, uint> gone in m_Gone.ToArray())
+                {
+                    if ((gone.Item1.back -= dt) > 0) continue;
+                    m_Gone.Remove(gone);
+                    gone.Item2.gathered.Remove(gone.Item1.id);
+                    // A new entity: a client still aiming at the gathered one's code doesn't gather it again by itself.
+                    gone.Item1.code = ObjectCodeBase + server.world.NewId();
+                    foreach (Session s in server.Players)
+                        if (s.role == gone.Item2 && s.role.mapId == gone.Item3 && m_Objects.ContainsKey(s))
+                        {
+                            m_Objects[s].Add(gone.Item1);
+                            s.Send(new GS2U_MissionObjectList { m_missionObj_list = new List<MissionObjectInfo> { new MissionObjectInfo { m_code = gone.Item1.code, m_id = gone.Item1.id, m_x = gone.Item1.x, m_y = gone.Item1.y } } });
+                        }
+                }
+            });
         }
 
         void EnterWorld(Session s)
@@ -435,17 +459,15 @@ namespace GameServer.Handlers
             }
             objects.Remove(o);
             s.role.gathered.Add(o.id);
+            o.back = StandAgainSeconds;
+            m_Gone.Add(Tuple.Create(o, s.role, s.role.mapId));
             s.Send(new GS2U_BroadcastDisapear { m_code = new List<ulong> { code } });
             JsonObject map = MapSettings(s.role.mapId);
             uint item = 0;
             foreach (JsonNode node in map?["objects"]?.AsArray() ?? new JsonArray())
                 if ((uint)node["id"] == o.id) item = (uint)(node["item"] ?? 0);
-            if (item != 0)
-                s.Send(new GS2U_AddNormalItemToBag
-                {
-                    m_type = 1, m_code = 0, m_addNum = 1,
-                    m_items = new List<NormalItemInfo> { new NormalItemInfo { m_itemID = item, m_itemUID = s.server.world.NewId(), m_itemSum = 1 } },
-                });
+            // Kept in the role's goods as a monster's drop is, so the bag has it after a new login.
+            if (item != 0) GrowthOneJobs.Give(s, item, 1);
             Progress(s, Cfgtask_SubType_Gather, (int)o.id);
         }
     }
