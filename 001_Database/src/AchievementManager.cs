@@ -410,6 +410,8 @@ public class AchievementManager : Singleton<AchievementManager>
     private void OnGS2U_BadgesList(Network.Messages.BaseMessage msg)
     {
         GS2U_BadgeInfoList badges_msg = msg as GS2U_BadgeInfoList;
+        // The full list comes again at each entry into the world: the owned count starts over.
+        m_badgesCurrentCount = 0;
         if (badges_msg.m_badgeInfoList == null)
         {
             for (int i = 0; i < BadgeIds.Count; ++i)
@@ -433,8 +435,7 @@ public class AchievementManager : Singleton<AchievementManager>
             if (it != null)
             {
                 Common.CommonHelper.ContainerUtils.DictionaryAdd(m_dicBadge, it.m_mapID, it.m_itemList);
-                // The owned count adds up every item list from the full list, so receiving this
-                // message twice without Uninitialize counts badges twice.
+                // The owned count adds up every item list from the full list.
                 m_badgesCurrentCount += it.m_itemList.Count;
             }
             else

@@ -309,6 +309,7 @@ namespace Client.Tests
             screen = Play.Do("click " + main + "main/btns/recordBtn", "wait 1");
             Assert.Contains("name: Rowan", screen);
             Assert.Contains("desc: Defended territory 1", screen);
+            Assert.Matches(@"defenceList/grid/0/time: \d+ (seconds|minutes|hours) ago", screen);
             Play.Do("click PetTerritoryRecordPanel/Anchor/ButtonClose");
             screen = Play.Do("click " + main + "main/btns/robBtn", "wait 6.5");
             Assert.Contains("territory/name/nameLabel: Rowan", screen);

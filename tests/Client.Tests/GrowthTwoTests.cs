@@ -290,6 +290,10 @@ namespace Client.Tests
                 CloseAll();
             }
             Assert.Equal(1, Role.achievements[1901][0]);
+            // The badge page counts each badge item the role owns once.
+            string page = Function(29, "click AchievementPanel/PublicUI/TogglesOffset/Toggles/BadgeTog", "wait 1");
+            Assert.Contains("BadgePanel/ObjectNum: " + Role.badges.Values.Sum(b => b.Count) + "\n", page);
+            CloseAll();
         }
 
         // Job 28: the advice page lists the rows of the tables for the role (level, wing,

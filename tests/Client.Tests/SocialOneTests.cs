@@ -174,7 +174,9 @@ namespace Client.Tests
             string found = Play.Do("click " + Friends + "addBtn", "wait 1", "type NewFriendsPanel/PanelOffset/Anchor/addPanel/up/Input Cato",
                 "click NewFriendsPanel/PanelOffset/Anchor/addPanel/up/Button", "wait 1");
             Assert.Contains("addPanel/down/panel/grid/" + Id("Cato") + "/", found);
-            Play.Do("click NewFriendsPanel/PanelOffset/Anchor/addPanel/down/panel/grid/" + Id("Cato") + "/addBtn", "wait 1", "click NewFriendsPanel/PanelOffset/Anchor/addPanel/closeBtn");
+            Play.Do("click NewFriendsPanel/PanelOffset/Anchor/addPanel/down/panel/grid/" + Id("Cato") + "/addBtn", "wait 1");
+            Assert.Contains("down/changeBtn/Label: Refresh(5 s)", Play.Do("click NewFriendsPanel/PanelOffset/Anchor/addPanel/down/changeBtn", "wait 0.1"));
+            Play.Do("click NewFriendsPanel/PanelOffset/Anchor/addPanel/closeBtn");
             Assert.Contains(Id("Cato"), Me.friends);
 
             Play.Do("click " + Friends + "LeftList/Friend/panel/" + Id("Aria") + "/Background", "wait 1", "type " + Friends + "chat/Input/Input Hi Aria",
@@ -246,6 +248,7 @@ namespace Client.Tests
             Chat("&teaminvite");
             string invites = Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1", "click MainPanel/Bottom/BottomNode/ShowGrid/teamInvite", "wait 1");
             Assert.Contains("NewTeamInvitationPanel/panel/grid/0/Name: Dana", invites);
+            Assert.Matches(@"grid/0/time: \d+ seconds ago", invites);
             string team = Play.Do("click NewTeamInvitationPanel/panel/grid/0/acceptBtn", "wait 2");
             Assert.Contains("/info/Name: Dana", team);
             Assert.Contains("/info/Name: Evan", team);

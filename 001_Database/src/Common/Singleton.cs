@@ -74,13 +74,15 @@ namespace Common
 		}
 
 		/// <summary>
-		/// A live instance gets OnReset; without one, the instance is created.
+		/// A live instance gets OnReset; without one, the instance is created as Instance creates
+		/// it, and its owner initializes it (EquipRefiningManager: PanelLogicManager).
 		/// </summary>
 		public static void Reset()
 		{
 			if (s_instance == null)
 			{
-				Create();
+				s_instance = new T();
+				SingletonReg.Register(typeof(T));
 				return;
 			}
 			Singleton<T> singleton = s_instance as Singleton<T>;

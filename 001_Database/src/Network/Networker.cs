@@ -268,10 +268,18 @@ namespace Network
             }
         }
 
+        /// <summary>
+        /// Adds the handler for the message once: a handler already registered for it (the same
+        /// method of the same object, as a manager initialized twice registers) is not added again.
+        /// </summary>
         public void Register(MessageType id, NetMessageHandler handler)
         {
             NetMessageHandler handlers;
             m_handlers.TryGetValue(id, out handlers);
+            if (handlers != null && Array.IndexOf(handlers.GetInvocationList(), handler) >= 0)
+            {
+                return;
+            }
             m_handlers[id] = handlers + handler;
         }
 
