@@ -159,7 +159,7 @@ public class AchievementPanel : MaximizeBasePanel
         m_survival = property.FindChild("Survival/From").GetComponent<UILabel>();
         m_recover = property.FindChild("Recover/From").GetComponent<UILabel>();
 
-        // This subscription is not removed in OnPreDestroy.
+        // This subscription is removed in OnPreDestroy.
         Game.Sig.property.slot_AttributeChange_int += OnPointsChanged;
 
         // Must exist before any claim click, because OnClickGetAchievementButton binds it and
@@ -800,6 +800,7 @@ public class AchievementPanel : MaximizeBasePanel
     protected override void OnPreDestroy()
     {
         RedPointManager.Instance.RemoveRedPointUpdateUI(UpdateRedPoint, RedPointType.BraveRoad, RedPointType.EndlessWealth, RedPointType.Peak_of_perfection, RedPointType.Sociality);
+        Game.Sig.property.slot_AttributeChange_int -= OnPointsChanged;
 
         vfxCont.StopAll();
     }
