@@ -22,7 +22,7 @@ namespace ActionSequence
         public AUMoveToPosition(Vector3 position, float radiusDis = 5f)
         {
             this.mPosition = position;
-            this.mRadiusDis = 5f;
+            this.mRadiusDis = radiusDis;
         }
 
         /// <summary>
