@@ -744,9 +744,9 @@ public class ActivityPanel : UIScene
                         return;
                     }
                 }
-                // Maps that are not a homestead, or a homestead with no home info, always fall
-                // back to the name for map id 0.
-                lab.text = WorldMap.GetMapNameByID(0);
+                // Maps that are not a homestead, or a homestead with no home info, fall
+                // back to the name of the map id.
+                lab.text = WorldMap.GetMapNameByID(mapId);
             }
         }
     }
@@ -1053,6 +1053,7 @@ public class ActivityPanel : UIScene
         Game.Sig.scene.slot_EnterScene -= SceneChanged;
         Game.Sig.scene.slot_ChangeMap -= OnChangeMap;
         Game.Sig.mission.slot_AddNewCompleteTask -= ResetUIVisible;
+        Game.Sig.task.slot_CompleteTask -= ResetUIVisible;
         Game.Sig.mission.slot_AddNewAcceptTask -= ResetUIVisible;
         Game.Sig.mission.slot_SyncTaskWithServer -= ResetUIVisible;
         Game.Sig.property.slot_AttributeChange_int -= ResetUIVisible;
