@@ -222,9 +222,13 @@ public class PeopleAnswerManager : Singleton<PeopleAnswerManager>
 
     void OnMessage(GS2U_AnswerRank msg)
     {
-        // The list instance comes from the message and is not copied. On a null m_data the handler
-        // receives null, unlike the GS2U_SendAnswerData path.
+        // The list instance comes from the message and is not copied. On a null m_data an empty
+        // list is used instead, as in the GS2U_SendAnswerData path.
         m_playerRankList = msg.m_data;
+        if(m_playerRankList==null)
+        {
+            m_playerRankList = new List<ActivityAnswerRankData>();
+        }
         if(updateRankListHandle!=null)
             updateRankListHandle(m_playerRankList);
 
