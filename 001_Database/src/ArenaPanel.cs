@@ -337,8 +337,9 @@ public class ArenaPanel : MaximizeBasePanel
             //按钮
             UIEventListener lis = UIEventListener.Get(m_challengers[i].Find("Button").gameObject);
             lis.parameter = battleInfo;
-            // onClick is added to each time the list is rebuilt, so the handler is attached again
-            // on every refresh.
+            // The handler is detached before it is attached, so each rebuild leaves it attached
+            // only once.
+            lis.onClick -= OnClick_Challenge;
             lis.onClick += OnClick_Challenge;           
         }
     }
