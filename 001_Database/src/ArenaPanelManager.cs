@@ -255,8 +255,8 @@ public partial class ArenaPanelManager : Singleton<ArenaPanelManager>
 
 		m_kingList.Clear();
 
-		// Unlike the challenger handler, m_kings is read without a null check.
-		for( int i = 0 ; i < msg.m_kings.Count; ++ i )
+		// m_kings may be null when there are no kings; the list then stays empty.
+		for( int i = 0 ; msg.m_kings != null && i < msg.m_kings.Count; ++ i )
 		{
 			KingInfo king = new KingInfo();
 
