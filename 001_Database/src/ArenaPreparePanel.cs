@@ -232,6 +232,7 @@ public class ArenaPreparePanel : UIScene
         if (info == null || info.m_base.m_code == 0) {
             DeleteFriendItem(id);
         } else {
+            DeleteFriendItem(id);
             AddFriendItem(info);
         }
     }
@@ -404,8 +405,8 @@ public class ArenaPreparePanel : UIScene
     }
 
     /// <summary>
-    /// Nothing checks whether this friend already has a row, so repeated add or change events for
-    /// the same id can list them twice.
+    /// Nothing checks whether this friend already has a row, so repeated add events for the same
+    /// id can list them twice.
     /// </summary>
     void AddFriendItem(Network.Messages.Friend2InfoFormal friendInfo) {
         SetFriendItemInfo(friendInfo);
