@@ -66,8 +66,8 @@ public class AwardPanel : UIScene
     {
         showVfx = showVFX;
         list = awards;
-        // listPet is not cleared here; when an open panel is reused, earlier unshown pets stay at
-        // the front of the queue.
+        // listPet is rebuilt from the new awards, so a reused panel shows only the new pets.
+        listPet = null;
         SetListPet();
 
         var panel = UIManager.Instance.FindUISceneByType<AwardPanel>();
@@ -77,9 +77,19 @@ public class AwardPanel : UIScene
         }
         else
         {
-            // Reactivating an existing panel does not re-run OnUIResLoaded, so the pet queue and
-            // grid are not rebuilt for the new list.
+            // Reactivating an existing panel does not re-run OnUIResLoaded, so the grid is cleared
+            // and Init is run again for the new list.
             panel.gameObject.SetActive(true);
+            if (panel.grid != null)
+            {
+                for (int i = panel.grid.transform.childCount - 1; i >= 0; i--)
+                {
+                    Transform child = panel.grid.transform.GetChild(i);
+                    child.parent = null;
+                    UnityEngine.Object.Destroy(child.gameObject);
+                }
+                panel.Init();
+            }
         }
         return panel;
     }
