@@ -153,12 +153,16 @@ public class BadgeObjectPanel : UIScene
         }
     }
     /// <summary>
-    /// The count is reset on every call, but cells from an earlier call are not removed, so a
-    /// second open adds another set of cells to the list.
+    /// The count is reset on every call, and cells from an earlier call are removed before the
+    /// list is filled again.
     /// </summary>
     void SetItems()
     {
         m_acquiredItemsCount = 0;
+        for (int i = m_itemsList.transform.childCount - 1; i >= 0; --i)
+        {
+            GameObject.Destroy(m_itemsList.transform.GetChild(i).gameObject);
+        }
         if (m_badgeInfo != null)
         {
             List<int> itemsIdList = m_badgeInfo.GetItems();
@@ -179,8 +183,8 @@ public class BadgeObjectPanel : UIScene
                 GameObject newItem = NGUITools.AddChild(m_itemsList, m_item);
                 UIEventListener.Get(newItem).onClick += OnClickItem;
                 // The name "item_<id>" is what OnClickItem splits on "_" to get the id back. This
-                // line reads cfgItem.id, so a null cfgItem throws here.
-                newItem.name = Common.StringUtils.CombineString(BadgeObjectPanel.ItemStr, cfgItem.id.ToString());
+                // line reads the id from the badge's item list, so it works without a cfgItem.
+                newItem.name = Common.StringUtils.CombineString(BadgeObjectPanel.ItemStr, itemsIdList[k].ToString());
 
                 newItem.transform.localScale = Vector3.one;
                 bright = Singleton<AchievementManager>.Instance.IsOwnedBadgeItem(m_mapId, itemsIdList[k]);
