@@ -465,11 +465,14 @@ public class BattleRoyaleManager : Singleton<BattleRoyaleManager>
     {
         if (r1.m_rankID == 0)
         {
-            return 1;
+            return r2.m_rankID == 0 ? 0 : 1;
         }
-        // Ranked players sort ascending by m_rankID; an unranked player (rank 0) passed as r1
-        // always sorts after r2. Example: ranks 3 and 1 give 3-1=2, so rank 1 comes first. When
-        // only r2 is unranked, the subtraction gives r1.m_rankID, so it sorts after r1.
+        if (r2.m_rankID == 0)
+        {
+            return -1;
+        }
+        // Ranked players sort ascending by m_rankID; an unranked player (rank 0) always sorts
+        // after a ranked one. Example: ranks 3 and 1 give 3-1=2, so rank 1 comes first.
         return r1.m_rankID - r2.m_rankID;
     }
 
