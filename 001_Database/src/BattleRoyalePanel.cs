@@ -709,9 +709,9 @@ public class BattleRoyalePanel : UIScene
         Debug.LogError("targetpos = :" + targetPos);
         time = msg.m_time;
 
-        // The zone marker is placed at ground height 0 at unit scale; an existing marker is moved
-        // instead of loading another.
-        CreatTargetVfx(new Vector3(targetPos.x, 0, targetPos.z), Vector3.one);   
+        // The zone marker is placed at ground height 0, scaled to the configured safe range; an
+        // existing marker is moved instead of loading another.
+        CreatTargetVfx(new Vector3(targetPos.x, 0, targetPos.z), effectScale);   
     }
 
     void CreatTargetVfx(Vector3 pos, Vector3 scale)
