@@ -363,6 +363,10 @@ public class BikeRaceManager : Singleton<BikeRaceManager>
             // would throw IndexOutOfRangeException here.
             this.mySkills[i] = skillInfoList[i];
         }
+        for (int i = skillInfoList.Count; i < this.mySkills.Length; i++)
+        {
+            this.mySkills[i] = 0;
+        }
         BikeRaceSkillPanel skillPanel = UIManager.Instance.FindUISceneByType<BikeRaceSkillPanel>();
         if (skillPanel)
         {
