@@ -236,7 +236,7 @@ public class BikeRacePanel : UIScene
 		// The "arrow" name check under the player's parent stops a second arrow from being
 		// created. If the arrow prefab has not finished loading yet, arrowObjTmp is still null at
 		// this point.
-		if (this.playerTran != null && this.playerTran.parent.Find("arrow") == null)
+		if (this.playerTran != null && this.arrowObjTmp != null && this.playerTran.parent.Find("arrow") == null)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.arrowObjTmp);
 			gameObject.SetActive(true);
@@ -400,6 +400,10 @@ public class BikeRacePanel : UIScene
 			return;
 		}
 		this.infoScroll.ResetPosition();
+		for (int k = 0; k < this.infoGrid.transform.childCount; k++)
+		{
+			this.infoGrid.transform.GetChild(k).gameObject.SetActive(false);
+		}
 		List<RaceTeamEx> rankInfo = BikeRaceManager.Instance.rankInfo;
 		RaceTeamEx raceTeamEx = null;
 		UnityEngine.Transform transform = null;
@@ -446,8 +450,7 @@ public class BikeRacePanel : UIScene
 					}
 				}
 				// Hides the row just past this team's last member, e.g. "23" for a three-member
-				// team, so a row left from an earlier, larger roster is not shown. Only that one
-				// index is checked; rows further past it stay as they were.
+				// team, so a row left from an earlier, larger roster is not shown.
 				text = num + raceTeamEx.m_base.m_members.Count.ToString();
 				transform = this.infoGrid.transform.Find(text);
 				if (transform != null)
