@@ -119,14 +119,17 @@ public class BladeFlareProcedure : MonoBehaviour
                     Use = false;
                 }
             }
+            else
+            {
+                m_bladeFlareGo.GetComponent<Renderer>().material = m_material;
+            }
 
             if (m_bladeFlareMesh == null)
             {
                 m_bladeFlareMesh = new Mesh();
                 m_bladeFlareMesh.name = transform.name + "BladeFlareMesh";
-                m_bladeFlareGo.GetComponent<MeshFilter>().mesh = m_bladeFlareMesh;
-
             }
+            m_bladeFlareGo.GetComponent<MeshFilter>().mesh = m_bladeFlareMesh;
             // Squared limits are compared with sqrMagnitude so no square root is needed; with the
             // defaults 0.1 and 6 they are 0.01 and 36.
             m_minVertexDistanceSqr = m_minVertexDistance * m_minVertexDistance;
