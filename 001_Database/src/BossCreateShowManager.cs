@@ -163,8 +163,9 @@ public class BossCreateShowManager : Singleton<BossCreateShowManager>
         if (player != null)
             dir = m_Boss.root.position - player.position;
 
-        // player is dereferenced here without the null check used just above.
-        m_Boss.root.LookAt(player.skin.root, Vector3.up);
+        // The boss faces the player only when a local player exists.
+        if (player != null)
+            m_Boss.root.LookAt(player.skin.root, Vector3.up);
 
         //1.视角移动移向镜头,看到boss后，切到近看.
 
