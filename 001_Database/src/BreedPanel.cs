@@ -166,6 +166,8 @@ public class BreedPanel : UIScene
             {
                 if (Singleton<HomeManager>.Instance.IsBreedPet(a.ID) && !Singleton<HomeManager>.Instance.IsBreedPet(b.ID))
                     return -1;
+                if (!Singleton<HomeManager>.Instance.IsBreedPet(a.ID) && Singleton<HomeManager>.Instance.IsBreedPet(b.ID))
+                    return 1;
                 return 0;
             });
 
@@ -209,7 +211,7 @@ public class BreedPanel : UIScene
         }
 
         // 计算当前宠坐标, 滚动列表 
-        float dragY = (float)n / (length - 4);
+        float dragY = length > 4 ? (float)n / (length - 4) : 0;
         if (dragY > 1)
             dragY = 1;
         scrollView.SetDragAmount(0, dragY, false);
@@ -337,7 +339,7 @@ public class BreedPanel : UIScene
         for (int i = 0; i < currCfg.materials.Length; i++)
         {
             // Rows are read as item ID then count.
-            if (currCfg.materials.Length >= 2)
+            if (currCfg.materials[i].Length >= 2)
             {
                 var itemCfg = Database.Cfgitem.Get(currCfg.materials[i][0]);
                 if (itemCfg != null)
