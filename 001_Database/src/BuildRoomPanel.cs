@@ -307,6 +307,8 @@ public class BuildRoomPanel : UIScene
 		this.m_unitlength = 4;
 		this.m_InitwallId = this.m_dataManager.houseWall;
 		this.m_InitfloorId = this.m_dataManager.houseFloor;
+		this.m_CurwallId = this.m_InitwallId;
+		this.m_CurfloorId = this.m_InitfloorId;
 		Cfghome_level[] all = Cfghome_level.GetAll();
 		// The last home_level config row is taken as the highest level.
 		this.m_MaxLv = all[all.Length - 1].id;
@@ -977,8 +979,8 @@ public class BuildRoomPanel : UIScene
 		}
 		else
 		{
-			// With nothing in hand, Sure re-applies the chosen floor and wall. An id of 0 means
-			// none was chosen and is skipped.
+			// With nothing in hand, Sure re-applies the current floor and wall (the saved ones
+			// until others are chosen). An id of 0 is skipped.
 			if (this.m_CurfloorId != 0)
 			{
 				this.m_dataManager.RefreshFloorOrWall(true, this.m_CurfloorId, false);
@@ -1108,6 +1110,7 @@ public class BuildRoomPanel : UIScene
 			{
 				this.m_dataManager.UnloadFurniture(this.m_controlFurn);
 			}
+			this.m_controlFurn = null;
 		}
 		// Starts true and is cleared by any blocked cell of any pending piece; the loops do not
 		// stop early, so one bad cell anywhere blocks the whole save.
