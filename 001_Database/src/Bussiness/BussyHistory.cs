@@ -77,9 +77,9 @@ namespace Bussiness
                 UIEventListener.Get(goodsInfo.gameObject).parameter = item;
                 UIEventListener.Get(child.FindChild("BussyItem/Back").gameObject).parameter = item;
                 goodsInfo.UpdateData();
-                // This handler is added with += on rows that get reused, so every refresh adds one
-                // more handler to the same Back button.
-                UIEventListener.Get(child.FindChild("BussyItem/Back").gameObject).onClick += (_go) =>
+                // This handler is assigned with = on rows that get reused, so each refresh replaces
+                // the previous handler on the same Back button.
+                UIEventListener.Get(child.FindChild("BussyItem/Back").gameObject).onClick = (_go) =>
                 {
                     Network.Messages.DealRecord info = UIEventListener.Get(_go).parameter as Network.Messages.DealRecord;
                     Cfgitem itemInfo = Cfgitem.Get((int)info.m_itemID);
