@@ -153,6 +153,7 @@ namespace Bussiness
 			
 			// The coroutine stops before its first yield, so the first five items are placed and
 			// m_index is already advanced when the loop below starts.
+			StopAllCoroutines();
 			StartCoroutine(CreateList(list));
 			
 			Transform tf = null;
