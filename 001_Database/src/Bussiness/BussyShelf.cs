@@ -182,6 +182,7 @@ namespace Bussiness
 
             m_maxNum = (int)info.m_count;
             m_num.text = "X" + m_maxNum;
+            m_destRoleName = "";
 
             UIEventListener.Get(m_icon.gameObject).onClick = null;
             UIEventListener.Get(m_icon.gameObject).onClick += (GameObject go) =>
@@ -256,8 +257,8 @@ namespace Bussiness
 
         private bool SellCondition()
         {
-            // Only an empty total blocks selling; a total of "0" passes.
-            if (m_total.text.Length == 0)
+            // An empty or zero total blocks selling.
+            if (m_total.text.Length == 0 || m_total.text == "0")
             {
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.trade_inputPrice), null, null, 0, MsgPriority.Low, true, true);
                 return false;
@@ -438,9 +439,8 @@ namespace Bussiness
             U2GS_PutTrade msg = new U2GS_PutTrade();
             msg.m_itemUID = m_seletTrade.m_itemUID;
             msg.m_itemID = m_seletTrade.m_itemID;
-            // m_curSellNum is not set in listing mode, so it holds whatever the last bag item
-            // left.
-            msg.m_sellNumber = (ushort)m_curSellNum;
+            // The listing's own pile count is relisted.
+            msg.m_sellNumber = (ushort)m_seletTrade.m_pileCount;
             msg.m_tradeClass = 2;       //商品正常上架时的类型，包括普通玩家间交易和游戏商城向个人卖的商品，都属于此类
             msg.m_diamond = uint.Parse(m_total.text);
             msg.m_destRoleName = m_destRoleName;
