@@ -81,6 +81,7 @@ public class BussyManager : Singleton<BussyManager>
     {
         if (null == msg)
             return;
+        m_lastReferenceItem = msg;
         if (OnReferenceItemBack != null) OnReferenceItemBack(msg);
     }
     void OnNetMessage(GS2U_DealRecord msg)
