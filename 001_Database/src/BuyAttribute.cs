@@ -156,6 +156,10 @@ public class BuyAttribute : UIScene
 							goodGrid = GoodGrid.Create(cfgitem, 1);
 						}
 					}
+					if (goodGrid == null)
+					{
+						continue;
+					}
 					goodGrid.gameObject.name = cfgcost.itemid.ToString();
 					goodGrid.transform.Find("Icon").GetComponent<UISprite>().depth = 3;
 					Component component = goodGrid.transform.Find("BG");
