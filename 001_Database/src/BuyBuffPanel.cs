@@ -148,13 +148,16 @@ public class BuyBuffPanel : UIScene
                 // The mirror config may be missing, so the count label shows an empty string
                 // instead of "x" plus the level.
                 m_defendMirrorBuffNum.text = cfg == null ? "" : "x" + cfg.floor;
-                m_mirrorLastNumShow.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.kingBattle_BUFF_bug), Defender_Max_Buff_Num - cfg.floor, Defender_Max_Buff_Num);
-                m_mirrorOneCost.text = cfg.coin.ToString();
-                m_oneMirrorEnough = Goods.BackpackInfoManager.GetItemNum(PackageType.Main, (int)RoleDefine.GetWealthTypeOfUseType(cfg.coinType), true) >= cfg.coin;
-                m_mirrorAllCost.text = cfg.oneKeyBuyCoin.ToString();
-                m_allMirrorEnough = Goods.BackpackInfoManager.GetItemNum(PackageType.Main, (int)RoleDefine.GetWealthTypeOfUseType(cfg.oneKeyBuyCoinType), true) >= cfg.oneKeyBuyCoin;
-                buffCfg = Database.Cfgbuff.Get(cfg.buffID);
-                m_mirrorDesc.text = buffCfg.BuffDescribe;
+                if (cfg != null)
+                {
+                    m_mirrorLastNumShow.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.kingBattle_BUFF_bug), Defender_Max_Buff_Num - cfg.floor, Defender_Max_Buff_Num);
+                    m_mirrorOneCost.text = cfg.coin.ToString();
+                    m_oneMirrorEnough = Goods.BackpackInfoManager.GetItemNum(PackageType.Main, (int)RoleDefine.GetWealthTypeOfUseType(cfg.coinType), true) >= cfg.coin;
+                    m_mirrorAllCost.text = cfg.oneKeyBuyCoin.ToString();
+                    m_allMirrorEnough = Goods.BackpackInfoManager.GetItemNum(PackageType.Main, (int)RoleDefine.GetWealthTypeOfUseType(cfg.oneKeyBuyCoinType), true) >= cfg.oneKeyBuyCoin;
+                    buffCfg = Database.Cfgbuff.Get(cfg.buffID);
+                    m_mirrorDesc.text = buffCfg.BuffDescribe;
+                }
                 // The self buff ID is set only when the config lookup succeeded. Otherwise it
                 // stays 0, and the buy buttons below depend on what ID 0 resolves to.
                 selfBuffID = (int)data.m_defenderbuff;
@@ -179,10 +182,10 @@ public class BuyBuffPanel : UIScene
                 // An attacker cannot buy for the defender side. The defender and mirror levels are
                 // shown here for reference only.
                 cfg = Database.CfgacKingBattleBuyBuff.Get((int)data.m_defenderbuff);
-                m_defendBuffNum.text = "x" + cfg.floor;
+                m_defendBuffNum.text = cfg == null ? "" : "x" + cfg.floor;
 
                 cfg = Database.CfgacKingBattleBuyBuff.Get((int)data.m_mirrorBuff);
-                m_defendMirrorBuffNum.text = "x" + cfg.floor;
+                m_defendMirrorBuffNum.text = cfg == null ? "" : "x" + cfg.floor;
 
                 selfBuffID = (int)data.m_attackBuff;
                 
