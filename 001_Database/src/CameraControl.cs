@@ -420,10 +420,14 @@ public class CameraControl : MonoBehaviour
             return;
         }
         yaw += offset;
-        // Wraps once into [0, 360], so a single offset within ±360 stays in range. For example,
-        // 350 + 30 = 380 becomes 20.
-        yaw = yaw > 360 ? yaw - 360 : yaw;
-        yaw = yaw < 0 ? yaw + 360 : yaw;
+        // Without yaw limits, wraps once into [0, 360], so a single offset within ±360 stays in
+        // range. For example, 350 + 30 = 380 becomes 20. With limits, yaw stays in the clamped
+        // range around mapYaw.
+        if (!needCheckYawLimit)
+        {
+            yaw = yaw > 360 ? yaw - 360 : yaw;
+            yaw = yaw < 0 ? yaw + 360 : yaw;
+        }
         ResetDirT2C();
     }
     #endregion
