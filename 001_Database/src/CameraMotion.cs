@@ -188,6 +188,7 @@ public class CameraMotion : MonoBehaviour
 				{
 					switchedFunc(m_motionBlurd);
 				}
+				preEndFunc = null;
 				motionType = MotionType.Back;
 				break;
 			case MotionType.Back:
@@ -231,6 +232,7 @@ public class CameraMotion : MonoBehaviour
 				{
 					switchedFunc(m_motionBlurd);
 				}
+				endFunc = null;
 				motionType = MotionType.DEFAULT;
 				DestroyMe();
 			}
@@ -272,6 +274,13 @@ public class CameraMotion : MonoBehaviour
 		{
 			endFunc(m_motionBlurd);
 			endFunc = null;
+		}
+		if (m_cameraControl != null && m_lookSlot != null && m_cameraControl.targetTransform == m_lookSlot)
+		{
+			m_cameraControl.followDistance = m_startPointDis;
+			m_cameraControl.offsetY = m_startOffsetY;
+			m_cameraControl.angleLerp = m_startAngleLerp;
+			m_cameraControl.targetTransform = WorldState.activeScene.GetLocalPlayer().skin.root;
 		}
 		if (m_lookSlot != null)
 		{
