@@ -171,6 +171,8 @@ public class CameraPanel : UIScene
 
         UIEventListener.Get(backBtn).onClick = UIEventListener.Get(rePlay).onClick = delegate(GameObject o)
         {
+            if (pic.mainTexture != null)
+                Destroy(pic.mainTexture);
             currentTex = null;
             pic.mainTexture = null;
             ClosePicPanel();
@@ -309,6 +311,8 @@ public class CameraPanel : UIScene
 	protected override void OnPreDestroy()
 	{
 		UIMask.forceHide = false;
+		if (pic != null && pic.mainTexture != null)
+			Destroy(pic.mainTexture);
 		mCam.depth = 0;
 		if (cCam)
 		{
@@ -619,41 +623,41 @@ public class CameraPanel : UIScene
 
 	void ClickCamAway(UnityEngine.GameObject obj)
 	{
-		if (camScroll.value >= 1)
-		{
-			return;
-		}
-
-        // Each click moves the scroll bar by 0.1, so ten clicks cover the full range. The value is
-        // then clamped to 1.
-        camScroll.value += 0.1f;
-
-        if (camScroll.value >= 1)
-        {
-            camScroll.value = 1;
-        }
-
-		// Here value 1 maps to maxFollowDistance. For example, min 5, max 25 and value 0.5 give
-		// 15.
-		float distance = (cCam.maxFollowDistance - cCam.minFollowDistance) * camScroll.value + cCam.minFollowDistance;
-        cCam.followDistance = distance <= 8f ? cCam.minFollowDistance + 0.1f : distance;		
-	}
-
-	void ClickCamClose(UnityEngine.GameObject obj)
-	{
 		if (camScroll.value <= 0)
 		{
 			return;
 		}
 
+        // Each click moves the scroll bar by 0.1, so ten clicks cover the full range. The value is
+        // then clamped to 0.
         camScroll.value -= 0.1f;
 
         if (camScroll.value <= 0)
         {
-            camScroll.value = 0 ;
+            camScroll.value = 0;
         }
 
-		float distance = (cCam.maxFollowDistance - cCam.minFollowDistance) * camScroll.value + cCam.minFollowDistance;
+		// Here value 0 maps to maxFollowDistance. For example, min 5, max 25 and value 0.5 give
+		// 15.
+		float distance = (cCam.maxFollowDistance - cCam.minFollowDistance) * (1 - camScroll.value) + cCam.minFollowDistance;
+        cCam.followDistance = distance <= 8f ? cCam.minFollowDistance + 0.1f : distance;		
+	}
+
+	void ClickCamClose(UnityEngine.GameObject obj)
+	{
+		if (camScroll.value >= 1)
+		{
+			return;
+		}
+
+        camScroll.value += 0.1f;
+
+        if (camScroll.value >= 1)
+        {
+            camScroll.value = 1 ;
+        }
+
+		float distance = (cCam.maxFollowDistance - cCam.minFollowDistance) * (1 - camScroll.value) + cCam.minFollowDistance;
         cCam.followDistance = distance <= 8f ? cCam.minFollowDistance + 0.1f : distance;		
 	}
 
@@ -670,6 +674,8 @@ public class CameraPanel : UIScene
 	void ClickPlay(UnityEngine.GameObject obj)
 	{
 		picPanel.transform.localScale = Vector3.one;
+		if (pic.mainTexture != null)
+			Destroy(pic.mainTexture);
 		// The capture happens before the tweens start, so the preview never shows a blank frame.
 		pic.mainTexture = CaptureCamera(mCam, screenShot);
 
@@ -708,8 +714,12 @@ public class CameraPanel : UIScene
 
         // The QR code is drawn first and the logo on top of it. Each pass returns a new texture
         // sized like the capture.
+        Texture2D raw = tex;
         tex = ComposeTexture(tex, codeTex, uvCodePos);
+        Destroy(raw);
+        raw = tex;
         tex = ComposeTexture(tex, logoTex, uvLogoPos);
+        Destroy(raw);
         currentTex = tex;
 		return tex;
 	}
