@@ -179,10 +179,10 @@ public class CameraSetting : UIScene
 					UIScrollBar component6 = m_pitchSlider.GetComponent<UIScrollBar>();
 					if (component6 != null && m_cameraControl != null)
 					{
-						float num = 0f;
-						// Pitch maps 0..1 onto 0..89 degrees, but InitSlider places the handle on
-						// a 5..80 scale, so the first drag can make the pitch jump.
-						float num2 = (89f - num) * component6.value;
+						float num = 5f;
+						// Pitch maps 0..1 onto 5..80 degrees, the same scale InitSlider uses to
+						// place the handle.
+						float num2 = (80f - num) * component6.value + num;
 						WriteLabel(m_pitchLabel, $"pitch:{(int)num2}");
 						m_cameraControl.pitch = num2;
 						m_cameraControl.ResetDirT2C();
