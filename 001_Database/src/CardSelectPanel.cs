@@ -180,9 +180,9 @@ public class CardSelectPanel : UIScene
         }
         else if (mInfoType == InfoType.BirthDay)
         {
-            // Only the day is taken from this panel; the month sent is the one already on the
-            // stored card, so a month picked here is ignored in this mode.
-            FriendsManager.Instance.EditBirth(FriendsManager.Instance.playerCardInfo.m_idi_birthmonth,(byte)currentBirthDay);
+            // The month sent is the one currently chosen on this panel, which starts as the one
+            // on the stored card.
+            FriendsManager.Instance.EditBirth((byte)currentBirthMonth,(byte)currentBirthDay);
         }
         else if (mInfoType == InfoType.Constellation)
         {
