@@ -64,6 +64,7 @@ internal class ChannelPanel : UIScene
     void OnOpen(Dictionary<ChatChannel, int> kv, ChatChannel curChannel, DelegateOnSelect callback, GameObject refGo)
     {
         m_refGo = refGo;
+        ResetPosition();
         m_callback = callback;
         m_kv = kv;
         m_curChannel = curChannel;
@@ -73,6 +74,14 @@ internal class ChannelPanel : UIScene
         if (m_grid && m_kv != null)
         {
             int index = 0;
+            for (int i = gridTrans.childCount - 1; i >= 0; i--)
+            {
+                Transform child = gridTrans.GetChild(i);
+                if (child != m_item)
+                {
+                    NGUITools.Destroy(child.gameObject);
+                }
+            }
             foreach (var val in m_kv)
             {
                 // Temporary, system and private channels are never offered here.

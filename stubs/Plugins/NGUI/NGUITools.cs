@@ -35,6 +35,15 @@ public static class NGUITools
 		return go;
 	}
 
+	/// <summary>Destroys the object; a game object leaves its parent at once, so that the parent's
+	/// children no longer count it.</summary>
+	public static void Destroy(Object obj)
+	{
+		GameObject go = obj as GameObject;
+		if (go != null) go.transform.parent = null;
+		if (obj != null) Object.Destroy(obj);
+	}
+
 	public static T AddMissingComponent<T>(this GameObject go) where T : Component
 	{
 		T comp = go.GetComponent<T>();
