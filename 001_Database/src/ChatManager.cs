@@ -364,10 +364,11 @@ public class ChatManager : Singleton<ChatManager>
     }
 
     /// <summary>
-    /// Walks the newest-first list and counts only matching messages. Those with a match index in
-    /// begin..end are collected, and inserting at 0 returns them oldest first. The walk stops at
-    /// the message whose key equals laskKey, so messages from that one on are never returned.
-    /// Example: begin 0, end 9 on ALL gives up to the ten newest messages, oldest first.
+    /// Walks the newest-first list and counts only matching messages. Those with a match index
+    /// from begin up to but not including end are collected, and inserting at 0 returns them
+    /// oldest first. The walk stops at the message whose key equals laskKey, so messages from that
+    /// one on are never returned. Example: begin 0, end 9 on ALL gives up to the nine newest
+    /// messages, oldest first.
     /// </summary>
     public List<LocalMsg> GetChatMsgsByChannel(ChatChannel channel, int begin, int end, ulong laskKey = 0)
     {
@@ -998,7 +999,7 @@ public class ChatManager : Singleton<ChatManager>
         ChatNode node = CreateNode();
         node.m_type = 9;
         node.m_param1 = runeData.ID.ToString();
-        node.m_param2 = runeData.Name;
+        node.m_param2 = uuid.ToString();
         return node;
     }
 
