@@ -134,9 +134,8 @@ public class ChatPanel : UIScene
     {
         get
         {
-            // This reads the "chat_cd1" key, the same key as m_chat_CD1; only the fallback value
-            // differs.
-            return Goods.GoodsValue.GetFloatArray("chat_cd1", new float[] { 10f })[0];
+            // This reads the "chat_cd2" key, with a fallback value of 10.
+            return Goods.GoodsValue.GetFloatArray("chat_cd2", new float[] { 10f })[0];
         }
     }
 
