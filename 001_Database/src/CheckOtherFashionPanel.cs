@@ -281,12 +281,12 @@ public class CheckOtherFashionPanel : UIScene
             }
             tempSet = cfg.set;
         }
-        // A suit counts as gained when its head or its cloth has Time > 0. Both are dereferenced,
-        // so every stored suit is expected to have both pieces.
+        // A suit counts as gained when its head or its cloth has Time > 0. A missing piece does
+        // not count.
         for (int i = 0; i < m_storeFashionList.Count; i++)
         {
             SuitFashion suitFashion = m_storeFashionList[i];
-            if (suitFashion.m_headFashion.Time > 0 || suitFashion.m_clothFashion.Time > 0)
+            if ((suitFashion.m_headFashion != null && suitFashion.m_headFashion.Time > 0) || (suitFashion.m_clothFashion != null && suitFashion.m_clothFashion.Time > 0))
             {
                 SuitFashion suit = new SuitFashion();
                 suit.m_clothFashion = suitFashion.m_clothFashion;
@@ -310,7 +310,7 @@ public class CheckOtherFashionPanel : UIScene
         bool hasClothFash = false;
         for (int i = 0; i < list.Count; i++)
         {
-            if (list[i].m_clothFashion.ID == suitfashion.m_clothFashion.ID && list[i].m_headFashion.ID == suitfashion.m_headFashion.ID)
+            if ((suitfashion.m_clothFashion != null || suitfashion.m_headFashion != null) && SameFashion(list[i].m_clothFashion, suitfashion.m_clothFashion) && SameFashion(list[i].m_headFashion, suitfashion.m_headFashion))
             {
                 list[i].m_clothFashion = suitfashion.m_clothFashion;
                 list[i].m_headFashion = suitfashion.m_headFashion;
@@ -323,6 +323,15 @@ public class CheckOtherFashionPanel : UIScene
         {
             list.Add(suitfashion);
         }
+    }
+
+    private static bool SameFashion(FashionData a, FashionData b)
+    {
+        if (a == null || b == null)
+        {
+            return a == b;
+        }
+        return a.ID == b.ID;
     }
 
     void InitBgPic()
@@ -421,8 +430,8 @@ public class CheckOtherFashionPanel : UIScene
         Transform tempTrans1 = null;
         Transform tempTrans2 = null;
 
-        // The row title is the head piece's name.
-        tran.FindChild("Label").GetComponent<UILabel>().text = suitFashion.m_headFashion.fashionName;
+        // The row title is the head piece's name, or the cloth piece's when there is no head.
+        tran.FindChild("Label").GetComponent<UILabel>().text = (suitFashion.m_headFashion != null ? suitFashion.m_headFashion : suitFashion.m_clothFashion).fashionName;
 
         tempTrans = tran.FindChild("Grid/head");
         UpdateItem(suitFashion.m_headFashion, tempTrans);
