@@ -50,6 +50,11 @@ public class CheckOtherPanel : MaximizeBasePanel
         else
         {
             panel.gameObject.SetActive(true);
+            if (panel.m_buttons[(int)type] != null)
+            {
+                panel.AddPanelCode(type);
+                panel.OnClick_MainToggle(panel.m_buttons[(int)type]);
+            }
         }
         return panel;
     }
