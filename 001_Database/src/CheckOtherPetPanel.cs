@@ -57,7 +57,7 @@ public class CheckOtherPetPanel : UIScene
 
     /// <summary>
     /// This runs from OnStart, after the widgets are resolved. The empty view is shown when there
-    /// is no pet data or when both lists are null.
+    /// is no pet data or when the pet list is null.
     /// </summary>
     private void Init()
     {
@@ -68,7 +68,7 @@ public class CheckOtherPetPanel : UIScene
             noPet.SetActive(true);
             fightFlag.SetActive(false);
         }
-        else if (petInfo.m_infoList == null && petInfo.m_petInfoList == null)
+        else if (petInfo.m_petInfoList == null)
         {
             //没有信息的时候隐藏
             infoObj.SetActive(false);
