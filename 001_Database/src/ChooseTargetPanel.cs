@@ -185,9 +185,9 @@ public class ChooseTargetPanel : UIScene
 
     private void SortTargetList()
     {
-        // Sorts by force, lowest first. The comparer never returns 0, not even for equal items,
-        // which the Sort contract does not allow.
-        playerList.Sort((a, b) => a.GetForce(true) >= b.GetForce(true) ? 1 : -1);
+        // Sorts by force, lowest first. The comparer returns 0 for equal items,
+        // as the Sort contract requires.
+        playerList.Sort((a, b) => a.GetForce(true).CompareTo(b.GetForce(true)));
     }
 
     private void ShowTargetList()
