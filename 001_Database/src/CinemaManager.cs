@@ -157,10 +157,12 @@ public class CinemaManager : Singleton<CinemaManager>
         // 这里判断是否加载画面中, 加载画面中要列队等加载完后才开始加载画面
         if (mLoadActionHeap.Count > 0)
         {
-            // Runs back to front so RemoveAt does not shift entries not yet visited; every entry
-            // is removed whether or not its load went ahead.
+            // Runs back to front so RemoveAt does not shift entries not yet visited; stops while no
+            // local player exists or once a cutscene has started, leaving the rest for later.
             for (int i = mLoadActionHeap.Count - 1; i >= 0; --i )
             {
+                if (mIsbeginPlay || GameUtil.GetLocalPlayer() == null)
+                    break;
                 if (mLoadActionHeap[i] != null)
                 {
                     mLoadActionHeap[i]();
@@ -284,8 +286,8 @@ public class CinemaManager : Singleton<CinemaManager>
             Action loadAction;
             loadAction = () =>
             {
-                // Without a local player the action does nothing this time, but Refrash drops it
-                // anyway, so the request is lost rather than retried.
+                // Refrash runs the action only once a local player exists, so the request is
+                // kept until then.
                 if (GameUtil.GetLocalPlayer() != null)
                 {
                     LoadCinemaRes(data);
@@ -500,8 +502,8 @@ public class CinemaManager : Singleton<CinemaManager>
     }
 
     /// <summary>
-    /// Sets hideTransform for every NPC, monster and player present now; pets are not part of this
-    /// sweep.
+    /// Sets hideTransform for every NPC, monster, player and pet present now; system pets, whose
+    /// own skin always stays hidden, are left out.
     /// </summary>
     private void ShowOrHideCharacter(bool value)
     {
@@ -539,6 +541,18 @@ public class CinemaManager : Singleton<CinemaManager>
                 if (player != null)
                 {
                     characterList.Add(player);
+                }
+            });
+        }
+
+        var pets = GameUtil.GetEntitiesFromWorldState<PelnoTra.Pet>();
+        if (pets != null)
+        {
+            pets.ForEach(pet =>
+            {
+                if (pet != null && pet.petType != PelnoTra.PetType.SystemPet)
+                {
+                    characterList.Add(pet);
                 }
             });
         }
@@ -624,7 +638,7 @@ public class CinemaManager : Singleton<CinemaManager>
         string ids = PlayerPrefs.GetString(GetPlayerPrefKey());
 
         if (string.IsNullOrEmpty(ids))
-            return true;
+            return false;
 
         string[] arrayids = ids.Split('&');
         if (arrayids != null && arrayids.Length > 0)
