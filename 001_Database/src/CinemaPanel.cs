@@ -142,7 +142,7 @@ public class CinemaPanel : UIScene, ICinemaPanel
         if (!mExpressionDic.ContainsKey(actor))
             return false;
 
-        Destroy(mExpressionDic[actor]);
+        Destroy(mExpressionDic[actor].gameObject);
         mExpressionDic.Remove(actor);
 
         return true;
