@@ -441,8 +441,15 @@ namespace Closet.Model
                 // fashion permanent, so any countdown it had is dropped.
                 if (msg.m_value != 0)
                 {
-                    mTimeLimitKeys.Add(cfg);
-                    mTimeLimitValues.Add(msg.m_value);
+                    if (mTimeLimitKeys.Contains(cfg))
+                    {
+                        mTimeLimitValues[mTimeLimitKeys.IndexOf(cfg)] = msg.m_value;
+                    }
+                    else
+                    {
+                        mTimeLimitKeys.Add(cfg);
+                        mTimeLimitValues.Add(msg.m_value);
+                    }
                 }
                 else if (mTimeLimitKeys.Contains(cfg))
                 {
@@ -758,6 +765,10 @@ namespace Closet.Model
         /// </summary>
         private void SaveCheckedList()
         {
+            if (mCheckedList == null)
+            {
+                return;
+            }
             string list = "";
             mCheckedList.ForEach((temp) =>
             {
