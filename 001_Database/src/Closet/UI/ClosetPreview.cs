@@ -89,6 +89,16 @@ namespace Closet.UI
         {
             mClosetPanel.transform.FindChild("AnchorCenter/LevelUp").gameObject.SetActive(true);
             mNode.gameObject.SetActive(false);
+            if (mCoroutine != null)
+            {
+                Common.Root.coro.StopCoroutine(mCoroutine);
+                mCoroutine = null;
+            }
+            if (mCoroutineItem != null)
+            {
+                Common.Root.coro.StopCoroutine(mCoroutineItem);
+                mCoroutineItem = null;
+            }
 
             if(CloseAction != null)
                 CloseAction(false);
