@@ -122,6 +122,7 @@ public class ColliderCollect : MonoBehaviour {
                             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
                                 Locale.TextManager.GetText_S(Locale.TextDef.alive_betterequip),
                                 null,null,0, MsgPriority.Low, true, true);
+                            return;
                         }
                     }
                 }
