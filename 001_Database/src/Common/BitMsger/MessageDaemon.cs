@@ -60,7 +60,7 @@ namespace Common.BitMsger
 
 		/// <summary>
 		/// Dispatches every queued message now, ignoring its delay, then empties the queue. The
-		/// proxies are cleared without going back to the pool.
+		/// proxies go back to the pool.
 		/// </summary>
 		public override void Flush()
 		{
@@ -69,6 +69,7 @@ namespace Common.BitMsger
 				m_msgPoolLock = true;
 				for (LinkedListNode<MessageProxy> item = m_msgInfoPool.First; item != null; item = item.Next) {
 					Call(item.Value.msg);
+					FreeMsg(item.Value);
 				}
 				m_msgInfoPool.Clear();
 			}
@@ -195,9 +196,11 @@ namespace Common.BitMsger
 							m_needReset = true;
 							break;
 						}
-					}else
-						this.PostMessage(msgInfo.delay);
-					FreeMsg(iter.Value);
+					}else {
+						m_msgInfoPool.AddLast(msgInfo);
+						msgInfo = null;
+					}
+					FreeMsg(msgInfo);
 					m_cachedMsgInfoPool.Remove(iter);
 					iter = next;
 				}
