@@ -858,8 +858,8 @@ namespace Common.CommonHelper
 			depth = preObjAreaOfCameraView/singleLengthOfCameraView;
 			
 			// Pushes the far clip plane past the placed object plus a 500 margin so the object is
-			// not clipped. Each call only ever grows the value.
-			mainCamera.farClipPlane = Math.Max(mainCamera.farClipPlane + objSize, depth) + 500;
+			// not clipped. The value is never lowered.
+			mainCamera.farClipPlane = Math.Max(mainCamera.farClipPlane, depth + objSize + 500);
 
 			
 			Vector3? viewPortPos = GetObjViewPortPosFromUICamera(uiAnchorPos, uiCamera);
