@@ -74,7 +74,7 @@ public class ConfirmPanel : UIScene
 	
 	void	Update()
 	{
-		if (timeOut > 0)
+		if (timeOut > 0 && hasLoaded)
 		{
 			if (timeOutForOk)
 			{
