@@ -283,11 +283,11 @@ public class CopyHintPanel : UIScene
                     angle = 360 - angle;
                     if (angle > 180 && angle < angle3)
                     {
-                        modelpos = new Vector3(-m_screenHalfWidth, m_screenHalfWidth * pos.y / pos.x);
+                        modelpos = new Vector3(-m_screenHalfWidth, -m_screenHalfWidth * pos.y / pos.x);
                     }
                     else if (angle > angle3 && angle < angle4)
                     {
-                        modelpos = new Vector3(-m_screenHalfHeight * pos.x / pos.y, m_screenHalfHeight);
+                        modelpos = new Vector3(-m_screenHalfHeight * pos.x / pos.y, -m_screenHalfHeight);
                     }
                     else if (angle > angle4 && angle < 360)
                     {
