@@ -455,9 +455,10 @@ internal class CopyPanel : MaximizeBasePanel
                 // The click is delayed 0.2 s, which gives the grid reposition above time to run
                 // before the difficulty widgets are rebuilt.
                 StartCoroutine(Initgrade(curSelObj));
-                // curSelObj is null when no copy other than subtype 0 or 6 exists, and this line
-                // would then throw.
-                curSelObj.GetComponent<UIToggle>().SetValue(true);
+                // curSelObj is null when no copy other than subtype 0 or 6 exists, and no toggle
+                // is set then.
+                if (curSelObj != null)
+                    curSelObj.GetComponent<UIToggle>().SetValue(true);
             }
         }
     }
