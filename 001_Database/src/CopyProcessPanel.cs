@@ -234,6 +234,7 @@ public class CopyProcessPanel : UIScene
             // The first dialogue line waits 2 seconds after the message arrives.
             m_initTime = Time.time + 2f;
             m_waitTime = 0f;
+            m_showIndex = 0;
             m_Character = value;
             if (m_Character != null && m_Character.m_characterIDs != null)
             {
@@ -300,6 +301,7 @@ public class CopyProcessPanel : UIScene
             {
                 if (WorldState.activeScene != null)
                 {
+                    InitRvAniAndChar();
                     RefrashInfo();
                     m_refrashAction = null;
                 }
@@ -357,6 +359,8 @@ public class CopyProcessPanel : UIScene
     /// </summary>
     private void InitRvAniAndChar()
     {
+        if (WorldState.activeScene == null)
+            return;
         Cfgmapsetting mCfgmapsetting = Cfgmapsetting.Get(WorldState.activeScene.mapId);
         if (mCfgmapsetting != null)
         {
