@@ -117,8 +117,9 @@ public class CurArenaRank : MonoBehaviour
 
         ClearItemInfo();
         SetLpRankDesc(info);
+        StopAllCoroutines();
         loadNum = 0;
-        // Starts a second loader without stopping any that are still running. Both share loadNum.
+        // Stops any loader that is still running before starting a new one, since they share loadNum.
         StartCoroutine(UpdateRank());
     }
 
