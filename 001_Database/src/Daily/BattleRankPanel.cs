@@ -39,15 +39,34 @@ namespace Daily
 
         public void SetRankInfo(List<BattleInfo> list)
         {
-            // Once the grid has rows it is refilled by index. This assumes later lists are no
-            // longer than the first; a longer list would index past the existing children.
+            // Once the grid has rows it is refilled by index. Missing rows are cloned from the
+            // template and rows beyond the list are hidden.
             if (m_rank.GetChildList().Count > 0)
             {
+                int childCount = m_rank.transform.childCount;
                 for (int i = 0; i < list.Count; i++)
                 {
-                    FillRankItem(m_rank.transform.GetChild(i), list[i]);
+                    if (i < childCount)
+                    {
+                        Transform child = m_rank.transform.GetChild(i);
+                        FillRankItem(child, list[i]);
+                        child.gameObject.SetActive(true);
+                    }
+                    else
+                    {
+                        FillRankItem(m_rankItemClone.transform, list[i]);
+                        GameObject added = NGUITools.AddChild(m_rank.gameObject, m_rankItemClone);
+                        added.name = list[i].m_rankPos.ToString();
+                        added.SetActive(true);
+                    }
                 }
 
+                for (int i = list.Count; i < childCount; i++)
+                {
+                    m_rank.transform.GetChild(i).gameObject.SetActive(false);
+                }
+
+                m_rank.repositionNow = true;
                 return;
             }
 
