@@ -301,17 +301,23 @@ public class DailyActivePanel : UIScene
         // division yields infinity or NaN instead of throwing.
         allLivenessProgressBar.value = (float)curAllActiveValue / (float)maxActiveValue;
 
-        // Only the map is cleared; halo effects loaded by an earlier call stay parented under
-        // their containers, and a second halo for the same key is never recorded because LoadVFX
-        // keeps the first entry.
+        // Halo effects loaded by an earlier call are unloaded before the map is cleared, and a
+        // second halo for the same key is never recorded because LoadVFX keeps the first entry.
+        foreach (var pair in effectMap)
+        {
+            if (pair.Value != null)
+            {
+                VFXManager.Instance.Unload(pair.Value);
+            }
+        }
         effectMap.Clear();
         for (int i = 0; i < cfgAwardList.Length; i++)
         {
             Cfgitem cfgGoodItem = null;
             GoodGrid goodGrid = null;
             int itemId = cfgAwardList[i].itemId;
-            // Item ids of 30000 and above get no grid, and a missing grid breaks the loop, so
-            // every later tier is skipped and keeps no click handler, label or glow.
+            // Item ids of 30000 and above get no grid, and a tier without a grid is skipped
+            // while later tiers are still set up.
             bool isItem = itemId < 30000;
 
             if (isItem)
@@ -326,7 +332,7 @@ public class DailyActivePanel : UIScene
 
             if (goodGrid == null)
             {
-                break;
+                continue;
             }
 
             goodGrid.gameObject.name = itemId.ToString();
@@ -336,6 +342,11 @@ public class DailyActivePanel : UIScene
             // Containers are keyed by activeValue, so two config rows with the same threshold make
             // awardList.Add throw during load, before this lookup is reached.
             Transform container = awardList[cfgAwardList[i].activeValue].transform;
+            Transform oldGrid = container.FindChild(itemId.ToString());
+            if (oldGrid != null)
+            {
+                UnityEngine.Object.Destroy(oldGrid.gameObject);
+            }
             item.parent = container;
             item.localPosition = Vector3.zero;
             item.localRotation = Quaternion.identity;
