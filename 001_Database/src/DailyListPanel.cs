@@ -458,7 +458,7 @@ public class DailyListPanel : UIScene
 
         // The manager's own check can still turn an otherwise open entry invalid; validFlag is
         // only ever false if the table or map data is missing or num is 0.
-        validFlag &= Singleton<DailyManager>.Instance.CheckValid((Daily.DailyType)cfg1.id);
+        validFlag &= Singleton<DailyManager>.Instance.CheckValid(type);
 
         return validFlag;
     }
