@@ -51,8 +51,7 @@ namespace DarkLand
             double povalue = 1;
             uint value = 0;
 
-            // Each row is [min, max, bonus] and matches when min <= difference < max. The last row
-            // is never checked because the loop stops at Length - 1.
+            // Each row is [min, max, bonus] and matches when min <= difference < max.
             float[][] numArr = Database.Cfgglobalsetup.GetFloatArray_2d("darkness_buff");
             if (numArr != null && Data != null)
             {
@@ -66,7 +65,7 @@ namespace DarkLand
                 {
                     value = Data.m_cam2Num - Data.m_cam1Num;
                 }
-                for (int i = 0, len = numArr.Length - 1; i < len; i++)
+                for (int i = 0, len = numArr.Length; i < len; i++)
                 {
                     if (numArr[i] != null && numArr[i].Length >= 3 && value >= numArr[i][0] && value < numArr[i][1])
                     {
@@ -307,8 +306,7 @@ namespace DarkLand
             float y = m_node.GetComponent<BoxCollider>().size.y;
             float panelHalfWidth = (int)(m_list.GetComponent<UIPanel>().baseClipRegion.w / 2);
             float itemHalfWidth = y / 2;
-            // Rows left over from a longer earlier list stay active, because nothing here hides
-            // them.
+            // Rows left over from a longer earlier list are hidden after the loop.
             for (int i = 0; ary != null && i < ary.Count; i++)
             {
                 DarknessPlayerRank msg = ary[i];
@@ -341,6 +339,15 @@ namespace DarkLand
                 nameLabel.text = msg.m_roleName;
                 valueLabel.text = msg.m_integral.ToString();
                 index++;
+            }
+            for (int i = 0; i < m_list.childCount; i++)
+            {
+                Transform c = m_list.GetChild(i);
+                int n;
+                if (c != m_node && int.TryParse(c.name, out n) && n >= index)
+                {
+                    c.gameObject.SetActive(false);
+                }
             }
             m_list.GetComponent<UIGrid>().Reposition();
             // For this side, having more players shows green and having fewer shows red.
