@@ -22,6 +22,7 @@ public class DarkLandTemplate : ChallengePanelTemplate
     private UILabel m_value;
     private UILabel m_monsterInfo;
     private string m_monsterName = string.Empty;
+    private GS2U_SelfDarkness m_freshTimeConvertedMsg;
     private NetMessageReg m_msgReg;
 
     protected override void OnUIResLoaded()
@@ -139,11 +140,12 @@ public class DarkLandTemplate : ChallengePanelTemplate
             }
 
             // Turns the server's seconds-until-respawn into an absolute unscaled time, for example
-            // 30 received at time 100 becomes 130. The message is changed in place, so running
-            // this twice on the same message would add the offset again.
-            if (msg.m_syFreshTime > 0)
+            // 30 received at time 100 becomes 130. The message is changed in place, so each
+            // message is converted only once.
+            if (msg.m_syFreshTime > 0 && !ReferenceEquals(msg, m_freshTimeConvertedMsg))
             {
                 msg.m_syFreshTime += (uint)Time.unscaledTime;
+                m_freshTimeConvertedMsg = msg;
             }
         }
 
