@@ -131,6 +131,7 @@ namespace Database
         {
             arrData = null;
             readedRowCount = 0;
+            m_dayCacheData.Clear();
         }
 
         /// <summary>
@@ -147,6 +148,7 @@ namespace Database
             arrID = new int[_rowCount];
             arrRowDataPosition = new int[_rowCount];
             arrData = new CfgDailyrecharge[_rowCount];
+            m_dayCacheData.Clear();
 
             for (int i = 0; i < _rowCount; i++)
             {
@@ -197,8 +199,8 @@ namespace Database
         private Reward[] m_reward;
 
         /// <summary>
-        /// Caches the row list for each weekday from 1 to 7. It is not cleared by Clear, so lists
-        /// built before a reload are still returned afterwards.
+        /// Caches the row list for each weekday from 1 to 7. It is emptied by Clear and FillBinary,
+        /// so lists are rebuilt after a reload.
         /// </summary>
         static Dictionary<int, List<CfgDailyrecharge>> m_dayCacheData = new Dictionary<int, List<CfgDailyrecharge>>();
 
@@ -228,7 +230,7 @@ namespace Database
             {
                 CfgDailyrecharge cfg = arrData[i];
                 // Rows that were never read, because the table was not loaded, are skipped, so a
-                // list cached at that time stays empty.
+                // list cached at that time stays empty until the table is filled.
                 if (cfg == null)
                 {
                     continue;
