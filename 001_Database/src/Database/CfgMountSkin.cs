@@ -47,8 +47,8 @@ public class CfgMountSkin
     {
         if (data != null)
         {
-             // The owner slot is built from Slot_2, the same column as the passenger slot.
-             data.m_ownerSlot = m_baseSlot + data.m_Slot_2;
+             // The owner slot is built from Slot_1, the passenger slot from Slot_2.
+             data.m_ownerSlot = m_baseSlot + data.m_Slot_1;
              data.m_ownerMountAnim = m_baseMountMove + data.m_animation_1;
              data.m_passengerSlot = m_baseSlot + data.m_Slot_2;
              data.m_passengerMountAnim = m_baseMountMove + data.m_animation_2;
@@ -248,8 +248,8 @@ public class CfgMountSkin
         data.m_playspeed = baAll.Read_float();
         data.m_show_type = baAll.Read_int();
         data.m_weapon_hiden = baAll.Read_int();
-        // ParseEx needs Slot_2 and the animation columns, so it must run after every field is
-        // read.
+        // ParseEx needs both slot columns and the animation columns, so it must run after every
+        // field is read.
         ParseEx(data);
     }
     public string ownerSlot
