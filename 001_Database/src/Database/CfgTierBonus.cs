@@ -512,7 +512,7 @@ namespace Database
 		/// </summary>
         public static List<CfgTierBonus> GetTierBonusList(int id)
         {
-            // Returns every row, not just those matching the id; the id argument is never used.
+            // Returns only the rows whose TierBonusID matches the id.
             if (!CacheAll())
             {
                 return null;
@@ -521,7 +521,10 @@ namespace Database
             List<CfgTierBonus> tierList = new List<CfgTierBonus>();
             for (int i = 0; i < _rowCount; i++)
             {
-                tierList.Add(arrData[i]);
+                if (arrData[i].m_TierBonusID == id)
+                {
+                    tierList.Add(arrData[i]);
+                }
             }
 
             return tierList;
