@@ -121,8 +121,8 @@ namespace Database{
         }
 
         /// <summary>
-        /// Running sums built in ParseEx. Clear does not reset them or dicTypeToDetails, so
-        /// decoding rows again adds them a second time.
+        /// Running sums built in ParseEx. Clear resets them and dicTypeToDetails, so
+        /// decoding rows again starts from zero.
         /// </summary>
         static int m_totalPoints;
         static int m_totalDiamend;
@@ -203,6 +203,9 @@ namespace Database{
         {
             arrData = null;
             readedRowCount = 0;
+            m_totalPoints = 0;
+            m_totalDiamend = 0;
+            dicTypeToDetails.Clear();
         }
 
         internal static void FillBinary(ByteArray ba)
@@ -366,7 +369,7 @@ namespace Database{
             dicTypeToDetails.TryGetValue(type, out tmpList);
             if (tmpList != null) {
 
-                if (tmpList.Count > 1) {
+                if (tmpList.Count > 0) {
                     achiList = new List<Cfgachievement>();
                     for (int i = 0; i < tmpList.Count; i++) {
                         achiList.Add(Cfgachievement.Get(tmpList[i]));
