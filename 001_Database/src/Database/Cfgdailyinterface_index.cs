@@ -265,13 +265,16 @@ namespace Database
         }
 
         /// <summary>
-        /// Clears the rows but not the kind lists, so after a reload and re-read the lists hold the
-        /// old rows plus new copies.
+        /// Clears the rows and the kind lists, so after a reload and re-read the lists hold only the
+        /// new rows.
         /// </summary>
         internal static void Clear()
         {
             arrData = null;
             readedRowCount = 0;
+            dailyList = null;
+            limitList = null;
+            athleticsList = null;
         }
 
         /// <summary>
