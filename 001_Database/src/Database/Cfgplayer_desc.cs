@@ -721,6 +721,7 @@ namespace Database
             // Career ids are read as the digits FBL: family, branch, level. For example, 213 is
             // family 2, branch 1, level 3.
             int mainBranch = career / 100;
+            CacheAll();
 
             for (int i = 0; i < _rowCount; i++)
             {
@@ -758,6 +759,7 @@ namespace Database
         public static List<int> GetNextStageCareers(int career)
         {
             List<int> ret = new List<int>();
+            CacheAll();
 
             int _firstCareer = CalculateFirstCareer(career);
             int _cStage = CalculateCareerStage(career);
@@ -780,6 +782,7 @@ namespace Database
         public static List<Cfgplayer_desc> GetNextStageCareersInfo(int career)
         {
             List<Cfgplayer_desc> ret = new List<Cfgplayer_desc>();
+            CacheAll();
 
             int _firstCareer = CalculateFirstCareer(career);
             int _cStage = CalculateCareerStage(career);
@@ -806,6 +809,7 @@ namespace Database
         {
             int firstCareer = CalculateFirstCareer(career);
             int curentStage = CalculateCareerStage(career);
+            CacheAll();
 
             int _nCareer = 0;
 
