@@ -185,7 +185,7 @@ namespace Database
         /// Sums the exp of every level below the given one, adds the exp passed in, then multiplies
         /// by the smeltRatio of the current level. For example, levels 1 and 2 at 100 and 200,
         /// level 3 with an exp of 50 and a ratio of 2 give (50+300)*2 = 700. If no row exists for
-        /// this level, rune is null.
+        /// this level, 0 is returned.
         /// </summary>
         public static int GetLevelExp(int id,int level,int exp)
         {
@@ -204,6 +204,8 @@ namespace Database
                 }
             }
             Cfgrune_level rune = GetByIdAndLevel(id,level);
+            if (rune == null)
+                return 0;
             exp *= rune.m_smeltRatio;
 
             return exp;
