@@ -210,10 +210,9 @@ namespace Database
 
                             if (opz.Count == 0)
                             {
-                                // When nothing is left open, the scan jumps to temp.Length. That
-                                // index matches the end of the inserted text only if the segment
-                                // started at index 0.
-                                idx = temp.Length;
+                                // When nothing is left open, the scan jumps to the end of the
+                                // inserted text.
+                                idx = op.sp + temp.Length;
                             }
                             continue;
                         }
