@@ -374,7 +374,7 @@ namespace Database
             }else if( this.show_type2 != 0)
             {
                 return new ShowTypeAndShowGroup(Cfgtask_new.ShowType.ShowType2, this.show_type2);
-            }else if (this.show_type3.Equals(noShowType.ToString()))
+            }else if (!string.IsNullOrEmpty(this.show_type3) && !this.show_type3.Equals(noShowType.ToString()))
             {
                 return new ShowTypeAndShowGroup(Cfgtask_new.ShowType.ShowType3, int.Parse(this.show_type3));
             }
