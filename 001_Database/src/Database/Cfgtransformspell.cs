@@ -521,10 +521,16 @@ namespace Database
 				return null;
 			}
 
-			// Looks up the key equal to the entry count, which assumes levels run 1..N with no
-			// gaps. For example, levels 1–5 give key 5; otherwise this throws
-			// KeyNotFoundException.
-			return m_careersSkillInfo[career][m_careersSkillInfo[career].Count];
+			// Returns the entry whose level key is the highest for this career.
+			DataInfo last = null;
+			foreach (var kv in m_careersSkillInfo[career])
+			{
+				if (last == null || kv.Key > last.curLevel)
+				{
+					last = kv.Value;
+				}
+			}
+			return last;
 		}
         #endregion
 
