@@ -2,6 +2,7 @@ namespace Database
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using UnityEngine;
 
 	/// <summary>
@@ -24,7 +25,7 @@ namespace Database
 		public static float Convert_float(string strValue, string strTable, int cloumnIndex)
 		{
 			float result;
-			if(float.TryParse(strValue, out result))
+			if(float.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
 				return result;
 			return 0;
 		}
