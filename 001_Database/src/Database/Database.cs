@@ -791,6 +791,7 @@ public partial class CfgbussyItemTree {
         arrID = new int[_rowCount];
         arrRowDataPosition = new int[_rowCount];
         arrData = new CfgbussyItemTree[_rowCount];
+        m_cfgdict.Clear();
         for(int i = 0; i < _rowCount; ++i) {
             arrID[i] = ba.Read_int();
             arrRowDataPosition[i] = ba.Read_int();
