@@ -418,6 +418,20 @@ public class DateFindTreasure : UIScene
 
             Transform item = m_ItemVrlist.Find("Item");
             item.gameObject.SetActive(false);
+            for (int c = m_ItemVrlist.childCount - 1; c >= 0; c--)
+            {
+                Transform child = m_ItemVrlist.GetChild(c);
+                if (child != item)
+                {
+                    child.gameObject.SetActive(false);
+                    Object.Destroy(child.gameObject);
+                }
+            }
+            m_DicSocreItem.Clear();
+            if (appointment_reward == null)
+            {
+                return;
+            }
             for (int i = 0; i < appointment_reward.reward.Length; ++i)
             {
                 // Entries with a zero score threshold are skipped.
@@ -570,7 +584,7 @@ public class DateFindTreasure : UIScene
 
     public static void ClosePanel()
     {
-        DatePushBoxPanel df = UIManager.Instance.FindUISceneByType<DatePushBoxPanel>();
+        DateFindTreasure df = UIManager.Instance.FindUISceneByType<DateFindTreasure>();
         if (df != null)
         {
             UIManager.Instance.CloseScene(df);         
@@ -587,7 +601,10 @@ public class DateFindTreasure : UIScene
             Singleton<VFXManager>.Instance.Unload(m_vfxIndex[i]);
         }
         m_arrowDic.Clear();
-        m_lstNpcsPos.Clear();
+        if (m_lstNpcsPos != null)
+        {
+            m_lstNpcsPos.Clear();
+        }
         
         Singleton<PelroTo.VFXManager>.Instance.Unload(m_curMyEffectIndex);
 
