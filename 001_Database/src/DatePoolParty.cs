@@ -297,6 +297,16 @@ public class DatePoolParty : UIScene
 			
 			Transform item   = m_ItemVrlist.Find ("Item");
             item.gameObject.SetActive(false);
+            for (int k = m_ItemVrlist.childCount - 1; k >= 0; k--)
+            {
+                Transform child = m_ItemVrlist.GetChild(k);
+                if (child != item)
+                {
+                    child.parent = null;
+                    GameObject.Destroy(child.gameObject);
+                }
+            }
+            m_DicSocreItem.Clear();
             // Each reward entry is {score threshold, item id}. A zero threshold is skipped.
             for (int i = 0; i < cfgappointment_reward.reward.Length; i++)
             {
