@@ -598,7 +598,7 @@ public class DatePushBoxPanel : UIScene
 
     private void updateIntegralPanel()
     {
-        if (m_EnterCount > m_MaxNum)
+        if (m_EnterCount > m_MaxNum || m_DicSocreItem.Count > 0)
         {
             return;
         }
@@ -782,7 +782,7 @@ public class DatePushBoxPanel : UIScene
             Singleton<VFXManager>.Instance.Unload(m_vfxIndex[i]);
         }
         m_arrowDic.Clear();
-        m_lstNpcs.Clear();
+        m_lstNpcs = null;
 
         Singleton<VFXManager>.Instance.Unload(m_curMyEffectIndex);
 
