@@ -134,13 +134,13 @@ namespace DayNightSwitch {
             m_lstTimeSpan[0].m_timeType = TimeType.Day;
             m_lstTimeSpan[0].SetMoonPos(this.MidPos, this.ThreeQuarter);
             m_lstTimeSpan[0].m_backSpriteName = Day;
-            m_lstTimeSpan[0].m_isDayLightMap = false;
+            m_lstTimeSpan[0].m_isDayLightMap = true;
             m_lstTimeSpan[1].m_timeType = TimeType.Night;
             m_lstTimeSpan[1].SetMoonPos(this.ThreeQuarter, this.EndPos);
             m_lstTimeSpan[1].m_backSpriteName = Night;
             // m_needChangeDayNight is never set in these spans, so a span change alone never
             // triggers BeginSwitch here.
-            m_lstTimeSpan[1].m_isDayLightMap = true;            
+            m_lstTimeSpan[1].m_isDayLightMap = false;            
         }
 
         /// <summary>
@@ -346,11 +346,11 @@ namespace DayNightSwitch {
             {
                 // When no merge took ownership of the loaded textures, release them so they do not
                 // stay in memory.
-                for (int i = 0; i < lightMaps.Count; i++)
+                for (int i = lightMaps.Count / 2; i < lightMaps.Count; i++)
                 {
                     Texture2D lightMap = lightMaps[i];
-                    // This loop unloads the current scene lightmaps too, because the first half of
-                    // the list holds them.
+                    // The first half of the list holds the current scene lightmaps, so only the
+                    // second half is unloaded.
                     lightMaps[i] = null;
                     Resources.UnloadAsset(lightMap);
                 }
@@ -510,6 +510,7 @@ namespace DayNightSwitch {
             }
 
             if (m_needDelay) {
+                RequireDayNightSwitch(m_lstCachedLightMap);
                 m_lstCachedLightMap = null;
                 m_needDelay = false;
             }
