@@ -75,6 +75,7 @@ public class DialogueManager:Singleton<DialogueManager>
             // A code of 0 is treated as a monster that is no longer live, so its entry is dropped.
             if (mDialogueObjects[i].mMonster.code == 0)
             {
+                mDialogueObjects[i].ClearInfo();
                 mDialogueObjects.RemoveAt(i);
                 continue;
             }
@@ -625,6 +626,11 @@ public class DialogueManager:Singleton<DialogueManager>
         {
             HUDManager.GetInstance.SetPliz(mMonster, 0, 0f);
             HUDManager.GetInstance.SetDialogueBox(mMonster, "", 0f);
+            if (mIsShowing && mShowType == 1)
+            {
+                mIsShowing = false;
+                DialogueManager.mAllOpenDia--;
+            }
         }
         #region 气泡停留
         void ChoiceShowDia(Dictionary<int, List<string>> dataHeap)
