@@ -325,7 +325,7 @@ public class DiscountManager : Singleton<DiscountManager>
 
 		List<AwardPanel.Award> awards = new List<AwardPanel.Award>();
 		AwardPanel.Award award = null;
-		if (groupBuyInfos != null)
+		if (groupBuyInfos != null && msg.m_buyCode != 0)
 		{
 			for (int i = 0; i < groupBuyInfos.Count; ++i)
 			{
@@ -344,8 +344,8 @@ public class DiscountManager : Singleton<DiscountManager>
 		}
 
 		OperationActivityPanel panel = null;
-		// Buy code 0 is shown as a failure, yet the counts above are already applied and the item
-		// pop-up below still opens.
+		// Buy code 0 is shown as a failure; the remaining count and item pop-up are applied only
+		// on success.
 		if (msg.m_buyCode == 0)
 		{
 			EventSound.play(22);
