@@ -93,8 +93,10 @@ public class DisorderedWorldPanel :UIScene
     /// </summary>
     public void StartLeaveCount()
     {
-        // Ticks once a second starting at once. Calling this again while it is running adds a
-        // second repeat, and countTime is never reset.
+        // Ticks once a second starting at once. Calling this again restarts the countdown from the
+        // beginning with a single repeat.
+        CancelInvoke("LeaveCountDown");
+        countTime = 30;
         InvokeRepeating("LeaveCountDown", 0, 1);
     }
 
@@ -149,10 +151,15 @@ public class DisorderedWorldPanel :UIScene
         // A null award list shows neither items nor coins, but the result box still opens with the
         // rank text.
         var awardList = msg.m_award_list;
+        for (var c = awardGrid.transform.childCount - 1; c >= 0; c--)
+        {
+            var child = awardGrid.transform.GetChild(c);
+            child.parent = null;
+            Destroy(child.gameObject);
+        }
         if (awardList == null)
             return;
-        // Items are added without clearing the grid, so a second award message adds them beside
-        // the first set.
+        // The grid is cleared first, so a second award message replaces the first set.
         for (var i = 0; i < awardList.Count; i++)
         {
             CreatItem(awardGrid.gameObject, awardList[i]);
