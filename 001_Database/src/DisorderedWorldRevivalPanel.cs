@@ -247,6 +247,7 @@ public class DisorderedWorldRevivalPanel : UIScene
 				m_toCountDown = false;
 			}
 		}
+		SetLabel(m_activeCountDown, m_curCount.ToString(), Color.white);
 		if (m_autoReviveCounter != null)
 		{
 			// Seconds shown to the player before automatic revival; the number is always counted
