@@ -112,11 +112,11 @@ public class DragableObject : UIWidget
         {
             return;
         }
-        // A horizontal panel ignores any drag with vertical movement. A vertical panel ignores
-        // drags that move more sideways than up or down.
+        // A horizontal panel ignores drags that move more up or down than sideways. A vertical
+        // panel ignores drags that move more sideways than up or down.
         if (mDragablePanel.DirectionOfDrag == DragablePanel.DirOfDrag.Horizontal)
         {
-            if (Mathf.Abs(mDelta.y) > 0)
+            if (Mathf.Abs(mDelta.x) - Mathf.Abs(mDelta.y) < 0)
             {
                 return;
             }
