@@ -330,7 +330,7 @@ public partial class EliminatePanel : UIScene
         // m_isInRegion and m_isOutRegion change only when the server acknowledges, in
         // DateLink_Select. Until then the throttle is the only thing that stops this request from
         // repeating every frame.
-        if (!currentIndex.isIn && !m_isOutRegion && m_sendInitTime < Time.time && m_indexValue[(m_curIndex - 1)] > 0)
+        if (!currentIndex.isIn && !m_isOutRegion && m_sendInitTime < Time.time)
         {
             U2GS_DateLink_Select_Request msg = new U2GS_DateLink_Select_Request();
             msg.m_index = (byte)m_curIndex;
@@ -486,6 +486,13 @@ public partial class EliminatePanel : UIScene
             }
             Transform socreItem = m_ItemVrlist.Find("Item");
             socreItem.gameObject.SetActive(false);
+            for (int i = m_ItemVrlist.childCount - 1; i >= 0; i--)
+            {
+                Transform child = m_ItemVrlist.GetChild(i);
+                if (child != socreItem)
+                    GameObject.Destroy(child.gameObject);
+            }
+            m_DicSocreItem.Clear();
             for (int i = 0; i < index.reward.Length; i++)
             {
                 // Each reward entry is a score threshold followed by an item id. A zero threshold
