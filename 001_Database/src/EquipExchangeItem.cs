@@ -97,7 +97,7 @@ public class EquipExchangeItem : MonoBehaviour
 
 	private IEnumerator UpdateAllIEnumerator(int index)
 	{
-		int i = 0;
+		int i = resourceList.Count;
 		if (targetItem != null && resourceItem != null)
 		{
 			for (int j = index; j < resourceItem.Count; j++)
