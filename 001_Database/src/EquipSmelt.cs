@@ -386,6 +386,7 @@ public class EquipSmelt : MonoBehaviour
         {
             m_changeProp.gameObject.SetActive(false);
             m_changeMax.gameObject.SetActive(true);
+            m_canSmelt = false;
             SetCost(true);
         }
     }
