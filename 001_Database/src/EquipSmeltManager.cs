@@ -247,7 +247,7 @@ public class EquipSmeltManager : Singleton<EquipSmeltManager>
                             {
                                 CfgequipWash item = EquipSmeltManager.Instance.GetEquipPropInfo(level, info.m_quality, prop.m_propKey);
                                 // 值是否满足
-                                if ((int)(prop.m_propValue + 0.5) < item.valueUp)
+                                if (item != null && (int)(prop.m_propValue + 0.5) < item.valueUp)
                                 {
                                     isCanSmelt = true;
                                     break;
