@@ -436,10 +436,9 @@ public partial class EquipStartImpro : UIScene
                         if (prop == null)
                         {
                             propsInfo[index] = prop = new PropsInfo(NGUITools.AddChild(propsParent, propsCloneObj));
-                            // A new row is placed by the source stat index i, not by the row
-                            // index.
-                            prop.obj.transform.localPosition = new Vector3(0, -50 * i);
                         }
+                        // Each row is placed by the row index.
+                        prop.obj.transform.localPosition = new Vector3(0, -50 * index);
                         prop.obj.SetActive(true);
                         prop.nameLab.text = battleInfo.desc;
                         prop.befValueLab.text = UIData.GetAttributrInfo(battleInfo.display, info.m_propValue, info.m_calcType);
