@@ -39,6 +39,8 @@ public class EquipTips : UIScene
 
     private UILabel m_level;
     private UILabel m_timeDesc;        //有效时间描述
+    private Color m_typeColor;
+    private Color m_levelColor;
 
 
     private Transform m_improve;
@@ -140,6 +142,8 @@ public class EquipTips : UIScene
 
         m_level = topTrans.FindChild("Level").GetComponent<UILabel>();
         m_timeDesc = topTrans.FindChild("Time").GetComponent<UILabel>();
+        m_typeColor = m_type.color;
+        m_levelColor = m_level.color;
 
         m_improve = m_offset.FindChild("ImproveLv");
         m_curImproLv = m_improve.FindChild("CurLv").GetComponent<UILabel>();
@@ -169,15 +173,14 @@ public class EquipTips : UIScene
         m_buttonOne = m_offset.FindChild("btnRight/ButtonOne");
         m_buttonOneText = m_buttonOne.FindChild("Text").GetComponent<UILabel>();
 
-        // The "left" button fields point to the same btnRight children as the right ones, so both
-        // names refer to the same nodes.
-        m_buttonOne_left = m_offset.FindChild("btnRight/ButtonOne");
+        // The "left" button fields point to the btnLeft children.
+        m_buttonOne_left = m_offset.FindChild("btnLeft/ButtonOne");
         m_buttonOneText_left = m_buttonOne_left.FindChild("Text").GetComponent<UILabel>();
 
         m_buttonTwo = m_offset.FindChild("btnRight/ButtonTwo");
         m_buttonTwoText = m_buttonTwo.FindChild("Text").GetComponent<UILabel>();
 
-        m_buttonTwo_left = m_offset.FindChild("btnRight/ButtonTwo");
+        m_buttonTwo_left = m_offset.FindChild("btnLeft/ButtonTwo");
         m_buttonTwoText_left = m_buttonTwo_left.FindChild("Text").GetComponent<UILabel>();
 
         m_closeBtn = m_offset.FindChild("ButtonClose").gameObject;
@@ -379,6 +382,7 @@ public class EquipTips : UIScene
             m_type.text = m.itemType;
         }
 
+        m_type.color = m_typeColor;
         if (!clint)
         {
             m_type.color = Color.red;
@@ -386,6 +390,7 @@ public class EquipTips : UIScene
 
         m_level.text = m.itemLevel.ToString();
         m_timeDesc.text = m.timeDesc;
+        m_level.color = m_levelColor;
         if (!isCanWear)
         {
             m_level.color = Color.red;
@@ -1289,11 +1294,11 @@ public class EquipTips : UIScene
     //设置按键回调
     private void SetNormalBtn(ButtonInformation btnInfo, Transform btnTrs, UILabel name)
     {
-        // onClick is added to with += while the UIButton list grows too. Calling this again on the
-        // same button adds the handlers again. For buttons other than Lock, the assignment further
+        // onClick is assigned and the UIButton list is set. Calling this again on the same button
+        // replaces the earlier handlers. For buttons other than Lock, the assignment further
         // down replaces the listener delegate set here.
-        UIEventListener.Get(btnTrs.gameObject).onClick += btnInfo.buttonDelegate;
-        EventDelegate.Add(btnTrs.GetComponent<UIButton>().onClick, btnInfo.buttonFunc);
+        UIEventListener.Get(btnTrs.gameObject).onClick = btnInfo.buttonDelegate;
+        EventDelegate.Set(btnTrs.GetComponent<UIButton>().onClick, btnInfo.buttonFunc);
 
         if (btnInfo.type == UIButtonType.Lock)
         {
