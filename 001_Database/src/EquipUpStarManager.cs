@@ -161,28 +161,22 @@ public class EquipUpStarManager : Singleton<EquipUpStarManager>
         int minLevel = GetStarMinLv();
         curLevel = 0;
         nextLevel = 0;
-        bool matchLevel = false;
         Database.Cfgequipstar[] starArr = Database.Cfgequipstar.GetAll();
         // Assumes GetAll returns type-0 rows in rising level order. For example, with milestones 5
-        // and 10 and a minimum of 7, curLevel is 5 and nextLevel is 10. A row is used only if the
-        // row before it was a milestone.
+        // and 10 and a minimum of 7, curLevel is 5 and nextLevel is 10. Only milestone rows are
+        // used.
         for (int i = 0; i < starArr.Length; i++)
         {
             if (starArr[i].type == 0)
             {
-                if (matchLevel && starArr[i].level > minLevel)
+                if (starArr[i].isup == 1 && starArr[i].level > minLevel)
                 {
                     nextLevel = starArr[i].level;
                     break;
                 }
-                else if (matchLevel && starArr[i].level <= minLevel)
+                else if (starArr[i].isup == 1 && starArr[i].level <= minLevel)
                 {
                     curLevel = starArr[i].level;
-                    matchLevel = false;
-                }
-                if (starArr[i].isup == 1)
-                {
-                    matchLevel = true;
                 }
             }
         }
