@@ -1,6 +1,7 @@
 using Common;
 using Locale;
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Result screen for an escort or robbery; closes itself after a countdown and leaves the copy map
@@ -22,6 +23,7 @@ public class EscortOverPanel : UIScene {
 	int m_endTime = 0;//单位秒
 	Network.Messages.GS2U_EscortResult m_GS2U_EscortResult;
 	string m_strReward=string.Empty;
+	List<GameObject> m_itemRows = new List<GameObject>();
 
 	const string m_texturePath = "Textures/UI/Result_panel";
 	public static EscortOverPanel Open(Network.Messages.GS2U_EscortResult msg){
@@ -30,6 +32,7 @@ public class EscortOverPanel : UIScene {
 			ecp = UIManager.Instance.OpenScene<EscortOverPanel>("UI/Panel/EscortPanel/EscortOverPanel");
 		}else{
 			ecp.rootGameObject.SetActive(true);
+			ecp.SetTime ();
 		}
 		ecp.SetData(msg);
 		return ecp;
@@ -145,6 +148,11 @@ public class EscortOverPanel : UIScene {
 	/// One row per plunder entry, in message order.
 	/// </summary>
 	void UpdateRewardPanel(Network.Messages.GS2U_EscortResult msg){
+		for (int i = 0; i < m_itemRows.Count; i++) {
+			if (m_itemRows[i] != null)
+				GameObject.Destroy (m_itemRows[i]);
+		}
+		m_itemRows.Clear ();
 		if (msg != null && msg.m_plunder != null) {
 			for (int i = 0; i < msg.m_plunder.Count; i++) {
 				string tempName=Database.Cfgserverstrings.Localize(msg.m_plunder[i].m_roleName);
@@ -156,6 +164,7 @@ public class EscortOverPanel : UIScene {
 	void LoadEscortItemBar(int index, long Num=0,string name = "")
 	{
 		GameObject ItemObj = GameObject.Instantiate (m_EscortOverItem) as GameObject;
+		m_itemRows.Add (ItemObj);
 		ItemObj.SetActive (true);
 		ItemObj.transform.parent = m_EscortOverItemparent.transform;
 		ItemObj.transform.localScale = Vector3.one;
