@@ -239,7 +239,7 @@ public class ExMethodForCinema
 			}
 			Common.UnityUtils.SetLayerRecursively(vfx.transform, PelroTo.LayerUtils.SceneObject, true);
 			action(vfx, objs);
-		}, null);
+		}, arrObj);
 	}
 
 	private static void UnloadVFX(VFXffect effect)
