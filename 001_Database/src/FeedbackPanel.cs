@@ -13,9 +13,9 @@ class FeedbackPanel : UIScene
     static int s_submitCountIn30Min = 0;
     private const int k_maxSubmitIn30Min = 3;
     /// <summary>
-    /// The limit window is 30 in Time.time units, which are seconds.
+    /// The limit window is 30 minutes, expressed in Time.time units, which are seconds.
     /// </summary>
-    private const float k_maxTimeInternal = 30f;
+    private const float k_maxTimeInternal = 30f * 60f;
     private const int k_maxWord = 255;
 
     List<string> m_types = new List<string>();
