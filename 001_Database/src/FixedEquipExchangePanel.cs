@@ -308,6 +308,7 @@ public class FixedEquipExchangePanel : UIScene
 
                     int retIdx = 0;
                     retIdx = SetNeeds(childT, shop.payItem);
+                    UIEventListener.Get(btn.gameObject).onClick -= OnChick_NoMoney;
 
                     if (0 != retIdx)
                     {
