@@ -162,14 +162,14 @@ public class FloatingStoneManager : Singleton<FloatingStoneManager>
                 _condition.m_cluesID = (uint)allClue[i].id;
                 _condition.m_condComplete = true;
             }
-            else if (allClue[i].pieceid < m_curPiece)
+            else if (allClue[i].pieceid > m_curPiece)
             {
                 _condition.m_cluesID = (uint)allClue[i].id;
                 _condition.m_condComplete = false;
             }
             else
             {
-                // Clues of the current piece and later pieces take the server's entry. Find
+                // Clues of the current piece take the server's entry. Find
                 // returns null when the server did not send that clue, so a list can hold null
                 // entries; the sort comparers return 0 for them.
                 _condition = m_curConditions.Find((_a) => { if ((long)_a.m_cluesID == allClue[i].id) { return true; } return false; });
@@ -524,9 +524,13 @@ public class FloatingStoneManager : Singleton<FloatingStoneManager>
                 {
                     return 1;
                 }
-                else
+                else if (clueA.id < clueB.id)
                 {
                     return -1;
+                }
+                else
+                {
+                    return 0;
                 }
             }
             else
