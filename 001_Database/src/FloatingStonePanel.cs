@@ -174,9 +174,9 @@ public class FloatingStonePanel : UIScene{
                 });
 
         UIManager.Instance.OpenCamera(Common.CameraType.FloatStoneCameraIndex);
-        // Integer division runs before CeilToInt, so the result rounds down: 12 stones give 12/8 =
-        // 1, not 2. The 8 matches two columns of m_SingPageStonesCount (4 each).
-        m_stonePageCount = Mathf.CeilToInt(m_CfgAllstones.Count / 8);
+        // Float division runs before CeilToInt, so the result rounds up: 12 stones give 12/8 ->
+        // 2. The 8 matches two columns of m_SingPageStonesCount (4 each).
+        m_stonePageCount = Mathf.CeilToInt(m_CfgAllstones.Count / 8f);
         #endregion
         InitEvent();
         // hasClosed is checked because the panel may close before the pooled book loads. In that
@@ -465,9 +465,9 @@ public class FloatingStonePanel : UIScene{
         List<Database.CfgFloatingPiece> m_CfgAllstones = Singleton<FloatingStoneManager>.Instance.GetStonesData();
         // curCount is the first index of the current stones page: page 1 starts at 1*4*2 = 8.
         int curCount = m_curStonesPage * m_SingPageStonesCount * 2;
-        // showCount is capped at 8 and is not offset by curCount, so for any page past the first,
-        // curCount >= showCount and the loop body does not run.
-        int showCount = Mathf.Min(m_CfgAllstones.Count, m_SingPageStonesCount * 2);
+        // showCount is the end index of the current page: curCount plus 8, capped at the stone
+        // count.
+        int showCount = Mathf.Min(m_CfgAllstones.Count, curCount + m_SingPageStonesCount * 2);
         int i = 0; int j = 0;
         Transform l_row = null; Transform trans = null;
 
@@ -489,7 +489,7 @@ public class FloatingStonePanel : UIScene{
 
             trans.Find("Name").GetComponent<UILabel>().text = m_CfgAllstones[k].stonename;
             trans.Find("Sprite").GetComponent<UISprite>().spriteName = m_CfgAllstones[k].icon;
-            trans.Find("redPoint").gameObject.SetActive(Singleton<FloatingStoneManager>.Instance.CheckStoneReward(m_CfgAllstones[k].id) == 1);
+            trans.Find("redPoint").gameObject.SetActive(Singleton<FloatingStoneManager>.Instance.CheckStoneReward(m_CfgAllstones[k].stoneid) == 1);
             var obj =trans.Find("Bg").gameObject;
             // ClearAll drops earlier handlers on a reused row before one OnClick_Stone is added,
             // so a click fires once per fill.
