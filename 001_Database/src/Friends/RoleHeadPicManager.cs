@@ -76,6 +76,7 @@ namespace Friends
                 // lists.
                 TimerUtil.RemoveTimeOut(timerId);
                 timerId = 0;
+                isDownloading = false;
             }
         }
         void RegistMsg()
@@ -216,6 +217,7 @@ namespace Friends
         int timerId = 0;
 
         bool isDownloading = false;
+        ulong downloadingRoleId = 0;
         void SendReqRoleHeadPic()
         {
             if (listWaitReq.Count == 0)
@@ -434,6 +436,7 @@ namespace Friends
                         info.totalCount = 1;
                         info.currDownloadIndex = -1;
                         isDownloading = true;
+                        downloadingRoleId = info.roleId;
 
                         UnityEngine.Debug.LogError("请求下载头像图片:roleid=" + info.roleId + ",md5=" + info.md5.Count);
 
@@ -572,6 +575,17 @@ namespace Friends
         void OnNetMessage(Network.Messages.GS2U_IdentityPicDownloadError_Ack msg)
         {
             isDownloading = false;
+            RoleHeadPicInfo failedInfo;
+            if (dictRolePicInfo.TryGetValue(downloadingRoleId, out failedInfo))
+            {
+                failedInfo.totalCount = 0;
+                failedInfo.currDownloadIndex = 0;
+                SetMD5(failedInfo, null);
+                if (failedInfo.picData != null)
+                {
+                    failedInfo.picData.Clear();
+                }
+            }
             SendDownloadReq();
         }
 
