@@ -2770,7 +2770,7 @@ public class FriendsManager : Singleton<FriendsManager>
         bool isSame = false;
         if (m_crossApplylistInfo != null && m_crossApplylistInfo.Count > 1)
         {
-            for (int i = 0; i < m_crossApplylistInfo.Count - (1); i++)
+            for (int i = 0; i < m_crossApplylistInfo.Count; i++)
             {
                 isSame = false;
                 for (int j = 0; j < tmpFriendList.Count; j++)
