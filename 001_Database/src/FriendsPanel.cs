@@ -35,8 +35,8 @@ public class FriendsPanel : UIScene
             win.rootGameObject.SetActive(true);
         }
         
-        // OnOpen subscribes to manager events on each open; OnPreDestroy is where they are
-        // removed, so a reopened but undestroyed panel adds handlers again.
+        // OnOpen subscribes to manager events on each open, dropping any earlier copy first;
+        // OnPreDestroy is where they are finally removed.
         win.OnOpen();
         return win;
     }
@@ -173,6 +173,13 @@ public class FriendsPanel : UIScene
     {
         if (m_isLoad)
         {
+            Sig.Friend.slot_OnFriendOffline -= OnFriendOnOffLine;
+            Sig.Friend.slot_OnFriendOnline -= OnFriendOnOffLine;
+            Singleton<FriendsManager>.Instance.m_onAddSomeone -= OnAdd;
+            Singleton<FriendsManager>.Instance.m_onDelSomeone -= OnRemove;
+            Singleton<FriendsManager>.Instance.m_onNearbyChanged -= OnNearbyChanged;
+            Singleton<FriendsManager>.Instance.m_onAPChanged -= OnAPChange;
+            Singleton<FriendsManager>.Instance.m_onLvChanged -= OnLvChange;
             Sig.Friend.slot_OnFriendOffline += OnFriendOnOffLine;
             Sig.Friend.slot_OnFriendOnline += OnFriendOnOffLine;
             Singleton<FriendsManager>.Instance.m_onAddSomeone += OnAdd;
