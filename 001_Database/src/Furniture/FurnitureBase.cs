@@ -51,6 +51,9 @@ namespace Furniture
         // 保存getMain空格子坐标（辅助功能）
         private Vector3 m_tmpOutPos = Vector3.zero;
 
+        // 旋转时已尝试过的主格子
+        private List<CellData> m_rotateTriedCells = new List<CellData>();
+
         // 家具创建状态
         public bool m_furnitureCreateSuccess = true;
 
@@ -73,12 +76,14 @@ namespace Furniture
                 if (m_part == (int)DirType.Horizontal)
                 {
                     int newDir = value % 360;
+                    int delta = (((newDir - m_direction) % 360) + 360) % 360;
+                    if (delta == 0) return;
                     // A jump of more than 90 degrees is split into 90-degree steps, each of which
                     // must fit on the grid. For example, going from 0 to 270 gives 270/90 = 3
                     // steps of +90.
-                    if (newDir - m_direction > 90)
+                    if (delta > 90)
                     {
-                        int rotateCount = (newDir - m_direction) / 90;
+                        int rotateCount = delta / 90;
                         for (int i = 0; i < rotateCount; i++)
                         {
                             this.Direction += 90;
@@ -105,12 +110,18 @@ namespace Furniture
                         {
                             // 旋转之前检测是否可以旋转
                             CellData tmpCell = GetNewOffsetCell(m_mainCell);
-                            if (tmpCell != null)
+                            if (tmpCell != null && !m_rotateTriedCells.Contains(tmpCell))
                             {
+                                bool isFirstTry = m_rotateTriedCells.Count == 0;
+                                if (isFirstTry)
+                                    m_rotateTriedCells.Add(m_mainCell);
+                                m_rotateTriedCells.Add(tmpCell);
                                 m_mainCell = tmpCell;
-                                // This recursion stops only when a rotation succeeds or no offset
-                                // cell exists.
+                                // This recursion stops when a rotation succeeds, no offset cell
+                                // exists, or the offset cell has already been tried.
                                 this.Direction = value;
+                                if (isFirstTry)
+                                    m_rotateTriedCells.Clear();
                             }
                         }
                     }
@@ -584,11 +595,12 @@ namespace Furniture
                 return;
             }
 
-            if (string.IsNullOrEmpty(furniture.m_assetsPath) && m_skin != null)
+            if (!string.IsNullOrEmpty(furniture.m_assetsPath) && m_skin != null)
             {
                 if (furniture.m_assetsPath == m_assetsPath)
                     return;
                 m_skin.Unload();
+                m_skin = null;
             }
 
             int layer = 0;
@@ -606,7 +618,7 @@ namespace Furniture
                     break;
             }
 
-            // The skin is created once and reused. Later calls only swap the asset path.
+            // A new skin is made when there is none, as after the unload above for a new path.
             if (m_skin == null)
             {
                 m_skin = FurnitureManager.Instance.NewFurnitureSkin<FurnitureSkin>(layer, this, null);
@@ -618,7 +630,8 @@ namespace Furniture
             // set before the skin existed.
             m_skin.Root.localPosition = m_position;
             m_skin.Root.eulerAngles = m_rotation;
-            // Each call adds another FurnitureComponent to the same root; it does not replace one.
+            // A call that keeps the skin (an empty path) adds another FurnitureComponent to its
+            // root; it does not replace one.
             FurnitureComponent component = m_skin.Root.gameObject.AddComponent<FurnitureComponent>();
             component.SetFurniture(furniture);
         }
@@ -630,12 +643,14 @@ namespace Furniture
         {
 
             // When placement fails, the piece is nudged one cell inward and placement is tried
-            // again recursively. A null offset cell is passed on unchecked.
-            if (!SetFurnitureTRS(cell))
+            // again, until it succeeds, no offset cell exists, or an offset cell repeats.
+            List<CellData> triedCells = new List<CellData>();
+            CellData nCell = cell;
+            while (nCell != null && !triedCells.Contains(nCell) && !SetFurnitureTRS(nCell))
             {
                 // 如果设置不成功则按getMain检测结果偏移
-                CellData nCell = GetNewOffsetCell(cell);
-                SetFurnitureToCell(nCell);
+                triedCells.Add(nCell);
+                nCell = GetNewOffsetCell(nCell);
             }
         }
 
@@ -907,6 +922,7 @@ namespace Furniture
             // The occupied cells are released before moving. The caller has to call OnFurniturePut
             // again to re-register them.
             ClearCellInfo();
+            int oldPart = m_part;
             CellData aimCell = null;
             switch (dir)
             {
@@ -937,7 +953,10 @@ namespace Furniture
                     Part = aimCell.m_part;
                 // A failed placement on a wall may flip the piece to the other wall. A failed
                 // placement on the floor leaves it where it was, with its cells already released.
-                if (!SetFurnitureTRS(aimCell) && m_part != (int)DirType.Horizontal)
+                bool placed = SetFurnitureTRS(aimCell);
+                if (!placed && m_part != oldPart && m_part == (int)DirType.Horizontal)
+                    Part = oldPart;
+                if (!placed && m_part != (int)DirType.Horizontal)
                 {
                     //需要变更朝向
                     CheckChangePart(dir);
