@@ -98,9 +98,8 @@ namespace Furniture
                 }
                 if (m_animationNameArr.Length > 0)
                 {
-                    // Indexes names by slot, so m_posCount must not exceed the number of names or
-                    // this throws.
-                    fsinfo.animationName = m_animationNameArr[i];
+                    // Indexes names by slot; slots beyond the last name reuse the last name.
+                    fsinfo.animationName = m_animationNameArr[Math.Min(i, m_animationNameArr.Length - 1)];
                 }
                 m_slotInfoList.Add(fsinfo);
             }
