@@ -356,6 +356,16 @@ namespace Furniture
                 {
                     if (vfx!=null)
                     {
+                        if (m_isBuilding)
+                        {
+                            VFXManager.Instance.Unload(vfx);
+                            return;
+                        }
+                        if (m_furnitureChooseEffect != null)
+                        {
+                            VFXManager.Instance.Unload(m_furnitureChooseEffect);
+                            m_furnitureChooseEffect = null;
+                        }
                         vfx.transform.SetLayerRecursively(LayerUtils.MissionObjection, true);
 
                         // Loading is asynchronous; by the time this runs the furniture's skin may
