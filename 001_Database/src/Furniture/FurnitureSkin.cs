@@ -77,6 +77,7 @@ namespace Furniture
             if (m_modelTrans != null)
             {
                 GameAssetsLoader.Unload(m_modelTrans);
+                m_modelTrans = null;
             }
 
             SpawnPool roleSpawnPool = GameObjectPool.rolePool;
