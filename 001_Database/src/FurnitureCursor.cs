@@ -143,6 +143,7 @@ public class FurnitureCursor : FurnitureBase
                 m_skinList[i].skin.Unload();
             }
             m_skinList.Clear();
+            m_skin = null;
         }
 
         UpdateSkin();
