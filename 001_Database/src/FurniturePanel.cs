@@ -444,6 +444,8 @@ public class FurniturePanel : UIScene
             // The cursor stays on its current cell with no item attached.
             m_cursor.ResetCursorToCell(m_cursor.MainCell);
             m_controlFurn = null;
+            m_manager.m_curContrlFurniture = null;
+            m_setBtn.gameObject.SetActive(true);
         }
         
     }
