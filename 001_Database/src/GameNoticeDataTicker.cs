@@ -12,6 +12,7 @@ using Common.CommonHelper;
 public class GameNoticeDataTicker : MonoBehaviour
 {
     private bool m_started = false;
+    private Dictionary<long, float> m_repeatShownAt = new Dictionary<long, float>();
     Clocks m_tickerTimer = new Clocks(1.0f, false);
     public void StartTicker()
     {
@@ -91,22 +92,15 @@ public class GameNoticeDataTicker : MonoBehaviour
                     if (time >= startTime)
                     {
                         float different = time - startTime;
-                        // A 0.1 second window treats the first tick after the start as the first
-                        // showing.
-                        if (different <= 0.1f)//use 0.1 sould pass new AnnounceNotice not in complicated caculation
+                        // Each showing is keyed by the start of the interval it falls in, so the
+                        // first tick at or after the start and after each whole interval shows once.
+                        float interval = value.noticeInfo.m_interval;
+                        float boundary = startTime + (interval > 0f ? Mathf.Floor(different / interval) * interval : 0f);
+                        float shownBoundary;
+                        if (!m_repeatShownAt.TryGetValue(list2[i], out shownBoundary) || shownBoundary < boundary)
                         {
+                            m_repeatShownAt[list2[i]] = boundary;
                             GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
-                        }
-                        else
-                        {
-                            float progress = different / value.noticeInfo.m_interval;
-                            // Shows when the elapsed time is within 0.1 seconds past a whole
-                            // interval. With a 1 second tick this can miss or double up, e.g.
-                            // interval 10 shows at 20.05 but not at 20.3.
-                            if (progress >= 1.0f && Mathf.Abs(progress - Mathf.Floor(progress)) <= 0.1f / value.noticeInfo.m_interval)
-                            {
-                                GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
-                            }
                         }
                     }
                     
@@ -114,6 +108,7 @@ public class GameNoticeDataTicker : MonoBehaviour
                     // the step back.
                     if (time >= (value.startTmie + value.noticeInfo.m_duration))
                     {
+                        m_repeatShownAt.Remove(list2[i]);
                         GameNoticeDataInstance.RemoveData_Normal(list2[i]);
                         i--;
                     }
