@@ -139,8 +139,9 @@ public class GameScene : Common.GameManager.IGameScene
 			Game.Sig.NetCondition.slot_CancelDisconnectedState += LoginLogic.CancelDisconnectedMsgBox;
             Game.Sig.GameAnalysis.slot_DiamondChanged += OnDiamondChanged;
         }
-        catch (System.Exception)
+        catch (System.Exception e)
         {
+            Debug.LogException(e);
         }
     }
 	
@@ -231,9 +232,10 @@ public class GameScene : Common.GameManager.IGameScene
 		    {
 				if (netError.m_errorCode == 2014)
 				{
-				    // For code 2014, the text after the last ':' is cut off before showing. This
-				    // throws if the text has no ':'.
-				    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, outString.Substring(0, outString.LastIndexOf(':')),null);
+				    // For code 2014, the text after the last ':' is cut off before showing. Text
+				    // with no ':' is shown whole.
+				    int colonIndex = outString.LastIndexOf(':');
+				    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, colonIndex >= 0 ? outString.Substring(0, colonIndex) : outString,null);
 				}
 				else
 				{
