@@ -202,17 +202,18 @@ public static class GameTime
             // following Monday.
             DateTime _thisWeek = curdt.AddDays(1 - Convert.ToInt32(curdt.DayOfWeek.ToString("d")));//本周内的周一
 
-            DateTime weekDay = _thisWeek.AddDays((day == DayOfWeek.Sunday ? 6 : (int)day));//添加需要天数
+            DateTime weekDay = _thisWeek.AddDays((day == DayOfWeek.Sunday ? 6 : (int)day - 1));//添加需要天数
 
             weekDay = weekDay.AddSeconds((ulong)(Convert.ToDateTime(time) - Convert.ToDateTime("0:00")).TotalSeconds);//加上当日时间
             TimeAction addAction = new TimeAction();
             addAction.action = action;
             addAction.timeStr = time;
             addAction.type = type;
+            addAction.addTime = oneDaySecond * 7;
 
-            // If that weekday's time has already passed, the difference is negative and casting it
-            // to ulong wraps around.
-            addAction.time = (ulong)(weekDay - curdt).TotalSeconds + GetCurTime;
+            // If that weekday's time has already passed, the difference is negative and is moved
+            // forward by whole weeks.
+            addAction.time = CheckTime((weekDay - curdt).TotalSeconds, oneDaySecond * 7) + GetCurTime;
             actions.Add(addAction);
         }
     }
