@@ -124,6 +124,15 @@ public class GetRewardPanel : UIScene
                     }
                 }
 
+                for (int c = m_tf_Rewards.childCount - 1; c >= 0; c--)
+                {
+                    UnityEngine.Transform child = m_tf_Rewards.GetChild(c);
+                    if (child != m_tf_RewardClone)
+                    {
+                        NGUITools.Destroy(child.gameObject);
+                    }
+                }
+
                 PelnoTra.LocalPlayer player = activeScene.GetLocalPlayer();
                 foreach (var itemPair in dictRewards)
                 {
@@ -154,7 +163,7 @@ public class GetRewardPanel : UIScene
                     if (cfg_item != null)
                     {
                         // Clones the template Item_0 under tfRewards for each shown reward;
-                        // earlier clones are not removed here.
+                        // earlier clones are removed before this loop.
                         rewardItem = NGUITools.AddChild(m_tf_Rewards.gameObject, m_tf_RewardClone.gameObject);
                         rewardItem.gameObject.SetActive(true);
                     }
