@@ -193,7 +193,7 @@ public class GloryPraisePanel : UnityEngine.MonoBehaviour
                 return ActivityState.CannotGet;
             }
         }
-        else if(type==OperationActivity.OperationActivityType.GloryPraise)
+        else
         {
             //充值要求完成
             uint costNum = 0;
@@ -283,10 +283,11 @@ public class GloryPraisePanel : UnityEngine.MonoBehaviour
 
         //领取奖励列表
         GameObject itemList = curItem.transform.Find("List").gameObject;
+        PanelTool.HideAllChild(itemList.transform);
         for(int i=0;i<curItemList.Count;i++)
         {
             // Child 0 of the item list is the "tmp" template, so item slots are offset by one.
-            // Slots left over from a longer previous list are never hidden.
+            // All slots are hidden first, and only the slots that are filled are shown again.
             if(i+1<itemList.transform.childCount)
             {
                 AddItemList(itemList, curItemList[i].itemId, curItemList[i].itemNum,itemList.transform.GetChild(i+1));
