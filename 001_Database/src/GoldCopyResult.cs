@@ -66,11 +66,12 @@ public class GoldCopyResult : UIScene
         for (int i = 0; i < m_msg.m_listMonsterID.Count; i++)
         {
             var currentData = Database.Cfgmonster.Get(m_msg.m_listMonsterID[i]);
+            if (currentData == null) continue;
 			Debug.LogError(currentData.ShowName+m_msg.m_listMonsterID[i]);
             for (int j = m_msg.m_listMonsterID.Count - 1; j > i; j--)
             {
                 var data = Database.Cfgmonster.Get(m_msg.m_listMonsterID[j]);
-                if(currentData.ShowName == data.ShowName)
+                if(data != null && currentData.ShowName == data.ShowName)
                 {
                     m_msg.m_listMonsterCountKill[i] += m_msg.m_listMonsterCountKill[j];
                     // m_listMonsterCountKill is shortened in step with the ID list so the two stay
