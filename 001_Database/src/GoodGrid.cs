@@ -535,7 +535,7 @@ class GoodGrid : MonoBehaviour
         }
         if (m_sprBind)
         {
-            m_sprBind.gameObject.SetActive(!isEmpty);
+            m_sprBind.gameObject.SetActive(false);
         }
     }
 
