@@ -1174,9 +1174,9 @@ namespace Goods
                         if (aType == ContainerType.Item_Location_Recycle)
                         {
                             // Recycle slots stay packed: after a delete, every later entry moves
-                            // down one slot until the first empty slot, then the method returns.
-                            // The return also ends the loop over uidList, so later uids in the
-                            // same message are not processed once a recycle gap is closed.
+                            // down one slot until the first empty slot, then the shift stops.
+                            // The loop over uidList then goes on, so later uids in the same
+                            // message are still processed once a recycle gap is closed.
                             for (byte count = index.Value; count < backpackInfo.m_openedCount; count++)
                             {
                                 GoodsInfoBase addInfo = null;
@@ -1191,7 +1191,7 @@ namespace Goods
                                 else
                                 {
                                     Game.Sig.goods.emit_GoodsUpdateOne(type, count);
-                                    return;
+                                    break;
                                 }
                             }
                         }
