@@ -51,9 +51,13 @@ public class GrayScale : MonoBehaviour
                     m_parameter.x = 1f;
                 }
             }
-            else if (m_parameter.w < 0f)
+            else
             {
-                m_parameter.w = 0f;
+                m_parameter.w -= m_fadeSpeed * Time.deltaTime;
+                if (m_parameter.w < 0f)
+                {
+                    m_parameter.w = 0f;
+                }
             }
             m_material.SetVector("_Parameter", m_parameter);
             Graphics.Blit(source, destination, m_material);
