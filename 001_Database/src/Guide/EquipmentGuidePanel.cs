@@ -95,9 +95,20 @@ namespace Guide
 
         protected override void OnPreDestroy()
         {
-            // Clears the current entry and advances the queue so a closed panel does not leave a
-            // stale current item in the statics.
-            ShowNextEquipInfo(null);
+            // Clears the current entry without promoting a queued one, so a closed panel does not
+            // leave a stale current item in the statics and later candidates reopen the panel.
+            if (curEquipDb != null)
+            {
+                equipInfos[(int)curEquipDb.Type] = null;
+            }
+            curEquipInfo = null;
+            curEquipDb = null;
+            if (curRuneDb != null)
+            {
+                runeInfos[(int)curRuneDb.Subtype] = null;
+            }
+            curRuneInfo = null;
+            curRuneDb = null;
         }
 
         void RefreshEquipInfo()
