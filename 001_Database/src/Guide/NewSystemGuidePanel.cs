@@ -38,6 +38,7 @@ namespace Guide
         private int menuId = 0;
 
         private uint m_currentSkill;
+        private int m_pendingFlights;
 
         private System.Collections.Generic.List<uint> m_skillIdList = new System.Collections.Generic.List<uint>();
         public override UISceneType sceneType
@@ -136,6 +137,8 @@ namespace Guide
         private void SetSkill(GameObject skillIcon)
         {
             UISprite skillSprite = skillIcon.GetComponent<UISprite>();
+            uint skillId = m_currentSkill;
+            m_pendingFlights++;
             // Subscribes again for every skill shown. Repeat calls are harmless because the
             // handler only sets a flag.
             UIEventListener.Get(m_collider).onClick += OnSkillClick;
@@ -147,6 +150,7 @@ namespace Guide
                 PlayTweenBegin(skillIcon);
                 TimerUtil.SetTimeOut(NoClickDelayTime, () =>
                 {
+                    m_currentSkill = skillId;
                     PlaySkillTweenEnd(skillIcon);
                 });
             }
@@ -155,6 +159,7 @@ namespace Guide
                 skillSprite.alpha = (1);
                 TimerUtil.SetTimeOut(TweenDuration, () =>
                 {
+                    m_currentSkill = skillId;
                     PlaySkillTweenEnd(skillIcon);
                 });
             }
@@ -170,6 +175,7 @@ namespace Guide
 
         private void PlaySkillTweenEnd(GameObject obj)
         {
+            m_pendingFlights--;
             if (hasClosed)
             {
                 return;
@@ -210,7 +216,7 @@ namespace Guide
                 }
             });
             // The last skill closes the panel 0.5 s after its flight starts.
-            if (m_skillIdList == null || m_skillIdList.Count == 0)
+            if ((m_skillIdList == null || m_skillIdList.Count == 0) && m_pendingFlights <= 0)
             {
                 TimerUtil.SetTimeOut(TweenDuration, () => 
                 {
