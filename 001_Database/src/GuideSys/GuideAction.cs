@@ -446,7 +446,10 @@ namespace GuideSys
                     {
                         GuideSysManager.GetInstance().ReStart(null);
                     }
-                    Singleton<GuideSysManager>.Instance.SaveCurrentGuideID((ushort) this.mCfgData.id);
+                    if (!this.mFinishedCurAndNext)
+                    {
+                        Singleton<GuideSysManager>.Instance.SaveCurrentGuideID((ushort) this.mCfgData.id);
+                    }
                     GuideSysPanel.Instance().GuideUIActionFinished();
                     this.SetMainPanel();
                     this.ContinueTask();
@@ -474,7 +477,7 @@ namespace GuideSys
                     if (this.mUITarget != null)
                     {
                         UIScrollView componentInParent = this.mUITarget.GetComponentInParent<UIScrollView>();
-                        if (componentInParent != null)
+                        if ((componentInParent != null) && this.mIsEnableSV)
                         {
                             // Puts back the scroll view state saved in StartAction.
                             componentInParent.enabled = this.mIsEnableSV;
