@@ -288,12 +288,20 @@ namespace GuideSys
                     }
                     if (tempW == 2)
                     {
+                        if (tempAction.mVfxSpecial != null && tempAction.mVfxSpecial != vfx)
+                        {
+                            VFXManager.Instance.Unload(tempAction.mVfxSpecial);
+                        }
                         tempAction.mVfxSpecial = vfx;
                         tempAction.mVfxSpecial.gameObject.SetActive(false);
                         vfx.transform.localScale = new Vector3(200f, 200f, 200f);
                     }
                     if (tempW == 1)
                     {
+                        if (tempAction.mVfxNormal != null && tempAction.mVfxNormal != vfx)
+                        {
+                            VFXManager.Instance.Unload(tempAction.mVfxNormal);
+                        }
                         tempAction.mVfxNormal = vfx;
                         vfx.transform.localScale = new Vector3(140f, 140f, 140f);
                     }
