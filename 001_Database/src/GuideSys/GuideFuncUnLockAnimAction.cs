@@ -64,10 +64,8 @@ namespace GuideSys
                 return;
             }
             mRoot.SetActive(true);
-            // TransformPoint is applied to a position that is already in world space, so the
-            // result is the target's own point transformed once more, not its plain world
-            // position.
-            var wordworldPostion = target.transform.TransformPoint(target.transform.position);
+            // The target's position is already in world space, so it is used as it is.
+            var wordworldPostion = target.transform.position;
             mUnlockFunc.transform.localPosition = Vector3.zero;
             mTweenPosition.ResetToBeginning();
             mTweenPosition.from = Vector3.zero;
