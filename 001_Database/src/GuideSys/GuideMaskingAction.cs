@@ -240,11 +240,11 @@ namespace GuideSys
                         // throws if it is not a number. A zero or negative value keeps the current
                         // radius.
                         int redius = int.Parse(Regex.Replace(info, "^1&\\d&", ""));
-                        if (redius != this.mHoleRadius && redius > 0)
+                        if (redius > 0)
                         {
                             this.mHoleRadius = redius;
-                            this.CreateCircleVertex();
                         }
+                        this.CreateCircleVertex();
                     }
                     if (types[0] == '3')
                     {
@@ -466,6 +466,10 @@ namespace GuideSys
             List<Vector3> list = new List<Vector3>();
             list.AddRange(this.mScreenBounds);
             list.AddRange(newVertex);
+            if (this.style != this.oldStyle)
+            {
+                this.mMaskMeshInstance.Clear();
+            }
             this.mMaskMeshInstance.SetVertices(list);
 
             if (this.style != this.oldStyle)
