@@ -131,17 +131,17 @@ namespace GuideSys
         private Vector3 AdapterLR(Vector3 location)
         {
             // Same clamp on X. With margin 20, target width 40 and dialog width 200: 20 + 20 - 100
-            // = -60, so the dialog moves 60 units left.
+            // = -60, so the dialog moves 60 units right.
             int OffsetLeft = mMarginLeft + mTargetWidth / 2 - mSelfWidth / 2;
             if (OffsetLeft < 0)
             {
-                location += new Vector3(OffsetLeft, 0, 0);
+                location += new Vector3(-OffsetLeft, 0, 0);
             }
 
             int OffsetRight = mMarginRight + mTargetWidth / 2 - mSelfWidth / 2;
             if (OffsetRight < 0)
             {
-                location += new Vector3(-OffsetRight, 0, 0);
+                location += new Vector3(OffsetRight, 0, 0);
             }
             if (mCfg != null && mCfg.ui_offset != null)
             {
@@ -157,7 +157,7 @@ namespace GuideSys
         // 特殊情况处理
         private Vector3 AdapterSpecial(Vector3 location)
         {
-            // The sign is the opposite of AdapterLR's left case, so an overflow moves the dialog
+            // The sign matches AdapterLR's left case, so an overflow moves the dialog
             // right, by 60 units in the same example.
             int OffsetLeft = mMarginLeft + mTargetWidth / 2 - mSelfWidth / 2;
             if (OffsetLeft < 0)
