@@ -698,7 +698,8 @@ namespace GuideSys
         return;
       }
 
-      if (mGuideAction != null)
+      if (mGuideAction != null &&
+        (guideData.condition == 0 || guideData.condition == mCurrentGuideID))
       {
         if (!mGuideAction.IsStarted)
         {
