@@ -146,9 +146,9 @@ namespace Guild
                 currGuildId = gm.listGuildInfo[0].m_guildID;
             }
 
-            // Page 1 rebuilds rows from the top; later pages append after the rows already
-            // present, so each page's entries land below earlier ones.
-            int startIndex = (gm.listGuildInfoCurrPage <= 1) ? 0 : transListRoot.childCount;
+            // The list holds every loaded page, so rows are always drawn from the top and each
+            // page's entries land below earlier ones.
+            int startIndex = 0;
 
             for (int i = 0; i < gm.listGuildInfo.Count; i++)
             {
@@ -197,6 +197,10 @@ namespace Guild
                     tf.Find("select").localScale = Vector3.zero;
                 }
             }
+            for (int i = gm.listGuildInfo.Count; i < transListRoot.childCount; i++)
+            {
+                transListRoot.GetChild(i).gameObject.SetActive(false);
+            }
             // Rows may have been added or hidden above, so the grid must be laid out again after
             // the loop.
             itemGrid.Reposition();
@@ -213,8 +217,7 @@ namespace Guild
             {
                 if (hasApply && rvApply)
                     return;
-                // Row i is assumed to match list entry i, which holds when the list was drawn from
-                // index 0.
+                // Row i shows list entry i, as UpdateUI draws the list from index 0.
                 Transform tf = GetListChild(i);
                 UIEventListener listener = UIEventListener.Get(tf.gameObject);
                 if (gm.listGuildInfo[i].m_guildID == id)
@@ -323,8 +326,8 @@ namespace Guild
             if (scrollView.panel.CalculateConstrainOffset(scrollView.bounds.min, scrollView.bounds.max).y < 0 &&
                 Singleton<GuildManager>.Instance.listGuildInfoCurrPage < Singleton<GuildManager>.Instance.listGuildInfoMaxPage)
             {
-                // The page counter moves before the reply arrives, so UpdateUI will append the
-                // reply's rows.
+                // The page counter moves before the reply arrives; the reply's clubs join the list
+                // and UpdateUI draws them below the loaded ones.
                 Singleton<GuildManager>.Instance.listGuildInfoCurrPage++;
                 U2GS_GuildList message = new Network.Messages.U2GS_GuildList();
                 message.m_requestPageNumber = Singleton<GuildManager>.Instance.listGuildInfoCurrPage;
