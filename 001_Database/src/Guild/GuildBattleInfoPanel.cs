@@ -180,10 +180,24 @@ namespace Guild
             {
                 return;
             }
-            // The new message replaces the old one and Init runs again, which adds a fresh set of
-            // rows.
+            // The new message replaces the old one; the old rows are removed and Init runs again,
+            // which adds a fresh set of rows.
             result = msg;
+            ClearRows(myselfList, M_item);
+            ClearRows(enemyList, E_item);
             Init();
+        }
+
+        void ClearRows(GameObject parent, GameObject item)
+        {
+            for (int i = parent.transform.childCount - 1; i >= 0; i--)
+            {
+                GameObject child = parent.transform.GetChild(i).gameObject;
+                if (child != item)
+                {
+                    NGUITools.Destroy(child);
+                }
+            }
         }
 
     }
