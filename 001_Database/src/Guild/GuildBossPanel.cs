@@ -100,7 +100,7 @@ namespace Guild
                     true,true);
             };
             // This only greys the button when the daily activity is unavailable. UpdateLeftBottom
-            // runs later from InitArt and sets the button again from the level lock alone.
+            // runs later from InitArt and sets the button again from the level lock and this check.
             if (!Singleton<DailyManager>.Instance.CheckValid(DailyType.GuildBoss))
             {
                 RightBottom.FindChild("EnterBtn").GetComponent<BoxCollider>().enabled = false;
@@ -520,7 +520,7 @@ namespace Guild
             // The toggle child index is level - 1, because the buttons were created in level order
             // from 1.
             LeftBottom.FindChild("ChangeBtn/list").GetChild(index - 1).GetComponent<UIToggle>().value = true;
-            if (index > CurIndex)
+            if (index > CurIndex || !Singleton<DailyManager>.Instance.CheckValid(DailyType.GuildBoss))
             {
                 RightBottom.FindChild("EnterBtn").GetComponent<BoxCollider>().enabled = false;
                 RightBottom.FindChild("EnterBtn/bg").GetComponent<UISprite>().color = Color.gray;
