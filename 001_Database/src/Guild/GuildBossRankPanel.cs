@@ -56,6 +56,7 @@ namespace Guild
                 if (i < RankList.childCount)
                 { 
                     SetRankItem(RankList.GetChild(i), info.m_listHurtList[i], i);
+                    RankList.GetChild(i).gameObject.SetActive(true);
                 }
                 else
                 {
