@@ -264,7 +264,7 @@ namespace Guild
 			};
 
 			// The progress reply arrives later through UpdateProcess; until then scheduleInfo is
-			// unset and gift clicks read it as-is.
+			// unset and gift clicks are ignored.
 			GuildManager.Instance.RequestGuildGodBlessSchedule();
 
 			Init();
@@ -325,7 +325,7 @@ namespace Guild
 		void ClickGift(GameObject obj)
 		{
 			Cfgguildbless_schedule cfg = UICustomDataHolder.Get(obj).data as Cfgguildbless_schedule;
-			if(null == cfg)
+			if(null == cfg || null == scheduleInfo)
 			{
 				return;
 			}
