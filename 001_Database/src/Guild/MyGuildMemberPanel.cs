@@ -681,8 +681,8 @@ namespace Guild
                 {
                     // Rows are matched to roles through the listener parameter that UpdateUI
                     // stores on each row. Hidden leftover rows may still carry an old role ID.
-                    ulong roleID = (ulong)UIEventListener.Get(child.gameObject).parameter;
-                    if (id == roleID)
+                    object roleID = UIEventListener.Get(child.gameObject).parameter;
+                    if (roleID is ulong && id == (ulong)roleID)
                     {
                         Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(id, true, true);
                         UITexture component = child.Find("Head/HeadTexture").GetComponent<UITexture>();
