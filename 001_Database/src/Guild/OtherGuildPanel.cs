@@ -128,12 +128,11 @@ namespace Guild
 			{
 				this.currGuildId = instance.listGuildInfo[0].m_guildID;
 			}
-			// For pages after the first, new rows are placed after the existing children, so
-			// earlier pages stay on screen. Page 1 reuses rows from index 0.
-			int num = (instance.listGuildInfoCurrPage > 1u) ? this.transListRoot.childCount : 0;
+			// The list holds every loaded page, so rows are drawn from index 0 and row i shows
+			// listGuildInfo[i].
 			for (int i = 0; i < instance.listGuildInfo.Count; i++)
 			{
-				Transform listChild = this.GetListChild(i + num);
+				Transform listChild = this.GetListChild(i);
 				UIEventListener uIEventListener = UIEventListener.Get(listChild.gameObject);
 				uIEventListener.onClick = new UIEventListener.VoidDelegate(this.OnClickItem);
 				uIEventListener.parameter = instance.listGuildInfo[i];
@@ -169,7 +168,7 @@ namespace Guild
 
 		/// <summary>
 		/// Marks id as applied and, when rvID is not 0, marks rvID as apply again. The loop stops
-		/// once both are found. Row i is assumed to show listGuildInfo[i].
+		/// once both are found. Row i shows listGuildInfo[i].
 		/// </summary>
 		public void UpdateGuildList(UInt64 id, UInt64 rvID = 0UL)
 		{
@@ -235,6 +234,7 @@ namespace Guild
 			this.lblMoney.text = ((gInfo == null) ? Locale.TextManager.GetText_S(Locale.TextDef.A_4) : gInfo.m_resource.ToString());
 			this.lblLiveness.text = ((gInfo == null) ? Locale.TextManager.GetText_S(Locale.TextDef.A_4) : gInfo.m_liveness.ToString());
 			this.lblNum.text = ((gInfo == null) ? Locale.TextManager.GetText_S(Locale.TextDef.A_4) : gInfo.m_memberNumber.ToString());
+			this.lblLv.text = ((gInfo == null) ? Locale.TextManager.GetText_S(Locale.TextDef.A_4) : gInfo.m_guildLevel.ToString());
 			this.lblDesc.text = ((gInfo == null) ? "" : gInfo.m_notice);
 		}
 
