@@ -119,9 +119,8 @@ public class GuildCountBattlePanel : UIScene
             return; 
         }
 
-        // Fills up to six pooled rows. Rows beyond the entries received are not hidden, and a row
-        // of a guild that is neither owner nor target keeps the colored text from an earlier
-        // update.
+        // Fills up to six pooled rows. Rows beyond the entries received are hidden, and a row
+        // of a guild that is neither owner nor target shows plain text.
         for (int i = 0; i < 6; i++)
         {
             if (i < tInfo.m_playerInfos.Count && tInfo.m_playerInfos[i] != null)
@@ -144,7 +143,16 @@ public class GuildCountBattlePanel : UIScene
                     tGameObject.transform.FindChild("Index").GetComponent<UILabel>().text = "[B70027]" + tInfo.m_playerInfos[i].m_rank.ToString() + "[-]";
                     tGameObject.transform.FindChild("Name").GetComponent<UILabel>().text = "[B70027]" + tName + "[-]";                  
                 }
+                else
+                {
+                    tGameObject.transform.FindChild("Score").GetComponent<UILabel>().text = tInfo.m_playerInfos[i].m_point.ToString();
+                    tGameObject.transform.FindChild("Name").GetComponent<UILabel>().text = tName;
+                }
                 tGameObject.SetActive(true);
+            }
+            else
+            {
+                goTmplist[i].SetActive(false);
             }
         }
 
