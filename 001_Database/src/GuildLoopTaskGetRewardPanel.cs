@@ -30,6 +30,10 @@ public class GuildLoopTaskGetRewardPanel : UIScene
         else
         {
             panel.gameObject.SetActive(true);
+            if (panel.rewardGrid != null && rewards != null && task != null)
+            {
+                panel.ShowReward(rewards, task);
+            }
         }
         return panel;
     }
@@ -64,6 +68,10 @@ public class GuildLoopTaskGetRewardPanel : UIScene
         Transform t = null;
         int rewardCount = 0;
         int id = 0;
+        for (int i = 0; i < rewardGrid.transform.childCount; i++)
+        {
+            rewardGrid.transform.GetChild(i).gameObject.SetActive(false);
+        }
         for (int i = 0; i < rewards.Count; i++)
         {
             // Each configured count is divided by the task's second target value using integer
@@ -82,7 +90,7 @@ public class GuildLoopTaskGetRewardPanel : UIScene
                 continue;
             }
             // Rows are named by reward index, so skipped rewards leave gaps in the indices. Rows
-            // left over from an earlier, longer list are not hidden.
+            // left over from an earlier list were hidden above.
             t = rewardGrid.transform.Find(i.ToString());
             if (t == null)
             {
