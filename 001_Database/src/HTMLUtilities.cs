@@ -1061,9 +1061,9 @@ public class HTMLUtilities
                             {
                                 // If the picture does not fit, the line is closed and i-- draws
                                 // the same node again on a fresh line. A picture wider than
-                                // maxWidth still fits once keepWidth is 0, so this does not repeat
-                                // forever.
-                                if (keepWidth + curNode.displayWidth > maxWidth)
+                                // maxWidth is drawn as it is once keepWidth is 0, so this does not
+                                // repeat forever.
+                                if (keepWidth > 0f && keepWidth + curNode.displayWidth > maxWidth)
                                 {
                                     keepWidth = 0f;
                                     trunk = null;
