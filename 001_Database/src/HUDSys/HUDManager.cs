@@ -95,7 +95,7 @@ namespace HUDSys
                 {
                     return;
                 }
-                if (index < damageHp.Count)
+                if ((index >= 0) && (index < damageHp.Count))
                 {
                     int combatMsgType = 0;
                     // A missing or short attack-result list falls back to type 0 for this hit.
