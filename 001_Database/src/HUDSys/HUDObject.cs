@@ -76,9 +76,9 @@ namespace HUDSys
 
         public void HideAllButSth(eHUDElement element)
         {
-            // Acts only when the root is currently hidden: it shows the root but keeps only the
-            // units holding the element visible. When the root is already shown nothing changes.
-            this.mIsbeHidebyHideFunc = this.mRoot.IsHide();
+            // Acts only when the root is currently hidden or this is already in force: it shows the
+            // root but keeps only the units holding the element visible. Otherwise nothing changes.
+            this.mIsbeHidebyHideFunc = this.mHideAllButSth || this.mRoot.IsHide();
             if (this.mIsbeHidebyHideFunc)
             {
                 this.mRoot.Hide(false);
