@@ -71,11 +71,9 @@ namespace HUDSys
             // direction.
             bool flag = ( msgType & ( eHUDCombatMsgType.OnUserLeft ) ) == eHUDCombatMsgType.OnUserLeft;
 
-            // The side flags are removed, presumably because the combined names in the switch
-            // already include a side. Note the explicit cases OR a side flag back in, so they only
-            // match if those names overlap the stripped bits.
-            eHUDCombatMsgType temp = msgType & ~( eHUDCombatMsgType.CombatOnEnemy );
-            temp &= ~( eHUDCombatMsgType.CombatOnSelfOrFriend );
+            // The user's left or right flag is removed, as it only sets the drift direction; the
+            // target's side flags are kept, because the names in the switch include a side.
+            eHUDCombatMsgType temp = msgType & ~( eHUDCombatMsgType.OnUserLeft | eHUDCombatMsgType.OnUserRight );
             // Any mask carrying all BuffEffect bits collapses to BuffEffect, so buff text ignores
             // the other flags.
             if ( ( temp & eHUDCombatMsgType.BuffEffect ) == eHUDCombatMsgType.BuffEffect )
@@ -148,8 +146,7 @@ namespace HUDSys
                     break;
              }
             
-            // Falls back to a plain style by side. temp has already had the side bits cleared, so
-            // the fallback relies only on other bits overlapping them, and style can still be null
+            // Falls back to a plain style by side. If no side bit is set, style can still be null
             // for callers.
             if (style == null)
             {
