@@ -123,6 +123,10 @@ namespace HUDSys
                 }
                 else
                 {
+                    if (mEffect != null && mEffect != vfx)
+                    {
+                        Singleton<PelroTo.VFXManager>.Instance.Unload(mEffect);
+                    }
                     mEffect = vfx;
                     Common.UnityUtils.SetLayerRecursively(vfx.transform, PelroTo.LayerUtils.UI);
                     vfx.transform.parent = arrObj[0] as UnityEngine.Transform;
