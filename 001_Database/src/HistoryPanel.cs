@@ -118,7 +118,7 @@ class HistoryPanel : UIScene
 		UIResourPath.SetNormalFont(label);
 		label.color = new Color(0.65f, 0.65f, 0.65f);
 		label.pivot = UIWidget.Pivot.Left;
-		label.overflowMethod = UILabel.Overflow.ClampContent;
+		label.overflowMethod = UILabel.Overflow.ResizeFreely;
 		label.depth = sprite.depth + 1;
 
 		string str = "";
@@ -133,7 +133,7 @@ class HistoryPanel : UIScene
 		// "..." ends it. For example, with a 300-wide cell, text stops once the label reaches 250.
 		for (int i = 0; i < str.Length; )
 		{
-			if (label.width + 50 < grid.cellWidth)
+			if (label.printedSize.x + 50 < grid.cellWidth)
 			{
 				label.text += str[i++];
 			}
