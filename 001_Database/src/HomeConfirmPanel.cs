@@ -82,8 +82,7 @@ public class HomeConfirmPanel : UIScene
         {
 			Debug.LogError(listCondition[i]+listConditionOk[i]);
             // Rows are cloned from the previous row only when the root has too few children;
-            // existing children are reused, and extra rows from a longer earlier list are not
-            // hidden.
+            // existing children are reused, and rows beyond the current list are hidden.
             if (i >= transItemRoot.childCount)
             {
                 transItemTemplate = (GameObject.Instantiate(transItemTemplate.gameObject) as GameObject).transform;
@@ -92,10 +91,20 @@ public class HomeConfirmPanel : UIScene
                 // Rows step 32 down from y = -20: row 2 sits at -84.
                 transItemTemplate.localPosition = new Vector3(-139, -32 * i - 20, 0);
             }
+            else
+            {
+                transItemTemplate = transItemRoot.GetChild(i);
+            }
+            transItemTemplate.gameObject.SetActive(true);
             transItemTemplate.FindChild("Lbl").GetComponent<UILabel>().text = listCondition[i];
 
             transItemTemplate.FindChild("SpOK").gameObject.SetActive(listConditionOk[i]);
             transItemTemplate.FindChild("SpNO").gameObject.SetActive(!listConditionOk[i]);
+        }
+
+        for (int i = listCondition.Count; i < transItemRoot.childCount; i++)
+        {
+            transItemRoot.GetChild(i).gameObject.SetActive(false);
         }
 
         // The background grows 32 per condition on a base of 160: three conditions give 256.
