@@ -76,6 +76,7 @@ public class HomeFurListPanel : MonoBehaviour {
 			}
 			else 
 				item = NGUITools.AddChild (m_FurListParent.gameObject, m_FurListClone.gameObject).transform;
+			item.gameObject.SetActive (true);
 
 			Cfghome_furniture localFur = Cfghome_furniture.Get( m_FurDataList[i].m_itemID );
 			// Even rows use grey text and show the background stripe, so the lines alternate.
