@@ -508,7 +508,9 @@ public class HomeInfoPanel : UIScene
 	/// </summary>
 	private void InitRecordUI()
 	{
-		rootTransform.Find ("record/LblInfo").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.home_hotvalue) + HomeManager.Instance.GetMyHomeInfo().m_popularity;
+		GS2U_HomeInfo recordHomeInfo = HomeManager.Instance.GetMyHomeInfo();
+		if (recordHomeInfo != null)
+			rootTransform.Find ("record/LblInfo").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.home_hotvalue) + recordHomeInfo.m_popularity;
 		m_itemClone = rootTransform.FindChild ("record/ItemClone");
 		m_panelTrans_1 = rootTransform.FindChild ("record/Page1/List");
 		m_panelTrans_2 = rootTransform.FindChild ("record/Page2/List");
@@ -580,7 +582,7 @@ public class HomeInfoPanel : UIScene
 			// Copies the role ID into a local so each row's click handler keeps its own ID, not
 			// the loop's last value.
 			ulong tempRoleID = recordlist[i].m_roleID;
-			UIEventListener.Get(btnGo).onClick += delegate(GameObject _go) {
+			UIEventListener.Get(btnGo).onClick = delegate(GameObject _go) {
 				RecordBtnOnClick(tempRoleID);
 			};
 
@@ -812,7 +814,9 @@ public class HomeInfoPanel : UIScene
 			return;
 		}
 		hasInitVisit = true;
-		rootTransform.Find ("visit/LblInfo").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.home_hotvalue) + HomeManager.Instance.GetMyHomeInfo().m_popularity;
+		GS2U_HomeInfo visitHomeInfo = HomeManager.Instance.GetMyHomeInfo();
+		if (visitHomeInfo != null)
+			rootTransform.Find ("visit/LblInfo").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.home_hotvalue) + visitHomeInfo.m_popularity;
 		lblVisitTitle1 = rootTransform.FindChild("visit/Page1/List/SpTitle1/Label").GetComponent<UILabel>();
 		lblVisitTitle2 = rootTransform.FindChild("visit/Page1/List/SpTitle2/Label").GetComponent<UILabel>();
 		transVisitSpTitle2 = rootTransform.Find ("visit/Page1/List/SpTitle2");
