@@ -168,6 +168,7 @@ public class Homestead_plantation
             if(obj != null)
             {
                 // 存在旧模型
+                if (listPlantTrans == null) { PelroTo.GameAssetsLoader.Unload(obj); return; }
                 PlantTrans pt1 = GetPlantTrans((ulong)parms[1]);
                 // Drops the result if the plant entry is gone or its stage changed while loading,
                 // so a stale model never replaces a newer one.
@@ -181,6 +182,8 @@ public class Homestead_plantation
                 // are added again on the next effect pass.
                 if (pt1.ripeEffect != null) { VFXManager.Instance.Unload(pt1.ripeEffect); }
                 if (pt1.pestisEffect != null) { VFXManager.Instance.Unload(pt1.pestisEffect); }
+                pt1.ripeEffect = null;
+                pt1.pestisEffect = null;
                 if (pt1.model != null) 
                 { 
                     PelroTo.GameAssetsLoader.Unload(pt1.model);
