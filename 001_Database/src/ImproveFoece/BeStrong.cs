@@ -375,8 +375,8 @@ namespace ImproveFoece
                     num = num >= targetLv ? targetLv : num;
                     str = GetColorLabel(num);
                     // Stars are shown five per colour band, with five stars once targetLv is
-                    // reached. Example: target 13 gives 13%5 = 3 stars.
-                    showStarNum = curNum == targetLv ? 5 : (num % 5);
+                    // reached. Example: target 13 gives 3 stars, target 10 a full band of 5.
+                    showStarNum = curNum == targetLv ? 5 : ((num - 1) % 5 + 1);
                 }
             }
             SetPageInfo(dbInfo, string.Format(dbInfo.Description, str, showStarNum), curNum, num);
