@@ -86,10 +86,11 @@ namespace ImproveFoece
             Transform clone = null;
 
             // An already built row only has its count updated; its text, icon and click target
-            // stay as first built, and the Number_display setting is not checked here.
+            // stay as first built.
             if (addClone.TryGetValue(dbInfo.ID, out clone))
             {
-                clone.FindChild("Info/Value").GetComponent<UILabel>().text = UIData.GetStrNum((uint)Goods.BackpackInfoManager.GetItemNum(dbInfo.Type, dbInfo.Type_id), 4);
+                string num = dbInfo.Type_id == 84 ? Goods.BackpackInfoManager.Instance.GetContainerTypeItemNum(Goods.ContainerType.Item_Location_Pet_Bag).ToString() : UIData.GetStrNum((uint)Goods.BackpackInfoManager.GetItemNum(dbInfo.Type, dbInfo.Type_id), 4);
+                clone.FindChild("Info/Value").GetComponent<UILabel>().text = dbInfo.Number_display == 1 ? num : "-";
                 return;
             }
             // Type_id 84 shows the number of items in the pet bag instead of a single item's
