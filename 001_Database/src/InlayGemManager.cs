@@ -488,9 +488,13 @@ public class InlayGemManager : Singleton<InlayGemManager>
 
         if (!m_gemInfos.ContainsKey(msg.m_equipGemInfo.m_equipPos))
         {
-            // A new entry has 4 null elements, unlike the 6 filled ones from ResetGemInfos, so any
-            // later write to that slot fails on a null GemInfo.
-            GemInfo[] gemInfo = new GemInfo[4];
+            // A new entry is filled in the same way as in ResetGemInfos.
+            GemInfo[] gemInfo = new GemInfo[EquipHoleCount + 1];
+            for (int k = 0; k < gemInfo.Length; k++)//0无用
+            {
+                gemInfo[k] = new GemInfo();
+                gemInfo[k].m_info.m_gemID = 0;
+            }
             m_gemInfos[msg.m_equipGemInfo.m_equipPos] = gemInfo;
         }
 
