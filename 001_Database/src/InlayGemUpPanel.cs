@@ -158,6 +158,11 @@ public class InlayGemUpPanel : UIScene
                     }
                     m_cost.text = color + num + "[-]" + "/" + cost;
                 }
+                if (ecoGem == null)
+                {
+                    Close();
+                    return;
+                }
                 CfgbattlePropInfo attributeInfo = CfgbattlePropInfo.Get(ecoGem.pro[0][0]);
                 m_preGemNode.Find("Desc").GetComponent<UILabel>().text = "+" + ecoGem.pro[0][1];
                 spr = m_preGemNode.Find("AttributeIcon").GetComponent<UISprite>();
