@@ -175,7 +175,8 @@ namespace Bussiness
 				
 				GoodsNodeInfo nd = tf.GetComponent<GoodsNodeInfo >();
 				UIEventListener listener = UIEventListener.Get(tf.gameObject);
-				// onClick is added with +=, so each refresh adds another handler to reused slots.
+				// The handler is detached before it is attached, so a reused slot keeps it once.
+				listener.onClick -= OnClick_CanSellGoods;
 				listener.onClick += OnClick_CanSellGoods;
 				listener.parameter = null;
 				
@@ -255,6 +256,7 @@ namespace Bussiness
 				GoodsNodeInfo nd = tf.GetComponent<GoodsNodeInfo>();
 				UIEventListener listener = UIEventListener.Get(nd.gameObject);
 				listener.parameter = goods;
+				listener.onClick -= OnClick_CanSellGoods;
 				listener.onClick += OnClick_CanSellGoods;
 				
 				nd.UpdateData(null);
@@ -362,6 +364,7 @@ namespace Bussiness
 				UIEventListener.Get(item.gameObject).parameter = ql;
 				item.UpdateData();
 
+				UIEventListener.Get(tf.gameObject).onClick -= OnClick_OnShelfGoods;
 				UIEventListener.Get(tf.gameObject).onClick += OnClick_OnShelfGoods;
 				UILabel lal = tf.Find("Price").GetComponent<UILabel>();
 				UILabel lal2 = tf.Find("BussyItem/Selected/Price").GetComponent<UILabel>();
