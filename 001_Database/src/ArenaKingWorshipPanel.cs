@@ -195,6 +195,7 @@ public class ArenaKingWorshipPanel : MaximizeBasePanel
             if (Singleton<ArenaPanelManager>.Instance.kingWorshipCount == 0)
             {
                 e.parameter = role;
+                e.onClick -= OnClick_Worship;
                 e.onClick += OnClick_Worship;
             }
             else
