@@ -43,8 +43,9 @@ public class LuckyWheelAwardPanel : UIScene
         // These statics stay set after Close and are overwritten only on the next Open.
         isFive = five;
         list = awards;
-        // Must run after list is set, since SetListPet reads list. listPet is never cleared here,
-        // so pets not yet viewed from an earlier spin stay queued.
+        // Must run after list is set, since SetListPet reads list. listPet is rebuilt from the new
+        // awards, so pets not yet viewed from an earlier spin are dropped.
+        listPet = null;
         SetListPet();
         costType = cType;
         LuckyWheelAwardPanel luckyWheelAwardPanel = UIManager.Instance.FindUISceneByType<LuckyWheelAwardPanel>();
@@ -54,7 +55,19 @@ public class LuckyWheelAwardPanel : UIScene
         }
         else
         {
+            // Reactivating an existing panel does not re-run OnUIResLoaded, so the grid is cleared
+            // and Init is run again for the new list.
             luckyWheelAwardPanel.gameObject.SetActive(true);
+            if (luckyWheelAwardPanel.grid != null)
+            {
+                for (int i = luckyWheelAwardPanel.grid.transform.childCount - 1; i >= 0; i--)
+                {
+                    Transform child = luckyWheelAwardPanel.grid.transform.GetChild(i);
+                    child.parent = null;
+                    UnityEngine.Object.Destroy(child.gameObject);
+                }
+                luckyWheelAwardPanel.Init();
+            }
         }
         return luckyWheelAwardPanel;
     }
@@ -251,8 +264,7 @@ public class LuckyWheelAwardPanel : UIScene
     }
 
     /// <summary>
-    /// The grid is only added to. If this runs again on a reused panel, new cells are added next to
-    /// the old ones.
+    /// The grid is only added to; Open clears it before a reused panel runs Init again.
     /// </summary>
     void ShowAwardPanel()
     {
