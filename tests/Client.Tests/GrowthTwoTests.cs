@@ -296,6 +296,19 @@ namespace Client.Tests
             CloseAll();
         }
 
+        // Job 27: the badge page's collection opened again, over the one still open, lists each
+        // badge item once.
+        [Fact]
+        public void BadgeCollectionOpenedAgainListsItsItemsOnce()
+        {
+            const string Badge = "click AchievementPanel/PanelOffset/Anchor/Offset/BadgePanel/BadgeList/BadgeItem_2";
+            Func<string, int> items = screen => screen.Split('\n').Count(l => l.Contains("BadgeObjectPanel/Offset/InnerPanel/InnerList/item_") && l.Contains("/ItemName: "));
+            int first = items(Function(29, "click AchievementPanel/PublicUI/TogglesOffset/Toggles/BadgeTog", "wait 1", Badge, "wait 1"));
+            Assert.True(first > 0);
+            Assert.Equal(first, items(Play.Do(Badge, "wait 1")));
+            CloseAll();
+        }
+
         // Job 28: the advice page lists the rows of the tables for the role (level, wing,
         // goddess), the materials and the exp pages theirs; a row's button opens its panel.
         [Fact]
