@@ -92,6 +92,31 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        // Job 76: a second good bought while the first one's award panel still shows: the panel
+        // lists the second good's items in place of the first's.
+        [Fact]
+        public void GroupBuy_SecondGoodShowsItsOwnAwards()
+        {
+            const string D = "OperationActivityPanel/PanelOffset/Content/DiscountPanel(Clone)/Anchor/Offset/";
+            const string Award = "AwardPanel/award/panel/grid/item(Clone)/name: ";
+            Open(71);
+            ulong score = Tester.groupScore;
+            var bought = new System.Collections.Generic.Dictionary<int, int>(Tester.groupBought);
+            uint diamonds = Tester.money[(byte)WealthType.Diamond];
+            Play.Do("click OperationActivityPanel/PublicUI/TogglesOffset/Toggles/GroupBuy", "wait 2");
+            Assert.Contains(Award + "Exp Scroll", Play.Do("click " + D + "info/buy/btn", "wait 0.5", "click " + D + "noticePanel/ok", "wait 1"));
+            string second = Play.Do("click " + D + "panel/grid/1/bg", "wait 0.5", "click " + D + "info/buy/btn", "wait 0.5", "click " + D + "noticePanel/ok", "wait 1");
+            Assert.Contains(Award + "Gift Pack", second);
+            Assert.DoesNotContain(Award + "Exp Scroll", second);
+            // The stand-in's group buy and the role's diamonds as they were, for the other tests.
+            Tester.groupScore = score;
+            Tester.groupBought = bought;
+            Common.Singleton<ChatManager>.Instance.SendTextChat(ChatChannel.WORLD, "&addcoin 3 " + (diamonds - Tester.money[(byte)WealthType.Diamond]), 0ul, "");
+            Assert.True(Play.Until(() => Tester.money[(byte)WealthType.Diamond] == diamonds, 5f));
+            Play.Do("click AwardPanel/award/mask", "wait 0.5", "click OperationActivityPanel/PublicUI/TopLeft/Close");
+            CloseMenu();
+        }
+
         // Job 81: a ranked role's ID card (its head picture downloaded) offers the report; the
         // report confirmed reaches the stand-in.
         [Fact]
