@@ -168,9 +168,9 @@ public class ActivityPanel : UIScene
         base.OnPreDestroy();
         if(Singleton<RedPointManager>.Instance != null)
         {
-            // This removal list does not match the registration list in DelayInit. Keep the two
-            // lists in step when editing either one.
-            Singleton<RedPointManager>.Instance.RemoveRedPointUpdateUI(UpdateRedPoint, new[]{RedPointType.Welfare, RedPointType.Daily, RedPointType.Treasurehouse, RedPointType.Copy, RedPointType.SevenDayTarget, RedPointType.Achievement, RedPointType.ThirtyDayTarget ,RedPointType.CollectFont});
+            // This removal list matches the registration list in DelayInit. Keep the two lists in
+            // step when editing either one.
+            Singleton<RedPointManager>.Instance.RemoveRedPointUpdateUI(UpdateRedPoint, new[]{RedPointType.Welfare, RedPointType.Daily, RedPointType.Treasurehouse, RedPointType.Copy, RedPointType.SevenDayTarget, RedPointType.Achievement, RedPointType.ThirtyDayTarget ,RedPointType.FirstRecharge, RedPointType.OperationAction, RedPointType.CollectFont});
         }
     }
 
