@@ -113,8 +113,8 @@ public class CinemaPanel : UIScene, ICinemaPanel
         if (!mBubbleDic.ContainsKey(actor))
             return false;
 
-        // Destroys the UILabel component that was stored for the actor.
-        Destroy(mBubbleDic[actor]);
+        // Destroys the bubble clone that was stored for the actor.
+        Destroy(mBubbleDic[actor].gameObject);
         mBubbleDic.Remove(actor);
 
         return true;
