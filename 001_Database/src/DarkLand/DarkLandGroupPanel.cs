@@ -431,6 +431,15 @@ namespace DarkLand
                 valueLabel.text = msg.m_integral.ToString();
                 index++;
             }
+            for (int i = 0; i < m_listOther.childCount; i++)
+            {
+                Transform c = m_listOther.GetChild(i);
+                int n;
+                if (c != m_nodeOther && int.TryParse(c.name, out n) && n >= index)
+                {
+                    c.gameObject.SetActive(false);
+                }
+            }
             m_listOther.GetComponent<UIGrid>().Reposition();
 
             if (num < num1)
