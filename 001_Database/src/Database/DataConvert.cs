@@ -53,9 +53,9 @@ namespace Database
 			Vector3 result = new Vector3();
 			// Single & rather than && so all three TryParse calls run; a component that fails to
 			// parse is left at 0, and entries past the third are ignored.
-			isSucceed &= float.TryParse(strArray[0], out result.x) &
-				float.TryParse(strArray[1], out result.y) &
-				float.TryParse(strArray[2], out result.z);
+			isSucceed &= float.TryParse(strArray[0], NumberStyles.Float, CultureInfo.InvariantCulture, out result.x) &
+				float.TryParse(strArray[1], NumberStyles.Float, CultureInfo.InvariantCulture, out result.y) &
+				float.TryParse(strArray[2], NumberStyles.Float, CultureInfo.InvariantCulture, out result.z);
 			return result;
 		}
 		#endregion
@@ -91,7 +91,7 @@ namespace Database
 			float[] result = new float[length];
 			bool isSucceed = true;
 			for(int i = 0; i < length; i++)
-				isSucceed &= float.TryParse(sList[i], out result[i]);
+				isSucceed &= float.TryParse(sList[i], NumberStyles.Float, CultureInfo.InvariantCulture, out result[i]);
 			return result;
 		}
 
