@@ -353,7 +353,7 @@ namespace Database
 					Cfgglobalsetup item = Get("npc_soundrange_load");
 					if(item != null)
 					{
-						float.TryParse(item.setpara,out m_fMaxLoadDis);
+						float.TryParse(item.setpara, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_fMaxLoadDis);
 					}
 				}
 				return m_fMaxLoadDis;
@@ -375,7 +375,7 @@ namespace Database
 					Cfgglobalsetup item = Get("npc_soundrange_play");
 					if(item != null)
 					{
-						float.TryParse(item.setpara,out m_fMaxPlayDis);
+						float.TryParse(item.setpara, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_fMaxPlayDis);
 					}
 				}
 				return m_fMaxPlayDis;
@@ -397,7 +397,7 @@ namespace Database
 					Cfgglobalsetup item = Get("npc_soundplay_time");
 					if(item != null)
 					{
-						float.TryParse(item.setpara,out m_fPlayNPCSoundCD);
+						float.TryParse(item.setpara, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_fPlayNPCSoundCD);
 					}
 				}
 				return m_fPlayNPCSoundCD;
