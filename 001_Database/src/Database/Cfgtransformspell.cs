@@ -320,6 +320,7 @@ namespace Database
 		{
 			readedRowCount = 0;
 			arrData = null;
+			m_careersSkillInfo = null;
 		}
 		
 		internal static void FillBinary(ByteArray ba)
@@ -456,8 +457,8 @@ namespace Database
 		}
 
 		/// <summary>
-		/// Built as a side effect of ReadRow. Clear does not reset it, so a reload overwrites
-		/// entries but keeps stale ones.
+		/// Built as a side effect of ReadRow. Clear resets it, so after a reload it holds only the
+		/// rows read again.
 		/// </summary>
 		private static Dictionary<int, Dictionary<int, DataInfo>> m_careersSkillInfo = null;
 
