@@ -87,6 +87,7 @@ namespace Database
 		{
 			arrData = null;
 			readedRowCount = 0;
+			ids.Clear();
 		}
 		
 		internal static void FillBinary(ByteArray ba)
@@ -153,7 +154,8 @@ namespace Database
 
         /// <summary>
         /// Filled once, on the first call that finds it empty. Later calls return the same list
-        /// instance, so changes made by callers persist. Clear does not reset it.
+        /// instance, so changes made by callers persist. Clear empties it, so it is rebuilt after a
+        /// reload.
         /// </summary>
         private static List<int> ids = new List<int>();
         public static List<int> GetKeys()
