@@ -184,6 +184,7 @@ public class ArenaResultPanel : UIScene
         {
             ClearItemInfo();
             UpdateLeaveTime();
+            StopAllCoroutines();
             loadNum = 0;
 
             // Camp 2 is the default used when the local player is not in the list. The win or loss
