@@ -101,6 +101,7 @@ public class HistoryArenaRank : MonoBehaviour
         // the new list.
         ClearItemInfo();
         SetLpRankDesc(info);
+        StopAllCoroutines();
         StartCoroutine(UpdateRank());
     }
 
