@@ -231,6 +231,25 @@ namespace Client.Tests
             CloseDates();
         }
 
+        // The pool party played again reuses its open panel: the reward list keeps one row per
+        // tier (row 3's 30 points), not a second copy beside the first. Each round starts once the
+        // last round has put its shooters away (3.5 s after the shots).
+        [Fact]
+        public void PoolPartyPlayedAgainListsEachRewardOnce()
+        {
+            CloseDates();
+            for (int round = 0; round < 2; round++)
+            {
+                Play.Do("wait 4");
+                Date(3);
+                Assert.True(Play.Until(() => Play.Panel<DateRewardPanel>() != null, 10), Host.Screen());
+                Play.Do("click DateRewardPanel/Anchor/Offset/outBtn", "wait 0.5");
+            }
+            string[] rows = Host.Screen().Split('\n').Where(l => l.Contains("ItemVrlist/Item(Clone)/Score: 30")).ToArray();
+            Assert.Single(rows);
+            CloseDates();
+        }
+
         // The proposal needs a chosen role and a ring: the panel says so before anything is sent.
         [Fact]
         public void ProposalWithoutARingIsStoppedByThePanel()
