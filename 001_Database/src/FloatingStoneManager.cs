@@ -214,9 +214,13 @@ public class FloatingStoneManager : Singleton<FloatingStoneManager>
                             {
                                 return -1;
                             }
-                            else
+                            else if (clueA.id < clueB.id)
                             {
                                 return 1;
+                            }
+                            else
+                            {
+                                return 0;
                             }
                         }
                         else
