@@ -19,6 +19,8 @@ public class ItemTips : UIScene
     UILabel m_type;
     UILabel m_level;
     UILabel m_timeDesc;
+    Color m_typeColor;
+    Color m_levelColor;
     
     Transform m_useNum;
     GameObject m_addBtn;
@@ -92,6 +94,8 @@ public class ItemTips : UIScene
         m_type = topTrans.FindChild("Type").GetComponent<UILabel>();
         m_level = topTrans.FindChild("Level").GetComponent<UILabel>();
         m_timeDesc = topTrans.FindChild("Time").GetComponent<UILabel>();
+        m_typeColor = m_type.color;
+        m_levelColor = m_level.color;
 
         m_money = m_offset.FindChild("Money");
         
@@ -234,8 +238,9 @@ public class ItemTips : UIScene
         m_item = ItemSet.SetItem(m_picture, item, 0, m.isBind, false, true, false);
         
         m_type.text = GoodsValue.GetItemType(item.itemType);
-        // Red marks a requirement the player does not meet; the color is never set back to normal
-        // here.
+        // Red marks a requirement the player does not meet; otherwise the view's colour is put
+        // back.
+        m_type.color = m_typeColor;
         if(!ItemCheck.CheckItemCareer(item.usePlayerClass))
         {
             m_type.color = Color.red;
@@ -243,6 +248,7 @@ public class ItemTips : UIScene
 
         m_level.text = item.level.ToString();
         m_timeDesc.text = m.timeDesc;
+        m_level.color = m_levelColor;
         
         if(!ItemCheck.CheckLevel(item.level))
         {
@@ -384,10 +390,10 @@ public class ItemTips : UIScene
             pos.y = y;
             
             m_buttonOneText.text = buttonOne.buttonName;
-            // Handlers are added with += and Add on every SetInfo; each press also closes the
+            // Each SetInfo replaces the earlier item's handlers; each press also closes the
             // tooltip after the caller's handler.
-            UIEventListener.Get(m_buttonOne.gameObject).onClick += buttonOne.buttonDelegate;
-            EventDelegate.Add(m_buttonOne.GetComponent<UIButton>().onClick, buttonOne.buttonFunc);
+            UIEventListener.Get(m_buttonOne.gameObject).onClick = buttonOne.buttonDelegate;
+            EventDelegate.Set(m_buttonOne.GetComponent<UIButton>().onClick, buttonOne.buttonFunc);
             EventDelegate.Add(m_buttonOne.GetComponent<UIButton>().onClick, OnClick_Close);
         }
         else
@@ -403,8 +409,8 @@ public class ItemTips : UIScene
             pos.y = y;
             
             m_buttonTwoText.text = buttonTwo.buttonName;
-            UIEventListener.Get(m_buttonTwo.gameObject).onClick += buttonTwo.buttonDelegate;
-            EventDelegate.Add(m_buttonTwo.GetComponent<UIButton>().onClick, buttonTwo.buttonFunc);
+            UIEventListener.Get(m_buttonTwo.gameObject).onClick = buttonTwo.buttonDelegate;
+            EventDelegate.Set(m_buttonTwo.GetComponent<UIButton>().onClick, buttonTwo.buttonFunc);
             EventDelegate.Add(m_buttonTwo.GetComponent<UIButton>().onClick, OnClick_Close);
         }
         else
@@ -417,8 +423,8 @@ public class ItemTips : UIScene
             m_buttonThree.gameObject.SetActive(true);
 
             m_buttonThreeText.text = buttonThree.buttonName;
-            UIEventListener.Get(m_buttonThree.gameObject).onClick += buttonThree.buttonDelegate;
-            EventDelegate.Add(m_buttonThree.GetComponent<UIButton>().onClick, buttonThree.buttonFunc);
+            UIEventListener.Get(m_buttonThree.gameObject).onClick = buttonThree.buttonDelegate;
+            EventDelegate.Set(m_buttonThree.GetComponent<UIButton>().onClick, buttonThree.buttonFunc);
             EventDelegate.Add(m_buttonThree.GetComponent<UIButton>().onClick, OnClick_Close);
         }
         else
