@@ -132,6 +132,10 @@ public class GetRewardPanel : UIScene
                         NGUITools.Destroy(child.gameObject);
                     }
                 }
+                for (int c = m_ItemRewards.childCount - 1; c >= 0; c--)
+                {
+                    NGUITools.Destroy(m_ItemRewards.GetChild(c).gameObject);
+                }
 
                 PelnoTra.LocalPlayer player = activeScene.GetLocalPlayer();
                 foreach (var itemPair in dictRewards)
