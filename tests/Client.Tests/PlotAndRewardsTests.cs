@@ -46,5 +46,42 @@ namespace Client.Tests
                 role.loopTaskDone = false;
             }
         }
+
+        // Issue 47: a second hand-in while GetRewardPanel still shows (it closes itself after 6 s)
+        // fills the same panel again: its reward rows replace the earlier ones, not add to them.
+        [Fact]
+        public void ASecondHandInReplacesTheShownRewards()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.Players.First().role;
+            Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            if (Play.Panel<MainMenuPanel>() == null) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
+            Play.Do("click MainMenuPanel/Anchor/Offset/Grid/15", "wait 2");
+            try
+            {
+                string first = "", second = "";
+                for (int round = 0; round < 2; round++)
+                {
+                    if (Play.Do("click MyGuildPanel/BtnGH", "wait 0.5").Contains("InformationText/Text: Take on"))
+                        Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+                    Play.Do("click TaskPanel/PanelOffset/Switch/Guild/RightBottom/TaskContent/OneKeylevelUpBtn", "wait 0.5");
+                    second = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 0.5");
+                    if (round == 0) first = second;
+                }
+                Assert.True(role.loopTaskDone);
+                Assert.NotNull(Play.Panel<GetRewardPanel>());
+                int shown = first.Split('\n').Count(l => l.Contains("GetRewardPanel/Anchor/Offset/Reward/"));
+                Assert.True(shown > 0, first);
+                Assert.Equal(shown, second.Split('\n').Count(l => l.Contains("GetRewardPanel/Anchor/Offset/Reward/")));
+            }
+            finally
+            {
+                if (Play.Panel<GetRewardPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<GetRewardPanel>());
+                if (Play.Panel("TaskPanel") != null) UIManager.Instance.CloseScene(Play.Panel("TaskPanel"));
+                if (Play.Panel("MyGuildPanel") != null) UIManager.Instance.CloseScene(Play.Panel("MyGuildPanel"));
+                role.loopTask = 0;
+                role.loopTaskDone = false;
+            }
+        }
     }
 }
