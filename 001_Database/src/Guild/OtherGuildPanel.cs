@@ -164,6 +164,10 @@ namespace Guild
 					listChild.Find("select").localScale = Vector3.zero;
 				}
 			}
+			for (int i = instance.listGuildInfo.Count; i < this.transListRoot.childCount; i++)
+			{
+				this.transListRoot.GetChild(i).gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>
