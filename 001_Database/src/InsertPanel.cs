@@ -433,7 +433,7 @@ public class InsertPanel : UIScene
 
             UILabel lable = tempObj.AddComponent<UILabel>();
             UIResourPath.SetNormalFont(lable);
-            lable.overflowMethod = UILabel.Overflow.ClampContent;
+            lable.overflowMethod = UILabel.Overflow.ResizeFreely;
             lable.depth = sprite.depth + 1;
             lable.color = new Color32(166, 166, 166, 255);
             List<ChatNode> nodes = m_historyChat[i];
@@ -451,9 +451,9 @@ public class InsertPanel : UIScene
             int nLen = 0;
             while (nLen < result.Length)
             {
-                // Appends one character at a time and checks the label's current width, stopping
+                // Appends one character at a time and checks the printed text's width, stopping
                 // with "..." once it comes within 50 px of the cell width.
-                if (lable.width + 50 < mygrid.cellWidth)
+                if (lable.printedSize.x + 50 < mygrid.cellWidth)
                     lable.text += result[nLen++].ToString();
                 else
                 {
