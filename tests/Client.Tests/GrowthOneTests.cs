@@ -170,6 +170,18 @@ namespace Client.Tests
             Close("");
         }
 
+        // Job 15: a Healing Potion drunk from the bag tips shows its message (the HUD, handed the
+        // heal with no hit index, leaves it rather than failing before the message).
+        [Fact]
+        public void DrinkingAPotionShowsItsMessage()
+        {
+            Play.InWorld();
+            Play.Do("click MainPanel/Bottom/BottomNode/BeibaoButton", "wait 1", "click " + Package + "Toggles/Item", "wait 1");
+            Play.Do("click " + Package + "ItemPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Bag, 18001), "wait 1");
+            Has(Play.DoClean("click ItemTipsPanel/Anchor/Offset/btns/ButtonOne", "wait 1"), "You drink the Healing Potion.");
+            Close("");
+        }
+
         // Job 16: the equipment page (character sheet, Equipment) strengthens the worn weapon
         // twice with Strengthen Stones (the stones' effects fly once loaded, with no exception) and
         // stars it up twice with Star Stones; the third star needs 50 stones, which the client
