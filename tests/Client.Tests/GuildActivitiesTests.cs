@@ -59,6 +59,26 @@ namespace Client.Tests
             return row.Groups[1].Value;
         }
 
+        // The other guilds (the guild panel's button): the first listed is selected and its details
+        // fill the header, its level with them.
+        [Fact]
+        public void OtherGuildsShowTheSelectedGuildsLevel()
+        {
+            GuildPanel();
+            try
+            {
+                string others = Play.Do("click MyGuildPanel/BtnQTSL", "wait 1");
+                Network.Messages.GuildInfo first = Guilds.listGuildInfo[0];
+                Assert.Contains("OtherGuildPanel/Top/LblName: " + first.m_guildName, others);
+                Assert.Contains("OtherGuildPanel/Top/LblLV: " + first.m_guildLevel, others);
+            }
+            finally
+            {
+                Play.Do("click OtherGuildPanel/Static/ButtonClose");
+                CloseAll();
+            }
+        }
+
         // The guild battle: its button lists the guilds signed up; the second patriarch signs the
         // guild up for 50 of its funds and the panel shows it among them and as its own side; the
         // battle's button then is refused by the stand-in, the battle not having begun.
