@@ -113,6 +113,28 @@ namespace Client.Tests
             LeaveHome(role, created);
         }
 
+        // Job 77: the build panel's furniture list (its furniture button) shows what the home holds:
+        // a planter placed and saved is listed when the build mode opens again.
+        [Fact]
+        public void Home_BuildPanelListsThePlacedFurniture()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = EnterHome(role);
+            var kept = new System.Collections.Generic.List<Network.Messages.HomeLayoutInfo>(role.home.furniture);
+            Play.Do("click MyRoomPanel/Anchor/TopRight/DecorationBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1",
+                "click " + Build + "BottomRight/FurnPanel/Class/FurnPanel/3001", "wait 0.5", "click " + Build + "BottomRight/EditorPanel/1",
+                "click " + Build + "TopRight/SaveBtn", "click " + Build + "Center/1/LevelLine/SureBtn", "wait 1");
+            Assert.Single(role.home.furniture, f => !kept.Contains(f));
+            string screen = Play.Do("click MyRoomPanel/Anchor/TopRight/DecorationBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1",
+                "click " + Build + "TopLeft/RoomInfo/Toggle/FurnitureBtn", "wait 0.5");
+            Assert.Matches(@"BuildRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/FurniturePanel/Panel/Clone\(Clone\)/Name: \[\w{6}\]Planter\[-\]", screen);
+            Play.Do("click " + Build + "TopRight/ReturnBtn", "click " + Build + "Center/2/LevelLine/ReplyBtn", "wait 1");
+            Assert.Null(Play.Panel<BuildRoomPanel>());
+            role.home.furniture.RemoveAll(f => !kept.Contains(f));
+            LeaveHome(role, created);
+        }
+
         // Job 77: the home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome):
         // refused while its material (a Name Card) is missing; done once &additem gives one.
         [Fact]
