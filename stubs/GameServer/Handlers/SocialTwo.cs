@@ -715,9 +715,12 @@ namespace GameServer.Handlers
         void RegisterGuildBoss(Server server)
         {
             server.enteredWorld += SendGuild;
-            // The boss of the guild's next level; the seeded roles have already hurt the first.
+            // The boss of the guild's next level; the seeded roles have already hurt the first. The
+            // stand-in keeps no timetable: the guild boss activity is under way whenever it is asked
+            // for (GuildBossPanel lets the challenge through only then).
             server.On<U2GS_RequestGuildBossInfo>((s, msg) =>
             {
+                s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.GuildBoss, m_phase = (short)Daily.ActivityState.underway });
                 s.Send(new GS2U_RequestGuildBossInfo_Sync
                 {
                     m_guildBosslevel = s.role.guildBossLevel, m_hurtBosslevel = (byte)(s.role.guildBossLevel + 1), m_curGuilBosslevel = 0,
