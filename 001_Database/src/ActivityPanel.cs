@@ -168,9 +168,9 @@ public class ActivityPanel : UIScene
         base.OnPreDestroy();
         if(Singleton<RedPointManager>.Instance != null)
         {
-            // This removal list does not match the registration list in DelayInit. Keep the two
-            // lists in step when editing either one.
-            Singleton<RedPointManager>.Instance.RemoveRedPointUpdateUI(UpdateRedPoint, new[]{RedPointType.Welfare, RedPointType.Daily, RedPointType.Treasurehouse, RedPointType.Copy, RedPointType.SevenDayTarget, RedPointType.Achievement, RedPointType.ThirtyDayTarget ,RedPointType.CollectFont});
+            // This removal list matches the registration list in DelayInit. Keep the two lists in
+            // step when editing either one.
+            Singleton<RedPointManager>.Instance.RemoveRedPointUpdateUI(UpdateRedPoint, new[]{RedPointType.Welfare, RedPointType.Daily, RedPointType.Treasurehouse, RedPointType.Copy, RedPointType.SevenDayTarget, RedPointType.Achievement, RedPointType.ThirtyDayTarget ,RedPointType.FirstRecharge, RedPointType.OperationAction, RedPointType.CollectFont});
         }
     }
 
@@ -744,9 +744,9 @@ public class ActivityPanel : UIScene
                         return;
                     }
                 }
-                // Maps that are not a homestead, or a homestead with no home info, always fall
-                // back to the name for map id 0.
-                lab.text = WorldMap.GetMapNameByID(0);
+                // Maps that are not a homestead, or a homestead with no home info, fall
+                // back to the name of the map id.
+                lab.text = WorldMap.GetMapNameByID(mapId);
             }
         }
     }
@@ -1053,6 +1053,7 @@ public class ActivityPanel : UIScene
         Game.Sig.scene.slot_EnterScene -= SceneChanged;
         Game.Sig.scene.slot_ChangeMap -= OnChangeMap;
         Game.Sig.mission.slot_AddNewCompleteTask -= ResetUIVisible;
+        Game.Sig.task.slot_CompleteTask -= ResetUIVisible;
         Game.Sig.mission.slot_AddNewAcceptTask -= ResetUIVisible;
         Game.Sig.mission.slot_SyncTaskWithServer -= ResetUIVisible;
         Game.Sig.property.slot_AttributeChange_int -= ResetUIVisible;

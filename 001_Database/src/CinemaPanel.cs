@@ -113,8 +113,8 @@ public class CinemaPanel : UIScene, ICinemaPanel
         if (!mBubbleDic.ContainsKey(actor))
             return false;
 
-        // Destroys the UILabel component that was stored for the actor.
-        Destroy(mBubbleDic[actor]);
+        // Destroys the bubble clone that was stored for the actor.
+        Destroy(mBubbleDic[actor].gameObject);
         mBubbleDic.Remove(actor);
 
         return true;
@@ -142,7 +142,7 @@ public class CinemaPanel : UIScene, ICinemaPanel
         if (!mExpressionDic.ContainsKey(actor))
             return false;
 
-        Destroy(mExpressionDic[actor]);
+        Destroy(mExpressionDic[actor].gameObject);
         mExpressionDic.Remove(actor);
 
         return true;

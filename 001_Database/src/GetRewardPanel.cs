@@ -124,6 +124,19 @@ public class GetRewardPanel : UIScene
                     }
                 }
 
+                for (int c = m_tf_Rewards.childCount - 1; c >= 0; c--)
+                {
+                    UnityEngine.Transform child = m_tf_Rewards.GetChild(c);
+                    if (child != m_tf_RewardClone)
+                    {
+                        NGUITools.Destroy(child.gameObject);
+                    }
+                }
+                for (int c = m_ItemRewards.childCount - 1; c >= 0; c--)
+                {
+                    NGUITools.Destroy(m_ItemRewards.GetChild(c).gameObject);
+                }
+
                 PelnoTra.LocalPlayer player = activeScene.GetLocalPlayer();
                 foreach (var itemPair in dictRewards)
                 {
@@ -154,7 +167,7 @@ public class GetRewardPanel : UIScene
                     if (cfg_item != null)
                     {
                         // Clones the template Item_0 under tfRewards for each shown reward;
-                        // earlier clones are not removed here.
+                        // earlier clones are removed before this loop.
                         rewardItem = NGUITools.AddChild(m_tf_Rewards.gameObject, m_tf_RewardClone.gameObject);
                         rewardItem.gameObject.SetActive(true);
                     }

@@ -320,6 +320,7 @@ namespace Database
 		{
 			readedRowCount = 0;
 			arrData = null;
+			m_careersSkillInfo = null;
 		}
 		
 		internal static void FillBinary(ByteArray ba)
@@ -456,8 +457,8 @@ namespace Database
 		}
 
 		/// <summary>
-		/// Built as a side effect of ReadRow. Clear does not reset it, so a reload overwrites
-		/// entries but keeps stale ones.
+		/// Built as a side effect of ReadRow. Clear resets it, so after a reload it holds only the
+		/// rows read again.
 		/// </summary>
 		private static Dictionary<int, Dictionary<int, DataInfo>> m_careersSkillInfo = null;
 
@@ -521,10 +522,16 @@ namespace Database
 				return null;
 			}
 
-			// Looks up the key equal to the entry count, which assumes levels run 1..N with no
-			// gaps. For example, levels 1–5 give key 5; otherwise this throws
-			// KeyNotFoundException.
-			return m_careersSkillInfo[career][m_careersSkillInfo[career].Count];
+			// Returns the entry whose level key is the highest for this career.
+			DataInfo last = null;
+			foreach (var kv in m_careersSkillInfo[career])
+			{
+				if (last == null || kv.Key > last.curLevel)
+				{
+					last = kv.Value;
+				}
+			}
+			return last;
 		}
         #endregion
 
