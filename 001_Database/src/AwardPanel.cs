@@ -82,12 +82,7 @@ public class AwardPanel : UIScene
             panel.gameObject.SetActive(true);
             if (panel.grid != null)
             {
-                for (int i = panel.grid.transform.childCount - 1; i >= 0; i--)
-                {
-                    Transform child = panel.grid.transform.GetChild(i);
-                    child.parent = null;
-                    UnityEngine.Object.Destroy(child.gameObject);
-                }
+                Common.CommonHelper.UIHelps.RemoveChildren(panel.grid.transform, child => child.parent = null);
                 panel.Init();
             }
         }

@@ -159,10 +159,7 @@ public class BadgeObjectPanel : UIScene
     void SetItems()
     {
         m_acquiredItemsCount = 0;
-        for (int i = m_itemsList.transform.childCount - 1; i >= 0; --i)
-        {
-            GameObject.Destroy(m_itemsList.transform.GetChild(i).gameObject);
-        }
+        Common.CommonHelper.UIHelps.RemoveChildren(m_itemsList.transform);
         if (m_badgeInfo != null)
         {
             List<int> itemsIdList = m_badgeInfo.GetItems();

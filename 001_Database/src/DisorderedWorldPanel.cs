@@ -151,12 +151,7 @@ public class DisorderedWorldPanel :UIScene
         // A null award list shows neither items nor coins, but the result box still opens with the
         // rank text.
         var awardList = msg.m_award_list;
-        for (var c = awardGrid.transform.childCount - 1; c >= 0; c--)
-        {
-            var child = awardGrid.transform.GetChild(c);
-            child.parent = null;
-            Destroy(child.gameObject);
-        }
+        Common.CommonHelper.UIHelps.RemoveChildren(awardGrid.transform, child => child.parent = null);
         if (awardList == null)
             return;
         // The grid is cleared first, so a second award message replaces the first set.

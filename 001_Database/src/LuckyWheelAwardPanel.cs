@@ -60,12 +60,7 @@ public class LuckyWheelAwardPanel : UIScene
             luckyWheelAwardPanel.gameObject.SetActive(true);
             if (luckyWheelAwardPanel.grid != null)
             {
-                for (int i = luckyWheelAwardPanel.grid.transform.childCount - 1; i >= 0; i--)
-                {
-                    Transform child = luckyWheelAwardPanel.grid.transform.GetChild(i);
-                    child.parent = null;
-                    UnityEngine.Object.Destroy(child.gameObject);
-                }
+                Common.CommonHelper.UIHelps.RemoveChildren(luckyWheelAwardPanel.grid.transform, child => child.parent = null);
                 luckyWheelAwardPanel.Init();
             }
         }
