@@ -115,7 +115,10 @@ namespace ActionSequence
                 bool done = (this.mLP.position2d - this.mPos2D).magnitude <= (this.mRadiusDis + 0.5f);
                 if (done)
                 {
-                    if (this.mLP.animation.IsPlaying("run"))
+                    // A player whose skin has no animation player (not loaded, or unloaded)
+                    // counts as stopped, so this step ends instead of throwing every frame and
+                    // holding up every other queue.
+                    if (this.mLP.animation != null && this.mLP.animation.IsPlaying("run"))
                     {
                         done = false;
                     }
