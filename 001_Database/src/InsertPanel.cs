@@ -255,9 +255,8 @@ public class InsertPanel : UIScene
         {
             KeyValuePair<int, List<HTMLUtilities.TFace>> kv = ordered[i];
             int vip = kv.Key == 100 ? 0 : kv.Key;
-            // Only keys 0 and the remapped 100 pass this test, so only the free group is laid out;
-            // keys from 1 upward are skipped.
-            if (0 >= vip)
+            // Every non-negative tier passes this test, so the free group and all VIP tiers are laid out.
+            if (0 <= vip)
             {
                 List<HTMLUtilities.TFace> lv = kv.Value;
                 if (0 != lv.Count)
