@@ -13,6 +13,7 @@ public class ItemJumpPanel : UIScene
     private UISprite iconSpr;
     private UILabel iconName;
     private UISprite bgSpr;
+    private Vector3 m_parentBasePos;
     public UILabel m_title;
     private bool jumpToDailyGoddessTab;
     private bool m_isItem;
@@ -215,6 +216,7 @@ public class ItemJumpPanel : UIScene
         offsetTrs = rootTransform.FindChild("Anchor/Offset");
         itemName = offsetTrs.FindChild("ItemName").GetComponent<UILabel>();
         parent = offsetTrs.FindChild("Tips").gameObject;
+        m_parentBasePos = parent.transform.localPosition;
         clone = offsetTrs.FindChild("Clone").gameObject;
         iconSpr = clone.GetComponent<UISprite>();
         iconName = clone.transform.FindChild("Label").GetComponent<UILabel>();
@@ -256,6 +258,7 @@ public class ItemJumpPanel : UIScene
             return false;
         }
         int[,] infos = itemDb.ItemJump;
+        m_itemID = 0;
         itemName.text = itemDb.Name;
         itemName.color = Goods.GoodsValue.GetColor(itemDb.QualityType);
         return SetBaseInfo(infos, panelNames);
@@ -356,9 +359,9 @@ public class ItemJumpPanel : UIScene
         // Takes away the step added after the last button, leaving the span from the first center
         // to the last, for example 260 for three. Shifting by half of it centres the row.
         pos.x -= 130;
-        // This subtracts from the current position, so each rebuild moves the row again rather
-        // than setting it absolutely.
-        parent.transform.localPosition -= pos / 2;
+        // This offsets from the position the row had when the prefab loaded, so each rebuild sets
+        // it absolutely.
+        parent.transform.localPosition = m_parentBasePos - pos / 2;
 
         return isJumpAble;
     }
