@@ -718,11 +718,15 @@ public class ItemSet
             // The CanUse object works as a "cannot use" overlay, so it is active when canUse is
             // false.
             m_boxPrefab.m_canUse.SetActive(!canUse);
-            // The force arrow is only updated for usable slots. For unusable ones the template
-            // keeps the arrow state from the previous call.
+            // The force arrow is only shown for usable slots. For unusable ones the arrow is
+            // hidden.
             if (canUse)
             {
                 SetForceSign(m_boxPrefab.m_forceSign, forceSign);
+            }
+            else
+            {
+                SetForceSign(m_boxPrefab.m_forceSign, 0);
             }
 
             // The quality frame is set on the template before cloning, like the other fields.
