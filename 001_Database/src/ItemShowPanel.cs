@@ -303,6 +303,15 @@ public class ItemShowPanel : UIScene
 
         if (showItemInfoList.Count != 0)
         {
+            StopAllCoroutines();
+            if (m_items != null)
+            {
+                for (int i = 0; i < m_items.Length; ++i)
+                {
+                    DestroyImmediate(m_items[i]);
+                }
+                m_items = null;
+            }
             ShowItem();
             return;
         }
