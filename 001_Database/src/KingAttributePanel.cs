@@ -249,10 +249,7 @@ public class KingAttributePanel : UIScene
         // holds when it is called.
         m_tmpMsg = Singleton<KingWarWorldPanelLogic>.Instance.m_marrorInfo;
         // Role IDs are compared as strings, so the numeric ID is converted first.
-        if (WorldState.activeScene.GetLocalPlayer().GetProp_RoleID() == m_tmpMsg.m_roleID.ToString())
-        {
-            m_isDefender = true;
-        }
+        m_isDefender = WorldState.activeScene.GetLocalPlayer().GetProp_RoleID() == m_tmpMsg.m_roleID.ToString();
         // Exactly one of the two button groups is visible.
         m_defenderShow.gameObject.SetActive(m_isDefender);
         m_othersShow.gameObject.SetActive(!m_isDefender);
@@ -294,9 +291,9 @@ public class KingAttributePanel : UIScene
         {
             text = m_tmpMsg.m_declaration;
         }
+        m_changeButton.SetActive(m_isDefender);
         if (m_isDefender)
         {
-            m_changeButton.SetActive(true);
             // Uses = because the change button's handler is swapped between select and save as
             // editing toggles.
             UIEventListener.Get(m_changeButton.gameObject).onClick = OnClick_SelectInput;
@@ -424,13 +421,12 @@ public class KingAttributePanel : UIScene
             return;
         m_mirrorHp.value = (float)msg.m_mirrorCurrentHp / (float)msg.m_mirrorMaxHp;
         m_mirrorHPText.text = UIData.FormatNumber(msg.m_mirrorCurrentHp) + "/" + UIData.FormatNumber(msg.m_mirrorMaxHp);
-        // The displayed HP comes from msg, but the repair cost is recomputed from the cached
-        // m_tmpMsg values.
-        if (m_tmpMsg.m_mirrorMaxHp > m_tmpMsg.m_mirrorLastHp)
+        // Both the displayed HP and the repair cost come from msg.
+        if ((ulong)msg.m_mirrorMaxHp > (ulong)msg.m_mirrorCurrentHp)
         {
-            m_repairAllHp = m_tmpMsg.m_mirrorMaxHp - (ulong)m_tmpMsg.m_mirrorLastHp;
-            // m_eachRepair is only set in InitPanelData when the mirror was damaged. If it is
-            // still 0 here, this division throws.
+            m_repairAllHp = (ulong)msg.m_mirrorMaxHp - (ulong)msg.m_mirrorCurrentHp;
+            // Set here too, as InitPanelData leaves it 0 when the mirror was at full HP.
+            m_eachRepair = (int)((float)msg.m_mirrorMaxHp * m_eachRepairPercent);
             m_repairAllCost = m_repairAllHp / (ulong)m_eachRepair;
             m_costAllText.text = m_repairAllCost.ToString();
         }
