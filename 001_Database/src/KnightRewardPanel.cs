@@ -72,7 +72,7 @@ using Database;
 					{
 						Transform powerTran = null;
 						// Existing rows are reused before new ones are cloned from the "Item"
-						// prefab; rows beyond this level's count are not removed.
+						// prefab; rows beyond this level's count are hidden.
 						if (powerCount < powerGridTran.childCount)
 						{
 							powerTran = powerGridTran.GetChild(powerCount);
@@ -81,12 +81,15 @@ using Database;
 						{
 							powerTran = NGUITools.AddChild(powerGridTran.gameObject, powerPrefab.gameObject).transform;
 						}
+						powerTran.gameObject.SetActive(true);
 						// Privileges are numbered from 1 in order of the dictionary entries that
 						// have a config.
 						powerTran.FindChild("Desc").GetComponent<UILabel>().text = (powerCount + 1) + "." + cfgPower.txt;
 						++powerCount;
 					}
 				}
+				for (int i = powerCount; i < powerGridTran.childCount; ++i)
+					powerGridTran.GetChild(i).gameObject.SetActive(false);
 				UIGrid powerGrid = powerGridTran.GetComponent<UIGrid>();
 				if (powerGrid) powerGrid.repositionNow = true;
 				UIScrollView powerScroll = powerGridTran.parent.GetComponent<UIScrollView>();
@@ -94,14 +97,14 @@ using Database;
 
 				// reward
 				Transform rewardGridTran = rootTransform.FindChild("Anchor/Reward/List/Grid");
-				// Rewards may be null; then none are set, but earlier reward slots keep their old
-				// items.
+				// Rewards may be null; then none are set and earlier reward slots are hidden.
 				int rewardCount = cfgKnight.Rewards == null ? 0 : cfgKnight.Rewards.Length;
 				for (int i = 0; i < rewardCount; ++i)
 				{
 					Cfgitem dbItem = Cfgitem.GetFromDict(cfgKnight.Rewards[i].id);
 					if (i < rewardGridTran.childCount)
 					{
+						rewardGridTran.GetChild(i).gameObject.SetActive(true);
 						rewardGridTran.GetChild(i).GetComponent<GoodGrid>().Set(dbItem, cfgKnight.Rewards[i].number);
 					}
 					else
@@ -113,6 +116,9 @@ using Database;
 						grid.transform.localRotation = Quaternion.identity;
 					}
 				}
+
+				for (int i = rewardCount; i < rewardGridTran.childCount; ++i)
+					rewardGridTran.GetChild(i).gameObject.SetActive(false);
 
 				powerGrid = rewardGridTran.GetComponent<UIGrid>();
 				if (powerGrid) powerGrid.repositionNow = true;
