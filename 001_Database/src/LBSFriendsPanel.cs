@@ -483,7 +483,7 @@ public class LBSFriendsPanel : UIScene
     /// </summary>
     public void UpdateLBSShow(int dis)
     {
-        List<LBSRole> tempLBSFriendsList = FriendsManager.Instance.GetLBSList(dis);
+        List<LBSRole> tempLBSFriendsList = new List<LBSRole>(FriendsManager.Instance.GetLBSList(dis));
         Log(dis + "距离的数据！" + tempLBSFriendsList.Count);
         if (tempLBSFriendsList.Count > 0)
         {
@@ -511,10 +511,11 @@ public class LBSFriendsPanel : UIScene
 
            
         }
+        ShowLBSMapFriendsList.AddRange(tempLBSFriendsList);
         Log("ShowLBSMapFriendsList数据为空！" + ShowLBSMapFriendsList.Count);
         // When nothing is shown, the list is refilled from the grid list m_LBSFriendsList, not
         // from the bucket list.
-        if (ShowLBSMapFriendsList == null || ShowLBSMapFriendsList.Count == 0)
+        if ((ShowLBSMapFriendsList == null || ShowLBSMapFriendsList.Count == 0) && m_LBSFriendsList != null)
         {
         	for (int i = m_LBSFriendsList.Count - 1; i >= 0; i--)
         	{
@@ -530,7 +531,7 @@ public class LBSFriendsPanel : UIScene
         // The log line indexes m_LBSFriendsList with the same i.
         for (int i = 0; i < ShowLBSMapFriendsList.Count; i++)
         {
-            Log("创建界面内数据！" + i + "  " + ShowLBSMapFriendsList[i].m_id + "  " + m_LBSFriendsList[i].m_id);
+            Log("创建界面内数据！" + i + "  " + ShowLBSMapFriendsList[i].m_id + "  " + (m_LBSFriendsList != null && i < m_LBSFriendsList.Count ? m_LBSFriendsList[i].m_id.ToString() : "-"));
             Texture2D texture = RoleHeadPicManager.Instance.GetRoleHeadPic(ShowLBSMapFriendsList[i].m_id, true, true);
             Log("1");
             if (texture == null)
