@@ -189,6 +189,7 @@ public class LeveledMessageBox : UIScene
         {
             if (buttonSwitch != null)
             {
+                buttonSwitch.SetActive(true);
                 UIHelps.UISpriteSizeChange(buttonSwitch, ms_switchOrginSize);
                 switchBoxCollider = buttonSwitch.GetComponent<BoxCollider>();
                 // Uses +=, so opening the same box as movable again adds SwitchPanels another
