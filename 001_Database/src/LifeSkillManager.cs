@@ -235,10 +235,11 @@ public class LifeSkillManager: Singleton<LifeSkillManager>
         lv = (firstGotThisSkill) ? 0 : (int)m_lifeSkills[type].m_level;
 
         //升级
-        m_isLeveUp |= (lv != msg.m_info.m_level);
+        bool levelChanged = (lv != msg.m_info.m_level);
+        m_isLeveUp |= levelChanged;
 
         //加上经验
-        if (m_isLeveUp)
+        if (levelChanged && !firstGotThisSkill)
         {
             Database.Cfglifeskill skillData = Database.Cfglifeskill.GetSkillDataByTypeAndLevel(type, lv);
             // Across a level change, the gain is what was left of the old level's skill_exp plus
