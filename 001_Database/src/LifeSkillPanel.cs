@@ -475,8 +475,11 @@ public class LifeSkillPanel : MaximizeBasePanel
             {
                 OnClick_MainItem(m_subList.GetChild(i).gameObject);
                 m_subList.GetChild(i).GetComponent<UIToggle>().value = true;
-                m_subList.GetChild(i + 1).GetComponent<UIToggle>().value = true;
-                OnClick_SubItem(m_subList.GetChild(i + 1).gameObject);
+                if (i + 1 < m_subList.childCount)
+                {
+                    m_subList.GetChild(i + 1).GetComponent<UIToggle>().value = true;
+                    OnClick_SubItem(m_subList.GetChild(i + 1).gameObject);
+                }
             }
         }
 
@@ -580,13 +583,14 @@ public class LifeSkillPanel : MaximizeBasePanel
         parent.Find(btnName).gameObject.SetActive(isShow);
 
         int[][] stuffData = m_selectInfo.stuff;
+        // This starts at the spirit limit (int.MaxValue when spirit costs nothing), and each
+        // material then lowers it through Mathf.Min.
+        int canMakingNum = m_curSpiritCost > 0 ? m_curSpiritValue / m_curSpiritCost : int.MaxValue;
         if (stuffs == null || stuffData == null || stuffData.Length == 0)
         {
+            m_maxNum = canMakingNum;
             return;
         }
-
-        // This starts at int.MaxValue so the first material sets the limit through Mathf.Min.
-        int canMakingNum = int.MaxValue;
 
         CloneItemsForList(stuffs, m_selectInfo.stuff.Length, (child, i) =>
         {
@@ -610,7 +614,7 @@ public class LifeSkillPanel : MaximizeBasePanel
             // The craftable count is the smallest ratio over every material and over spirit. For
             // example, 7 owned with 3 needed gives 2, and 50 spirit at cost 10 gives 5, so the
             // maximum is 2.
-            canMakingNum = Mathf.Min(canMakingNum, curNum / m_selectInfo.stuff[i][1], m_curSpiritValue / m_curSpiritCost);
+            canMakingNum = Mathf.Min(canMakingNum, curNum / m_selectInfo.stuff[i][1]);
         }, true);
 
         m_maxNum = canMakingNum;
