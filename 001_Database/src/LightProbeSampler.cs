@@ -19,6 +19,7 @@ public class LightProbeSampler : MonoBehaviour
 
     private List<Renderer> m_renders;
     private Transform m_transform;
+    private MaterialPropertyBlock m_propertyBlock;
     Vector4 m_output = Vector4.one;
     static Vector4 DefaultColor = new Vector4(0.64f, 0.486f, 0.167f, 1.0f);
 
@@ -39,9 +40,9 @@ public class LightProbeSampler : MonoBehaviour
         {
             for (int i = 0; i < renders.Length; ++i)
             {
-                // Renderer.material creates a per-renderer material instance, so the tint does not
+                // The tint is applied per renderer through a property block, so it does not
                 // leak into shared materials.
-                if (renders[i].material && renders[i].material.HasProperty(ShaderPropertyName))
+                if (renders[i].sharedMaterial && renders[i].sharedMaterial.HasProperty(ShaderPropertyName))
                 {
                     if (m_renders == null)
                         m_renders = new List<Renderer>();
@@ -60,9 +61,9 @@ public class LightProbeSampler : MonoBehaviour
         {
             for (int i = 0; i < m_renders.Count; ++i)
             {
-                if (m_renders[i] != null && m_renders[i].material != null)
+                if (m_renders[i] != null && m_renders[i].sharedMaterial != null)
                 {
-                    m_renders[i].material.SetVector(ShaderPropertyName, DefaultColor);
+                    SetTint(m_renders[i], DefaultColor);
                 }
             }
         }
@@ -87,11 +88,20 @@ public class LightProbeSampler : MonoBehaviour
 
             for (int i = 0; i < m_renders.Count; ++i)
             {
-                if (m_renders[i] != null && m_renders[i].material != null)
+                if (m_renders[i] != null && m_renders[i].sharedMaterial != null)
                 {
-                    m_renders[i].material.SetVector(ShaderPropertyName, m_output);
+                    SetTint(m_renders[i], m_output);
                 }
             }
        }
+    }
+
+    private void SetTint(Renderer render, Vector4 color)
+    {
+        if (m_propertyBlock == null)
+            m_propertyBlock = new MaterialPropertyBlock();
+        render.GetPropertyBlock(m_propertyBlock);
+        m_propertyBlock.SetVector(ShaderPropertyName, color);
+        render.SetPropertyBlock(m_propertyBlock);
     }
 }

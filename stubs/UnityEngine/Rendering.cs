@@ -101,17 +101,20 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
 
-        public void Clear() { m_Floats.Clear(); m_Colors.Clear(); }
+        public void Clear() { m_Floats.Clear(); m_Colors.Clear(); m_Vectors.Clear(); }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
+        public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
 
         internal void CopyTo(MaterialPropertyBlock other)
         {
             other.Clear();
             foreach (var p in m_Floats) other.m_Floats[p.Key] = p.Value;
             foreach (var p in m_Colors) other.m_Colors[p.Key] = p.Value;
+            foreach (var p in m_Vectors) other.m_Vectors[p.Key] = p.Value;
         }
     }
 
