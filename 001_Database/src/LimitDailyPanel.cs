@@ -147,7 +147,7 @@ public class LimitDailyPanel : UIScene
         }
         parent.GetComponent<UIGrid>().Reposition();
     }
-    int guideindex =0;
+    int guideindex = -1;
     private int guideTimeriD = 0;
     /// <summary>
     /// Scrolls to the requested event and plays a 2.4 second highlight tween on it. Scrolling is
@@ -157,6 +157,11 @@ public class LimitDailyPanel : UIScene
     {
         if (m_SelectDaily == Daily.DailyType.Undefine)
             return;
+        if (guideindex < 0)
+        {
+            m_SelectDaily = Daily.DailyType.Undefine;
+            return;
+        }
 
         // The first four rows fit on screen. Beyond that the grid moves 500 units per row, up to
         // -1329, e.g. index 5 gives -1000 and index 7 gives -1329 instead of -2000.
