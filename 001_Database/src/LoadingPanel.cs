@@ -238,6 +238,7 @@ public class LoadingPanel : UIScene
 	{
 		Sig.scene.slot_EnterScene -= ClosePanelByEnterScene;
 		Sig.scene.slot_QuitToLogin -= ClearDelegate;
+		m_delegated = false;
 	}
 
 	/// <summary>
