@@ -119,9 +119,9 @@ public class LocalNotification
 			case Database.CfgNotification.TType.Day:
 				repeatType = RepeatType.Day;
 				break;
-			// Hour rows map to the Minute repeat flag, not Hour.
+			// Hour rows map to the Hour repeat flag.
 			case Database.CfgNotification.TType.Hour:
-				repeatType = RepeatType.Minute;
+				repeatType = RepeatType.Hour;
 				break;
 			case Database.CfgNotification.TType.Weekday:
 				repeatType = RepeatType.WeekOfYear;
