@@ -98,6 +98,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
 
     private void UnInitNetMsg()
     {
+        m_changeGSLineInitialized = false;
         if (m_msgReg != null)
         {
             m_msgReg.Dispose();
@@ -1737,7 +1738,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
                 GameStateBase gameState_C = curScene.GetCurrentState() as GameStateBase;
                 if (gameState_C != null)
                 {
-                    retBoolTargetState = false;
+                    retBoolTargetState = (gameState_C.GetStateId() == gameState);
 
                     if (gameState_C.GetStateId() == GameStateId.Default)
                     {
@@ -1748,8 +1749,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
         }
 
         // True when no GameStateBase state could be read (no manager, no scene, or a state of
-        // another type) or when the current state is Default; the gameState argument is never
-        // compared.
+        // another type), when the current state is the gameState argument, or when it is Default.
         return (retBoolTargetState || retBoolGameSceneNotInited);
     }
 
