@@ -304,6 +304,7 @@ public class LoginModel
 	    catch(Exception e)
 						{
 			Log(string.Format("Request Login LS Exception : error[{0}] --> ", e.ToString()));
+			TerminalProcess();
 		}
 	}
 	
