@@ -197,22 +197,28 @@ public class LoginModule
             }
 
             // EndGetResponse throws on HTTP errors and timeouts, and this runs on a thread-pool
-            // thread with no catch, so the exception escapes the callback rather than reaching the
-            // catch in the create methods.
-            using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)req.EndGetResponse(ar))
+            // thread, so the exception is caught and logged here rather than escaping the callback.
+            try
             {
-                if (wrapData.func != null)
+                using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)req.EndGetResponse(ar))
                 {
-                    using (System.IO.StreamReader sr = new System.IO.StreamReader(response.GetResponseStream()))
+                    if (wrapData.func != null)
                     {
-                        string readResult = sr.ReadToEnd();
-                        // The callback runs on a worker thread, so it must not touch Unity objects
-                        // directly.
-                        wrapData.func(readResult);
+                        using (System.IO.StreamReader sr = new System.IO.StreamReader(response.GetResponseStream()))
+                        {
+                            string readResult = sr.ReadToEnd();
+                            // The callback runs on a worker thread, so it must not touch Unity objects
+                            // directly.
+                            wrapData.func(readResult);
+                        }
                     }
-                }
 
-                response.Close();
+                    response.Close();
+                }
+            }
+            catch (System.Exception exp)
+            {
+                Debug.LogWarning("Http async no response : " + exp);
             }
         }
 
@@ -320,8 +326,8 @@ public class LoginModule
             if (paramStr != null)
             {
                 // sb and indexer are static and shared, so two overlapping calls to CreateInfo
-                // would interleave pairs into the same builder; keys and values are appended as
-                // given, with no URL encoding.
+                // would interleave pairs into the same builder; keys and values are URL-encoded
+                // before they are appended.
                 sb = StringUtils.newStringBuilder;
                 indexer = 0;
 
@@ -343,11 +349,11 @@ public class LoginModule
                     // "a=1&b=2".
                     if (indexer > 0)
                     {
-                        sb.AppendFormat("&{0}={1}", key, value);
+                        sb.AppendFormat("&{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
                     }
                     else
                     {
-                        sb.AppendFormat("{0}={1}", key, value);
+                        sb.AppendFormat("{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
                     }
 
                     ++indexer;
