@@ -69,8 +69,7 @@ public class LookInfoRPAttribute : Singleton<LookInfoRPAttribute>
     }
 
     /// <summary>
-    /// The first call only finds or opens the panel and does not fill it; the data is applied only
-    /// when rpPanel is already set.
+    /// Finds or opens the panel when no reference is cached, then applies the data to it.
     /// </summary>
     private void SetRPInfoPanel(GS2U_LookRPInfo_Result info,string name)
     {
@@ -82,7 +81,7 @@ public class LookInfoRPAttribute : Singleton<LookInfoRPAttribute>
                 rpPanel = UIManager.Instance.OpenScene<RPAttribute>("UI/Panel/CharacterAttributePanel/RemotePlayerAttribute", true, true);
             }
         }
-        else
+        if (rpPanel != null)
         {
             rpPanel.SetAttribute(info, name);
         }
