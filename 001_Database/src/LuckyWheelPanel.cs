@@ -1146,7 +1146,7 @@ public class LuckyWheelPanel : UIScene
         {
             // Destroyed immediately rather than at frame end, so the names "0", "1" and so on are
             // free when the panel reopens.
-            GameObject.DestroyImmediate(showPanelGrid.transform.Find(i.ToString()).gameObject);
+            GameObject.DestroyImmediate(showPanelGrid.transform.GetChild(0).gameObject);
         }
         label.text = "";
         label1.text = "";
