@@ -114,8 +114,8 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
     }
     /// <summary>
     /// Unread mails come first, then read mails with attachments, then the rest. Within each group,
-    /// newer send time comes first. Equal send times return 1 both ways, so their order is not
-    /// stable.
+    /// newer send time comes first. Equal send times compare as equal, so their relative order is
+    /// not stable.
     /// </summary>
     int SortMail(MailInfo a, MailInfo b)
     {
@@ -129,7 +129,7 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
                 {
                     sortValue = -1;
                 }
-                else
+                else if (a.m_mailSendTime < b.m_mailSendTime)
                 {
                     sortValue = 1;
                 }
@@ -150,7 +150,7 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
                     {
                         sortValue = -1;
                     }
-                    else
+                    else if (a.m_mailSendTime < b.m_mailSendTime)
                     {
                         sortValue = 1;
                     }
@@ -169,7 +169,7 @@ public class MailPanelLogic:Singleton<MailPanelLogic>
                     {
                         sortValue = -1;
                     }
-                    else
+                    else if (a.m_mailSendTime < b.m_mailSendTime)
                     {
                         sortValue = 1;
                     }
