@@ -911,7 +911,7 @@ public class MainPanel : UIScene, GuideSys.IGuideActionLayer
 
                 // The clue config is read only through this line. For clue types 1 and 7, the new
                 // target is applied after a delay; other types apply it at once.
-                if (cfgFloatingClue.type == 1 || cfgFloatingClue.type == 7)
+                if (cfgFloatingClue != null && (cfgFloatingClue.type == 1 || cfgFloatingClue.type == 7))
                 {
                     timer1 = TimerUtil.SetTimeOut((float)2, delegate
                                     {
@@ -1362,6 +1362,7 @@ public class MainPanel : UIScene, GuideSys.IGuideActionLayer
                     // The position is reset first because only the friend-message branch below
                     // pushes the sprite to z = -10.
                     socialSprite.transform.localPosition = Vector3.zero;
+                    socialRedPoint.localScale = Vector3.one;
                     // Mail has priority over friend messages. The sprite, label and shake
                     // animation show the first one that applies. The red point is scaled to zero
                     // only when neither applies.
