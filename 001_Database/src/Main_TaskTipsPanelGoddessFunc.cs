@@ -175,7 +175,8 @@ public class Main_TaskTipsPanelGoddessFunc : MonoBehaviour
         {
             goddessName.text = curCardCfg.Name.ToString() + "女神";
             // Progress is a percentage, e.g. 40 gives a ring fill of 0.4.
-            goddessProgress.fillAmount = info.m_activeProgress / 100.0f;
+            if (info != null)
+                goddessProgress.fillAmount = info.m_activeProgress / 100.0f;
             goddessIcon.width = (int)goddessSize.x;
             goddessIcon.height = (int)goddessSize.y;
             UIResourPath.SetAllIcon(ResourceType.Public, goddessIcon, curCardCfg.Icon.ToString());
