@@ -136,11 +136,12 @@ public class Main_YMTalkFunction : MonoBehaviour
                 }
             case YMTalkManager.TalkChannel.Family_Channel:
                 {
-                    // Family refreshes only the label, not the channel sprite.
+                    // Family refreshes the label and the channel sprite.
                     ulong guildId = Singleton<Guild.GuildManager>.Instance.guildID;
                     if (guildId > 0)
                     {
                         curAnchorLbl.text = "";
+                        curChannelSpr.spriteName = Singleton<YMTalkManager>.Instance.GetChannelStrByChannel(Singleton<YMTalkManager>.Instance.CurChannel);
                     }
                     break;
                 }
