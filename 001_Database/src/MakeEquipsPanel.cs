@@ -49,6 +49,7 @@ public class MakeEquipsPanel : UIScene
     private Transform m_MaskPanel;
 
     private List<ulong> m_equpmentUIDList = new List<ulong>();
+    private Dictionary<Transform, ulong> m_slotUIDMap = new Dictionary<Transform, ulong>();
     CfgItemTinker cursendinfo;
     VFXBase vfx;
     /// <summary>
@@ -448,6 +449,7 @@ public class MakeEquipsPanel : UIScene
         // The chosen replacement equipment is cleared because each detail rebuild collects it
         // again in SetEquipInfo.
         m_equpmentUIDList.Clear();
+        m_slotUIDMap.Clear();
         List<CfgItemTinker> cfgEquimentList1 = null;
         cfgEquimentList1 = CfgItemTinker.GetSuitList(Subtype);
         if (cfgEquimentList1 != null && cfgEquimentList1.Count > 0)
@@ -486,12 +488,7 @@ public class MakeEquipsPanel : UIScene
         m_equimentExpend.gameObject.SetActive(false);
         m_materialList = go.transform.FindChild("Item");
         m_makeBtn = go.transform.FindChild("Make").gameObject;
-        UIEventListener.Get(go).onClick += (_go) =>
-        {
-            // Clicking a row clears the chosen equipment list, even though the row's material
-            // slots stay on screen.
-            m_equpmentUIDList.Clear();
-        };
+        Transform materialList = m_materialList;
         Goods.EquipInfo equip = null;
         Database.Cfgequipment cfgEquipment = null;
         equip = EquipProduced.ProduceEquip(item.itemid, item.Quality, false);
@@ -576,9 +573,16 @@ public class MakeEquipsPanel : UIScene
                 U2GS_EqupmentCombin Combin = new U2GS_EqupmentCombin();
                 Combin.m_combinID = (uint)item.id;
                 Combin.m_combinNum = 1;
-                // The list object is shared rather than copied, so later changes to the selection
-                // also change what this message holds.
-                Combin.m_equpmentUIDList = m_equpmentUIDList;
+                // Only the equipment reserved by this row's own material slots is sent.
+                List<ulong> rowUIDList = new List<ulong>();
+                for (int k = 0; k < materialList.childCount; k++)
+                {
+                    if (m_slotUIDMap.ContainsKey(materialList.GetChild(k)))
+                    {
+                        rowUIDList.Add(m_slotUIDMap[materialList.GetChild(k)]);
+                    }
+                }
+                Combin.m_equpmentUIDList = rowUIDList;
                 // This is stored so that OpenMask can later show what was crafted.
                 cursendinfo = item;
                 Networker.Instance.SendMessage(Combin);
@@ -611,6 +615,14 @@ public class MakeEquipsPanel : UIScene
         else if(!m_equpmentUIDList.Contains(info.m_uid))
         {
             m_equpmentUIDList.Add(info.m_uid);
+        }
+        if (isInBag)
+        {
+            m_slotUIDMap[parent] = info.m_uid;
+        }
+        else
+        {
+            m_slotUIDMap.Remove(parent);
         }
         Cfgequipment cfgEquipment = Cfgequipment.Get(itemMaterial.id);
         if (cfgEquipment != null)
