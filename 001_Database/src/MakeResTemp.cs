@@ -180,7 +180,7 @@ public class MakeResTemp : UIScene
             return;
         for(int i = 0; i < parent.childCount; )
         {
-            Transform trs = m_itemListParent.GetChild(0);
+            Transform trs = parent.GetChild(0);
             trs.parent = null;
             UnityEngine.Object.Destroy(trs.gameObject);
         }
@@ -234,7 +234,7 @@ public class MakeResTemp : UIScene
                     }
                     else
                     {
-                        if(materialShowInfo[materialShowCount].obj != null)
+                        if(materialShowCount < materialShowInfo.Length && materialShowInfo[materialShowCount].obj != null)
                             materialShowInfo[materialShowCount].obj.transform.Find("lock").gameObject.SetActive(false);
                         MaterialShowInfo showInfo = materialShowCount < materialShowInfo.Length ? materialShowInfo[materialShowCount] : null;
                         // Ids below 30000 are counted items; others are equipment, matched to
