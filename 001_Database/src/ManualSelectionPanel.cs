@@ -129,8 +129,9 @@ public class ManualSelectionPanel : UIScene
     {
         if (m_btns != null)
         {
-            // Drops the list without destroying its button objects. CreateBtn then starts a new
-            // list, and existing objects under the anchor are left in place.
+            // Destroys the existing button objects, then drops the list. CreateBtn then starts a new
+            // list.
+            ClearBtnObj();
             m_btns = null;
         }
 
