@@ -435,6 +435,8 @@ public class DynamicBlocker : SceneObject, ITriggerBehavior {
 			}
 		}
 
+		InitParams();
+
 		// Registers the blocker with the navigator if none exists yet, then Close() turns it on,
 		// so a freshly initialised blocker starts out blocking.
 		ResetBlockerInitStatus();
