@@ -264,8 +264,8 @@ namespace MapElement
                         {
                             TriggerData info = new TriggerData();
                             // Every record is read whether or not it is kept, because that keeps
-                            // the stream aligned with the next record. Only entries with a
-                            // non-empty name are added.
+                            // the stream aligned with the next record. When names are read, only
+                            // entries with a non-empty name are added.
                             if (info.FillData(r, needReadName))
                             {
                                 triggers.Add(info);
@@ -839,7 +839,7 @@ namespace MapElement
                     }
                     break;
             }
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
 
@@ -868,7 +868,7 @@ namespace MapElement
             // int.
             m_id = MessageSerializer.Read_Int32(r);
 
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
 
@@ -895,7 +895,7 @@ namespace MapElement
             }
             m_id = MessageSerializer.Read_Int32(r);
 
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
 
@@ -922,7 +922,7 @@ namespace MapElement
             }
             m_id = MessageSerializer.Read_Int32(r);
 
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
 
@@ -957,7 +957,7 @@ namespace MapElement
             }
             length = MessageSerializer.Read_Int32(r);
 
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
     
@@ -983,7 +983,7 @@ namespace MapElement
                 r.BaseStream.Seek(MessageSerializer.StandardLengths.Bytes32, SeekOrigin.Current);
             }
             m_id = MessageSerializer.Read_Int32(r);
-            return !string.IsNullOrEmpty(m_name);
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
 
     }
