@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Common;
 using Mono.Xml;
 using UnityEngine;
@@ -308,13 +309,13 @@ namespace MapElement
             se.SetAttribute("valueType", typeof(Transform).FullName);
             // Seven numbers: world position x,y,z then rotation x,y,z,w; DeserializeTransform
             // needs exactly seven.
-            string str = aTrans.position.x.ToString() + ',' +
-                          aTrans.position.y.ToString() + ',' +
-                          aTrans.position.z.ToString() + ',' +
-                          aTrans.rotation.x.ToString() + ',' +
-                          aTrans.rotation.y.ToString() + ',' +
-                          aTrans.rotation.z.ToString() + ',' +
-                          aTrans.rotation.w.ToString();
+            string str = aTrans.position.x.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.position.y.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.position.z.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.rotation.x.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.rotation.y.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.rotation.z.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aTrans.rotation.w.ToString(CultureInfo.InvariantCulture);
             se.SetAttribute("value", str);
 
             return se;
@@ -327,12 +328,12 @@ namespace MapElement
             se.SetAttribute("valueType", aCollider.GetType().FullName);
             // Seven fields: isTrigger, center x,y,z, size x,y,z.
             string str = aCollider.isTrigger.ToString() + ',' +
-                          aCollider.center.x.ToString() + ',' +
-                          aCollider.center.y.ToString() + ',' +
-                          aCollider.center.z.ToString() + ',' +
-                          aCollider.size.x.ToString() + ',' +
-                          aCollider.size.y.ToString() + ',' +
-                          aCollider.size.z.ToString();
+                          aCollider.center.x.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aCollider.center.y.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aCollider.center.z.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aCollider.size.x.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aCollider.size.y.ToString(CultureInfo.InvariantCulture) + ',' +
+                          aCollider.size.z.ToString(CultureInfo.InvariantCulture);
             se.SetAttribute("value", str);
 
             return se;
@@ -422,7 +423,7 @@ namespace MapElement
             if (str.IndexOf('E') >= 0 || str.IndexOf('e') >= 0)
             {
                 float parsed;
-                if (float.TryParse(str, out parsed))
+                if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
                     return parsed;
             }
 
