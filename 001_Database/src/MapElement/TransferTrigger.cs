@@ -391,6 +391,8 @@ namespace MapElement
         {
             if (isInJump)
                 return;
+            if (type == TransferType.DoubleTrigger && clickCount == 1)
+                return;
             OnTriggerEnter(collider);
         }
      
@@ -463,6 +465,8 @@ namespace MapElement
                     if (!transferWithMount)
                     {
                         player.skin.hideTransform = true;
+                        Action startLaunch = null;
+                        bool hideDone = false;
                         // Without a mount, the player is hidden first, and the rest of the chain
                         // runs from this effect's load callback.
                         VFXManager.Instance.LoadVFX<VFXffect>("VFX/other/vfx_26_97", false, (vfx_halo, arrObj) =>
@@ -511,16 +515,17 @@ namespace MapElement
                                 unHideEffect = _vfx_halo;
                                 _vfx_halo.transform.position = (Vector3)_arrObj[0];
                                 _vfx_halo.transform.localScale = Vector3.one;
+                                hideDone = true;
+                                if (startLaunch != null)
+                                    timeID3 = TimerUtil.SetTimeOut(0.0f, delegate () { startLaunch(); });
 
                             }, player.transform.localPosition);
 
                         }, player.transform.localPosition);
 
 
-                        // With zero delay this runs on the next timer tick, before the nested load
-                        // may have finished. If unHideEffect is not set yet, the launch animation
-                        // is skipped.
-                        timeID3 = TimerUtil.SetTimeOut(0.0f, delegate () {
+                        // This runs on the timer tick after the nested load has set unHideEffect.
+                        startLaunch = delegate () {
                             if (this == null)
                                 return;
                             if (unHideEffect == null || player == null) return;
@@ -562,7 +567,9 @@ namespace MapElement
                                     _localFsm.Update(0);
                                 }, player.transform.localPosition);
                             });
-                        });
+                        };
+                        if (hideDone)
+                            timeID3 = TimerUtil.SetTimeOut(0.0f, delegate () { startLaunch(); });
                     }
                     else
                     {
