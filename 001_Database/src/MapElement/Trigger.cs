@@ -324,16 +324,15 @@ namespace MapElement
 
 		void OnTriggerEnter(Collider collider)
 		{
-			// The frame stamp is set before the count and player checks, so the first enter in a
-			// frame blocks later enters in that frame whoever caused them.
+			// The frame stamp is set only when the local player enters, so the first player enter
+			// in a frame blocks later enters in that frame.
 			if (m_lastTriggerInFrame == Time.frameCount) return;
-			m_lastTriggerInFrame = Time.frameCount;
 			if (m_totalTriggerCount <= 0 || m_currentTriggerCount < m_totalTriggerCount)
 			{
-				// Only the local player's body counts. Other colliders use up the frame stamp but
-				// do nothing else.
+				// Only the local player's body counts. Other colliders do nothing.
 				if (null != m_scene && null != m_scene.GetLocalPlayer() && m_scene.entities.localPlayer.body == collider)
 				{
+					m_lastTriggerInFrame = Time.frameCount;
                     switch (triggerType)
                     {
                         case TriggerType.DoTriggerIn:
@@ -551,6 +550,7 @@ namespace MapElement
 			{
 				// A new collider is always added here, even if one already exists on the object.
 				BoxCollider box = gameObject.AddComponent<BoxCollider>();
+				box.isTrigger = true;
 				m_triggerVolume = new TriggerBox(box);
 				box.center = MessageSerializer.Read_Vector3(r);
 				box.size = MessageSerializer.Read_Vector3(r);
@@ -559,6 +559,7 @@ namespace MapElement
 			case TriggerVolume.VolumeType.Sphere:
 			{
 				SphereCollider sphere = gameObject.AddComponent<SphereCollider>();
+				sphere.isTrigger = true;
 				m_triggerVolume = new TriggerSphere(sphere);
 				sphere.center = MessageSerializer.Read_Vector3(r);
 				sphere.radius = MessageSerializer.Read_Single(r);
