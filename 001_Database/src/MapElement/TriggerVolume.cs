@@ -113,7 +113,10 @@ namespace MapElement
         public override bool Intersect(Vector3 point)
         {
             // Squared distances avoid a square root; a point on the surface counts as a hit.
-            return (point - center).sqrMagnitude <= radius * radius;
+            Transform t = m_collider.transform;
+            Vector3 s = t.lossyScale;
+            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+            return (point - t.TransformPoint(center)).sqrMagnitude <= r * r;
         }
 
         /// <summary>
@@ -125,20 +128,25 @@ namespace MapElement
             Vector3 dir = center - bounds.center;
             float dist = dir.magnitude;
             dir.Normalize();
+            if (dir == Vector3.zero)
+            {
+                return true;
+            }
 
             // Divides by the largest component so it becomes 1, e.g. (0.8, 0.6, 0) gives (1, 0.75,
             // 0).
-            if (dir.x >= dir.y && dir.x >= dir.z)
+            Vector3 a = new Vector3(Mathf.Abs(dir.x), Mathf.Abs(dir.y), Mathf.Abs(dir.z));
+            if (a.x >= a.y && a.x >= a.z)
             {
-                dir = dir / dir.x;
+                dir = dir / a.x;
             }
-            else if (dir.y >= dir.x && dir.y >= dir.z)
+            else if (a.y >= a.x && a.y >= a.z)
             {
-                dir = dir / dir.y;
+                dir = dir / a.y;
             }
             else
             {
-                dir = dir / dir.z;
+                dir = dir / a.z;
             }
 
             // Reach is taken as half of extents, i.e. a quarter of the box size on each axis.
