@@ -131,8 +131,9 @@ public class MarqueePanel : UIScene
             if (pl.curLength > pl.strLength + m_panelWidth)
             {
                 UnityEngine.Object.Destroy(pl.transPos.gameObject);
-                // Removes the head, not index i, since the first message out is always the oldest.
-                m_playLabel.RemoveAt(0);
+                // Removes the finished entry at index i; a faster later message can leave first.
+                m_playLabel.RemoveAt(i);
+                i--;
                 if (m_playLabel.Count == 0)
                 {
                     // 播放完毕 销毁了panel
