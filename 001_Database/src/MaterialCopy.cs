@@ -369,9 +369,9 @@ public class MaterialCopy : MonoBehaviour {
 			m_curSelectItem.transform.localScale = Vector3.one;
 		}
 		go.transform.localScale = new Vector3(1.1f, 1.1f, 0f);
-		Cfgmapsetting cf = go.GetComponent<UIEventListener>().parameter as Cfgmapsetting;
+		Cfgmapsetting cf = UIEventListener.Get(go).parameter as Cfgmapsetting;
 		Database.CfgDailyInterface cd = Database.CfgDailyInterface.Get(31);
-		enterLabel.text = cf.teamtype > 0 ? Locale.TextManager.GetText_S(Locale.TextDef.team_up) : Locale.TextManager.GetText_S(Locale.TextDef.team_string_44);
+		enterLabel.text = cf != null && cf.teamtype > 0 ? Locale.TextManager.GetText_S(Locale.TextDef.team_up) : Locale.TextManager.GetText_S(Locale.TextDef.team_string_44);
 		if (cf != null && cd != null)
 		{
 			int count = Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.EnterCopyMapGroup, cf.daily_entercount_group);
