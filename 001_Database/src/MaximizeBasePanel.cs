@@ -421,6 +421,8 @@ public abstract class MaximizeBasePanel : UIScene
             for (int i = 0; i < m_mainToggleList.childCount; i++)
             {
                 obj = m_mainToggleList.GetChild(i);
+                if (obj.localScale == Vector3.zero)
+                    continue;
                 obj.localPosition = new Vector3(0, invalidMainCount, 0);
                 subList = obj.Find("SubList");
                 //当前菜单被点击
