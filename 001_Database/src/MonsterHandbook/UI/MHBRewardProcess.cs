@@ -52,6 +52,7 @@ namespace MonsterHandbook.UI
 			// Previous rows are destroyed so reopening never stacks duplicates.
 			mItemList.ForEach( go =>
 				{
+					go.transform.parent = null;
 					GameObject.Destroy( go );
 				} );
 			mItemList.Clear();
