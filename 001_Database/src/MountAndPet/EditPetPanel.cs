@@ -428,6 +428,16 @@ namespace MountAndPet
                     objTemp.Find("lv/label").GetComponent<UILabel>().text = mapInfo.level.ToString();
                 }
             }
+            for(int i = 0; i < petGrid.transform.childCount; i++)
+            {
+                objTemp = petGrid.transform.GetChild(i);
+                int rowIndex;
+                if(int.TryParse(objTemp.name, out rowIndex) && rowIndex >= mgr.petTerritoryList.Count)
+                {
+                    objTemp.gameObject.SetActive(false);
+                    Common.UICustomDataHolder.Get(objTemp.gameObject).data = null;
+                }
+            }
             petGrid.repositionNow = true;
             petCount.text = (mgr.petTerritoryList.Count - petInBattleTottleCount) + "/" + mgr.petTerritoryList.Count;
         }
