@@ -508,12 +508,13 @@ namespace MountAndPet
 		public void UpdateAssistPetList()
 		{
 			this.m_curAssist = 0;
+			this.battlePet = null;
 			this.assist_pets.Clear();
 			List<MAPNode> mAPetList = Singleton<MAndPManager>.Instance.MAPetList;
 			for (int i = 0; i < mAPetList.Count; i++)
 			{
 				// If several pets report Battle or higher, the last one in the list becomes
-				// battlePet. battlePet is not reset between calls.
+				// battlePet. battlePet is reset at the start of each call.
 				if (mAPetList[i].Status >= TState.BattleIn)
 				{
 					this.battlePet = mAPetList[i];
