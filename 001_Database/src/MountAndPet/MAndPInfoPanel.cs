@@ -1118,6 +1118,10 @@ namespace MountAndPet
                 }
             }
             Database.Cfgitem itemCfg = Database.Cfgitem.GetFromDict(m_stuffID);
+            if (m_stuffIcon == null || m_stuffValue == null || m_buttonReborn == null)
+            {
+                return;
+            }
             UIResourPath.SetAllIcon(ResourceType.Item, m_stuffIcon, itemCfg != null ? itemCfg.iconPath.ToString() : string.Empty);
             m_stuffNumberAll = Goods.BackpackInfoManager.Instance.GetItemCountInBag(m_stuffID);
             UILabelTool.SetMaterial(m_stuffValue, m_stuffID, m_stuffNumber, 0);
