@@ -766,15 +766,12 @@ namespace MountAndPet
                     }
 
                     temp.SetUpProps(msg.m_info.m_petProps);
-                    // Recomputes only when some other pet is current and that pet is not in
-                    // battle; with no current pet the list is left as it was.
-                    if (CurBattleInfo != null && CurBattleInfo.ID != temp.ID)
+                    // Recomputes unless this pet is the current one and is in battle, whose stats
+                    // come from the server list.
+                    if (CurBattleInfo == null || CurBattleInfo.ID != temp.ID || CurBattleInfo.Status != TState.BattleIn)
                     {
-                        if (CurBattleInfo.Status != TState.BattleIn)
-                        {
-                            temp.AttributeList.Clear();
-                            CalcBaseProps(temp.AttributeList, temp.ID, temp.Quality, temp.Star, temp.reBorn);
-                        }
+                        temp.AttributeList.Clear();
+                        CalcBaseProps(temp.AttributeList, temp.ID, temp.Quality, temp.Star, temp.reBorn);
                     }
 
                     Game.Sig.MountAndPet.emit_OnUpdateOne(temp);
