@@ -251,11 +251,11 @@ namespace MountAndPet
             }
             bool soundFlag = (go.GetComponent<UIButtonDefine>() != null);
 
-            // At the maximum rebirth level the panel closes, but the method goes on to the checks
-            // below.
+            // At the maximum rebirth level the panel closes and the method stops.
             if (m_data.reBorn >= Singleton<MAndPManager>.Instance.MaxRebornLevel)
             { //满级了
                 OnClose(null);
+                return;
             }
 
             Cfgpet data = Cfgpet.Get(m_data.ID);
@@ -533,9 +533,14 @@ namespace MountAndPet
                 if (trans == null)
                     continue;
 
-                // next is indexed by position in mCurAry, so both must hold the same keys in the
-                // same order.
-                int value = (int)next[i].value;
+                // The matching entry in next is found by stat key.
+                int ni = next.FindIndex(p => p.key == info.key);
+                if (ni < 0)
+                {
+                    index++;
+                    continue;
+                }
+                int value = (int)next[ni].value;
                 trans.Find("Label").GetComponent<UILabel>().text = info.key == 135 ? Locale.TextManager.GetText_S(Locale.TextDef.attribute_life_show) : pInfo.desc;
                 trans.Find("From").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, (int)info.value, false);
                 trans.Find("To").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, value, false);
