@@ -400,7 +400,6 @@ namespace MountAndPet
                         // SetBtnState runs after CheckCost, so it overrides the colour and
                         // collider that CheckCost already set on both buttons. Keep this order.
                         SetBtnState(unlockBtn, true, flag);
-                        Singleton<MAndPManager>.Instance.RequestPetSkill(1, m_data.ID, skill.m_petSkillId);
                     }
                     else
                     {
