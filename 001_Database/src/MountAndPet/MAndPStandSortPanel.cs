@@ -218,8 +218,8 @@ namespace MountAndPet
             }
 
             // The marked slot's index comes from m_sortList, which can have more entries than the
-            // lineup. An index past m_tempSortList.Count would throw here.
-            if (sortIndex >= 0)
+            // lineup. An index past m_tempSortList.Count is ignored here.
+            if (sortIndex >= 0 && sortIndex < m_tempSortList.Count)
             {
                 m_tempSortList[sortIndex] = info.ID;
             }
