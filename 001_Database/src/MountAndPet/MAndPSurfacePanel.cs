@@ -96,8 +96,12 @@ namespace MountAndPet
 
         public void OnUpdatePet(MAPNode info)
         {
-            // This only stores the data. The display is filled in OnUIResLoaded, so the data must
-            // be set before the UI resources finish loading, or nothing is shown.
+            // Before the UI resources load, this only stores the data and OnUIResLoaded fills the
+            // display. After loading, the display is refreshed at once.
+            if (hasLoaded && info != null)
+            {
+                InitPet(info);
+            }
             m_data = info;
         }
 
@@ -132,6 +136,12 @@ namespace MountAndPet
             if (m_data != null)
             {
                 InitPet(m_data);
+            }
+
+            if (isActiveAndEnabled)
+            {
+                Game.Sig.MountAndPet.slot_PetReborn -= NoticeReborn;
+                Game.Sig.MountAndPet.slot_PetReborn += NoticeReborn;
             }
         }
 
@@ -257,7 +267,7 @@ namespace MountAndPet
             else
             {
                 // Not enough materials opens the item source jump instead of sending a request.
-                ItemJumpPanel.ItemJump(m_stuffNumber, new UIPanelName[] { UIPanelName.RidePetInfoPanel });
+                ItemJumpPanel.ItemJump(m_stuffID, new UIPanelName[] { UIPanelName.RidePetInfoPanel });
             }
         }
 
