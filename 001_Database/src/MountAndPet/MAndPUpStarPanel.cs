@@ -243,6 +243,7 @@ namespace MountAndPet
             if (m_data.Star >= Singleton<MAndPManager>.Instance.MaxStarLevel)
             {
                 OnClose(null);
+                return;
             }
             if (null != petReborn)
             {
@@ -474,8 +475,8 @@ namespace MountAndPet
         }
         public void UpdateNext(MAPNode battlePet)
         {
-            // The new attribute list is sorted by key in place. It is then indexed with the same i
-            // as mCurAry, so both must keep their entries in the same key order.
+            // The new attribute list is sorted by key in place. Each shown row then takes the
+            // entry whose key matches the mCurAry entry at the same index.
             List<PropsDefine> nextAry = battlePet.AttributeList;
             nextAry.Sort(SortPros);
             int count = 0;
@@ -490,7 +491,15 @@ namespace MountAndPet
                     {
                         // The "From" value stays at the previous value. Only "To" and "Add"
                         // reflect the received attributes.
-                        int nextValue = (int)nextAry[i].value;
+                        int nextValue = (int)tPropsDefine.value;
+                        for (int k = 0; k < nextAry.Count; ++k)
+                        {
+                            if (nextAry[k].key == tPropsDefine.key)
+                            {
+                                nextValue = (int)nextAry[k].value;
+                                break;
+                            }
+                        }
                         node.Find("Label").GetComponent<UILabel>().text = (tPropsDefine.key == 135 ? TextManager.GetText_S(TextDef.attribute_life_show) : info.desc);
                         node.Find("From").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, (int)tPropsDefine.value, false);
                         node.Find("To").GetComponent<UILabel>().text = UIData.GetAttributrInfo(1, (int)nextValue, false);
