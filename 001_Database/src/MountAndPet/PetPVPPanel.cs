@@ -522,7 +522,7 @@ namespace MountAndPet
         /// <summary>
         /// Returns the next time, as HH:MM, at which a reward interval of `during` seconds falls
         /// after now. Times are seconds of the day; an endTime of one day or more means the window
-        /// crosses midnight, so the current time moves into the second day too.
+        /// crosses midnight, so a current time before the start moves into the second day too.
         /// </summary>
         static public string GetIncomeTimeStr(uint during)
         {
@@ -536,7 +536,7 @@ namespace MountAndPet
             
             System.DateTime serverTime = GameTime.beginAt.AddSeconds(GameTime.GetCurTime);
             uint curTime = (uint)(serverTime.Hour * 60 * 60 + serverTime.Minute * 60);
-            if(endTime / 86400 > 0)
+            if(endTime / 86400 > 0 && curTime < startTime)
                 curTime += 24 * 60 * 60;
 
             uint time = startTime;
