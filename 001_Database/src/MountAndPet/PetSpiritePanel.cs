@@ -446,14 +446,19 @@ namespace MountAndPet
                 // least two items whenever exploiting.
                 itemCountArr[0] = data.info.m_rewardCount1;
                 itemCountArr[1] = data.info.m_rewardCount2;
-                // Unsigned subtraction: if the end time has already passed, this wraps to a very
-                // large value instead of going negative.
-                expoitTime = data.info.m_timeEnd - (uint)GameTime.GetCurTime;
+                // If the end time has already passed, the countdown starts at zero.
+                uint curTime = (uint)GameTime.GetCurTime;
+                expoitTime = data.info.m_timeEnd > curTime ? data.info.m_timeEnd - curTime : 0u;
                 // m_timeSafe of 0 means no protection, which hides the protection countdown.
-                safeTime = data.info.m_timeSafe==0?0u : data.info.m_timeSafe- (uint)GameTime.GetCurTime;                
+                safeTime = data.info.m_timeSafe > curTime ? data.info.m_timeSafe - curTime : 0u;                
                 // This guards against starting a second one-second tick when the territory is
-                // refreshed during an exploit.
-                if (!IsInvoking("CountDown"))
+                // refreshed during an exploit. An exploit already ended starts no tick, so the
+                // final query in CountDown is not sent again on every refresh.
+                if (expoitTime == 0)
+                {
+                    exploitCountDown.SetActive(false);
+                }
+                else if (!IsInvoking("CountDown"))
                 {
                     InvokeRepeating("CountDown", 0, 1f);
                 }
