@@ -136,8 +136,27 @@ namespace MountAndPet
             else
             {
                 panel.rootGameObject.SetActive(true);
+                panel.ShowCurrentPage();
             }            
             return panel;
+        }
+
+        private void ShowCurrentPage()
+        {
+            if (territoryPanel == null)
+            {
+                return;
+            }
+            if (currentTerritory != null)
+            {
+                currentTerritory.localScale = Vector3.zero;
+            }
+            currentTerritory = territoryPanel.Find(currentIndex.ToString());
+            if (currentTerritory != null)
+            {
+                currentTerritory.localScale = Vector3.one;
+            }
+            UpdatePointSelectState();
         }
 
         protected override void OnUIResLoaded()
@@ -713,7 +732,7 @@ namespace MountAndPet
                 resultBtnLabel.text = string.Format(yesCDStr, resultCount);
                 resultCount--;
             }
-            else
+            else if (resultList != null && resultList.Count > 0)
             {
                 ClickResultBtn(null);
             }
