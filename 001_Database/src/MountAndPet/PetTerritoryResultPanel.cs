@@ -60,8 +60,8 @@ namespace MountAndPet
         }
 
         /// <summary>
-        /// A panel that is reused only gets reactivated. Init does not run again, so the new ack
-        /// does not show until the next load.
+        /// A panel that is reused gets reactivated, its old reward slots are cleared and Init runs
+        /// again with the new ack.
         /// </summary>
         public static PetTerritoryResultPanel Open(GS2U_TerritoryPlunder_Ack msg)
         {
@@ -72,6 +72,14 @@ namespace MountAndPet
                 panel = UIManager.Instance.OpenScene<PetTerritoryResultPanel>("UI/Panel/MountAndPet/PetTerritoryResultPanel", true, true);
             }else{
                 panel.gameObject.SetActive(true);
+                if (panel.grid != null)
+                {
+                    for (int i = panel.grid.transform.childCount - 1; i >= 0; i--)
+                    {
+                        UnityEngine.Object.Destroy(panel.grid.transform.GetChild(i).gameObject);
+                    }
+                    panel.Init();
+                }
             }
             return panel;
         }
