@@ -106,9 +106,10 @@ namespace MountAndPet
 			w = 0.3f;
 			speed = 3f;
 
-			// OnUIResLoaded starts one search with id 0, and Open starts another with its id once
-			// searchingPanel exists, so each call to Open queues its own delayed request.
-			DelayRequest(0);
+			// OnUIResLoaded starts one search with the id given to the first Open, and Open starts
+			// another with its id once searchingPanel exists, so each call to Open queues its own
+			// delayed request.
+			DelayRequest(searchId);
 
 			mgr.RequestTerritoryVigor();
 
@@ -144,10 +145,10 @@ namespace MountAndPet
 		{
 			// The angle grows by speed * deltaTime, so at 3 radians per second one full turn of
 			// the search icon takes about 2.1 seconds; x and y are world positions on a circle of
-			// radius r around the world origin, not around point.
+			// radius r around point.
 			w += speed * Time.deltaTime;
-			x = Mathf.Cos(w) * r;
-			y = Mathf.Sin(w) * r;
+			x = point.position.x + Mathf.Cos(w) * r;
+			y = point.position.y + Mathf.Sin(w) * r;
 			searchIcon.position = new Vector3(x, y, searchIcon.position.z);
 		}
 
@@ -157,11 +158,12 @@ namespace MountAndPet
 			closeLast.SetActive(false);
 			gameObject.SetActive(true);
 			showSearching = isShowSearching;
+			searchId = id;
 			if(searchingPanel != null)
 			{
 				searchingPanel.SetActive(showSearching);
 				// Only reached after the resources have loaded; on the first Open the request is
-				// made by OnUIResLoaded with id 0, not with the id passed here.
+				// made by OnUIResLoaded with the id passed here.
 				DelayRequest(id);
 			}
 			if(panel != null)
@@ -290,10 +292,9 @@ namespace MountAndPet
 			robInfo = msg;
 			if (robInfo == null)
 				return;
-			// Both timers are unsigned, so an end time already in the past wraps to a very large
-			// count instead of going negative.
-			exploitTime = robInfo.m_info.m_timeEnd - (uint)GameTime.GetCurTime;
-			searchTime = robInfo.m_info.m_timeSearch - (uint)GameTime.GetCurTime;
+			// Both timers are unsigned, so an end time already in the past is taken as zero.
+			exploitTime = robInfo.m_info.m_timeEnd > (uint)GameTime.GetCurTime ? robInfo.m_info.m_timeEnd - (uint)GameTime.GetCurTime : 0;
+			searchTime = robInfo.m_info.m_timeSearch > (uint)GameTime.GetCurTime ? robInfo.m_info.m_timeSearch - (uint)GameTime.GetCurTime : 0;
 			// Guarded so that repeated acks do not stack several one-second countdowns.
 			if (!IsInvoking("CountDown"))
 				InvokeRepeating("CountDown", 0, 1.0f);
@@ -454,6 +455,7 @@ namespace MountAndPet
 		private uint searchTime;
 
 		private bool showSearching = false;
+		private ulong searchId = 0;
 
 		private void InitModel()
 		{
