@@ -137,11 +137,17 @@ namespace MountAndPet
             // OnEnable can run before the UI resources are loaded. The controls are still null
             // then, so nothing is refreshed.
             if (!hasLoaded) return;
+            Sig.goods.slot_GoodsUpdateOne -= UpdateItem;
+            Sig.MountAndPet.slot_NoticeUpProps -= Reflush;
+            Sig.MountAndPet.slot_NoticeSaveUpProps -= Reflush;
+            Sig.goods.slot_GoodsUpdateOne += UpdateItem;
+            Sig.MountAndPet.slot_NoticeUpProps += Reflush;
+            Sig.MountAndPet.slot_NoticeSaveUpProps += Reflush;
             if (m_data != null)
             {
 
                 UpdateStuffUI(m_data);
-                Reflush(m_data);
+                Init(m_data);
             }
         }
 
@@ -357,9 +363,9 @@ namespace MountAndPet
                 info = petUpPropsInfos[i];
                 info.mSlider.value = info.mValue;
                 // The absolute value is formatted and a "+" is added by hand for gains. A loss
-                // keeps the minus sign the formatter gives it.
+                // gets a "-" added the same way.
                 string value = UIData.GetAttributrInfo(info.mBpi.display, System.Math.Abs(info.mUpInfo.m_value), false);
-                info.mChangeValue.text = info.mUpInfo.m_value > 0 ? "+" + value : value;
+                info.mChangeValue.text = info.mUpInfo.m_value > 0 ? "+" + value : "-" + value;
                 info.mChangeValue.transform.localScale = Vector3.one;
                 var alpha = info.mChangeValue.GetComponent<TweenAlpha>();
                 alpha.enabled = true;
