@@ -27,7 +27,7 @@ namespace MountAndPet
         public static RidePetInfoPanel Open(MAPNode info)
         {
             m_data = info;
-            // An existing instance is reused and only reactivated. UpdateUI is not rerun on that
+            // An existing instance is reused and reactivated. UpdateUI is rerun on that
             // path.
             RidePetInfoPanel script = UIManager.Instance.FindUISceneByType<RidePetInfoPanel>(false);
             if (script == null)
@@ -37,6 +37,7 @@ namespace MountAndPet
             else
             {
                 script.gameObject.SetActive(true);
+                script.UpdateUI();
             }
             return script;
         }
