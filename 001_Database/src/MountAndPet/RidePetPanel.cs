@@ -579,10 +579,11 @@ namespace MountAndPet
 			node.Find("Battle").gameObject.SetActive(info.Status==TState.BattleIn);
 			
 			UICustomDataHolder.Get(node.gameObject).data = info;
-			// Adding only when no handler is set avoids subscribing OnSelected twice on reused
+			// Removing any earlier OnSelected before adding avoids subscribing it twice on reused
 			// nodes; either branch ends with exactly one OnSelected.
 			if(UIEventListener.Get(node.gameObject).onClick != null)
 			{
+				UIEventListener.Get(node.gameObject).onClick -= OnSelected;
 				UIEventListener.Get(node.gameObject).onClick += OnSelected;
 			}
 			else
