@@ -263,9 +263,8 @@ internal class MutualPanel : UIScene
 	{
 		if ((bool)m_bg)
 		{
-			// Height grows by the rows' height instead of being set, so it builds on whatever
-			// height the sprite has when this runs; width is replaced.
-			m_bg.height += (int)height;
+			// Height and width are both replaced by the rows' size.
+			m_bg.height = (int)height;
 			m_bg.width = (int)width;
 		}
 	}
@@ -308,10 +307,10 @@ internal class MutualPanel : UIScene
 		}
 		else
 		{
-			// Without a reference object the panel goes to a point near the screen's bottom-left
-			// corner, as (0.5, 0.5) is used as a screen point, not a viewport point.
+			// Without a reference object the panel goes to the screen's centre, (0.5, 0.5) in
+			// viewport coordinates.
 			Vector3 viewport = new Vector3(0.5f, 0.5f, 0f);
-			rootTransform.position = UICamera.currentCamera.ScreenToWorldPoint(viewport);
+			rootTransform.position = UICamera.currentCamera.ViewportToWorldPoint(viewport);
 		}
 	}
 
