@@ -560,10 +560,8 @@ namespace NGUIExt
 					uieventlistener.DeCacheExternalObject(_delholder); // GC
 					_delholder.Dispose();
 
-					// This entry reports false on success, unlike most of the other Remove
-					// entries, which report true; Lua callers that test the result will see the
-					// difference.
-					L.PushBoolean(false);
+					// This entry reports true on success, like the other Remove entries.
+					L.PushBoolean(true);
 					return 1;
 				}
 			}
@@ -631,8 +629,8 @@ namespace NGUIExt
 					uieventlistener.DeCacheExternalObject(_delholder); // GC
 					_delholder.Dispose();
 
-					// This entry also reports false on success.
-					L.PushBoolean(false);
+					// This entry also reports true on success.
+					L.PushBoolean(true);
 					return 1;
 				}
 			}
@@ -988,9 +986,9 @@ new NameFuncPair("UIEventListener_Remove_onKey", UIEventListener_Remove_onKey),
 
 		public static DelegateHolder<UIEventListener.ObjectDelegate> CreateObjectDelegate(ILuaState L, string methodName)
 		{
-			// This signature lists only the GameObject, yet the delegate below passes a second
-			// GameObject as well.
-			string twypical = string.Format("void {0}( UnityEngine.GameObject )",methodName);
+			// This signature lists both GameObjects, matching the two arguments the delegate
+			// below passes.
+			string twypical = string.Format("void {0}( UnityEngine.GameObject, UnityEngine.GameObject )",methodName);
 			var lf = new LuaFunctor(L, twypical);
 			// GC collect callback by attached to the given delegate, so memory alloc/unalloc can be balanced.
 			return new DelegateHolder<UIEventListener.ObjectDelegate>((go, draggedObject) =>
