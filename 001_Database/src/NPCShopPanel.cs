@@ -81,8 +81,8 @@ public class NPCShopPanel : UIScene
         UIEventListener.Get(m_buyNum).onDrag += OnDrag_BuyNum;
         UIEventListener.Get(hallBtn).onClick += OnHallBtn;
 
-        // Typed input only updates the count when it parses as a short and does not exceed
-        // m_maxNum; other text is ignored and m_curNum keeps its last value.
+        // Typed input only updates the count when it parses as a short from 1 up to m_maxNum;
+        // other text is ignored and m_curNum keeps its last value.
         EventDelegate.Add(m_buyNuminput.onChange, OnInputChange);
 
         // The event subscription made here is removed in OnPreDestroy; both sides must stay paired
@@ -95,7 +95,7 @@ public class NPCShopPanel : UIScene
     public void OnInputChange()
     {
         short inputNum;
-        if (short.TryParse(m_buyNuminput.value, out inputNum) && inputNum <= m_maxNum)
+        if (short.TryParse(m_buyNuminput.value, out inputNum) && inputNum >= 1 && inputNum <= m_maxNum)
         {
             m_curNum = inputNum;
             ShowMoneyNum();
@@ -174,6 +174,8 @@ public class NPCShopPanel : UIScene
                     m_diamond.text = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BindGold).ToString();
                     moneySprite1.spriteName = "Money";
                     moneySprite2.spriteName = "GoldLock";
+                    m_coinAttr = RolebaseAttribute.Gold;
+                    m_diamondAttr = RolebaseAttribute.BindGold;
                     break;
                 case 103:
                 case 105:
@@ -181,6 +183,8 @@ public class NPCShopPanel : UIScene
                     m_diamond.text = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BindDiamond).ToString();
                     moneySprite1.spriteName = "Diamond";
                     moneySprite2.spriteName = "Diamond_lock";
+                    m_coinAttr = RolebaseAttribute.Diamond;
+                    m_diamondAttr = RolebaseAttribute.BindDiamond;
                     break;
             }
         }
@@ -258,12 +262,12 @@ public class NPCShopPanel : UIScene
     {
         m_buyNumLabl.text = Convert.ToString(m_curNum);
         m_needMoney.text = Convert.ToString(m_curNum * m_price);
-        int gold = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
+        int gold = LPersistentData.props.GetBaseProp<int>(m_curItem != null && (m_curItem.m_type == 103 || m_curItem.m_type == 105) ? RolebaseAttribute.Diamond : RolebaseAttribute.Gold);
         // The product is taken in long so 100 × 50,000,000 does not overflow uint, then cast to
         // int for display and comparison.
         int self = (int)(m_curNum * (long)m_price);
         string color = "";
-        // Affordability is judged against Gold only, whatever currency the item uses.
+        // Affordability is judged against Diamond for types 103 and 105 and Gold otherwise.
         if (gold >= self)
         {
             color = "{0}/[00ff00]{1}[-]";
@@ -452,16 +456,14 @@ public class NPCShopPanel : UIScene
     {
         if (character != null && character.IsLocalPlayer())
         {
-            if (type == RolebaseAttribute.Gold
-                || type == RolebaseAttribute.Diamond)
+            if (type == m_coinAttr)
             {
                 // Wealth values are shown as uint, so a negative int appears as a large number
                 // rather than a minus sign.
                 m_coin.text = ((uint)value).ToString();
                 ShowMoneyNum();
             }
-            else if (type == RolebaseAttribute.BindGold
-                || type == RolebaseAttribute.BindDiamond)
+            else if (type == m_diamondAttr)
             {
                 m_diamond.text = ((uint)value).ToString();
             }
@@ -576,6 +578,8 @@ public class NPCShopPanel : UIScene
     private ShopPropItem propItem = null;
     private UILabel m_coin = null;              // 现金
     private UILabel m_diamond = null;           // 钻石
+    private RolebaseAttribute m_coinAttr = RolebaseAttribute.Gold;
+    private RolebaseAttribute m_diamondAttr = RolebaseAttribute.BindGold;
     //购买信息
     protected Transform buyInfor = null;
     private UILabel m_needMoney = null;
