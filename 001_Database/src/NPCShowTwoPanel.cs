@@ -387,8 +387,19 @@ public   class NpcShowTwoPanel : UIScene
                 m_NpcSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<EntitySkin>(m_npcLeftModelID, PelroTo.LayerUtils.UIRole, false);
 
                 Cfgnpc cfg = Cfgnpc.Get(m_npcLeftModelID);
-                m_NpcSkin.SetSkinPath(SkinComponentsType.Body, cfg.modelPath);
+                if (cfg != null)
+                {
+                    m_NpcSkin.SetSkinPath(SkinComponentsType.Body, cfg.modelPath);
+                }
                 root = m_NpcSkin.root;
+
+                if (cfg == null || root == null)
+                {
+                    Debug.LogError(string.Format("Current show2 Table NpcID = {0} Con't Found in NPC Table!", m_npcLeftModelID));
+                    PelroTo.EntitySkinManager.Instance.UnLoad(m_NpcSkin);
+                    m_NpcSkin = null;
+                    return;
+                }
 
                 // Writes into the m_leftPos field itself. The config offset therefore carries over
                 // to every later left-side line, player models included.
@@ -422,12 +433,15 @@ public   class NpcShowTwoPanel : UIScene
                 m_NpcSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<EntitySkin>(m_npcRightModelID, PelroTo.LayerUtils.UIRole, false);
 
                 Cfgnpc cfg = Cfgnpc.Get(m_npcRightModelID);
-                m_NpcSkin.SetSkinPath(SkinComponentsType.Body, cfg.modelPath);
+                if (cfg != null)
+                {
+                    m_NpcSkin.SetSkinPath(SkinComponentsType.Body, cfg.modelPath);
+                }
                 root = m_NpcSkin.root;
 
                 // Returns before reparenting or toggling the sides, so the visibility from the
                 // previous line stays as it was.
-                if (root == null)
+                if (cfg == null || root == null)
                 {
                     Debug.LogError(string.Format("Current show2 Table NpcID = {0} Con't Found in NPC Table!", m_npcRightModelID));
                     PelroTo.EntitySkinManager.Instance.UnLoad(m_NpcSkin);
