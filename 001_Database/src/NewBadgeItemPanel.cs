@@ -17,6 +17,7 @@ public class NewBadgeItemPanel : UIScene
 
     const int DisplayTime = 5;
     const float TweenDuration = 0.5f;
+    Coroutine m_closeCoro = null;
     public static NewBadgeItemPanel Open(int index)
     {
         NewBadgeItemPanel ui = UIManager.Instance.FindUISceneByType<NewBadgeItemPanel>();
@@ -78,26 +79,45 @@ public class NewBadgeItemPanel : UIScene
 
         // The close runs on a shared coroutine object, so the "this != null" checks below are what
         // stop it after the scene has been destroyed.
-        Common.Root.coro.StartCoroutine(DelayCloseNoClick());
+        if (m_closeCoro != null)
+        {
+            Common.Root.coro.StopCoroutine(m_closeCoro);
+            ResetTween(base.rootGameObject.GetComponent<TweenPosition>());
+            ResetTween(base.rootGameObject.GetComponent<TweenScale>());
+        }
+        m_closeCoro = Common.Root.coro.StartCoroutine(DelayCloseNoClick());
+    }
+
+    void ResetTween(UITweener tween)
+    {
+        if (tween == null)
+            return;
+        tween.ResetToBeginning();
+        tween.enabled = false;
     }
 
     void PlayTween()
     {
-        TweenPosition tween = base.rootGameObject.AddComponent<TweenPosition>();
-        tween.from = base.rootTransform.position;
+        TweenPosition tween = base.rootGameObject.GetComponent<TweenPosition>();
+        if (tween == null)
+            tween = base.rootGameObject.AddComponent<TweenPosition>();
+        tween.from = base.rootTransform.localPosition;
 
         // This assumes MainPanel is open; FindUISceneByType returning null would throw before the
         // target check.
         Transform target = UIManager.Instance.FindUISceneByType<MainPanel>().TopRight.FindChild("ActivityOffset/Achievement");
         if (target != null && this.rootTransform != null)
         {
-            // The target is changed into this panel's local space. The tween's start point is the
-            // world position read just above.
-            tween.to = this.rootTransform.InverseTransformPoint(target.position);
+            // The target is changed into the space of this panel's parent, the same space as the
+            // local start point read just above.
+            Transform parent = this.rootTransform.parent;
+            tween.to = parent != null ? parent.InverseTransformPoint(target.position) : target.position;
             tween.duration = TweenDuration;
             tween.PlayForward();
 
-            TweenScale scale = base.rootGameObject.AddComponent<TweenScale>();
+            TweenScale scale = base.rootGameObject.GetComponent<TweenScale>();
+            if (scale == null)
+                scale = base.rootGameObject.AddComponent<TweenScale>();
             scale.to = new Vector3(0.1f, 0.1f, 0.1f);
             scale.duration = TweenDuration;
             scale.PlayForward();
@@ -110,7 +130,7 @@ public class NewBadgeItemPanel : UIScene
         if (this != null)
         {
             this.PlayTween();
-            Common.Root.coro.StartCoroutine(DelayCloseAfterTween());
+            m_closeCoro = Common.Root.coro.StartCoroutine(DelayCloseAfterTween());
         }
     }
 
