@@ -117,6 +117,8 @@ public class NewFriendChatPanel : UIScene
 
 	private float oldOtherMusicVolume = 0f;
 
+	private bool m_isSoundPaused;
+
 	private const int KMaxLenOfVoiceData = 10240;
 
 	private float m_lastMaxWorldTipsTime = 0f;
@@ -634,11 +636,13 @@ public class NewFriendChatPanel : UIScene
 			oldOtherMusicVolume = SoundSystem.otherMusicVolume;
 			SoundSystem.bgMusicVolume = 0f;
 			SoundSystem.otherMusicVolume = 0f;
+			m_isSoundPaused = true;
 		}
-		else
+		else if (m_isSoundPaused)
 		{
 			SoundSystem.bgMusicVolume = oldBgMusicVolume;
 			SoundSystem.otherMusicVolume = oldOtherMusicVolume;
+			m_isSoundPaused = false;
 		}
 	}
 
@@ -913,8 +917,10 @@ public class NewFriendChatPanel : UIScene
 				ResetInputValue();
 			}
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
+			ResetInputValue();
 		}
 	}
 
@@ -1349,16 +1355,23 @@ public class NewFriendChatPanel : UIScene
 				}
 				// The collider matches the label's size, so only the visible link text is
 				// clickable.
-				gameObject2.GetComponent<BoxCollider>().size = (Vector3)uILabel2.localSize;
+				BoxCollider component4 = gameObject2.GetComponent<BoxCollider>();
+				if (component4 != null)
+				{
+					component4.size = (Vector3)uILabel2.localSize;
+				}
 				Color color = GoodsValue.GetColor(qualityType);
 				uILabel2.color = color;
 				UIButtonColor component3 = gameObject2.GetComponent<UIButtonColor>();
-				component3.tweenTarget = gameObject2;
-				component3.hover = Color.red;
-				// Pressed state is the quality colour at 60 % brightness. Alpha is kept.
-				component3.pressed = new Color(uILabel2.color.r * 0.6f, uILabel2.color.g * 0.6f, uILabel2.color.b * 0.6f, uILabel2.color.a);
-				component3.defaultColor = uILabel2.color;
-				component3.duration = 0f;
+				if (component3 != null)
+				{
+					component3.tweenTarget = gameObject2;
+					component3.hover = Color.red;
+					// Pressed state is the quality colour at 60 % brightness. Alpha is kept.
+					component3.pressed = new Color(uILabel2.color.r * 0.6f, uILabel2.color.g * 0.6f, uILabel2.color.b * 0.6f, uILabel2.color.a);
+					component3.defaultColor = uILabel2.color;
+					component3.duration = 0f;
+				}
 				int displayTextWidth = chatNode.GetDisplayTextWidth(uILabel2);
 				if (num3 + (float)displayTextWidth > (float)width)
 				{
