@@ -152,8 +152,7 @@ internal class NewFriendInfoPanel : UIScene
         // cellHeight.
         gridCellHeight = (int)rootTransform.Find("Anchor/Button/btns").GetComponent<UIGrid>().cellHeight;
         rootTransform.Find("Anchor/Button").gameObject.SetActive(m_type == TFriendType.EFriendType_Friend);
-        // The cross-server friend type shows the notFriend layout here, while InitCross leaves it
-        // out of the same check.
+        // The cross-server friend type shows the notFriend layout here, as it does in InitCross.
         rootTransform.Find("Anchor/notFriend").gameObject.SetActive(m_type == TFriendType.EFriendType_Temp || m_type == TFriendType.EFriendType_None || m_type == TFriendType.EFriendType_Server || m_type == TFriendType.EFriendType_Friend_cross);
 
         UIEventListener.Get(rootTransform.Find("Anchor/Button/BackSprite").gameObject).onClick = delegate(GameObject o) { OnClose(); };
@@ -436,7 +435,7 @@ internal class NewFriendInfoPanel : UIScene
         // background. Both grids must keep the same cellHeight.
         gridCellHeight = (int)rootTransform.Find("Anchor/Button/btns").GetComponent<UIGrid>().cellHeight;
         rootTransform.Find("Anchor/Button").gameObject.SetActive(m_type == TFriendType.EFriendType_Friend);
-        rootTransform.Find("Anchor/notFriend").gameObject.SetActive(m_type == TFriendType.EFriendType_Temp || m_type == TFriendType.EFriendType_None || m_type == TFriendType.EFriendType_Server);
+        rootTransform.Find("Anchor/notFriend").gameObject.SetActive(m_type == TFriendType.EFriendType_Temp || m_type == TFriendType.EFriendType_None || m_type == TFriendType.EFriendType_Server || m_type == TFriendType.EFriendType_Friend_cross);
 
         UIEventListener.Get(rootTransform.Find("Anchor/Button/BackSprite").gameObject).onClick = delegate(GameObject o) { OnClose(); };
         UIEventListener.Get(rootTransform.Find("Anchor/notFriend/BackSprite").gameObject).onClick = delegate(GameObject o) { OnClose(); };
