@@ -51,6 +51,7 @@ public class NewFriendsListComponent : MonoBehaviour
     public void SetData(Friend2InfoFormal info, TFriendType type, UIScrollView scrollView)
     {
         this.m_data = info;
+        this.m_dataCross = null;
         this.m_type = type;
         // The GameObject is renamed to the friend's id, so other code can find a row by id.
         base.gameObject.name = info.m_base.m_simple.m_id.ToString();
