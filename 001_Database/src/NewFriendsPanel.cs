@@ -706,7 +706,9 @@ public class NewFriendsPanel : MaximizeBasePanel
 
             currentChatGift.SetActive(!(type == TFriendType.EFriendType_Server || type == TFriendType.EFriendType_Black));
 
+            currentChatFriendCharmValue.gameObject.SetActive(true);
             currentChatFriendCharmValue.text = info.m_base.m_charm.ToString();
+            currentChatLikeCount.gameObject.SetActive(true);
             currentChatLikeCount.text = info.m_base.m_like.ToString();
             currentChatLike.gameObject.SetActive(!(type == TFriendType.EFriendType_Server || type == TFriendType.EFriendType_Black));
             // The lambda keeps this info. Like and gift therefore go to the contact that was shown
