@@ -132,7 +132,7 @@ public class NewNpcDialoguePanel : UIScene
     {
         base.OnPreDestroy();
 
-        if (WorldState.activeScene != null && WorldState.activeScene.entities != null)
+        if (m_model != null && WorldState.activeScene != null && WorldState.activeScene.entities != null)
         {
             // m_model is static, so it holds whichever dialogue was set last.
             Npc mNpc = WorldState.activeScene.entities.Find(m_model.NpcCode) as Npc;
@@ -299,7 +299,7 @@ public class NewNpcDialoguePanel : UIScene
 
         // Closes when there is no dialogue data or the player is more than maxTalkDis from where
         // the NPC was stored.
-        if (m_model == null || Vector3.Distance(m_model.NpcPosition, localPlayer.position) > maxTalkDis)
+        if (m_model == null || localPlayer == null || Vector3.Distance(m_model.NpcPosition, localPlayer.position) > maxTalkDis)
         {
             OnClosePanel(null);
         }
