@@ -289,14 +289,14 @@ public class NewTeamHallPanel : MaximizeBasePanel
         UIEventListener.Get(nearbyClose).onClick += (o) =>
         {
             // Closing clears the nearby avatar list first, so later picture downloads no longer
-            // touch rows about to be destroyed. Rows are found by their index name and destroyed
+            // touch rows about to be destroyed. Rows are taken by child position and destroyed
             // immediately, in reverse order, so Reposition sees the grid already emptied.
             m_teamListForNearby.Clear();
             nearbyScroll.ResetPosition();
             Transform temp = null;
             for (int i = nearbyGrid.transform.childCount - 1; i >= 0; i--)
             {
-                temp = nearbyGrid.transform.Find(i.ToString());
+                temp = nearbyGrid.transform.GetChild(i);
                 if (temp != null)
                 {
                     GameObject.DestroyImmediate(temp.gameObject);
@@ -386,7 +386,7 @@ public class NewTeamHallPanel : MaximizeBasePanel
             }
             t = NGUITools.AddChild(nearbyGrid.gameObject, tmp).transform;
             // Rows are named by their index in the sorted list. Skipped teams leave gaps in the
-            // names, and the close handler's Find by index relies on these names.
+            // names.
             t.name = i.ToString();
             t.gameObject.SetActive(true);
             GameObject joinBtn = t.Find("joinBtn").gameObject;
