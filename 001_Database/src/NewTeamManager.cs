@@ -689,8 +689,11 @@ public class NewTeamManager : Singleton<NewTeamManager>
             mServerID = msg.m_info.m_serverID;
         }
 
-        // This runs even when the team is null, and in that case it throws.
-        SortTeamInfo(myTeamInfo.m_base.m_leaderID, myTeamInfo.m_infos);
+        // The roster is sorted only when a team is cached.
+        if (myTeamInfo != null && myTeamInfo.m_infos != null)
+        {
+            SortTeamInfo(myTeamInfo.m_base.m_leaderID, myTeamInfo.m_infos);
+        }
 
         NewTeamPanel teamPanel =
             Common.UIManager.Instance.FindUISceneByType<NewTeamPanel>(false);
