@@ -717,10 +717,8 @@ public class NewTeamPanel : MaximizeBasePanel
             }
             else
             {
-                // This removes teamList by slot index. It assumes teamList entries line up with
-                // the slots.
-                if (teamList.Count > i)
-                    teamList.RemoveAt(i);
+                // This removes teamList entries whose player is no longer in the team.
+                teamList.RemoveAll(entry => !IsTeamMember(entry));
 
                 infoObj.SetActive(false);     
                 tipsObj.SetActive(true);
@@ -764,6 +762,18 @@ public class NewTeamPanel : MaximizeBasePanel
         {
             guildBuffIcon.SetActive(false);
         }
+    }
+
+    private bool IsTeamMember(NewFriendChatPanel.ChatInfoTrans entry)
+    {
+        for (int k = 0; k < mgr.myTeamInfo.m_infos.Count; k++)
+        {
+            if (entry.sendId == mgr.myTeamInfo.m_infos[k].m_playerID)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     void CheckFriendBuff(List<Friend2InfoSimple> allFriends)
