@@ -132,7 +132,7 @@ public class NewteamChatPanel : MonoBehaviour
             m_htmlOffY = y;
 
             UIScrollView scroller = HTMLParent.GetComponentInParent<UIScrollView>();
-            CheckMax(HTMLParent, scroller, panel);
+            CheckMax(html.transform, scroller, panel);
             this.StartCoroutine(SetScrollAmount(scroller));
         }
 
@@ -178,6 +178,7 @@ public class NewteamChatPanel : MonoBehaviour
         if (Singleton<FriendsManager>.Instance.IsInBlack(msg.m_senderID))
         {
             Debug.Log("Ignore msg from blacklist" + msg.m_content);
+            m_lastMsgKey = ik;
             return;
         }
 
