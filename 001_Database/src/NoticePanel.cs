@@ -689,11 +689,11 @@ public class NoticePanel : UIScene
                                                 _dTemp[_itemID] = _itemCount;
                                             }
                                             // This runs once for every entry in the items array,
-                                            // so the same key gets added repeatedly; the shared
-                                            // _dTemp holds every parsed item. Entries whose id or
+                                            // so the same key is set repeatedly to the shared
+                                            // _dTemp, which holds every parsed item. Entries whose id or
                                             // count fail to parse are left out of _dTemp, and a
                                             // repeated item id keeps the last count.
-                                            _eN.items.Add((Byte)GS2U_XmlNoticeResponse.NoticeType.ITEM, _dTemp);
+                                            _eN.items[(Byte)GS2U_XmlNoticeResponse.NoticeType.ITEM] = _dTemp;
                                         }
                                     }
                                     // Only notices that have an "items" node are kept.
@@ -723,6 +723,8 @@ public class NoticePanel : UIScene
         }
     }
 
+    private Texture2D m_loadedPicTexture = null;
+
     private void _LoadTexture(string path, UITexture trans)
     {
         if (File.Exists(path))
@@ -737,6 +739,11 @@ public class NoticePanel : UIScene
                 temp.LoadImage(bytes);
             }
             trans.mainTexture = temp;
+            if (m_loadedPicTexture != null)
+            {
+                UnityEngine.Object.Destroy(m_loadedPicTexture);
+            }
+            m_loadedPicTexture = temp;
         }
     }
 
