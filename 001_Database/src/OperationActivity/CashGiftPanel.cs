@@ -144,8 +144,9 @@ namespace OperationActivity
             {
                 Singleton<OperationActivityManager>.Instance.RequestBusinessInfo(OperationActivityType.CashGiftBag);
             }
-            // Adding after the request relies on the reply arriving later; each call adds another
-            // subscription, removed only in OnPreDestroy.
+            // Adding after the request relies on the reply arriving later; an earlier subscription
+            // is removed first so only one remains, removed in OnPreDestroy.
+            Singleton<OperationActivityManager>.Instance.OnPlayerBusinessInfoBack -= ReceivePlayerData;
             Singleton<OperationActivityManager>.Instance.OnPlayerBusinessInfoBack += ReceivePlayerData;
         }
 
@@ -171,9 +172,9 @@ namespace OperationActivity
             {
                 case OperationActivityType.CashGiftBag:
                 case OperationActivityType.OnlinePromotion:
-                    OnePanelNum = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.OnlinePromotion)[0].business.m_claimNum;
                     if (type == OperationActivityType.OnlinePromotion)
                     {
+                        OnePanelNum = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.OnlinePromotion)[0].business.m_claimNum;
                         // The daily offer is skipped if hidden for today or if the player's first
                         // claim count already meets the limit.
                         if (isshow == false || (info.m_claimNum != null && info.m_claimNum[0].m_claimNum >= OnePanelNum))
