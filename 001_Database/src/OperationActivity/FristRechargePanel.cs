@@ -126,6 +126,7 @@ namespace OperationActivity
             // Must run first: it picks CurPanelInfo and sets state, which every later init step
             // reads.
             GetCurPlayerIndex();
+            if (infoList == null) return;
             IntiStatic();
             IntiAward();
             IntiDes();
@@ -371,7 +372,7 @@ namespace OperationActivity
             }
 
             // Nothing left to claim, so the panel closes instead of showing an empty tier.
-            if (temp.Count <= 0) { Close(); return; }
+            if (temp.Count <= 0) { infoList = null; Close(); return; }
 
             infoList = temp;
             curid = (int)temp[0].business.m_id;
@@ -475,9 +476,8 @@ namespace OperationActivity
 
         private void Clear()
         {
-            // Removing children while the index moves forward skips every other child, so some BG0
-            // children can be left behind.
-            for (int i = 0; i < Static.FindChild("BG0").childCount; i++)
+            // Removes BG0 children from the last index down so none are skipped.
+            for (int i = Static.FindChild("BG0").childCount - 1; i >= 0; i--)
             {
                 UnityEngine.Object.DestroyImmediate(Static.FindChild("BG0").GetChild(i).gameObject);
             }
