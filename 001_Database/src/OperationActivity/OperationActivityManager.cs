@@ -558,7 +558,7 @@ namespace OperationActivity
             List<OperationActivityInfo> listinfo = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.GrowthFundGet);
             // Claims are checked only once the fund is bought; any entry whose level is reached
             // and which has no claim record turns the dot on.
-            if (activesInfo.m_claimNum != null)//说明是已经激活了购买等级基金
+            if (activesInfo.m_claimNum != null && listinfo != null)//说明是已经激活了购买等级基金
             {
                 for (int i = 0; i < listinfo.Count; i++)
                 {
