@@ -225,6 +225,20 @@ namespace OperationActivity
                     continue;
                 }
 
+                // The shared growth fund tab stays while either of its types is valid, as in
+                // CreateDynamicToggle.
+                if (operationActivityType == OperationActivityType.GrowthFundActive
+                    || operationActivityType == OperationActivityType.GrowthFundGet)
+                {
+                    if (!(OperationActivityManager.Instance.m_openActivity.Contains(OperationActivityType.GrowthFundActive) && IsValidToggle(OperationActivityType.GrowthFundActive))
+                        && !(OperationActivityManager.Instance.m_openActivity.Contains(OperationActivityType.GrowthFundGet) && IsValidToggle(OperationActivityType.GrowthFundGet)))
+                    {
+                        DestroyToggle(OperationActivityType.GrowthFundActive);
+                    }
+
+                    continue;
+                }
+
                 data = OperationActivityManager.Instance.GetDataByType(operationActivityType);
 
                 if (data == null)
@@ -382,8 +396,12 @@ namespace OperationActivity
                 }
             }
 
-            // With no match, it falls back to the first tab. This assumes at least one tab exists,
-            // since GetChild(0) throws on an empty list.
+            // With no match, it falls back to the first tab. With no tabs, nothing is opened.
+            if (togglelist.childCount == 0)
+            {
+                return;
+            }
+
             togglelist.transform.GetChild(0).GetComponent<UIToggle>().SetValue(true);
             OnClick_MainToggle(togglelist.transform.GetChild(0).gameObject);
         }
@@ -514,9 +532,9 @@ namespace OperationActivity
         public void OpenPanel(OperationActivityType type, GS2U_BusinessPlayerInfo info = null)
         {
             // A reply is handled only after a tab click sets isclick, so replies that arrive
-            // unasked are ignored. GrowthFundGet passes regardless because the growth fund page
-            // needs both replies and the second may arrive after isclick was cleared.
-            if (!isclick && type != OperationActivityType.GrowthFundGet)
+            // unasked are ignored. GrowthFundGet passes while the growth fund is current because
+            // its page needs both replies and the second may arrive after isclick was cleared.
+            if (!isclick && !(type == OperationActivityType.GrowthFundGet && m_curOpenType == OperationActivityType.GrowthFundActive))
             {
                 return;
             }
