@@ -296,7 +296,7 @@ namespace OperationActivity
             //累计充值左半边
             if (m_curType == OperationActivityType.CumulativeRecharge)
             {
-                string progress = "(" + m_curPlayerInfo.m_claimGold + "/" + curBusiness.m_claimGold + ")";
+                string progress = "(" + (m_curPlayerInfo != null ? m_curPlayerInfo.m_claimGold.ToString() : "0") + "/" + curBusiness.m_claimGold + ")";
                 // The m_des format string gets the tier target as {0} and the "(current/target)"
                 // progress text as {1}.
                 nodeObj.transform.Find("LeftInfo/Describe").GetComponent<UILabel>().text = string.Format(curBusiness.m_des, curBusiness.m_claimGold, progress);
@@ -304,7 +304,7 @@ namespace OperationActivity
             else if (m_curType == OperationActivityType.RechargeRebate)
             {
                 uint value = 0;
-                if (m_curPlayerInfo.m_claimConsume != null)
+                if (m_curPlayerInfo != null && m_curPlayerInfo.m_claimConsume != null)
                 {
                     m_curPlayerInfo.m_claimConsume.ForEach((go) =>
                     {
@@ -475,6 +475,7 @@ namespace OperationActivity
             if(type == m_curType)
             {
                 m_curPlayerInfo = info;
+                if (m_curInfoList == null) return;
                 DivideInfo();
                 MainListShow();
             }
