@@ -318,9 +318,11 @@ public class PathBlockComponent : MonoBehaviour
 
     public void UpdateWeightPathGridData(int rowPos, int columnPos)
     {
-        // The weight grid is allocated once, at the grid size at that moment. A later change in
-        // grid size does not reallocate it.
-        if (m_mergedWeightPathGrid == null)
+        // The weight grid is allocated at the grid size at that moment, and reallocated when the
+        // grid size changes.
+        if (m_mergedWeightPathGrid == null
+        || m_mergedWeightPathGrid.GetLength(0) != m_gird.m_numberOfRows
+        || m_mergedWeightPathGrid.GetLength(1) != m_gird.m_numberOfColumns)
         {
             m_mergedWeightPathGrid = new byte[m_gird.m_numberOfRows, m_gird.m_numberOfColumns];
         }
@@ -337,7 +339,9 @@ public class PathBlockComponent : MonoBehaviour
 
     public void UpdateWeightPathGridData()
     {
-        if (m_mergedWeightPathGrid == null)
+        if (m_mergedWeightPathGrid == null
+        || m_mergedWeightPathGrid.GetLength(0) != m_gird.m_numberOfRows
+        || m_mergedWeightPathGrid.GetLength(1) != m_gird.m_numberOfColumns)
         {
             m_mergedWeightPathGrid = new byte[m_gird.m_numberOfRows, m_gird.m_numberOfColumns];
         }
