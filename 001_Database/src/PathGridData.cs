@@ -1064,16 +1064,28 @@ public class PathGridData
         int numOfMaskColumn = (numberOfColumns + 32) / 32;
 
         // Sections are located by the absolute offsets from the header rather than read in
-        // sequence. The merged, height and baked sections are always read, even when the file was
-        // written without grid data and the offsets are -1.
-        r.BaseStream.Seek(_mergedDataOffset, SeekOrigin.Begin);
-        byte[] raw_mergedData = r.ReadBytes(rowMaskColumnNum);
+        // sequence. When the file was written without grid data and the offsets are -1, the merged,
+        // height and baked sections are left zero-filled.
+        byte[] raw_mergedData = new byte[rowMaskColumnNum];
+        if (_mergedDataOffset >= 0)
+        {
+            r.BaseStream.Seek(_mergedDataOffset, SeekOrigin.Begin);
+            raw_mergedData = r.ReadBytes(rowMaskColumnNum);
+        }
 
-        r.BaseStream.Seek(_heightMapOffset, SeekOrigin.Begin);
-        byte[] raw_heightMap = r.ReadBytes(heightMapSize);
+        byte[] raw_heightMap = new byte[heightMapSize];
+        if (_heightMapOffset >= 0)
+        {
+            r.BaseStream.Seek(_heightMapOffset, SeekOrigin.Begin);
+            raw_heightMap = r.ReadBytes(heightMapSize);
+        }
 
-        r.BaseStream.Seek(_bakedDataOffset, SeekOrigin.Begin);
-        byte[] raw_bakedData = r.ReadBytes(rowMaskColumnNum);
+        byte[] raw_bakedData = new byte[rowMaskColumnNum];
+        if (_bakedDataOffset >= 0)
+        {
+            r.BaseStream.Seek(_bakedDataOffset, SeekOrigin.Begin);
+            raw_bakedData = r.ReadBytes(rowMaskColumnNum);
+        }
 
         byte[] raw_userData = null;
         // User data and weight data are optional. A size of zero in the header leaves the matching
