@@ -89,7 +89,7 @@ public class PathHintMgr : MonoBehaviour
                 var Pos = localPlayer.position2d;
                 // The last node can differ from the path end, because arrows load asynchronously
                 // and the list may still be empty or only partly filled.
-                if (Vector2.Distance(Pos, m_pathNodeList[m_pathNodeList.Count - 1].pos) < m_disCondition)
+                if (m_pathNodeList.Count > 0 && Vector2.Distance(Pos, m_pathNodeList[m_pathNodeList.Count - 1].pos) < m_disCondition)
                 {
                     ClearPathList();
                     return;
@@ -197,9 +197,10 @@ public class PathHintMgr : MonoBehaviour
             }
 
 
-            // The callback may run after the loop has finished, so lastNode and lastRotation are
-            // captured variables shared by every callback. The rotation used for the last arrow
-            // depends on the order in which the callbacks complete.
+            // The callback may run after the loop has finished, so each callback reads its own copy
+            // of lastNode, while lastRotation is a captured variable shared by every callback. The
+            // rotation used for the last arrow depends on the order in which the callbacks complete.
+            bool isLastNode = lastNode;
             Singleton<VFXManager>.Instance.LoadVFX<VFXffect>(
            m_vfxPath, false, (vfx, arrobj) =>
            {
@@ -207,7 +208,7 @@ public class PathHintMgr : MonoBehaviour
                {
                    vfx.gameObject.layer = 18;
                    vfx.transform.position = pos;
-                   if (!lastNode)
+                   if (!isLastNode)
                    {
                        vfx.transform.LookAt(nextPos);
                        lastRotation = vfx.transform.rotation;
@@ -356,6 +357,7 @@ public class PathHintMgr : MonoBehaviour
                 lastNode = true;
             }
 
+            bool isLastNode = lastNode;
             Singleton<VFXManager>.Instance.LoadVFX<VFXffect>(
                m_vfxPath, false, (vfx, arrobj) =>
                {
@@ -363,7 +365,7 @@ public class PathHintMgr : MonoBehaviour
                    {
                        vfx.gameObject.layer = 18;
                        vfx.transform.position = pos;
-                       if (!lastNode)
+                       if (!isLastNode)
                        {
                            vfx.transform.LookAt(nextPos);
                            lastRotation = vfx.transform.rotation;
