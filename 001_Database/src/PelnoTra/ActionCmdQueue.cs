@@ -330,8 +330,7 @@ namespace PelnoTra
                 {
                     if (path.Count == 1)
                         HandleStopMove(path[0]);
-                    else
-                        return;
+                    return;
                 }
 
                 bool bHandled = false;
@@ -557,6 +556,7 @@ namespace PelnoTra
                         ctrl.QueueActionImmediately(it.Value);
                     it.Next();
                 }
+                m_passiveInput.Clear();
             }
 
             // Player input is taken only for the local character, and only when the controller has
