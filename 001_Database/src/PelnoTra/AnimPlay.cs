@@ -32,8 +32,10 @@ namespace PelnoTra
 				}
 			}
 
-			// If there is no command, m_animDef is still null at this point and the name lookup
-			// dereferences it.
+			// If there is no command, m_animDef is still null at this point and there is nothing to play.
+			if (m_animDef == null)
+				return false;
+
 			var clipState = m_host.animation.GetAnimationState(m_animDef.name);
 			return m_host.skin.Play(m_animDef.name, m_animDef.wrapMode, (m_animDef.isCrossFade || m_host.animation.IsPlaying()), m_animDef.crossFadeTime, m_animDef.speed, 0);
 		}
