@@ -283,10 +283,14 @@ namespace PelnoTra
 					else if (lodLevel != ModelLODLevel.Hide)
 					{
 						//LOD is not acceptable, but model is not hidden. Possibly corpse. Load sfx async.
+						m_vfxAsyncGUID = 1;
 						Singleton<VFXManager>.Instance.LoadVFX<VFXffect>(srcPath, false, (vfx, arr) =>
 						{
 							if (vfx != null)
 								vfx.Finish(false);
+							if (m_vfxAsyncGUID == 0)
+								return;
+							m_vfxAsyncGUID = 0;
 							// Find slot again
 							PelroTo.VFX.VFXHelper.PlayEntitySlotVFX(Owner, m_sfx, m_slot, out this.m_vfxId, true, null, 1.0f, m_scale);
 						});
