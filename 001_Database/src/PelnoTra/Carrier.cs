@@ -22,7 +22,7 @@ namespace PelnoTra
         public const int DefaultMaxCount = 15;
         /// <summary>
         /// Shared across all carriers. Uninitialize decrements it, so every removed carrier lowers
-        /// the count by one; nothing in this class increments it.
+        /// the count by one; InitializeCustom increments it for every initialized carrier.
         /// </summary>
         protected static int m_activeCount = 0;
         protected static int m_maxCount = DefaultMaxCount;
@@ -175,6 +175,7 @@ namespace PelnoTra
             UnityUtils.SetLayerRecursively(transform, LayerUtils.UnselectableObj);
 
             ResetResource();
+            ++m_activeCount;
             return true;
         }
 
