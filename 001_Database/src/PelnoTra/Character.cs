@@ -1471,8 +1471,8 @@ namespace PelnoTra
                     }
                     if (isDead)
                     {
-                        // The lookup uses the target's life index, not this character's.
-                        if (scene.IsCachedDeadMsg(code, objChar.lifeIndex))
+                        // The lookup uses this character's own life index.
+                        if (scene.IsCachedDeadMsg(code, lifeIndex))
                         {
                             OnDeadResponse();
                         }
@@ -1483,7 +1483,7 @@ namespace PelnoTra
                             cm.m_msg = msg;
                             cm.m_type = 0;
                             cm.m_deadCode = code;
-                            scene.InsertCachedDeadlyMsg(cm, objChar.lifeIndex);
+                            scene.InsertCachedDeadlyMsg(cm, lifeIndex);
                         }
                     }
                 }
