@@ -1170,8 +1170,10 @@ namespace PelnoTra
             confirmButton.buttonDelegate = (go) =>
             {
                 //由于特殊原因导致体型错乱
+                Character inviter = WorldState.activeScene.entities.FindByID(msg.m_srcRoleID) as Character;
                 if (WorldState.activeScene.GetLocalPlayer().pfsm.IsExistState(FSMStateDef.Distortion_21)
-                    && WorldState.activeScene.GetLocalPlayer().logicScale != (WorldState.activeScene.entities.FindByID(msg.m_srcRoleID) as Character).logicScale)
+                    && inviter != null
+                    && WorldState.activeScene.GetLocalPlayer().logicScale != inviter.logicScale)
                 {
                     SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.distortion_pet_togeter_text2));
 
