@@ -73,7 +73,7 @@ namespace PelnoTra
             Character character = this.character;
             if (character != null)
             {
-                if (character.props != null)
+                if (character.props != null && character.animation != null)
                 {
                     // The animation speed follows the dash-to-walk speed ratio, capped at 2x.
                     character.animation.SetCurrentSpeed(Mathf.Min(m_speedScale, 2f));
