@@ -162,16 +162,19 @@ namespace PelnoTra
 
         /// <summary>
         /// Items are added in order with the same starting delay, so they run out in order. Only
-        /// the head's delay needs checking, and items behind it are decremented only once the head
-        /// is gone.
+        /// the head's delay needs checking, though every item's delay is decremented on each tick.
         /// </summary>
         public void Tick(float dt, System.Action<Scene, Network.Messages.GS2U_BroadcastDisapear> handler)
         {
+            for (LinkedListNode<DisapearMsgCacheItem> node = m_queue.First; null != node; node = node.Next)
+            {
+                node.Value.m_delay -= dt;
+            }
+
             LinkedListNode<DisapearMsgCacheItem> current = m_queue.First;
             while (null != current)
             {
                 DisapearMsgCacheItem item = current.Value;
-                item.m_delay -= dt;
 
                 // break to opt code
                 if (item.m_delay > 0.0f)
