@@ -153,8 +153,8 @@ namespace PelnoTra
 			
 
 			_localPlayer.position = destinationPos;
-			// Only the y component of the quaternion is passed here as an Euler angle.
-			_localPlayer.rotation = Quaternion.Euler(0, _localPlayer.rotation.y, 0);
+			// Only the yaw Euler angle is kept here; pitch and roll are cleared.
+			_localPlayer.rotation = Quaternion.Euler(0, _localPlayer.rotation.eulerAngles.y, 0);
 			var pct = (m_host as LocalPlayer).actionCmdController as PlayerController;
 			// A pending move target replaces the landing point, so the player keeps walking where
 			// it was headed.
