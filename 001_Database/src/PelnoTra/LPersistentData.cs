@@ -162,7 +162,7 @@ namespace PelnoTra
         {
             // Only an empty, in-range slot is written; an occupied slot is left as it is and false
             // is returned.
-            if (index < petPosIndexList.Count && petPosIndexList[index] == 0 && index >= 0)
+            if (index >= 0 && index < petPosIndexList.Count && petPosIndexList[index] == 0)
             {
                 petPosIndexList[index] = petCode;
                 return true;
