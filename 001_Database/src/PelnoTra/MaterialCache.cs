@@ -77,13 +77,13 @@ namespace PelnoTra
             if (mat == null)
                 return false;
 
-            if (m_materials != null)
+            if (m_materials == null)
                 return false;
 
-            List<Material> list = Get(groupName);
-            if (list != null && list.Count > 0)
+            List<Material> list = String.IsNullOrEmpty(groupName) ? null : Get(groupName);
+            if (String.IsNullOrEmpty(groupName) || (list != null && list.Count > 0))
             {
-                if (String.IsNullOrEmpty(groupName))
+                if (!String.IsNullOrEmpty(groupName))
                 {
                     return list.Remove(mat);
                 }
