@@ -390,10 +390,14 @@ namespace PelnoTra
 						{
 							// Without action linking only the last damage entry is applied. With
 							// linking, entries apply one at a time up to skill.hitCount.
-							result.excuted = hd.m_damageHp.Count>1?hd.m_damageHp.Count-1:0;
-							PlayOnHitWithResult(hd);
-							owner.OnHandleAttackResult(result,result.excuted);
-							result.excuted++;
+							int last = hd.m_damageHp.Count>1?hd.m_damageHp.Count-1:0;
+							if(result.excuted <= last)
+							{
+								result.excuted = last;
+								PlayOnHitWithResult(hd);
+								owner.OnHandleAttackResult(result,result.excuted);
+								result.excuted++;
+							}
 						}
 						else if(result.excuted < skill.hitCount)
 						{
