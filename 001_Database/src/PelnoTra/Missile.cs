@@ -249,10 +249,14 @@ namespace PelnoTra
 					{
 						// With unlinked damage only the last segment is shown: three segments play
 						// index 2, and zero or one segment plays index 0.
-						each.excuted = (ar.m_damageHp.Count > 1 ? ar.m_damageHp.Count - 1 : 0);
-						PlayOnHitWithResult(ar);
-						owner.OnHandleAttackResult(each, each.excuted);
-						each.excuted++;
+						int lastIndex = (ar.m_damageHp.Count > 1 ? ar.m_damageHp.Count - 1 : 0);
+						if(each.excuted <= lastIndex)
+						{
+							each.excuted = lastIndex;
+							PlayOnHitWithResult(ar);
+							owner.OnHandleAttackResult(each, each.excuted);
+							each.excuted++;
+						}
 					}
 					else if(each.excuted < skill.hitCount)
 					{
