@@ -169,11 +169,12 @@ namespace PelnoTra
 		private static RecordGroup GetGroup(string groupName, string poolName = null)
 		{
 			RecordGroup group = null;
-			if (!s_loadedHistoryRecord.TryGetValue(groupName, out group))
+			string recordKey = string.Format("{0}-{1}", poolName, groupName);
+			if (!s_loadedHistoryRecord.TryGetValue(recordKey, out group))
 			{
 				group = new RecordGroup();
 				group.poolName = poolName;
-				s_loadedHistoryRecord.Add(groupName, group);
+				s_loadedHistoryRecord.Add(recordKey, group);
 			}
 
 			return group;
