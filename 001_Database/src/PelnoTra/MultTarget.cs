@@ -228,10 +228,14 @@ namespace PelnoTra
 								{
 									// Last segment only, as in Missile: three segments play index
 									// 2.
-									each.excuted = (each.result.m_damageHp.Count > 1 ? each.result.m_damageHp.Count - 1 : 0);
-									PlayOnHitWithResult(each.result);
-									owner.OnHandleAttackResult(each, each.excuted);
-									each.excuted++;
+									int lastSegment = (each.result.m_damageHp.Count > 1 ? each.result.m_damageHp.Count - 1 : 0);
+									if(each.excuted <= lastSegment)
+									{
+										each.excuted = lastSegment;
+										PlayOnHitWithResult(each.result);
+										owner.OnHandleAttackResult(each, each.excuted);
+										each.excuted++;
+									}
 								}
 								else if(each.excuted < skill.hitCount)
 								{
