@@ -88,8 +88,8 @@ namespace PelnoTra
 
         /// <summary>
         /// Returns false and leaves pos unchanged for ids other than the four handled here.
-        /// MoveStop, MoveTo and Dash read the first Vector2 written into the command. MoveTo
-        /// therefore yields its start, not its end.
+        /// MoveStop and Dash read the first Vector2 written into the command. MoveTo reads the
+        /// second, so it yields its end.
         /// </summary>
         public static bool GetFinalPosition(ActionCmd cmd, ref Vector2 pos)
         {
@@ -108,10 +108,10 @@ namespace PelnoTra
                     {
                         List<Vector2> ptlist = cmd.GetUserData() as List<Vector2>;
                         // pos changes only when the MoveNavTo path has at least two points, and
-                        // then it takes the first point. true is still returned otherwise.
+                        // then it takes the last point. true is still returned otherwise.
                         if (ptlist != null && ptlist.Count >= 2)
                         {
-                            pos = ptlist[0];
+                            pos = ptlist[ptlist.Count - 1];
                         }
                     }
                     break;
@@ -119,6 +119,7 @@ namespace PelnoTra
                     {
                         using (var reader = cmd.CreateReader())
                         {
+                            reader.Read<Vector2>();
                             pos = reader.Read<Vector2>();
                         }
                     }
@@ -227,8 +228,8 @@ namespace PelnoTra
 
         public static List<Vector2> GetMoveInfoPathList(GS2U_MoveInfo msg)
         {
-            // A null message or a null position list gives null and takes nothing from the pool.
-            var msgPathList = (msg == null || msg.m_posInfos == null) ? null : Path2dPool.sharedInstance.Allocate(msg.m_posInfos.Count);
+            // A null message or a null or empty position list gives null and takes nothing from the pool.
+            var msgPathList = (msg == null || msg.m_posInfos == null || msg.m_posInfos.Count == 0) ? null : Path2dPool.sharedInstance.Allocate(msg.m_posInfos.Count);
             if (msgPathList == null)
             {
                 return null;
