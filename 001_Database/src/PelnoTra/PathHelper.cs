@@ -253,7 +253,7 @@ namespace PelnoTra
                     // The length check bounds the far end: v0 may not be longer than the segment.
                     // With segment (0,0)-(2,0) and point (1,0), dist is 0 and 1 <= 4, so the index
                     // is 0.
-                    if (Mathf.Abs(dist) < Epsilon_DisSq && v0.sqrMagnitude <= sqrMagni)
+                    if (Mathf.Abs(dist) < Epsilon_PointOnPath && v0.sqrMagnitude <= sqrMagni)
                     {
                         ret = i;
                         break;
