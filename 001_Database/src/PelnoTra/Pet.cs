@@ -460,8 +460,8 @@ namespace PelnoTra
                 cache.m_msg = deadMsg;
                 cache.m_timestamp = UnityEngine.Time.time;
                 cache.m_lifeIndex = lifeIndex;
-                // This cache entry is stored as a non-sleep record for the current life index.
-                cache.m_isSleep = false;
+                // This cache entry is stored as a sleep record for the current life index.
+                cache.m_isSleep = true;
 
                 scene.deadCaches.AddLast(cache);
 
@@ -508,7 +508,6 @@ namespace PelnoTra
                         skillInfo.m_id = (uint)id;
                         skillInfo.m_level = 1;
                         skillInfo.m_remainCD = 0;
-                        initInfo.m_skills.Add(skillInfo);
                         if (!initInfo.m_skills.Contains(skillInfo))
                         {
                             initInfo.m_skills.Add(skillInfo);
@@ -583,7 +582,7 @@ namespace PelnoTra
                         }
                         // The first unlocked skill whose proto is marked Unnormal becomes the
                         // general skill.
-                        if (proto.m_baseData.Unnormal  == 1 && m_skills.generalSkill == null)
+                        if (proto != null && proto.m_baseData.Unnormal  == 1 && m_skills.generalSkill == null)
                         {
                             m_skills.generalSkill = skillInfo;
                         }
@@ -899,7 +898,7 @@ namespace PelnoTra
                 if (role != null)
                 {
                     int spareIndex = LPersistentData.SparePosIndex();
-                    if (spareIndex != -1 && LPersistentData.SetPosIndex(role.code, spareIndex))
+                    if (spareIndex != -1 && LPersistentData.SetPosIndex(this.code, spareIndex))
                     {
                         m_posIndexId = spareIndex;
                     }
@@ -1578,7 +1577,7 @@ namespace PelnoTra
                         LPersistentData.RemovePosIndex(m_posIndexId);
                     }
                     //帮助：有空闲位置，那么设置持久化的映射列表
-                    if ((m_posIndexId != -1) && LPersistentData.SetPosIndex(this.code, value))
+                    if ((value != -1) && LPersistentData.SetPosIndex(this.code, value))
                     {
                         m_posIndexId = value;
                     }
