@@ -337,7 +337,7 @@ namespace PelnoTra.PetBT
                 // needed.
                 result = !CalBattleCurPos(o);
 
-                if (CheckReplan(owner, target) && !result)
+                if (!CheckReplan(owner, target) && !result)
                 {
                     m_targetBeforePos = target.position;
                     PetReplanPath(owner, o.controller, m_curTargetPosition,
