@@ -1203,10 +1203,10 @@ namespace PelnoTra.PlayerBT
             {
                 if (null != m_attackTarget)
                 {//先通过判断m_attackTarget.model 是否为null，如果为null表示这个m_attackTarget已经不可用了 那么设置成null 要求重新搜索新目标  否则此处可能会导致更新暂停
-                    // Precedence makes this (model gone AND target lock on) OR dead/asleep; with
-                    // the lock off, a target whose model is gone is kept. Erasing here re-runs
+                    // A target whose model is gone, or that is dead/asleep, is dropped. Erasing
+                    // here re-runs
                     // target search when auto-attack is on.
-                    if (null == m_attackTarget.model && lockedAttackFlag || m_attackTarget.IsDeadOrSleep())
+                    if (null == m_attackTarget.model || m_attackTarget.IsDeadOrSleep())
                     {
                         Erase_AttackTarget();
                     }
