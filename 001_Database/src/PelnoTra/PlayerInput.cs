@@ -324,21 +324,18 @@ namespace PelnoTra {
                 return true;
             }
 
-            // The signed angle from world forward is taken on the XZ plane, and it is negative
-            // when dir points toward -x. It is wrapped into (-90°, 90°) before it picks one of the
-            // two axis candidates.
-            var angle = Mathf.Acos(Vector3.Dot(Dir, Vector3.forward));
-            if (dir.x < 0) { angle = -angle; }
+            // The clockwise angle from world forward is taken on the XZ plane in degrees and
+            // brought into [0°, 360°). Its quadrant picks one of the four pairs of axis
+            // candidates.
+            var angle = Mathf.Atan2(Dir.x, Dir.z) * Mathf.Rad2Deg;
 
-            //校正大于90度的情况，取余数
-            if (angle > MathLib.Ninety) {
-                angle %= MathLib.Ninety;
-            } else if (angle < -MathLib.Ninety) {
-                angle %= -MathLib.Ninety;
+            //校正负角度，映射到0到360度
+            if (angle < 0f) {
+                angle += 360f;
             }
 
             // The remap tables are indexed by this quotient, so the index must stay within 0..3.
-            var index = (int)(angle / MathLib.Ninety);
+            var index = Mathf.Clamp((int)(angle / 90f), 0, 3);
 
             var dirRemapX = _dirRemapX[index];
             var dirRemapZ = _dirRemapZ[index];
