@@ -381,6 +381,7 @@ namespace PelnoTra
 
         public void ResetAnimationLength(SkillState skillState, float animLen = 0f)
         {
+            m_animCurrTime = 0f;
             if (animLen <= 0f)
             {                
                 m_animLength = GetAnimationTime(skillState);
