@@ -1883,7 +1883,7 @@ namespace PelnoTra
         public uint GetSkillInfo(int id)
         {
             uint skillLevel = 0;
-            if (m_baseInfos != null)
+            if (m_baseInfos != null && m_baseInfos.Contains(id, DataType.From))
             {
                 skillLevel = m_baseInfos.Get<SkillInfo>(id).m_level;
             }
