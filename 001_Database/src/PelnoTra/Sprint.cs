@@ -169,9 +169,8 @@ namespace PelnoTra
         }
 
         /// <summary>
-        /// Runs at most once per activation, guarded by m_excuted. The duration comes from
-        /// targetLength, the straight-line distance set in SprintToPosition, rather than from the
-        /// walked path length.
+        /// Runs at most once per activation, guarded by m_excuted. The duration comes from the
+        /// walked path length returned by the navigator.
         /// </summary>
         public void PlaySprintEffect(float m_x, float m_y)
         {
@@ -188,9 +187,9 @@ namespace PelnoTra
             {
                 m_plistPos = resultPath;
 
-                float distance = targetLength;
+                float distance = CalcDistance();
 
-                // Example: targetLength = 6 and SprintSpeed = 15 give a duration of 0.4 s.
+                // Example: a path length of 6 and SprintSpeed = 15 give a duration of 0.4 s.
                 if (SprintSpeed != 0f)
                 {
                     m_durationTime = distance / SprintSpeed;
