@@ -253,10 +253,13 @@ namespace PelnoTra
                                 {
                                     // For single-segment damage, the result jumps to its last
                                     // damage entry and is applied in one go.
-                                    ar.excuted = ar.result.m_damageHp.Count > 1 ? ar.result.m_damageHp.Count - 1 : 0;
-                                    PlayOnHitWithResult(ar.result);
-                                    owner.OnHandleAttackResult(ar, ar.excuted);
-                                    ar.excuted++;
+                                    if (ar.excuted < Math.Max(ar.result.m_damageHp.Count, 1))
+                                    {
+                                        ar.excuted = ar.result.m_damageHp.Count > 1 ? ar.result.m_damageHp.Count - 1 : 0;
+                                        PlayOnHitWithResult(ar.result);
+                                        owner.OnHandleAttackResult(ar, ar.excuted);
+                                        ar.excuted++;
+                                    }
                                 }
                                 //动作伤害
                                 else if (ar.excuted < skill.hitCount)
