@@ -50,9 +50,9 @@ namespace PelnoTra
             if (obj != null)
             {
                 m_objInfo = obj;
-                // collect_time is in milliseconds; 2500 / 1000 gives 2 seconds because both are
-                // integers, so the fractional part is lost.
-                m_maxReadTime = obj.collect_time / timeRatio;
+                // collect_time is in milliseconds; 2500 / 1000f gives 2.5 seconds because the
+                // division is done in floating point, so the fractional part is kept.
+                m_maxReadTime = obj.collect_time / (float)timeRatio;
             }
         }
         protected override void SetReadBarStr()
