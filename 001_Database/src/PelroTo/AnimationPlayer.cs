@@ -129,9 +129,9 @@ namespace PelroTo
         /// </summary>
         public bool SetAnimationSpeed(float speed)
         {
-            // Clears all modifiers, including an active freeze, and sets the modifier value to the
-            // new speed as well.
-            m_modSpeed.Reset(speed);
+            // Clears all modifiers, including an active freeze, and sets the modifier value back to
+            // 1.0.
+            m_modSpeed.Reset(1.0f);
             if (m_animSpeed != speed)
             {
                 m_animSpeed = speed;
