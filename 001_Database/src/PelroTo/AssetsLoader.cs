@@ -277,7 +277,8 @@ namespace PelroTo
 					Int32.TryParse(secondarr[1], out time);
 					modelInfo = new ModelPathInfo(secondarr[0], time); 
 				}
-				lstModelPahtInfo.Add(modelInfo);
+				if(modelInfo != null)
+					lstModelPahtInfo.Add(modelInfo);
 			}
 		}
 		
