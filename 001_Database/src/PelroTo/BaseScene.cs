@@ -266,7 +266,7 @@ namespace PelroTo
             {
                 // The requested map's objects take the shared SceneObjectsName while active, and
                 // its own name is parked in m_sceneObjectName.
-                if (sceneParams.m_sceneObjects != null) {
+                if (sceneParams.m_sceneObjects != null && sceneParams.m_sceneObjects.name != SceneObjectsName) {
                     sceneParams.m_sceneObjectName = sceneParams.m_sceneObjects.name;
                     sceneParams.m_sceneObjects.name = SceneObjectsName;
                 }
