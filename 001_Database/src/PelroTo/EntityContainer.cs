@@ -241,7 +241,7 @@ public class EntityContainer
 				for (int i = 0; i < m_root.childCount; ++i) {
 					Transform typeRoot = m_root.GetChild(i);
 					if (typeRoot != null && typeRoot.childCount > 0) {
-						for (int j = 0; j < typeRoot.childCount; ++j) {
+						for (int j = typeRoot.childCount - 1; j >= 0; --j) {
 							typeRoot.GetChild(j).parent = null;
 						}
 					}
@@ -249,6 +249,7 @@ public class EntityContainer
 			}
 			UnityEngine.GameObject.Destroy(m_root.gameObject);
 			m_root = null;
+			m_typeRootDict.Clear();
 		}
 	}
 
