@@ -387,11 +387,9 @@ namespace PelroTo
                     Play("idle", WrapMode.Loop, true, 0.2f);
                     if (arrSkinTrans[(int)type] != null)
                     {
-                        var goSkin = this.arrSkinTrans[(int)SkinComponentsType.Body];
-                        // The Body's dispatcher is reset here even when a mount or GoddessShape
-                        // was loaded. If the Body is not loaded, goSkin is null and .gameObject
-                        // throws.
-                        ResetAnimEventDispatcher(SkinComponentsType.Body, goSkin.gameObject);
+                        var goSkin = this.arrSkinTrans[(int)type];
+                        // The dispatcher of the part that was just loaded is reset here.
+                        ResetAnimEventDispatcher(type, goSkin.gameObject);
                     }
                     break;
                 case SkinComponentsType.Head:
@@ -607,7 +605,7 @@ namespace PelroTo
                 {
                     trans = SlotTool.FindSlotTransform(arrSkinTrans[(int)SkinComponentsType.Body], subSkinSlot[i]);
                     // Sub-skins hang on slots of the Body itself, not of the mount.
-                    if (trans != null && subSkin[0].root.parent != trans)
+                    if (trans != null && subSkin[i] != null && subSkin[i].root.parent != trans)
                     {
                         subSkin[i].root.parent = trans;
                         // After re-parenting, the local scale is rescaled by the ratio of lossy
@@ -1129,6 +1127,9 @@ namespace PelroTo
                         changeCallback(1, t);
                 }
                 arrSkinTrans[i] = null;
+                SetupAnimationPlayer(t);
+                ResetBody(t);
+                ResetAnimEventDispatcher(t, null);
             }
             ResetShadow();
             ResetHudSlot();
