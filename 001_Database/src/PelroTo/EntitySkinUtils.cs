@@ -303,7 +303,7 @@ namespace PelroTo
                         Cfgfashion cfgWeapon = Cfgfashion.Get(equipData._fashionWeapon);
                         // With no fashion weapon this returns "", so no fashion path is added for
                         // the hand.
-                        if (cfgWeapon == null)
+                        if (cfgWeapon == null || string.IsNullOrEmpty(path))
                             return "";
 
                         // 去掉开头 /model/xxx 样式的末尾 /
