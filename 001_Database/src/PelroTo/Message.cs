@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Common;
 using Common.BitMsger;
@@ -307,9 +308,9 @@ namespace PelroTo
                 case DataType.Float:
                     {
                         float value = 0;
-                        // float.TryParse uses the current culture, so a '.' decimal text may fail
-                        // or read differently under a culture with a ',' decimal mark.
-                        if (float.TryParse(source, out value))
+                        // Parsed with the invariant culture, so '.' is always the decimal mark
+                        // whatever the current culture is.
+                        if (float.TryParse(source, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                         {
                             return value;
                         }
