@@ -405,7 +405,7 @@ namespace PelroTo
 
             /// <summary>
             /// A cell stops the ray when it is blocked, or when its weight exceeds AvoidWeight (4)
-            /// and its Manhattan distance from endPosition, compared directly with x and z, exceeds
+            /// and its Manhattan distance in cells from endPosition's cell exceeds
             /// AvoidWeightDis (2). Example: with endPosition (10, 10), cell (11, 12) is 3 away so
             /// weight 5 stops it; cell (11, 11) is 2 away and only a real block stops it.
             /// </summary>
@@ -420,7 +420,7 @@ namespace PelroTo
         private List<Vector2> SmoothPath(List<Vector2> input, Vector2 endPosition)
         {
             block_avoider.grid = m_pathWorld;
-            block_avoider.endPosition = endPosition;
+            block_avoider.endPosition = new Vector2(Mathf.Floor(endPosition.x * m_pathWorld.InvCellSize), Mathf.Floor(endPosition.y * m_pathWorld.InvCellSize));
 
             var predic_func = block_avoider.f;
             try
