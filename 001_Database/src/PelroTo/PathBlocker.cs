@@ -69,19 +69,15 @@ namespace PelroTo
         }
         PathBlocker(PathGridData grid, DynamicBlock shape, int instId = 0)
         {
-            // m_instId is still 0 here, so this always takes a generated id; the instId argument
-            // is not stored.
-            if (m_instId >= 0)
-                m_instId = GenId();
+            // A positive instId argument is stored; otherwise a generated id is taken.
+            m_instId = instId > 0 ? instId : GenId();
             m_grid = grid;
             m_blockShape = shape;
 
             List<int> convCells = m_blockShape.GetConverCells(grid);
 
             m_fillInfo = new List<CellInfo>(convCells.Count);
-            // Only with a positive instId are the cells' current blocked states recorded;
-            // otherwise each is recorded as unblocked, so Disable clears cells that were blocked
-            // before.
+            // Each cell's current blocked state is recorded so Disable can restore it.
             if (instId > 0)
             {
                 for (int i = 0; i < convCells.Count; i++)
@@ -99,7 +95,7 @@ namespace PelroTo
                     int column;
                     int row;
                     if (grid.GetCellCoord(convCells[i], out column, out row))
-                        m_fillInfo.Add(new CellInfo(column, row, false));
+                        m_fillInfo.Add(new CellInfo(column, row, grid.IsBlock_unsafe(column, row)));
                 }
             }
         }
