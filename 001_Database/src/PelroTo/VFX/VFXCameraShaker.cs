@@ -61,6 +61,8 @@ public class VFXCameraShaker : MonoBehaviour {
     Vector3 m_oriLocalPosition = Vector3.zero;
     Vector3 m_oriLocalScale = Vector3.one;
     Quaternion m_oriLocalRotation = Quaternion.identity;
+    Vector3 m_shakeOffset = Vector3.zero;
+    Vector3 m_shakenLocalPosition = Vector3.zero;
 
     public class ShakeTask {
         protected VFXCameraShaker parent;
@@ -203,9 +205,15 @@ public class VFXCameraShaker : MonoBehaviour {
                     totalV += pos;
                 }
             }
-            // Offsets accumulate onto the current position every frame and are not undone from the
-            // recorded originals.
-            m_transform.localPosition = this.transform.localPosition + totalV;
+            // The last frame's offset is taken back off unless the camera was moved since (the
+            // follow camera sets its position every frame), so offsets do not pile up.
+            Vector3 basePos = m_transform.localPosition;
+            if (basePos == m_shakenLocalPosition) {
+                basePos -= m_shakeOffset;
+            }
+            m_shakeOffset = totalV;
+            m_shakenLocalPosition = basePos + totalV;
+            m_transform.localPosition = m_shakenLocalPosition;
             int cur = m_shakeTaskList.Count - newCount;
             if (cur > 0) {
                 m_shakeTaskList.RemoveRange (newCount, cur);
