@@ -203,9 +203,9 @@ public class PersonalityPanelLogic : Singleton<PersonalityPanelLogic>
             return;
         }
         // The section buffer is kept between messages while the section count is unchanged, so
-        // chunks pile up until every slot is filled. A different count starts a fresh, empty
-        // buffer.
-        if (m_sectionPic == null ||m_sectionPic.Length != msg.m_sectionNum)
+        // chunks pile up until every slot is filled. A different count, or a buffer already
+        // holding a complete photo, starts a fresh, empty buffer.
+        if (m_sectionPic == null ||m_sectionPic.Length != msg.m_sectionNum || CheckPhotoComplete(m_sectionPic))
         {
             m_sectionPic = new List<byte>[msg.m_sectionNum];
         }
@@ -334,6 +334,7 @@ public class PersonalityPanelLogic : Singleton<PersonalityPanelLogic>
             {
                 if (m_tags == null)
                     m_tags = new List<string>();
+                m_tags = AddvalueAtListFirst(m_tags, m_readingTag);
             }
         }
     }
