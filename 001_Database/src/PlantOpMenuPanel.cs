@@ -114,7 +114,7 @@ public class PlantOpMenuPanel : UIScene
                 break;
         }
         furnInfo.text = furniture.Name;
-        plantInfo.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.home_plants6), cfg.name);
+        plantInfo.text = cfg == null ? "" : string.Format(Locale.TextManager.GetText_S(Locale.TextDef.home_plants6), cfg.name);
         stageInfo.text = info;
     }
 
