@@ -59,6 +59,7 @@ namespace PlayerInfo_Panel
         /// located the child objects.
         /// </summary>
         private bool hasLoaded;
+        private bool m_equipListDirty;
 
         private void Awake()
         {
@@ -107,6 +108,11 @@ namespace PlayerInfo_Panel
         private void OnEnable()
         {
             m_panelOpened = true;
+            if (m_equipListDirty && m_equipList != null)
+            {
+                m_equipListDirty = false;
+                m_equipList.UpdateAll(true);
+            }
             ResetPage();
         }
 
@@ -331,9 +337,13 @@ namespace PlayerInfo_Panel
 
         private void OnDressEquipUpdateAll(byte bagType)
         {
-            // Full refreshes are skipped while hidden; OnEnable's ResetPage re-selects the part
-            // when the panel comes back.
-            if (!isActiveAndEnabled) { return; }
+            // Full refreshes are deferred while hidden; OnEnable replays them and ResetPage
+            // re-selects the part when the panel comes back.
+            if (!isActiveAndEnabled)
+            {
+                if (bagType == (byte)ContainerType.Item_Location_Dress) { m_equipListDirty = true; }
+                return;
+            }
             if (bagType == (byte)ContainerType.Item_Location_Dress)
             {
                 m_equipList.UpdateAll(true);
