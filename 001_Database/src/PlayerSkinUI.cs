@@ -243,6 +243,8 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
         // 模型、装备
         SetEquips(visibleEquips);
 
+        SetEquip(EquipmentType.Wing, wingStage);
+
         // 时装
         SetFashion(fashionList);
 
@@ -305,7 +307,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
     {
         if (skin != null)
         {
-            skin.root.localEulerAngles = modelAngle;
+            skin.root.localEulerAngles = angle;
         }
     }
 
