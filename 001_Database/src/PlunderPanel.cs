@@ -18,6 +18,7 @@ public class PlunderPanel : UIScene
     /// </summary>
     private Dictionary<GameObject, int> m_PlunderBarDic = new Dictionary<GameObject, int>();
     private List<GameObject> m_PlunderBarList = new List<GameObject>();
+    private Dictionary<UILabel, string> m_ConsumptionFormat = new Dictionary<UILabel, string>();
 
     private Transform m_Offset;
     private GameObject m_PlunderProperty;
@@ -115,8 +116,9 @@ public class PlunderPanel : UIScene
         // Hides every bar first so a shorter list does not leave bars from the previous one
         // showing.
         clearData();
+        m_SequenceNumber = -1;
 
-        if (m_ReturnEscortList != null && m_ReturnEscortList.m_etlist != null)
+        if (m_ReturnEscortList != null && m_ReturnEscortList.m_etlist != null && m_ReturnEscortList.m_etlist.Count > 0)
         {
             m_NoPepole.gameObject.SetActive(false);
 
@@ -126,9 +128,15 @@ public class PlunderPanel : UIScene
                 this.m_PlunderBarDic[m_PlunderBarList[(int)i]] = (int)m_ReturnEscortList.m_etlist[i].m_sequenceNumber;
 
                 UILabel lable_Consumption = m_PlunderBarList[(int)i].transform.Find("Consumption_0").GetComponent<UILabel>();
-                // Formats the label's current text, so the prefab text must hold a {0} slot; a
-                // second call on the same label finds the slot already replaced.
-                lable_Consumption.text = string.Format(lable_Consumption.text, m_ReturnEscortList.m_etlist[i].m_roleName);
+                // Formats the label's original prefab text, which must hold a {0} slot; it is kept
+                // so later calls format from the same text.
+                string fmt;
+                if (!m_ConsumptionFormat.TryGetValue(lable_Consumption, out fmt))
+                {
+                    fmt = lable_Consumption.text;
+                    m_ConsumptionFormat[lable_Consumption] = fmt;
+                }
+                lable_Consumption.text = string.Format(fmt, m_ReturnEscortList.m_etlist[i].m_roleName);
 
                 UILabel lable_PlunderNum = m_PlunderBarList[(int)i].transform.Find("txtPlundernum_0").GetComponent<UILabel>();
 
@@ -166,7 +174,7 @@ public class PlunderPanel : UIScene
         Database.Cfgitem nItem = null;
         GoodGrid sysgood = null;
         // Ids below LargePack are the only ones looked up; for any other id sysgood stays null and
-        // the next lines throw.
+        // no icon is placed.
         bool isMoney = itemid < (int)UICommon.ItemType.LargePack;
         if (isMoney)
         {
@@ -176,16 +184,19 @@ public class PlunderPanel : UIScene
         {
             sysgood = GoodGrid.Create(nItem, count);
         }
-        sysgood.gameObject.name = itemid.ToString();
-        sysgood.transform.Find("Icon").GetComponent<UISprite>().depth = 9;
-        sysgood.transform.Find("Num").gameObject.SetActive(false);
-        sysgood.transform.Find("BG").GetComponent<UISprite>().depth = 8;
-        Transform nTransform = sysgood.transform;
-        nTransform.parent = parent.transform;
-        nTransform.localPosition = Vector3.zero;
-        nTransform.localRotation = Quaternion.identity;
-        nTransform.localScale = Vector3.one;
-        sysgood.gameObject.layer = parent.layer;
+        if (sysgood != null)
+        {
+            sysgood.gameObject.name = itemid.ToString();
+            sysgood.transform.Find("Icon").GetComponent<UISprite>().depth = 9;
+            sysgood.transform.Find("Num").gameObject.SetActive(false);
+            sysgood.transform.Find("BG").GetComponent<UISprite>().depth = 8;
+            Transform nTransform = sysgood.transform;
+            nTransform.parent = parent.transform;
+            nTransform.localPosition = Vector3.zero;
+            nTransform.localRotation = Quaternion.identity;
+            nTransform.localScale = Vector3.one;
+            sysgood.gameObject.layer = parent.layer;
+        }
 
         int itemCount = Goods.BackpackInfoManager.Instance.GetItemCountInBag(itemid);
 
