@@ -83,6 +83,7 @@ public static class PowerSaver
             m_lastAjustTime = Time.time;
             float toSet = (PlatformHelper.DeviceSetting.screenBrightness - 0.01f);
             toSet = toSet < KMinBrightnessOfScreen ? KMinBrightnessOfScreen : toSet;
+            PlatformHelper.DeviceSetting.screenBrightness = toSet;
 
             int toSetFps = Application.targetFrameRate - 1;
             toSetFps = toSetFps < KMinFps ? KMinFps : toSetFps;
