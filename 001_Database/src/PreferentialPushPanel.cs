@@ -18,8 +18,8 @@ public class PreferentialPushPanel : UIScene
     private const string KOnlyOneceID = "only_one";            //进入游戏后首次登陆弹出
 
     /// <summary>
-    /// PlayerPrefs value format is "id_time;id_time;". An id containing '_' would split into more
-    /// than two parts and be dropped on load.
+    /// PlayerPrefs value format is "id_time;id_time;". On load the id is separated from the time
+    /// at the last '_'.
     /// </summary>
     private const string KeyOfPushSetting = "key_of_push_setting";
 
@@ -246,7 +246,8 @@ public class PreferentialPushPanel : UIScene
         string[] list_set = PlayerPrefs.GetString(KeyOfPushSetting, "").Split(';');
         foreach (string set in list_set)
         {
-            string[] values = set.Split('_');
+            int sep = set.LastIndexOf('_');
+            string[] values = (sep < 0) ? new string[0] : new string[] { set.Substring(0, sep), set.Substring(sep + 1) };
             if (values.Length == 2)
             {
                 string id = values[0];
