@@ -162,10 +162,10 @@ public class PresentPanel : UIScene
         {
             if (NewMarriageManager.Instance.marrigaeInfo != null)
             {
-                if (a.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id) return -1;
-                if (b.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id) return 1;
+                if (a.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id && b.m_base.m_simple.m_id != NewMarriageManager.Instance.marrigaeInfo.m_id) return -1;
+                if (b.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id && a.m_base.m_simple.m_id != NewMarriageManager.Instance.marrigaeInfo.m_id) return 1;
             }
-            return a.m_closeness >= b.m_closeness ? -1 : 1;
+            return b.m_closeness.CompareTo(a.m_closeness);
         });
 
         bool hasSelect = false;
@@ -223,9 +223,10 @@ public class PresentPanel : UIScene
         {
             if (NewMarriageManager.Instance.marrigaeInfo != null)
             {
-                if (a.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id) return 1;
+                if (a.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id && b.m_base.m_simple.m_id != NewMarriageManager.Instance.marrigaeInfo.m_id) return -1;
+                if (b.m_base.m_simple.m_id == NewMarriageManager.Instance.marrigaeInfo.m_id && a.m_base.m_simple.m_id != NewMarriageManager.Instance.marrigaeInfo.m_id) return 1;
             }
-            return a.m_closeness <= b.m_closeness ? -1 : 1;
+            return b.m_closeness.CompareTo(a.m_closeness);
         });
 
         
@@ -255,6 +256,13 @@ public class PresentPanel : UIScene
                 };
 
                 InitFriend(listInfo[i], t);
+
+                NewFriendChatPanel.ChatInfoTrans temp = new NewFriendChatPanel.ChatInfoTrans(listInfo[i].m_base.m_simple.m_id, t);
+                if (!m_addFriendsList.Contains(temp))
+                {
+                    m_addFriendsList.Add(temp);
+                    OnPicDownloadHandler(listInfo[i].m_base.m_simple.m_id);
+                }
             }
         }
         requestType = FriendUpdateType.None;
@@ -465,6 +473,7 @@ public class PresentPanel : UIScene
     private void RequestListDown()
     {
         if (friendsInfo == null) return;
+        if (requestType == FriendUpdateType.Down) return;
         // The page size is read from config on first use, so the division below never runs with a
         // zero page size from the manager's default.
         if (FriendsManager.Instance.ShowPlayesPerPage == 0)
