@@ -45,10 +45,11 @@ public class ProgressBarPanel : UIScene
             m_time = 0f;
         }
 
-        // Completion needs fillAmount to land exactly on 1; NGUI clamps fillAmount to 0..1, so a
-        // forward fill stops at 1, while a reverse fill reaching 0 never fires this. m_change
+        // Completion needs fillAmount to land exactly on 1, or on 0 for a reverse fill; NGUI clamps
+        // fillAmount to 0..1, so a forward fill stops at 1 and a reverse fill stops at 0. m_change
         // makes the close and callback run once.
-        if (this.m_bar.fillAmount == 1f && this.m_change)
+        bool isFinished = this.m_rate < 0f ? this.m_bar.fillAmount == 0f : this.m_bar.fillAmount == 1f;
+        if (isFinished && this.m_change)
         {
             this.m_change = false;
             Close();
