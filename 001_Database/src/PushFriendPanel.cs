@@ -245,11 +245,11 @@ public class PushFriendPanel : UIScene
 	private void ClickOneKeym_oneKeyNearBtn(GameObject obj)
 	{
 		Transform unitobj = null;
-		// Goes over every child, so rows hidden by an earlier refresh are requested as well.
+		// Goes over every child, but only rows still shown and not yet requested are requested.
 		for (int i = 0;i<m_NearGridPanel.transform.childCount;i++) {
 			
 			unitobj = m_NearGridPanel.transform.GetChild(i);
-			if(unitobj != null)
+			if(unitobj != null && unitobj.gameObject.activeSelf && unitobj.FindChild("agreeBtn").gameObject.activeSelf)
 			{
 				ClickAdd(unitobj.FindChild("agreeBtn").gameObject);
 			}
@@ -427,7 +427,8 @@ public class PushFriendPanel : UIScene
 	PlatformInterface.callback_onResume -= onResume;
 	// Empties the shared push list, so the next time the panel opens the common tab is empty
 	// unless the list has been filled again.
-	Singleton<FriendsManager>.Instance.pushListInfo.Clear();
+	if (Singleton<FriendsManager>.Instance.pushListInfo != null)
+		Singleton<FriendsManager>.Instance.pushListInfo.Clear();
 		Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.PushFirend);
 	}
 
