@@ -136,10 +136,10 @@ public class RPBaseInfo : UIScene
 		// leaves the remaining labels untouched.
 		for (int i = 0; i < 23; i++)
 		{
-			if (i < infoShowType.Length && i < info.m_propValues.Count)
+			if (i < infoShowType.Length && i < info.m_propValues.Count && m_baseInfoLabel[i] != null)
 			{
-				// Indices 19 and any other never set in LoadUIlabel stay null here, so the
-				// property list must be no longer than the labels that exist.
+				// Indices 19 and any other never set in LoadUIlabel stay null here, so those
+				// property values are skipped.
 				m_baseInfoLabel[i].text = UIData.GetAttributrInfo(infoShowType[i], info.m_propValues[i], false);
 			}
 		}
@@ -525,6 +525,10 @@ public class RPBaseInfo : UIScene
 	public void SetModelActive(bool isActive)
 	{
 		m_playerParent.gameObject.SetActive(isActive);
+		if (roleSkinUi != null && roleSkinUi.skin.root != null)
+		{
+			roleSkinUi.skin.root.gameObject.SetActive(isActive);
+		}
 	}
 
 	public void Destroy()
