@@ -89,6 +89,7 @@ public class RPOtherAttribute: UIScene
         if (newObj != null)
         {
             // Each row sits propsSpace (38) units below the previous one.
+            newObj.SetActive(true);
             newObj.transform.localPosition = new Vector3(0, -propsSpace * index, 0);
             index++;
         }
