@@ -818,7 +818,7 @@ class RankPanel : MaximizeBasePanel
                     UnityEngine.Object asset = ResManager.Instance.LoadAsset(effect.param);
                     if (asset != null)
                     {
-                        NGUITools.AddChild(t.gameObject, GameObject.Instantiate(asset) as GameObject);
+                        NGUITools.AddChild(t.gameObject, asset as GameObject);
                     }
                 }
                 break;
@@ -841,6 +841,11 @@ class RankPanel : MaximizeBasePanel
         // the existing rows in place.
         if (m_curType != rid)
         {
+            if (LoadThead != null)
+            {
+                StopCoroutine(LoadThead);
+                LoadThead = null;
+            }
             for (int i = 0; i < grid.childCount; ++i)
             {
                 grid.GetChild(i).gameObject.SetActive(false);
@@ -884,16 +889,15 @@ class RankPanel : MaximizeBasePanel
         #region load rank
         if (datas != null)
         {
-            UInt64 selfGuildID = 0;
+            UInt64 selfGuildID = Singleton<Guild.GuildManager>.Instance.guildID;
             PelnoTra.LocalPlayer lp = WorldState.activeScene == null ? null : WorldState.activeScene.GetLocalPlayer();
             UInt64 lpId = lp == null ? 0 : lp.props.GetBaseProp<UInt64>(RolebaseAttribute.RoleID);
             for (int i = 0; i < datas.Count; ++i)
             {
                 RankInfo info = datas[i];
 
-                // selfGuildID is always 0 here, so for the guild list this matches rows whose
-                // m_rankValue3 is 0 rather than the player's own guild.
-                if (m_curType == (int)TRankType.Guild && info.m_rankValue3 == (Int64)selfGuildID)
+                // For the guild list, the row whose m_rankValue3 is the player's own guild is matched.
+                if (m_curType == (int)TRankType.Guild && selfGuildID != 0 && info.m_rankValue3 == (Int64)selfGuildID)
                 {
                     m_lpRank[m_curType] = (int)info.m_rankSort;
                 }else if (info.m_roleID == lpId)
