@@ -607,8 +607,9 @@ public class RechargeActivityPanel : UIScene
                     GameObject open = SetupType(item, s_optActivity[i]);
                     m_selects.Add(open, item.transform.FindChild("Bg/Sel").gameObject);
                     // Event types share dictCanGet keys with TPageType, so an event type equal to
-                    // a built-in page id would make Add throw on the duplicate key.
-                    dictCanGet.Add((TPageType)s_optActivity[i].m_id, false);
+                    // a built-in page id reuses the existing key.
+                    if (!dictCanGet.ContainsKey((TPageType)s_optActivity[i].m_id))
+                        dictCanGet.Add((TPageType)s_optActivity[i].m_id, false);
                     item.name = count.ToString();
                 }
             }
@@ -820,7 +821,8 @@ public class RechargeActivityPanel : UIScene
             if (type)
             {
                 type.gameObject.SetActive(activity.IsLight());
-                dictCanGetLight.Add((TPageType)activity.m_id, type.gameObject);
+                if (!dictCanGetLight.ContainsKey((TPageType)activity.m_id))
+                    dictCanGetLight.Add((TPageType)activity.m_id, type.gameObject);
             }
         }
         return result;
