@@ -316,7 +316,7 @@ public class RechargeCamulative : MonoBehaviour
 
         // An existing child at this index is refilled in place. A new grid is created only when
         // the container has too few children.
-        if (parent.childCount > idx)
+        if (parent.childCount > idx && parent.GetChild(idx).GetComponent<GoodGrid>() != null)
         {
             childGrid = parent.GetChild(idx).GetComponent<GoodGrid>();
             if (isItem)
@@ -343,6 +343,7 @@ public class RechargeCamulative : MonoBehaviour
 
             Transform trans = childGrid.transform;
             trans.parent = parent.transform;
+            trans.SetSiblingIndex(idx);
             trans.localPosition = Vector3.zero;
             trans.localRotation = Quaternion.identity;
             trans.localScale = Vector3.one;
@@ -493,7 +494,11 @@ public class RechargeCamulative : MonoBehaviour
             activeExpired2 = 9999999 + activeExpired2;
         }
 
-        if (activeExpired >= activeExpired2)
+        if (activeExpired > activeExpired2)
+        {
+            return 1;
+        }
+        if (activeExpired == activeExpired2)
         {
             return 0;
         }
