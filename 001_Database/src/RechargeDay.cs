@@ -165,13 +165,13 @@ public class RechargeDay : MonoBehaviour {
 
     /// <summary>
     /// The order is claimable (Check) first, then not yet reached (UnCheck), then already claimed,
-    /// with ties broken by ascending id. Either argument order never returns 1.
+    /// with ties broken by ascending id. Swapping the arguments negates the result.
     /// </summary>
     private int CompareInfo(RechargeDayInfo a, RechargeDayInfo b) {
         if (a.checkType == b.checkType) {
-            return a.id < b.id ? -1 : 0;
+            return a.id.CompareTo(b.id);
         } else {
-            return GetCheckStateNum(a.checkType) < GetCheckStateNum(b.checkType) ? -1 : 0;
+            return GetCheckStateNum(a.checkType).CompareTo(GetCheckStateNum(b.checkType));
         }
     }
 
