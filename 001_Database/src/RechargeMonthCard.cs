@@ -599,18 +599,24 @@ m_get.parent.FindChild("Geted").gameObject.SetActive(!_getable);
             m_eff.localRotation = Quaternion.Euler(new Vector3(0,m_ry,0));
         }
 
-        if (m_cd != null &&  m_cdTimer > 0)
+        if (m_cdTimer > 0)
         {
             m_cdTimer -= Time.deltaTime;
             if (m_cdTimer <= 0)
             {
-                m_cd.fillAmount = 0;
+                if (m_cd != null)
+                {
+                    m_cd.fillAmount = 0;
+                }
                 // Returning here leaves the overlay at exactly 0 instead of a small negative
                 // ratio.
                 return;
             }
             float _val = m_cdTimer / KBuyCD;
-            m_cd.fillAmount = _val;
+            if (m_cd != null)
+            {
+                m_cd.fillAmount = _val;
+            }
         }
     }
 }
