@@ -358,6 +358,11 @@ class RechargePanel : MaximizeBasePanel
             }
         }
 
+        private void OnDestroy()
+        {
+            OnDestory();
+        }
+
         private void OnDestory()
         {
             if (Singleton<VFXManager>.Instance != null)
