@@ -560,6 +560,10 @@ public class RechargePrivilegePanel : UIScene
             RechargeActivityPanel activityPanel = Common.UIManager.Instance.FindUISceneByType<RechargeActivityPanel>(false);
             if (activityPanel != null && activityPanel.GetPrivilegePage() != null)
             {
+                if (m_loadModel != null)
+                {
+                    PelroTo.GameAssetsLoader.Unload(ref m_loadModel);
+                }
                 m_loadModel = objHandler;
 
                 OnModelLoaded(m_loadModel, data);
