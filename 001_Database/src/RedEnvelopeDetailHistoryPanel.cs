@@ -100,8 +100,11 @@ public class RedEnvelopeDetailHistoryPanel : UIScene
         {
             m_luckContent.text = entry.m_baseInfo.m_luckContent;
         }
-        // These use +=, so each call to Open adds the handlers again. Repeated opens fire a click
-        // handler once per registration.
+        // Each handler is removed before it is added, so repeated opens keep a single
+        // registration per click handler.
+        UIEventListener.Get(m_forePage.Find("Background").gameObject).onClick -= OnClick_ShowDetail;
+        UIEventListener.Get(m_detailPage.Find("OKButton").gameObject).onClick -= OnClick_Close;
+        UIEventListener.Get(m_detailPage.Find("OpenRed").gameObject).onClick -= OnClick_OpenRedEnvelopePanel;
         UIEventListener.Get(m_forePage.Find("Background").gameObject).onClick += OnClick_ShowDetail;
         UIEventListener.Get(m_detailPage.Find("OKButton").gameObject).onClick += OnClick_Close;
         UIEventListener.Get(m_detailPage.Find("OpenRed").gameObject).onClick += OnClick_OpenRedEnvelopePanel;
