@@ -216,6 +216,9 @@ public class RedEnvelopePanel : UIScene
         if (RoleHeadPicManager.Instance != null)
             RoleHeadPicManager.Instance.onPicDownload -= OnPicDownloadHandler;
 
+        if (FriendsManager.Instance != null)
+            FriendsManager.Instance.onUpdateFriendList -= InitSelectFriend;
+
         if (m_vfxID != 0 && VFXManager.Instance != null)
             VFXManager.Instance.Unload(m_vfxID);
     }
