@@ -386,6 +386,11 @@ public class RemotePersonality : UIScene
             if (obj != null)
             {
 
+                UILabel tagLabel = obj.GetComponentInChildren<UILabel>(true);
+                if (tagLabel != null)
+                {
+                    tagLabel.text = m_readingImpression;
+                }
                 // New impressions go to the front of the list.
                 m_impressions = PersonalityPanelLogic.AddvalueAtListFirst<Transform>(m_impressions, obj.transform);
             }
