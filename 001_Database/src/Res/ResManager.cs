@@ -381,7 +381,12 @@ namespace Res
 						assetBundle.Unload(false);
 						if (array.Length > 0)
 						{
-							return (array[0] as T);
+							result = (array[0] as T);
+							if (result == null && array[0] is GameObject)
+							{
+								result = (array[0] as GameObject).GetComponent<T>();
+							}
+							return result;
 						}
 						return default(T);
 					}
