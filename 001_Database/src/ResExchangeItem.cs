@@ -119,10 +119,10 @@ public class ResExchangeItem : MonoBehaviour
             {
                 if (ResExchangePanel.m_openSelectItemID == props[i].m_itemID)
                 {
-                    // Child index i follows the props index, so it points at the right clone only
-                    // when no earlier entry was skipped by the config, level or career filter
-                    // above.
-                    Transform target = transform.GetChild(i);
+                    // Clones are named after the item id, so the clone is looked up by name; an
+                    // entry skipped by the config, level or career filter above has no clone.
+                    Transform target = transform.Find(props[i].m_itemID.ToString());
+                    if (target == null) { break; }
                     // Integer division throughout until the final divide: for i = 2 with 10 props,
                     // (3/2 + 1) / (10/2) gives 2 / 5 = 0.4. With fewer than two props the divisor
                     // is zero and the float result is infinity or NaN.
