@@ -439,8 +439,8 @@ public class ResExchangePanel : UIScene
 
     private void OnClick_Buy(GameObject go)
     {
-        // A zero count, which is reachable from typed input, sends nothing.
-        if (m_curNum == 0 || m_curItem == null) return;
+        // A zero or negative count, which is reachable from typed input, sends nothing.
+        if (m_curNum <= 0 || m_curItem == null) return;
         List<PayItem> payList = GetPayList(m_curItem);
         //检测是否达到兑换上限
         if (EquipResolveManager.Instance.GetRemainCount(m_curItem) <= 0)
