@@ -210,7 +210,7 @@ public class MailInsertPanel : MonoBehaviour
         {
             KeyValuePair<int, List<TFace>> tl = list[i];
             int vip = tl.Key == 100 ? 0 : tl.Key;
-            if(vip <= 0)
+            if(vip >= 0)
             {
                 List<TFace> listFaces = tl.Value;
                 if(listFaces.Count == 0)
