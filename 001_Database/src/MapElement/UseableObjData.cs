@@ -34,9 +34,8 @@ namespace MapElement
             }
             m_id = MessageSerializer.Read_Int32(r);
 
-            // False when no name was read, including every call with needReadName false unless
-            // m_name was already set.
-            return !string.IsNullOrEmpty(m_name);
+            // When names are read, false for an entry with an empty name.
+            return !needReadName || !string.IsNullOrEmpty(m_name);
         }
     }
 }
