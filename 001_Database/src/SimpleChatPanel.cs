@@ -528,13 +528,13 @@ public class SimpleChatPanel : MonoBehaviour
         {
             return;
         }
-        // Blacklisted senders are dropped before the key update below, so m_lastMsgKey does not
-        // move for them.
+        // Blacklisted senders are dropped, but m_lastMsgKey still moves past them.
         bool isMask = Singleton<FriendsManager>.Instance.IsInBlack(msg.m_senderID);
         if (isMask)
         {
             //被屏蔽人的玩家
             Debug.Log("Ignore msg from blacklist" + msg.m_content);
+            m_lastMsgKey = ik;
             return;
         }
 
