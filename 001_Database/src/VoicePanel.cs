@@ -180,11 +180,12 @@ public class VoicePanel : MonoBehaviour {
 
     private float oldBgMusicVolume;
     private float oldOtherMusicVolume;
+    private bool m_isSoundPaused;
 
     /// <summary>
     /// Calls must come in pairs, pause then resume. Pausing twice would save the zeroed volumes and
-    /// restore silence. EndAudio resumes even if recording never started, which restores whatever
-    /// values were last saved.
+    /// restore silence. A resume without a pause before it, as EndAudio does after a press that
+    /// never paused, changes nothing.
     /// </summary>
     private void PauseSound(bool pause)
     {
@@ -195,11 +196,13 @@ public class VoicePanel : MonoBehaviour {
 
             SoundSystem.bgMusicVolume = 0;
             SoundSystem.otherMusicVolume = 0;
+            this.m_isSoundPaused = true;
         }
-        else
+        else if (this.m_isSoundPaused)
         {
             SoundSystem.bgMusicVolume = this.oldBgMusicVolume;
             SoundSystem.otherMusicVolume = this.oldOtherMusicVolume;
+            this.m_isSoundPaused = false;
         }
     }
 
