@@ -248,7 +248,8 @@ namespace PelnoTra
 			    // Playback rate scales with speed: 7.5 over a base of 3.75 plays the clip at
 			    // double speed.
 			    float animSpeed = m_runSpeed / BaseAnimSpeed;
-                m_host.animation.SetCurrentSpeed(animSpeed*character.GetCurrentMoveAnimSpeedScale());
+                if (m_host.animation != null)
+                    m_host.animation.SetCurrentSpeed(animSpeed*character.GetCurrentMoveAnimSpeedScale());
                 
             }
         }
