@@ -46,7 +46,7 @@ namespace PelnoTra
             if (taskObj != null)
             {
                 m_objInfo = taskObj;
-                m_maxReadTime = taskObj.collect_time / timeRatio;
+                m_maxReadTime = taskObj.collect_time / (float)timeRatio;
             }
         }
 
