@@ -1946,6 +1946,7 @@ public class NewFriendsPanel : MaximizeBasePanel
     /// </summary>
     void RequestListDown()
     {
+        if (Singleton<FriendsManager>.Instance.updateType == FriendUpdateType.Down) return;
         if (Singleton<FriendsManager>.Instance.lastTFriendType == TFriendType.EFriendType_Friend)
         {
             var list = Singleton<FriendsManager>.Instance.friendListInfo;
