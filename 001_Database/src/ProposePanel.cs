@@ -500,6 +500,10 @@ public class ProposePanel : UIScene
           {
                return;
           }
+          if (Singleton<NewMarriageManager>.Instance.updateType == FriendUpdateType.Down)
+          {
+               return;
+          }
 
           // This is a ceiling division that gives the number of pages. For example, 25 friends at
           // 10 per page gives 3 pages, so the last page index is 2. A count of 0 gives 0 pages,
