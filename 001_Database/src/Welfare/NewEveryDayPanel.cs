@@ -188,8 +188,8 @@ namespace Welfare
         }
 
         /// <summary>
-        /// This never returns 1, so the ordering is not symmetric. List.Sort is not stable, so
-        /// tiers that compare as equal may come out in any order.
+        /// Swapping the arguments negates the result. List.Sort is not stable, so tiers that
+        /// compare as equal may come out in any order.
         /// </summary>
         private int CompareInfo(RewardInfo a , RewardInfo b)
         {
@@ -201,7 +201,7 @@ namespace Welfare
                 }
                 else
                 {
-                    return 0;
+                    return a.day > b.day ? 1 : 0;
                 }
             }
             else
@@ -212,7 +212,7 @@ namespace Welfare
                 }
                 else
                 {
-                    return 0;
+                    return 1;
                 }
             }
         }
