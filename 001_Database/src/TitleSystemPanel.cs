@@ -902,7 +902,7 @@ public class TitleSystemPanel : MonoBehaviour
                     var res = Res.ResManager.Instance.LoadAsset(effect.param);
                     if (res != null)
                     {
-                        NGUITools.AddChild(_e.gameObject, GameObject.Instantiate(res) as GameObject);
+                        NGUITools.AddChild(_e.gameObject, res as GameObject);
                     }
                     break;
                 }
