@@ -428,5 +428,41 @@ namespace Client.Tests
             Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
             CloseMenu();
         }
+
+        // Job 32: revenge from a defence record searches the raider's territory, not the first one
+        // found: the search panel's first Open passes the raider's role on.
+        [Fact]
+        public void PetTerritory_RevengeSearchesTheRaider()
+        {
+            const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
+            Play.InWorld();
+            GameServer.Server server = Play.host.gameServer;
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            GameServer.Role role = server.world.RoleByName("Tester");
+            uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (rowan.territories.Count == 0)
+                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            GameServer.Account raiders = server.world.AccountOf("raider-stand-in");
+            GameServer.Role mira = server.world.NewRole(raiders, "Mira");
+            mira.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 1, m_cfgReward = 1, m_rewardCount1 = 2, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            var record = new Network.Messages.TerritoryHistoryCell { m_roleID = mira.id, m_roleName = "Mira", m_time = now - 60, m_territoryID = 1, m_cfgReward = 1, m_count1 = 1, m_count2 = 1 };
+            role.territoryDefences.Add(record);
+            string screen;
+            try
+            {
+                Open(55);
+                Play.Do("click " + main + "main/btns/recordBtn", "wait 1");
+                screen = Play.Do("click PetTerritoryRecordPanel/Anchor/defence/defenceList/grid/" + role.territoryDefences.IndexOf(record) + "/btn", "wait 6.5");
+            }
+            finally
+            {
+                role.territoryDefences.Remove(record);
+                server.world.accounts.Remove(raiders);
+            }
+            Assert.Contains("territory/name/nameLabel: Mira", screen);
+            Play.Do("click " + main + "searchPanel/panel/btns/backBtn", "click PetTerritoryPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<MountAndPet.PetTerritoryPanel>());
+            CloseMenu();
+        }
 }
 }

@@ -73,6 +73,21 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
 
+        // Job 20 (resources): a negative count typed into the exchange's quantity field is not
+        // offered for confirmation, so nothing is exchanged.
+        [Fact]
+        public void TheCrystalMerchantTakesNoNegativeCount()
+        {
+            Play.InWorld();
+            const string page = "NewShopPanel/PanelOffset/ResExchangePanel/";
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(1851);
+            string merchant = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            Play.Do("tap " + merchant, "wait 1", "tap " + merchant, "wait 2", "click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 2");
+            string typed = Play.Do("type " + page + "BuyInfo/Input -3", "click " + page + "BuyInfo/BuyButton", "wait 1");
+            Assert.DoesNotContain("Exchange -3 x", typed);
+            Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
+        }
+
         // Job 21 (materials): the god weapon page tells where its shards come from: an inactive
         // weapon's material names the weapon materials copy, a level short of shards jumps ("Ways to
         // get": Daily) to the daily list. Its weapon materials copy takes the role into the spirit

@@ -134,6 +134,23 @@ namespace Client.Tests
         }
     
 
+        // Job 31: the pets' page builds its list again over the same cells (on opening, on a tab's
+        // return); a tap on another pet only selects it, and a second tap opens its info.
+        [Fact]
+        public void Pets_OneTapOnAnotherPetOnlySelectsIt()
+        {
+            Play.InWorld();
+            const string list = "RidePetPanel/PanelOffset/RidePetPanel/Pages/RidePet/InfoPanel/List/";
+            Play.Do("click MainPanel/TopLeft/PetHeadOffset/Head", "wait 1", "click RidePetPanel/PublicUI/TogglesOffset/Toggles/Assist", "wait 0.5",
+                "click RidePetPanel/PublicUI/TogglesOffset/Toggles/RidePet", "wait 0.5");
+            Play.Do("click " + list + "1", "wait 0.5");
+            Assert.Null(Play.Panel<RidePetInfoPanel>());
+            Play.Do("click " + list + "1", "wait 0.5");
+            Assert.NotNull(Play.Panel<RidePetInfoPanel>());
+            Play.Do("click RidePetInfoPanel/Anchor/Offset/ButtonClose", "wait 0.5", "click RidePetPanel/PublicUI/TopLeft/Close");
+            Assert.Null(Play.Panel<RidePetPanel>());
+        }
+
         // Job 31: a pet state chosen from the pet head's list: resting puts the fighting pet away
         // (U2GS_HideMountPet), fighting calls it back (U2GS_ShowMountPet).
         [Fact]

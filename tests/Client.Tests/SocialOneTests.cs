@@ -123,6 +123,20 @@ namespace Client.Tests
             Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1");
         }
 
+        // Job 35: the emote board lays out the VIP emotes too (grayed); a locked one says so when
+        // tapped (the host's paths can't name "#01", so it is tapped as PlayVoiceOf does).
+        [Fact]
+        public void VipEmoteIsShownAndLocked()
+        {
+            Play.InWorld();
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Insert", "wait 1");
+            UIEventListener face = UnityEngine.Object.FindObjectsOfType<UIEventListener>().FirstOrDefault(l => l.name == "#01" && l.gameObject.activeInHierarchy);
+            Assert.True(face != null, Host.Screen());
+            face.SendMessage("OnClick");
+            Assert.Contains("This emote needs a higher VIP level.", Play.Do("wait 1"));
+            Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click InsertPanel/Anchor/Close", "click ChatPanel/Anchor/Button-Close", "wait 1");
+        }
+
         // Job 36: holding the voice button (over two seconds, the shortest clip sent) records through the microphone (AudioRecordPanel);
         // released, the clip goes up in chunks and comes back as a voice message, which plays
         // (AudioPlayPanel) when clicked; another player's voice is fetched from the server to
@@ -221,6 +235,22 @@ namespace Client.Tests
             Shows("Mail sent.");
             Assert.Contains(Play.host.gameServer.world.RoleByName("Aria").mails, m => m.title == "Thanks" && m.from == Me.name);
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
+        }
+
+        // Job 39: the mail page seen clears the social button's red point; a new mail (&mail)
+        // shows it again.
+        [Fact]
+        public void NewMailShowsTheSocialRedPointAgain()
+        {
+            Play.InWorld();
+            Play.Do("wait 2.5", "click MainPanel/Bottom/BottomNode/Chat/Social", "wait 1", "click NewFriendsPanel/PublicUI/TogglesOffset/Toggles/D_Eamil", "wait 1",
+                "click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 2.5");
+            UnityEngine.Transform redPoint = Host.Find("MainPanel/Bottom/BottomNode/Chat/Social/NewMsg").transform;
+            Assert.Equal(UnityEngine.Vector3.zero, redPoint.localScale);
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1");
+            Chat("&mail");
+            Play.Do("click ChatPanel/Anchor/Button-Close", "wait 2.5");
+            Assert.Equal(UnityEngine.Vector3.one, redPoint.localScale);
         }
 
         // Job 39's mistake: a mail with no receiver is refused by the client.

@@ -45,6 +45,9 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Play.inWorld && GameObject.Find("JumpPad_Start").GetComponent<TransferTrigger>().TriggerBtn.activeSelf, 20f), Where());
             Assert.Contains("TransferTriggerMaskPanel", Play.Do(Button, Button));
             Assert.True(Play.Until(() => Landed(44.74f, 40.67f), 20f), Where());
+            // It lands facing the way it flew (north-east, a yaw of about 45 degrees), not turned
+            // back to north.
+            Assert.InRange(GameUtil.GetLocalPlayer().skin.root.eulerAngles.y, 20f, 70f);
             // A landing walks on to the last walk's target (FlyTo's continued move target, here the
             // first landing itself); a short pull of the joystick towards the pad drops it, as a
             // player would, so the way back stays where it lands.
