@@ -290,6 +290,15 @@ namespace Client.Tests
             CloseMenu();
         }
 
+        /// <summary>Rowan, the partner account's role, with a territory of his own (made once).</summary>
+        static GameServer.Role RowanWithTerritory(GameServer.Server server, uint now)
+        {
+            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
+            if (rowan.territories.Count == 0)
+                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            return rowan;
+        }
+
         // Job 32: the pet territories (function menu): the role's two territories, their records
         // (a plunder by another role), and a plunder search that finds that role's territory.
         [Fact]
@@ -298,11 +307,9 @@ namespace Client.Tests
             const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
             Play.InWorld();
             GameServer.Server server = Play.host.gameServer;
-            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
             GameServer.Role role = server.world.RoleByName("Tester");
             uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            if (rowan.territories.Count == 0)
-                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            GameServer.Role rowan = RowanWithTerritory(server, now);
             if (role.territoryDefences.Count == 0)
                 role.territoryDefences.Add(new Network.Messages.TerritoryHistoryCell { m_roleID = rowan.id, m_roleName = "Rowan", m_time = now - 60, m_territoryID = 1, m_cfgReward = 1, m_count1 = 2, m_count2 = 1 });
             string screen = Open(55);
@@ -437,11 +444,9 @@ namespace Client.Tests
             const string main = "PetTerritoryPanel/PanelOffset/PetTerritoryPanel/Anchor/Offset/";
             Play.InWorld();
             GameServer.Server server = Play.host.gameServer;
-            GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
             GameServer.Role role = server.world.RoleByName("Tester");
             uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            if (rowan.territories.Count == 0)
-                rowan.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 2, m_cfgReward = 1, m_rewardCount1 = 3, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });
+            RowanWithTerritory(server, now);
             GameServer.Account raiders = server.world.AccountOf("raider-stand-in");
             GameServer.Role mira = server.world.NewRole(raiders, "Mira");
             mira.territories.Add(new Network.Messages.TerritoryInfo { m_territoryID = 1, m_cfgReward = 1, m_rewardCount1 = 2, m_rewardCount2 = 1, m_timeSearch = now + 600, m_timeEnd = now + 3600 });

@@ -45,6 +45,15 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
+        const string ExchangePage = "NewShopPanel/PanelOffset/ResExchangePanel/";
+
+        /// <summary>The path of the crystal merchant (NPC 1851) in the start map.</summary>
+        static string CrystalMerchant()
+        {
+            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(1851);
+            return "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+        }
+
         // Job 20 (resources): the crystal merchant's talk offers the magic crystal exchange, the
         // shop's exchange page lists the merchant's goods; a Strengthen Stone is exchanged for ten
         // diamonds after the client's confirmation; the Hero Elixir's five Refine Essences are more
@@ -53,22 +62,20 @@ namespace Client.Tests
         public void TheCrystalMerchantExchangesAResource()
         {
             Play.InWorld();
-            const string page = "NewShopPanel/PanelOffset/ResExchangePanel/";
-            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(1851);
-            string merchant = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            string merchant = CrystalMerchant();
             Has(Play.Do("tap " + merchant, "wait 1", "tap " + merchant, "wait 2"), "Btn1/Label: Magic crystal exchange");
             string shop = Play.Do("click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 2");
             Has(shop, "Package/Panel/Sprite(Clone)/18011/Name: Strengthen Stone");
             Has(shop, "Package/Panel/Sprite(Clone)/18002/Name: Hero Elixir");
             int stones = Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count);
             uint diamonds = Me.money[2];
-            Has(Play.Do("click " + page + "BuyInfo/BuyButton", "wait 1"), "Exchange 1 x Strengthen Stone for [99ff00]Diamond * 10[-]");
+            Has(Play.Do("click " + ExchangePage + "BuyInfo/BuyButton", "wait 1"), "Exchange 1 x Strengthen Stone for [99ff00]Diamond * 10[-]");
             Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
             Assert.Equal(stones + 1, Me.goods.Where(g => g.itemId == 18011).Sum(g => g.count));
             Assert.Equal(diamonds - 10, Me.money[2]);
             Has(Host.Screen(), "BuyInfo/Remain/RemainNum: 4");
             int elixirs = Me.goods.Where(g => g.itemId == 18002).Sum(g => g.count);
-            Has(Play.Do("click " + page + "Package/Panel/Sprite(Clone)/18002", "wait 0.5", "click " + page + "BuyInfo/BuyButton", "wait 1"), "There is no way to get this here.");
+            Has(Play.Do("click " + ExchangePage + "Package/Panel/Sprite(Clone)/18002", "wait 0.5", "click " + ExchangePage + "BuyInfo/BuyButton", "wait 1"), "There is no way to get this here.");
             Assert.Equal(elixirs, Me.goods.Where(g => g.itemId == 18002).Sum(g => g.count));
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
@@ -79,11 +86,9 @@ namespace Client.Tests
         public void TheCrystalMerchantTakesNoNegativeCount()
         {
             Play.InWorld();
-            const string page = "NewShopPanel/PanelOffset/ResExchangePanel/";
-            int index = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"]["npcs"].AsArray().Select(n => (int)n["id"]).ToList().IndexOf(1851);
-            string merchant = "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
+            string merchant = CrystalMerchant();
             Play.Do("tap " + merchant, "wait 1", "tap " + merchant, "wait 2", "click NewNpcDialoguePanel/Anchor/Offset/NewNpcPanel/Btn1", "wait 2");
-            string typed = Play.Do("type " + page + "BuyInfo/Input -3", "click " + page + "BuyInfo/BuyButton", "wait 1");
+            string typed = Play.Do("type " + ExchangePage + "BuyInfo/Input -3", "click " + ExchangePage + "BuyInfo/BuyButton", "wait 1");
             Assert.DoesNotContain("Exchange -3 x", typed);
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
