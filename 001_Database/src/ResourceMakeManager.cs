@@ -59,13 +59,12 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
         }
         bool isEquip = cfgTinker.sourceType == 1;
 
-        // Looked up without creating it. The code below dereferences it without a null check,
-        // except for the UpdatePrompt call.
+        // Looked up without creating it. The code below only uses it when the panel exists.
         ResourceMakePanel resMakePanel = UIManager.Instance.FindUISceneByType<ResourceMakePanel>(false);
         // 服务器合类装备成功	
         if (msg != null && msg.m_success)
         {
-            if (!isEquip)
+            if (null != resMakePanel && !isEquip)
             {
                 resMakePanel.m_makeItemsPanel.ItemMessagePanel();
 
@@ -77,7 +76,7 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
                 }
                 vfxID = VFXManager.Instance.PlayAt("ui/vfx_25_69", resMakePanel.m_makeItemsPanel.targetPos, LayerUtils.UITop, null);
             }
-            else
+            else if (null != resMakePanel)
             {
                 resMakePanel.m_makeEquipsPanel.OpenMask();
             }
@@ -89,7 +88,10 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
         }
 
         // Red points are refreshed on failure as well as on success.
-        resMakePanel.UpdateRedPoint();
+        if (null != resMakePanel)
+        {
+            resMakePanel.UpdateRedPoint();
+        }
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ResourceMake);
     }
     #endregion
