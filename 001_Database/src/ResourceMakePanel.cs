@@ -141,17 +141,17 @@ public class ResourceMakePanel : MaximizeBasePanel
     {
         base.OnClick_MainToggle(go);
         string checkName = go.name;
-        // These names differ from the "Items"/"Equips"/"Runes" toggle names used in CheckFunction
-        // and ApplyOpenPage, so they only match toggles named this way.
-        if (checkName == "MakeItems")
+        // These names match the "Items"/"Equips"/"Runes" toggle names used in CheckFunction
+        // and ApplyOpenPage.
+        if (checkName == "Items")
         {
             m_makeItemsPanel.InitItemList();
         }
-        else if (checkName == "MakeEquips")
+        else if (checkName == "Equips")
         {
             m_makeEquipsPanel.InitEquipmentList();
         }
-        else if (checkName == "MakeRunes")
+        else if (checkName == "Runes")
         {
             m_makeRunesPanel.InitItemList();
         }
