@@ -246,6 +246,10 @@ public class RevivalPanel : UIScene
 
     void SetTime(bool bBattleMode)
     {
+        isCampsiteReviva = false;
+        isCDCampsiteReviva = false;
+        isNowReviva = false;
+
         GameSettingData.PlayerDeadAndReviveData pdrData = Singleton<GameSettingData>.Instance.playerReviveData;
         if (null != pdrData)
         {
@@ -598,10 +602,10 @@ public class RevivalPanel : UIScene
         if (true == isCampsiteReviva && false == isNowReviva)
         {
             m_sureButton.SetActive(true);
-            // This writes into the shared static position, so the camp button stays centred for
-            // every later death, even when both buttons are shown.
-            ms_btn1Pos.x = 0f;
-            m_sureButton.transform.localPosition = ms_btn1Pos;
+            // Centres a copy of the shared static position, so later deaths keep the original layout.
+            Vector3 pos = ms_btn1Pos;
+            pos.x = 0f;
+            m_sureButton.transform.localPosition = pos;
 
             m_sureButton2.SetActive(false);
            
