@@ -944,9 +944,9 @@ public class RoleAttributePanel : UIScene
                 {
                     tempBuffer = LPersistentData.localPlayer.buffCache.FindBuffByID(node.m_id);
                 }
-                if ((null != tmp) && (null != tempBuffer))
+                if ((null != tmp) && (tmp.BuffDuration.Length == 2) && (null != tempBuffer))
                 {
-                    // Unlike the list above, this does not check that BuffDuration has two entries
+                    // Like the list above, this checks that BuffDuration has two entries
                     // before reading index 1.
                     DurationMax = (tmp.BuffDuration[0] + (double)tmp.BuffDuration[1] * (tempBuffer.m_level - 1)) / 1000;
                 }
