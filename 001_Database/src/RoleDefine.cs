@@ -64,10 +64,10 @@ public class RoleDefine
     /// </summary>
     public static RoleType GetRoleTypeByCode(ulong code)
     {
-        // The shift left by 4 then right by 28 on a 64-bit code keeps bits 32 to 59, so the role
-        // type sits in the upper half of the code. For example, code 0x0000000100000000 gives 1,
-        // which is Pet.
-        return (RoleType)(code << 4 >> 28);
+        // The shift left by 4 then right by 28 on the low 32 bits of the code keeps bits 24 to 27,
+        // so the role type sits in those four bits. For example, code 0x0000000001000000 gives 1,
+        // which is Player.
+        return (RoleType)((uint)code << 4 >> 28);
     }
     /// <summary>
     /// 根据货币类型获取货币enum
