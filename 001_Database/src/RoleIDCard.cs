@@ -199,6 +199,10 @@ public class RoleIDCard : MonoBehaviour
         {
             UIEventListener.Get(clickBirthMonth).onClick = OpenCardSelectPanel;
         }
+        if (clickBirthDay != null)
+        {
+            UIEventListener.Get(clickBirthDay).onClick = OpenCardSelectPanel;
+        }
         if (clickBlood != null)
         {
             UIEventListener.Get(clickBlood).onClick = OpenCardSelectPanel;
