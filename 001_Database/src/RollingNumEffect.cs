@@ -72,7 +72,7 @@ public class RollingNumEffect : MonoBehaviour
 		if (!rolling) return;
 		float delta  = speed * Time.deltaTime;
 		// Moves toward the delta but snaps to it on the last step so it never overshoots.
-		if (tempData < allDeltaData - delta)
+		if (Mathf.Abs(allDeltaData - tempData) > Mathf.Abs(delta))
 		{
 			tempData += delta;
 		}
