@@ -262,6 +262,8 @@ namespace Rune
             }
 
             //create
+            if (this.roleSkin != null)
+                this.roleSkin.Destroy();
             this.roleSkin = new PlayerSkinUI(race, sex, (int)career, head,
                                                             wing_embed_tip_id[0],//武器
                                                             wing_embed_tip_id[3],//护腿
@@ -281,6 +283,12 @@ namespace Rune
 
         void ShowPetSkin(Database.Cfgpet petDb, int reBorn)
         {
+
+            if (this.roleSkin != null)
+            {
+                this.roleSkin.Destroy();
+                this.roleSkin = null;
+            }
 
             //取得petSkin
             this.petSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PelroTo.EntitySkin>(
