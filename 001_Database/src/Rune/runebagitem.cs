@@ -141,7 +141,7 @@ namespace Rune
                 // Resets the rotation before rotating, so repeated refreshes never stack their
                 // turns.
                 spArrow.transform.rotation = Quaternion.identity;
-                spArrow.transform.Rotate(Vector3.forward * (delta > 0 ? 180 : -180));
+                spArrow.transform.Rotate(Vector3.forward * (delta > 0 ? 180 : 0));
             }
         }
 
