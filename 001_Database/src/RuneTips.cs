@@ -149,7 +149,7 @@ public class RuneTips : UIScene
 
         // The offset restarts 25 below the base heading's y; that value is negated wherever it is
         // used as a position.
-        panelY = transTxtBasePage.localPosition.y + 25;
+        panelY = -transTxtBasePage.localPosition.y + 25;
 
         // 基础属性
         if (ri.m_baseProps != null)
