@@ -560,7 +560,10 @@ public class SceneLoadingState : GameStateBase
             }
             
             m_loadingState = LoadingState.EndLoading;
-            m_loadingPanel.SetProgressStepToPercentage(0.99f);
+            if (m_loadingPanel != null)
+            {
+                m_loadingPanel.SetProgressStepToPercentage(0.99f);
+            }
 
             Database.Cfgmapsetting mapSetting = Database.Cfgmapsetting.Get(id);
             //Send loading complete.
