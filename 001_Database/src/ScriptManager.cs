@@ -242,10 +242,9 @@ public class ScriptManager : MonoBehaviour
                 }
             }
 
-            // When the cursor is already on the newest entry, the oldest entry is dropped before
-            // appending. Pushing onto a full cursor therefore costs one extra old entry, on top of
-            // the MaxCmdRecord trim below.
-            if (m_cmdRecord.Count > 0 && m_curCmdIndex == m_cmdRecord.Count - 1)
+            // When the history is already full, the oldest entry is dropped before appending, so
+            // the count stays within MaxCmdRecord together with the trim below.
+            if (m_cmdRecord.Count >= MaxCmdRecord)
                 m_cmdRecord.RemoveFirst();
 
             m_cmdRecord.AddLast(cmd);
