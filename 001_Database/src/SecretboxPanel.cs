@@ -91,8 +91,8 @@ public class SecretboxPanel : UIScene
         m_btnOpenTenTime = rootTransform.Find("rightBottom/btnGrid/openTens").gameObject;
         m_btnShowReward = rootTransform.Find("rightBottom/btnGrid/showRewardBtn").gameObject;
 
-        // Created here and not in InitPanel; InitPanel appends to it, so a repeated Open adds new
-        // skins after the existing ones.
+        // Created here and not in InitPanel; InitPanel destroys and clears the existing skins
+        // before adding new ones.
         m_allPlayerSkin = new List<PlayerSkinUI>();
         m_playerWhirl_0 = rootTransform.FindChild("center/members/0/Whirl").gameObject;
         m_playerWhirl_1 = rootTransform.FindChild("center/members/1/Whirl").gameObject;
@@ -148,6 +148,12 @@ public class SecretboxPanel : UIScene
         Cfgfashion fashion = null;
         // Sex 0 takes columns 0 and 1; any other value takes columns 2 and 3.
         int index = m_sex == 0 ? 0 : 2;
+        for (int i = 0; i < m_allPlayerSkin.Count; i++)
+        {
+            if (m_allPlayerSkin[i] != null)
+                m_allPlayerSkin[i].Destroy();
+        }
+        m_allPlayerSkin.Clear();
         // The loop runs up to 4 times, but there are only three whirl, model and tip slots, so a
         // fourth config row would index past those arrays.
         for (int i = 0; i < 4; i++)
