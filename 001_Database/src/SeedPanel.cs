@@ -111,7 +111,7 @@ public class SeedPanel : UIScene
 
                 string costString = "";
                 costString = homeCfg.price.ToString();
-                lblCount.text = BackpackInfoManager.Instance.GetItemCountInBag(homeCfg.id).ToString();
+                lblCount.text = BackpackInfoManager.Instance.GetItemCountInBag(cfgList[i].id).ToString();
                 costString += RoleDefine.GetNameOfWealthyUseType(homeCfg.buy_type);
                 lblCost.text = costString;
                 GameObject itemClone = GameObject.Instantiate(transItemClone.gameObject) as GameObject;
