@@ -58,6 +58,7 @@ public class SelectBtnPanel : UIScene
     {
         if (num > 0)
         {
+            ClearSelectItem();
             for (int i = 0;i < num; ++i)
             {
                 string desc = null;
@@ -126,8 +127,7 @@ public class SelectBtnPanel : UIScene
         // m_bgHalfSpare is half of the 30 padding; the first item's centre sits 15 below the top.
         // With height 190 and items 40: 95 - 15 - 20 = 60, then 20, -20, -60.
         float startY = m_bg.height / 2 - m_bgHalfSpare - m_selectItemHeight / 2;
-        // Lays out every child, including any left from an earlier call, since ClearSelectItem
-        // isn't called here.
+        // Lays out every child under BtnPoint.
         for(int i = 0; i < m_btnPoint.childCount; ++i)
         {
             Transform tran = m_btnPoint.GetChild(i);
