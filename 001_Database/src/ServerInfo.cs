@@ -53,7 +53,7 @@ public class ServerInfo
                 serverid = serverid.ToString(),
                 status = status.ToString(),
                 version = version,
-                white_key = white_key.ToString(),
+                white_key = string.Join(",", white_key.ToArray()),
                 releaseData = releaseData,
                 censorMark = censorMark, 
             };
@@ -71,7 +71,7 @@ public class ServerInfo
            l.status == r.status &&
            l.ip == r.ip &&
            l.port == r.port &&
-           l.white_key == r.white_key)
+           string.Join(",", l.white_key.ToArray()) == string.Join(",", r.white_key.ToArray()))
             {
                 return true;
             }
