@@ -120,10 +120,9 @@ public class SevenDayTagertPanel : UIScene
         string endStr = GameTime.GetTimeMDHM(endTime);
         m_Residualtime_0.text = beginStr + "--" + endStr;
 
-        // Remaining seconds until the event end. Both operands are ulong, so if the current time
-        // is past the end the subtraction wraps and is still > 0; the else branch only catches
-        // exactly zero.
-        if (Singleton<ThirtyDaysLandingManager>.Instance.m_timeBegin + totaltime - GameTime.GetCurTime > 0)
+        // Remaining seconds until the event end. The end time is compared before subtracting, so
+        // the else branch catches a current time at or past the end.
+        if (Singleton<ThirtyDaysLandingManager>.Instance.m_timeBegin + totaltime > GameTime.GetCurTime)
             m_lastTime = (Singleton<ThirtyDaysLandingManager>.Instance.m_timeBegin + totaltime - GameTime.GetCurTime);
         else
             m_lastTime = 0;
@@ -1288,8 +1287,8 @@ public class SevenDayTagertPanel : UIScene
         // ulong.MaxValue; Update only calls this while m_lastTime > 0.
         time -= 1;
         // Borrow cascade: seconds, then minutes, then hours, then days. Example: 1d 00:00:00
-        // becomes 0d 23:00:00, not 23:59:59, because a borrow resets only the next lower field and
-        // leaves the ones below at zero. The label shows days, hours and minutes only.
+        // becomes 0d 23:59:59, because a borrow refills every lower field. The label shows days,
+        // hours and minutes only.
         if (seconds <= 0)
         {
             if (minutes <= 0)
@@ -1306,12 +1305,15 @@ public class SevenDayTagertPanel : UIScene
                     {
                         days--;
                         hours = 23;
+                        minutes = 59;
+                        seconds = 59;
                     }
                 }
                 else
                 {
                     hours--;
                     minutes = 59;
+                    seconds = 59;
                 }
             }
             else
