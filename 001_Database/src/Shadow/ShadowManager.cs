@@ -41,11 +41,11 @@ namespace Shadow
 
         /// <summary>
         /// The first call finds an existing manager or creates one that persists across scene
-        /// loads. Later calls return the cached instance.
+        /// loads. Later calls return the cached instance while it still exists.
         /// </summary>
         public static ShadowManager Instance()
         {
-            if (!hasInit)
+            if (!hasInit || _manager == null)
             {
                 hasInit = true;
                 ShadowManager mgr = (ShadowManager)FindObjectOfType(typeof(ShadowManager));
