@@ -685,9 +685,9 @@ namespace Shop
         private void InputSelet()
         {
             int count = 1;
-            // Text that cannot be parsed falls back to 1. Values above the cap are clamped and
-            // written back to the input; values of zero or below are not raised here.
-            if (!int.TryParse(numInput.value, out count))
+            // Text that cannot be parsed, or a value below 1, falls back to 1. Values above the
+            // cap are clamped and written back to the input.
+            if (!int.TryParse(numInput.value, out count) || count < 1)
             {
                 count = 1;
             }
