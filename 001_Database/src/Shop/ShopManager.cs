@@ -310,16 +310,18 @@ namespace Shop
         }
 
         /// <summary>
-        /// Every waiting callback fires once and the dictionary is then emptied. A caller must
+        /// Every waiting callback fires once and the dictionary is emptied before they fire. A caller must
         /// query again to be notified again. An exception in one callback does not stop the others.
         /// </summary>
         private void OnTrigerEvent()
         {
-            foreach (KeyValuePair<TMallType, OnGetMallDataCallback> pair in this.m_callbacks)
+            List<OnGetMallDataCallback> waiting = new List<OnGetMallDataCallback>(this.m_callbacks.Values);
+            this.m_callbacks.Clear();
+            foreach (OnGetMallDataCallback callback in waiting)
             {
                 try
                 {
-                    pair.Value(this.m_goodsList);
+                    callback(this.m_goodsList);
                 }
                 catch (Exception exception)
                 {
@@ -328,7 +330,6 @@ namespace Shop
                     CrashReporter.Report(LogType.Exception, str);
                 }
             }
-            this.m_callbacks.Clear();
         }
 
         public void QueryMallData(TMallType type, OnGetMallDataCallback callback)
