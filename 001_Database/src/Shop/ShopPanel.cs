@@ -258,7 +258,7 @@ namespace Shop
                     name.text = itemCfg.name;
                     name.color = Goods.GoodsValue.GetColor(itemCfg.quality);
                     UIEventListener.Get(go.Find("Item").gameObject).parameter = itemCfg;
-                    UIEventListener.Get(go.Find("Item").gameObject).onClick += OnClickItemTips;
+                    UIEventListener.Get(go.Find("Item").gameObject).onClick = OnClickItemTips;
                 }
                 // Any nonzero limit type shows the remaining/maximum count. The sold-out mark
                 // appears once the remaining count reaches 0 or below.
