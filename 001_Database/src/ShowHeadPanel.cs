@@ -264,12 +264,12 @@ public class ShowHeadPanel : UIScene
                     if (angle > 180 && angle < angle3)
                     {
                         finalPos = new Vector3(-m_screenHalfWidth,
-                            m_screenHalfWidth * dis.y / dis.x);
+                            -m_screenHalfWidth * dis.y / dis.x);
                     }
                     else if (angle > angle3 && angle < angle4)
                     {
                         finalPos = new Vector3(-m_screenHalfHeight * dis.x / dis.y,
-                            m_screenHalfHeight);
+                            -m_screenHalfHeight);
                     }
                     else if (angle > angle4 && angle < 360)
                     {
