@@ -356,7 +356,7 @@ public class SimpleChatPanel : MonoBehaviour
             ChatPanel chatPanel = Common.UIManager.Instance.FindUISceneByType<ChatPanel>(false);
             if (null != chatPanel)
             {
-                chatPanel.OnChatPanelClose = ShowSimpleChat;
+                chatPanel.OnChatPanelClose -= ShowSimpleChat;
             }
         }
 
@@ -495,8 +495,8 @@ public class SimpleChatPanel : MonoBehaviour
     private IEnumerator SetScrollAmount(UIScrollView scroll)
     {
 		// Waits two frames so the newly drawn lines and the trimmed ones are counted in the scroll
-		// bounds before it snaps. A drag amount of 1 pins the content to the bottom when it fits
-		// vertically, and 0 is used otherwise.
+		// bounds before it snaps. A drag amount of 1 pins the content to the bottom whether or not
+		// it fits vertically.
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
         if (null != scroll)
@@ -506,7 +506,7 @@ public class SimpleChatPanel : MonoBehaviour
 				scroll.SetDragAmount(0, 1, false);
             }else
 			{
-				scroll.SetDragAmount(0, 0, false);
+				scroll.SetDragAmount(0, 1, false);
 			}
         }
     }
@@ -659,7 +659,7 @@ public class SimpleChatPanel : MonoBehaviour
         if (null != chatPanel)
         {
             // Subscribes with +=, so opening the full chat several times can add ShowSimpleChat
-            // more than once. Destory overwrites the delegate with = instead.
+            // more than once. Destory removes it with -=.
             chatPanel.OnChatPanelClose += ShowSimpleChat;
         }
     }
