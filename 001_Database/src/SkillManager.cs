@@ -186,8 +186,8 @@ public class SkillManager : Singleton<SkillManager>
         // Cost rows are keyed by their row index 0..m_maxSkill-1, not by skill ID, so finding a
         // skill means a scan over the index range.
         List<SkillMoneyCost> list = new List<SkillMoneyCost>();
-        // m_maxSkill is only set to 0 in Initialize, and the loop bound uses it, so this scan only
-        // covers rows below that count.
+        // m_maxSkill is set to the cost row count when the table loads, and the loop bound uses it,
+        // so this scan covers every loaded row.
         for (int i = 0; i < m_maxSkill; i++)
         {
             if (m_skillMoneyCost[(uint)i].SkillID == skillID)
@@ -268,6 +268,7 @@ public class SkillManager : Singleton<SkillManager>
             // The key is the table row position, so row order defines the keys GetSkillCost walks
             // through.
             m_skillMoneyCost.Add((uint)i, skillMoneyCost);
+            m_maxSkill = (uint)i + 1;
         }
     }
 
