@@ -569,7 +569,7 @@ public class SlaveDrawPanel : UIScene
             // Extra stars beyond the available reward slots are dropped.
             for (int i = 0; i < msg.m_stars.Count && i < m_rewardItemList.Count; i++)
             {
-                UpdateItemGroodData(m_rewardItemList[i].transform, msg.m_stars[i]);
+                UpdateItemGroodData(m_rewardItemList[i].transform, msg.m_stars[i], true);
             }
         }
     }
