@@ -132,7 +132,7 @@ public class SpecificEventPanel : UIScene
         }
         uint skillID = 0;
         // Only event IDs 1 and 2 set mBtn; any other ID, a settle message or a missing schedule
-        // leaves it null, and the dereference below then fails.
+        // leaves it null, and the setup below is then skipped.
         if (m_initOrSettle)
         {
             var schedule = CfgcopymapScheduleInit.Get((int)m_scheduleID);
@@ -161,6 +161,10 @@ public class SpecificEventPanel : UIScene
                     mBtn = this.rootTransform.FindChild("UIAchor/Skill_Goddess/Button").gameObject;
                 }
             }
+        }
+        if (mBtn == null)
+        {
+            return;
         }
         mBtn.transform.parent.gameObject.SetActive(true);
         var btnListener = UIEventListener.Get(mBtn);
