@@ -40,10 +40,13 @@ public class StartGameNoticePanel : UIScene
             if (pair.Length == 2)
             {
                 string serverID = pair[0];
-                // Parse throws on text it cannot read as a date, so one bad entry stops the whole
-                // load; the string comes from DateTime.ToString in SaveSetting, so it must
-                // round-trip under the same culture.
-                System.DateTime day = System.DateTime.Parse(pair[1]);
+                // An entry whose text cannot be read as a date is skipped; the string comes from
+                // DateTime.ToString in SaveSetting, so it must round-trip under the same culture.
+                System.DateTime day;
+                if (!System.DateTime.TryParse(pair[1], out day))
+                {
+                    continue;
+                }
 
                 // Compares year, month and day as separate fields, so a later year, a later month
                 // or a later day of the month each counts as a passed day.
