@@ -211,7 +211,7 @@ public class TSDPanel : UIScene
         }
         else
         {
-            mGuide.transform.position = target.localPosition;
+            mGuide.transform.localPosition = target.localPosition;
             mGuide.gameObject.SetActive(true);
             mGuide.Play(true, true, true);
         }
