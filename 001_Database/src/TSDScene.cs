@@ -124,6 +124,11 @@ public class TSDScene
         PelroTo.VFXManager.Instance.LoadVFX<VFXffect>("VFX/other/" + vfxName, false, (_vfx, arrObj) =>
         {
             if (_vfx == null) { return; }
+            if (mIsOpen == false)
+            {
+                PelroTo.VFXManager.Instance.Unload(_vfx);
+                return;
+            }
             _vfx.transform.position = mCenter;
             _vfx.transform.localScale = Vector3.one; // set scale
             mVfx = _vfx;
