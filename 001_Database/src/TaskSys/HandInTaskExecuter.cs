@@ -30,8 +30,8 @@ namespace TaskSys
             int[] content = mCfg.target_conf;
             if (JudgeHaveTarget(eTaskItemType.Npc, npcid))
             {
-                // This actuator is replaced further down when items are listed, because
-                // NextActuator is assigned again.
+                // The hand-in step further down, when items are listed, follows this actuator:
+                // assigning NextActuator again appends to the end of the chain.
                 mRootActuator.NextActuator =
                     new Actuator(() =>
                     {
