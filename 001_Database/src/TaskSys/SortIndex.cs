@@ -36,8 +36,8 @@ namespace TaskSys
         }
 
         /// <summary>
-        /// This gives SpecialTask rank Seven, sharing it with Branch, while SetSortID gives
-        /// SpecialTask rank Eighth.
+        /// This gives SpecialTask rank Eighth, the same as SetSortID gives
+        /// SpecialTask.
         /// </summary>
         public SortIndex(eTaskType taskType)
         {
@@ -59,7 +59,7 @@ namespace TaskSys
                     // nothing.
                     break;
                 case eTaskType.SpecialTask:    //特色任务
-                    this.sortIndex = eSortIndexType.Seven;
+                    this.sortIndex = eSortIndexType.Eighth;
                     return;
                 case eTaskType.HuntingTask:   //狩猎任务
                     this.sortIndex = eSortIndexType.Six;
