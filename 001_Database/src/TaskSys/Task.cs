@@ -900,6 +900,11 @@ namespace TaskSys
 
         void Scene_slot_ChangeMap(Database.Cfgmapsetting map)
         {
+            if (mCfgData == null)
+            {
+                return;
+            }
+
             Database.Cfgmapsetting currentMap = Database.Cfgmapsetting.Get(mCfgData.maps);
             if (currentMap == null)
             {
