@@ -161,9 +161,9 @@ namespace TaskSys
             // Throws if the item has no config entry.
             mCollectLabel.text = Database.Cfgitem.Get(itemID).desc;
 
-            // Handlers are added with +=, so earlier unfired clicks stack up; after the first
+            // Each call replaces any earlier handler; after the first
             // click the handler is replaced with a no-op so the action runs once.
-            mCollectBtn.onClick += go =>
+            mCollectBtn.onClick = go =>
             {
                 EventSound.play(32);
                 if (doSth != null)
