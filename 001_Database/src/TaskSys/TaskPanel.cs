@@ -252,7 +252,7 @@ namespace TaskSys
             // This flag is computed before the fallback below can swap m_currentTask, so the
             // toggle list is rebuilt only when the event names the task shown when the event
             // arrived.
-            needUpdatePanel = taskID == m_currentTask.ID;
+            needUpdatePanel = m_currentTask != null && taskID == m_currentTask.ID;
             // If the shown task is no longer in TaskHeap, the event's task takes its place. When
             // neither is available, the first entry of TaskHeap is used.
             if (m_TaskManager.TaskHeap.Find(a =>
