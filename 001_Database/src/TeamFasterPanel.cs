@@ -393,6 +393,7 @@ public class TeamFasterPanel : UIScene
     public void SetTeamMember(TeamManager.TeamInfo data)
     {
         bool isLeader = false;
+        TeamList.Clear();
         if (data != null && m_members != null && m_members[0] != null)
         {
             TeamManager.TeamMember member = null;
@@ -438,7 +439,7 @@ public class TeamFasterPanel : UIScene
             m_leaveTeam.SetActive(member_cnt == 0);
             // Add Member is only offered to the leader, and only while there is at least one other
             // member and a free slot.
-            m_addMember.SetActive(isLeader && (member_cnt > 0 && member_cnt < MaxMemberNum));
+            m_addMember.SetActive(isLeader && (member_cnt > 0 && member_cnt + 1 < MaxMemberNum));
             if (m_addMember.activeSelf)
             {
                 // Places the button under the last filled slot, 70 units per row. With 2 other
