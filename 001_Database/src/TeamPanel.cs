@@ -127,6 +127,10 @@ public class TeamPanel : UIScene
     /// </summary>
     protected void OnOpened()
     {
+        TeamManager.Instance.m_onNearbyPlayerChanged -= OnNearbyPlayerChanged;
+        TeamManager.Instance.m_onTeamMemberChanged -= OnTeamMemberChanged;
+        TeamManager.Instance.m_onNearbyTeamChanged -= OnNearbyTeamChanged;
+        RoleHeadPicManager.Instance.onPicDownload -= OnPicDownloadHandler;
         TeamManager.Instance.m_onNearbyPlayerChanged += OnNearbyPlayerChanged;
         TeamManager.Instance.m_onTeamMemberChanged += OnTeamMemberChanged;
         TeamManager.Instance.m_onNearbyTeamChanged += OnNearbyTeamChanged;
@@ -184,12 +188,11 @@ public class TeamPanel : UIScene
             ButtonInformation cancel = new ButtonInformation();
             confirm.buttonName = Locale.TextManager.Instance.GetTextConfirm();
             cancel.buttonName = Locale.TextManager.Instance.GetTextCancel();
+            ulong memberId = m_members[ idx ];
 
-            // Captures idx, not the id, so the id is read from m_members when the confirm button
-            // is pressed.
             confirm.buttonFunc = () =>
             {   
-                TeamManager.Instance.Send_TeamOperate( TeamManager.TTeamOpType.ETeamOpType_AwardLeader, m_members[ idx ] );
+                TeamManager.Instance.Send_TeamOperate( TeamManager.TTeamOpType.ETeamOpType_AwardLeader, memberId );
             };
             string errMsg = string.Format( Locale.TextManager.GetText_S( Locale.TextDef.team_Give_leader_Affirm ), TeamManager.Instance.m_teamInfo.GetMember(m_members[ idx ]).m_playerName );
             SinglePanelMgr.Instance.MessagePanel( MsgType.SystemMsg, errMsg, confirm, cancel );
@@ -204,10 +207,11 @@ public class TeamPanel : UIScene
             ButtonInformation cancel = new ButtonInformation();
             confirm.buttonName = Locale.TextManager.Instance.GetTextConfirm();
             cancel.buttonName = Locale.TextManager.Instance.GetTextCancel();
+            ulong memberId = m_members[ idx ];
 
             confirm.buttonFunc = () =>
             {   
-                TeamManager.Instance.Send_TeamOperate( TeamManager.TTeamOpType.ETeamOpType_RemoveMember, m_members[ idx ] );
+                TeamManager.Instance.Send_TeamOperate( TeamManager.TTeamOpType.ETeamOpType_RemoveMember, memberId );
             };            
             string errMsg = string.Format( Locale.TextManager.GetText_S( Locale.TextDef.team_kick_Affirm ), TeamManager.Instance.m_teamInfo.GetMember(m_members[ idx ]).m_playerName );
             SinglePanelMgr.Instance.MessagePanel( MsgType.SystemMsg, errMsg, confirm, cancel );
@@ -306,6 +310,7 @@ public class TeamPanel : UIScene
     /// </summary>
     private void OnPicDownloadHandler(ulong id)
     {
+        m_teamList.RemoveAll( e => e.trans == null );
         if(m_teamList.Count > 0)
         {
             for(int i = 0;i < m_teamList.Count;i++)
@@ -391,7 +396,19 @@ public class TeamPanel : UIScene
             }
             else
             {
-                Transform member = grid.FindChild(whoChanged.ToString());
+                Transform member = null;
+                int index = 1;
+                for ( int i = 0; i < data.m_members.Count; i++ )
+                {
+                    if ( data.m_members[ i ] != null )
+                    {
+                        int idx = data.m_members[ i ].m_playerID == data.m_leaderID ? 0 : index++;
+                        if ( data.m_members[ i ].m_playerID == whoChanged )
+                        {
+                            member = grid.FindChild( idx.ToString() );
+                        }
+                    }
+                }
                 TeamManager.TeamMember member1 = data.GetMember( whoChanged );
                 if ( member != null && member1 != null )
                 {
