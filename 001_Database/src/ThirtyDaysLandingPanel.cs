@@ -643,10 +643,12 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
         {
             if (skincomType == SkinComponentsType.Body)
             {
-                // m_skinUi.body is used here before the null check further down, so this path
-                // expects the body to exist.
-                m_skinUi.body.transform.localScale = Vector3.one;
-                m_skinUi.body.transform.localPosition = Vector3.zero;
+                // The body transform is reset only once the body component exists.
+                if (m_skinUi.body != null)
+                {
+                    m_skinUi.body.transform.localScale = Vector3.one;
+                    m_skinUi.body.transform.localPosition = Vector3.zero;
+                }
                 m_skinUi.root.parent = m_Model;
                 m_skinUi.root.localScale = Vector3.one * 370;
                 m_skinUi.root.localRotation = Quaternion.Euler(0f, -140f, 0f);
