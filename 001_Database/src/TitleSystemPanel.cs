@@ -526,9 +526,9 @@ public class TitleSystemPanel : MonoBehaviour
         }
         else
         {
-            // With one item per line, every cell stays at x 0, and i / maxPerline is the row.
+            // With one item per line, every cell stays at x 0, and i / maxPerline is the row, or i when maxPerline is 0.
             item.transform.localPosition = new Vector3(0f,
-                                                       scrollSize.y / 2f + (-(i / maxPerline) - 0.5f) * gridSize.y - offsetY,
+                                                       scrollSize.y / 2f + (-(maxPerline == 0 ? i : i / maxPerline) - 0.5f) * gridSize.y - offsetY,
                                                        0f);
         }
 
