@@ -31,9 +31,11 @@ public class TransferCareersPanel : UIScene
             panel = Common.UIManager.Instance.OpenScene<TransferCareersPanel>("UI/Panel/LoginProccessPanel/TransferCareersPanel", false, true);
         }
         else {
-            // Reactivating an existing panel does not rerun InitCareers, so the list keeps the
-            // careers it was built with.
+            // Reactivating an existing panel reruns InitCareers once its resources are loaded,
+            // so the list shows the new base career.
             panel.gameObject.SetActive(true);
+            if (panel.m_careerList != null)
+                panel.InitCareers();
         }
         return panel;
     }
