@@ -881,16 +881,18 @@ public class TransferPanel : UIScene
     {
         base.OnPreDestroy();
         // The main scene camera and the 3D camera are restored before the full camera is closed.
-        ResetSceneAnd3DCamera();
+        if (m_cameraHasSet)
+            ResetSceneAnd3DCamera();
 		UIManager.Instance.CloseCamera(Common.CameraType.FullCamera);
-        if (Singleton<VFXManager>.Instance != null)
+        if (m_curShowSkillVFXIDs != null && Singleton<VFXManager>.Instance != null)
         { 
             for (int i = 0; i < m_curShowSkillVFXIDs.Count; i++)
             {
                 Singleton<VFXManager>.Instance.Unload(m_curShowSkillVFXIDs[i]);
             }
         }
-        m_curShowSkillVFXIDs.Clear();
+        if (m_curShowSkillVFXIDs != null)
+            m_curShowSkillVFXIDs.Clear();
         if (m_showModel != null)
         {
             m_showModel.Destroy();
@@ -936,7 +938,7 @@ public class TransferPanel : UIScene
 
 	private void OnClick_ChangeCareer(GameObject go)
 	{
-        int index = int.Parse(go.name) - 1;
+        int index = m_careers.IndexOf(go.transform);
         m_careerList.localEulerAngles = new Vector3(0, 0, m_careerTableOffsetAngle_Z - m_angel * index);
 	}
 
