@@ -648,14 +648,9 @@ public class TreasurehousePanel : MaximizeBasePanel
                 //在不在时间
                 else if (tempstart.Length != 0 && tempend.Length != 0)
                 {
-                    // Year, month and day are each checked on their own against the matching start
-                    // and end fields.
-                    if (Year >= tempstart[0] &&
-                        Year <= tempend[0] &&
-                        Month >= tempstart[1] &&
-                        Month <= tempend[1] &&
-                        Day >= tempstart[2] &&
-                        Day <= tempend[2]
+                    // The date is compared as a whole against the start and end dates.
+                    if (Year * 10000 + Month * 100 + Day >= tempstart[0] * 10000 + tempstart[1] * 100 + tempstart[2] &&
+                        Year * 10000 + Month * 100 + Day <= tempend[0] * 10000 + tempend[1] * 100 + tempend[2]
                         )
                     {
                         temp.Add(cfgstore[i]);
@@ -991,7 +986,7 @@ public class TreasurehousePanel : MaximizeBasePanel
     void CountDown(ref int time, ref ulong hours, ref ulong minutes, ref ulong seconds, UILabel textCountdown)
     {
         // The total and the clock fields count down separately. When all three fields are already
-        // zero, SendLotteryMsg is called and the label is not updated.
+        // zero, the system info is requested again and the label is not updated.
         time = time - 1;
 
         if (seconds == 0)
@@ -1001,7 +996,7 @@ public class TreasurehousePanel : MaximizeBasePanel
                 if (hours == 0)
                 {
                     // OUttime to send msg
-                    SendLotteryMsg();
+                    Networker.Instance.SendMessage(new U2GS_get_lottery_sys_info());
                     return;
                 }
                 else
@@ -1045,6 +1040,8 @@ public class TreasurehousePanel : MaximizeBasePanel
                 m_leftfree.GetComponent<UILabel>().text = TextManager.Instance.GetText(TextDef.lottery_button2) + "\n" + string.Format("{0}/{1}", m_lottery_sys_info.m_goblin_lottery_last_free_times, m_goblin_free_counts);
             }
             textCountdown.gameObject.SetActive(false);
+            m_leftfree.SetActive(true);
+            AddOrDeletRedPoint(m_btnOnceTime.Find("Bg/Sel"), true);
         }
         else
         {
