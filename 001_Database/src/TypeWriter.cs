@@ -53,7 +53,7 @@ public class TypeWriter : MonoBehaviour
                 else if (c == '[')
                 {
                     // Bracketed markup is revealed whole in one step rather than typed out.
-                    while (c != ']')
+                    while (c != ']' && mOffset + 1 < mText.Length)
                     {
                         ++mOffset;
                         c = mText[mOffset];
