@@ -41,7 +41,11 @@ public static class UILabelTool
     public static bool SetMaterial_NoRichText(UILabel label, int itemId, long needNum)
     {
         long hsNum = 0;
-        if (itemId > 0)
+        if (itemId > 30000)
+        {
+            hsNum = Goods.BackpackInfoManager.Instance.GetEquipListById(itemId).Count;
+        }
+        else if (itemId > 0)
         {
             hsNum = BackpackInfoManager.GetItemNum(0, itemId);
         }
