@@ -55,9 +55,9 @@ public class UIMask : MonoBehaviour
         uiMask.transMask.localPosition = uiMask.vctrOutPos;
 
         float pixelSizeAdjustment = UIRoot.GetPixelSizeAdjustment(goTexture);
-        // Adds 20 pixels so the edges stay covered. Only the height is scaled: with height 720 and
+        // Adds 20 pixels so the edges stay covered. Width and height are both scaled: with height 720 and
         // an adjustment of 1.5 it becomes 1100.
-        uiTexture.width = ScreenTool.width + 20;
+        uiTexture.width = (int)(ScreenTool.width * pixelSizeAdjustment + 20);
         uiTexture.height = (int)(ScreenTool.height * pixelSizeAdjustment + 20);
 
 
