@@ -67,6 +67,7 @@ public class UISpriteAnimationGens : MonoBehaviour
                 sprite.m_sprite.enabled = true;
                 sprite.m_beginIndex = beginIndex;
                 sprite.m_lengthIndex = lenght;
+                sprite.m_currentIndex = 0;
                 sprite.m_isLoop = isLoop;
                 sprite.m_delayTime = delay;
                 sprite.m_active = true;
