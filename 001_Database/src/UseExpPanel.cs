@@ -63,6 +63,13 @@ public class UseExpPanel : UIScene
     /// </summary>
     void OnGoodsUpdateOne(byte bagType, byte sortId)
     {
+        // A panel whose objects are already gone drops this handler instead of rebuilding rows.
+        if (m_grid == null)
+        {
+            Sig.goods.slot_GoodsUpdateOne -= OnGoodsUpdateOne;
+            return;
+        }
+
         if (bagType == 1)
         {
             GetExpitem();
