@@ -122,8 +122,16 @@ public class VipDetailPanel : UIScene {
         _LoadTexture(m_offset.Find("BG").GetComponent<UITexture>(), BgName[index]);
         _LoadTexture(m_icon, iconName[index]);
 
-        // New rows are added on every Init and existing rows are never cleared, so reopening with
-        // new data appends to the list. Rendering stops at the first unknown effect id.
+        // Existing rows are cleared on every Init before new rows are added, so reopening with
+        // new data replaces the list. Rendering stops at the first unknown effect id.
+        for (int c = m_list.childCount - 1; c >= 0; c--)
+        {
+            GameObject child = m_list.GetChild(c).gameObject;
+            if (child != m_clone)
+            {
+                GameObject.Destroy(child);
+            }
+        }
         for (int i = 0; i < info.vip_card_des.Length; i++)
         {
             int effectId = info.vip_card_des[i];
