@@ -131,14 +131,14 @@ public class VoiceManager : Singleton<VoiceManager>
     public void SendAudio(ref byte[] data, float len)
     {
         // The key is only the millisecond part of the clock (0–999). On a clash it is moved up by
-        // one, once, so a second clash makes Add throw.
+        // one until it is free.
         int timeKey = DateTime.Now.Millisecond;
         ChatChannel channelID = Singleton<ChatManager>.Instance.m_sendChannel;
         ulong roleID = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
         uint key = (uint)timeKey;
         string audioKey = string.Format("{0}_{1}", roleID, key);
 
-        if (m_audioCached.ContainsKey(audioKey))
+        while (m_audioCached.ContainsKey(audioKey))
         {
             ++key;
             audioKey = string.Format("{0}_{1}", roleID, key);
