@@ -301,8 +301,7 @@ public class VoicePlugin : Common.CommonHelper.SimpleSingleton<VoicePlugin>,IVoi
             if (errorcode == ErrorCode.Success)
             {
                 Log("OnStartSendAudioMessage: errorcode ======= ErrorCode.Success");
-                // On success the speak callback runs in a coroutine and is never nulled, so it
-                // fires again for later recordings.
+                // On success the speak callback runs in a coroutine, which then clears it.
                 Common.Root.coro.StartCoroutine(DownloadAudioLocal(strAudioPath, strText, iDuration));
             }
             else
@@ -381,6 +380,7 @@ public class VoicePlugin : Common.CommonHelper.SimpleSingleton<VoicePlugin>,IVoi
         if (speakOverCB != null)
         {
             speakOverCB(path, text, duration, true);
+            speakOverCB = null;
         }
         yield return null;
     }
