@@ -86,6 +86,7 @@ public class WeaponImprovePanel : UIScene
 
     private Transform m_jxProps;
     private string m_jxPropsFormat;
+    private string[] m_jxNextPropsFormats = new string[5];
     private GameObject m_whenOpen;
 
     private float direction = -2f;
@@ -662,7 +663,11 @@ public class WeaponImprovePanel : UIScene
         // subscription and a click opens the tips once per refresh.
         UIEventListener.Get(skillIcon).onClick += OpenSkilltips;
 
-        // skillDb is dereferenced here even when the null branch above was taken.
+        // Without a skill config there is no tip data to build.
+        if (skillDb == null)
+        {
+            return;
+        }
         string baseskillDesc = SkillPanelLogic.NewReplaceString(skillDb.SkillInfo, skillDb.SkillData, skillLv, 0);
         string currentSkillDesc = null;
 
@@ -1022,9 +1027,12 @@ public class WeaponImprovePanel : UIScene
             UISprite spriteJian = prop.FindChild("bg").GetComponent<UISprite>();
             UISprite spriteArrow = prop.FindChild("Sprite").GetComponent<UISprite>();
             // The "wantprop" label's design-time text is used as the format string, so it is read
-            // before the label is overwritten. After one refresh that text is no longer the
-            // original template.
-            string str = nextValue.text;
+            // once, before the label is first overwritten, and kept for later refreshes.
+            if (null == m_jxNextPropsFormats[i])
+            {
+                m_jxNextPropsFormats[i] = nextValue.text;
+            }
+            string str = m_jxNextPropsFormats[i];
 
             name.gameObject.SetActive(false);
             curValue.gameObject.SetActive(false);
