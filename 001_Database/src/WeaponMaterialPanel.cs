@@ -136,9 +136,9 @@ public class WeaponMaterialPanel : UIScene
     private bool IsWaveResultState(GS2U_SpiritArea_Tick_Sync msg, ref CfgspiritArea _cfg, ref int _maxWave)
     {
         CfgspiritArea cfg = mgr.GetCfgspiritAreaByLVAndWave(LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level), msg.m_wave);
-        // cfg is used without a null check, so a player level below every config row for this wave
-        // throws here.
-        int maxWave = mgr.GetMaxWave(cfg.level);
+        // cfg is null when the player level is below every config row for this wave; the wave
+        // count is then 0.
+        int maxWave = cfg == null ? 0 : mgr.GetMaxWave(cfg.level);
         _cfg = cfg;
         _maxWave = maxWave;
         return msg.m_state == 0 && msg.m_wave != 0 && msg.m_wave < maxWave;
@@ -271,7 +271,7 @@ public class WeaponMaterialPanel : UIScene
     /// </summary>
     void InitAward(CfgspiritArea cfg)
     {
-        if (grid.transform.childCount > 0)
+        if (grid.transform.childCount > 0 || cfg == null)
             return;
         int[][] rewards = cfg.reward;
         int iconPath = -1;
