@@ -387,6 +387,7 @@ public class WeaponUpPanel : UIScene
 
                 if (itemDb != null)
                 {
+                    matTrs.gameObject.SetActive(true);
                     UISprite iconSpr = matTrs.FindChild("Icon").GetComponent<UISprite>();
                     UIResourPath.SetAllIcon(ResourceType.Item, iconSpr, itemDb.iconPath.ToString());
                     UIEventListener.Get(matTrs.gameObject).onClick = (GameObject _go) =>
