@@ -436,9 +436,15 @@ namespace Welfare
 		{
 			if (page == WelfareType.Undefine)
 			{
+				m_dailyObj.Clear();
 				GameObject first = InitDailyList();
 				OnClickWelfare(first);
 				return;
+			}
+
+			if (m_dailyObj.Count == 0)
+			{
+				InitDailyList();
 			}
 
 			foreach (DailyObj obj in m_dailyObj.Values)
