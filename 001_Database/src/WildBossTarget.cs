@@ -39,6 +39,7 @@ public class WildBossTarget : UIScene {
         else
         {
             wildBossTarget.rootGameObject.SetActive(true);
+            wildBossTarget.SetInfos(info);
         }
         return wildBossTarget;
     }
