@@ -417,6 +417,7 @@ public class WingPanel : UIScene
                                         // the tip and selection use the pressed item, not the last
                                         // one in the loop.
                                         itemId = (int)UICustomDataHolder.Get(_go).data;
+                                        SelectItemToAddExp(itemId);
                                         Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(itemId, _go.transform.Find("Icon").gameObject, false);
                                         OnSelectState(_go);
                                         m_itemSelect.Find("Prompt").gameObject.SetActive(false);
@@ -765,6 +766,11 @@ public class WingPanel : UIScene
                 {
                     PlayLevelVFX(icon.transform);
                 }
+                else
+                {
+                    fillLevelSprite.fillAmount = 0;
+                    connectSprite.fillAmount = 0;
+                }
             }
         }
 
@@ -1027,6 +1033,14 @@ public class WingPanel : UIScene
                     if(trans == null) {
                         PelroTo.GameAssetsLoader.Unload(trans);
                         return;
+                    }
+                    if(this == null || m_wingModelIndex != wing.GetWingModelIDByRace(race)) {
+                        PelroTo.GameAssetsLoader.Unload(trans);
+                        return;
+                    }
+                    if(m_wingModel != null) {
+                        m_wingModel.parent = null;
+                        PelroTo.GameAssetsLoader.Unload(ref m_wingModel);
                     }
                     m_wingModel = trans;
                     trans.parent = m_wingModelPoint.parent;
