@@ -249,7 +249,8 @@ public class WorldMapInfoReader : Singleton<WorldMapInfoReader>
 		JSONNode rootNode = ReadJsonFile(mapInfoFilePath);
 		if (rootNode != null)
 		{
-			return GetMiniMapDataFromPassData((string)rootNode, mapName, attrSizeXName, out mapSizeX, attrSizeZName, out mapSizeZ, attrCameraXName, out mapCameraPosX, attrCameraZName, out mapCameraPosZ);
+			JSONNode mapNode = rootNode[mapName];
+			return ParseFloatNodeValue(mapNode, attrSizeXName, ref mapSizeX) && ParseFloatNodeValue(mapNode, attrSizeZName, ref mapSizeZ) && ParseFloatNodeValue(mapNode, attrCameraXName, ref mapCameraPosX) && ParseFloatNodeValue(mapNode, attrCameraZName, ref mapCameraPosZ);
 		}
 		Debug.LogError("Map Info Read Error!!!!");
 		return false;
