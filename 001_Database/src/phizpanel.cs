@@ -213,9 +213,9 @@ public class PhizPanel : UIScene {
                 var player = o as PelnoTra.Player;
                 if( player != null )
                 {
-                    // The local player is dismounted for every broadcast action, even when another
-                    // player is the one dancing.
-                    GameUtil.GetLocalPlayer().RequestMountDownImediately();
+                    // The local player is dismounted only when they are the one dancing.
+                    if (player == GameUtil.GetLocalPlayer())
+                        GameUtil.GetLocalPlayer().RequestMountDownImediately();
                     // A ContinueTime of exactly 1 turns on the third DoDance argument; any other
                     // value turns it off.
                     player.DoDance(bubble.name, 1, bubble.ContinueTime == 1 ? true : false);
