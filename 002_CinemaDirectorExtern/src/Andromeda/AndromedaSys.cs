@@ -255,6 +255,11 @@ namespace Andromeda
                         // The lock is held across the whole native write, so Close cannot clear
                         // the queue partway through.
                         mSendSem.WaitOne();
+                        if(mSendDataBuff.Count == 0)
+                        {
+                            mSendSem.Release();
+                            continue;
+                        }
                         StartWrite();
                         sSendData sendData = mSendDataBuff.Dequeue();
                         mStringBuilder.Remove(0, mStringBuilder.Length);        //清空string
