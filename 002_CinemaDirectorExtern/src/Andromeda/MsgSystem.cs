@@ -118,7 +118,7 @@ namespace Andromeda
                 List<sInvokeMethod> invokeMethodList = mMsgFuncDic[msgType];
                 if (invokeMethodList != null && invokeMethodList.Count > 0)
                 {
-                    MethodInfo methodInfo = obj.GetType().GetMethod(methonName);
+                    MethodInfo methodInfo = obj.GetType().GetMethod(methonName, new Type[] { msgType });
                     for (int i = invokeMethodList.Count - 1; i >= 0; --i)           //从后往前遍历，方便删除
                     {
                         if (invokeMethodList[i].mHostObj == obj)
