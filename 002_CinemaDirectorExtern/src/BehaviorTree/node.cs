@@ -200,7 +200,7 @@ namespace BehaviorTree
     /// </summary>
     public class NonePrioritySelector : PrioritySelector
     {
-        private NonePrioritySelector(Precondition pred = null, string name = null, params Node[] children)
+        public NonePrioritySelector(Precondition pred = null, string name = null, params Node[] children)
             : base(pred, name, children)
         {
         }
