@@ -49,7 +49,7 @@ namespace BehaviorTree
         private Precondition m_lhs = null;
         private Precondition m_rhs = null;
 
-        private PreconditionAND(Precondition lhs, Precondition rhs)
+        public PreconditionAND(Precondition lhs, Precondition rhs)
         {
             m_lhs = lhs;
             m_rhs =rhs;
@@ -70,7 +70,7 @@ namespace BehaviorTree
         private Precondition m_lhs = null;
         private Precondition m_rhs = null;
 
-        private PreconditionOR(Precondition lhs, Precondition rhs)
+        public PreconditionOR(Precondition lhs, Precondition rhs)
         {
             m_lhs = lhs;
             m_rhs = rhs;
@@ -89,7 +89,7 @@ namespace BehaviorTree
         private Precondition m_lhs = null;
         private Precondition m_rhs = null;
 
-        private PreconditionXOR(Precondition lhs, Precondition rhs)
+        public PreconditionXOR(Precondition lhs, Precondition rhs)
         {
             m_lhs = lhs;
             m_rhs = rhs;
