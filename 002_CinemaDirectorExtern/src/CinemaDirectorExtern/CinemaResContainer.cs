@@ -651,8 +651,8 @@ namespace CinemaDirectorExtern
         }
 
         /// <summary>
-        /// Matches by trackOrdinal written as text. The scan stops with null at the first entry
-        /// whose object is not loaded yet, even if a later entry would match.
+        /// Matches by trackOrdinal written as text. Entries whose object is not loaded are passed
+        /// over, so a later matching entry is still found.
         /// </summary>
         GameObject FindGo(string name)
         {
@@ -665,7 +665,7 @@ namespace CinemaDirectorExtern
             {
                 if (item.go == null)
                 {
-                    return null;
+                    continue;
                 }
                 if (item.trackOrdinal.ToString() == name)
                 {
