@@ -53,6 +53,7 @@ namespace CinemaDirectorExtern
                 effectGoIns.transform.localPosition = location;
                 effectGoIns.transform.eulerAngles = eulerAngles;
                 ps = effectGoIns.GetComponentsInChildren<ParticleSystem>();
+                ptime = 0f;
             }
         }
 
@@ -65,7 +66,7 @@ namespace CinemaDirectorExtern
                 ptime += deltaTime;
                 foreach (ParticleSystem e in ps)
                 {
-                    e.Simulate(Time.realtimeSinceStartup);
+                    e.Simulate(ptime);
                 }
             }
         }
