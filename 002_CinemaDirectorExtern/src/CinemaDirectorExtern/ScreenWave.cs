@@ -37,6 +37,9 @@ namespace CinemaDirectorExtern
             // rate is 0.08 per second.
             mGraduation = 2 * mMaxIntensityFactor / Duration;
             mHalfDuration = Duration * 0.5f;
+            mIsNeedForward = true;
+            mIntensityFactor = 0f;
+            mTimeFactor = 0f;
         }
 
         public override void End()
