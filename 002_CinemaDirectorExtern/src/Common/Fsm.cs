@@ -45,6 +45,12 @@ namespace Common
 
 		public void Update(float _dt)
 		{
+			FSM<ID> fsm = this as FSM<ID>;
+			if (fsm != null)
+			{
+				fsm.Update(_dt);
+				return;
+			}
 			OnUpdate(_dt);
 		}
 
