@@ -24,15 +24,15 @@ namespace Common.GameManager
         public virtual void OnUpdate(float deltaTime) { }
 
         /// <summary>
-        /// Walks from the top of the stack down and returns the first entry castable to T, or null
-        /// when there is none.
+        /// Walks from the top of the stack down and returns the first entry's state castable to T,
+        /// or null when there is none.
         /// </summary>
         public T GetState<T>() where T : class
         {
             T src = null;
             for( LinkedListNode<StateCue> it = m_stateStack.Last; it != null; it = it.Previous )
             {
-                src = it.Value as T;
+                src = it.Value.state as T;
                 if (src != null)
                     break;
             }
@@ -254,8 +254,8 @@ namespace Common.GameManager
                 }
             }
 
-            // Queued cues are walked from newest to oldest and each is added on top. With several
-            // pushes in one frame, the oldest ends up on top.
+            // Queued cues are walked from oldest to newest and each is added on top. With several
+            // pushes in one frame, the newest ends up on top.
             if (m_newSceneStack.Count > 0)
             {
                 // Holding the new-stack lock makes PushState return false. Pushes made from Leave,
@@ -263,7 +263,7 @@ namespace Common.GameManager
                 using (SLockStack slck = new SLockStack(m_lock))
                 using (NSLockStack nslck = new NSLockStack(m_lock))
                 {
-                    for (var newIt = m_newSceneStack.Last; newIt != null; newIt = newIt.Previous)
+                    for (var newIt = m_newSceneStack.First; newIt != null; newIt = newIt.Next)
                     {
                         var newCue = newIt.Value;
                         if (m_stateStack.Count > 0)
