@@ -280,7 +280,11 @@ namespace Common
 
             string genericTypeName = t.GetGenericTypeDefinition().Name;
             // Drops the arity suffix, so "List`1" becomes "List".
-            genericTypeName = genericTypeName.Substring(0, genericTypeName.IndexOf('`'));
+            int tickIndex = genericTypeName.IndexOf('`');
+            if (tickIndex >= 0)
+            {
+                genericTypeName = genericTypeName.Substring(0, tickIndex);
+            }
             string genericArgs = string.Join(",", t.GetGenericArguments().Select(ToGenericTypeString).ToArray());
             return genericTypeName + "<" + genericArgs + ">";
         }
@@ -630,6 +634,10 @@ namespace Common
             if (lastTokenIndex == -1)
             {
                 lastTokenIndex = max;
+            }
+            if (firstTokenIndex == -1)
+            {
+                firstTokenIndex = max;
             }
             string chunk = _signature.Substring(firstTokenIndex, lastTokenIndex - firstTokenIndex);
             methodName = chunk;
@@ -1089,6 +1097,11 @@ namespace Common
                         if (argsType != null)
                         {
                             ParameterInfo[] parameters = generic.GetParameters();
+                            if (parameters.Length != argsType.Length)
+                            {
+                                result = null;
+                                continue;
+                            }
                             for (int j = 0; j < parameters.Length; ++j)
                             {
                                 if (parameters[j].ParameterType != argsType[j])
