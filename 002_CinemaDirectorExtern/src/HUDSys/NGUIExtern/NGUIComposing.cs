@@ -125,7 +125,7 @@ namespace HUDSys.NGUIExtern
             Vector3 posDir = GetPositionDir();
 
             // The first child starts half the root widget's size away from the centre. For Up with
-            // a root 40 wide, mOffsetFromRoot is 20, so the first child sits at (0,20). If this
+            // a root 40 tall, mOffsetFromRoot is 20, so the first child sits at (0,20). If this
             // object has no widget, the offset keeps its last value.
             Vector3 dis = mOffsetFromRoot * GetPositionDir();
             float maxSize = 0.0f;
@@ -386,9 +386,9 @@ namespace HUDSys.NGUIExtern
                 return;
             }
             widget.pivot = UIWidget.Pivot.Center;
-            // This sets the half length the first child is offset by. It uses the cross-axis size
-            // from GetSize, which is width for Up or Down.
-            mOffsetFromRoot = GetSize(widget) / 2;
+            // This sets the half length the first child is offset by. It uses the size along the
+            // layout axis, which is height for Up or Down.
+            mOffsetFromRoot = (GetWidgetOffset(widget) - mSpaceBetween) / 2;
         }
     }
 }
