@@ -228,7 +228,7 @@ namespace NGUIBoost
 		{
 			MemItem<T> item = _Alloc(size, bucketHasher, requireSizeFixer, true);
 			if (reset)
-				Utils.MemSet<T>(item.data, default(T), item.dirty, int.MaxValue);
+				Utils.MemSet<T>(item.data, default(T), 0, int.MaxValue);
 			return item.data;
 		}
 
@@ -237,7 +237,7 @@ namespace NGUIBoost
 			MemItem<T> item = _Alloc(size, bucketHasher, requireSizeFixer, true);
 			if (reset)
 			{
-				Utils.MemSet<T>(item.data, default(T), item.dirty, int.MaxValue);
+				Utils.MemSet<T>(item.data, default(T), 0, int.MaxValue);
 				item.dirty = 0;
 			}
 			// The caller learns how many leading elements may hold stale values.
