@@ -174,8 +174,8 @@ namespace NGUIBoost
 		{
 			if (m_buffer != null && func != null)
 			{
-				// Iterates up to dirty, not size, so after Clear it still visits earlier elements.
-				for (int i = 0; i < m_buffer.dirty; i++)
+				// Iterates up to size, so only live elements are visited.
+				for (int i = 0; i < m_count; i++)
 				{
 					func(m_buffer.data[i]);
 				}
