@@ -34,7 +34,7 @@ namespace NGUIBoost
 
 		public int[] AllocEx(int size, bool reset, out int dirtyCount)
 		{
-			return AllocEx(size, _HashBucketId, _FixRequireSize, false, out dirtyCount);
+			return AllocEx(size, _HashBucketId, _FixRequireSize, reset, out dirtyCount);
 		}
 
 		public void Free(ref int[] a, bool reset, int dirtyCount = int.MaxValue)
