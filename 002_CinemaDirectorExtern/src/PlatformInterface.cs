@@ -301,7 +301,7 @@ public class PlatformInterface : MonoBehaviour
         Debug.Log(logSign);
 
         callSdkApi("doPay", GameGoldBalance, GameUnionName, RoleId, RoleLevel,
-        RoleName, ServerId, ServerName, VipLevel, type, itemid, itemName, num, money.ToString(), currency, extData, exData2);
+        RoleName, ServerId, ServerName, VipLevel, type, itemid, itemName, num, money.ToString(System.Globalization.CultureInfo.InvariantCulture), currency, extData, exData2);
     }
 
     public static void GetPayList(bool isStrangeRefresh, string category)
