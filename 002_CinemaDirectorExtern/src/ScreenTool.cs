@@ -113,7 +113,7 @@ public class ScreenTool
         {
             // Recomputes when the aspect changed, or when both width and height changed at the
             // same aspect.
-            return m_usingAspect == m_runtimeAspect && (m_realGameSize.x == Screen.width || m_realGameSize.y == Screen.height);//不同的应用分辨率，应该是返回真实值的
+            return m_usingAspect == (float)Screen.width / (float)Screen.height && (m_realGameSize.x == Screen.width || m_realGameSize.y == Screen.height);//不同的应用分辨率，应该是返回真实值的
         }
     }
     /// <summary>
