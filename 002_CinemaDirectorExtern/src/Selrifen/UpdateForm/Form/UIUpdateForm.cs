@@ -573,14 +573,14 @@ namespace Selrifen.UpdateForm.Form
             else
             {
                 // Once a total is known, the bar starts at no less than 60. The loaded fraction
-                // scaled to 40 is then added on each frame, and setProgress caps what is shown at
+                // scaled to 40 is then added to 60, and setProgress caps what is shown at
                 // 100%.
                 if (_progress < 60)
                 {
                     _progress = 60;
                 }
                 int curLodedCount = Singleton<UpdateManager>.Instance.GetPreloadedCount();
-                _progress += curLodedCount / _total *40;
+                _progress = 60 + curLodedCount / _total *40;
             }
 
               // _progress is kept on a 0..100 scale, while setProgress takes 0..1.
