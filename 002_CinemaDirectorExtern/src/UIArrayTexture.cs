@@ -152,13 +152,14 @@ public class UIArrayTexture : UIWidget
     /// <param name="sn"></param>
     public void SetNumText(int sn)
     {
-        // A new number clears the colour string and only marks the widget changed. It does not
-        // call UpdateNumText, so mSprites is rebuilt only by SetStrContent.
+        // A new number clears the colour string, rebuilds mSprites through UpdateNumText and
+        // marks the widget changed.
         string str = sn.ToString();
         if (string.Compare(mShowStr, str) != 0)
         {
             mShowStr = str;
             mColorStr = string.Empty;
+            UpdateNumText();
             MarkAsChanged();
         }
     }
