@@ -5,6 +5,7 @@ public class UISpriteEx : UISprite
     protected UIPanel panelObj;
     static protected Material grayMaterialNut;
     protected Material grayMaterial;
+    private Material ownGrayMaterial;
     /// <summary>
     /// When grayMaterial is set it replaces the atlas material until SetNormal clears it.
     /// </summary>
@@ -33,13 +34,22 @@ public class UISpriteEx : UISprite
         onRender = OnRender;
     }
 
+    protected override void OnFinish()
+    {
+        base.OnFinish();
+        if (ownGrayMaterial != null)
+        {
+            Destroy(ownGrayMaterial);
+        }
+    }
+
     /// <summary>
     /// 设置灰化
     /// </summary>
     public void SetGray()
     {
-        // One gray material is shared by every instance. Its texture comes from the first caller's
-        // material, so sprites on other atlases get that first texture.
+        // The shared gray material is a template; each instance keeps its own copy whose texture
+        // follows this sprite's atlas.
         if (!grayMaterialNut)
         {
             grayMaterialNut = new Material(Shader.Find("Unlit/NGUI_TintColor"));
@@ -49,7 +59,19 @@ public class UISpriteEx : UISprite
             grayMaterialNut.mainTexture = this.material.mainTexture;
         }
 
-        grayMaterial = grayMaterialNut;
+        Material atlasMat = base.material;
+        if (atlasMat == null)
+        {
+            atlasMat = (atlas != null) ? atlas.spriteMaterial : null;
+        }
+        if (ownGrayMaterial == null)
+        {
+            ownGrayMaterial = new Material(grayMaterialNut);
+            ownGrayMaterial.hideFlags = HideFlags.HideAndDontSave;
+        }
+        ownGrayMaterial.mainTexture = (atlasMat != null) ? atlasMat.mainTexture : null;
+
+        grayMaterial = ownGrayMaterial;
 
         RefreshPanel(gameObject);
     }
@@ -57,7 +79,7 @@ public class UISpriteEx : UISprite
     //增加上色功能
     public void TintColor(Color color)
     {
-        // Tinting goes through the gray material, so a tinted sprite also takes the shared gray
+        // Tinting goes through the gray material, so a tinted sprite also takes its own gray
         // material.
         SetGray();
 
