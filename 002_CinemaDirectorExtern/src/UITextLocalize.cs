@@ -128,7 +128,8 @@ public static class UITextLocalize
         if (string.IsNullOrEmpty(text))
             return -1;
         int index = -1;
-        dictSourceTextIndex.TryGetValue(text, out index);
+        if (!dictSourceTextIndex.TryGetValue(text, out index))
+            return -1;
         return index;
     }
 
