@@ -241,6 +241,7 @@ public class UITextureEx : UITexture
     public void SetNormal()
     {
         CloseGray();
+        isGray = false;
         CloseBlur();
         RefreshPanel(this.gameObject);
     }
@@ -254,6 +255,7 @@ public class UITextureEx : UITexture
     private void CloseBlur()
     {
         blurMaterial = null;
+        bool wasBlurred = blurRT != null;
 
         if (blurRT != null)
         {
@@ -268,7 +270,7 @@ public class UITextureEx : UITexture
         }
         // mainTexture is restored only after the temporaries are released. blurRT must not be the
         // live texture when it is returned to the pool.
-        this.mainTexture = orignalTexture;
+        if (wasBlurred) this.mainTexture = orignalTexture;
     }
 
     private void OnRender(Material mat)
