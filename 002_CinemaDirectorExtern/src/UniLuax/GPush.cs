@@ -47,6 +47,11 @@ namespace UniLuax
                     Type valueType = typeof(T);
                     if (valueType.IsValueType == false)
                     {
+                        if ((object)value == null)
+                        {
+                            L.PushNil();
+                            return;
+                        }
                         LuaTinker.PushObject(L, value);
                         L.PushLightUserData(value);
                         if (PushMeta(L, value.GetType()) == false)
