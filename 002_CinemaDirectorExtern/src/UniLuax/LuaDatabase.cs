@@ -1617,7 +1617,11 @@ namespace UniLuax
                     tbl.TrimExcess();
                 }
             }
-            L.Pop(3);
+            else
+            {
+                L.Pop(1);
+            }
+            L.Pop(2);
             return true;
         }
 
@@ -1845,7 +1849,7 @@ namespace UniLuax
                     int n = namespaces.Length - 1;
                     L.Pop(1);
 
-                    for (int i = 0; i < chainLen; ++i)
+                    for (int i = 0; i < 1; ++i)
                     {
                         string curName = namespaces[n--];
                         L.PushNil();
@@ -1988,6 +1992,7 @@ namespace UniLuax
                         CacheLoadedDataset(L, name, valueIndex);
 
                         ULDebug.Log(string.Format(">>DatasetTool: load dataset: {0} succeeded!", name));
+                        L.PushValue(valueIndex);
                         return 1;
                     }
                 }
