@@ -97,8 +97,8 @@ namespace UniLuax
 
 			public LuaTasker.LuaThread Find (int id)
 			{
-				// Find needs a bank that has held at least one thread.
-				for (int i = 0; i < scripts.Count; i++) {
+				// An empty or closed bank finds nothing.
+				for (int i = 0; scripts != null && i < scripts.Count; i++) {
 					if (scripts [i].threadId == id) {
 						return scripts [i];
 					}
@@ -480,9 +480,11 @@ namespace UniLuax
 				if (th != null && L.IsString (1)) {
 					string name = L.ToString (1);
 					object value = th.TlsGetValue (name);
-					// A missing value pushes nothing, but one result is still returned.
+					// A missing value pushes nil, so one result is always returned.
 					if (value != null) {
 						LuaTinker.PushObject (L, value);
+					} else {
+						L.PushNil ();
 					}
 					return 1;
 				}
@@ -992,9 +994,9 @@ namespace UniLuax
 						}
 					}
 				}
-				// The queue is cleared after the loop, so scripts queued while these start are
-				// dropped.
-				_CurrentContext.postRunInfo.Clear ();
+				// Only the entries started here are removed, so scripts queued while these start
+				// run on the next step.
+				_CurrentContext.postRunInfo.RemoveRange (0, postRunCount);
 			}
 			return ResultCode.OK;
 		}
@@ -1181,6 +1183,7 @@ namespace UniLuax
 						RL.L_Unref (LUA_REGISTRYINDEX, envRef);
 						envRef = LUA_NOREF;
 					}
+					RL.SetTop (baseTop);
 				}
 			} else {
 				if (compileErrorCallback != null) {
@@ -1308,6 +1311,7 @@ namespace UniLuax
 					compileErrorCallback (th.handle);
 				}
 				th.handle.SetTop (baseTop);
+				code = ResultCode.CompileError;
 			}
 			//release and remove thread
 			if (fatal || code != ResultCode.OK) {
@@ -1428,6 +1432,8 @@ namespace UniLuax
 			if (ctx == null) {
 				_DefaultContext = new LuaContext ();
 				_CurrentContext = _DefaultContext;
+			} else {
+				_CurrentContext = ctx;
 			}
 			// A context that already has a main state is not set up again.
 			if (_CurrentContext.mainThread != null) {
