@@ -1111,6 +1111,10 @@ namespace UniLuax
                     LuaTinker.TryGetClassMetaTable(L, className);
                     if(L.ToBoolean(-2))
                     {
+                        // The lookup yields the static instance; its metatable is the class
+                        // metatable that registration calls expect.
+                        L.GetMetaTable(-1);
+                        L.Remove(-2);
                         L.Remove(-2);
                         return 1;
                     }
@@ -1378,11 +1382,9 @@ namespace UniLuax
                                 L.PushCSharpClosure(InvokeConstructor, 1);
                                 L.RawSet(index);
 
-                                L.NewTable();
                                 L.PushString(__LUA_META_METHOD_CALL__);
                                 L.PushLightUserData(foundConstructor);
                                 L.PushCSharpClosure(InvokeConstructor, 1);
-                                L.RawSet(-3);
                                 L.RawSet(index);
                             }
                             else
@@ -1450,7 +1452,8 @@ namespace UniLuax
                     // static class name in lua
                     if (string.IsNullOrEmpty(aliasName))
                     {
-                        L.PushString(enumName);
+                        List<string> enumNamespaces = null;
+                        L.PushString(Common.TypeHelper.RemoveNamespace(enumName, out enumNamespaces));
                     }
                     else
                     {
