@@ -100,8 +100,10 @@ namespace UniLuax
                 }
 
                 string typeName = null;
-                if (list.TryGetValue(name, out typeName))
+                if (list.TryGetValue(alias, out typeName))
                 {
+                    if (typeName == name)
+                        return true;
                     ULDebug.LogError(string.Format("add alias \"{0}\" for \"{1}\" under namespace \"{2}\" failed!", alias, name, nameSpace));
                     return false;
                 }
