@@ -38,15 +38,16 @@ namespace UniLuax
         }
 
         /// <summary>
-        /// Pushes the table; false (and nothing pushed) when the table was let go.
+        /// Pushes the table onto target (its own state when none is given; a thread of the same
+        /// state shares the registry); false (and nothing pushed) when the table was let go.
         /// </summary>
-        public bool PushToStack()
+        public bool PushToStack(ILuaState target = null)
         {
             if (!IsValid)
             {
                 return false;
             }
-            L.RawGetI(LuaDef.LUA_REGISTRYINDEX, _ref);
+            (target ?? L).RawGetI(LuaDef.LUA_REGISTRYINDEX, _ref);
             return true;
         }
 

@@ -649,7 +649,7 @@ namespace UniLuax
             else if (valueType == typeof(LuaTable))
             {
                 var luaTable = value as LuaTable;
-                if (luaTable == null || luaTable.PushToStack() == false)
+                if (luaTable == null || luaTable.PushToStack(L) == false)
                 {
                     L.PushNil();
                 }
