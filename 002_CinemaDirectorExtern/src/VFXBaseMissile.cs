@@ -85,10 +85,10 @@ public class VFXBaseMissile : VFXffect
 
 	    UpdateDirection(dir);
 
-        // Only x and y enter the dot product. A positive value means the next step stays on the
+        // All three axes enter the dot product. A positive value means the next step stays on the
         // same side of the target. A zero or negative value means it would reach or pass the
         // target, so the effect finishes instead of overshooting.
-        if (Vector2.Dot(nextPos - m_targetPosition, currentPos - m_targetPosition) > 0)
+        if (Vector3.Dot(nextPos - m_targetPosition, currentPos - m_targetPosition) > 0)
         {
             m_transform.position = nextPos;
         }
