@@ -167,7 +167,7 @@ public class VFXffect : VFXBase
         {
             m_animator.speed = speedScale;
             var currentState = m_animator.GetCurrentAnimatorStateInfo(0);
-            m_animator.Play(currentState.nameHash);
+            m_animator.Play(currentState.nameHash, 0, 0f);
             info_change = true;
         }
 
@@ -331,6 +331,7 @@ public class VFXffect : VFXBase
     {
         if (m_xffects != null)
         {
+            List<OriXffectInfo> infos= new List<OriXffectInfo>();
             for (int i = 0; i < m_xffects.Length; i++)
             {
                 var curXffect = m_xffects[i].transform;
@@ -344,7 +345,6 @@ public class VFXffect : VFXBase
                 }
                 int childCount = curXffect.childCount;
                 {
-                    List<OriXffectInfo> infos= new List<OriXffectInfo>();
                     for (int j = 0; j < childCount; j++)
                     {
                         EffectLayer childEffectLayer = curXffect.GetChild(j).GetComponent<EffectLayer>();
@@ -377,9 +377,9 @@ public class VFXffect : VFXBase
                         }
                     }
 
-                    // Each pass of the outer loop replaces m_xffectsInfo, so only the layers of
-                    // the last XffectComponent are kept. Their xffectIndex points at that
-                    // component.
+                    // Each pass of the outer loop rebuilds m_xffectsInfo from the layers gathered
+                    // so far, so it ends holding the layers of every XffectComponent. Each
+                    // xffectIndex points at its own component.
                     m_xffectsInfo = null;
                     if (infos.Count > 0)
                     {

@@ -203,6 +203,7 @@ namespace UnityEngine
 
         public void Play(string stateName) { m_State = StringToHash(stateName); }
         public void Play(int stateNameHash) { m_State = stateNameHash; }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { m_State = stateNameHash; }
         public void StopPlayback() { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
