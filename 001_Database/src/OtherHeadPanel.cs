@@ -933,7 +933,7 @@ public class OtherHeadPanel : UIScene {
             // Full duration in seconds is the base duration plus a per-level increment, from
             // millisecond config values. For example, 10000 + 2000 * (3 - 1) gives 14 s; 7000 ms
             // left then gives a fill of 0.5.
-            double allprogress = (cbuff.BuffDuration[0] + (double)cbuff.BuffDuration[1] * (retBuff.m_level - 1)) / 1000;
+            double allprogress = (cbuff.BuffDuration[0] + (cbuff.BuffDuration.Length == 2 ? (double)cbuff.BuffDuration[1] * (retBuff.m_level - 1) : 0)) / 1000;
 
             float progress = (float)(bIcon.m_remainTime / 1000);
 
@@ -982,7 +982,7 @@ public class OtherHeadPanel : UIScene {
                 UIResourPath.SetAllIcon(ResourceType.Skill, iconSprite, cbuff.BuffICON.ToString());
 
                 PelnoTra.Buff retBuff = m_character.buffCache.FindBuffByID(bIcon.m_id);
-                double allprogress = (cbuff.BuffDuration[0] + (double)cbuff.BuffDuration[1] * (retBuff.m_level - 1)) / 1000;
+                double allprogress = (cbuff.BuffDuration[0] + (cbuff.BuffDuration.Length == 2 ? (double)cbuff.BuffDuration[1] * (retBuff.m_level - 1) : 0)) / 1000;
                 float progress = (float)(bIcon.m_remainTime / 1000);
 
                 if (bIcon.m_remainTime > 0)
