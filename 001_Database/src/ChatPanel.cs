@@ -1299,7 +1299,7 @@ public class ChatPanel : UIScene
                 }
                 else
                 {
-                    scroll.SetDragAmount(0, 0, false);
+                    scroll.SetDragAmount(0, 1, false);
                 }
             }
         }
