@@ -149,11 +149,11 @@ public class NewteamChatPanel : MonoBehaviour
         {
             if (scroll.isVerticallyFits)
             {
-                // When everything fits, the view pins to the top; otherwise it goes to the bottom.
+                // The view goes to the bottom whether or not everything fits.
                 scroll.SetDragAmount(0, 1, false);
             }
             else
-                scroll.SetDragAmount(0, 0, false);
+                scroll.SetDragAmount(0, 1, false);
         }
     }
 
