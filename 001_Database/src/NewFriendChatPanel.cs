@@ -387,7 +387,7 @@ public class NewFriendChatPanel : UIScene
 			}
 			else
 			{
-				scroll.SetDragAmount(0f, 0f, updateScrollbars: false);
+				scroll.SetDragAmount(0f, 1f, updateScrollbars: false);
 			}
 		}
 		scroll.UpdateScrollbars();
