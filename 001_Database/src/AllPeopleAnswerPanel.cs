@@ -871,7 +871,7 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 			}
 			else
 			{
-				scroll.SetDragAmount(0f, 0f, false);
+				scroll.SetDragAmount(0f, 1f, false);
 			}
 		}
 		yield break;
