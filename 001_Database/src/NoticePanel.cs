@@ -170,9 +170,12 @@ public class NoticePanel : UIScene
             if (tis.Length == 2)
             {
                 string roleid = tis[0];
-                // DateTime.Parse throws on a malformed date string, so one damaged entry in the
-                // stored setting stops the whole load.
-                DateTime date = DateTime.Parse(tis[1]);
+                // An entry whose date cannot be read is skipped.
+                DateTime date;
+                if (!DateTime.TryParse(tis[1], out date))
+                {
+                    continue;
+                }
                 // Expiry compares calendar parts field by field, so any later year, month or day
                 // of month counts as expired. A date from an earlier month but with a later day
                 // number (e.g. 31st, checked on the 5th of the next month) still expires because
@@ -197,7 +200,7 @@ public class NoticePanel : UIScene
             foreach (KeyValuePair<string, DateTime> d in s_disableDay)
             {
                 // The date is written with DateTime's default ToString, which depends on the
-                // current culture; LoadSetting reads it back with DateTime.Parse under the same
+                // current culture; LoadSetting reads it back with DateTime.TryParse under the same
                 // culture.
                 value += d.Key + "_" + d.Value + ";";
             }
