@@ -251,7 +251,11 @@ public class PreferentialPushPanel : UIScene
             if (values.Length == 2)
             {
                 string id = values[0];
-                DateTime disabledTime = DateTime.Parse(values[1]);
+                DateTime disabledTime;
+                if (!DateTime.TryParse(values[1], out disabledTime))
+                {
+                    continue;
+                }
                 // The date check compares year, month and day separately. A date in a later year
                 // or month but with a smaller day value does not count as passed.
                 bool disable_today = time_current.Year > disabledTime.Year
