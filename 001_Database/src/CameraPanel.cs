@@ -481,9 +481,9 @@ public class CameraPanel : UIScene
                 var p = ch as Player;
                 if (p != null)
                 {
-                    // If the dancing character has a mount model, the local player is dismounted
-                    // right away before the dance starts.
-                    if (p.props.GetBaseProp<int>(RolebaseAttribute.MountModelID) > 0)
+                    // If the local player is the one dancing and has a mount model, they are
+                    // dismounted right away before the dance starts.
+                    if (p == GameUtil.GetLocalPlayer() && p.props.GetBaseProp<int>(RolebaseAttribute.MountModelID) > 0)
                         GameUtil.GetLocalPlayer().RequestMountDownImediately();
                     // The last argument is true only when ContinueTime is exactly 1.
                     p.DoDance(action.name, 1f, action.ContinueTime == 1);
