@@ -560,12 +560,22 @@ public class NewMarriagePanel : UIScene
         string modelPath = cfgRing.model;
         if (ResourcesUtils.ExistAsset(modelPath, AssetsUtils.m_extPrefab))
         {
-            // The load finishes asynchronously; if the ring changes again before it completes, the
-            // earlier model can still arrive and be assigned.
+            // The load finishes asynchronously; a model that arrives after the panel is gone is
+            // released, and one that arrives after another replaces and unloads it.
             ResManager.Instance.LoadAssetsFromPool(modelPath, GameObjectPool.rolePool, (Transform trans, string retPath, object[] arr) =>
             {
                 if (trans != null)
                 {
+                    if (this == null)
+                    {
+                        GameAssetsLoader.Unload(trans);
+                        return;
+                    }
+                    if (null != this.ringModel)
+                    {
+                        this.ringModel.parent = null;
+                        GameAssetsLoader.Unload(ref ringModel);
+                    }
                     trans.parent = this.ringPoint.parent;
                     // The model is scaled up 100 times and set to the UI role layer so it shows
                     // under the role camera opened on load.
