@@ -941,7 +941,7 @@ namespace UniLuax
 		public static Dictionary<LuaThread, string> EnumerateSource (LuaThreadBank bank)
 		{
 			Dictionary<LuaThread, string> threadAndSource = null;
-			if (bank != null) {
+			if (bank != null && bank.scripts != null) {
 				for (int i = 0; i < bank.scripts.Count; i++) {
 					LuaThread lt = bank.scripts [i];
 					if (lt.handle != null && !lt.wantExit && lt.GetSourceFileName ().Length > 0) {
