@@ -105,6 +105,26 @@ namespace Client.Tests
             SpecificEventPanel.Close();
         }
 
+        // Job 73: the event's settle message, with no panel open, opens the panel without a skill
+        // to lend, and nothing throws.
+        [Fact]
+        public void SpecialEventSettleOpensThePanelCleanly()
+        {
+            Play.InWorld();
+            // (The stand-in's own event, due a few seconds after entering the world, has come.)
+            Play.Do("wait 4");
+            SpecificEventPanel.Close();
+            Assert.True(Play.Until(() => Play.Panel<SpecificEventPanel>() == null, 5));
+            System.Collections.Generic.List<string> thrown = Play.Thrown(() =>
+            {
+                Me().Send(new Network.Messages.GS2U_SpecificEvent_Sync { m_eventID = 2, m_initOrSettle = false, m_scheduleID = 2501 });
+                Assert.True(Play.Until(() => Play.Panel<SpecificEventPanel>() != null, 5));
+                Play.Do("wait 1");
+            });
+            Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+            SpecificEventPanel.Close();
+        }
+
         // Job 64: the daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
         // map (its countdown), won, and the next floors climbed to the last, which takes the role
         // back; the last floor's boss is above the role's power, so its challenge warns first; the

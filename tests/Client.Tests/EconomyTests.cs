@@ -100,6 +100,23 @@ namespace Client.Tests
             Close(Play.Panel<NewShopPanel>());
         }
 
+        // Job 48: a quantity of 0 typed into the mall good's number field is bought as 1, the least
+        // the field's buttons allow.
+        [Fact]
+        public void MallBuysOneWhenZeroIsTyped()
+        {
+            Menu(24);
+            Assert.True(Play.Until(() => Play.Panel<NewShopPanel>() != null && Host.Screen().Contains("List2/0/Name: Healing Potion")), Host.Screen());
+            int diamonds = Money(RolebaseAttribute.Diamond), potions = InBag(23011);
+            string ask = Play.Do("click NewShopPanel/PanelOffset/ShopPanel/List2/0", "type ShopDetailPanel/Anchor/Offset/Param1/NumberInfo/Input 0",
+                "click ShopDetailPanel/Anchor/Offset/Param1/Buy/ButtonBuy");
+            Assert.True(ask.Contains("Buy 1 x Healing Potion for 10 diamonds?"), ask);
+            Play.Do(Confirm);
+            Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) == diamonds - 10 && InBag(23011) == potions + 1), Host.Screen());
+            Close(Play.Panel<Shop.ShopDetailPanel>());
+            Close(Play.Panel<NewShopPanel>());
+        }
+
         // Job 49: the peddler's goods (his dialogue's shop button) and the carry-store's (what the
         // bag's shop button asks for), from the npcstore table; two goods bought in bound gold; a
         // good dearer than the role's gold is refused with the client's text.

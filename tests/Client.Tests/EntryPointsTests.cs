@@ -151,10 +151,9 @@ namespace Client.Tests
             Assert.Contains((int)RolebaseAttribute.Gold + " = " + LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold), Play.Do("console showprops"));
             Play.Do("console gm &tt");
             Assert.Contains(Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.SYSTEM, 0, 9), m => m._info.m_content.Contains("&tt"));
-            // The history is saved when the console goes away and read back by the next one (a push
-            // with the cursor on the newest entry drops the oldest, so one entry stays).
+            // The history is saved when the console goes away and read back by the next one.
             Object.DestroyImmediate(ScriptManager.sharedInstance);
-            Assert.Equal("gm &tt^", PlayerPrefs.GetString("_GAME_CONSOLE_CMD_RECORDS_"));
+            Assert.Equal("echo hello there^help^showprops^gm &tt^", PlayerPrefs.GetString("_GAME_CONSOLE_CMD_RECORDS_"));
             Assert.Equal("gm &tt", ScriptManager.sharedInstance.m_currentText);
         }
 

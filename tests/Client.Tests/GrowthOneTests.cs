@@ -340,6 +340,28 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
+        // Job 20 (items): the crafting panel closed right after Make; the craft's answer still
+        // lands (the Strengthen Stone is in the bag) and the client logs no exception for the
+        // panel that is gone.
+        [Fact]
+        public void CraftAnsweredAfterThePanelIsClosed()
+        {
+            Play.InWorld();
+            const string items = "CompoundPanel/PanelOffset/Content/Items/";
+            Menu(51, "wait 1");
+            Play.Do("click " + items + "ItemList/Panel/List/p_1", "click " + items + "ItemList/Panel/List/1802", "wait 1");
+            int stones = Me.goods.First(g => g.itemId == 18011).count;
+            var thrown = Play.Thrown(() =>
+            {
+                Play.host.Command("click " + items + "Detail/MakeButton");
+                Play.host.Command("click CompoundPanel/PublicUI/TopLeft/Close");
+                Play.Do("wait 1");
+            });
+            Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+            Assert.Null(Play.Panel<ResourceMakePanel>());
+            Assert.Equal(stones + 1, Me.goods.First(g => g.itemId == 18011).count);
+        }
+
         // Job 20 (equipment): the equipment exchange (function menu) lists the level groups of the
         // role's career; a Steel Sword is exchanged, after the client's confirmation, for bound
         // gold and two Strengthen Stones; the level 10 group's boots are beyond the role's level.

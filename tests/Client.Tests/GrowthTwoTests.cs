@@ -73,6 +73,23 @@ namespace Client.Tests
             CloseAll();
         }
 
+        // Job 22: a feather pressed in the wing's item list (its tip shows) is the one chosen: the
+        // wing is fed with it.
+        [Fact]
+        public void WingFeedsThePressedFeather()
+        {
+            Play.InWorld();
+            using WardrobeKept kept = new WardrobeKept();
+            GameServer.Handlers.GrowthTwoJobs.Give(Play.host.gameServer.Players.First(p => p.role == Role), 19101, 1);
+            Function(42, "click WingPanel/Anchor/Offset/Right/ItemSelect/ItemAdd", "press WingPanel/Anchor/Offset/Right/ItemAdd/ListPoint/19101/Item", "wait 0.5");
+            for (ItemTips tips; (tips = Play.Panel<ItemTips>()) != null; ) UIManager.Instance.CloseScene(tips);
+            int exp = WingExp(), feathers = GameServer.Handlers.GrowthTwoJobs.Count(Role, 19101);
+            Play.Do("click WingPanel/Anchor/Offset/Right/ExpAdd/1", "wait 1");
+            Assert.Equal(feathers - 1, GameServer.Handlers.GrowthTwoJobs.Count(Role, 19101));
+            Assert.Equal(exp + 20, WingExp());
+            CloseAll();
+        }
+
         /// <summary>
         /// The wing's level and exp are the wardrobe's (the client reads both from the same role
         /// properties): as a wing test found them, they are put back at its end for the wardrobe's tests.
@@ -230,6 +247,31 @@ namespace Client.Tests
             role.career = career;
             PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, (int)career);
             Network.Networker.Instance.SendMessage(new U2GS_DropTask { m_taskID = 1901 });
+            CloseAll();
+        }
+
+        // Job 25 at the last class: a Knight has no next class, so TransferPanel says so and closes
+        // before it builds anything, and it closes cleanly.
+        [Fact]
+        public void LastClassClosesTransfer()
+        {
+            Play.InWorld();
+            CloseAll();
+            int career = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
+            PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, 111);
+            string screen = null;
+            List<string> thrown;
+            try
+            {
+                thrown = Play.Thrown(() => { TransferPanel.Open(); screen = Play.Do("wait 1"); });
+            }
+            finally
+            {
+                PelnoTra.LPersistentData.props.SetBaseProp(RolebaseAttribute.Career, career);
+            }
+            Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+            Assert.Contains("已经最高阶了，敬请期待下一职阶开放", screen);
+            Assert.Null(Play.Panel<TransferPanel>());
             CloseAll();
         }
 
