@@ -73,8 +73,9 @@ namespace Client.Tests
             const string List = "click NewShopPanel/PanelOffset/ShopPanel/List2/";
             const string Buy = "click ShopDetailPanel/Anchor/Offset/Param1/Buy/ButtonBuy";
 
+            // A quantity of 0 typed into the number field is bought as 1, the least its buttons allow.
             int diamonds = Money(RolebaseAttribute.Diamond), potions = InBag(23011);
-            Assert.Contains("Buy 1 x Healing Potion for 10 diamonds?", Play.Do(List + "0", Buy));
+            Assert.Contains("Buy 1 x Healing Potion for 10 diamonds?", Play.Do(List + "0", "type ShopDetailPanel/Anchor/Offset/Param1/NumberInfo/Input 0", Buy));
             Play.Do(Confirm);
             Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) == diamonds - 10 && InBag(23011) == potions + 1), Host.Screen());
             Assert.Contains("TopRight/Diamond/Value: " + (diamonds - 10), Host.Screen());
@@ -97,23 +98,6 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PanelOffset/SecretShop/RefreshButton");
             Assert.True(Play.Until(() => !Host.Screen().Contains(first)), Host.Screen());
             Assert.Equal(diamonds, Money(RolebaseAttribute.Diamond));
-            Close(Play.Panel<NewShopPanel>());
-        }
-
-        // Job 48: a quantity of 0 typed into the mall good's number field is bought as 1, the least
-        // the field's buttons allow.
-        [Fact]
-        public void MallBuysOneWhenZeroIsTyped()
-        {
-            Menu(24);
-            Assert.True(Play.Until(() => Play.Panel<NewShopPanel>() != null && Host.Screen().Contains("List2/0/Name: Healing Potion")), Host.Screen());
-            int diamonds = Money(RolebaseAttribute.Diamond), potions = InBag(23011);
-            string ask = Play.Do("click NewShopPanel/PanelOffset/ShopPanel/List2/0", "type ShopDetailPanel/Anchor/Offset/Param1/NumberInfo/Input 0",
-                "click ShopDetailPanel/Anchor/Offset/Param1/Buy/ButtonBuy");
-            Assert.True(ask.Contains("Buy 1 x Healing Potion for 10 diamonds?"), ask);
-            Play.Do(Confirm);
-            Assert.True(Play.Until(() => Money(RolebaseAttribute.Diamond) == diamonds - 10 && InBag(23011) == potions + 1), Host.Screen());
-            Close(Play.Panel<Shop.ShopDetailPanel>());
             Close(Play.Panel<NewShopPanel>());
         }
 
