@@ -6,7 +6,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The activities of part one (issue 24, jobs 53 to 63) from the program's start, over the
+    /// The activities of part one (jobs 53 to 63) from the program's start, over the
     /// stand-in servers: the daily hub and the activities it leads to.
     /// </summary>
     [Collection("Play")]

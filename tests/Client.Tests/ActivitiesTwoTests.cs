@@ -7,7 +7,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The activities of issue 25 from the program's start, over the stand-in servers: the trials
+    /// The activities of part two from the program's start, over the stand-in servers: the trials
     /// tower, the monster handbook, the sky city's guard and the special events.
     /// </summary>
     [Collection("Play")]

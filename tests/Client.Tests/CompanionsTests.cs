@@ -1,4 +1,4 @@
-// Issue 20's jobs from the start: companions and home (mounts and pets, the home, the wardrobe),
+// The jobs of companions and home from the start (mounts and pets, the home, the wardrobe),
 // each opened from the main panel's function menu and run against the game server stand-in.
 using System;
 using System.Linq;

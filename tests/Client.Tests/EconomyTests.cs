@@ -9,7 +9,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The economy jobs (issue 23) from the program's start, over the stand-in servers: the mall and
+    /// The economy jobs from the program's start, over the stand-in servers: the mall and
     /// the mysterious shop, NPC shops and the carry-store, the market, top-up and charge rewards,
     /// lucky coins, the treasure house and the star-moon box.
     /// </summary>

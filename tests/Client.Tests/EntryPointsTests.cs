@@ -13,7 +13,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The entry points (issue 27) from the program's start, over the stand-in servers: GM commands,
+    /// The entry points from the program's start, over the stand-in servers: GM commands,
     /// the console, Lua scripts, cutscenes and updates.
     /// </summary>
     [Collection("Play")]

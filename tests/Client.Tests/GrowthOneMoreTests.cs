@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Character growth, part one, what was left of jobs 20 and 21 (issue 18), from the program's
+    /// Character growth, part one, what was left of jobs 20 and 21, from the program's
     /// start over the stand-in servers: the crafting panel's Runes page, the crystal merchant's
     /// exchange, the weapon materials copy.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Character growth, part one (issue 18), from the program's start over the stand-in servers:
+    /// Character growth, part one, from the program's start over the stand-in servers:
     /// skills, the character sheet, the bag, strengthen and star up, recast and wash, gems, resolve.
     /// </summary>
     [Collection("Play")]

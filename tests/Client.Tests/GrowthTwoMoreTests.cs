@@ -7,8 +7,8 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Issue 19's leftovers from the program's start, over the stand-in servers: fishing at the
-    /// start map's fishing spot (job 29) and the worn title above the name (job 26).
+    /// The rest of character growth, part two, from the program's start, over the stand-in servers:
+    /// fishing at the start map's fishing spot (job 29) and the worn title above the name (job 26).
     /// </summary>
     [Collection("Play")]
     public class GrowthTwoMoreTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Character growth, part two (issue 19) from the program's start, over the stand-in servers:
+    /// Character growth, part two, from the program's start, over the stand-in servers:
     /// wings, runes, goddesses, the class change, titles, achievements and badges, the combat-power
     /// advice, life skills and VIP.
     /// </summary>

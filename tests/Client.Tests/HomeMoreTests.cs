@@ -1,4 +1,4 @@
-// Issue 20's home, more: decorating the role's own home through the build panel (BuildRoomPanel,
+// The home, more: decorating the role's own home through the build panel (BuildRoomPanel,
 // from MyRoomPanel's decorate button) and upgrading the home (LevelHomePanel), from the start.
 using Xunit;
 

@@ -1,5 +1,5 @@
-// Issue 20 job 32's pet PvE and PvP from the start: the function menu's pet battles (PetActivityPanel),
-// run against the game server stand-in; issue 34: each battle plays as the client's round battle
+// Job 32's pet PvE and PvP from the start: the function menu's pet battles (PetActivityPanel),
+// run against the game server stand-in; each battle plays as the client's round battle
 // (PetRoundBattlePanel over the battlefield) before its result (PetRoundBattleResultPanel).
 using System.Text.RegularExpressions;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 20's remaining pet parts (job 31) from the start: star-up, rebirth, feeding and the skill
+// The remaining pet parts (job 31) from the start: star-up, rebirth, feeding and the skill
 // reroll of the pet MAndPPanel shows, opened from the main panel's function menu and run against the
 // game server stand-in (Companions.cs answers; the new role's goods from PetsMore.cs).
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Issue 26 job 74's phone binding from the start: the welfare panel's page posts the number to the sign-in
+// Job 74's phone binding from the start: the welfare panel's page posts the number to the sign-in
 // service stand-in (EveData "auth"), the code it made binds the phone through the game server stand-in.
 using System.Linq;
 using Common;

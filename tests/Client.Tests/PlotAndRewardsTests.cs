@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The rest of issue 17 jobs 9 and 10 from the program's start: the guild loop task's one-key
+    /// The rest of jobs 9 and 10 from the program's start: the guild loop task's one-key
     /// raise hands the tasks in and GetRewardPanel shows the rewards of the role's level.
     /// </summary>
     [Collection("Play")]
@@ -47,7 +47,7 @@ namespace Client.Tests
             }
         }
 
-        // Issue 47: a second hand-in while GetRewardPanel still shows (it closes itself after 6 s)
+        // A second hand-in while GetRewardPanel still shows (it closes itself after 6 s)
         // fills the same panel again: its reward rows replace the earlier ones, not add to them.
         [Fact]
         public void ASecondHandInReplacesTheShownRewards()

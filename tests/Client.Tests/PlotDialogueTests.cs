@@ -6,7 +6,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Issue 17 job 9's end from the program's start: a plot dialogue ends with U2GS_PlotDialogueEnd.
+    /// Job 9's end from the program's start: a plot dialogue ends with U2GS_PlotDialogueEnd.
     /// </summary>
     [Collection("Play")]
     public class PlotDialogueTests

@@ -7,9 +7,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The leftovers of issues 25 and 17 from the program's start: the quiz's voice channel through
-    /// the YIM stand-in, the chaos field's battle panels, and the guild's loop task in the task
-    /// panel, given up.
+    /// What was left of the activities, part two, and of the world jobs, from the program's start:
+    /// the quiz's voice channel through the YIM stand-in, the chaos field's battle panels, and the
+    /// guild's loop task in the task panel, given up.
     /// </summary>
     [Collection("Play")]
     public class QuizAndTasksTests

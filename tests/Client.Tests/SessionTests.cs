@@ -8,7 +8,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The session jobs (issues 16, 31) from the program's start, over the stand-in servers: sign in,
+    /// The session jobs from the program's start, over the stand-in servers: sign in,
     /// the server list, create a role and enter the world, the main panel's function menu, log out.
     /// </summary>
     [Collection("Play")]

@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Issue 17, job 8's skill casting from the program's start, over the stand-in servers: the
+    /// Job 8's skill casting from the program's start, over the stand-in servers: the
     /// main panel's skill buttons cast at the targeted wolf, the game server answers with the hits
     /// of the skill rows and the HUD shows them; a skill still cooling down is refused.
     /// </summary>

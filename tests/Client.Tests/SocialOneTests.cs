@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The social jobs, part one (issue 21), from the program's start over the stand-in servers:
+    /// The social jobs, part one, from the program's start over the stand-in servers:
     /// chat, voice, friends, the ID card, mail, teams and guilds. The other players are the roles
     /// the game server stand-in seeds from its settings ("socialOne": Aria, Bram, Cato, Dana, Evan
     /// and Fay, two guilds and two teams); a new role starts with two friends, a stranger, a
@@ -413,7 +413,7 @@ namespace Client.Tests
         // Job 38: the ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in
         // and come back into the client's card, as RoleIDCard sends them; tags are added and deleted;
         // a head picture is uploaded.
-        // (The card's page is the character panel's, issue 18's view.)
+        // (The card's page is the character panel's view.)
         [Fact]
         public void IdCardEditsComeBackAndTags()
         {

@@ -1,4 +1,4 @@
-// Issue 22's jobs from the start (social part two): rankings, inspecting another role, red envelopes,
+// The social jobs, part two, from the start: rankings, inspecting another role, red envelopes,
 // marriage, the dating games and the guild boss, through the client's own panels and the game server
 // stand-in's answers; then the rules the panels rest on.
 using System.Linq;
@@ -32,7 +32,7 @@ namespace Client.Tests
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + type, "wait 2");
         }
 
-        /// <summary>Starts a date the way the team panel does when the couple is ready (the team itself is issue 21's).</summary>
+        /// <summary>Starts a date the way the team panel does when the couple is ready (the team itself is social part one's).</summary>
         static void Date(byte id)
         {
             Play.InWorld();

@@ -7,7 +7,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The start map's transfer point (issue 17 job 7) from the program's start, over the stand-in
+    /// The start map's transfer point (job 7) from the program's start, over the stand-in
     /// servers: its double-tap button on the main panel jumps the role to the far pad (the trigger's
     /// destination), the landing point goes to the game server (U2GS_Telesport), and the far pad's
     /// button jumps it back.

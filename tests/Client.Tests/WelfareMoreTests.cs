@@ -1,4 +1,4 @@
-// Issue 26's rest from the start: the welfare panel's growth gifts, the cash gift packs, the group
+// The rest of welfare from the start: the welfare panel's growth gifts, the cash gift packs, the group
 // buy and reporting a player, each opened from the main panel's function menu and run against the
 // game server stand-in.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 26's jobs from the start: welfare, the seven and thirty days, each opened from the main
+// The welfare jobs from the start (welfare, the seven and thirty days), each opened from the main
 // panel's function menu and run against the game server stand-in.
 using System.Linq;
 using Common;

@@ -6,7 +6,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The world jobs (issue 17) from the program's start, over the stand-in servers: walking with
+    /// The world jobs from the program's start, over the stand-in servers: walking with
     /// the control pad, talking to an NPC through the task tracker, handing a task in, gathering
     /// the ore of a gathering task, the loot of a killed monster.
     /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The world map (issue 17 job 7) and the map lines (issue 16 job 5) from the program's start,
+    /// The world map (job 7) and the map lines (job 5) from the program's start,
     /// over the stand-in servers: the main panel's map opens WorldMap, its teleport takes the role
     /// to another map (and refuses a map above the role's level), its line list moves the role to
     /// another line of its map.
