@@ -708,8 +708,8 @@ public class AchievementPanel : MaximizeBasePanel
         if (!m_diamondEnableFlag.Contains(id))
         {
             vfxCont.StopAll();
-            Transform go1 = parentClickItem.transform.Find("Button");
-            Singleton<PelroTo.VFXManager>.Instance.PlayAt("ui/vfx_25_52", go1.position, LayerMask.NameToLayer("UITop"), null, 1f, 1f, false, true);
+            Transform button = parentClickItem.transform.Find("Button");
+            Singleton<PelroTo.VFXManager>.Instance.PlayAt("ui/vfx_25_52", button.position, LayerMask.NameToLayer("UITop"), null, 1f, 1f, false, true);
             m_diamondEnableFlag.Add(id);
             // Launches 10 diamond curves that fly toward the diamond icon. Each one is a separate
             // component on the row.

@@ -153,12 +153,12 @@ public class CameraMotion : MonoBehaviour
 			{
 				// The camera closes in at 10 units per second and stops 0.1 above the minimum
 				// follow distance or when the forward time runs out, whichever comes first.
-				float num = deltaTime * 10f;
-				if (m_cameraControl.followDistance - num > m_cameraControl.minFollowDistance + 0.1f && m_forwardTime - deltaTime > 0f)
+				float step = deltaTime * 10f;
+				if (m_cameraControl.followDistance - step > m_cameraControl.minFollowDistance + 0.1f && m_forwardTime - deltaTime > 0f)
 				{
 					m_forwardTime -= deltaTime;
-					float num2 = Mathf.Clamp(m_cameraControl.followDistance - num, m_cameraControl.minFollowDistance + 0.1f, m_cameraControl.maxFollowDistance);
-					m_cameraControl.followDistance = num2;
+					float followDistance = Mathf.Clamp(m_cameraControl.followDistance - step, m_cameraControl.minFollowDistance + 0.1f, m_cameraControl.maxFollowDistance);
+					m_cameraControl.followDistance = followDistance;
 				}
 				else
 				{

@@ -1426,8 +1426,8 @@ public class GameSettingData : Singleton<GameSettingData>
 
     public bool TryGetEnumIndexedServerDataFromDict_Bool(uint enumIndexa)
     {
-        uint data0 = 0;
-        return TryGetEnumIndexedServerDataFromDict(enumIndexa, ref data0) && GetBoolValue(data0);
+        uint value = 0;
+        return TryGetEnumIndexedServerDataFromDict(enumIndexa, ref value) && GetBoolValue(value);
     }
 
 
@@ -1748,11 +1748,11 @@ public class GameSettingData : Singleton<GameSettingData>
                     ImplementServerData(settingType, enumModify);
                     
                         //VIP领取标记
-                        uint flag2 = (uint)GameSettingType.PlayerBitVarReadOnly_GetVipRewardByLV1;
+                        uint vipRewardFirstFlag = (uint)GameSettingType.PlayerBitVarReadOnly_GetVipRewardByLV1;
                         // Only flags in the 128-wide range that starts at
                         // PlayerBitVarReadOnly_GetVipRewardByLV1 are forwarded as VIP reward
                         // flags.
-                        if(t >= flag2 && t < flag2+128){
+                        if(t >= vipRewardFirstFlag && t < vipRewardFirstFlag+128){
                         Singleton<Common.VipManager>.Instance.AddRewardFlag(t,Convert.ToBoolean(enumModify));
                     }
 

@@ -37,23 +37,23 @@ public class MainPrompt
     /// </summary>
     public static bool ClearPromptByType(TMenuType type)
     {
-        int num = (int) type;
-        if (num >= 0x52)
+        int index = (int) type;
+        if (index >= 0x52)
         {
             return false;
         }
         // The corner mark is cleared only when this type's flag was set, and m_nextGuidId is
         // consumed whatever type cleared it.
-        if (m_prompt[num])
+        if (m_prompt[index])
         {
-            m_prompt[num] = false;
+            m_prompt[index] = false;
             if (m_nextGuidId != 0)
             {
                 Game.Sig.mission.emit_ClearCornerMark(m_nextGuidId);
             }
             m_nextGuidId = 0;
         }
-        m_promptNum[num] = 0;
+        m_promptNum[index] = 0;
         CountPromptSum();
         return true;
     }
@@ -91,14 +91,14 @@ public class MainPrompt
     /// </summary>
     public static void SetPrompt(TMenuType type, bool value, int num = 0)
     {
-        int num2 = (int) type;
-        if (num2 < 0x52)
+        int index = (int) type;
+        if (index < 0x52)
         {
-            m_promptNum[num2] += num;
-            m_promptNum[num2] = (m_promptNum[num2] < 0) ? 0 : m_promptNum[num2];
+            m_promptNum[index] += num;
+            m_promptNum[index] = (m_promptNum[index] < 0) ? 0 : m_promptNum[index];
             // The flag stays on only while the count is positive, so a call with the default num
             // of 0 on an empty count never lights the badge.
-            m_prompt[num2] = (m_promptNum[num2] <= 0) ? false : value;
+            m_prompt[index] = (m_promptNum[index] <= 0) ? false : value;
             CountPromptSum();
             // Emits the requested value, not the stored flag, so listeners may get true while
             // GetPrompt returns false.

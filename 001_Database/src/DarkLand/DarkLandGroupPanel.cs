@@ -295,7 +295,7 @@ namespace DarkLand
         Transform m_node;
         UILabel m_number;
         Transform m_button;
-        public void DisplayPositiveList(List<DarknessPlayerRank> ary, uint num, uint num1)
+        public void DisplayPositiveList(List<DarknessPlayerRank> ary, uint camp1Count, uint camp2Count)
         {
             // The template stays hidden, and rows are reused by name "0", "1", and so on. The
             // clone named "0" shares the template's name, so Find may return the template.
@@ -352,12 +352,12 @@ namespace DarkLand
             m_list.GetComponent<UIGrid>().Reposition();
             // For this side, having more players shows green and having fewer shows red.
             // DisplayOtherList mirrors this for the other side.
-            if (num > num1)
+            if (camp1Count > camp2Count)
             {
                 m_number.text = TextManager.GetText_S(TextDef.darkLandNumber1);
                 m_number.color = Color.green;
             }
-            else if (num < num1)
+            else if (camp1Count < camp2Count)
             {
                 m_number.text = TextManager.GetText_S(TextDef.darkLandNumber2);
                 m_number.color = Color.red;
@@ -389,7 +389,7 @@ namespace DarkLand
         Transform m_nodeOther;
         UILabel m_numberOther;
         Transform m_buttonOther;
-        public void DisplayOtherList(List<DarknessPlayerRank> ary, uint num, uint num1)
+        public void DisplayOtherList(List<DarknessPlayerRank> ary, uint camp1Count, uint camp2Count)
         {
             m_nodeOther.gameObject.SetActive(false);
             ulong selfRoleId = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
@@ -442,12 +442,12 @@ namespace DarkLand
             }
             m_listOther.GetComponent<UIGrid>().Reposition();
 
-            if (num < num1)
+            if (camp1Count < camp2Count)
             {
                 m_numberOther.text = TextManager.GetText_S(TextDef.darkLandNumber1);
                 m_numberOther.color = Color.green;
             }
-            else if (num > num1)
+            else if (camp1Count > camp2Count)
             {
                 m_numberOther.text = TextManager.GetText_S(TextDef.darkLandNumber2);
                 m_numberOther.color = Color.red;
