@@ -362,9 +362,9 @@ public class NewTeamHallPanel : MaximizeBasePanel
         }
 
         // Sorting by copy map ID groups teams for the same map together.
-        infoList.Sort(delegate(TeamSnapshot t1, TeamSnapshot t2)
+        infoList.Sort(delegate(TeamSnapshot a, TeamSnapshot b)
         {
-            return t1.m_base.m_copyMapID.CompareTo(t2.m_base.m_copyMapID);
+            return a.m_base.m_copyMapID.CompareTo(b.m_base.m_copyMapID);
         });
 
         nearbyTips.SetActive(infoList.Count <= 0);
@@ -737,8 +737,8 @@ public class NewTeamHallPanel : MaximizeBasePanel
                         }
    
                         GameObject selObj = null;
-                        GameObject temp2 = CreatCopy(item.Key.ToString(), level, item.Value[i].m_map, mapIDs[n], out selObj);
-                        if (temp2 == null)
+                        GameObject copyRow = CreatCopy(item.Key.ToString(), level, item.Value[i].m_map, mapIDs[n], out selObj);
+                        if (copyRow == null)
                         {
                             continue;
                         }
@@ -753,7 +753,7 @@ public class NewTeamHallPanel : MaximizeBasePanel
                             {
                                 // Only the flag is restored here, without querying, because mapID
                                 // was already filled and queried in OnUIResLoaded.
-                                temp2.transform.Find("select/flag").gameObject.SetActive(level >= item.Value[i].m_map.playerEnter_MinLevel && mgr.quickMatchMapID.Contains((ushort)item.Value[i].m_map.id));
+                                copyRow.transform.Find("select/flag").gameObject.SetActive(level >= item.Value[i].m_map.playerEnter_MinLevel && mgr.quickMatchMapID.Contains((ushort)item.Value[i].m_map.id));
                             }
                             //上次匹配的副本 可能有问题首次也是0
                             else if(mgr.lastMapID > 0)

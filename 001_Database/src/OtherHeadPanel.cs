@@ -920,11 +920,11 @@ public class OtherHeadPanel : UIScene {
 
             m_buffList.Add(newBuff.gameObject);
 
-            UISprite sprite = newBuff.FindChild("bufficon/buffFront").GetComponent<UISprite>();
-            UISprite sprite2 = newBuff.FindChild("bufficon/buffIcon").GetComponent<UISprite>();
+            UISprite frontSprite = newBuff.FindChild("bufficon/buffFront").GetComponent<UISprite>();
+            UISprite iconSprite = newBuff.FindChild("bufficon/buffIcon").GetComponent<UISprite>();
 
-            UIResourPath.SetAllIcon(ResourceType.Skill, sprite2, cbuff.BuffICON.ToString());
-            UIResourPath.SetAllIcon(ResourceType.Skill, sprite, cbuff.BuffICON.ToString());
+            UIResourPath.SetAllIcon(ResourceType.Skill, iconSprite, cbuff.BuffICON.ToString());
+            UIResourPath.SetAllIcon(ResourceType.Skill, frontSprite, cbuff.BuffICON.ToString());
             PelnoTra.Buff retBuff = m_character.buffCache.FindBuffByID(bIcon.m_id);
             if (retBuff == null)
             {
@@ -939,28 +939,28 @@ public class OtherHeadPanel : UIScene {
 
             if(bIcon.m_remainTime> 0)
             { 
-                TweenSpriteFillAmount.Begin(sprite2, progress, (float)(progress / allprogress), 0);
+                TweenSpriteFillAmount.Begin(iconSprite, progress, (float)(progress / allprogress), 0);
             }
             else //无限时间
             {
                 // Buffs with no time limit show a full icon.
-                TweenSpriteFillAmount.Begin(sprite2, progress, 1.0f, 1.0f); 
+                TweenSpriteFillAmount.Begin(iconSprite, progress, 1.0f, 1.0f); 
             }
 
-            UILabel l = newBuff.FindChild("name").GetComponent<UILabel>();
-            l.text = cbuff.BuffName;
-            UILabel l2 = newBuff.FindChild("time").GetComponent<UILabel>();
+            UILabel nameLabel = newBuff.FindChild("name").GetComponent<UILabel>();
+            nameLabel.text = cbuff.BuffName;
+            UILabel timeLabel = newBuff.FindChild("time").GetComponent<UILabel>();
             newBuff.FindChild("describe").GetComponent<UILabel>().text = cbuff.BuffDescribe.ToString();
             // BuffType 0 is colored green; every other type is red.
             if (cbuff.BuffType == 0)
             {
-                l.color = Color.green;
-                l2.color = Color.green;
+                nameLabel.color = Color.green;
+                timeLabel.color = Color.green;
             }
             else
             {
-                l.color = Color.red;
-                l2.color = Color.red;
+                nameLabel.color = Color.red;
+                timeLabel.color = Color.red;
             }
         }
 

@@ -43,9 +43,9 @@ namespace Goods
                 if (pack != null)
                 {
                     int m_indexCount = 0;
-                    for (int i1 = 0; i1 < pack.m_openedCount; i1++)
+                    for (int slot = 0; slot < pack.m_openedCount; slot++)
                     {
-                        if (pack.m_goodsOfIndex[(byte)i1] != null)
+                        if (pack.m_goodsOfIndex[(byte)slot] != null)
                         {
                             m_indexCount++;
                         }
@@ -1220,16 +1220,16 @@ namespace Goods
                 // slot 0. Worked example: with 4 opened slots the loop visits 3, 2, 1, copying
                 // slot 2 into 3, 1 into 2 and 0 into 1; an entry already in the last slot is
                 // overwritten, not pushed out.
-                for (byte index1 = (byte)(backpackInfo.m_openedCount - 1); index1 > 0; index1--)
+                for (byte slot = (byte)(backpackInfo.m_openedCount - 1); slot > 0; slot--)
                 {
                     GoodsInfoBase info = null;
-                    backpackInfo.m_goodsOfIndex.TryGetValue((byte)(index1 - 1), out info);
+                    backpackInfo.m_goodsOfIndex.TryGetValue((byte)(slot - 1), out info);
                     if (info != null)
                     {
-                        info.m_index = index1;
-                        backpackInfo.m_goodsOfIndex[index1] = info;
+                        info.m_index = slot;
+                        backpackInfo.m_goodsOfIndex[slot] = info;
 
-                        Game.Sig.goods.emit_GoodsUpdateOne(type, index1);
+                        Game.Sig.goods.emit_GoodsUpdateOne(type, slot);
                     }
                 }
 
@@ -1596,9 +1596,9 @@ namespace Goods
             sortBackpackTime[(int)type] = time;
         }
 
-        private int SortItemQuickUseList(ItemQuickUseInfo i1, ItemQuickUseInfo i2)
+        private int SortItemQuickUseList(ItemQuickUseInfo a, ItemQuickUseInfo b)
         {
-            return i1.itemID.CompareTo(i2.itemID);
+            return a.itemID.CompareTo(b.itemID);
         }
 
         public void SetItemQuickUseList(int itemID)

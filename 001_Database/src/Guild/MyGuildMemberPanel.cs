@@ -273,24 +273,24 @@ namespace Guild
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.guild_level_max), null, null, 0, MsgPriority.Low, true, true);
                 return;
             }
-            int num2 = mcfg.need_liv;
-            int num3 = mcfg.need_res;
-            ButtonInformation information = new ButtonInformation {
+            int needLiveness = mcfg.need_liv;
+            int needResource = mcfg.need_res;
+            ButtonInformation confirmButton = new ButtonInformation {
                 buttonName = TextManager.GetText_S(TextDef.C_4),
-                buttonDelegate = delegate (GameObject o2) {
+                buttonDelegate = delegate (GameObject go) {
                     U2GS_Upgrade upgrade = new U2GS_Upgrade {
                         m_guildID = Singleton<GuildManager>.Instance.guildID
                     };
                     Networker.Instance.SendMessage(upgrade);
                 }
             };
-            ButtonInformation information2 = new ButtonInformation {
+            ButtonInformation cancelButton = new ButtonInformation {
                 buttonName = TextManager.GetText_S(TextDef.D_4)
             };
             // The format arguments are the required liveness, the required resource, and the level
             // being upgraded to (current + 1).
-            string text = string.Format(TextManager.GetText_S(TextDef.guild_level_up), num2, num3, guildLevel + 1);
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, information, information2, 0, MsgPriority.Low, true, true);
+            string text = string.Format(TextManager.GetText_S(TextDef.guild_level_up), needLiveness, needResource, guildLevel + 1);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
         }
 
         public void ShowImproveVfx()
@@ -341,9 +341,9 @@ namespace Guild
                 listChild.Find("Lbl6").GetComponent<UILabel>().text = manager.listGuildMemberInfo[i].m_liveness.ToString();
                 listChild.Find("Lbl7").GetComponent<UILabel>().text = this.GetStrOffline(manager.listGuildMemberInfo[i].m_offlineTime, manager.listGuildMemberInfo[i].m_roleCode);
                 listChild.Find("Head/lv").GetComponent<UILabel>().text = manager.listGuildMemberInfo[i].m_playerLevel.ToString();
-                UIEventListener listener2 = UIEventListener.Get(listChild.Find("Head/bg").gameObject);
-                listener2.parameter = manager.listGuildMemberInfo[i].m_roleID;
-                listener2.onClick = new UIEventListener.VoidDelegate(this.ClickHead);
+                UIEventListener headListener = UIEventListener.Get(listChild.Find("Head/bg").gameObject);
+                headListener.parameter = manager.listGuildMemberInfo[i].m_roleID;
+                headListener.onClick = new UIEventListener.VoidDelegate(this.ClickHead);
                 this.InitHead((int)manager.listGuildMemberInfo[i].m_race, (int)manager.listGuildMemberInfo[i].m_sex, (int)manager.listGuildMemberInfo[i].m_career, (int)manager.listGuildMemberInfo[i].m_head, manager.listGuildMemberInfo[i].m_roleID, listChild.Find("Head/Sprite").GetComponent<UISprite>(), listChild.Find("Head/HeadTexture").GetComponent<UITexture>());
             }
             // Rows are reused and never destroyed. Rows past the current member count are hidden,

@@ -554,7 +554,7 @@ namespace OperationActivity
             {
                 return false;
             }
-            List<OperationActivityInfo> listingo1 = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.GrowthFundActive);
+            List<OperationActivityInfo> activeList = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.GrowthFundActive);
             List<OperationActivityInfo> listinfo = Singleton<OperationActivityManager>.Instance.GetDataByType(OperationActivityType.GrowthFundGet);
             // Claims are checked only once the fund is bought; any entry whose level is reached
             // and which has no claim record turns the dot on.
