@@ -220,12 +220,12 @@ public class RemotePersonality : UIScene
         }
 
         // The size is only a starting value; LoadImage resizes the texture to the decoded image.
-        Texture2D t2 = new Texture2D(m_textureWidth, m_textureHight);
-        t2.LoadImage(picData);
-        m_uiTexture.mainTexture = t2;
+        Texture2D texture = new Texture2D(m_textureWidth, m_textureHight);
+        texture.LoadImage(picData);
+        m_uiTexture.mainTexture = texture;
         // Registered so the dynamically created texture is tracked by the scene rather than left
         // to the caller.
-        AddDynaUsedTextures(t2);
+        AddDynaUsedTextures(texture);
 
         m_picDefault.gameObject.SetActive(false);
         m_picSprite.gameObject.SetActive(true);

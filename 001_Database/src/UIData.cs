@@ -67,20 +67,20 @@ public class UIData
         if (maxLength > 0 && str.Length > maxLength) { str = str.Substring(0, maxLength); }
         // Integers are returned as they are; stripping zeros from "100" would give "1".
         if (!str.Contains(".")) { return str; }
-        string str2;
+        string lastChar;
         while (true)
         {
             // Repeatedly drops the last character while it is "0"; stops at the first other digit
             // or at the dot, e.g. "12.50" becomes "12.5".
-            str2 = str.Substring(str.Length - 1, 1);
-            if (str2 == "0")
+            lastChar = str.Substring(str.Length - 1, 1);
+            if (lastChar == "0")
             {
                 str = str.Remove(str.Length - 1);
             }
             else break;
         }
         // A bare trailing dot is removed too, so "3.00" ends as "3".
-        if (str2 == ".")
+        if (lastChar == ".")
         {
             return str.Remove(str.Length - 1);
         }

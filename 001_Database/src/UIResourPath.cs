@@ -407,22 +407,22 @@ public class UIResourPath
             // directory exists.
             foreach (string resourceFile in System.IO.Directory.GetFiles(Application.dataPath + "/Resources/UI/Atlas/", "public*.prefab", System.IO.SearchOption.AllDirectories))
             {
-                string str1 = resourceFile.Substring(Application.dataPath.Length);
-                str1 = str1.Substring("/Resources/".Length);
+                string relativePath = resourceFile.Substring(Application.dataPath.Length);
+                relativePath = relativePath.Substring("/Resources/".Length);
                 // Removes the ".prefab" extension (7 characters) to get the Resources load name.
-                string loadName = str1.Substring(0, str1.Length - 7);
+                string loadName = relativePath.Substring(0, relativePath.Length - 7);
                 UIAtlas tempAtlas = (UIAtlas)Res.ResManager.Instance.SyncLoadUIAsset<UIAtlas>(loadName);
                 if (tempAtlas)
                 {
-                    UIAtlas tempAtlas2;
+                    UIAtlas existingAtlas;
                     for (int i = 0; i < tempAtlas.spriteList.Count; i++)
                     {
                         // The first atlas that holds a sprite name keeps it; duplicates are only
                         // logged.
-                        if (m_publicSprites.TryGetValue(tempAtlas.spriteList[i].name, out tempAtlas2))
+                        if (m_publicSprites.TryGetValue(tempAtlas.spriteList[i].name, out existingAtlas))
                         {
                             // 有重复的说明公共图集有问题，请联系客户端程序修改
-                            Common.ULogFile.sharedInstance.Log(tempAtlas.name + "->" + tempAtlas.spriteList[i].name + "==" + tempAtlas2.name + "->" + tempAtlas.spriteList[i].name);
+                            Common.ULogFile.sharedInstance.Log(tempAtlas.name + "->" + tempAtlas.spriteList[i].name + "==" + existingAtlas.name + "->" + tempAtlas.spriteList[i].name);
                         }
                         else
                         {

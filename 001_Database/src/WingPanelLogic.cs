@@ -203,22 +203,22 @@ public class WingPanelLogic : Singleton<WingPanelLogic>
 
         // Reads the field directly, so a level still at zero is looked up as level zero rather
         // than reloaded.
-        Database.Cfgwing item = Database.Cfgwing.Get(m_nowLevel);
+        Database.Cfgwing wingCfg = Database.Cfgwing.Get(m_nowLevel);
         for (int i = 0; i < m_UseItemID.Count; i++)
         {
             if (BackpackInfoManager.Instance.GetItemCountInBag(m_UseItemID[i]) > 0)
             {
                 iNum = BackpackInfoManager.Instance.GetItemCountInBag(m_UseItemID[i]);
-                Database.Cfgitem item2 = Database.Cfgitem.Get(m_UseItemID[i]);
+                Database.Cfgitem itemCfg = Database.Cfgitem.Get(m_UseItemID[i]);
                 // Total experience is useParam1 times the count; for example, 3 items with
                 // useParam1 20 give 60.
-                exp += item2.useParam1 * iNum;
+                exp += itemCfg.useParam1 * iNum;
             }
         }
        
         // An exp of -1 marks a row with no further level; otherwise bag experience must cover the
         // gap, e.g. exp 500 and nowExp 420 need at least 80.
-        if (item != null && item.exp != -1 && exp>=(item.exp-nowExp))
+        if (wingCfg != null && wingCfg.exp != -1 && exp>=(wingCfg.exp-nowExp))
         {
             return true;
         }
