@@ -45,7 +45,7 @@ public class UIResourPath
     public static UIAtlas panelBg { get { return (UIAtlas)Res.ResManager.Instance.SyncLoadUIAsset<UIAtlas>("UI/Atlas/PanelBg"); } }
 
     //常规字体（老的）
-    protected static UIFont yahei24 { get { return (UIFont)Res.ResManager.Instance.SyncLoadUIAsset<UIFont>("UI/Font/yahei24"); } }
+    protected static UIFont yahei24 { get { return Res.ResManager.Instance.SyncLoadUIAsset<UIFont>("UI/Font/yahei24"); } }
 
     //动态字体
     protected static UIFont dynamicFont
@@ -411,7 +411,7 @@ public class UIResourPath
                 relativePath = relativePath.Substring("/Resources/".Length);
                 // Removes the ".prefab" extension (7 characters) to get the Resources load name.
                 string loadName = relativePath.Substring(0, relativePath.Length - 7);
-                UIAtlas tempAtlas = (UIAtlas)Res.ResManager.Instance.SyncLoadUIAsset<UIAtlas>(loadName);
+                UIAtlas tempAtlas = Res.ResManager.Instance.SyncLoadUIAsset<UIAtlas>(loadName);
                 if (tempAtlas)
                 {
                     UIAtlas existingAtlas;
