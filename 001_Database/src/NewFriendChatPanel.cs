@@ -241,26 +241,26 @@ public class NewFriendChatPanel : UIScene
 			// A gap of 30 whole minutes or more shows the time: 1799 s gives 29 and is hidden,
 			// 1800 s gives 30 and is shown.
 			isShowTime = (getCurTime - chatTime) / 60 >= 30;
-			DateTime dateTime = GameTime.beginAt.AddSeconds(getCurTime);
-			DateTime dateTime2 = GameTime.beginAt.AddSeconds(chatTime);
-			isShowMonth = dateTime.Year > dateTime2.Year || dateTime.Month > dateTime2.Month || (dateTime.Year == dateTime2.Year && dateTime.Month == dateTime2.Month && dateTime.Day > dateTime2.Day);
+			DateTime currentDate = GameTime.beginAt.AddSeconds(getCurTime);
+			DateTime chatDate = GameTime.beginAt.AddSeconds(chatTime);
+			isShowMonth = currentDate.Year > chatDate.Year || currentDate.Month > chatDate.Month || (currentDate.Year == chatDate.Year && currentDate.Month == chatDate.Month && currentDate.Day > chatDate.Day);
 			return;
 		}
-		uint num = 0u;
+		uint previousTime = 0u;
 		// An earlier entry with neither text nor voice counts as time 0, so this entry gets a
 		// stamp.
 		if (chats[i - 1].strChat != null)
 		{
-			num = chats[i - 1].strChat.m_time;
+			previousTime = chats[i - 1].strChat.m_time;
 		}
 		else if (chats[i - 1].voiceChat != null)
 		{
-			num = chats[i - 1].voiceChat.m_time;
+			previousTime = chats[i - 1].voiceChat.m_time;
 		}
-		isShowTime = (chatTime - num) / 60 >= 30;
-		DateTime dateTime3 = GameTime.beginAt.AddSeconds(num);
-		DateTime dateTime4 = GameTime.beginAt.AddSeconds(chatTime);
-		isShowMonth = dateTime4.Year > dateTime3.Year || dateTime4.Month > dateTime3.Month || (dateTime3.Year == dateTime4.Year && dateTime3.Month == dateTime4.Month && dateTime4.Day > dateTime3.Day);
+		isShowTime = (chatTime - previousTime) / 60 >= 30;
+		DateTime previousDate = GameTime.beginAt.AddSeconds(previousTime);
+		DateTime thisChatDate = GameTime.beginAt.AddSeconds(chatTime);
+		isShowMonth = thisChatDate.Year > previousDate.Year || thisChatDate.Month > previousDate.Month || (previousDate.Year == thisChatDate.Year && previousDate.Month == thisChatDate.Month && thisChatDate.Day > previousDate.Day);
 	}
 
 	public void HideAllChat()
@@ -304,28 +304,28 @@ public class NewFriendChatPanel : UIScene
 		// A conversation may be cached under either id order, so both keys are tried and key wins
 		// when both exist. Opening it marks it read.
 		string key = PelnoTra.LPersistentData.lpRoleId.ToString() + chat.m_base.m_simple.m_id;
-		string key2 = chat.m_base.m_simple.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
+		string reversedKey = chat.m_base.m_simple.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
 		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
 		{
 			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
 			Singleton<FriendsManager>.Instance.cashAllChats[key].isRead = true;
 			for (int j = 0; j < chatInfo.Count; j++)
 			{
-				uint num = 0u;
+				uint chatTime = 0u;
 				if (chatInfo[j].strChat != null)
 				{
-					num = chatInfo[j].strChat.m_time;
+					chatTime = chatInfo[j].strChat.m_time;
 				}
 				else if (chatInfo[j].voiceChat != null)
 				{
-					num = chatInfo[j].voiceChat.m_time;
+					chatTime = chatInfo[j].voiceChat.m_time;
 				}
 				bool isShowTime = false;
 				bool isShowMonth = false;
 				// Entries with time 0 never get a time stamp.
-				if (num > 0)
+				if (chatTime > 0)
 				{
-					CompareTime(j, num, chatInfo, ref isShowTime, ref isShowMonth);
+					CompareTime(j, chatTime, chatInfo, ref isShowTime, ref isShowMonth);
 				}
 				if (chatInfo[j].strChat != null)
 				{
@@ -337,34 +337,34 @@ public class NewFriendChatPanel : UIScene
 				}
 			}
 		}
-		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(reversedKey))
 		{
-			List<NewChatInfo> chatInfo2 = Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo;
-			Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
-			for (int k = 0; k < chatInfo2.Count; k++)
+			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].isRead = true;
+			for (int k = 0; k < chatInfo.Count; k++)
 			{
-				uint num2 = 0u;
-				if (chatInfo2[k].strChat != null)
+				uint chatTime = 0u;
+				if (chatInfo[k].strChat != null)
 				{
-					num2 = chatInfo2[k].strChat.m_time;
+					chatTime = chatInfo[k].strChat.m_time;
 				}
-				else if (chatInfo2[k].voiceChat != null)
+				else if (chatInfo[k].voiceChat != null)
 				{
-					num2 = chatInfo2[k].voiceChat.m_time;
+					chatTime = chatInfo[k].voiceChat.m_time;
 				}
-				bool isShowTime2 = false;
-				bool isShowMonth2 = false;
-				if (num2 > 0)
+				bool isShowTime = false;
+				bool isShowMonth = false;
+				if (chatTime > 0)
 				{
-					CompareTime(k, num2, chatInfo2, ref isShowTime2, ref isShowMonth2);
+					CompareTime(k, chatTime, chatInfo, ref isShowTime, ref isShowMonth);
 				}
-				if (chatInfo2[k].strChat != null)
+				if (chatInfo[k].strChat != null)
 				{
-					CreatChat2(chatInfo2[k].strChat, isShowTime2, isShowMonth2);
+					CreatChat2(chatInfo[k].strChat, isShowTime, isShowMonth);
 				}
-				else if (chatInfo2[k].voiceChat != null)
+				else if (chatInfo[k].voiceChat != null)
 				{
-					CreatVoice(chatInfo2[k].voiceChat, isShowTime2, isShowMonth2);
+					CreatVoice(chatInfo[k].voiceChat, isShowTime, isShowMonth);
 				}
 			}
 		}
@@ -422,27 +422,27 @@ public class NewFriendChatPanel : UIScene
 			transform.gameObject.SetActive(isShow);
 		}
 		string key = PelnoTra.LPersistentData.lpRoleId.ToString() + chat.m_id;
-		string key2 = chat.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
+		string reversedKey = chat.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
 		if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key))
 		{
 			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[key].ChatInfo;
 			Singleton<FriendsManager>.Instance.cashAllChats[key].isRead = true;
 			for (int j = 0; j < chatInfo.Count; j++)
 			{
-				uint num = 0u;
+				uint chatTime = 0u;
 				if (chatInfo[j].strChat != null)
 				{
-					num = chatInfo[j].strChat.m_time;
+					chatTime = chatInfo[j].strChat.m_time;
 				}
 				else if (chatInfo[j].voiceChat != null)
 				{
-					num = chatInfo[j].voiceChat.m_time;
+					chatTime = chatInfo[j].voiceChat.m_time;
 				}
 				bool isShowTime = false;
 				bool isShowMonth = false;
-				if (num > 0)
+				if (chatTime > 0)
 				{
-					CompareTime(j, num, chatInfo, ref isShowTime, ref isShowMonth);
+					CompareTime(j, chatTime, chatInfo, ref isShowTime, ref isShowMonth);
 				}
 				if (chatInfo[j].strChat != null)
 				{
@@ -454,34 +454,34 @@ public class NewFriendChatPanel : UIScene
 				}
 			}
 		}
-		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+		else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(reversedKey))
 		{
-			List<NewChatInfo> chatInfo2 = Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo;
-			Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
-			for (int k = 0; k < chatInfo2.Count; k++)
+			List<NewChatInfo> chatInfo = Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].ChatInfo;
+			Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].isRead = true;
+			for (int k = 0; k < chatInfo.Count; k++)
 			{
-				uint num2 = 0u;
-				if (chatInfo2[k].strChat != null)
+				uint chatTime = 0u;
+				if (chatInfo[k].strChat != null)
 				{
-					num2 = chatInfo2[k].strChat.m_time;
+					chatTime = chatInfo[k].strChat.m_time;
 				}
-				else if (chatInfo2[k].voiceChat != null)
+				else if (chatInfo[k].voiceChat != null)
 				{
-					num2 = chatInfo2[k].voiceChat.m_time;
+					chatTime = chatInfo[k].voiceChat.m_time;
 				}
-				bool isShowTime2 = false;
-				bool isShowMonth2 = false;
-				if (num2 > 0)
+				bool isShowTime = false;
+				bool isShowMonth = false;
+				if (chatTime > 0)
 				{
-					CompareTime(k, num2, chatInfo2, ref isShowTime2, ref isShowMonth2);
+					CompareTime(k, chatTime, chatInfo, ref isShowTime, ref isShowMonth);
 				}
-				if (chatInfo2[k].strChat != null)
+				if (chatInfo[k].strChat != null)
 				{
-					CreatChat2(chatInfo2[k].strChat, isShowTime2, isShowMonth2);
+					CreatChat2(chatInfo[k].strChat, isShowTime, isShowMonth);
 				}
-				else if (chatInfo2[k].voiceChat != null)
+				else if (chatInfo[k].voiceChat != null)
 				{
-					CreatVoice(chatInfo2[k].voiceChat, isShowTime2, isShowMonth2);
+					CreatVoice(chatInfo[k].voiceChat, isShowTime, isShowMonth);
 				}
 			}
 		}
@@ -658,11 +658,11 @@ public class NewFriendChatPanel : UIScene
 		}
 		Microphone.End("");
 		m_isRecording = false;
-		float num = Time.time - m_recordStartTime;
+		float duration = Time.time - m_recordStartTime;
 		// Clamped to 12 s, the same length as the clip given to Microphone.Start. Only clips
 		// longer than 2 s are sent.
-		num = ((!(num > 12f)) ? num : 12f);
-		if (num > 2f)
+		duration = ((!(duration > 12f)) ? duration : 12f);
+		if (duration > 2f)
 		{
 			// Dragging farther than m_voiceIconWidth since recording began cancels the send. This
 			// is the same threshold OnMove uses to show the cancel state.
@@ -673,17 +673,17 @@ public class NewFriendChatPanel : UIScene
 			}
 			else
 			{
-				int num2 = 0;
-				byte[] data = USpeakAudioClipCompressor.CompressAudioClip(m_audioClip, ref num2, BandMode.Wide);
-				SendAudio(ref data, num);
+				int samples = 0;
+				byte[] data = USpeakAudioClipCompressor.CompressAudioClip(m_audioClip, ref samples, BandMode.Wide);
+				SendAudio(ref data, duration);
 			}
 			AudioRecordPanel.Close();
 		}
 		else
 		{
-			string text2 = TextManager.GetText_S(TextDef.chat_audio_record_too_short);
-			text2 = string.Format(text2, 2);
-			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text2, null, null);
+			string text = TextManager.GetText_S(TextDef.chat_audio_record_too_short);
+			text = string.Format(text, 2);
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, text, null, null);
 			if ((bool)m_arpState)
 			{
 				m_arpState.state = AudioRecordPanel.TState.Failed;
@@ -701,28 +701,28 @@ public class NewFriendChatPanel : UIScene
 			return;
 		}
 		uint curTime = (uint)GameTime.GetCurTime;
-		ulong num = currentChatID;
+		ulong receiverId = currentChatID;
 		List<byte> list = null;
 		byte count = 0;
 		byte cur = 0;
 		// Splits the compressed clip into chunks of at most 10240 bytes. The count rounds up:
 		// 25000 bytes gives 2 full chunks plus one of 4520, so 3 chunks with cur running 1..3.
-		byte b = (byte)(data.Length / 10240);
+		byte chunkCount = (byte)(data.Length / 10240);
 		if (data.Length % 10240 != 0)
 		{
-			b++;
+			chunkCount++;
 		}
-		while (count < b)
+		while (count < chunkCount)
 		{
-			int num2 = count * 10240;
-			int num3 = 10240;
-			if (num2 + num3 > data.Length)
+			int offset = count * 10240;
+			int chunkSize = 10240;
+			if (offset + chunkSize > data.Length)
 			{
-				num3 = data.Length - num2;
+				chunkSize = data.Length - offset;
 			}
 			cur = (byte)(count + 1);
-			list = new List<byte>(num3);
-			for (int i = num2; i < num2 + num3; i++)
+			list = new List<byte>(chunkSize);
+			for (int i = offset; i < offset + chunkSize; i++)
 			{
 				list.Add(data[i]);
 			}
@@ -731,11 +731,11 @@ public class NewFriendChatPanel : UIScene
 				// Every chunk writes the same key, so one entry per clip remains. It holds the
 				// whole data array rather than the chunk, which lets the sender's own bubble play
 				// the clip without reassembly.
-				string key = PelnoTra.LPersistentData.lpRoleId.ToString() + num + curTime;
+				string key = PelnoTra.LPersistentData.lpRoleId.ToString() + receiverId + curTime;
 				NewChatAudio value = new NewChatAudio
 				{
-					m_count = b,
-					receiverID = num,
+					m_count = chunkCount,
+					receiverID = receiverId,
 					senderID = PelnoTra.LPersistentData.lpRoleId,
 					m_time = curTime,
 					m_data = data,
@@ -749,7 +749,7 @@ public class NewFriendChatPanel : UIScene
 				{
 					currentSendVoice.Add(key, value);
 				}
-				Singleton<FriendsManager>.Instance.RequestSendFriendVoice(num, curTime, b, cur, list, len);
+				Singleton<FriendsManager>.Instance.RequestSendFriendVoice(receiverId, curTime, chunkCount, cur, list, len);
 			}
 			count++;
 		}
@@ -784,25 +784,25 @@ public class NewFriendChatPanel : UIScene
 	private int GetObjectCount(List<ChatNode> msgs)
 	{
 		// 548 sets bits 2, 5 and 9, so only nodes of type 2, 5 or 9 are counted. These are the
-		// item, equipment and rune links built in CreatChat2. Bit 0 of 548 is clear, so the num2
-		// test never matches for this mask.
+		// item, equipment and rune links built in CreatChat2. Bit 0 of 548 is clear, so the
+		// textTypeBit test never matches for this mask.
 		int mask = 548;
 		return GetChatNodeCount(msgs, mask);
 	}
 
 	private int GetChatNodeCount(List<ChatNode> msgs, int mask)
 	{
-		int num = 0;
-		int num2 = 1;
+		int count = 0;
+		int textTypeBit = 1;
 		for (int i = 0; i < msgs.Count; i++)
 		{
-			int num3 = 1 << msgs[i].m_type;
-			if ((mask & num2) != 0 || (mask & num3) != 0)
+			int nodeTypeBit = 1 << msgs[i].m_type;
+			if ((mask & textTypeBit) != 0 || (mask & nodeTypeBit) != 0)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private void InputItemsCountError()
@@ -836,79 +836,78 @@ public class NewFriendChatPanel : UIScene
 			}
 			else
 			{
-				// Re-splits the edited input into nodes. num is the offset where the current node
-				// should start. Link nodes must keep their exact display text, so a partial edit
+				// Re-splits the edited input into nodes. offset is where the current node should
+				// start. Link nodes must keep their exact display text, so a partial edit
 				// of a link removes the whole link. Any structural change sets flag, and the input
 				// is then rebuilt from the nodes.
 				string value = m_input.value;
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
+				int offset = 0;
+				int linkStart = 0;
+				int nodeEnd = 0;
 				for (int i = 0; i < m_chatContent.Count; i++)
 				{
 					ChatNode chatNode = m_chatContent[i];
-					ChatNode chatNode2 = ((i + 1 < m_chatContent.Count) ? m_chatContent[i + 1] : null);
+					ChatNode nextNode = ((i + 1 < m_chatContent.Count) ? m_chatContent[i + 1] : null);
 					string displayText = chatNode.GetDisplayText();
-					// A text node (type 0), or a node whose display text no longer sits at offset
-					// num, ends where the next node's display text is found after num, or at the
-					// end of the input. A node whose display text still matches ends right after
-					// it.
-					num3 = ((chatNode.m_type == 0 || num + displayText.Length > value.Length || value.Substring(num, displayText.Length) != displayText) ? ((chatNode2 == null || num + 1 >= value.Length) ? value.Length : value.IndexOf(chatNode2.GetDisplayText(), num + 1)) : (num + displayText.Length));
-					if (num3 >= 0)
+					// A text node (type 0), or a node whose display text no longer sits at offset,
+					// ends where the next node's display text is found after offset, or at the end
+					// of the input. A node whose display text still matches ends right after it.
+					nodeEnd = ((chatNode.m_type == 0 || offset + displayText.Length > value.Length || value.Substring(offset, displayText.Length) != displayText) ? ((nextNode == null || offset + 1 >= value.Length) ? value.Length : value.IndexOf(nextNode.GetDisplayText(), offset + 1)) : (offset + displayText.Length));
+					if (nodeEnd >= 0)
 					{
-						if (num3 - num != displayText.Length)
+						if (nodeEnd - offset != displayText.Length)
 						{
 							if (chatNode.m_type == 0)
 							{
-								chatNode.m_param1 = value.Substring(num, num3 - num);
+								chatNode.m_param1 = value.Substring(offset, nodeEnd - offset);
 								if (chatNode.m_param1.Length == 0)
 								{
 									m_chatContent.Remove(chatNode);
 								}
-								num = num3;
+								offset = nodeEnd;
 								flag = true;
 								break;
 							}
 							// The link's text was found elsewhere in the input. Text typed before
 							// it becomes a new text node ahead of it, otherwise text after it
 							// becomes one behind it.
-							num2 = value.IndexOf(displayText, num);
-							if (num2 < 0)
+							linkStart = value.IndexOf(displayText, offset);
+							if (linkStart < 0)
 							{
 								m_chatContent.Remove(chatNode);
 								flag = true;
 								break;
 							}
-							ChatNode textNode2 = Singleton<ChatManager>.Instance.GetTextNode("");
-							if (num2 > num)
+							ChatNode textNode = Singleton<ChatManager>.Instance.GetTextNode("");
+							if (linkStart > offset)
 							{
-								textNode2.m_param1 = value.Substring(num, num2 - num);
-								m_chatContent.Insert(i, textNode2);
+								textNode.m_param1 = value.Substring(offset, linkStart - offset);
+								m_chatContent.Insert(i, textNode);
 							}
-							else if (num3 - num2 - displayText.Length > 0)
+							else if (nodeEnd - linkStart - displayText.Length > 0)
 							{
-								textNode2.m_param1 = value.Substring(num2 + displayText.Length, num3 - num2 - displayText.Length);
-								m_chatContent.Insert(i + 1, textNode2);
+								textNode.m_param1 = value.Substring(linkStart + displayText.Length, nodeEnd - linkStart - displayText.Length);
+								m_chatContent.Insert(i + 1, textNode);
 							}
 							flag = true;
 							break;
 						}
 						if (chatNode.m_type == 0)
 						{
-							chatNode.m_param1 = value.Substring(num, num3 - num);
+							chatNode.m_param1 = value.Substring(offset, nodeEnd - offset);
 						}
 					}
-					num += displayText.Length;
+					offset += displayText.Length;
 				}
 				// Text typed after a trailing link becomes a new text node. A trailing text node
 				// was already widened in the loop.
-				if (!flag && num < value.Length)
+				if (!flag && offset < value.Length)
 				{
-					int num4 = m_chatContent.Count - 1;
-					if (m_chatContent[num4].m_type != 0)
+					int lastIndex = m_chatContent.Count - 1;
+					if (m_chatContent[lastIndex].m_type != 0)
 					{
-						ChatNode textNode3 = Singleton<ChatManager>.Instance.GetTextNode(value.Substring(num));
-						m_chatContent.Add(textNode3);
+						ChatNode textNode = Singleton<ChatManager>.Instance.GetTextNode(value.Substring(offset));
+						m_chatContent.Add(textNode);
 					}
 				}
 			}
@@ -946,13 +945,13 @@ public class NewFriendChatPanel : UIScene
 		OnPicDownloadHandler(id);
 		if (isMe)
 		{
-			int baseProp = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Race);
-			int baseProp2 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Sex);
-			int baseProp3 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
-			int baseProp4 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BaseHeadID);
-			int baseProp5 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level);
-			PlayerCareer.SetHeadIcon(baseProp, baseProp2, baseProp3, baseProp4, tran.Find("headBg/headIcon").GetComponent<UISprite>());
-			tran.Find("lv").GetComponent<UILabel>().text = baseProp5.ToString();
+			int race = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Race);
+			int sex = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Sex);
+			int career = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
+			int headId = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BaseHeadID);
+			int level = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level);
+			PlayerCareer.SetHeadIcon(race, sex, career, headId, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+			tran.Find("lv").GetComponent<UILabel>().text = level.ToString();
 			return;
 		}
 		// Other senders are looked up in the formal friends, then temporary friends, then
@@ -962,11 +961,11 @@ public class NewFriendChatPanel : UIScene
 		{
 			for (int i = 0; i < Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo.Count; i++)
 			{
-				Friend2InfoSimple m_simple = Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo[i].m_base.m_simple;
-				if (id == m_simple.m_id)
+				Friend2InfoSimple friendInfo = Singleton<FriendsManager>.Instance.friendListInfo.m_listInfo[i].m_base.m_simple;
+				if (id == friendInfo.m_id)
 				{
-					PlayerCareer.SetHeadIcon(m_simple.m_race, m_simple.m_sex, (int)m_simple.m_career, m_simple.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
-					tran.Find("lv").GetComponent<UILabel>().text = m_simple.m_level.ToString();
+					PlayerCareer.SetHeadIcon(friendInfo.m_race, friendInfo.m_sex, (int)friendInfo.m_career, friendInfo.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+					tran.Find("lv").GetComponent<UILabel>().text = friendInfo.m_level.ToString();
 					return;
 				}
 			}
@@ -975,11 +974,11 @@ public class NewFriendChatPanel : UIScene
 		{
 			for (int j = 0; j < Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo.Count; j++)
 			{
-				Friend2InfoSimple m_simple2 = Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo[j].m_simple;
-				if (id == m_simple2.m_id)
+				Friend2InfoSimple friendInfo = Singleton<FriendsManager>.Instance.tempFriendListInfo.m_listInfo[j].m_simple;
+				if (id == friendInfo.m_id)
 				{
-					PlayerCareer.SetHeadIcon(m_simple2.m_race, m_simple2.m_sex, (int)m_simple2.m_career, m_simple2.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
-					tran.Find("lv").GetComponent<UILabel>().text = m_simple2.m_level.ToString();
+					PlayerCareer.SetHeadIcon(friendInfo.m_race, friendInfo.m_sex, (int)friendInfo.m_career, friendInfo.m_head, tran.Find("headBg/headIcon").GetComponent<UISprite>());
+					tran.Find("lv").GetComponent<UILabel>().text = friendInfo.m_level.ToString();
 					return;
 				}
 			}
@@ -1025,17 +1024,18 @@ public class NewFriendChatPanel : UIScene
 		ChatNodeHeight -= 100f;
 		SetHeadAndLV(gameObject.transform, audio.senderID, flag);
 		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, audio.m_time);
-		GameObject gameObject2 = gameObject.transform.Find("voiceTmp").gameObject;
-		gameObject2.SetActive(value: true);
-		UIEventListener.Get(gameObject2).onClick = PlayVoice;
-		UICustomDataHolder.Get(gameObject2).data = audio;
+		GameObject voiceButton = gameObject.transform.Find("voiceTmp").gameObject;
+		voiceButton.SetActive(value: true);
+		UIEventListener.Get(voiceButton).onClick = PlayVoice;
+		UICustomDataHolder.Get(voiceButton).data = audio;
 		StartCoroutine(SetScrollAmount(scrollView));
 	}
 
-	public void CreatMyVoice(string key, string key1, string key2, bool showTime = false, bool showMonth = false)
+	public void CreatMyVoice(string key, string chatKey, string reversedKey, bool showTime = false, bool showMonth = false)
 	{
-		// Shows one of this panel's own sent clips, then files it in the cache. key1 and key2 are
-		// the two id orders, and a new list is made under key1 when neither exists.
+		// Shows one of this panel's own sent clips, then files it in the cache. chatKey and
+		// reversedKey are the two id orders, and a new list is made under chatKey when neither
+		// exists.
 		if (!currentSendVoice.ContainsKey(key))
 		{
 			return;
@@ -1047,21 +1047,21 @@ public class NewFriendChatPanel : UIScene
 			currentSendVoice.Remove(key);
 			NewChatInfo newChatInfo = new NewChatInfo();
 			newChatInfo.voiceChat = newChatAudio;
-			if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key1))
+			if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(chatKey))
 			{
-				Singleton<FriendsManager>.Instance.cashAllChats[key1].ChatInfo.Add(newChatInfo);
-				Singleton<FriendsManager>.Instance.cashAllChats[key1].isRead = true;
+				Singleton<FriendsManager>.Instance.cashAllChats[chatKey].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[chatKey].isRead = true;
 			}
-			else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(key2))
+			else if (Singleton<FriendsManager>.Instance.cashAllChats.ContainsKey(reversedKey))
 			{
-				Singleton<FriendsManager>.Instance.cashAllChats[key2].ChatInfo.Add(newChatInfo);
-				Singleton<FriendsManager>.Instance.cashAllChats[key2].isRead = true;
+				Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[reversedKey].isRead = true;
 			}
 			else
 			{
-				Singleton<FriendsManager>.Instance.cashAllChats.Add(key1, new NewChatList());
-				Singleton<FriendsManager>.Instance.cashAllChats[key1].ChatInfo.Add(newChatInfo);
-				Singleton<FriendsManager>.Instance.cashAllChats[key1].isRead = true;
+				Singleton<FriendsManager>.Instance.cashAllChats.Add(chatKey, new NewChatList());
+				Singleton<FriendsManager>.Instance.cashAllChats[chatKey].ChatInfo.Add(newChatInfo);
+				Singleton<FriendsManager>.Instance.cashAllChats[chatKey].isRead = true;
 			}
 		}
 	}
@@ -1128,19 +1128,19 @@ public class NewFriendChatPanel : UIScene
 		gameObject.SetActive(value: true);
 		SetHeadAndLV(gameObject.transform, msg.m_senderID, flag);
 		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, msg.m_time);
-		Transform transform2 = gameObject.transform.Find("content").transform;
-		GameObject original2 = gameObject.transform.Find("imageTmp").gameObject;
-		GameObject original3 = gameObject.transform.Find("wordTmp").gameObject;
-		GameObject original4 = gameObject.transform.Find("clickWordTmp").gameObject;
+		Transform content = gameObject.transform.Find("content").transform;
+		GameObject imageTmp = gameObject.transform.Find("imageTmp").gameObject;
+		GameObject wordTmp = gameObject.transform.Find("wordTmp").gameObject;
+		GameObject clickWordTmp = gameObject.transform.Find("clickWordTmp").gameObject;
 		UISprite component = gameObject.transform.Find("chatBg").GetComponent<UISprite>();
-		// Layout state: num is the y of the current line, num2 its height, num3 the x cursor and
-		// num4 the running total height. The last three grow negative downward.
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
+		// Layout state: lineY is the y of the current line, lineHeight its height, cursorX the x
+		// cursor and totalHeight the running total height. The last three grow negative downward.
+		float lineY = 0f;
+		float lineHeight = 0f;
+		float cursorX = 0f;
 		// The "chat" label of the template supplies the wrap width for every node.
 		int width = gameObject.transform.Find("chat").GetComponent<UILabel>().width;
-		float num4 = 0f;
+		float totalHeight = 0f;
 		List<GameObject> objlist = new List<GameObject>();
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -1148,7 +1148,7 @@ public class NewFriendChatPanel : UIScene
 			{
 				continue;
 			}
-			GameObject gameObject2 = null;
+			GameObject nodeObject = null;
 			ChatNode chatNode = list[i];
 			switch ((TNodeType)chatNode.m_type)
 			{
@@ -1156,30 +1156,30 @@ public class NewFriendChatPanel : UIScene
 			{
 				// The image does not fit on this line, so a new line is started and i-- retries
 				// the same node there.
-				if (num3 + chatNode.displayWidth > (float)width)
+				if (cursorX + chatNode.displayWidth > (float)width)
 				{
-					num3 = 0f;
-					gameObject2 = null;
-					num4 -= num2;
-					num -= num2;
-					num2 = 0f;
+					cursorX = 0f;
+					nodeObject = null;
+					totalHeight -= lineHeight;
+					lineY -= lineHeight;
+					lineHeight = 0f;
 					i--;
 					objlist.Clear();
 					break;
 				}
-				gameObject2 = NGUITools.AddChild(transform2.gameObject, original2);
-				gameObject2.SetActive(value: true);
-				gameObject2.name = i.ToString();
-				UISprite component2 = gameObject2.GetComponent<UISprite>();
-				component2.atlas = UIResourPath.expression;
-				int.TryParse(chatNode.m_param2, out var result);
-				int.TryParse(chatNode.m_param3, out var result2);
-				if (result > 0)
+				nodeObject = NGUITools.AddChild(content.gameObject, imageTmp);
+				nodeObject.SetActive(value: true);
+				nodeObject.name = i.ToString();
+				UISprite imageSprite = nodeObject.GetComponent<UISprite>();
+				imageSprite.atlas = UIResourPath.expression;
+				int.TryParse(chatNode.m_param2, out var framesPerSecond);
+				int.TryParse(chatNode.m_param3, out var loop);
+				if (framesPerSecond > 0)
 				{
-					UISpriteAnimation uISpriteAnimation = component2.gameObject.AddComponent<UISpriteAnimation>();
+					UISpriteAnimation uISpriteAnimation = imageSprite.gameObject.AddComponent<UISpriteAnimation>();
 					uISpriteAnimation.enabled = true;
-					uISpriteAnimation.framesPerSecond = result;
-					uISpriteAnimation.loop = result2;
+					uISpriteAnimation.framesPerSecond = framesPerSecond;
+					uISpriteAnimation.loop = loop;
 					List<string> value = null;
 					if (HTMLUtilities.prefixSprs.TryGetValue(chatNode.m_param1, out value))
 					{
@@ -1188,105 +1188,105 @@ public class NewFriendChatPanel : UIScene
 				}
 				else
 				{
-					component2.spriteName = chatNode.m_param1;
+					imageSprite.spriteName = chatNode.m_param1;
 				}
-				component2.transform.localPosition = new Vector3(num3 + chatNode.displayWidth / 2f, num - chatNode.displayHeight / 2f, -1f);
-				num3 += chatNode.displayWidth;
-				num2 = chatNode.displayHeight;
-				if (num2 < (float)component2.height)
+				imageSprite.transform.localPosition = new Vector3(cursorX + chatNode.displayWidth / 2f, lineY - chatNode.displayHeight / 2f, -1f);
+				cursorX += chatNode.displayWidth;
+				lineHeight = chatNode.displayHeight;
+				if (lineHeight < (float)imageSprite.height)
 				{
-					num2 = component2.height;
+					lineHeight = imageSprite.height;
 				}
-				objlist.Add(gameObject2);
+				objlist.Add(nodeObject);
 				UpdatePos(ref objlist);
 				break;
 			}
 			case TNodeType.Text:
 			{
-				int num5 = 0;
-				int num6 = 1;
-				int num7 = 0;
-				float num8 = 0f;
+				int start = 0;
+				int end = 1;
+				int lineStart = 0;
+				float labelWidth = 0f;
 				// Cuts the text into one label per line. The substring grows a character at a time
 				// while it still fits with one font size of margin. A newline ends the line early.
-				while (num5 < chatNode.m_param1.Length)
+				while (start < chatNode.m_param1.Length)
 				{
-					num8 = 0f;
-					gameObject2 = new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel));
-					gameObject2.SetActive(value: true);
-					UILabel uILabel = gameObject2.GetComponent<UILabel>();
+					labelWidth = 0f;
+					nodeObject = new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel));
+					nodeObject.SetActive(value: true);
+					UILabel uILabel = nodeObject.GetComponent<UILabel>();
 					uILabel.bitmapFont = UIResourPath.GetNormalFont();
 					uILabel.overflowMethod = UILabel.Overflow.ResizeFreely;
 					uILabel.keepCrispWhenShrunk = UILabel.Crispness.Never;
-					gameObject2.layer = transform2.gameObject.layer;
-					gameObject2.transform.parent = transform2;
+					nodeObject.layer = content.gameObject.layer;
+					nodeObject.transform.parent = content;
 					uILabel.depth = 40;
 					uILabel.transform.localScale = Vector3.one;
 					uILabel.transform.localRotation = Quaternion.identity;
-					objlist.Add(gameObject2);
+					objlist.Add(nodeObject);
 					string text = "";
-					int num9 = 0;
-					while (num6 <= chatNode.m_param1.Length)
+					int lastIndex = 0;
+					while (end <= chatNode.m_param1.Length)
 					{
-						text = chatNode.m_param1.Substring(num5, num6 - num5);
-						num9 = text.Length - 1;
-						if (text[num9] == '\n')
+						text = chatNode.m_param1.Substring(start, end - start);
+						lastIndex = text.Length - 1;
+						if (text[lastIndex] == '\n')
 						{
 							text = text.Replace("\n", "");
-							if (num3 > 0f || text.Length > 0)
+							if (cursorX > 0f || text.Length > 0)
 							{
 								uILabel.text = text;
-								num8 = ((text.Length == 0) ? 0 : uILabel.width);
+								labelWidth = ((text.Length == 0) ? 0 : uILabel.width);
 								break;
 							}
-							num6++;
+							end++;
 						}
 						else
 						{
 							text = text.Replace("\n", "");
 							uILabel.text = text;
-							num8 = uILabel.width;
-							if (num3 + num8 + (float)uILabel.fontSize <= (float)width)
+							labelWidth = uILabel.width;
+							if (cursorX + labelWidth + (float)uILabel.fontSize <= (float)width)
 							{
-								num6++;
+								end++;
 								continue;
 							}
 							if (text.Length == 0)
 							{
-								num5 = num6++;
+								start = end++;
 								continue;
 							}
 							if (text.Length != chatNode.m_param1.Length)
 							{
 								break;
 							}
-							num3 = 0f;
-							num4 -= num2;
-							num -= num2;
-							num2 = 0f;
+							cursorX = 0f;
+							totalHeight -= lineHeight;
+							lineY -= lineHeight;
+							lineHeight = 0f;
 							objlist.Clear();
 							break;
 						}
 					}
 					uILabel.color = Color.white;
-					gameObject2.transform.localPosition = new Vector3(num3 + num8 / 2f, num - chatNode.displayHeight / 2f, -1f);
+					nodeObject.transform.localPosition = new Vector3(cursorX + labelWidth / 2f, lineY - chatNode.displayHeight / 2f, -1f);
 					UpdatePos(ref objlist);
-					num5 = num6++;
-					if (num2 < chatNode.displayHeight)
+					start = end++;
+					if (lineHeight < chatNode.displayHeight)
 					{
-						num2 = chatNode.displayHeight;
+						lineHeight = chatNode.displayHeight;
 					}
-					num3 += num8;
+					cursorX += labelWidth;
 					// More text remains, or the text ended on a newline, so the next label starts
 					// a new line.
-					if (num5 < chatNode.m_param1.Length || (num5 == chatNode.m_param1.Length && num5 > num7 + text.Length))
+					if (start < chatNode.m_param1.Length || (start == chatNode.m_param1.Length && start > lineStart + text.Length))
 					{
-						gameObject2 = null;
-						num3 = 0f;
-						num4 -= num2;
-						num -= num2;
-						num2 = 0f;
-						num7 = num5;
+						nodeObject = null;
+						cursorX = 0f;
+						totalHeight -= lineHeight;
+						lineY -= lineHeight;
+						lineHeight = 0f;
+						lineStart = start;
 						UpdatePos(ref objlist);
 						objlist.Clear();
 					}
@@ -1300,16 +1300,16 @@ public class NewFriendChatPanel : UIScene
 				break;
 			default:
 			{
-				gameObject2 = ((chatNode.m_type != 105) ? new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel), typeof(BoxCollider), typeof(UIButtonColor), typeof(UIEventListener)) : new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel)));
-				UILabel uILabel2 = gameObject2.GetComponent<UILabel>();
-				uILabel2.bitmapFont = UIResourPath.GetNormalFont();
-				uILabel2.overflowMethod = UILabel.Overflow.ResizeFreely;
-				uILabel2.keepCrispWhenShrunk = UILabel.Crispness.Never;
-				gameObject2.layer = transform2.gameObject.layer;
-				gameObject2.transform.parent = transform2;
-				uILabel2.depth = 40;
-				uILabel2.transform.localScale = Vector3.one;
-				uILabel2.transform.localRotation = Quaternion.identity;
+				nodeObject = ((chatNode.m_type != 105) ? new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel), typeof(BoxCollider), typeof(UIButtonColor), typeof(UIEventListener)) : new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel)));
+				UILabel linkLabel = nodeObject.GetComponent<UILabel>();
+				linkLabel.bitmapFont = UIResourPath.GetNormalFont();
+				linkLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
+				linkLabel.keepCrispWhenShrunk = UILabel.Crispness.Never;
+				nodeObject.layer = content.gameObject.layer;
+				nodeObject.transform.parent = content;
+				linkLabel.depth = 40;
+				linkLabel.transform.localScale = Vector3.one;
+				linkLabel.transform.localRotation = Quaternion.identity;
 				int qualityType = 0;
 				if (chatNode.m_type == 5)
 				{
@@ -1317,11 +1317,11 @@ public class NewFriendChatPanel : UIScene
 					if (cfgequipment != null)
 					{
 						qualityType = cfgequipment.QualityType;
-						uILabel2.text = "[" + cfgequipment.Name + "]";
-						ulong.TryParse(chatNode.m_param2, out var result3);
-						UIEventListener.Get(gameObject2).onClick = delegate(GameObject o)
+						linkLabel.text = "[" + cfgequipment.Name + "]";
+						ulong.TryParse(chatNode.m_param2, out var goodsId);
+						UIEventListener.Get(nodeObject).onClick = delegate(GameObject o)
 						{
-							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(result3, chatNode.m_ownerCode, o);
+							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(goodsId, chatNode.m_ownerCode, o);
 						};
 					}
 				}
@@ -1331,76 +1331,76 @@ public class NewFriendChatPanel : UIScene
 					if (cfgitem != null)
 					{
 						qualityType = cfgitem.quality;
-						uILabel2.text = "[" + cfgitem.name + "]";
-						ulong.TryParse(chatNode.m_param2, out var result5);
-						UIEventListener.Get(gameObject2).onClick = delegate
+						linkLabel.text = "[" + cfgitem.name + "]";
+						ulong.TryParse(chatNode.m_param2, out var itemId);
+						UIEventListener.Get(nodeObject).onClick = delegate
 						{
-							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)result5, gameObject2);
+							Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)itemId, nodeObject);
 						};
 					}
 				}
 				else if (chatNode.m_type == 9)
 				{
-					Cfgitem cfgitem2 = Cfgitem.Get(int.Parse(chatNode.m_param1));
-					if (cfgitem2 != null)
+					Cfgitem cfgitem = Cfgitem.Get(int.Parse(chatNode.m_param1));
+					if (cfgitem != null)
 					{
-						qualityType = cfgitem2.quality;
-						uILabel2.text = "[" + cfgitem2.name + "]";
-						ulong.TryParse(chatNode.m_param2, out var result4);
-						UIEventListener.Get(gameObject2).onClick = delegate(GameObject o)
+						qualityType = cfgitem.quality;
+						linkLabel.text = "[" + cfgitem.name + "]";
+						ulong.TryParse(chatNode.m_param2, out var runeUid);
+						UIEventListener.Get(nodeObject).onClick = delegate(GameObject o)
 						{
-							Singleton<UICommon.BaseTips>.Instance.RuneTipsShow(o, result4);
+							Singleton<UICommon.BaseTips>.Instance.RuneTipsShow(o, runeUid);
 						};
 					}
 				}
 				// The collider matches the label's size, so only the visible link text is
 				// clickable.
-				BoxCollider component4 = gameObject2.GetComponent<BoxCollider>();
-				if (component4 != null)
+				BoxCollider linkCollider = nodeObject.GetComponent<BoxCollider>();
+				if (linkCollider != null)
 				{
-					component4.size = (Vector3)uILabel2.localSize;
+					linkCollider.size = (Vector3)linkLabel.localSize;
 				}
 				Color color = GoodsValue.GetColor(qualityType);
-				uILabel2.color = color;
-				UIButtonColor component3 = gameObject2.GetComponent<UIButtonColor>();
-				if (component3 != null)
+				linkLabel.color = color;
+				UIButtonColor buttonColor = nodeObject.GetComponent<UIButtonColor>();
+				if (buttonColor != null)
 				{
-					component3.tweenTarget = gameObject2;
-					component3.hover = Color.red;
+					buttonColor.tweenTarget = nodeObject;
+					buttonColor.hover = Color.red;
 					// Pressed state is the quality colour at 60 % brightness. Alpha is kept.
-					component3.pressed = new Color(uILabel2.color.r * 0.6f, uILabel2.color.g * 0.6f, uILabel2.color.b * 0.6f, uILabel2.color.a);
-					component3.defaultColor = uILabel2.color;
-					component3.duration = 0f;
+					buttonColor.pressed = new Color(linkLabel.color.r * 0.6f, linkLabel.color.g * 0.6f, linkLabel.color.b * 0.6f, linkLabel.color.a);
+					buttonColor.defaultColor = linkLabel.color;
+					buttonColor.duration = 0f;
 				}
-				int displayTextWidth = chatNode.GetDisplayTextWidth(uILabel2);
-				if (num3 + (float)displayTextWidth > (float)width)
+				int displayTextWidth = chatNode.GetDisplayTextWidth(linkLabel);
+				if (cursorX + (float)displayTextWidth > (float)width)
 				{
-					num3 = 0f;
-					num4 -= num2;
-					num -= num2;
-					num2 = 0f;
+					cursorX = 0f;
+					totalHeight -= lineHeight;
+					lineY -= lineHeight;
+					lineHeight = 0f;
 					objlist.Clear();
 				}
-				objlist.Add(gameObject2);
-				uILabel2.transform.localPosition = new Vector3(num3 + (float)(displayTextWidth / 2), num - chatNode.displayHeight / 2f, -1f);
-				num3 += (float)displayTextWidth;
+				objlist.Add(nodeObject);
+				linkLabel.transform.localPosition = new Vector3(cursorX + (float)(displayTextWidth / 2), lineY - chatNode.displayHeight / 2f, -1f);
+				cursorX += (float)displayTextWidth;
 				UpdatePos(ref objlist);
 				// Type 105 is recoloured after its width is measured, so the colour tag does not
 				// count toward the layout.
 				if (chatNode.m_type == 105 && !string.IsNullOrEmpty(colorName))
 				{
-					uILabel2.text = $"[{colorName}]{uILabel2.text}[-]";
+					linkLabel.text = $"[{colorName}]{linkLabel.text}[-]";
 				}
 				break;
 			}
 			}
 			UpdatePos(ref objlist);
 		}
-		num4 -= num2;
+		totalHeight -= lineHeight;
 		component.gameObject.SetActive(value: true);
 		// Background grows to the content height plus 8 but never shrinks below the template. Two
-		// 30-high lines give num4 = -60 and a height of 68.
-		component.height = ((-(int)num4 > component.height) ? (-(int)num4 + 8) : component.height);
+		// 30-high lines give totalHeight = -60 and a height of 68.
+		component.height = ((-(int)totalHeight > component.height) ? (-(int)totalHeight + 8) : component.height);
 		component.width = 390;
 		if (showTime)
 		{
@@ -1445,83 +1445,83 @@ public class NewFriendChatPanel : UIScene
 		// Children are named "0", "1", ... in order. A single label is set top-left, clamped at
 		// 380 by 80.
 		Transform transform = contentParent.Find("0");
-		UILabel component = transform.GetComponent<UILabel>();
-		UISprite component2 = transform.GetComponent<UISprite>();
-		float num = 0f;
-		if ((bool)component)
+		UILabel label = transform.GetComponent<UILabel>();
+		UISprite sprite = transform.GetComponent<UISprite>();
+		float rowStartX = 0f;
+		if ((bool)label)
 		{
 			if (contentParent.childCount == 1)
 			{
-				component.pivot = UIWidget.Pivot.TopLeft;
+				label.pivot = UIWidget.Pivot.TopLeft;
 				transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
-				component.overflowMethod = UILabel.Overflow.ClampContent;
-				component.width = 380;
-				component.height = 80;
-				component.spacingY = 15;
+				label.overflowMethod = UILabel.Overflow.ClampContent;
+				label.width = 380;
+				label.height = 80;
+				label.spacingY = 15;
 				return;
 			}
-			component.pivot = UIWidget.Pivot.Left;
+			label.pivot = UIWidget.Pivot.Left;
 			transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
-			num = 0f - labelStartX;
+			rowStartX = 0f - labelStartX;
 		}
 		else
 		{
 			transform.localPosition = new Vector3(0f - spriteStartX, transform.localPosition.y, transform.localPosition.z);
-			num = 0f - spriteStartX;
+			rowStartX = 0f - spriteStartX;
 		}
-		int num2 = 0;
-		if (component != null)
+		int rowWidth = 0;
+		if (label != null)
 		{
-			num2 = component.width;
+			rowWidth = label.width;
 		}
-		if (component2 != null)
+		if (sprite != null)
 		{
-			num2 = component2.width;
+			rowWidth = sprite.width;
 		}
-		float num3 = 0f;
+		float rowY = 0f;
 		for (int i = 1; i < contentParent.childCount; i++)
 		{
-			Transform transform2 = contentParent.Find(i.ToString());
-			UILabel component3 = transform2.GetComponent<UILabel>();
-			if ((bool)component3)
+			Transform child = contentParent.Find(i.ToString());
+			UILabel childLabel = child.GetComponent<UILabel>();
+			if ((bool)childLabel)
 			{
-				component3.pivot = UIWidget.Pivot.Left;
+				childLabel.pivot = UIWidget.Pivot.Left;
 			}
-			UISprite component4 = transform2.GetComponent<UISprite>();
-			int num4 = 0;
-			if (component3 != null)
+			UISprite childSprite = child.GetComponent<UISprite>();
+			int widthWithChild = 0;
+			if (childLabel != null)
 			{
-				num4 = num2 + component3.width;
+				widthWithChild = rowWidth + childLabel.width;
 			}
-			else if (component4 != null)
+			else if (childSprite != null)
 			{
-				num4 = num2 + component4.width;
+				widthWithChild = rowWidth + childSprite.width;
 			}
 			// A row wider than 404 wraps the child to y -32 at the row start.
-			if (num4 > 404)
+			if (widthWithChild > 404)
 			{
-				num3 = -32f;
-				if (component3 != null)
+				rowY = -32f;
+				if (childLabel != null)
 				{
-					num2 = component3.width;
-					num = 0f - labelStartX;
+					rowWidth = childLabel.width;
+					rowStartX = 0f - labelStartX;
 				}
-				if (component4 != null)
+				if (childSprite != null)
 				{
-					num2 = component4.width;
-					num = 0f - spriteStartX;
+					rowWidth = childSprite.width;
+					rowStartX = 0f - spriteStartX;
 				}
-				transform2.localPosition = new Vector3(num, num3, 0f);
+				child.localPosition = new Vector3(rowStartX, rowY, 0f);
 				continue;
 			}
-			transform2.localPosition = new Vector3(num + (float)num2, num3, 0f);
-			if (component3 != null)
+			child.localPosition = new Vector3(rowStartX + (float)rowWidth, rowY, 0f);
+			if (childLabel != null)
 			{
-				num2 += component3.width;
+				rowWidth += childLabel.width;
 			}
-			else if (component4 != null)
+			else if (childSprite != null)
 			{
-				num2 += component4.width;
+				rowWidth += childSprite.width;
 			}
 		}
 	}
@@ -1534,9 +1534,9 @@ public class NewFriendChatPanel : UIScene
 		}
 		// The linked-item count of the input and the history entry together must stay within
 		// KMaxInsertItems.
-		int objectCount = GetObjectCount(m_chatContent);
-		int objectCount2 = GetObjectCount(msg);
-		if (objectCount + objectCount2 > KMaxInsertItems)
+		int inputObjectCount = GetObjectCount(m_chatContent);
+		int historyObjectCount = GetObjectCount(msg);
+		if (inputObjectCount + historyObjectCount > KMaxInsertItems)
 		{
 			InputItemsCountError();
 		}
@@ -1574,13 +1574,13 @@ public class NewFriendChatPanel : UIScene
 		bool flag = true;
 		for (int j = 0; j < Singleton<FriendsManager>.Instance.historyChat.Count; j++)
 		{
-			string text2 = "";
+			string historyText = "";
 			List<ChatNode> list = Singleton<FriendsManager>.Instance.historyChat[j];
 			for (int k = 0; k < list.Count; k++)
 			{
-				text2 += list[k].m_param1;
+				historyText += list[k].m_param1;
 			}
-			if (text == text2)
+			if (text == historyText)
 			{
 				flag = false;
 				break;
