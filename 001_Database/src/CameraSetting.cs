@@ -106,90 +106,90 @@ public class CameraSetting : UIScene
 		m_pitchLabel = m_pitchSlider.transform.FindChild("Pitch_Label").gameObject;
 		m_background = base.rootTransform.Find("Background").gameObject;
 		m_scollBar = m_disSlider.GetComponent<UIScrollBar>();
-		UIEventListener uIEventListener = UIEventListener.Get(m_closeBtn);
-		uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate(OnClick_Close_Btn));
-		UIEventListener uIEventListener2 = UIEventListener.Get(m_resetBtn);
-		uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate(OnClick_Reset_Btn));
-		UIEventListener uIEventListener3 = UIEventListener.Get(m_disSlider);
-		uIEventListener3.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(uIEventListener3.onPress, new UIEventListener.BoolDelegate(HidePanel));
-		UIEventListener uIEventListener4 = UIEventListener.Get(m_yawSlider);
-		uIEventListener4.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(uIEventListener4.onPress, new UIEventListener.BoolDelegate(HidePanel));
-		UIEventListener uIEventListener5 = UIEventListener.Get(m_pitchSlider);
-		uIEventListener5.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(uIEventListener5.onPress, new UIEventListener.BoolDelegate(HidePanel));
-		UIEventListener uIEventListener6 = UIEventListener.Get(m_downSwitch);
-		uIEventListener6.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener6.onClick, new UIEventListener.VoidDelegate(OnClickDownCheck));
-		UIEventListener uIEventListener7 = UIEventListener.Get(m_resourcesSwitch);
-		uIEventListener7.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener7.onClick, new UIEventListener.VoidDelegate(OnClickResCheck));
-		UIEventListener uIEventListener8 = UIEventListener.Get(m_bundleSwitch);
-		uIEventListener8.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener8.onClick, new UIEventListener.VoidDelegate(OnClickBundleCheck));
-		UIEventListener uIEventListener9 = UIEventListener.Get(m_skillHurtShowSwitch);
-		uIEventListener9.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener9.onClick, new UIEventListener.VoidDelegate(OnClickSkillHurtShowCheck));
-		UIScrollBar component = m_disSlider.GetComponent<UIScrollBar>();
-		if (component != null)
+		UIEventListener closeListener = UIEventListener.Get(m_closeBtn);
+		closeListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(closeListener.onClick, new UIEventListener.VoidDelegate(OnClick_Close_Btn));
+		UIEventListener resetListener = UIEventListener.Get(m_resetBtn);
+		resetListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(resetListener.onClick, new UIEventListener.VoidDelegate(OnClick_Reset_Btn));
+		UIEventListener disSliderListener = UIEventListener.Get(m_disSlider);
+		disSliderListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(disSliderListener.onPress, new UIEventListener.BoolDelegate(HidePanel));
+		UIEventListener yawSliderListener = UIEventListener.Get(m_yawSlider);
+		yawSliderListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(yawSliderListener.onPress, new UIEventListener.BoolDelegate(HidePanel));
+		UIEventListener pitchSliderListener = UIEventListener.Get(m_pitchSlider);
+		pitchSliderListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(pitchSliderListener.onPress, new UIEventListener.BoolDelegate(HidePanel));
+		UIEventListener downSwitchListener = UIEventListener.Get(m_downSwitch);
+		downSwitchListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(downSwitchListener.onClick, new UIEventListener.VoidDelegate(OnClickDownCheck));
+		UIEventListener resourcesSwitchListener = UIEventListener.Get(m_resourcesSwitch);
+		resourcesSwitchListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(resourcesSwitchListener.onClick, new UIEventListener.VoidDelegate(OnClickResCheck));
+		UIEventListener bundleSwitchListener = UIEventListener.Get(m_bundleSwitch);
+		bundleSwitchListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(bundleSwitchListener.onClick, new UIEventListener.VoidDelegate(OnClickBundleCheck));
+		UIEventListener skillHurtShowSwitchListener = UIEventListener.Get(m_skillHurtShowSwitch);
+		skillHurtShowSwitchListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(skillHurtShowSwitchListener.onClick, new UIEventListener.VoidDelegate(OnClickSkillHurtShowCheck));
+		UIScrollBar disScrollBar = m_disSlider.GetComponent<UIScrollBar>();
+		if (disScrollBar != null)
 		{
-			EventDelegate item = new EventDelegate(delegate
+			EventDelegate onDisChange = new EventDelegate(delegate
 			{
 				if (m_disSlider != null)
 				{
-					UIScrollBar component5 = m_disSlider.GetComponent<UIScrollBar>();
-					if (component5 != null && m_cameraControl != null)
+					UIScrollBar scrollBar = m_disSlider.GetComponent<UIScrollBar>();
+					if (scrollBar != null && m_cameraControl != null)
 					{
-						float minFollowDistance2 = m_cameraControl.minFollowDistance;
+						float minFollowDistance = m_cameraControl.minFollowDistance;
 						// Slider value 0..1 maps linearly onto the range from min to max follow
 						// distance. For example, with min 5, max 25 and value 0.5, the distance is
 						// 15.
-						float num = (m_cameraControl.maxFollowDistance - minFollowDistance2) * component5.value + minFollowDistance2;
-						WriteLabel(m_disLabel, $"dis:{(int)num}");
-						m_cameraControl.followDistance = num;
+						float distance = (m_cameraControl.maxFollowDistance - minFollowDistance) * scrollBar.value + minFollowDistance;
+						WriteLabel(m_disLabel, $"dis:{(int)distance}");
+						m_cameraControl.followDistance = distance;
 					}
 				}
 			});
-			component.onChange.Add(item);
+			disScrollBar.onChange.Add(onDisChange);
 			// The load-mode check is set up only when the distance slider has a scroll bar.
 			SetDefaultCheck();
 		}
-		UIScrollBar component2 = m_yawSlider.GetComponent<UIScrollBar>();
-		if (component2 != null)
+		UIScrollBar yawScrollBar = m_yawSlider.GetComponent<UIScrollBar>();
+		if (yawScrollBar != null)
 		{
-			EventDelegate item2 = new EventDelegate(delegate
+			EventDelegate onYawChange = new EventDelegate(delegate
 			{
 				if (m_yawSlider != null)
 				{
-					UIScrollBar component3 = m_yawSlider.GetComponent<UIScrollBar>();
-					if (component3 != null && m_cameraControl != null)
+					UIScrollBar scrollBar = m_yawSlider.GetComponent<UIScrollBar>();
+					if (scrollBar != null && m_cameraControl != null)
 					{
 						// The yaw range comes from InitSlider: the map's cam_yaw plus or minus
 						// cam_yawmove, or 0..360 if there is no map setting.
-						float num = Mathf.Lerp(minYaw, maxYaw, component3.value);
-						WriteLabel(m_yawLabel, $"yaw:{(int)num}");
-						m_cameraControl.yaw = num;
+						float yaw = Mathf.Lerp(minYaw, maxYaw, scrollBar.value);
+						WriteLabel(m_yawLabel, $"yaw:{(int)yaw}");
+						m_cameraControl.yaw = yaw;
 						m_cameraControl.ResetDirT2C();
 					}
 				}
 			});
-			component2.onChange.Add(item2);
+			yawScrollBar.onChange.Add(onYawChange);
 		}
-		UIScrollBar component4 = m_pitchSlider.GetComponent<UIScrollBar>();
-		if (component4 != null)
+		UIScrollBar pitchScrollBar = m_pitchSlider.GetComponent<UIScrollBar>();
+		if (pitchScrollBar != null)
 		{
-			EventDelegate item3 = new EventDelegate(delegate
+			EventDelegate onPitchChange = new EventDelegate(delegate
 			{
 				if (m_pitchSlider != null)
 				{
-					UIScrollBar component6 = m_pitchSlider.GetComponent<UIScrollBar>();
-					if (component6 != null && m_cameraControl != null)
+					UIScrollBar scrollBar = m_pitchSlider.GetComponent<UIScrollBar>();
+					if (scrollBar != null && m_cameraControl != null)
 					{
-						float num = 5f;
+						float minPitch = 5f;
 						// Pitch maps 0..1 onto 5..80 degrees, the same scale InitSlider uses to
 						// place the handle.
-						float num2 = (80f - num) * component6.value + num;
-						WriteLabel(m_pitchLabel, $"pitch:{(int)num2}");
-						m_cameraControl.pitch = num2;
+						float pitch = (80f - minPitch) * scrollBar.value + minPitch;
+						WriteLabel(m_pitchLabel, $"pitch:{(int)pitch}");
+						m_cameraControl.pitch = pitch;
 						m_cameraControl.ResetDirT2C();
 					}
 				}
 			});
-			component4.onChange.Add(item3);
+			pitchScrollBar.onChange.Add(onPitchChange);
 		}
 		// InitPanel already calls InitSlider, so the sliders are initialised twice; the onChange
 		// handlers added above also fire on those value writes.
@@ -296,29 +296,29 @@ public class CameraSetting : UIScene
 	{
 		if (m_disSlider != null)
 		{
-			UIScrollBar component = m_disSlider.GetComponent<UIScrollBar>();
-			if (component != null && m_cameraControl != null)
+			UIScrollBar disScrollBar = m_disSlider.GetComponent<UIScrollBar>();
+			if (disScrollBar != null && m_cameraControl != null)
 			{
 				float followDistance = m_cameraControl.followDistance;
-				float minFollowDistance2 = m_cameraControl.minFollowDistance;
-				float maxFollowDistance2 = m_cameraControl.maxFollowDistance;
+				float minFollowDistance = m_cameraControl.minFollowDistance;
+				float maxFollowDistance = m_cameraControl.maxFollowDistance;
 				WriteLabel(m_disLabel, $"dis:{(int)followDistance}");
 				// When min and max are less than 1 apart, the divisor is fixed at 1 so the ratio
 				// does not blow up or divide by zero.
-				if (Mathf.Abs(maxFollowDistance2 - minFollowDistance2) < 1f)
+				if (Mathf.Abs(maxFollowDistance - minFollowDistance) < 1f)
 				{
-					component.value = (followDistance - minFollowDistance2) / 1f;
+					disScrollBar.value = (followDistance - minFollowDistance) / 1f;
 				}
 				else
 				{
-					component.value = (followDistance - minFollowDistance2) / (maxFollowDistance2 - minFollowDistance2);
+					disScrollBar.value = (followDistance - minFollowDistance) / (maxFollowDistance - minFollowDistance);
 				}
 			}
 		}
 		if (m_yawSlider != null)
 		{
-			UIScrollBar component2 = m_yawSlider.GetComponent<UIScrollBar>();
-			if (component2 != null && m_cameraControl != null)
+			UIScrollBar yawScrollBar = m_yawSlider.GetComponent<UIScrollBar>();
+			if (yawScrollBar != null && m_cameraControl != null)
 			{
 				Cfgmapsetting currentMapSetting = GameUtil.GetCurrentMapSetting();
 				float yaw = m_cameraControl.yaw;
@@ -340,44 +340,44 @@ public class CameraSetting : UIScene
 				}
 				if (Mathf.Abs(maxYaw - minYaw) < 1f)
 				{
-					component2.value = (yaw - minYaw) / 1f;
+					yawScrollBar.value = (yaw - minYaw) / 1f;
 				}
 				else
 				{
-					component2.value = (yaw - minYaw) / (maxYaw - minYaw);
+					yawScrollBar.value = (yaw - minYaw) / (maxYaw - minYaw);
 				}
 				WriteLabel(m_yawLabel, $"yaw:{(int)yaw}");
 			}
 		}
 		if (m_pitchSlider != null)
 		{
-			UIScrollBar component3 = m_pitchSlider.GetComponent<UIScrollBar>();
-			if (component3 != null && m_cameraControl != null)
+			UIScrollBar pitchScrollBar = m_pitchSlider.GetComponent<UIScrollBar>();
+			if (pitchScrollBar != null && m_cameraControl != null)
 			{
-				float num = m_cameraControl.pitch;
-				float num2 = 5f;
-				float num3 = 80f;
+				float pitch = m_cameraControl.pitch;
+				float minPitch = 5f;
+				float maxPitch = 80f;
 				// A pitch above 80 is wrapped modulo 90 and a negative pitch is raised in steps of
 				// 90. A pitch between 0 and 5 is left as is, which gives a negative slider value.
-				if (num > 80f)
+				if (pitch > 80f)
 				{
-					num = (float)((int)num % 90);
+					pitch = (float)((int)pitch % 90);
 				}
-				if (num < 5f)
+				if (pitch < 5f)
 				{
-					for (; num < 0f; num += 90f)
+					for (; pitch < 0f; pitch += 90f)
 					{
 					}
 				}
-				if (Mathf.Abs(num3 - num2) < 1f)
+				if (Mathf.Abs(maxPitch - minPitch) < 1f)
 				{
-					component3.value = (num - num2) / 1f;
+					pitchScrollBar.value = (pitch - minPitch) / 1f;
 				}
 				else
 				{
-					component3.value = (num - num2) / (num3 - num2);
+					pitchScrollBar.value = (pitch - minPitch) / (maxPitch - minPitch);
 				}
-				WriteLabel(m_pitchLabel, $"pitch:{(int)num}");
+				WriteLabel(m_pitchLabel, $"pitch:{(int)pitch}");
 			}
 		}
 	}

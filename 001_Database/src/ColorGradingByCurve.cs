@@ -94,13 +94,13 @@ public class ColorGradingByCurve : MonoBehaviour
         // make the last step exceed 1 and end the loop early.
         for (float step = 0.0f; step <= 1.0f; step += 1.0f / 255.0f)
         {
-            float num = (float)Mathf.Clamp(m_redChannelCurve.Evaluate(step), 0.0f, 1.0f);
-            float num2 = (float)Mathf.Clamp(m_greenChannelCurve.Evaluate(step), 0.0f, 1.0f);
-            float num3 = (float)Mathf.Clamp(m_blueChannelCurve.Evaluate(step), 0.0f, 1.0f);
+            float red = Mathf.Clamp(m_redChannelCurve.Evaluate(step), 0.0f, 1.0f);
+            float green = Mathf.Clamp(m_greenChannelCurve.Evaluate(step), 0.0f, 1.0f);
+            float blue = Mathf.Clamp(m_blueChannelCurve.Evaluate(step), 0.0f, 1.0f);
             // Rows 0 to 2 hold the red, green and blue curves; row 3 is left unwritten.
-            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 0, new Color(num, num, num));
-            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 1, new Color(num2, num2, num2));
-            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 2, new Color(num3, num3, num3));
+            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 0, new Color(red, red, red));
+            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 1, new Color(green, green, green));
+            m_rgbTexture.SetPixel((int)Mathf.Floor(step * 255.0f), 2, new Color(blue, blue, blue));
         }
         
         m_rgbTexture.Apply();
