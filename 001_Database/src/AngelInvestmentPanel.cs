@@ -159,8 +159,8 @@ public class AngelInvestmentPanel : UIScene
     public void ResetUIData()
     {
         Cfgangel_investment[] dbList = Cfgangel_investment.GetAll();
-        int total2 = 0;
-        int total = 0;
+        int buyTotal = 0;
+        int saleTotal = 0;
         bool allGeted = true;
         for (int i = 0; i < dbList.Length; i++)
         {
@@ -182,25 +182,25 @@ public class AngelInvestmentPanel : UIScene
             {
                 lblGeted.gameObject.SetActive(false);
             }
-            total2 += serverData == null ? data.buy : 0;
-            total += serverData == null ? data.sale : 0;
+            buyTotal += serverData == null ? data.buy : 0;
+            saleTotal += serverData == null ? data.sale : 0;
             // Once one row is unbought or claimable, allGeted stays false for the rest of the
             // loop.
             allGeted = allGeted ? (serverData != null && !serverData.m_isCanGet) : allGeted;
         }
-        lblCost1.gameObject.SetActive(total2 > 0);
-        lblCost2.gameObject.SetActive(total > 0);
-        lblCost1.text = "[s]" + total2 + "[-]";
-        lblCost2.text = total.ToString();
-        lblBtnBuyAll.text = (total2 > 0 ? TextManager.GetText_S(TextDef.buy_all) : TextManager.GetText_S(TextDef.get_all));
+        lblCost1.gameObject.SetActive(buyTotal > 0);
+        lblCost2.gameObject.SetActive(saleTotal > 0);
+        lblCost1.text = "[s]" + buyTotal + "[-]";
+        lblCost2.text = saleTotal.ToString();
+        lblBtnBuyAll.text = (buyTotal > 0 ? TextManager.GetText_S(TextDef.buy_all) : TextManager.GetText_S(TextDef.get_all));
         // With nothing left to buy the cost labels are hidden, so the button moves up from y -245
         // to -200 to fill the gap.
-        transBtnBuyAll.localPosition = (total2 > 0 ? new Vector2(365, -245) : new Vector2(365, -200));
+        transBtnBuyAll.localPosition = (buyTotal > 0 ? new Vector2(365, -245) : new Vector2(365, -200));
         transBtnBuyAll.gameObject.SetActive(!allGeted);
         transLblAllGeted.gameObject.SetActive(allGeted);
         // Zero unbought cost means everything is owned, so the buy-all button now claims all
         // instead.
-        hasBuyAll = (total2 == 0);
+        hasBuyAll = (buyTotal == 0);
     }
     /// <summary>
     /// Linear search by id; null when no list has arrived yet or the id is unknown, which callers
@@ -261,11 +261,11 @@ public class AngelInvestmentPanel : UIScene
             ButtonInformation btnInfo = new ButtonInformation();
             btnInfo.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
             btnInfo.buttonFunc = ComfirmBuy;
-            ButtonInformation btnInfo1 = new ButtonInformation();
-            btnInfo1.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-            btnInfo1.buttonFunc = null;
+            ButtonInformation cancelBtnInfo = new ButtonInformation();
+            cancelBtnInfo.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+            cancelBtnInfo.buttonFunc = null;
             string showInfo = string.Format(TextManager.GetText_S(TextDef.shop_buyConfirm), new object[]{infoDB.num1, itemInfo.name, 0, 0});
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showInfo, btnInfo, btnInfo1, 0, MsgPriority.Low);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showInfo, btnInfo, cancelBtnInfo, 0, MsgPriority.Low);
         }
         else
         {
@@ -294,11 +294,11 @@ public class AngelInvestmentPanel : UIScene
             ButtonInformation btnInfo = new ButtonInformation();
             btnInfo.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
             btnInfo.buttonFunc = ComfirmBuyAll;
-            ButtonInformation btnInfo1 = new ButtonInformation();
-            btnInfo1.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-            btnInfo1.buttonFunc = null;
+            ButtonInformation cancelBtnInfo = new ButtonInformation();
+            cancelBtnInfo.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+            cancelBtnInfo.buttonFunc = null;
             string showInfo = TextManager.GetText_S(TextDef.trade_buyTip);
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showInfo, btnInfo, btnInfo1, 0, MsgPriority.Low);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showInfo, btnInfo, cancelBtnInfo, 0, MsgPriority.Low);
         }
         else
         {

@@ -478,9 +478,9 @@ public class BraveTrialsPanel : MaximizeBasePanel
                     //战力不足
                     else
                     {                        
-                            ButtonInformation buttonInfo1 = new ButtonInformation();
-                            buttonInfo1.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_btn2);
-                            buttonInfo1.buttonFunc = delegate { MainMenuPanel.MainMenuFunc(TMenuType.ImproveForcePanel); };
+                            ButtonInformation improveForceButtonInfo = new ButtonInformation();
+                            improveForceButtonInfo.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_btn2);
+                            improveForceButtonInfo.buttonFunc = delegate { MainMenuPanel.MainMenuFunc(TMenuType.ImproveForcePanel); };
 
 
                             ButtonInformation buttonInfo = new ButtonInformation();
@@ -491,7 +491,7 @@ public class BraveTrialsPanel : MaximizeBasePanel
                                 Networker.Instance.SendMessage(stMsg);
                             };
 
-                            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_belowwarn), buttonInfo1, buttonInfo);
+                            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_belowwarn), improveForceButtonInfo, buttonInfo);
                     }
                 }
             }
@@ -526,16 +526,16 @@ public class BraveTrialsPanel : MaximizeBasePanel
             //战力不足
             else
             {
-                    ButtonInformation buttonInfo1 = new ButtonInformation();
-                    buttonInfo1.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_btn2);
-                    buttonInfo1.buttonFunc = delegate { MainMenuPanel.MainMenuFunc(TMenuType.ImproveForcePanel); };
+                    ButtonInformation improveForceButtonInfo = new ButtonInformation();
+                    improveForceButtonInfo.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_btn2);
+                    improveForceButtonInfo.buttonFunc = delegate { MainMenuPanel.MainMenuFunc(TMenuType.ImproveForcePanel); };
 
 
                     ButtonInformation buttonInfo = new ButtonInformation();
                     buttonInfo.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_btn1);
                     buttonInfo.buttonFunc = delegate { NewTeamManager.Instance.RequestTeamOp((int)OP_TEAM_ACTION.TA_CHALLENGE_WARRIORTRIAL, mapID, 0); };
 
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_belowwarn), buttonInfo1, buttonInfo);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, Locale.TextManager.GetText_S(Locale.TextDef.warriortrial_belowwarn), improveForceButtonInfo, buttonInfo);
             }
         };
         string msg = Locale.TextManager.GetText_S(Locale.TextDef.team_string_09);

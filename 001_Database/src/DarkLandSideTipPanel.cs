@@ -35,22 +35,22 @@ public class DarkLandSideTipPanel : UIScene
 
     protected override void OnUIResLoaded()
     {
-        Transform t1 = rootTransform.Find("Anchor/Offset");
-        UILabel p2_desp1 = t1.Find("InfoShowPoint/Time/Desc").GetComponent<UILabel>();
+        Transform offset = rootTransform.Find("Anchor/Offset");
+        UILabel timeDesc = offset.Find("InfoShowPoint/Time/Desc").GetComponent<UILabel>();
         //遗忘之地时间
-        p2_desp1.text = Locale.TextManager.GetText_S(Locale.TextDef.timeTip);
+        timeDesc.text = Locale.TextManager.GetText_S(Locale.TextDef.timeTip);
         //遗忘之地结晶
-        UILabel p3_desp1 = t1.Find("InfoShowPoint/Num/Desc").GetComponent<UILabel>();
-        p3_desp1.text = Locale.TextManager.GetText_S(Locale.TextDef.magicCrystalTip);
-        m_timeValue = t1.Find("InfoShowPoint/Time/Value/Label").GetComponent<UILabel>();
+        UILabel numDesc = offset.Find("InfoShowPoint/Num/Desc").GetComponent<UILabel>();
+        numDesc.text = Locale.TextManager.GetText_S(Locale.TextDef.magicCrystalTip);
+        m_timeValue = offset.Find("InfoShowPoint/Time/Value/Label").GetComponent<UILabel>();
         m_numValue = rootTransform.Find("Anchor1/GetCountDay/Label1").GetComponent<UILabel>();
 
-        Transform t3 = rootTransform.Find("Center_Anchor/Offset/GetDesc");
-        m_waitingPoint = t1.Find("WaitingPoint").gameObject;
+        Transform getDescTrans = rootTransform.Find("Center_Anchor/Offset/GetDesc");
+        m_waitingPoint = offset.Find("WaitingPoint").gameObject;
         m_waitDesc = m_waitingPoint.transform.Find("Desc").GetComponent<UILabel>();
-        m_getDesc = t3.GetComponent<UILabel>();
-        m_getDescAlpha = t3.GetComponent<TweenAlpha>();
-        m_getDescScale = t3.GetComponent<TweenScale>();
+        m_getDesc = getDescTrans.GetComponent<UILabel>();
+        m_getDescAlpha = getDescTrans.GetComponent<TweenAlpha>();
+        m_getDescScale = getDescTrans.GetComponent<TweenScale>();
         SetNumIcon();
         SetTimeAndNumVisual();
         InitWatingVisual();
@@ -118,18 +118,18 @@ public class DarkLandSideTipPanel : UIScene
     /// </summary>
     private void SetTimeAndNumVisual()
     {
-        Transform t2 = rootTransform.Find("Anchor/Offset/InfoShowPoint");
-        UISprite bg = t2.Find("Bg").GetComponent<UISprite>();
-        Transform time = t2.Find("Time");
+        Transform infoShowPoint = rootTransform.Find("Anchor/Offset/InfoShowPoint");
+        UISprite bg = infoShowPoint.Find("Bg").GetComponent<UISprite>();
+        Transform time = infoShowPoint.Find("Time");
         if (DarkLandLogic.IsTiming)
         {
-            t2.gameObject.SetActive(true);
+            infoShowPoint.gameObject.SetActive(true);
             time.gameObject.SetActive(true);
             bg.height = m_timeVisualHeight;
         }
         else
         {
-            t2.gameObject.SetActive(false);
+            infoShowPoint.gameObject.SetActive(false);
             time.gameObject.SetActive(false);
             bg.height = m_timeUnVisualHeight;
         }

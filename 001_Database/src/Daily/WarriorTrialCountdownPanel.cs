@@ -278,8 +278,8 @@ namespace Daily
             MainPanel panel = Common.UIManager.Instance.FindUISceneByType<MainPanel>();
             if (panel != null)
             {
-                string str1 = Singleton<WeaponMaterialManager>.Instance.TransTimeFormat((uint)m_curCount);
-                panel.SetMainPanelCountDown(true, str1, (uint)m_curCount, false);
+                string countDownText = Singleton<WeaponMaterialManager>.Instance.TransTimeFormat((uint)m_curCount);
+                panel.SetMainPanelCountDown(true, countDownText, (uint)m_curCount, false);
             }
         }
 
