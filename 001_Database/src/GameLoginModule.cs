@@ -212,9 +212,9 @@ public class GameLoginModule : LoginModule
 			}
 		}
 		{
-			GameLoginModule.LoginStates key2 = GameLoginModule.LoginStates.PlatFormLogin;
-			QueueDelegateSystem queueSystemLogic2 = new QueueDelegateSystem();
-			queueSystemLogic2.AddFuncToLoop(delegate
+			GameLoginModule.LoginStates key = GameLoginModule.LoginStates.PlatFormLogin;
+			QueueDelegateSystem queueSystemLogic = new QueueDelegateSystem();
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				try
 				{
@@ -227,13 +227,13 @@ public class GameLoginModule : LoginModule
 			}, null, null);
 			if (this.allQueue != null)
 			{
-				this.allQueue.PushQueue(key2, queueSystemLogic2);
+				this.allQueue.PushQueue(key, queueSystemLogic);
 			}
 		}
 		{
-			GameLoginModule.LoginStates key3 = GameLoginModule.LoginStates.LoadLoginServerList;
-			QueueDelegateSystem queueSystemLogic3 = new QueueDelegateSystem();
-			queueSystemLogic3.AddFuncToLoop(delegate
+			GameLoginModule.LoginStates key = GameLoginModule.LoginStates.LoadLoginServerList;
+			QueueDelegateSystem queueSystemLogic = new QueueDelegateSystem();
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				ms_connCount = 0;
 				this.DeleteStartGameAndNoticePanel();
@@ -241,7 +241,7 @@ public class GameLoginModule : LoginModule
 			// Asks for the server list and polls the download flag; every 5 seconds without
 			// success it retries, up to ms_connCountMax times, and after that offers a retry
 			// dialog or a return to the start screen.
-			queueSystemLogic3.AddFuncToLoop(delegate
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				Root.coro.StartCoroutine(UIHelps.DoFuncAfterFunc(new Action(LoginLogic.ClearStopLoginStepBox), 2, delegate
 				{
@@ -257,13 +257,13 @@ public class GameLoginModule : LoginModule
 				if (Singleton<GameLauncher>.Instance.serverListLauncher.downloadServerListTextSuccessed)
 				{
 					Debug.LogError("queueSystemLogic.DoNextFunc(); 377");
-					queueSystemLogic3.DoNextFunc();
+					queueSystemLogic.DoNextFunc();
 					return;
 				}
 				if (ms_connCount < ms_connCountMax)
 				{
 					ms_connCount++;
-					queueSystemLogic3.DoFuncAgain();
+					queueSystemLogic.DoFuncAgain();
 					return;
 				}
 				GameLoginModule.LogWarningToFile("Server List DownLoad Over Time!");
@@ -276,15 +276,15 @@ public class GameLoginModule : LoginModule
 				}
 				// Taken once the clock has run out, so the retry button jumps back two positions
 				// from the next step to be run.
-				int targetIndex = queueSystemLogic3.nextLoopExecutedPosition - 2;
-				LoginLogic.TwoWaySelectBox(TextManager.GetText_S(TextDef.login_serverListLSDownLoadFailedMsg), TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg), delegate(GameObject _btn1)
+				int targetIndex = queueSystemLogic.nextLoopExecutedPosition - 2;
+				LoginLogic.TwoWaySelectBox(TextManager.GetText_S(TextDef.login_serverListLSDownLoadFailedMsg), TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg), delegate(GameObject retryButton)
 				{
-					queueSystemLogic3.DoTargetFunc(targetIndex);
-				}, TextManager.GetText_S(TextDef.D_4), delegate(GameObject _btn2)
+					queueSystemLogic.DoTargetFunc(targetIndex);
+				}, TextManager.GetText_S(TextDef.D_4), delegate(GameObject quitButton)
 				{
 					LoginLogic.QuitToStartGame(null, true, true);
 				});
-				queueSystemLogic3.EndTickQueueDelegateSystem();
+				queueSystemLogic.EndTickQueueDelegateSystem();
 			}), QueueDelegateSystem.TimeOverCallBack.DEFAULT), delegate
 			{
 				return Singleton<GameLauncher>.Instance.serverListLauncher.downloadServerListTextSuccessed;
@@ -292,7 +292,7 @@ public class GameLoginModule : LoginModule
 			// Parses the downloaded list plus the optional test list; a parse exception shows an
 			// error and stops this stage, and if parsing has not finished within 20 seconds a
 			// retry dialog appears.
-			queueSystemLogic3.AddFuncToLoop(delegate
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				try
 				{
@@ -306,16 +306,16 @@ public class GameLoginModule : LoginModule
 				{
 					GameLoginModule.LogErrorToFile("Server List Parse Failed, Exception : " + e);
 					LoginModule.StopStepTipsMsgBox(TextManager.GetText_S(TextDef.C_4), TextManager.GetText_S(TextDef.login_getLSOnlineFailed));
-					queueSystemLogic3.EndTickQueueDelegateSystem();
+					queueSystemLogic.EndTickQueueDelegateSystem();
 				}
 			}, new QueueDelegateSystem.TimeOveredClock(new Common.CommonHelper.Clocks(20f, true, null, delegate
 			{
-				LoginLogic.TwoWaySelectBox(TextManager.GetText_S(TextDef.login_serverListLSDownLoadFailedMsg), TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg), delegate(GameObject _btn1)
+				LoginLogic.TwoWaySelectBox(TextManager.GetText_S(TextDef.login_serverListLSDownLoadFailedMsg), TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg), delegate(GameObject retryButton)
 				{
 					// Jumps back three positions from the next step to be run, an earlier step
 					// than the two-step jump used for the download timeout.
-					queueSystemLogic3.DoTargetFunc(queueSystemLogic3.nextLoopExecutedPosition - 3);
-				}, TextManager.GetText_S(TextDef.D_4), delegate(GameObject _btn2)
+					queueSystemLogic.DoTargetFunc(queueSystemLogic.nextLoopExecutedPosition - 3);
+				}, TextManager.GetText_S(TextDef.D_4), delegate(GameObject quitButton)
 				{
 					LoginLogic.QuitToStartGame(null, true, true);
 				});
@@ -323,18 +323,18 @@ public class GameLoginModule : LoginModule
 			{
 				return Singleton<GameLauncher>.Instance.serverListLauncher.serverListReaded;
 			});
-			queueSystemLogic3.AddFuncToLoop(delegate
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				LoginLogic.ClearStopLoginStepBox();
 				this.ChangeState(GameLoginModule.LoginStates.ShowServerList);
 			}, null, null);
 			if (this.allQueue != null)
 			{
-				this.allQueue.PushQueue(key3, queueSystemLogic3);
+				this.allQueue.PushQueue(key, queueSystemLogic);
 			}
 		}
 		{
-			GameLoginModule.LoginStates key4 = GameLoginModule.LoginStates.ShowServerList;
+			GameLoginModule.LoginStates key = GameLoginModule.LoginStates.ShowServerList;
 			QueueDelegateSystem qds = new QueueDelegateSystem();
 			qds.AddFuncToLoop(delegate
 			{
@@ -420,21 +420,21 @@ public class GameLoginModule : LoginModule
 			}, null, null);
 			if (this.allQueue != null)
 			{
-				this.allQueue.PushQueue(key4, qds);
+				this.allQueue.PushQueue(key, qds);
 			}
 		}
 		{
-			GameLoginModule.LoginStates key5 = GameLoginModule.LoginStates.ChangeToPlayerState;
-			QueueDelegateSystem queueSystemLogic5 = new QueueDelegateSystem();
+			GameLoginModule.LoginStates key = GameLoginModule.LoginStates.ChangeToPlayerState;
+			QueueDelegateSystem queueSystemLogic = new QueueDelegateSystem();
 			// Empty first step whose condition returns true at once, so the scene switch runs as
 			// the second step.
-			queueSystemLogic5.AddFuncToLoop(delegate
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 			}, null, delegate
 			{
 				return true;
 			});
-			queueSystemLogic5.AddFuncToLoop(delegate
+			queueSystemLogic.AddFuncToLoop(delegate
 			{
 				var scene = GameSceneManager.sharedInstance.GetCurrentTickScene ();
 				if ( scene != null )
@@ -465,7 +465,7 @@ public class GameLoginModule : LoginModule
 			}, null, null);
 			if (this.allQueue != null)
 			{
-				this.allQueue.PushQueue(key5, queueSystemLogic5);
+				this.allQueue.PushQueue(key, queueSystemLogic);
 			}
 		}
 	}

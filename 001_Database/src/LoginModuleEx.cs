@@ -46,8 +46,8 @@ class LoginModuleEx
 
     public static List<string> ParseWhiteKey(string str, char[] split)
     {
-        string str2 = str.Replace("\"", "");
-        return str2.Trim().Split(split).ToList();
+        string unquoted = str.Replace("\"", "");
+        return unquoted.Trim().Split(split).ToList();
     }
 
     static int ParseInt(string str)

@@ -142,17 +142,17 @@ namespace Guild
 				listChild.Find("Lbl3").GetComponent<UILabel>().text = instance.listGuildInfo[i].m_fightForce.ToString();
 				listChild.Find("Lbl4").GetComponent<UILabel>().text = instance.listGuildInfo[i].m_guildLevel.ToString();
 				listChild.Find("Lbl5").GetComponent<UILabel>().text = instance.listGuildInfo[i].m_memberNumber + "/" + instance.listGuildInfo[i].m_maxMemberNumber;
-				GameObject gameObject = listChild.Find("apply").gameObject;
-				UICustomDataHolder.Get(gameObject).data = instance.listGuildInfo[i];
-				UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.ClickApply);
-				GameObject gameObject2 = listChild.Find("full").gameObject;
-				GameObject gameObject3 = listChild.Find("applyed").gameObject;
+				GameObject applyButton = listChild.Find("apply").gameObject;
+				UICustomDataHolder.Get(applyButton).data = instance.listGuildInfo[i];
+				UIEventListener.Get(applyButton).onClick = new UIEventListener.VoidDelegate(this.ClickApply);
+				GameObject fullMark = listChild.Find("full").gameObject;
+				GameObject appliedMark = listChild.Find("applyed").gameObject;
 				// Apply, full and applied are mutually exclusive for a guildless player: full when
 				// the member count equals the max, otherwise apply or applied depending on
 				// m_isRequest. If the player is in a guild, all three are hidden.
-				gameObject.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber != instance.listGuildInfo[i].m_memberNumber && instance.listGuildInfo[i].m_isRequest == 0u);
-				gameObject2.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber == instance.listGuildInfo[i].m_memberNumber);
-				gameObject3.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber != instance.listGuildInfo[i].m_memberNumber && instance.listGuildInfo[i].m_isRequest == 1u);
+				applyButton.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber != instance.listGuildInfo[i].m_memberNumber && instance.listGuildInfo[i].m_isRequest == 0u);
+				fullMark.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber == instance.listGuildInfo[i].m_memberNumber);
+				appliedMark.SetActive(instance.guildID == 0UL && instance.listGuildInfo[i].m_maxMemberNumber != instance.listGuildInfo[i].m_memberNumber && instance.listGuildInfo[i].m_isRequest == 1u);
 				// The row matching currGuildId is reselected, which also requests its details. The
 				// first listed guild is picked when nothing is selected yet.
 				if (this.currGuildId == instance.listGuildInfo[i].m_guildID)
@@ -176,12 +176,12 @@ namespace Guild
 		/// </summary>
 		public void UpdateGuildList(UInt64 id, UInt64 rvID = 0UL)
 		{
-			bool flag = false;
-			bool flag2 = rvID == 0UL;
+			bool idFound = false;
+			bool rvIdFound = rvID == 0UL;
 			GuildManager instance = Singleton<GuildManager>.Instance;
 			for (int i = 0; i < instance.listGuildInfo.Count; i++)
 			{
-				if (flag && flag2)
+				if (idFound && rvIdFound)
 				{
 					return;
 				}
@@ -192,7 +192,7 @@ namespace Guild
 					listChild.Find("apply").gameObject.SetActive(false);
 					listChild.Find("full").gameObject.SetActive(false);
 					listChild.Find("applyed").gameObject.SetActive(true);
-					flag = true;
+					idFound = true;
 				}
 				if (instance.listGuildInfo[i].m_guildID == rvID)
 				{
@@ -200,7 +200,7 @@ namespace Guild
 					listChild.Find("apply").gameObject.SetActive(true);
 					listChild.Find("full").gameObject.SetActive(false);
 					listChild.Find("applyed").gameObject.SetActive(false);
-					flag2 = true;
+					rvIdFound = true;
 				}
 			}
 		}
