@@ -424,15 +424,15 @@ namespace MountAndPet
 
 		private void SetupPet(Transform item, MAPNode pet)
 		{
-			UISprite component = item.Find("Item/Icon").GetComponent<UISprite>();
+			UISprite icon = item.Find("Item/Icon").GetComponent<UISprite>();
 			item.Find("Item/Quality").GetComponent<UISprite>().spriteName = "BaseQuality_" + pet.Quality.ToString();
 			item.Find("Item/bg").GetComponent<UISprite>().spriteName = "PetFrame" + pet.Quality;
 			item.Find("Item/BG_right").GetComponent<UISprite>().spriteName = "PetFrame" + pet.Quality + "_1";
 			if (Cfgpet.Get(pet.ID) != null)
 			{
-				UIResourPath.SetAllIcon(ResourceType.Item, component, pet.Icon.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Item, icon, pet.Icon.ToString());
 			}
-			component.color = (pet.IsLight ? Color.white : Color.gray);
+			icon.color = (pet.IsLight ? Color.white : Color.gray);
 			// Battle and higher statuses share one marker; the comparisons rely on the TState
 			// ordering.
 			item.Find("Battle").gameObject.SetActive(pet.Status >= TState.BattleIn);
@@ -440,18 +440,18 @@ namespace MountAndPet
 			UIEventListener.Get(item.gameObject).parameter = pet.ID;
 			UIEventListener.Get(item.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnItemClick);
 			Transform star = item.transform.Find("Star").gameObject.transform;
-			GameObject gameObject = item.transform.Find("Select").gameObject;
-			int star2;
+			GameObject selectMark = item.transform.Find("Select").gameObject;
+			int starLevel;
 			if (pet == null)
 			{
-				star2 = 0;
+				starLevel = 0;
 			}
 			else
 			{
-				star2 = pet.Star;
+				starLevel = pet.Star;
 			}
-			MAndPInfoPanel.SetStartUpInfo(star2, star);
-			gameObject.SetActive(pet.Status == TState.Assist);
+			MAndPInfoPanel.SetStartUpInfo(starLevel, star);
+			selectMark.SetActive(pet.Status == TState.Assist);
 			item.Find("born").GetComponent<UILabel>().text = string.Format("({0})", MAndPInfoPanel.GetRebornDes(pet.reBorn));
 			item.Find("lv").GetComponent<UILabel>().text = pet.level.ToString();
 		}
@@ -562,42 +562,42 @@ namespace MountAndPet
 
 		private void SetupAssistPet(Transform item, MAPNode pet, int index)
 		{
-			Transform transform = item.Find("LockedBg").transform;
-			UILabel component = transform.Find("text").GetComponent<UILabel>();
-			Transform transform2 = item.Find("NullBg").transform;
+			Transform lockedBg = item.Find("LockedBg").transform;
+			UILabel lockedText = lockedBg.Find("text").GetComponent<UILabel>();
+			Transform nullBg = item.Find("NullBg").transform;
 			if (pet != null)
 			{
-				transform.gameObject.SetActive(false);
-				transform2.gameObject.SetActive(false);
-				UISprite component2 = item.Find("Item/Icon").GetComponent<UISprite>();
+				lockedBg.gameObject.SetActive(false);
+				nullBg.gameObject.SetActive(false);
+				UISprite icon = item.Find("Item/Icon").GetComponent<UISprite>();
 				item.Find("Item/Quality").GetComponent<UISprite>().spriteName = "BaseQuality_" + pet.Quality.ToString();
 				item.Find("Item/bg").GetComponent<UISprite>().spriteName = "PetFrame" + pet.Quality;
 				item.Find("Item/BG_right").GetComponent<UISprite>().spriteName = "PetFrame" + pet.Quality + "_1";
 				if (Cfgpet.Get(pet.ID) != null)
 				{
-					UIResourPath.SetAllIcon(ResourceType.Item, component2, pet.Icon.ToString());
+					UIResourPath.SetAllIcon(ResourceType.Item, icon, pet.Icon.ToString());
 				}
-				component2.color = (pet.IsLight ? Color.white : Color.gray);
+				icon.color = (pet.IsLight ? Color.white : Color.gray);
 				item.Find("Battle").gameObject.SetActive(pet.Status >= TState.BattleIn);
 				Transform star = item.transform.Find("Star").gameObject.transform;
-				int star2;
+				int starLevel;
 				if (pet == null)
 				{
-					star2 = 0;
+					starLevel = 0;
 				}
 				else
 				{
-					star2 = pet.Star;
+					starLevel = pet.Star;
 				}
-				MAndPInfoPanel.SetStartUpInfo(star2, star);
+				MAndPInfoPanel.SetStartUpInfo(starLevel, star);
 				item.Find("fight/text").GetComponent<UILabel>().text = string.Format(TextManager.GetText_S(TextDef.pet_assistant_fight), pet.BattleValue);
 				item.Find("born").GetComponent<UILabel>().text = string.Format("({0})", MAndPInfoPanel.GetRebornDes(pet.reBorn));
-				UILabel component3 = item.Find("lv").GetComponent<UILabel>();
-				component3.text = pet.level.ToString();
+				UILabel lvLabel = item.Find("lv").GetComponent<UILabel>();
+				lvLabel.text = pet.level.ToString();
 				// This turns the Battle marker on for every filled slot, overriding the
 				// status-based setting a few lines earlier.
 				item.Find("Battle").gameObject.SetActive(true);
-				component3.gameObject.SetActive(true);
+				lvLabel.gameObject.SetActive(true);
 			}
 			else
 			{
@@ -609,14 +609,14 @@ namespace MountAndPet
 				// lock with the level at which they open.
 				if (index <= this.m_curMaxAssist)
 				{
-					transform2.gameObject.SetActive(true);
-					transform.gameObject.SetActive(false);
+					nullBg.gameObject.SetActive(true);
+					lockedBg.gameObject.SetActive(false);
 				}
 				else
 				{
-					transform2.gameObject.SetActive(true);
-					transform.gameObject.SetActive(true);
-					component.text = string.Format(TextManager.GetText_S(TextDef.pet_assistant_open), this.GetAssistOpenLevelByNum(index));
+					nullBg.gameObject.SetActive(true);
+					lockedBg.gameObject.SetActive(true);
+					lockedText.text = string.Format(TextManager.GetText_S(TextDef.pet_assistant_open), this.GetAssistOpenLevelByNum(index));
 				}
 			}
 			UICustomDataHolder.Get(item.gameObject).data = pet;

@@ -101,13 +101,13 @@ namespace MountAndPet
                     Cfgskill skill = Cfgskill.Get(item.useParam1);
                     if(skill != null)
                     {
-                        ButtonInformation b1 = new ButtonInformation();
-                        b1.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-                        b1.buttonFunc = ComfirmOpHandle;
+                        ButtonInformation confirmBtn = new ButtonInformation();
+                        confirmBtn.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+                        confirmBtn.buttonFunc = ComfirmOpHandle;
 
-                        ButtonInformation b2 = new ButtonInformation();
-                        b2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                        b2.buttonFunc = null;
+                        ButtonInformation cancelBtn = new ButtonInformation();
+                        cancelBtn.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+                        cancelBtn.buttonFunc = null;
 
                         string lvStr = string.Empty;
                         if (item.useParam2 > 0)
@@ -116,7 +116,7 @@ namespace MountAndPet
                         }
                         string tip = string.Format(TextManager.GetText_S(TextDef.petskillReplaceComfirm), skill.SkillName, lvStr, Singleton<MAndPManager>.Instance.CurBattleInfo.Name, curLearn.SkillName, m_curSelectedSkill.m_petSkillLv);
 
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, tip, b1, b2);
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, tip, confirmBtn, cancelBtn);
                     }
                 }
             }

@@ -285,7 +285,7 @@ namespace MountAndPet
                     bool hasChange = upInfo != null && upInfo.m_value != 0;
 
 
-                    UISlider mSlider2 = node.Find("Slider2").GetComponent<UISlider>();
+                    UISlider previewSlider = node.Find("Slider2").GetComponent<UISlider>();
 
                     UISlider mSlider = node.Find("Slider").GetComponent<UISlider>();
 
@@ -301,13 +301,13 @@ namespace MountAndPet
                     {
                         // Bar fill includes the pending gain. Value 120, gain 30 and cap 300 give
                         // 0.5.
-                        float value2 = ((upInfo != null) ? (float)(info.Value + upInfo.m_value) / realMaxValue : (float)info.Value / realMaxValue);
+                        float fillRatio = ((upInfo != null) ? (float)(info.Value + upInfo.m_value) / realMaxValue : (float)info.Value / realMaxValue);
                         // On first load there is nothing to animate: the main bar jumps to its
                         // value and the preview bar is cleared.
                         if (isInit)
                         {
-                            mSlider2.value = 0;
-                            mSlider.value = value2;
+                            previewSlider.value = 0;
+                            mSlider.value = fillRatio;
                             sliderValue.text = string.Format("{0}/{1}", UIData.GetAttributrInfo(bpi.display, info.Value, false), UIData.GetAttributrInfo(bpi.display, realMaxValue, false));
                         }
                         else
@@ -317,8 +317,8 @@ namespace MountAndPet
                             // display.
                             if (hasChange)
                             {
-                                mSlider2.value = value2;
-                                petUpPropsInfos.Add(new PetUpPropsInfo(mSlider, value2, hasChange, value, upInfo, bpi, sliderValue, realMaxValue, info));
+                                previewSlider.value = fillRatio;
+                                petUpPropsInfos.Add(new PetUpPropsInfo(mSlider, fillRatio, hasChange, value, upInfo, bpi, sliderValue, realMaxValue, info));
                             }
                         }
                     }
