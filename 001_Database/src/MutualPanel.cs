@@ -193,7 +193,7 @@ internal class MutualPanel : UIScene
 			InitOptionConfig();
 		}
 		m_option = rootTransform.FindChild("Anchor/Option");
-		UIGrid component = m_option.GetComponent<UIGrid>();
+		UIGrid grid = m_option.GetComponent<UIGrid>();
 		// DestroyImmediate rather than Destroy so childCount is zero before the new buttons are
 		// added and counted below; Destroy would leave the old children until frame end and the
 		// loop would never end.
@@ -201,12 +201,12 @@ internal class MutualPanel : UIScene
 		{
 			Object.DestroyImmediate(m_option.GetChild(0).gameObject);
 		}
-		int num = 0;
+		int optionCount = 0;
 		foreach (KeyValuePair<TOption, OptConfig> s_opt in s_opts)
 		{
-			uint num2 = (uint)s_opt.Key;
+			uint optionBit = (uint)s_opt.Key;
 			// SendMail is never shown even when its bit is set in the mask.
-			if ((num2 & m_mask) == 0 || s_opt.Key == TOption.SendMail)
+			if ((optionBit & m_mask) == 0 || s_opt.Key == TOption.SendMail)
 			{
 				continue;
 			}
@@ -215,48 +215,48 @@ internal class MutualPanel : UIScene
 			{
 				continue;
 			}
-			GameObject gameObject = NGUITools.AddChild(m_option.gameObject, m_ItemTem);
-			gameObject.SetActive(value: true);
-			gameObject.name = s_opt.Key.ToString();
+			GameObject button = NGUITools.AddChild(m_option.gameObject, m_ItemTem);
+			button.SetActive(value: true);
+			button.name = s_opt.Key.ToString();
 			// Buttons sit 10 above the background and labels 20 above it, so both draw over the
 			// panel's back sprite.
-			gameObject.GetComponent<UISprite>().depth = m_depth + 10;
-			UIEventListener uIEventListener = gameObject.AddComponent<UIEventListener>();
+			button.GetComponent<UISprite>().depth = m_depth + 10;
+			UIEventListener listener = button.AddComponent<UIEventListener>();
 			// The option's bit value is stored on the listener and read back in OnSelectOption to
 			// know which button was tapped.
-			uIEventListener.parameter = num2;
-			uIEventListener.onClick = OnSelectOption;
-			UILabel componentInChildren = gameObject.GetComponentInChildren<UILabel>();
-			componentInChildren.depth = m_depth + 20;
-			componentInChildren.text = Locale.TextManager.GetText_S(s_opt.Value.txtID);
-			num++;
+			listener.parameter = optionBit;
+			listener.onClick = OnSelectOption;
+			UILabel label = button.GetComponentInChildren<UILabel>();
+			label.depth = m_depth + 20;
+			label.text = Locale.TextManager.GetText_S(s_opt.Value.txtID);
+			optionCount++;
 		}
 		if (m_exOpt != null)
 		{
 			for (int i = 0; i < m_exOpt.Count; i++)
 			{
-				GameObject gameObject2 = NGUITools.AddChild(m_option.gameObject, m_ItemTem);
-				gameObject2.SetActive(value: true);
-				gameObject2.name = "ex_" + i;
-				gameObject2.GetComponent<UISprite>().depth = m_depth + 10;
-				UIEventListener uIEventListener2 = gameObject2.AddComponent<UIEventListener>();
+				GameObject exButton = NGUITools.AddChild(m_option.gameObject, m_ItemTem);
+				exButton.SetActive(value: true);
+				exButton.name = "ex_" + i;
+				exButton.GetComponent<UISprite>().depth = m_depth + 10;
+				UIEventListener exListener = exButton.AddComponent<UIEventListener>();
 				// Extra entries store their list index instead, which is handed to onOption as ex.
-				uIEventListener2.parameter = i;
-				uIEventListener2.onClick = OnSelectOptionEx;
-				UILabel componentInChildren2 = gameObject2.GetComponentInChildren<UILabel>();
-				componentInChildren2.depth = m_depth + 20;
-				componentInChildren2.text = m_exOpt[i];
+				exListener.parameter = i;
+				exListener.onClick = OnSelectOptionEx;
+				UILabel exLabel = exButton.GetComponentInChildren<UILabel>();
+				exLabel.depth = m_depth + 20;
+				exLabel.text = m_exOpt[i];
 			}
 		}
-		component.Reposition();
+		grid.Reposition();
 		// maxPerLine 0 means one row holding every button. Example: 7 buttons with maxPerLine 3
 		// give ceil(7/3) = 3 rows, height 3 * cellHeight and width 3 * cellWidth + 20.
-		int num3 = ((component.maxPerLine == 0) ? m_option.childCount : component.maxPerLine);
-		float num4 = Mathf.Ceil((float)m_option.childCount / (float)num3);
-		float num5 = component.cellHeight * num4;
-		float num6 = (float)component.cellWidth * (float)num3 + 20f;
-		Resize(num5, num6);
-		component.repositionNow = true;
+		int columnCount = ((grid.maxPerLine == 0) ? m_option.childCount : grid.maxPerLine);
+		float rowCount = Mathf.Ceil((float)m_option.childCount / (float)columnCount);
+		float bgHeight = grid.cellHeight * rowCount;
+		float bgWidth = grid.cellWidth * (float)columnCount + 20f;
+		Resize(bgHeight, bgWidth);
+		grid.repositionNow = true;
 	}
 
 	private void Resize(float height, float width)
@@ -275,29 +275,29 @@ internal class MutualPanel : UIScene
 		{
 			float pixelSizeAdjustment = UIRoot.GetPixelSizeAdjustment(rootGameObject);
 			Vector3 screenPoint = UICamera.currentCamera.WorldToScreenPoint(m_refObj.transform.position);
-			float num = (float)m_bg.width / pixelSizeAdjustment;
-			float num2 = (float)m_bg.height / pixelSizeAdjustment;
+			float bgWidth = (float)m_bg.width / pixelSizeAdjustment;
+			float bgHeight = (float)m_bg.height / pixelSizeAdjustment;
 			// On the right half of the screen the panel is shifted left of the tapped element,
 			// otherwise right of it; the clamps below then pull it back toward the screen edges.
 			if (screenPoint.x > (float)(ScreenTool.width / 2))
 			{
-				screenPoint.x -= num / pixelSizeAdjustment * 0.5f;
+				screenPoint.x -= bgWidth / pixelSizeAdjustment * 0.5f;
 			}
 			else
 			{
-				screenPoint.x += num * 0.5f;
+				screenPoint.x += bgWidth * 0.5f;
 			}
 			if (screenPoint.x < 0f)
 			{
-				screenPoint.x = num / 2f;
+				screenPoint.x = bgWidth / 2f;
 			}
-			if (screenPoint.x + num > (float)ScreenTool.width)
+			if (screenPoint.x + bgWidth > (float)ScreenTool.width)
 			{
 				screenPoint.x = ScreenTool.width - 20;
 			}
-			if (screenPoint.y - num2 < 0f)
+			if (screenPoint.y - bgHeight < 0f)
 			{
-				screenPoint.y = num2;
+				screenPoint.y = bgHeight;
 			}
 			if (screenPoint.y > (float)ScreenTool.height)
 			{
@@ -331,10 +331,10 @@ internal class MutualPanel : UIScene
 			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.chat_can_not_opt_lp_self));
 			return;
 		}
-		uint num2 = (uint)go.GetComponent<UIEventListener>().parameter;
-		m_opt = (TOption)num2;
+		uint optionBit = (uint)go.GetComponent<UIEventListener>().parameter;
+		m_opt = (TOption)optionBit;
 		// m_opt is saved first because Default reads it rather than taking a parameter.
-		if (onOption == null || !onOption((TOption)num2, m_selectID, m_code, m_selectName))
+		if (onOption == null || !onOption((TOption)optionBit, m_selectID, m_code, m_selectName))
 		{
 			Default();
 		}

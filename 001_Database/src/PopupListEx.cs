@@ -183,17 +183,17 @@ public class PopupListEx : MonoBehaviour
 			go.transform.Find("Selected").gameObject.SetActive(m_Text.text == items[i]._name);
 			go.transform.Find("BG").gameObject.SetActive(m_Text.text == items[i]._name);
 			UILabel label = go.transform.Find("Text").GetComponent<UILabel>();
-			UILabel label2 = go.transform.Find("BG/TextBG").GetComponent<UILabel>();
+			UILabel bgLabel = go.transform.Find("BG/TextBG").GetComponent<UILabel>();
 			label.text = items[i]._name;
-			label2.text = items[i]._name;
+			bgLabel.text = items[i]._name;
             label.UpdateNGUIText();
-            label2.UpdateNGUIText();
+            bgLabel.UpdateNGUIText();
 			label.width = (int)NGUIText.CalculatePrintedSize(label.text).x;
-			label2.width = (int)NGUIText.CalculatePrintedSize(label2.text).x;
+			bgLabel.width = (int)NGUIText.CalculatePrintedSize(bgLabel.text).x;
 			label.transform.localPosition = text.transform.localPosition;
-			label2.transform.localPosition = text.transform.localPosition;
-			label2.depth = 15;
-			UIEventListener listener = UIEventListener.Get((go as GameObject));
+			bgLabel.transform.localPosition = text.transform.localPosition;
+			bgLabel.depth = 15;
+			UIEventListener listener = UIEventListener.Get(go);
 			listener.onClick += OnSelected;
 			listener.parameter = items[i]._data;
 

@@ -41,11 +41,11 @@ public class ReNamePanel : UIScene
 
         Transform confrimBtn = _rootTransform.FindChild("Confirm");
         Transform cancleBtn = _rootTransform.FindChild("Cancel");
-        UILabel text = _rootTransform.FindChild("Text1").GetComponent<UILabel>();
-        UILabel text2 = _rootTransform.FindChild("Text2").GetComponent<UILabel>();
+        UILabel descLabel = _rootTransform.FindChild("Text1").GetComponent<UILabel>();
+        UILabel confirmLabel = _rootTransform.FindChild("Text2").GetComponent<UILabel>();
         UIInput input = _rootTransform.FindChild("Input").GetComponent<UIInput>();
-        text.text = TextManager.GetText_S(TextDef.rename_desc);
-        text2.text = TextManager.GetText_S(TextDef.rename_confirm);
+        descLabel.text = TextManager.GetText_S(TextDef.rename_desc);
+        confirmLabel.text = TextManager.GetText_S(TextDef.rename_confirm);
         confrimBtn.FindChild("text").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.modify);
         cancleBtn.FindChild("text").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.D_4);
         UIEventListener.Get(confrimBtn.gameObject).onClick += OnClick_ConfirmReName;
