@@ -253,15 +253,15 @@ class RideablePetSkillUpPanel : UIScene
     {
         if (m_replace)
         {
-            var val = MountAndPet.MAndPManager.Instance.PetSkillCastResult;
+            var castResult = MountAndPet.MAndPManager.Instance.PetSkillCastResult;
             // The replace button stays active only while the manager still holds a cast result
             // with at least one new skill.
-            var val1 = val != null && val.m_skillList.Count > 0;
+            var canReplace = castResult != null && castResult.m_skillList.Count > 0;
 
             var spr = m_replace.GetComponent<UISprite>();
             if (spr)
             {
-                spr.color = val1 ? Color.white : Color.gray;
+                spr.color = canReplace ? Color.white : Color.gray;
             }
 
             var btnclr = m_replace.GetComponent<UIButtonColor>();
@@ -273,7 +273,7 @@ class RideablePetSkillUpPanel : UIScene
 
             if (bc)
             {
-                bc.enabled = val1;
+                bc.enabled = canReplace;
             }
         }
     }

@@ -118,29 +118,29 @@ namespace Res
 		public override void Initialize()
 		{
 			base.Initialize();
-			CfgBubbleExpression[] all = CfgBubbleExpression.GetAll();
-			if (all != null && all.Length > 0)
+			CfgBubbleExpression[] bubbleExpressions = CfgBubbleExpression.GetAll();
+			if (bubbleExpressions != null && bubbleExpressions.Length > 0)
 			{
-				List<string> list = new List<string>(this.arrPublicClipNames);
-				for (int i = 0; i < all.Length; i++)
+				List<string> publicClipNames = new List<string>(this.arrPublicClipNames);
+				for (int i = 0; i < bubbleExpressions.Length; i++)
 				{
-					CfgBubbleExpression cfgBubbleExpression = all[i];
-					if (cfgBubbleExpression.type == 2 && !list.Contains(cfgBubbleExpression.name))
+					CfgBubbleExpression cfgBubbleExpression = bubbleExpressions[i];
+					if (cfgBubbleExpression.type == 2 && !publicClipNames.Contains(cfgBubbleExpression.name))
 					{
-						list.Add(cfgBubbleExpression.name);
+						publicClipNames.Add(cfgBubbleExpression.name);
 					}
 				}
-				this.arrPublicClipNames = list.ToArray();
+				this.arrPublicClipNames = publicClipNames.ToArray();
 			}
-			Cfgplayer_desc[] all2 = Cfgplayer_desc.GetAll();
-			if (all2 != null && all2.Length > 0)
+			Cfgplayer_desc[] playerDescs = Cfgplayer_desc.GetAll();
+			if (playerDescs != null && playerDescs.Length > 0)
 			{
-				List<string> list2 = new List<string>(this.arrWeaponClipNames);
-				for (int j = 0; j < all2.Length; j++)
+				List<string> weaponClipNames = new List<string>(this.arrWeaponClipNames);
+				for (int j = 0; j < playerDescs.Length; j++)
 				{
-					list2.Add(all2[j].id.ToString() + "born");
+					weaponClipNames.Add(playerDescs[j].id.ToString() + "born");
 				}
-				this.arrWeaponClipNames = list2.ToArray();
+				this.arrWeaponClipNames = weaponClipNames.ToArray();
 			}
 		}
 		/// <summary>
@@ -153,13 +153,13 @@ namespace Res
 			{
 				return;
 			}
-			List<string> list = new List<string>(this.arrPublicClipNames);
-			List<string> list2 = new List<string>(this.arrWeaponClipNames);
-			List<string> list3 = new List<string>(this.arrSexClipNames);
-			if (!list.Contains(name) && !list2.Contains(name) && !list3.Contains(name))
+			List<string> publicClipNames = new List<string>(this.arrPublicClipNames);
+			List<string> weaponClipNames = new List<string>(this.arrWeaponClipNames);
+			List<string> sexClipNames = new List<string>(this.arrSexClipNames);
+			if (!publicClipNames.Contains(name) && !weaponClipNames.Contains(name) && !sexClipNames.Contains(name))
 			{
-				list.Add(name);
-				this.arrPublicClipNames = list.ToArray();
+				publicClipNames.Add(name);
+				this.arrPublicClipNames = publicClipNames.ToArray();
 			}
 		}
 		public void AddWeaponClipName(string name)
@@ -168,13 +168,13 @@ namespace Res
 			{
 				return;
 			}
-			List<string> list = new List<string>(this.arrPublicClipNames);
-			List<string> list2 = new List<string>(this.arrWeaponClipNames);
-			List<string> list3 = new List<string>(this.arrSexClipNames);
-			if (!list.Contains(name) && !list2.Contains(name) && !list3.Contains(name))
+			List<string> publicClipNames = new List<string>(this.arrPublicClipNames);
+			List<string> weaponClipNames = new List<string>(this.arrWeaponClipNames);
+			List<string> sexClipNames = new List<string>(this.arrSexClipNames);
+			if (!publicClipNames.Contains(name) && !weaponClipNames.Contains(name) && !sexClipNames.Contains(name))
 			{
-				list2.Add(name);
-				this.arrWeaponClipNames = list2.ToArray();
+				weaponClipNames.Add(name);
+				this.arrWeaponClipNames = weaponClipNames.ToArray();
 			}
 		}
 		/// <summary>
@@ -194,14 +194,14 @@ namespace Res
 			{
 				return;
 			}
-			AnimationClip clip2 = animation.GetClip(animationName);
-			if (clip2 == clip)
+			AnimationClip attachedClip = animation.GetClip(animationName);
+			if (attachedClip == clip)
 			{
 				return;
 			}
-			if (clip2 != null)
+			if (attachedClip != null)
 			{
-				animation.RemoveClip(clip2);
+				animation.RemoveClip(attachedClip);
 			}
 			animation.AddClip(clip, animationName);
 		}

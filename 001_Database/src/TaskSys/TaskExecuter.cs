@@ -295,19 +295,19 @@ namespace TaskSys
                 object item = null;
                 if (itemType == eTaskItemType.Npc)
                 {
-                    item = mapInfo.mapNpcStubs.Find(item1 => item1.m_id == id);
+                    item = mapInfo.mapNpcStubs.Find(stub => stub.m_id == id);
                 }
                 else if (itemType == eTaskItemType.Monster)
                 {
-                    item = mapInfo.mapMonsterStubs.Find(item1 => item1.m_id == id);
+                    item = mapInfo.mapMonsterStubs.Find(stub => stub.m_id == id);
                 }
                 else if(itemType == eTaskItemType.Collection)
                 {
-                    item = mapInfo.mapCollections.Find(item1 => item1.m_id == id);
+                    item = mapInfo.mapCollections.Find(stub => stub.m_id == id);
                 }
                 else if (itemType == eTaskItemType.UseableObj)
                 {
-                    item = mapInfo.mapUseableObjs.Find(item1 => item1.m_id == id);
+                    item = mapInfo.mapUseableObjs.Find(stub => stub.m_id == id);
                 }
                 if (item == null)
                 {
@@ -359,10 +359,10 @@ namespace TaskSys
                    
                     // The lookup is repeated inside the step because after a map change the info
                     // available at queue time may no longer apply.
-                    MapInfoData.MapBody mapInfo1 = TaskUtil.Instance.GetBriefMapInfo(mCfg.receive_task_npc, eTaskItemType.Npc);
-                    if (mapInfo1 != null)
+                    MapInfoData.MapBody currentMapInfo = TaskUtil.Instance.GetBriefMapInfo(mCfg.receive_task_npc, eTaskItemType.Npc);
+                    if (currentMapInfo != null)
                     {
-                        NpcStubData npcItem = mapInfo1.mapNpcStubs.Find(item1 => item1.m_id == mCfg.receive_task_npc);
+                        NpcStubData npcItem = currentMapInfo.mapNpcStubs.Find(npcStub => npcStub.m_id == mCfg.receive_task_npc);
                         if (npcItem != null)
                         {//任务接受人为挂接任务的npc
                             mHaveReceiveNpc = true;
@@ -855,10 +855,10 @@ namespace TaskSys
                     {
                         return true;
                     }
-                    MapInfoData.MapBody mapInfo1 = TaskUtil.Instance.GetBriefMapInfo(mCfg.submit_task_npc, eTaskItemType.Npc);
-                    if (mapInfo1 != null)
+                    MapInfoData.MapBody currentMapInfo = TaskUtil.Instance.GetBriefMapInfo(mCfg.submit_task_npc, eTaskItemType.Npc);
+                    if (currentMapInfo != null)
                     {
-                        NpcStubData npcItem = mapInfo1.mapNpcStubs.Find(item1 => item1.m_id == mCfg.submit_task_npc);
+                        NpcStubData npcItem = currentMapInfo.mapNpcStubs.Find(npcStub => npcStub.m_id == mCfg.submit_task_npc);
                         if (npcItem != null)
                         {
                             MoveToTargetSubmit(npcItem.m_pos, 3);
@@ -871,10 +871,10 @@ namespace TaskSys
             // would wait on a move that is never issued.
             if (mCfg.submit_task_npc != 0)
             {
-                MapInfoData.MapBody mapInfo2 = TaskUtil.Instance.GetBriefMapInfo(mCfg.submit_task_npc, eTaskItemType.Npc);
-                if (mapInfo2 != null)
+                MapInfoData.MapBody mapInfo = TaskUtil.Instance.GetBriefMapInfo(mCfg.submit_task_npc, eTaskItemType.Npc);
+                if (mapInfo != null)
                 {
-                    NpcStubData npcItem = mapInfo2.mapNpcStubs.Find(item1 => item1.m_id == mCfg.submit_task_npc);
+                    NpcStubData npcItem = mapInfo.mapNpcStubs.Find(npcStub => npcStub.m_id == mCfg.submit_task_npc);
                     if (npcItem != null)
                     {
                         AddAction_SetArriveTargetAction_Submit();
