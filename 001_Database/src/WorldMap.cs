@@ -1486,10 +1486,10 @@ void DrawCurrentMap_SyncComponent()
     /// </summary>
     private uint GetTeleportCoolDownSecond()
     {
-        uint t0 = GameSettingData.Instance.GetLastTeleportTime();
-        uint t1 = GameSettingData.Instance.GetCurrentServerTime();
-        if (t1 >= t0)
-            return t1 - t0;
+        uint lastTeleportTime = GameSettingData.Instance.GetLastTeleportTime();
+        uint serverTime = GameSettingData.Instance.GetCurrentServerTime();
+        if (serverTime >= lastTeleportTime)
+            return serverTime - lastTeleportTime;
         else
             return 0;
     }
@@ -2014,9 +2014,9 @@ void DrawCurrentMap_SyncComponent()
 				{
 					if (CheckTeleportConveryEnable(destMap.id))
 					{
-						ButtonInformation ButtonInfo1 = new ButtonInformation();
-						ButtonInformation ButtonInfo2 = new ButtonInformation();
-						UIHelps.ShowConfirmMessageBox(ref ButtonInfo1, TextManager.GetText_S(TextDef.C_4), (_go) =>
+						ButtonInformation confirmButtonInfo = new ButtonInformation();
+						ButtonInformation cancelButtonInfo = new ButtonInformation();
+						UIHelps.ShowConfirmMessageBox(ref confirmButtonInfo, TextManager.GetText_S(TextDef.C_4), (_go) =>
 						{
 							// The flag is set before the CD check and cleared if the scene is
 							// still cooling down. AutoCheckTeleportRequesting stamps the time only
@@ -2032,7 +2032,7 @@ void DrawCurrentMap_SyncComponent()
 								}
 							}
 							TeleportToMap(Database.Cfgmapsetting.Get(destMap.id));
-						}, ref ButtonInfo2, TextManager.GetText_S(TextDef.D_4), (_go) =>
+						}, ref cancelButtonInfo, TextManager.GetText_S(TextDef.D_4), (_go) =>
 						{
 							m_teleportRequestingMark = false;
 						});
@@ -2040,11 +2040,11 @@ void DrawCurrentMap_SyncComponent()
 						{
 							// The cooldown is shown in minutes with one decimal place. For
 							// example, 90 seconds appears as 1.5.
-							SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.map_teleport_interval), (float.Parse((teleportCD / 60.0f).ToString("#0.0")))), ButtonInfo1, ButtonInfo2);
+							SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.map_teleport_interval), (float.Parse((teleportCD / 60.0f).ToString("#0.0")))), confirmButtonInfo, cancelButtonInfo);
 						}
 						else
 						{
-							SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.map_teleport_teleConfirm), ButtonInfo1, ButtonInfo2);
+							SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.map_teleport_teleConfirm), confirmButtonInfo, cancelButtonInfo);
 						}
 					}
 				}

@@ -408,10 +408,10 @@ namespace UICommon
             // yield different actions per container.
             GoodsInfoBase goodsInfo = BackpackInfoManager.Instance.GetGoodsByIndex(type, sortId);
             if (null == goodsInfo) return;                
-            ButtonInformation b1 = BaseButton.Instance.GetUIButton(buttonOne, type, goodsInfo);
-            ButtonInformation b2 = BaseButton.Instance.GetUIButton(buttonTwo, type, goodsInfo);
-            ButtonInformation b3 = BaseButton.Instance.GetUIButton(buttonThree, type, goodsInfo);
-            TipsPanelShow(goodsInfo, cliObj, b1, b2, b3, isMonopolize);
+            ButtonInformation buttonInfoOne = BaseButton.Instance.GetUIButton(buttonOne, type, goodsInfo);
+            ButtonInformation buttonInfoTwo = BaseButton.Instance.GetUIButton(buttonTwo, type, goodsInfo);
+            ButtonInformation buttonInfoThree = BaseButton.Instance.GetUIButton(buttonThree, type, goodsInfo);
+            TipsPanelShow(goodsInfo, cliObj, buttonInfoOne, buttonInfoTwo, buttonInfoThree, isMonopolize);
         }
 
         public void TipsPanelShow(int equipId, int equipQuality, bool isBind, GameObject cliObj)
