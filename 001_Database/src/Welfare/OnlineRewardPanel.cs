@@ -230,17 +230,17 @@ namespace Welfare
                 UISprite bg = comp_notget.GetComponent<UISprite>();
                 // The claim button is clickable and white only once the player's online minutes
                 // reach this entry's time; otherwise it is grey.
-                bool b1 = m_curMinute >= info.time ? true : false;
+                bool timeReached = m_curMinute >= info.time;
 
                 BoxCollider box =  comp_notget.GetComponent<BoxCollider>();
                 if (box != null)
                 {
-                    box.enabled = b1;
+                    box.enabled = timeReached;
                 }
 
                 if (bg)
                 {
-					bg.color = b1 ? Color.white : Color.gray;
+					bg.color = timeReached ? Color.white : Color.gray;
                 }
 
                 node.Find("LeftInfo/Text").GetComponent<UILabel>().text = String.Format(Locale.TextManager.GetText_S(Locale.TextDef.onlineRewardTime1), info.time);
@@ -396,10 +396,10 @@ namespace Welfare
         void UpdateOne(Transform node)
         {
             int id = int.Parse(node.name);
-            bool b1 = IsGet(id);
+            bool claimed = IsGet(id);
             Transform notGet = node.Find("LeftInfo/NotGet");
-            node.Find("LeftInfo/Geted").gameObject.SetActive(b1);
-            notGet.gameObject.SetActive(!b1);
+            node.Find("LeftInfo/Geted").gameObject.SetActive(claimed);
+            notGet.gameObject.SetActive(!claimed);
 
             if (keys != null)
             {
@@ -410,13 +410,13 @@ namespace Welfare
                         BoxCollider box = notGet.GetComponent<BoxCollider>();
                         if (box != null)
                         {
-                            box.enabled = !b1;
+                            box.enabled = !claimed;
                         }
 
                         UISprite bg = notGet.GetComponent<UISprite>();
                         if (bg)
                         {
-                            bg.color = !b1 ? Color.white : Color.gray;
+                            bg.color = !claimed ? Color.white : Color.gray;
                         }
                     }
                 }
@@ -455,31 +455,31 @@ namespace Welfare
         {
             Transform gift = p.Find("List");
             List<Network.Messages.PveItem> list = new List<Network.Messages.PveItem> ();
-            Network.Messages.PveItem temp1 = new Network.Messages.PveItem ();
+            Network.Messages.PveItem reward1 = new Network.Messages.PveItem ();
             // Ids and counts are cast to short, so values above 32767 wrap.
-            temp1.m_id = (short)r.item1;
-            temp1.m_num = (short)r.num1;
-            list.Add (temp1);
+            reward1.m_id = (short)r.item1;
+            reward1.m_num = (short)r.num1;
+            list.Add (reward1);
 
-            Network.Messages.PveItem temp2 = new Network.Messages.PveItem ();
-            temp2.m_id = (short)r.item2;
-            temp2.m_num = (short)r.num2;
-            list.Add (temp2);
+            Network.Messages.PveItem reward2 = new Network.Messages.PveItem ();
+            reward2.m_id = (short)r.item2;
+            reward2.m_num = (short)r.num2;
+            list.Add (reward2);
 
-            Network.Messages.PveItem temp3 = new Network.Messages.PveItem ();
-            temp3.m_id = (short)r.item3;
-            temp3.m_num = (short)r.num3;
-            list.Add (temp3);
+            Network.Messages.PveItem reward3 = new Network.Messages.PveItem ();
+            reward3.m_id = (short)r.item3;
+            reward3.m_num = (short)r.num3;
+            list.Add (reward3);
 
-            Network.Messages.PveItem temp4 = new Network.Messages.PveItem ();
-            temp4.m_id = (short)r.item4;
-            temp4.m_num = (short)r.num4;
-            list.Add (temp4);
+            Network.Messages.PveItem reward4 = new Network.Messages.PveItem ();
+            reward4.m_id = (short)r.item4;
+            reward4.m_num = (short)r.num4;
+            list.Add (reward4);
 
-            Network.Messages.PveItem temp5 = new Network.Messages.PveItem ();
-            temp5.m_id = (short)r.item5;
-            temp5.m_num = (short)r.num5;
-            list.Add (temp5);
+            Network.Messages.PveItem reward5 = new Network.Messages.PveItem ();
+            reward5.m_id = (short)r.item5;
+            reward5.m_num = (short)r.num5;
+            list.Add (reward5);
 
             uint giftIndex = 0;
             for(int i = 0; i < list.Count; i ++)
