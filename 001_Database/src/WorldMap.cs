@@ -2063,7 +2063,7 @@ void DrawCurrentMap_SyncComponent()
             m_isWorldMap = false;
             ClearCurrentMapNode();
             // Player markers are hidden whenever the map shown is not the map the player is on.
-            m_forceUnShowPlayer = (tagMapID == mainScene.mapId) ? false : true;
+            m_forceUnShowPlayer = tagMapID != mainScene.mapId;
             m_panelTweenScale.PlayForward();
             FillCurrentMapInfo(tagMapID);
             if (!SameCurrentMap())

@@ -601,7 +601,7 @@ namespace UICommon
                     info.m_propType = (int)USE_PROP_TYPE.USE_BASE;
                 }
                 info.m_propValue = value;
-                info.m_calcType = calcType == 0 ? false : true;
+                info.m_calcType = calcType != 0;
                 attributes.Add(info);
             }
         }
