@@ -293,7 +293,7 @@ namespace MountAndPet
 
                     //不管有没有变化都用上限值。比如从负变为非负
 
-                    float realMaxValue = (float)(info.MaxValue * data.StrongRate);
+                    float realMaxValue = info.MaxValue * data.StrongRate;
 
                     // A zero cap would divide by zero, so that row's bars and text are left as
                     // they were.
@@ -301,7 +301,7 @@ namespace MountAndPet
                     {
                         // Bar fill includes the pending gain. Value 120, gain 30 and cap 300 give
                         // 0.5.
-                        float fillRatio = ((upInfo != null) ? (float)(info.Value + upInfo.m_value) / realMaxValue : (float)info.Value / realMaxValue);
+                        float fillRatio = ((upInfo != null) ? (info.Value + upInfo.m_value) / realMaxValue : info.Value / realMaxValue);
                         // On first load there is nothing to animate: the main bar jumps to its
                         // value and the preview bar is cleared.
                         if (isInit)
