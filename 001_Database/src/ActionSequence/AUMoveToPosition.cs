@@ -38,8 +38,8 @@ namespace ActionSequence
                 if (ptlist.Count > 0)
                 {
                     float totalDistance = 0f;
-                    int num2 = ptlist.Count - 1;
-                    for (i = 0; i < num2; i++)
+                    int segmentCount = ptlist.Count - 1;
+                    for (i = 0; i < segmentCount; i++)
                     {
                         // Zero-length segments are skipped, so Sqrt is never called on 0.
                         float sqr = (ptlist[i + 1] - ptlist[i]).sqrMagnitude;
