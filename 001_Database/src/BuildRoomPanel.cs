@@ -533,28 +533,28 @@ public class BuildRoomPanel : UIScene
 		}
 		// The indexer throws if the sub type is not a key, so callers pass only 0 or a key from
 		// the current rebuild.
-		List<int> list2 = this.m_FurnitureClassDic[subtype];
-		for (int k = 0; k < list2.Count; k++)
+		List<int> furnitureIds = this.m_FurnitureClassDic[subtype];
+		for (int k = 0; k < furnitureIds.Count; k++)
 		{
-			Cfgitem cfgitem = Cfgitem.Get(list2[k]);
+			Cfgitem cfgitem = Cfgitem.Get(furnitureIds[k]);
 			Transform transform = null;
-			transform = this.m_FurPanel.transform.FindChild(list2[k].ToString());
+			transform = this.m_FurPanel.transform.FindChild(furnitureIds[k].ToString());
 			if (transform == null)
 			{
 				transform = NGUITools.AddChild(this.m_FurPanel.gameObject, this.m_FurClone.gameObject).transform;
-				transform.name = list2[k].ToString();
+				transform.name = furnitureIds[k].ToString();
 			}
 			transform.gameObject.SetActive(true);
-			UISprite component = transform.transform.FindChild("Icon").GetComponent<UISprite>();
-			UIResourPath.SetAllIcon(ResourceType.Item, component, cfgitem.iconPath.ToString());
-			UILabel component2 = transform.transform.FindChild("Count").GetComponent<UILabel>();
-			int num = BackpackInfoManager.GetItemNum(0, cfgitem.id, false);
-			int num2 = 0;
+			UISprite iconSprite = transform.transform.FindChild("Icon").GetComponent<UISprite>();
+			UIResourPath.SetAllIcon(ResourceType.Item, iconSprite, cfgitem.iconPath.ToString());
+			UILabel countLabel = transform.transform.FindChild("Count").GetComponent<UILabel>();
+			int bagCount = BackpackInfoManager.GetItemNum(0, cfgitem.id, false);
+			int usedCount = 0;
 			for (int l = 0; l < this.m_dataManager.m_tmpAddList.Count; l++)
 			{
 				if (this.m_dataManager.m_tmpAddList[l].m_id == cfgitem.id)
 				{
-					num2++;
+					usedCount++;
 				}
 			}
 			// The count shown is the bag count minus what this session has already used. A floor
@@ -563,24 +563,24 @@ public class BuildRoomPanel : UIScene
 			// shown; at 0 or below the count label is hidden.
 			if ((cfgitem.id == this.m_CurfloorId && this.m_CurfloorId != this.m_dataManager.m_houseFloor) || (cfgitem.id == this.m_CurwallId && this.m_CurwallId != this.m_dataManager.m_houseWall))
 			{
-				num2++;
+				usedCount++;
 			}
 			// This puts back the saved floor or wall, since replacing it frees that item for this
 			// count.
 			if ((cfgitem.id == this.m_dataManager.m_houseFloor && this.m_CurfloorId != this.m_dataManager.m_houseFloor) || (cfgitem.id == this.m_dataManager.m_houseWall && this.m_CurwallId != this.m_dataManager.m_houseWall))
 			{
-				num2--;
+				usedCount--;
 			}
-			if (num - num2 <= 0)
+			if (bagCount - usedCount <= 0)
 			{
-				component2.gameObject.SetActive(false);
+				countLabel.gameObject.SetActive(false);
 			}
 			else
 			{
-				component2.gameObject.SetActive(true);
-				component2.text = (num - num2).ToString();
+				countLabel.gameObject.SetActive(true);
+				countLabel.text = (bagCount - usedCount).ToString();
 			}
-			UIEventListener.Get(transform.gameObject).parameter = list2[k];
+			UIEventListener.Get(transform.gameObject).parameter = furnitureIds[k];
 			UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickFur);
 		}
 		if (needUpdate)
@@ -604,24 +604,24 @@ public class BuildRoomPanel : UIScene
 		}
 		Cfglifeskill_info cfglifeskill_info = Cfglifeskill_info.Get(cfghome_furniture.poolid);
 		this.m_FurInfoPanel.gameObject.SetActive(true);
-		UILabel component = this.m_FurInfoPanel.FindChild("Name").GetComponent<UILabel>();
-		UILabel component2 = this.m_FurInfoPanel.FindChild("Level").GetComponent<UILabel>();
-		UILabel component3 = this.m_FurInfoPanel.FindChild("Info/stylish").GetComponent<UILabel>();
-		UILabel component4 = this.m_FurInfoPanel.FindChild("Info/Info").GetComponent<UILabel>();
-		UILabel component5 = this.m_FurInfoPanel.FindChild("Info/Desc").GetComponent<UILabel>();
-		component.text = cfghome_furniture.name;
-		component2.text = ((cfglifeskill_info != null) ? cfglifeskill_info.level.ToString() : "0");
-		component3.text = "+" + cfghome_furniture.stylish.ToString();
-		component4.text = Singleton<HomeManager>.Instance.GetFurnitureDesByFunction(cfghome_furniture.function);
+		UILabel nameLabel = this.m_FurInfoPanel.FindChild("Name").GetComponent<UILabel>();
+		UILabel levelLabel = this.m_FurInfoPanel.FindChild("Level").GetComponent<UILabel>();
+		UILabel stylishLabel = this.m_FurInfoPanel.FindChild("Info/stylish").GetComponent<UILabel>();
+		UILabel infoLabel = this.m_FurInfoPanel.FindChild("Info/Info").GetComponent<UILabel>();
+		UILabel descLabel = this.m_FurInfoPanel.FindChild("Info/Desc").GetComponent<UILabel>();
+		nameLabel.text = cfghome_furniture.name;
+		levelLabel.text = ((cfglifeskill_info != null) ? cfglifeskill_info.level.ToString() : "0");
+		stylishLabel.text = "+" + cfghome_furniture.stylish.ToString();
+		infoLabel.text = Singleton<HomeManager>.Instance.GetFurnitureDesByFunction(cfghome_furniture.function);
 		// The inner check of home_level against 0 can never be true here, since this branch
 		// requires it to be above 0.
 		if (cfghome_furniture.home_level > 0)
 		{
-			component5.gameObject.SetActive(true);
-			component5.text = ((cfghome_furniture.home_level == 0) ? "" : string.Format(TextManager.GetText_S(TextDef.furniture_function_desc4), cfghome_furniture.home_level));
+			descLabel.gameObject.SetActive(true);
+			descLabel.text = ((cfghome_furniture.home_level == 0) ? "" : string.Format(TextManager.GetText_S(TextDef.furniture_function_desc4), cfghome_furniture.home_level));
 			return;
 		}
-		component5.gameObject.SetActive(false);
+		descLabel.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -786,18 +786,18 @@ public class BuildRoomPanel : UIScene
 		// Ids 0 and 1 can never be placed from the bag.
 		if (cfghome_furniture.id != 0 && cfghome_furniture.id != 1)
 		{
-			int num = BackpackInfoManager.GetItemNum(0, cfghome_furniture.id, false);
-			int num2 = 0;
+			int bagCount = BackpackInfoManager.GetItemNum(0, cfghome_furniture.id, false);
+			int usedCount = 0;
 			for (int i = 0; i < this.m_dataManager.m_tmpAddList.Count; i++)
 			{
 				if (this.m_dataManager.m_tmpAddList[i].m_id == cfghome_furniture.id)
 				{
-					num2++;
+					usedCount++;
 				}
 			}
 			// The item is available only while the bag count is greater than the copies already
 			// queued this session.
-			if (num - num2 <= 0)
+			if (bagCount - usedCount <= 0)
 			{
 				return false;
 			}
@@ -939,8 +939,8 @@ public class BuildRoomPanel : UIScene
 					{
 						// Removing and re-adding moves the piece to the end of the list; it does
 						// not add a second entry.
-						FurnitureBase furnitureBase2 = this.m_dataManager.m_tmpAddList.Find((FurnitureBase _a) => this.m_controlFurn == _a);
-						this.m_dataManager.m_tmpAddList.Remove(furnitureBase2);
+						FurnitureBase queuedFurniture = this.m_dataManager.m_tmpAddList.Find((FurnitureBase _a) => this.m_controlFurn == _a);
+						this.m_dataManager.m_tmpAddList.Remove(queuedFurniture);
 						this.m_dataManager.m_tmpAddList.Add(this.m_controlFurn);
 					}
 					else
@@ -1141,9 +1141,9 @@ public class BuildRoomPanel : UIScene
 		}
 		else
 		{
-			ButtonInformation buttonInformation = new ButtonInformation();
-			buttonInformation.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-			buttonInformation.buttonFunc = delegate
+			ButtonInformation confirmButton = new ButtonInformation();
+			confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+			confirmButton.buttonFunc = delegate
 			{
 				// On confirm, pending moves and additions are rolled back: pieces already in the
 				// house go back to their server position by uid, and pieces that were never in the
@@ -1177,9 +1177,9 @@ public class BuildRoomPanel : UIScene
 					}
 				}
 			};
-			ButtonInformation buttonInformation2 = new ButtonInformation();
-			buttonInformation2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.home_levelrequire), buttonInformation, buttonInformation2, 0, MsgPriority.Low, true, true);
+			ButtonInformation cancelButton = new ButtonInformation();
+			cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.home_levelrequire), confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
 		}
 	}
 
@@ -1191,11 +1191,11 @@ public class BuildRoomPanel : UIScene
 
 	private void OnClickFur(GameObject go)
 	{
-		int num = (int)UIEventListener.Get(go).parameter;
-		int num2 = (int)Singleton<HomeManager>.Instance.GetMyHomeInfo().m_homeLvl;
-		Cfghome_furniture cfghome_furniture = Cfghome_furniture.Get(num);
+		int furnitureId = (int)UIEventListener.Get(go).parameter;
+		int homeLevel = (int)Singleton<HomeManager>.Instance.GetMyHomeInfo().m_homeLvl;
+		Cfghome_furniture cfghome_furniture = Cfghome_furniture.Get(furnitureId);
 		// An unknown id shows the same level-requirement prompt as a home level that is too low.
-		if (cfghome_furniture == null || num2 < cfghome_furniture.home_level)
+		if (cfghome_furniture == null || homeLevel < cfghome_furniture.home_level)
 		{
 			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.home_levelrequire), null, null, 0, MsgPriority.Low, true, true);
 			return;
@@ -1203,12 +1203,12 @@ public class BuildRoomPanel : UIScene
 		// The per-item cap grows with home level as level * limit[0] + limit[1]. Example: level 3
 		// with limit {1, 2} gives 5. A limit that is missing or not exactly two entries leaves the
 		// cap at 0, which means no cap is checked.
-		int num3 = 0;
+		int maxCount = 0;
 		if (cfghome_furniture.limit != null && cfghome_furniture.limit.Length == 2)
 		{
-			num3 = num2 * cfghome_furniture.limit[0] + cfghome_furniture.limit[1];
+			maxCount = homeLevel * cfghome_furniture.limit[0] + cfghome_furniture.limit[1];
 		}
-		this.UpdateInfoPanel(num);
+		this.UpdateInfoPanel(furnitureId);
 		// Any piece already in hand is given up before a new one is picked: a house piece goes
 		// back to its saved spot, and an unsaved one is unloaded.
 		if (this.m_controlFurn != null && this.m_controlFurn.m_skin != null)
@@ -1273,26 +1273,26 @@ public class BuildRoomPanel : UIScene
 		}
 		else
 		{
-			if (num3 > 0)
+			if (maxCount > 0)
 			{
-				int num4 = 0;
+				int placedCount = 0;
 				for (int i = 0; i < this.m_dataManager.m_tmpAddList.Count; i++)
 				{
-					if (this.m_dataManager.m_tmpAddList[i].m_id == num)
+					if (this.m_dataManager.m_tmpAddList[i].m_id == furnitureId)
 					{
-						num4++;
+						placedCount++;
 					}
 				}
 				for (int j = 0; j < this.m_dataManager.m_houseFurnitureList.Count; j++)
 				{
-					if (this.m_dataManager.m_houseFurnitureList[j].m_id == num)
+					if (this.m_dataManager.m_houseFurnitureList[j].m_id == furnitureId)
 					{
-						num4++;
+						placedCount++;
 					}
 				}
 				// Both queued additions and furniture already in the house count toward the cap.
 				// Reaching it refuses a new piece.
-				if (num3 <= num4)
+				if (maxCount <= placedCount)
 				{
 					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.home_maxcount), null, null, 0, MsgPriority.Low, true, true);
 					return;
