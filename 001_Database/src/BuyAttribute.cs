@@ -168,11 +168,11 @@ public class BuyAttribute : UIScene
 					// own tip over the toggle.
 					component.GetComponent<UIEventListener>().onClick =null;
 					componentInChildren.text = cfgitem.txt;
-					Transform transform2 = goodGrid.transform;
-					transform2.parent = transform;
-					transform2.localPosition = Vector3.zero;
-					transform2.localRotation = Quaternion.identity;
-					transform2.localScale = Vector3.one;
+					Transform gridTransform = goodGrid.transform;
+					gridTransform.parent = transform;
+					gridTransform.localPosition = Vector3.zero;
+					gridTransform.localRotation = Quaternion.identity;
+					gridTransform.localScale = Vector3.one;
 					goodGrid.gameObject.layer = transform.gameObject.layer;
 				}
 			}
@@ -230,8 +230,8 @@ public class BuyAttribute : UIScene
 	/// </summary>
 	private void btnSelectBuyItemHandler(GameObject go)
 	{
-		int num = 0;
-		int num2 = 0;
+		int totalDiamond = 0;
+		int selectedCount = 0;
 		for (int i = 0; i < m_itemList.Count; i++)
 		{
 			if (m_itemList[i].transform.Find("Switch").GetComponent<UIToggle>().value)
@@ -239,16 +239,16 @@ public class BuyAttribute : UIScene
                 Cfgcost cfgcost = Cfgcost.Get(m_CostList[m_itemList[i]]);
 				if (cfgcost != null)
 				{
-					num += cfgcost.diamond;
-					num2++;
-					if (Singleton<BackpackInfoManager>.Instance.GetBackpackLaveNumByType(ContainerType.Item_Location_Bag) < num2)
+					totalDiamond += cfgcost.diamond;
+					selectedCount++;
+					if (Singleton<BackpackInfoManager>.Instance.GetBackpackLaveNumByType(ContainerType.Item_Location_Bag) < selectedCount)
 					{
 						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_backpack_message2), null, null, 0, MsgPriority.Low, true, true);
 					}
 				}
 			}
 		}
-		m_textDiamod.text = num.ToString();
+		m_textDiamod.text = totalDiamond.ToString();
 	}
     
 	private void btnBtnBuyHandler(GameObject go)
@@ -273,23 +273,23 @@ public class BuyAttribute : UIScene
 	/// </summary>
 	public void SendNeedBuyCostId()
 	{
-		int num = 0;
+		int selectedCount = 0;
 		for (int i = 0; i < m_itemList.Count; i++)
 		{
             UIToggle toggle = m_itemList[i].transform.Find("Switch").GetComponent<UIToggle>();
             if (toggle != null && toggle.value)
 			{
-				num++;
+				selectedCount++;
 				// If the free bag slots run short, this stops sending; purchases already sent for
 				// earlier slots are not undone.
-				if (Singleton<BackpackInfoManager>.Instance.GetBackpackLaveNumByType(ContainerType.Item_Location_Bag) < num)
+				if (Singleton<BackpackInfoManager>.Instance.GetBackpackLaveNumByType(ContainerType.Item_Location_Bag) < selectedCount)
 				{
 					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_backpack_message2), null, null, 0, MsgPriority.Low, true, true);
 					return;
 				}
-                int num2 = m_CostList[m_itemList[i]];
+                int costId = m_CostList[m_itemList[i]];
 				U2GS_Buy4System u2GS_Buy4System = new U2GS_Buy4System();
-				u2GS_Buy4System.m_costID = (uint)num2;
+				u2GS_Buy4System.m_costID = (uint)costId;
 				u2GS_Buy4System.m_number = 1u;
 				Networker.Instance.SendMessage(u2GS_Buy4System);
 			}

@@ -62,16 +62,16 @@ public class CheckOtherPanel : MaximizeBasePanel
     protected override void OnUIResLoaded()
     {
         UIManager.Instance.OpenCamera(CameraType.EquipCamera);
-        var t1 = rootTransform.FindChild("PublicUI/TogglesOffset/Toggles");
-        var t2 = rootTransform.FindChild("PanelOffset");
+        var toggles = rootTransform.FindChild("PublicUI/TogglesOffset/Toggles");
+        var panelOffset = rootTransform.FindChild("PanelOffset");
 
-        m_cardPanelTran = t2.FindChild("Card");
-        m_petPanelTran = t2.FindChild("Pet");
-        m_attribute = t2.FindChild("Attribute").gameObject;
+        m_cardPanelTran = panelOffset.FindChild("Card");
+        m_petPanelTran = panelOffset.FindChild("Pet");
+        m_attribute = panelOffset.FindChild("Attribute").gameObject;
 
-        m_buttons[(int)PanelType.RoleAttribute] = t1.FindChild("Attribute_Button").gameObject;
-        m_buttons[(int)PanelType.RoleCard] = t1.FindChild("Card_Button").gameObject;
-        m_buttons[(int)PanelType.Pet] = t1.FindChild("Pet_Button").gameObject;
+        m_buttons[(int)PanelType.RoleAttribute] = toggles.FindChild("Attribute_Button").gameObject;
+        m_buttons[(int)PanelType.RoleCard] = toggles.FindChild("Card_Button").gameObject;
+        m_buttons[(int)PanelType.Pet] = toggles.FindChild("Pet_Button").gameObject;
         AddButtonFunc();
         // The buttons must be filled before this call, because SetPanelTrue sets each toggle's
         // startsActive from m_buttons.
