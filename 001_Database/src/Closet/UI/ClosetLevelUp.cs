@@ -124,9 +124,9 @@ namespace Closet.UI
 		private void RefrashScore(int score)
 		{
 			// The level is clamped into 0..mMaxLevel before the config lookup. For example, with
-			// mMaxLevel 10 and a stored level of 12, num is 10 and level 10's Exp is used.
-			int num = Mathf.Clamp((int)mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel), 0, mMaxLevel);
-			if (num >= mMaxLevel)
+			// mMaxLevel 10 and a stored level of 12, level is 10 and level 10's Exp is used.
+			int level = Mathf.Clamp((int)mLP.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel), 0, mMaxLevel);
+			if (level >= mMaxLevel)
 			{
 				// At the maximum level the score and button are hidden and the tips shown. Nothing
 				// turns them back on here, so the state holds until the dialog is rebuilt.
@@ -134,22 +134,22 @@ namespace Closet.UI
 				mRoot.transform.Find("levelup").gameObject.SetActive(false);
 				mRoot.transform.Find("tips").gameObject.SetActive(true);
 			}
-			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get(num);
+			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get(level);
 			// If there is no config row for this level, the requirement is 0, so any score of 0 or
 			// more counts as enough.
-			int num2 = (cfgfashionCollectionLevel != null) ? cfgfashionCollectionLevel.Exp : 0;
+			int exp = (cfgfashionCollectionLevel != null) ? cfgfashionCollectionLevel.Exp : 0;
 			m_score = score;
-			m_exp = num2;
+			m_exp = exp;
 			UILabel component = GameUtil.GetComponent<UILabel>(mRoot, "score/score");
 			if (component != null)
 			{
-				component.text = $"{score}/{num2}";
+				component.text = $"{score}/{exp}";
 			}
 			if (mRoot != null)
 			{
 				// This disables the listener component rather than hiding the button. Clicks are
 				// then dropped without the shortage prompt.
-				GameUtil.GetComponent<UIEventListener>(mRoot, "levelup").enabled = score >= num2;
+				GameUtil.GetComponent<UIEventListener>(mRoot, "levelup").enabled = score >= exp;
 			}
 			if (RefrashAction != null)
 			{

@@ -235,23 +235,23 @@ namespace Closet.UI
 
 		private void RefrashScore()
 		{
-			int num = 0;
+			int maxLevel = 0;
 			foreach (Database.CfgfashionCollectionLevel all in Database.CfgfashionCollectionLevel.GetAll())
 			{
-				num = ((num <= all.Level) ? all.Level : num);
+				maxLevel = ((maxLevel <= all.Level) ? all.Level : maxLevel);
 			}
 			LocalPlayer localPlayer = GameUtil.GetLocalPlayer();
-			uint prop = localPlayer.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel);
+			uint closetLevel = localPlayer.props.GetBaseProp<uint>(RolebaseAttribute.PriProp_ClosetLevel);
 			// The red point needs both enough score and a level below the maximum.
-			bool flag = prop >= num;
+			bool isMaxLevel = closetLevel >= maxLevel;
 			// This is the same clamp as in ClosetLevelUp.RefrashScore, so the badge and the dialog
 			// use the same level row.
-			int num2 = Mathf.Clamp((int)prop, 0, num);
-			int prop2 = localPlayer.props.GetBaseProp<int>(RolebaseAttribute.PriProp_ClosetScore);
-			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get(num2);
+			int clampedLevel = Mathf.Clamp((int)closetLevel, 0, maxLevel);
+			int score = localPlayer.props.GetBaseProp<int>(RolebaseAttribute.PriProp_ClosetScore);
+			Database.CfgfashionCollectionLevel cfgfashionCollectionLevel = Database.CfgfashionCollectionLevel.Get(clampedLevel);
 			int exp = (cfgfashionCollectionLevel != null) ? cfgfashionCollectionLevel.Exp : 0;
-			m_panelOffset.Find("AnchorCenter/LevelUp/RedPoint").gameObject.SetActive(prop2 >= exp && !flag);
-			GameUtil.GetComponent<UILabel>(m_panelOffset, "AnchorCenter/LevelUp/Label").text = string.Format(Singleton<TextManager>.Instance.GetText(TextDef.closet_score), prop2, exp);
+			m_panelOffset.Find("AnchorCenter/LevelUp/RedPoint").gameObject.SetActive(score >= exp && !isMaxLevel);
+			GameUtil.GetComponent<UILabel>(m_panelOffset, "AnchorCenter/LevelUp/Label").text = string.Format(Singleton<TextManager>.Instance.GetText(TextDef.closet_score), score, exp);
 		}
 
 		private void RefrashRightPanel()
