@@ -350,22 +350,22 @@ public class DatePushBoxPanel : UIScene
             if (Vector2.Distance(pos, m_lstNpcs[i].position2d) <= m_distence / 2)
             {
                 Vector2 dir = pos - m_lstNpcs[i].position2d;
-                Vector3 dir3 = dir.normalized;
+                Vector3 unitDir = dir.normalized;
 
                 // The push side is picked by which axis the player-to-box direction lies within 45
                 // degrees of; the checks run right, left, up, then down, and anything else falls
                 // to the last branch.
-                float value0 = Vector2.Angle(Vector2.right, dir3);
-                float value1 = Vector2.Angle(Vector2.left, dir3);
-                float value2 = Vector2.Angle(Vector2.up, dir3);
-                float value3 = Vector2.Angle(Vector2.down, dir3);
+                float angleRight = Vector2.Angle(Vector2.right, unitDir);
+                float angleLeft = Vector2.Angle(Vector2.left, unitDir);
+                float angleUp = Vector2.Angle(Vector2.up, unitDir);
+                float angleDown = Vector2.Angle(Vector2.down, unitDir);
 
                 Vector3 playerPos;
 
                 U2GS_DatePushBox_Request msg;
 
                 bool isCanSend = false;
-                if (value0 < 45)
+                if (angleRight < 45)
                 {
                     // Player is on the box's +x side, so the box moves to -x by m_distence; y is
                     // kept from the box's 3D position and the 2D y becomes world z.
@@ -377,7 +377,7 @@ public class DatePushBoxPanel : UIScene
                     }
 
                 }
-                else if (value1 < 45)
+                else if (angleLeft < 45)
                 {
                     playerPos = new Vector3(m_lstNpcs[i].position2d.x + m_distence, m_lstNpcs[i].position.y, m_lstNpcs[i].position2d.y);
 
@@ -386,7 +386,7 @@ public class DatePushBoxPanel : UIScene
                         isCanSend = true;
                     }
                 }
-                else if (value2 < 45)
+                else if (angleUp < 45)
                 {
                     playerPos = new Vector3(m_lstNpcs[i].position2d.x, m_lstNpcs[i].position.y, m_lstNpcs[i].position2d.y - m_distence);
 

@@ -635,8 +635,8 @@ public class EquipTips : UIScene
         for (int i = 0; i < mainProps.Length; i++)
         {
             // Each starProps entry is read as property id at index 0 and shown value at index 2.
-            CfgbattlePropInfo curCfgInfo2 = CfgbattlePropInfo.Get((int)mainProps[i][0]);
-            if (curCfgInfo2 == null)
+            CfgbattlePropInfo propInfo = CfgbattlePropInfo.Get((int)mainProps[i][0]);
+            if (propInfo == null)
                 continue;
 
             GameObject obj = NGUITools.AddChild(m_baseAttribute, m_baseInfo);
@@ -648,7 +648,7 @@ public class EquipTips : UIScene
             obj.GetComponent<UILabel>().color = Color.white;
             obj.transform.FindChild("Value").GetComponent<UILabel>().color = Color.white;
 
-            obj.GetComponent<UILabel>().text = "[6fbf00]" + curCfgInfo2.desc + "[-]";
+            obj.GetComponent<UILabel>().text = "[6fbf00]" + propInfo.desc + "[-]";
             obj.transform.FindChild("Value").GetComponent<UILabel>().text = "[6fbf00]+" + (int)mainProps[i][2] + "[-]";
         }
     }
@@ -1138,12 +1138,12 @@ public class EquipTips : UIScene
         // font height, so it follows whatever panelY the sections added up to.
         m_moneyObj.localPosition = new Vector3(0, -(panelY - topy - 15 + height - flontHeight / 2), 0);
 
-        Vector3 v3 = m_equipForce.localPosition;
-        v3.y = -(panelY - topy - 10 + (height - flontHeight) / 2);
+        Vector3 forcePos = m_equipForce.localPosition;
+        forcePos.y = -(panelY - topy - 10 + (height - flontHeight) / 2);
 
         // posy moves to the bottom of the force block. SetButton and SetBackground read it later,
         // so this method must run before them.
-        posy = v3.y - (height - flontHeight) / 2 - flontHeight;
+        posy = forcePos.y - (height - flontHeight) / 2 - flontHeight;
 
         // The force background stretches with the list. Its own offset is added and a fixed 50 is
         // taken away.
@@ -1245,8 +1245,8 @@ public class EquipTips : UIScene
             {
                 m_buttonOne_left.gameObject.SetActive(true);
                 m_buttonOne.gameObject.SetActive(true);
-                Vector3 v3 = m_buttonOne.transform.localPosition;
-                v3.y = posy;
+                Vector3 buttonPos = m_buttonOne.transform.localPosition;
+                buttonPos.y = posy;
                 SetNormalBtn(buttonOne, m_buttonOne, m_buttonOneText);
                 SetNormalBtn(buttonOne, m_buttonOne_left, m_buttonOneText_left);
             }
@@ -1260,10 +1260,10 @@ public class EquipTips : UIScene
             {
                 m_buttonTwo.gameObject.SetActive(showStrenthBtn&&MainMenuPanel.IsMenuActive(TMenuType.EquipRefining));
                 m_buttonTwo_left.gameObject.SetActive(showStrenthBtn && MainMenuPanel.IsMenuActive(TMenuType.EquipRefining));
-                Vector3 v3 = m_buttonTwo.transform.localPosition;
-                // v3 is a copy of the position and is never written back, so setting y here does
-                // not move the button.
-                v3.y = posy;
+                Vector3 buttonPos = m_buttonTwo.transform.localPosition;
+                // buttonPos is a copy of the position and is never written back, so setting y here
+                // does not move the button.
+                buttonPos.y = posy;
                 SetNormalBtn(buttonTwo, m_buttonTwo, m_buttonTwoText);
                 SetNormalBtn(buttonTwo, m_buttonTwo_left, m_buttonTwoText_left);
             }
@@ -1276,8 +1276,8 @@ public class EquipTips : UIScene
             {
                 m_buttonThree.gameObject.SetActive(true);
                 m_buttonThree_left.gameObject.SetActive(true);
-                Vector3 v3 = m_buttonThree.transform.localPosition;
-                v3.y = posy;
+                Vector3 buttonPos = m_buttonThree.transform.localPosition;
+                buttonPos.y = posy;
                 // Only the right-hand third button gets a callback and a label. The left one is
                 // only shown.
                 SetNormalBtn(buttonThree, m_buttonThree, m_buttonThreeText);
