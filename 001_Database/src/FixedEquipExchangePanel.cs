@@ -108,9 +108,9 @@ public class FixedEquipExchangePanel : UIScene
     {
         GameObject go = null;
 
-        UnityEngine.Object go1 = Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/FixedEquipExchange/EquipLevel");
-        if (go1 != null)
-            go = UnityEngine.Object.Instantiate(go1) as GameObject;
+        UnityEngine.Object prefab = Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/FixedEquipExchange/EquipLevel");
+        if (prefab != null)
+            go = UnityEngine.Object.Instantiate(prefab) as GameObject;
 
         return go;
     }
@@ -227,9 +227,9 @@ public class FixedEquipExchangePanel : UIScene
     {
         GameObject go = null;
 
-        UnityEngine.Object go1 = Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/FixedEquipExchange/EquipItem");
-        if (go1 != null)
-            go = UnityEngine.Object.Instantiate(go1) as GameObject;
+        UnityEngine.Object prefab = Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/FixedEquipExchange/EquipItem");
+        if (prefab != null)
+            go = UnityEngine.Object.Instantiate(prefab) as GameObject;
 
         return go;
     }
@@ -363,8 +363,8 @@ public class FixedEquipExchangePanel : UIScene
         Transform icon1 = NGUITools.FindChild(need1, "Icon");
         Transform icon2 = NGUITools.FindChild(need2, "Icon");
 
-        var num1 = NGUITools.FindChildComponent<UILabel>(need1, "Num");
-        var num2 = NGUITools.FindChildComponent<UILabel>(need2, "Num");
+        var need1Label = NGUITools.FindChildComponent<UILabel>(need1, "Num");
+        var need2Label = NGUITools.FindChildComponent<UILabel>(need2, "Num");
 
         if (0 != dataTable.Length)
         {
@@ -384,14 +384,14 @@ public class FixedEquipExchangePanel : UIScene
                         if (nxType)
                         {
                             nxNum = true;
-                            numLab = num2;
+                            numLab = need2Label;
                             icon = icon2;
                             need2.gameObject.SetActive(true);
                         }
                         else
                         {
                             nxType = true;
-                            numLab = num1;
+                            numLab = need1Label;
                             icon = icon1;
                             need1.gameObject.SetActive(true);
                         }
@@ -435,11 +435,11 @@ public class FixedEquipExchangePanel : UIScene
                         {
                             int itemId = pyItem[0];
                             int itemType = pyItem[1];
-                            int itemId2 = pyItem[2];
+                            int targetId = pyItem[2];
 
-                            if (itemId > 0 && itemType > 0 && itemId2 > 0 && itemId == selectKey)
+                            if (itemId > 0 && itemType > 0 && targetId > 0 && itemId == selectKey)
                             {
-                                OpenDirectPanel(itemType, itemId2);
+                                OpenDirectPanel(itemType, targetId);
                                 return;
                             }
 
@@ -490,13 +490,13 @@ public class FixedEquipExchangePanel : UIScene
     {
         if (null != shop)
         {
-            ButtonInformation s1 = new ButtonInformation();
-            s1.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-            s1.buttonFunc = null;
+            ButtonInformation cancelButton = new ButtonInformation();
+            cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+            cancelButton.buttonFunc = null;
 
-            ButtonInformation s2 = new ButtonInformation();
-            s2.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-            s2.buttonDelegate = (go) =>
+            ButtonInformation confirmButton = new ButtonInformation();
+            confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+            confirmButton.buttonDelegate = (go) =>
             {
                 U2GS_ResourceExchange msg = new U2GS_ResourceExchange();
                 msg.m_id = (uint)shop.id;
@@ -504,12 +504,12 @@ public class FixedEquipExchangePanel : UIScene
                 Networker.Instance.SendMessage(msg);
             };
 
-            string need1 = null;
-            int num1 = 0;
-            string need2 = null;
-            int num2 = 0;
+            string need1Name = null;
+            int need1Num = 0;
+            string need2Name = null;
+            int need2Num = 0;
 
-            NeedsDesc(shop.payItem, ref need1, ref num1, ref need2, ref num2);
+            NeedsDesc(shop.payItem, ref need1Name, ref need1Num, ref need2Name, ref need2Num);
 
             var dbItem = Cfgequipment.GetFromDict(shop.itemid);
 
@@ -517,11 +517,11 @@ public class FixedEquipExchangePanel : UIScene
             {
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(
                     MsgType.SystemMsg,
-                    (null == need2) ?
-                    string.Format(TextManager.GetText_S(TextDef.equipExchange_confirmOne), num1, need1, dbItem.Name) :
-                    string.Format(TextManager.GetText_S(TextDef.equipExchange_confirmTwo), num1, need1, num2, need2, dbItem.Name),
-                    s2,
-                    s1);
+                    (null == need2Name) ?
+                    string.Format(TextManager.GetText_S(TextDef.equipExchange_confirmOne), need1Num, need1Name, dbItem.Name) :
+                    string.Format(TextManager.GetText_S(TextDef.equipExchange_confirmTwo), need1Num, need1Name, need2Num, need2Name, dbItem.Name),
+                    confirmButton,
+                    cancelButton);
             }
         }
     }

@@ -103,12 +103,12 @@ namespace HUDSys
                     {
                         combatMsgType = (int) attackResult[index];
                     }
-                    string val = Singleton<HUDBase>.Instance.AnalyzeCombatMsg(damageHp[index], combatMsgType, isLocalPet);
+                    string msgText = Singleton<HUDBase>.Instance.AnalyzeCombatMsg(damageHp[index], combatMsgType, isLocalPet);
                     Color color = Singleton<HUDBase>.Instance.AnalyzerCombatMsgColor(damageHp[index], user, target, isLocalPet, combatMsgType);
                     // The flag passed on is the bitwise OR of the hit's result type, the
                     // relationship to the target and the side the user stands on. The enum values
                     // must therefore stay distinct bits.
-                    this.SetCombatMsg(val, color, target.code, (eHUDCombatMsgType) (combatMsgType | ((int) combatType) | ((int) anotherType)));
+                    this.SetCombatMsg(msgText, color, target.code, (eHUDCombatMsgType) (combatMsgType | ((int) combatType) | ((int) anotherType)));
                 }
             }
             else if (attackResult != null)
@@ -116,11 +116,11 @@ namespace HUDSys
                 for (int i = 0; i < attackResult.Count; i++)
                 {
                     int type = (int) attackResult[i];
-                    string str2 = Singleton<HUDBase>.Instance.AnalyzeCombatMsg(0, (int) attackResult[i], isLocalPet);
+                    string msgText = Singleton<HUDBase>.Instance.AnalyzeCombatMsg(0, (int) attackResult[i], isLocalPet);
                     // Passes -1 as the result type for colour, unlike the damage path, which
                     // passes the real type.
-                    Color color2 = Singleton<HUDBase>.Instance.AnalyzerCombatMsgColor(0, user, target, isLocalPet, -1);
-                    this.SetCombatMsg(str2, color2, target.code, (eHUDCombatMsgType) (type | ((int) combatType) | ((int) anotherType)));
+                    Color color = Singleton<HUDBase>.Instance.AnalyzerCombatMsgColor(0, user, target, isLocalPet, -1);
+                    this.SetCombatMsg(msgText, color, target.code, (eHUDCombatMsgType) (type | ((int) combatType) | ((int) anotherType)));
                 }
             }
         }
