@@ -459,12 +459,12 @@ public partial class LoginLogic : Singleton<LoginLogic>
             if (hasErrOccurs && loginResult == Login_LS_Result.LoginResultSucc)
             { 
                 TwoWaySelectBox(resultInformation, TextManager.GetText_S(TextDef.lifeskill_hunt_continue),
-                (go1) =>
+                (_go) =>
                 {
                     U2LS_RequestGSLine request = new U2LS_RequestGSLine();
                     Networker.Instance.SendMessage(request);
                 }, TextManager.GetText_S(TextDef.D_4),
-                (go2) =>
+                (_go) =>
                 {
                     QuitToStartGame(null, true, true);
                 });
@@ -672,12 +672,12 @@ public partial class LoginLogic : Singleton<LoginLogic>
             {
                 TwoWaySelectBox(TextManager.GetText_S(TextDef.login_serverListGSDownLoadFailedMsg),
                         TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg),
-                        (btn1) =>
+                        (_go) =>
                         {
                             U2LS_RequestGSLine request = new U2LS_RequestGSLine();
                             Networker.Instance.SendMessage(request);
                             Root.coro.StartCoroutine(StopLoginStepBox_NoConflict(0.1f, TextManager.GetText_S(TextDef.login_getGSOnline)));
-                        }, TextManager.GetText_S(TextDef.D_4), (btn2) =>
+                        }, TextManager.GetText_S(TextDef.D_4), (_go) =>
                         {
                             QuitToStartGame(null, true, true);
                         });
@@ -1257,17 +1257,17 @@ public partial class LoginLogic : Singleton<LoginLogic>
     {
         SetShowTips("");
 
-        ButtonInformation btn2 = new ButtonInformation();
+        ButtonInformation quitButton = new ButtonInformation();
         if (!string.IsNullOrEmpty(btnName))
         {
-            btn2.buttonName = btnName;
+            quitButton.buttonName = btnName;
         }
         else
         {
-            btn2.buttonName = TextManager.GetText_S(TextDef.D_4);
+            quitButton.buttonName = TextManager.GetText_S(TextDef.D_4);
         }
-        btn2.buttonFunc = null;
-        btn2.buttonDelegate = (GameObject _go) =>
+        quitButton.buttonFunc = null;
+        quitButton.buttonDelegate = (GameObject _go) =>
         {
             if (callBack != null)
             {
@@ -1275,7 +1275,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
             }
             QuitToStartGame(null, true, true);
         };
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showMsg, btn2, null, 0, MsgPriority.Low, true, true);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showMsg, quitButton, null, 0, MsgPriority.Low, true, true);
 
         // Both buttons are shown or hidden together, on whatever MessageBoxPanel is found after
         // the message is opened.
@@ -1313,17 +1313,17 @@ public partial class LoginLogic : Singleton<LoginLogic>
         // stack on another box.
         if (existMessageBox == null)
         {
-            ButtonInformation btn2 = new ButtonInformation();
+            ButtonInformation quitButton = new ButtonInformation();
             if (!string.IsNullOrEmpty(btnName))
             {
-                btn2.buttonName = btnName;
+                quitButton.buttonName = btnName;
             }
             else
             {
-                btn2.buttonName = TextManager.GetText_S(TextDef.D_4);
+                quitButton.buttonName = TextManager.GetText_S(TextDef.D_4);
             }
-            btn2.buttonFunc = null;
-            btn2.buttonDelegate = (GameObject _go) =>
+            quitButton.buttonFunc = null;
+            quitButton.buttonDelegate = (GameObject _go) =>
             {
                 if (callBack != null)
                 {
@@ -1332,20 +1332,20 @@ public partial class LoginLogic : Singleton<LoginLogic>
                 QuitToStartGame(null, true, true);
             };
 
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showMsg, btn2, null, 0, MsgPriority.Low, true, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, showMsg, quitButton, null, 0, MsgPriority.Low, true, true);
         }
     }
 
     //------------------平台专用
-    public static void TwoWaySelectBox(string showMsg, string btn1, UIEventListener.VoidDelegate funOne, string btn2, UIEventListener.VoidDelegate funTwo)
+    public static void TwoWaySelectBox(string showMsg, string btnOneName, UIEventListener.VoidDelegate funOne, string btnTwoName, UIEventListener.VoidDelegate funTwo)
     {
         ButtonInformation btnInfo_1 = new ButtonInformation();
-        btnInfo_1.buttonName = btn1;
+        btnInfo_1.buttonName = btnOneName;
         btnInfo_1.buttonFunc = null;
         btnInfo_1.buttonDelegate = funOne;
 
         ButtonInformation btnInfo_2 = new ButtonInformation();
-        btnInfo_2.buttonName = btn2;
+        btnInfo_2.buttonName = btnTwoName;
         btnInfo_2.buttonFunc = null;
         btnInfo_2.buttonDelegate = funTwo;
 

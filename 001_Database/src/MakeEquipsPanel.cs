@@ -220,18 +220,18 @@ public class MakeEquipsPanel : UIScene
         {
             for (int i = 0; i < dataGroupkey.Count; i++)
             {
-                List<int> item1 = new List<int>();
+                List<int> subtypes = new List<int>();
                 for (int j = 0; j < dataGroup[dataGroupkey[i]].Count; j++)
                 {
-                    item1.Add(dataGroup[dataGroupkey[i]][j].m_index);
+                    subtypes.Add(dataGroup[dataGroupkey[i]][j].m_index);
                 }
                 // Each group is assumed to hold at least one recipe, and GetSuitList is assumed to
                 // return at least one entry, because element 0 is read without a check.
-                List<CfgItemTinker> cfgEquimentList1 = CfgItemTinker.GetSuitList(item1[0]);
+                List<CfgItemTinker> suitList = CfgItemTinker.GetSuitList(subtypes[0]);
 
                 // The shared template label is changed before cloning, so the clone picks up this
                 // group's name.
-                m_itemParentLAb.text = cfgEquimentList1[0].subgroupname;
+                m_itemParentLAb.text = suitList[0].subgroupname;
                 GameObject gs = NGUITools.AddChild(m_LeftitemList.gameObject, m_itemParent.gameObject);
                 gs.GetComponent<UIToggle>().startsActive = true;
                 if (gs != null)
@@ -243,7 +243,7 @@ public class MakeEquipsPanel : UIScene
                     listener.parameter = count++;
                     listener.onClick = UpdateShowSub;
                 }
-                for (int j = 0; j < item1.Count; j++)
+                for (int j = 0; j < subtypes.Count; j++)
                 {
                     bool isCanEquip = false;
                     // The row is shown if any equipment in the recipe suits the player's career.
@@ -254,19 +254,19 @@ public class MakeEquipsPanel : UIScene
                             isCanEquip = true;
                         }
                     }
-                    cfgEquimentList1 = CfgItemTinker.GetSuitList(item1[j]);
-                    if (cfgEquimentList1[0].openlv <= nowLevel)
+                    suitList = CfgItemTinker.GetSuitList(subtypes[j]);
+                    if (suitList[0].openlv <= nowLevel)
                     {
                         //只是提示玩家有比较好的装备没有打造，没必要提示全部，提示20级之内的提示全部。反之，将所有提示打上。
-                        if (((cfgEquimentList1[0].openlv + 19) >= nowLevel) || (!isSelect))
+                        if (((suitList[0].openlv + 19) >= nowLevel) || (!isSelect))
                         {
-                            if (cfgEquimentList1 != null && isCanEquip)
+                            if (suitList != null && isCanEquip)
                             {
-                                m_itemCloneLab_1.text = cfgEquimentList1[0].Sub_Groupname;
-                                m_itemCloneLab.text = cfgEquimentList1[0].Sub_Groupname;
+                                m_itemCloneLab_1.text = suitList[0].Sub_Groupname;
+                                m_itemCloneLab.text = suitList[0].Sub_Groupname;
                                 // The red dot is set on the template before AddChild, so the clone
                                 // inherits it.
-                                m_redTrans.localScale = ResourceMakeManager.GetNoEnoughMaterialList(cfgEquimentList1) ? Vector3.one : Vector3.zero;
+                                m_redTrans.localScale = ResourceMakeManager.GetNoEnoughMaterialList(suitList) ? Vector3.one : Vector3.zero;
                                 GameObject go = NGUITools.AddChild(m_LeftitemList.gameObject, m_LeftitemClone.gameObject);
                                 gs = go;
 
@@ -281,11 +281,11 @@ public class MakeEquipsPanel : UIScene
                                 }
                                 if (go != null)
                                 {
-                                    go.name = cfgEquimentList1[0].id.ToString();
+                                    go.name = suitList[0].id.ToString();
                                     UIEventListener lis = UIEventListener.Get(go);
                                     // The parameter is stored as a double on purpose, to mark this
                                     // as a recipe row rather than a parent.
-                                    lis.parameter = (double)item1[j];
+                                    lis.parameter = (double)subtypes[j];
                                     lis.onClick = UpdateDetailOnClick;
                                     go.SetActive(true);
                                     count++;
@@ -450,15 +450,15 @@ public class MakeEquipsPanel : UIScene
         // again in SetEquipInfo.
         m_equpmentUIDList.Clear();
         m_slotUIDMap.Clear();
-        List<CfgItemTinker> cfgEquimentList1 = null;
-        cfgEquimentList1 = CfgItemTinker.GetSuitList(Subtype);
-        if (cfgEquimentList1 != null && cfgEquimentList1.Count > 0)
+        List<CfgItemTinker> suitList = null;
+        suitList = CfgItemTinker.GetSuitList(Subtype);
+        if (suitList != null && suitList.Count > 0)
         {
-            for (int i = 0; i < cfgEquimentList1.Count; i++)
+            for (int i = 0; i < suitList.Count; i++)
             {
-                if (ItemCheck.CheckEquipCareer(cfgEquimentList1[i].Occupation))
+                if (ItemCheck.CheckEquipCareer(suitList[i].Occupation))
                 {
-                    UpdateDetailList(cfgEquimentList1[i]);
+                    UpdateDetailList(suitList[i]);
                 }
             }
             m_detailTrans.GetComponent<UIGrid>().Reposition();
@@ -652,7 +652,7 @@ public class MakeEquipsPanel : UIScene
                         // After a replacement is picked, the old icon is removed and the old uid
                         // is released before the slot is rebuilt with the chosen item. That
                         // rebuild reserves the new uid.
-                        EquipInfoDel del = ((info1) =>
+                        EquipInfoDel del = ((newInfo) =>
                             {
                                 if (itemequip != null)
                                 {
@@ -663,7 +663,7 @@ public class MakeEquipsPanel : UIScene
                                 {
                                     m_equpmentUIDList.Remove(info.m_uid);
                                 }
-                                SetEquipInfo(parent, itemMaterial, info1);
+                                SetEquipInfo(parent, itemMaterial, newInfo);
                             });
                         Singleton<SinglePanelMgr>.Instance.EquipSelectpanel(del, SelectType.OtherEquips, GetCanReplaceEquip(itemMaterial.id));
                     };
