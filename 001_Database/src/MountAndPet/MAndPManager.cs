@@ -2404,12 +2404,12 @@ namespace MountAndPet
                 for (int i = 0; i < props.Count; i++)
                 {
                     PropsDefine item = props[i];
-                    var temp1 = (((AllBattleProp)item.key) == AllBattleProp.Holydamage ||
+                    var isAssistProp = (((AllBattleProp)item.key) == AllBattleProp.Holydamage ||
                         ((AllBattleProp)item.key) == AllBattleProp.Attack ||
                         ((AllBattleProp)item.key) == AllBattleProp.Defence ||
                         ((AllBattleProp)item.key) == AllBattleProp.Maxhp ||
                         ((AllBattleProp)item.key) == AllBattleProp.Physicaldamage);
-                    if (temp1)
+                    if (isAssistProp)
                     {
                         PropsDefine r = null;
                         if (!outArry.TryGetValue(item.key, out r))
@@ -2434,12 +2434,12 @@ namespace MountAndPet
             GetAssistPros(id, ary);
             foreach (var item in ary)
             {
-                var temp2 = (((AllBattleProp)item.Key) == AllBattleProp.Holydamage ||
+                var isAssistProp = (((AllBattleProp)item.Key) == AllBattleProp.Holydamage ||
                         ((AllBattleProp)item.Key) == AllBattleProp.Attack ||
                         ((AllBattleProp)item.Key) == AllBattleProp.Defence ||
                         ((AllBattleProp)item.Key) == AllBattleProp.Maxhp ||
                         ((AllBattleProp)item.Key) == AllBattleProp.Physicaldamage);
-                if (temp2)
+                if (isAssistProp)
                 {
                     value += (int)item.Value.value;
                 }

@@ -107,10 +107,10 @@ namespace MountAndPet
 
         protected override void OnUIResLoaded()
         {
-            var p1 = UIManager.Instance.FindUISceneByType<RidePetPanel>(false);
-            if (p1 != null)
+            var ridePetPanel = UIManager.Instance.FindUISceneByType<RidePetPanel>(false);
+            if (ridePetPanel != null)
             {
-                p1.ShowModel(false);
+                ridePetPanel.ShowModel(false);
             }
 
             labelBg[0] = rootTransform.Find("Anchor/Offset/tittle/label").GetComponent<UITexture>();
@@ -232,11 +232,11 @@ namespace MountAndPet
         /// </summary>
         void OnScreenClose(GameObject go)
         {
-            Vector3 v3 = UICamera.currentTouch.pos;
-            v3 -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
+            Vector3 touchOffset = UICamera.currentTouch.pos;
+            touchOffset -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
 
-            v3 *= UIRoot.GetPixelSizeAdjustment(rootGameObject);
-            if ((Math.Abs(v3.x) * 2 > m_back.width) || (Math.Abs(v3.y) * 2 > m_back.height))
+            touchOffset *= UIRoot.GetPixelSizeAdjustment(rootGameObject);
+            if ((Math.Abs(touchOffset.x) * 2 > m_back.width) || (Math.Abs(touchOffset.y) * 2 > m_back.height))
             {
                 UIManager.Instance.CloseScene(this);
             }

@@ -291,17 +291,17 @@ namespace MountAndPet
                 // any other length show no prompt.
                 if (costAndNum != null && costAndNum.Length == 2)
                 {
-                    ButtonInformation b1 = new ButtonInformation();
-                    b1.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-                    b1.buttonFunc = ComfirmBuyHandle;
+                    ButtonInformation confirmButton = new ButtonInformation();
+                    confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+                    confirmButton.buttonFunc = ComfirmBuyHandle;
 
-                    ButtonInformation b2 = new ButtonInformation();
-                    b2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                    b2.buttonFunc = null;
+                    ButtonInformation cancelButton = new ButtonInformation();
+                    cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+                    cancelButton.buttonFunc = null;
 
                     string tip = string.Format(costAndNum[0] == 2 ? TextManager.GetText_S(TextDef.petpvp_buyTip2) : TextManager.GetText_S(TextDef.petpvp_buyTip1), costAndNum[1]);
 
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, tip, b1, b2);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, tip, confirmButton, cancelButton);
                 }
             }
         }

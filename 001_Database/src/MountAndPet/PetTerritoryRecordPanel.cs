@@ -119,30 +119,30 @@ namespace MountAndPet
                 return;
             }
             UIGrid grid = null;
-            UILabel value1 = null;
-            UILabel value2 = null;
+            UILabel fightCountLabel = null;
+            UILabel recordCountLabel = null;
             UIScrollView scroll = null;
             bool isAttack = false;
             if (msg.m_attackOrDefense)
             {
                 grid = robGrid;
-                value1 = robValue1;
-                value2 = robValue2;
+                fightCountLabel = robValue1;
+                recordCountLabel = robValue2;
                 scroll = robScroll;
                 isAttack = true;
             }
             else
             {
                 grid = defenceGrid;
-                value1 = defenceValue1;
-                value2 = defenceValue2;
+                fightCountLabel = defenceValue1;
+                recordCountLabel = defenceValue2;
                 scroll = defenceScroll;
                 isAttack = false;
             }
             scroll.ResetPosition();   
-            value1.text = msg.m_fightCount.ToString();
+            fightCountLabel.text = msg.m_fightCount.ToString();
             // A null list counts as zero entries and leaves the existing rows untouched.
-            value2.text = msg.m_listInfo == null ? "0" : msg.m_listInfo.Count.ToString();
+            recordCountLabel.text = msg.m_listInfo == null ? "0" : msg.m_listInfo.Count.ToString();
             if(msg.m_listInfo == null)
             {
                 return;
@@ -228,10 +228,10 @@ namespace MountAndPet
 
         void ClickItem(GameObject obj)
         {
-            GoodsInfoBase base1 = UICustomDataHolder.Get(obj).data as GoodsInfoBase;
-            if (base1 != null)
+            GoodsInfoBase goodsInfo = UICustomDataHolder.Get(obj).data as GoodsInfoBase;
+            if (goodsInfo != null)
             {
-                Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)base1.m_id, obj, true, null, null, null, true);
+                Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((int)goodsInfo.m_id, obj, true, null, null, null, true);
             }
         }
 
