@@ -1214,45 +1214,45 @@ public class NewFriendsPanel : MaximizeBasePanel
                 }
 
                 var temporaryFriendMsgItem = obj.AddMissingComponent<NewFriendsListComponent>();
-                var obj2 = new Friend2InfoFormal();
-                obj2.m_base = item;
-                temporaryFriendMsgItem.SetData(obj2, TFriendType.EFriendType_Temp, scr);
+                var friendInfo = new Friend2InfoFormal();
+                friendInfo.m_base = item;
+                temporaryFriendMsgItem.SetData(friendInfo, TFriendType.EFriendType_Temp, scr);
 
                 if (currentChatID == 0)
                 {
                     if (Singleton<FriendsManager>.Instance.lastTFriendType == TFriendType.EFriendType_Temp && i == 0)
                     {
-                        SetCurrentChatObj(obj2, obj, TFriendType.EFriendType_Temp);
+                        SetCurrentChatObj(friendInfo, obj, TFriendType.EFriendType_Temp);
                     }
-                    chat.InitChatGrid2(obj2, i == 0 && Singleton<FriendsManager>.Instance.lastTFriendType == TFriendType.EFriendType_Temp);
+                    chat.InitChatGrid2(friendInfo, i == 0 && Singleton<FriendsManager>.Instance.lastTFriendType == TFriendType.EFriendType_Temp);
                 }
                 else if (Singleton<FriendsManager>.Instance.lastTFriendType == TFriendType.EFriendType_Temp)
                 {
-                    if (obj2.m_base.m_simple.m_id == currentChatID)
+                    if (friendInfo.m_base.m_simple.m_id == currentChatID)
                     {
-                        SetCurrentChatObj(obj2, obj, TFriendType.EFriendType_Temp);
-                        chat.InitChatGrid2(obj2, true);
+                        SetCurrentChatObj(friendInfo, obj, TFriendType.EFriendType_Temp);
+                        chat.InitChatGrid2(friendInfo, true);
                     }
                     else
                     {
                         if (prePage)
                         {
-                            chat.InitChatGrid2(obj2, false);
+                            chat.InitChatGrid2(friendInfo, false);
                         }
                         else if(i == 0)
                         {
-                            SetCurrentChatObj(obj2, obj, TFriendType.EFriendType_Temp);
-                            chat.InitChatGrid2(obj2, true);
+                            SetCurrentChatObj(friendInfo, obj, TFriendType.EFriendType_Temp);
+                            chat.InitChatGrid2(friendInfo, true);
                         }
                         else
                         {
-                            chat.InitChatGrid2(obj2, false);
+                            chat.InitChatGrid2(friendInfo, false);
                         }
                     }
                 }
                 else
                 {
-                    chat.InitChatGrid2(obj2, false);
+                    chat.InitChatGrid2(friendInfo, false);
                 }
             }
             scr.disableDragIfFits = msg.m_page == 0 && list.Count < panelMaxItemCount;
@@ -2046,12 +2046,12 @@ public class NewFriendsPanel : MaximizeBasePanel
             {
                 mailObj = ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/NewFriend/mail");
             }
-            GameObject obj2 = Instantiate(mailObj) as GameObject;
+            GameObject mailGo = Instantiate(mailObj) as GameObject;
             
-            obj2.transform.parent = mailPanel;
-            obj2.transform.localPosition = Vector3.zero;
-            obj2.transform.localScale = Vector3.one;
-            mail = UnityUtils.RequireComponent<MailPanel>(obj2);
+            mailGo.transform.parent = mailPanel;
+            mailGo.transform.localPosition = Vector3.zero;
+            mailGo.transform.localScale = Vector3.one;
+            mail = UnityUtils.RequireComponent<MailPanel>(mailGo);
         }
     }
 
