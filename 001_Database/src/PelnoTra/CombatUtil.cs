@@ -720,17 +720,17 @@ namespace PelnoTra
                 {
                     // FSM state 2 is the PK-protect state. The protection message is set here and
                     // the target is rejected.
-                    bool flag1 = target.pfsm.IsExistState(2);
-                    if (flag1)
+                    bool isPKProtected = target.pfsm.IsExistState(2);
+                    if (isPKProtected)
                     {
                         m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_pkProtectShow);
                     }
 
                     //角色变身 宠物变身有保护状态 宠物不能被攻击
-                    bool flag2 = (user is Player && user.pfsm.IsExistState(23) && (target is Player || target is Pet)) ||
+                    bool blockedByUnAttack = (user is Player && user.pfsm.IsExistState(23) && (target is Player || target is Pet)) ||
            target.pfsm.IsExistState(23);
 
-                    result = result && !flag1 && !flag2;
+                    result = result && !isPKProtected && !blockedByUnAttack;
                 }
             }
 
@@ -920,16 +920,16 @@ namespace PelnoTra
                 Character owner = user;
                 Character targer = target;
 
-                Pet pet1 = user as Pet;
-                if (pet1 != null)
+                Pet userPet = user as Pet;
+                if (userPet != null)
                 {
-                    owner = pet1.hostEntity;
+                    owner = userPet.hostEntity;
                 }
 
-                Pet pet2 = target as Pet;
-                if (pet2 != null)
+                Pet targetPet = target as Pet;
+                if (targetPet != null)
                 {
-                    targer = pet2.hostEntity;
+                    targer = targetPet.hostEntity;
                 }
 
                 if (owner != null && targer != null)
@@ -1610,22 +1610,22 @@ namespace PelnoTra
                 {
                     // All sub-checks run without short-circuiting so that each can record its
                     // message. Cooldown and use-count messages then take priority.
-                    bool flag1 = sk.IsSkillInCD(skill.m_baseData.SkillID);
-                    bool flag2 = sk.IsSkillHaveUsabelNumber((uint)skill.m_baseData.SkillID);
+                    bool isInCD = sk.IsSkillInCD(skill.m_baseData.SkillID);
+                    bool hasUseCount = sk.IsSkillHaveUsabelNumber((uint)skill.m_baseData.SkillID);
 
-                    bool flag3 = true;
-                    flag3 &= CheckEnergyValid(user, skill);
-                    flag3 &= CheckWeaponValid(user, skill);
-                    flag3 &= CheckSkillNumber(user, skill);
-                    flag3 &= CheckSkillCoursge(user, skill);
+                    bool conditionsMet = true;
+                    conditionsMet &= CheckEnergyValid(user, skill);
+                    conditionsMet &= CheckWeaponValid(user, skill);
+                    conditionsMet &= CheckSkillNumber(user, skill);
+                    conditionsMet &= CheckSkillCoursge(user, skill);
 
-                    ret = !flag1 && flag2 && flag3;
+                    ret = !isInCD && hasUseCount && conditionsMet;
 
-                    if (flag1)
+                    if (isInCD)
                     {
                         m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_cding);
                     }
-                    else if (!flag2)
+                    else if (!hasUseCount)
                     {
                         m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_noUserNumber);
                     }

@@ -80,12 +80,12 @@ namespace PelnoTra
                 }
             }
 
-            var cfg2 = Database.Cfgglobalsetup.Get("dash_soundlimit");
+            var soundLimitCfg = Database.Cfgglobalsetup.Get("dash_soundlimit");
 
-            if (cfg2 != null && cfg2.setpara != null)
+            if (soundLimitCfg != null && soundLimitCfg.setpara != null)
             {
                 // Single.Parse throws on malformed config text, and nothing here catches it.
-                m_playSprintSoundDistance =  Single.Parse(cfg2.setpara);
+                m_playSprintSoundDistance =  Single.Parse(soundLimitCfg.setpara);
             }
         }
         public override void Initial()
@@ -288,14 +288,14 @@ namespace PelnoTra
             var m_toPosition = Vector2.zero;
             if (skill.target != null && skill.target.transform != null && owner.scene!=null && skill.owner.transform != null)
             {
-                Vector2 pos1 = skill.target.position2d;
-                Vector2 pos2 = skill.owner.position2d;
+                Vector2 targetPos = skill.target.position2d;
+                Vector2 ownerPos = skill.owner.position2d;
 
                 var navigator = owner.scene.navigator;
 
-                if (navigator != null && navigator.CanGoDirect(pos2, pos1))
+                if (navigator != null && navigator.CanGoDirect(ownerPos, targetPos))
                 {
-                    Vector2 temp = new Vector2(pos1.x - pos2.x, pos1.y - pos2.y);
+                    Vector2 temp = new Vector2(targetPos.x - ownerPos.x, targetPos.y - ownerPos.y);
                     float tempSqrt = Mathf.Sqrt(temp.sqrMagnitude);
                     if (tempSqrt != 0.0)
                     {
@@ -311,14 +311,14 @@ namespace PelnoTra
                             dir.Normalize();
                             // The stop point is stepped back from the target toward the owner by
                             // the same total gap that was subtracted above.
-                            m_toPosition = pos1 + dir * (0 - targetDistance - radiusD - radiusS - m_defaultDistance);
+                            m_toPosition = targetPos + dir * (0 - targetDistance - radiusD - radiusS - m_defaultDistance);
                         }
                         else
                         {
                             // When the owner is already inside the gap, the destination is its own
                             // position and targetLength is zero or negative, so the dash ends at
                             // once.
-                            m_toPosition = pos2;
+                            m_toPosition = ownerPos;
                         }
 
 
@@ -330,7 +330,7 @@ namespace PelnoTra
                     }
                     else
                     {
-                        m_toPosition = pos1;
+                        m_toPosition = targetPos;
                     }
                 }
             }
