@@ -720,15 +720,15 @@ namespace PelnoTra
                 {
                     // FSM state 2 is the PK-protect state. The protection message is set here and
                     // the target is rejected.
-                    bool isPKProtected = target.pfsm.IsExistState(2);
+                    bool isPKProtected = target.pfsm.IsExistState((uint)RoleState.PKProtect);
                     if (isPKProtected)
                     {
                         m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_pkProtectShow);
                     }
 
                     //角色变身 宠物变身有保护状态 宠物不能被攻击
-                    bool blockedByUnAttack = (user is Player && user.pfsm.IsExistState(23) && (target is Player || target is Pet)) ||
-           target.pfsm.IsExistState(23);
+                    bool blockedByUnAttack = (user is Player && user.pfsm.IsExistState((uint)RoleState.UnAttack) && (target is Player || target is Pet)) ||
+           target.pfsm.IsExistState((uint)RoleState.UnAttack);
 
                     result = result && !isPKProtected && !blockedByUnAttack;
                 }
