@@ -434,8 +434,8 @@ namespace PelroTo
                 {
                     inoutPath.Add(input[0]);
 
-                    Vector2 pt0 = Vector2.zero;
-                    Vector2 pt1 = Vector2.zero;
+                    Vector2 anchor = Vector2.zero;
+                    Vector2 candidate = Vector2.zero;
                     Vector2 hit = Vector2.zero;
                     
                     int optimiCount = -1;
@@ -445,17 +445,17 @@ namespace PelroTo
                     // fewer than two input points yield an empty list.
                     for (int i = 0; i < length - 1; )
                     {
-                        pt0 = input[i];
+                        anchor = input[i];
                         int j = i + 1;
                         int startStp = i;
                         for (int step = 0; j < length && step < MaxLinkStep; step++, j++)
                         {
-                            pt1 = input[j];
+                            candidate = input[j];
                             // The point right after the current anchor is taken without a raycast,
                             // so each pass advances at least one point and optimiCount is always
                             // set before it is read below. Example: for A,B,C,D where A to C
                             // passes and A to D hits, the output is A,C,D.
-                            if (j - startStp > 1 && RaycastEx2d(pt0, pt1, out hit, predic_func))
+                            if (j - startStp > 1 && RaycastEx2d(anchor, candidate, out hit, predic_func))
                             {
                                 break;
                             }
@@ -572,13 +572,13 @@ namespace PelroTo
 
         public Vector2 Get2DSize()
         {
-            Vector2 v2 = new Vector2(0.0f, 0.0f);
+            Vector2 size = new Vector2(0.0f, 0.0f);
             if (m_pathGridData != null)
             {
-                v2.x =  m_pathGridData.numberOfColumns * m_pathGridData.cellSize;
-                v2.y = m_pathGridData.numberOfRows * m_pathGridData.cellSize;
+                size.x =  m_pathGridData.numberOfColumns * m_pathGridData.cellSize;
+                size.y = m_pathGridData.numberOfRows * m_pathGridData.cellSize;
             }
-            return v2;
+            return size;
         }
 
         /// <summary>
@@ -823,8 +823,8 @@ namespace PelroTo
             var r = m_pathPlannder.Solution;
             for (int i = r.Count - 1; i >= 0; i--)
             {
-                var v3 = m_pathWorld.GetPathNodePos(r[i].Index);
-                pathPosition.Add(new Vector2(v3.x, v3.z));
+                var nodePos = m_pathWorld.GetPathNodePos(r[i].Index);
+                pathPosition.Add(new Vector2(nodePos.x, nodePos.z));
             }
             return true;
         }
@@ -862,9 +862,9 @@ namespace PelroTo
             Vector2 pos = Vector2.zero;
             for (int i = m_wayPointPlanner.Solution.Count - 1; i >= 0; i--)
             {
-                var v3 = m_wayPointWorld.m_pointInfo[m_wayPointPlanner.Solution[i].Index].pos;
-                pos.x = v3.x;
-                pos.y = v3.z;
+                var pointPos = m_wayPointWorld.m_pointInfo[m_wayPointPlanner.Solution[i].Index].pos;
+                pos.x = pointPos.x;
+                pos.y = pointPos.z;
                 // Each waypoint must be straight-line reachable from the point appended before it;
                 // the first failure returns NoPath and leaves the waypoints already added in the
                 // list.
