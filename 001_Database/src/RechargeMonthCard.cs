@@ -319,9 +319,9 @@ m_get.parent.FindChild("Geted").gameObject.SetActive(!_getable);
         m_buy.gameObject.SetActive(_getable);
         // SetButton runs after the visibility toggles above and can reset the Get and Geted
         // visibility again.
-        foreach(var trans2 in new Transform[]{m_get,m_buy})
+        foreach(var button in new Transform[]{m_get,m_buy})
         {
-            trans = trans2;
+            trans = button;
             SetButton(trans,m_daysPerLevel,remainday);
         }
     }

@@ -31,10 +31,10 @@ namespace Selrifen.Core.Framework
 			List<IPAddress> list = new List<IPAddress>();
 			for (int i = 0; i < array.Length; i++)
 			{
-				string text2 = array[i];
-				if (!string.IsNullOrEmpty(text2.Trim()))
+				string token = array[i];
+				if (!string.IsNullOrEmpty(token.Trim()))
 				{
-					switch (text2)
+					switch (token)
 					{
 					case "ipv6":
 						af = AddressFamily.InterNetworkV6;
@@ -45,7 +45,7 @@ namespace Selrifen.Core.Framework
 					}
 					// Any token that is neither a family marker nor a valid address makes
 					// IPAddress.Parse throw.
-					list.Add(IPAddress.Parse(text2));
+					list.Add(IPAddress.Parse(token));
 				}
 			}
 			return list.ToArray();
