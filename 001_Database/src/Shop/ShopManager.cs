@@ -56,8 +56,8 @@ namespace Shop
                 if (this.m_buyResps.ContainsKey(info.m_db_id))
                 {
                     Dictionary<uint, OnBuyMallResponce> dictionary;
-                    uint num2;
-                    (dictionary = this.m_buyResps)[num2 = info.m_db_id] = (OnBuyMallResponce) Delegate.Combine(dictionary[num2], responce);
+                    uint dbId;
+                    (dictionary = this.m_buyResps)[dbId = info.m_db_id] = (OnBuyMallResponce) Delegate.Combine(dictionary[dbId], responce);
                 }
                 else
                 {
@@ -75,11 +75,11 @@ namespace Shop
                 {
                     if (storeType == 1)
                     {
-                        List<LookInfoItem> list2 = msg.m_item_list;
-                        if (((NPCShop.Instance.m_npcCode != 0f) && (NPCShop.Instance.m_npcId != 0)) && (list2 != null))
+                        List<LookInfoItem> list = msg.m_item_list;
+                        if (((NPCShop.Instance.m_npcCode != 0f) && (NPCShop.Instance.m_npcId != 0)) && (list != null))
                         {
                             // Only ordered here. Store type 1 never opens a panel.
-                            list2.Sort(delegate (LookInfoItem x, LookInfoItem y) {
+                            list.Sort(delegate (LookInfoItem x, LookInfoItem y) {
                                 return (int) (x.m_sortid - y.m_sortid);
                             });
                         }
@@ -113,10 +113,10 @@ namespace Shop
                             return (int) (x.m_sortid - y.m_sortid);
                         });
                         NPCShopContainerPanel.Open();
-                        NPCShopContainerPanel panel2 = UIManager.Instance.FindUISceneByType<NPCShopContainerPanel>(false);
-                        if (panel2 != null)
+                        NPCShopContainerPanel shopPanel = UIManager.Instance.FindUISceneByType<NPCShopContainerPanel>(false);
+                        if (shopPanel != null)
                         {
-                            panel2.SetNpcShopPanelParams(NPCShop.Instance.m_npcId, NPCShop.Instance.m_npcCode, list);
+                            shopPanel.SetNpcShopPanelParams(NPCShop.Instance.m_npcId, NPCShop.Instance.m_npcCode, list);
                         }
                     }
                 }
@@ -254,37 +254,37 @@ namespace Shop
         {
             if (list != null)
             {
-                int num2;
+                int i;
                 if (this.m_goodsList == null)
                 {
                     this.m_goodsList = list;
-                    num2 = 0;
-                    while (num2 < this.m_goodsList.Count)
+                    i = 0;
+                    while (i < this.m_goodsList.Count)
                     {
-                        MallInfo info = this.m_goodsList[num2];
+                        MallInfo info = this.m_goodsList[i];
                         if (info.m_lefttime > 0)
                         {
                             info.m_lefttime = ((int) Time.unscaledTime) + info.m_lefttime;
                         }
-                        num2++;
+                        i++;
                     }
                 }
                 else
                 {
-                    int num;
-                    for (num2 = 0; num2 < list.Count; num2++)
+                    int j;
+                    for (i = 0; i < list.Count; i++)
                     {
-                        MallInfo item = list[num2];
-                        for (num = 0; num < this.m_goodsList.Count; num++)
+                        MallInfo item = list[i];
+                        for (j = 0; j < this.m_goodsList.Count; j++)
                         {
-                            if (item.m_db_id == this.m_goodsList[num].m_db_id)
+                            if (item.m_db_id == this.m_goodsList[j].m_db_id)
                             {
-                                this.m_goodsList[num] = item;
+                                this.m_goodsList[j] = item;
                                 break;
                             }
                         }
                         // The inner loop ran to the end without a match, so the item is new.
-                        if (num >= this.m_goodsList.Count)
+                        if (j >= this.m_goodsList.Count)
                         {
                             this.m_goodsList.Add(item);
                         }
@@ -344,9 +344,9 @@ namespace Shop
             }
             else
             {
-                U2GS_MallInfo info2 = new U2GS_MallInfo();
-                info2.m_seed = this.Seed;
-                Networker.Instance.SendMessage(info2);
+                U2GS_MallInfo message = new U2GS_MallInfo();
+                message.m_seed = this.Seed;
+                Networker.Instance.SendMessage(message);
             }
             // The request is sent before the callback is stored. Callbacks for the same type are
             // chained and fire together on the next list.
