@@ -560,7 +560,7 @@ public class DatePushBoxPanel : UIScene
         m_beginTime.gameObject.SetActive(m_beginCountDown > 0);
         // With no start countdown the game begins at once; otherwise Update counts down one per
         // second and then sets m_isBegin.
-        m_isBegin = m_beginCountDown > 0 ? false : true;
+        m_isBegin = m_beginCountDown <= 0;
 
         // The main panel timer covers the start countdown plus the play time, e.g. 3 + 120 shows
         // 123 seconds.

@@ -404,7 +404,7 @@ public partial class LoginLogic : Singleton<LoginLogic>
             string resultInformation = string.Empty;
             // Any non-empty localized server message counts as an error at first; the switch below
             // sets it again for every result code.
-            bool hasErrOccurs = (string.IsNullOrEmpty(serverMsg) ? false : true);
+            bool hasErrOccurs = !string.IsNullOrEmpty(serverMsg);
            
             Singleton<LoginLogic>.Instance.loginInfo.accountID = value.m_accountID;
             Singleton<LoginLogic>.Instance.loginInfo.identity = value.m_identity;
