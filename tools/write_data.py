@@ -9,7 +9,8 @@
 
 Each may have parts beside it (config.<part>.txt, _LocaleText.<part>.txt), read after it in name
 order: the rows of a table named in several files are joined (its column types must be the same),
-and a string id given twice must have the same text.
+and a string id given twice must have the same text. The parts of config, maps and ErrorCode,
+whose rows follow that order, begin with a two-digit number (config.04-world.txt) that keeps it.
 
 Layouts are those read by ConfigManager.LoadCfgBinary with the Cfg*.FillBinary/ReadRow readers,
 and by Dataset.LoadStringBank, with ByteArray's primitives (little-endian int32/float32; a string is
