@@ -1,4 +1,4 @@
-// Game server stand-in, issue 24: the activities of part one (jobs 53 to 63). The daily hub's open
+// Game server stand-in: the activities of part one (jobs 53 to 63). The daily hub's open
 // states, counters, activeness and action points; dungeons, bosses, the ladder arena, duels, the
 // cross-server arena, the king war, the battle royale, the bike race, the dark land and the
 // disordered world, each answered with the reply its panel binds, from the role's state and the
@@ -675,7 +675,7 @@ namespace GameServer.Handlers
         /// <summary>The stand-in's role that duels (its entity code is any the client names that no session has).</summary>
         const string DuelName = "Sparring partner";
 
-        /// <summary>A duel refused by one of the stand-in's roles (ErrorCode.issue37).</summary>
+        /// <summary>A duel refused by one of the stand-in's roles (ErrorCode.08-duel).</summary>
         const uint DuelRefused = 3701;
 
         /// <summary>A role of the stand-in's world by its id (a player's entity code on the map), or null.</summary>

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 25: activities part two. The trials tower (floors, progress, a floor
+// Game server stand-in: activities part two. The trials tower (floors, progress, a floor
 // begun and won, sweeps, first-kill rewards), the escort convoy, the all-people quiz, the square dance,
 // the floating-stone clues, the rift and palace, the monster handbook, treasure maps, the sky city's
 // guard timer and the special events. Only the replies the panels need: a floor is won when the
@@ -18,7 +18,7 @@ namespace GameServer
         public uint trialClears;
         public uint trialCoins;
         public int trialDay;
-        /// <summary>The map the role left for the tower (0: not in the tower; leaving it is issue 24's U2GS_LeaveCopyMap).</summary>
+        /// <summary>The map the role left for the tower (0: not in the tower; leaving it is ActivitiesOne.cs's U2GS_LeaveCopyMap).</summary>
         public uint trialReturnMap;
         /// <summary>Escorts done today, alone and as a team; the map left for the escort road (job 65).</summary>
         public uint escortsSolo;
@@ -351,7 +351,7 @@ namespace GameServer.Handlers
                 },
                 m_listRewardCfg = WordRewards(),
             });
-            // The words go into the role's one bag (issue 18's goods), so a resent bag keeps them.
+            // The words go into the role's one bag (the goods of GrowthOne.cs), so a resent bag keeps them.
             foreach (KeyValuePair<uint, uint> word in new List<KeyValuePair<uint, uint>>(s.role.words))
             {
                 if (word.Value == 0) continue;
@@ -469,7 +469,7 @@ namespace GameServer.Handlers
             new EscortTeam { m_roleID = 9201, m_sequenceNumber = 1, m_cur_RobNumber = 1, m_max_RobNumber = 3, m_roleName = "Lina" },
             new EscortTeam { m_roleID = 9202, m_sequenceNumber = 2, m_cur_RobNumber = 3, m_max_RobNumber = 3, m_roleName = "Oskar" },
         };
-        /// <summary>The error of a convoy robbed as often as it may be (ErrorCode.issue25.txt).</summary>
+        /// <summary>The error of a convoy robbed as often as it may be (ErrorCode.03-activitiestwo.txt).</summary>
         const uint ConvoyRobbedOut = 2521;
 
         void StartEscort(Session s, ushort type)

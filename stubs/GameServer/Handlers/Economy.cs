@@ -1,10 +1,10 @@
-// Game server stand-in, issue 23: the economy jobs. The mall and the mysterious shop (goods from the
+// Game server stand-in: the economy jobs. The mall and the mysterious shop (goods from the
 // mall and mysterious_shop tables), NPC shops and the carry-store (npcstore), the player market (in
 // memory, seeded with the settings' "economy" listings; selling needs the membership card a new role
 // starts with), top-up (diamonds only for an order the platform stand-in reports paid), the monthly
 // card and charge rewards, the lucky-coin draw, the treasure house and the star-moon box. A new role's
 // money, lucky coins and card come from the settings' "economy" section; refusals are error codes of
-// Data/Source/ErrorCode.issue23.txt, which the client shows.
+// Data/Source/ErrorCode.02-economy.txt, which the client shows.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -107,7 +107,7 @@ namespace GameServer.Handlers
             });
             server.On<U2GS_ItemBuyRequest2>((s, msg) =>
             {
-                // The growth fund (issue 26) gives no item: its gifts open.
+                // The growth fund (WelfareMore.cs) gives no item: its gifts open.
                 bool fund = WelfareMoreJobs.IsGrowthFund(msg.m_db_id);
                 uint bought = BuyMall(s, msg.m_db_id, msg.m_itemnum, msg.m_moneytype, !fund);
                 if (fund && bought > 0) WelfareMoreJobs.FundBought(s);
@@ -406,7 +406,7 @@ namespace GameServer.Handlers
                             m_id = (uint)b["id"], m_platformItemID = "local/" + b["item"] + "/" + b["item"], m_name = b["name"].ToString(), m_des = string.Empty,
                             m_pic = string.Empty, m_activityType = RechargeMoney, m_claimNum = 1, m_rewardCoinType = (byte)WealthType.Diamond, m_rewardCoinNum = (uint)b["bonus"],
                         });
-                // The operation activities' tiers (issue 26's welfare file) beside them.
+                // The operation activities' tiers (Welfare.cs) beside them.
                 list.AddRange(WelfareJobs.Businesses(server, msg.m_activityType));
                 s.Send(new GS2U_BusinessInfo { m_lists = list });
                 s.Send(msg.m_activityType == RechargeMoney ? RechargeClaims(server, s.role) : WelfareJobs.BusinessPlayerInfo(s, msg.m_activityType));
@@ -636,7 +636,7 @@ namespace GameServer.Handlers
             return true;
         }
 
-        /// <summary>Tells the client the role has too little of that money (error 2302 to 2304 of ErrorCode.issue23); false.</summary>
+        /// <summary>Tells the client the role has too little of that money (error 2302 to 2304 of ErrorCode.02-economy); false.</summary>
         static bool Short(Session s, WealthType type)
         {
             Error(s, type == WealthType.Diamond ? 2302u : type == WealthType.BindDiamond ? 2303u : 2304u);
@@ -657,7 +657,7 @@ namespace GameServer.Handlers
             s.Send(new GS2U_InitSlot { m_slots = slots });
         }
 
-        /// <summary>Puts the items in the role's one bag (issue 18's goods: on the stack of the same item, if any) and tells the client.</summary>
+        /// <summary>Puts the items in the role's one bag (the goods of GrowthOne.cs: on the stack of the same item, if any) and tells the client.</summary>
         internal static void Give(Session s, uint itemId, uint count)
         {
             GrowthOneJobs.Give(s, itemId, (int)count);

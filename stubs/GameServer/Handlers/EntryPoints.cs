@@ -1,4 +1,4 @@
-// Game server stand-in, issue 27: the entry points. GMPanel's commands (world chat beginning with
+// Game server stand-in: the entry points. GMPanel's commands (world chat beginning with
 // '&'): &additem <item> <count> puts goods in the bag, &addcoin <type> <amount> adds money (the
 // panel's types count from 1: 1 gold, 2 bound gold, 3 diamonds, 6 bound diamonds). &cinema <animation>
 // starts a cutscene (a copy map's schedule would); the client's word that it is over is kept on the role.

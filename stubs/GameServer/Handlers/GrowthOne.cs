@@ -1,4 +1,4 @@
-// Game server stand-in, issue 18: character growth, part one. The role's skills and skill slots,
+// Game server stand-in: character growth, part one. The role's skills and skill slots,
 // the bag and the warehouse (use, wear, sort, move, sell, lock, new slots), the character sheet's
 // properties, and the equipment's growth: strengthen, refine, star up, recast, wash, gems, resolve,
 // exchange and craft, and the god weapon. Costs come from the config tables the client reads.
@@ -58,7 +58,7 @@ namespace GameServer.Handlers
         const byte Parts = 8;
         static readonly Random s_Random = new Random();
 
-        // What a new role starts with: items (id, count) and equipment (id, worn); their rows are in config.issue18.txt.
+        // What a new role starts with: items (id, count) and equipment (id, worn); their rows are in config.05-growthone.txt.
         static readonly uint[][] s_StartItems =
         {
             new uint[] { 18001, 5 }, new uint[] { 18002, 1 }, new uint[] { 18003, 3 }, new uint[] { 18011, 5 }, new uint[] { 18012, 3 },

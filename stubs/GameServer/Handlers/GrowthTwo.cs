@@ -1,4 +1,4 @@
-// Game server stand-in, issue 19: character growth, part two (jobs 22 to 30). Wings (raise with
+// Game server stand-in: character growth, part two (jobs 22 to 30). Wings (raise with
 // feathers, one touch, the wing shown), runes, the goddesses, the class change, titles, achievements
 // and badges, life skills and VIP rewards: each request gets the reply the client's handler binds,
 // with values from the request, the role's state below and the config tables. The goods these jobs
@@ -599,7 +599,7 @@ namespace GameServer.Handlers
         static void ClassAndVip(Server server)
         {
             // A class change: a career of the next stage of the role's line, at the level it needs
-            // (below it, error 1901 of ErrorCode.issue19: transfer_level_unenough); the new class's gift.
+            // (below it, error 1901 of ErrorCode.01-growthtwo: transfer_level_unenough); the new class's gift.
             server.On<U2GS_ChangeCarrer>((s, msg) =>
             {
                 Cfgplayer_desc next = Cfgplayer_desc.Get((int)msg.m_newCareer);

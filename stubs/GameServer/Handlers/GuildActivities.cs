@@ -1,4 +1,4 @@
-// Game server stand-in, issue 36: the guild's activities from the guild panel (job 42), a part of the
+// Game server stand-in: the guild's activities from the guild panel (job 42), a part of the
 // guild's own answers (SocialOne.cs): the guild battle's sign-up, paid from the guild's funds; the
 // members' wishes (prayers) and loop task requests (donations), given to from the bag for the giver's
 // contribution and the guild's funds; the goddess blessing (a few a day, paid in money, for
@@ -50,7 +50,7 @@ namespace GameServer.Handlers
             public uint blessSchedule;
         }
 
-        // Refusals (ErrorCode.issue36): signed up to the battle already, too few guild funds, too little contribution.
+        // Refusals (ErrorCode.07-guildactivities): signed up to the battle already, too few guild funds, too little contribution.
         const uint BattleApplied = 3601, ShortOfFunds = 3602, ShortOfContribution = 3603;
         // The client's own refusal of a blessing with none left today (GuildGodPanel).
         const uint NoBlessingLeft = 7133;

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 20 (the home, more): the furniture a new role owns, so that its home
+// Game server stand-in (the home, more): the furniture a new role owns, so that its home
 // can be decorated through the client's build panel (BuildRoomPanel); the layout's save and a
 // piece's removal are answered in Companions.cs.
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Game server stand-in, issue 20 job 32: the pet PvE stages and the pet PvP cities (PetActivityPanel).
-// The role's stages won, stamina and the two formations, sent at world entry; a battle (issue 34) is
+// Game server stand-in, job 32: the pet PvE stages and the pet PvP cities (PetActivityPanel).
+// The role's stages won, stamina and the two formations, sent at world entry; a battle is
 // played round by round from the pets' and monsters' rows and sent as the client's round battle:
 // the fighters, then its reports as the client asks for them, then its result.
 using System;
@@ -31,7 +31,7 @@ namespace GameServer.Handlers
         const int PvePowerMax = 100;
         // A pet's power when its record carries none.
         const int PetPowerPlain = 200;
-        // A battle without a pet in the formation (ErrorCode.issue34.txt).
+        // A battle without a pet in the formation (ErrorCode.05-petbattle.txt).
         const uint ErrorNoPet = 3401;
 
         /// <summary>A pet (type 1) or monster (type 2) in a battle: camp 1 the role's pets, camp 0 the other side.</summary>

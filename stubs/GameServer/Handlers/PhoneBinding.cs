@@ -1,4 +1,4 @@
-// Game server stand-in, issue 26 job 74: the welfare panel's phone binding. SmsService stands in for the
+// Game server stand-in, job 74: the welfare panel's phone binding. SmsService stands in for the
 // platform's sign-in service at the address the platform's EveData names ("auth"): MobileBind posts the
 // number to its "send", and it answers with a verify id; it sends no SMS, the code it made stays readable
 // here (SmsService.Sent). At world entry the switch that shows the page (1673603, Hide_MobileBind), and the
@@ -82,7 +82,7 @@ namespace GameServer.Handlers
     {
         const uint MobileBindSwitch = 1673603;
         const byte MobileBindSlot = 8, Check = 0, Checked = 1, UnCheck = 2;
-        // Server error code (ErrorCode.phone.txt): a wrong verification code.
+        // Server error code (ErrorCode.10-phone.txt): a wrong verification code.
         const uint ErrWrongCode = 2611;
 
         public void Register(Server server)

@@ -1,5 +1,5 @@
-// Game server stand-in, the leftovers of issues 25 and 17: the chaos field (the herald NPC's daily
-// enter sends the battle request; the role is taken into the field's map, left as issue 24's
+// Game server stand-in, the leftovers of activities part two and of the world jobs: the chaos field (the herald NPC's daily
+// enter sends the battle request; the role is taken into the field's map, left as ActivitiesOne.cs's
 // copies are left), and the guild's loop task (guild affairs).
 // Accepting it hands out a loop task of the table (another one after a task given up) and opens
 // its state; giving it up drops it and marks it given up. The loop tasks are the task rows of

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 16: the session jobs. The login server's sign-in and line list, the
+// Game server stand-in: the session jobs. The login server's sign-in and line list, the
 // game server's login, the role list, creating, renaming and deleting roles, entering the world
 // with the state the main panel reads, the heartbeat and the line change; the in-game notice.
 using System;

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 21: the social jobs, part one. Chat on the world, team, guild and
+// Game server stand-in: the social jobs, part one. Chat on the world, team, guild and
 // private channels (and GM commands, world chat beginning with '&'), voice messages kept by the
 // server in chunks, friends (lists, search, applications, blacklist, gifts, nearby players, friend
 // chat), the ID card and its head picture, mail, teams and guilds. The other players are roles the
@@ -705,7 +705,7 @@ namespace GameServer.Handlers
                 Role r = RoleById(msg.m_id);
                 if (r != null) s.Send(Card(r));
             });
-            // The inspect panel's card page (issue 26's report a player) asks for it too.
+            // The inspect panel's card page (the player report of Welfare.cs) asks for it too.
             CardOf = Card;
             // Each edit is kept and comes back as it was sent.
             server.On<U2GS2U_IdentityEditAge>((s, msg) => { s.role.card.age = msg.m_idi_age; s.Send(msg); });

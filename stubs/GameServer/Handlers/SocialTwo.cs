@@ -1,4 +1,4 @@
-// Game server stand-in, issue 22: social part two. Rankings and the roles they list, red envelopes,
+// Game server stand-in: social part two. Rankings and the roles they list, red envelopes,
 // marriage (the proposal answered as the friend would), inspecting another role, the dating games of
 // the underground city and the guild boss. The other players are roles the stand-in keeps in its world
 // under an account of its own, seeded from the settings' "socialTwo" section; they never act by
@@ -542,7 +542,7 @@ namespace GameServer.Handlers
             {
                 Role r = RoleById(msg.m_roleID);
                 if (r == null) return;
-                // The card page: the role's ID card (issue 26: its report button).
+                // The card page: the role's ID card (its report button: Welfare.cs).
                 if (msg.m_view_type == (byte)CheckOtherType.Card)
                 {
                     s.Send(SocialOneJobs.CardOf(r));

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 26's rest: the growth gifts (the welfare panel's page: the fund is
+// Game server stand-in, the rest of welfare: the growth gifts (the welfare panel's page: the fund is
 // bought as the mall's menu-7 good, then each Cfgkoreangift gift of a level reached is claimed
 // once for its diamonds) and the cash gift packs (OperationActivity's CashGiftBag and
 // OnlinePromotion tiers of the settings' "welfare.business", sent at world entry) and the group

@@ -1,4 +1,4 @@
-// Game server stand-in, issue 17: the world and combat jobs. Moving (the position the client reports
+// Game server stand-in: the world and combat jobs. Moving (the position the client reports
 // is kept), teleporting to another map (its minimum level checked), the world's objects near the
 // player at world entry (a monster, the start map's NPCs, a collection object), skills hitting the
 // monster with the damage of the skill's row (a killed one gives its drop rows), the player killed
