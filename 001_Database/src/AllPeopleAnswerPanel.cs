@@ -246,11 +246,10 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		{
 			seconds -= 1uL;
 		}
-		string str = (hours >= 10uL) ? hours.ToString() : ("0" + hours);
-		string str2 = (minutes >= 10uL) ? minutes.ToString() : ("0" + minutes);
-		string str3 = (seconds >= 10uL) ? seconds.ToString() : ("0" + seconds);
-		string str4 = "{0}:{1}:{2}";
-		textCountdown.text = titleName + string.Format(str4, str, str2, str3);
+		string hoursText = (hours >= 10uL) ? hours.ToString() : ("0" + hours);
+		string minutesText = (minutes >= 10uL) ? minutes.ToString() : ("0" + minutes);
+		string secondsText = (seconds >= 10uL) ? seconds.ToString() : ("0" + seconds);
+		textCountdown.text = titleName + string.Format("{0}:{1}:{2}", hoursText, minutesText, secondsText);
 		if (time <= 0uL)
 		{
 			textCountdown.text = "";
@@ -534,88 +533,88 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		{
 			GameObject gameObject = NGUITools.AddChild(this.m_rewardListGrid.gameObject, this.m_rewardTmp);
 			gameObject.gameObject.SetActive(true);
-			UILabel component = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
-			UISprite component2 = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
-			UILabel component3 = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
-			UILabel component4 = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
-			UILabel component5 = gameObject.transform.FindChild("Item").GetComponent<UILabel>();
-			component3.text = list[j].m_name.ToString();
-			component4.text = list[j].m_value.ToString();
+			UILabel rankLabel = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
+			UISprite rankSprite = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
+			UILabel nameLabel = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
+			UILabel scoreLabel = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
+			UILabel itemLabel = gameObject.transform.FindChild("Item").GetComponent<UILabel>();
+			nameLabel.text = list[j].m_name.ToString();
+			scoreLabel.text = list[j].m_value.ToString();
 			if (j < 3)
 			{
-				component2.gameObject.SetActive(true);
-				component.gameObject.SetActive(false);
-				component2.spriteName = "Rank_0_" + j.ToString();
+				rankSprite.gameObject.SetActive(true);
+				rankLabel.gameObject.SetActive(false);
+				rankSprite.spriteName = "Rank_0_" + j.ToString();
 			}
 			else
 			{
-				component2.gameObject.SetActive(false);
-				component.gameObject.SetActive(true);
-				component.text = (j + 1).ToString();
+				rankSprite.gameObject.SetActive(false);
+				rankLabel.gameObject.SetActive(true);
+				rankLabel.text = (j + 1).ToString();
 			}
 			Cfgitem cfgitem;
 			if (j >= this.m_cfgGlobalAward[0][0] - 1 && j < this.m_cfgGlobalAward[0][1] - 1)
 			{
 				cfgitem = Cfgitem.Get(this.m_cfgGlobalAward[0][2]);
-				component5.text = cfgitem.name;
-				component5.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
+				itemLabel.text = cfgitem.name;
+				itemLabel.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
 			}
 			else if (j >= this.m_cfgGlobalAward[1][0] - 1 && j < this.m_cfgGlobalAward[1][1] - 1)
 			{
 				cfgitem = Cfgitem.Get(this.m_cfgGlobalAward[1][2]);
-				component5.text = cfgitem.name;
-				component5.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
+				itemLabel.text = cfgitem.name;
+				itemLabel.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
 			}
 			else if (j >= this.m_cfgGlobalAward[2][0] - 1 && j < this.m_cfgGlobalAward[2][1] - 1)
 			{
 				cfgitem = Cfgitem.Get(this.m_cfgGlobalAward[2][2]);
-				component5.text = cfgitem.name;
-				component5.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
+				itemLabel.text = cfgitem.name;
+				itemLabel.color = GoodsValue.GetTipsNameColor(cfgitem.quality);
 			}
 			else
 			{
-				component5.gameObject.SetActive(false);
+				itemLabel.gameObject.SetActive(false);
 			}
 		}
 		this.m_rewardListGrid.Reposition();
 		this.m_rewardMeTmp.transform.FindChild("Name").GetComponent<UILabel>().text = this.m_localPlayer.props.GetBaseProp<string>(RolebaseAttribute.Name);
 		this.m_rewardMeTmp.transform.FindChild("Score").GetComponent<UILabel>().text = Singleton<PeopleAnswerManager>.Instance.m_meRank.m_scroe.ToString();
-		UILabel component6 = this.m_rewardMeTmp.transform.FindChild("Rank").GetComponent<UILabel>();
-		UILabel component7 = this.m_rewardMeTmp.transform.FindChild("Item").GetComponent<UILabel>();
-		UISprite component8 = this.m_rewardMeTmp.transform.FindChild("RankSprite").GetComponent<UISprite>();
+		UILabel myRankLabel = this.m_rewardMeTmp.transform.FindChild("Rank").GetComponent<UILabel>();
+		UILabel myItemLabel = this.m_rewardMeTmp.transform.FindChild("Item").GetComponent<UILabel>();
+		UISprite myRankSprite = this.m_rewardMeTmp.transform.FindChild("RankSprite").GetComponent<UISprite>();
 		if (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank <= 3)
 		{
-			component8.gameObject.SetActive(true);
-			component6.gameObject.SetActive(false);
-			component8.spriteName = "Rank_0_" + (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank - 1).ToString();
+			myRankSprite.gameObject.SetActive(true);
+			myRankLabel.gameObject.SetActive(false);
+			myRankSprite.spriteName = "Rank_0_" + (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank - 1).ToString();
 		}
 		else
 		{
-			component8.gameObject.SetActive(false);
-			component6.gameObject.SetActive(true);
-			component6.text = Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank.ToString();
+			myRankSprite.gameObject.SetActive(false);
+			myRankLabel.gameObject.SetActive(true);
+			myRankLabel.text = Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank.ToString();
 		}
 		if (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank >= this.m_cfgGlobalAward[0][0] && Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank < this.m_cfgGlobalAward[0][1])
 		{
-			Cfgitem cfgitem2 = Cfgitem.Get(this.m_cfgGlobalAward[0][2]);
-			component7.text = cfgitem2.name;
-			component7.color = GoodsValue.GetTipsNameColor(cfgitem2.quality);
+			Cfgitem myAwardItem = Cfgitem.Get(this.m_cfgGlobalAward[0][2]);
+			myItemLabel.text = myAwardItem.name;
+			myItemLabel.color = GoodsValue.GetTipsNameColor(myAwardItem.quality);
 		}
 		else if (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank >= this.m_cfgGlobalAward[1][0] && Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank < this.m_cfgGlobalAward[1][1])
 		{
-			Cfgitem cfgitem2 = Cfgitem.Get(this.m_cfgGlobalAward[1][2]);
-			component7.text = cfgitem2.name;
-			component7.color = GoodsValue.GetTipsNameColor(cfgitem2.quality);
+			Cfgitem myAwardItem = Cfgitem.Get(this.m_cfgGlobalAward[1][2]);
+			myItemLabel.text = myAwardItem.name;
+			myItemLabel.color = GoodsValue.GetTipsNameColor(myAwardItem.quality);
 		}
 		else if (Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank >= this.m_cfgGlobalAward[2][0] && Singleton<PeopleAnswerManager>.Instance.m_meRank.m_rank < this.m_cfgGlobalAward[2][1])
 		{
-			Cfgitem cfgitem2 = Cfgitem.Get(this.m_cfgGlobalAward[2][2]);
-			component7.text = cfgitem2.name;
-			component7.color = GoodsValue.GetTipsNameColor(cfgitem2.quality);
+			Cfgitem myAwardItem = Cfgitem.Get(this.m_cfgGlobalAward[2][2]);
+			myItemLabel.text = myAwardItem.name;
+			myItemLabel.color = GoodsValue.GetTipsNameColor(myAwardItem.quality);
 		}
 		else
 		{
-			component7.gameObject.SetActive(false);
+			myItemLabel.gameObject.SetActive(false);
 		}
 	}
 
@@ -666,13 +665,13 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		}
 		PlayerCareer.SetHeadIcon(answer.m_answer.m_race, answer.m_answer.m_sex, (int)answer.m_answer.m_career, answer.m_answer.m_head, transform.Find("headIcon").GetComponent<UISprite>());
 		transform.Find("lv").GetComponent<UILabel>().text = answer.m_answer.m_level.ToString();
-		UILabel component = transform.Find("chat").GetComponent<UILabel>();
-		GameObject gameObject = transform.Find("Award").gameObject;
-		UILabel component2 = transform.Find("name").GetComponent<UILabel>();
-		GameObject gameObject2 = transform.Find("headBg").gameObject;
-		UILabel component3 = transform.Find("time").GetComponent<UILabel>();
-		GameObject gameObject3 = transform.Find("Voice").gameObject;
-		UIEventListener.Get(gameObject2).onClick += delegate(GameObject go)
+		UILabel chatLabel = transform.Find("chat").GetComponent<UILabel>();
+		GameObject awardObj = transform.Find("Award").gameObject;
+		UILabel nameLabel = transform.Find("name").GetComponent<UILabel>();
+		GameObject headBgObj = transform.Find("headBg").gameObject;
+		UILabel timeLabel = transform.Find("time").GetComponent<UILabel>();
+		GameObject voiceObj = transform.Find("Voice").gameObject;
+		UIEventListener.Get(headBgObj).onClick += delegate(GameObject go)
 		{
 			if (isme)
 			{
@@ -681,46 +680,46 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 			}
 			Singleton<FriendsManager>.Instance.ReqestFriendForLook(answer.m_answer.m_roleID);
 		};
-		UIEventListener.Get(gameObject3).parameter = voiceAnswer;
-		UIEventListener.Get(gameObject3).onClick += new UIEventListener.VoidDelegate(this.OnClickVioceBtn);
-		component3.text = answer.m_time.ToString("HH:mm:ss");
-		component2.text = answer.m_answer.m_roleName;
-		component.text = answer.m_answer.m_answers;
+		UIEventListener.Get(voiceObj).parameter = voiceAnswer;
+		UIEventListener.Get(voiceObj).onClick += new UIEventListener.VoidDelegate(this.OnClickVioceBtn);
+		timeLabel.text = answer.m_time.ToString("HH:mm:ss");
+		nameLabel.text = answer.m_answer.m_roleName;
+		chatLabel.text = answer.m_answer.m_answers;
 		if (answer.m_answer.m_isVoice)
 		{
-			component.gameObject.SetActive(false);
-			gameObject3.gameObject.SetActive(true);
+			chatLabel.gameObject.SetActive(false);
+			voiceObj.gameObject.SetActive(true);
 		}
 		else
 		{
-			component.gameObject.SetActive(true);
-			gameObject3.gameObject.SetActive(false);
+			chatLabel.gameObject.SetActive(true);
+			voiceObj.gameObject.SetActive(false);
 		}
-		gameObject.SetActive(answer.m_answer.m_isright);
+		awardObj.SetActive(answer.m_answer.m_isright);
 		if (answer.m_answer.m_isright)
 		{
-			UILabel component4 = transform.Find("Award/Answer").GetComponent<UILabel>();
-			UILabel component5 = transform.Find("Award/Award").GetComponent<UILabel>();
-			UISprite component6 = transform.Find("Award/AnswerBg").GetComponent<UISprite>();
-			component4.text = string.Format(TextManager.GetText_S(TextDef.common_Arena_RankShow), answer.m_answer.m_isFirstAnser);
+			UILabel answerRankLabel = transform.Find("Award/Answer").GetComponent<UILabel>();
+			UILabel awardLabel = transform.Find("Award/Award").GetComponent<UILabel>();
+			UISprite answerBg = transform.Find("Award/AnswerBg").GetComponent<UISprite>();
+			answerRankLabel.text = string.Format(TextManager.GetText_S(TextDef.common_Arena_RankShow), answer.m_answer.m_isFirstAnser);
 			float num = 0f;
 			if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[0][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[0][1])
 			{
 				num = this.m_cfgGlobalTiem[0][2];
-				component6.spriteName = "Bg_Answer_0";
+				answerBg.spriteName = "Bg_Answer_0";
 			}
 			else if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[1][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[1][1])
 			{
 				num = this.m_cfgGlobalTiem[1][2];
-				component6.spriteName = "Bg_Answer_1";
+				answerBg.spriteName = "Bg_Answer_1";
 			}
 			else if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[2][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[2][1])
 			{
 				num = this.m_cfgGlobalTiem[2][2];
-				component6.spriteName = "Bg_Answer_2";
+				answerBg.spriteName = "Bg_Answer_2";
 			}
 			Cfgallplayerquestion cfgallplayerquestion = Cfgallplayerquestion.Get((int)Singleton<PeopleAnswerManager>.Instance.m_questionID);
-			component5.text = string.Format("{0}倍:{1}", num, cfgallplayerquestion.reward_client[0][1] * num);
+			awardLabel.text = string.Format("{0}倍:{1}", num, cfgallplayerquestion.reward_client[0][1] * num);
 		}
 		if (isme && answer.m_answer.m_isright)
 		{
@@ -734,15 +733,15 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		}
 		if (this.m_addFriendsList.Count > 50)
 		{
-			NewFriendChatPanel.ChatInfoTrans chatInfoTrans2 = this.m_addFriendsList[0];
-			UnityEngine.Object.DestroyImmediate(chatInfoTrans2.trans.gameObject);
-			this.m_addFriendsList.Remove(chatInfoTrans2);
+			NewFriendChatPanel.ChatInfoTrans oldestTrans = this.m_addFriendsList[0];
+			UnityEngine.Object.DestroyImmediate(oldestTrans.trans.gameObject);
+			this.m_addFriendsList.Remove(oldestTrans);
 		}
 		for (int i = 0; i < this.m_addFriendsList.Count; i++)
 		{
-			NewFriendChatPanel.ChatInfoTrans chatInfoTrans3 = this.m_addFriendsList[i];
-			bool flag = chatInfoTrans3.sendId == this.m_localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
-			chatInfoTrans3.trans.localPosition = new Vector3(((!flag) ? -((float)width) : ((float)width)) / 2f, (float)(-i * 120), 0f);
+			NewFriendChatPanel.ChatInfoTrans chatTrans = this.m_addFriendsList[i];
+			bool flag = chatTrans.sendId == this.m_localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
+			chatTrans.trans.localPosition = new Vector3(((!flag) ? -((float)width) : ((float)width)) / 2f, (float)(-i * 120), 0f);
 		}
 		this.m_needUpdateScroll = true;
 		base.StartCoroutine(this.SetScrollAmount(this.m_dragScrollView.scrollView));
@@ -819,24 +818,24 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 			}
 			gameObject.gameObject.SetActive(true);
 			this.m_rankTransList.Add(gameObject);
-			UILabel component = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
-			UISprite component2 = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
-			UILabel component3 = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
-			UILabel component4 = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
+			UILabel rankLabel = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
+			UISprite rankSprite = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
+			UILabel nameLabel = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
+			UILabel scoreLabel = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
 			if (j < 3)
 			{
-				component2.gameObject.SetActive(true);
-				component.gameObject.SetActive(false);
-				component2.spriteName = "Rank_0_" + j.ToString();
+				rankSprite.gameObject.SetActive(true);
+				rankLabel.gameObject.SetActive(false);
+				rankSprite.spriteName = "Rank_0_" + j.ToString();
 			}
 			else
 			{
-				component2.gameObject.SetActive(false);
-				component.gameObject.SetActive(true);
-				component.text = (j + 1).ToString();
+				rankSprite.gameObject.SetActive(false);
+				rankLabel.gameObject.SetActive(true);
+				rankLabel.text = (j + 1).ToString();
 			}
-			component3.text = list[j].m_name.ToString();
-			component4.text = list[j].m_value.ToString();
+			nameLabel.text = list[j].m_name.ToString();
+			scoreLabel.text = list[j].m_value.ToString();
 			gameObject.transform.localPosition = new Vector3(0f, (float)(-70 * j), 0f);
 		}
 	}
