@@ -346,20 +346,20 @@ public class BikeRacePanel : UIScene
 
 	private string GetTimeFormat2(int time, bool isShowHour = false)
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		GameTime.TransSecondsToTime(time, out num, out num2, out num3);
+		int hours = 0;
+		int minutes = 0;
+		int seconds = 0;
+		GameTime.TransSecondsToTime(time, out hours, out minutes, out seconds);
 		// Each part is padded to two digits, e.g. 125 s gives "02:05". The hour is dropped unless
 		// isShowHour is set.
-		string str = (num >= 10) ? num.ToString() : ("0" + num);
-		string str2 = (num2 >= 10) ? num2.ToString() : ("0" + num2);
-		string str3 = (num3 >= 10) ? num3.ToString() : ("0" + num3);
+		string hoursText = (hours >= 10) ? hours.ToString() : ("0" + hours);
+		string minutesText = (minutes >= 10) ? minutes.ToString() : ("0" + minutes);
+		string secondsText = (seconds >= 10) ? seconds.ToString() : ("0" + seconds);
 		if (!isShowHour)
 		{
-			return str2 + ":" + str3;
+			return minutesText + ":" + secondsText;
 		}
-		return str + ":" + str2 + ":" + str3;
+		return hoursText + ":" + minutesText + ":" + secondsText;
 	}
 
 	public void UpdateInfoPanel(GS2U_RaceMapState_Sync msg, bool _isFirstComplete = false)
@@ -526,17 +526,17 @@ public class BikeRacePanel : UIScene
 				// The member's role ID is stored on the row's listener so OnPicDownloadHandler can
 				// match a downloaded portrait back to its row.
 				UIEventListener.Get(transform.gameObject).parameter = crossRoleBase.m_id;
-				UISprite component = transform.Find("icon").GetComponent<UISprite>();
-				GameObject gameObject = transform.Find("rank").gameObject;
-				UILabel component2 = transform.Find("rank/value").GetComponent<UILabel>();
+				UISprite rankIcon = transform.Find("icon").GetComponent<UISprite>();
+				GameObject rankObj = transform.Find("rank").gameObject;
+				UILabel rankLabel = transform.Find("rank/value").GetComponent<UILabel>();
 				transform.Find("noRank").gameObject.SetActive(raceTeamEx.m_giveUpID != 0uL);
 				// Only the top three ranks use a medal sprite ("Rank_0_0" to "Rank_0_2"); from
 				// rank 4 on, the numeric label is shown instead. A team that gave up shows neither
 				// and gets the no-rank marker.
-				component.gameObject.SetActive(raceTeamEx.m_giveUpID == 0uL && i <= 3);
-				gameObject.SetActive(raceTeamEx.m_giveUpID == 0uL && i > 3);
-				component.spriteName = "Rank_0_" + (i - 1);
-				component2.text = i.ToString();
+				rankIcon.gameObject.SetActive(raceTeamEx.m_giveUpID == 0uL && i <= 3);
+				rankObj.SetActive(raceTeamEx.m_giveUpID == 0uL && i > 3);
+				rankIcon.spriteName = "Rank_0_" + (i - 1);
+				rankLabel.text = i.ToString();
 				transform.Find("name").GetComponent<UILabel>().text = crossRoleBase.m_name;
 				if (raceTeamEx.m_giveUpID > 0uL)
 				{
@@ -562,8 +562,8 @@ public class BikeRacePanel : UIScene
 					}
 					else
 					{
-						int time2 = (int)((raceTeamEx.m_sort.m_time - msg.m_timeBegin * 1000uL) / 1000uL);
-						this.resultMyTime.text = ((raceTeamEx.m_sort.m_laps < this.tottalLap) ? this.noCompleteStr : this.GetTimeFormat2(time2, false));
+						int myTime = (int)((raceTeamEx.m_sort.m_time - msg.m_timeBegin * 1000uL) / 1000uL);
+						this.resultMyTime.text = ((raceTeamEx.m_sort.m_laps < this.tottalLap) ? this.noCompleteStr : this.GetTimeFormat2(myTime, false));
 					}
 					this.resultMyNoRank.SetActive(raceTeamEx.m_giveUpID != 0uL);
 					this.resultMyRankIcon.gameObject.SetActive(raceTeamEx.m_giveUpID == 0uL && i <= 3);
