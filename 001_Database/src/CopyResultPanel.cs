@@ -720,9 +720,9 @@ public class CopyResultPanel : UIScene
         // The sum is cast to int, so totals above int.MaxValue wrap negative and sort last.
         hurtList.Sort((Network.Messages.CopyMapStatHurt a, Network.Messages.CopyMapStatHurt b) =>
          {
-            int num = (int)(a.m_playerHurt + a.m_petHurt);
-            int num2 = (int)(b.m_playerHurt + b.m_petHurt);
-            return num2.CompareTo(num);
+            int hurtA = (int)(a.m_playerHurt + a.m_petHurt);
+            int hurtB = (int)(b.m_playerHurt + b.m_petHurt);
+            return hurtB.CompareTo(hurtA);
         });
     }
 
@@ -782,11 +782,11 @@ public class CopyResultPanel : UIScene
                     if (hurt >= Mathf.Pow(10, 8))
                     {
                         hurtV = ((float)hurt / (float)Mathf.Pow(10, 8)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
-                        string[] num = hurtV.Split('.');
+                        string[] parts = hurtV.Split('.');
                         UIArrayTexture.StrAndChar[] ss = {
-                                new UIArrayTexture.StrAndChar(num[0], '1'),
+                                new UIArrayTexture.StrAndChar(parts[0], '1'),
                                 new UIArrayTexture.StrAndChar(":"),
-                                new UIArrayTexture.StrAndChar(num[1], '1'),
+                                new UIArrayTexture.StrAndChar(parts[1], '1'),
                                 new UIArrayTexture.StrAndChar("=")
                             };
                         myHurt.SetStrContent(Color.white, ss);
@@ -794,11 +794,11 @@ public class CopyResultPanel : UIScene
                     else if (hurt >= Mathf.Pow(10, 4))
                     {
                         hurtV = ((float)hurt / (float)Mathf.Pow(10, 4)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
-                        string[] num2 = hurtV.Split('.');
+                        string[] parts = hurtV.Split('.');
                         UIArrayTexture.StrAndChar[] ss = {
-                                new UIArrayTexture.StrAndChar(num2[0], '1'),
+                                new UIArrayTexture.StrAndChar(parts[0], '1'),
                                 new UIArrayTexture.StrAndChar(":"),
-                                new UIArrayTexture.StrAndChar(num2[1], '1'),
+                                new UIArrayTexture.StrAndChar(parts[1], '1'),
                                 new UIArrayTexture.StrAndChar("<")
                             };
                         myHurt.SetStrContent(Color.white, ss);
