@@ -781,7 +781,7 @@ public class CopyResultPanel : UIScene
                     // 12.35, then "12", ":", "35" and the unit glyph "<".
                     if (hurt >= Mathf.Pow(10, 8))
                     {
-                        hurtV = ((float)hurt / (float)Mathf.Pow(10, 8)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
+                        hurtV = ((float)hurt / Mathf.Pow(10, 8)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
                         string[] parts = hurtV.Split('.');
                         UIArrayTexture.StrAndChar[] ss = {
                                 new UIArrayTexture.StrAndChar(parts[0], '1'),
@@ -793,7 +793,7 @@ public class CopyResultPanel : UIScene
                     }
                     else if (hurt >= Mathf.Pow(10, 4))
                     {
-                        hurtV = ((float)hurt / (float)Mathf.Pow(10, 4)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
+                        hurtV = ((float)hurt / Mathf.Pow(10, 4)).ToString(deci, System.Globalization.CultureInfo.InvariantCulture);
                         string[] parts = hurtV.Split('.');
                         UIArrayTexture.StrAndChar[] ss = {
                                 new UIArrayTexture.StrAndChar(parts[0], '1'),
