@@ -334,39 +334,39 @@ public class DatePoolParty : UIScene
     }
 	//设置角色奖励 武器奖励
 	private void showRewardItemList(Transform parent , int itemID){
-		Database.Cfgitem  cfitem18 = null;
-		GoodGrid item18 = null;
+		Database.Cfgitem  itemCfg = null;
+		GoodGrid goodGrid = null;
 
 		bool isRole = false;
 		// Only ids below 30000 are looked up; any other id leaves the slot without an icon.
 		if( itemID<30000){
-			cfitem18 = Database.Cfgitem.GetFromDict(itemID);
+			itemCfg = Database.Cfgitem.GetFromDict(itemID);
 		}
 		
-		if( isRole==false && cfitem18 != null)
+		if( isRole==false && itemCfg != null)
 		{
-			item18 = GoodGrid.Create (cfitem18, 0);
+			goodGrid = GoodGrid.Create (itemCfg, 0);
 		}
 		
-		if (cfitem18 == null)
+		if (itemCfg == null)
 		{
 			return;
 		}
 		
-		item18.transform.parent = parent;	
-		item18.gameObject.name = itemID.ToString();
-		item18.transform.localScale = new Vector3 (0.6f, 0.6f, 0.6f);
-		item18.transform.localPosition = Vector3.zero;
+		goodGrid.transform.parent = parent;	
+		goodGrid.gameObject.name = itemID.ToString();
+		goodGrid.transform.localScale = new Vector3 (0.6f, 0.6f, 0.6f);
+		goodGrid.transform.localPosition = Vector3.zero;
 		//道具图标
-		item18.transform.Find ("Icon").GetComponent<UISprite> ().depth = 22;
+		goodGrid.transform.Find ("Icon").GetComponent<UISprite> ().depth = 22;
 		//底图
-		item18.transform.Find ("QualityBG").GetComponent<UISprite> ().depth = 21;
+		goodGrid.transform.Find ("QualityBG").GetComponent<UISprite> ().depth = 21;
 		//绑定状态
-		item18.transform.Find("Bind").gameObject.SetActive(true);
+		goodGrid.transform.Find("Bind").gameObject.SetActive(true);
 		//右上角小标签
-		item18.transform.Find ("Num").GetComponent<UILabel> ().depth = 21;
+		goodGrid.transform.Find ("Num").GetComponent<UILabel> ().depth = 21;
 		//背景光效
-		item18.transform.Find ("BG").GetComponent<UISprite> ().depth = 21;
+		goodGrid.transform.Find ("BG").GetComponent<UISprite> ().depth = 21;
 	}
 	
 	private void CountDown(ref int time, ref ulong hours, ref ulong minutes, ref ulong seconds,UILabel textCountdown, string titleName = "")
@@ -488,15 +488,15 @@ public class DatePoolParty : UIScene
 				// it always faces the other point.
 				Vector3 parentPos = new Vector3((float)m_NpcPosList[posIndex - 1][0], -6, (float)m_NpcPosList[posIndex - 1][1]);
 				Vector3 objPos = new Vector3((float)m_NpcPosList[posIndex - 1][2], -6, (float)m_NpcPosList[posIndex - 1][3]);
-				Vector3 pos0 = (rand % 2 == 0) ? parentPos : objPos;
-				Vector3 pos1 = (rand % 2 == 0) ? objPos : parentPos;
+				Vector3 standPos = (rand % 2 == 0) ? parentPos : objPos;
+				Vector3 facePos = (rand % 2 == 0) ? objPos : parentPos;
 
 				item.gameObject.SetActive(true);
                
-				item.SetPosition(pos0);
+				item.SetPosition(standPos);
 
-				Vector3 moveToPos = new Vector3(pos0.x, 0, pos0.z);
-				Vector3 lookatPos = new Vector3(pos1.x, 0, pos1.z);
+				Vector3 moveToPos = new Vector3(standPos.x, 0, standPos.z);
+				Vector3 lookatPos = new Vector3(facePos.x, 0, facePos.z);
                 item.skin.root.transform.LookAt(lookatPos);
 
 				// Each NPC tweens for 1 second, then MoveOver plays its shot effect aimed at the
