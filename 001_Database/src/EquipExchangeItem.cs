@@ -187,31 +187,31 @@ public class EquipExchangeItem : MonoBehaviour
 
 	private void AddButton(GameObject go, Network.Messages.ExchangeResource info, int i)
 	{
-		Transform component = go.GetComponent<Transform>();
-		GameObject gameObject = component.FindChild("BuyButton").gameObject;
-		GameObject gameObject2 = component.FindChild("Num/Add").gameObject;
-		GameObject gameObject3 = component.FindChild("Num/Minus").gameObject;
-		GameObject gameObject4 = component.FindChild("Num/Num").gameObject;
+		Transform rowTrans = go.GetComponent<Transform>();
+		GameObject buyBtn = rowTrans.FindChild("BuyButton").gameObject;
+		GameObject addBtn = rowTrans.FindChild("Num/Add").gameObject;
+		GameObject minusBtn = rowTrans.FindChild("Num/Minus").gameObject;
+		GameObject numObj = rowTrans.FindChild("Num/Num").gameObject;
 		// The buttons are named with the row index so SetCurInfo can find the row's ResourceInfo.
 		// This relies on the index matching the position in resourceList, which holds only while
 		// rows are added in order and skipped entries do not advance i.
-		gameObject2.name = i.ToString();
-		gameObject3.name = i.ToString();
-		gameObject4.name = i.ToString();
-		UIEventListener.Get(gameObject2).onPress += OnClick_Add;
-		UIEventListener.Get(gameObject3).onPress += OnClick_Minus;
-		UIEventListener.Get(gameObject4).onDrag += OnDrag_Num;
-		UIEventListener.Get(gameObject).onClick += OnClick_Buy;
-		gameObject.name = i.ToString();
+		addBtn.name = i.ToString();
+		minusBtn.name = i.ToString();
+		numObj.name = i.ToString();
+		UIEventListener.Get(addBtn).onPress += OnClick_Add;
+		UIEventListener.Get(minusBtn).onPress += OnClick_Minus;
+		UIEventListener.Get(numObj).onDrag += OnDrag_Num;
+		UIEventListener.Get(buyBtn).onClick += OnClick_Buy;
+		buyBtn.name = i.ToString();
 		if (info.m_limit == 0 || info.m_playerLevel > ItemCheck.GetLevel)
 		{
-			gameObject.GetComponent<UISprite>().color = buyBtnColor;
+			buyBtn.GetComponent<UISprite>().color = buyBtnColor;
 		}
 		// Rows are stacked downward, spacing units apart; row 2 sits at y -200.
-		component.localPosition = new Vector3(0f, -spacing * i);
+		rowTrans.localPosition = new Vector3(0f, -spacing * i);
 		ResourceInfo resourceInfo = new ResourceInfo();
-		resourceInfo.curLabel = gameObject4.GetComponent<UILabel>();
-		resourceInfo.restLabel = component.FindChild("Rest/Value").GetComponent<UILabel>();
+		resourceInfo.curLabel = numObj.GetComponent<UILabel>();
+		resourceInfo.restLabel = rowTrans.FindChild("Rest/Value").GetComponent<UILabel>();
 		resourceInfo.uid = info.m_id;
 		resourceInfo.uitemId = info.m_itemID;
 		resourceInfo.limitLevel = info.m_playerLevel;
