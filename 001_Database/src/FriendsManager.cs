@@ -545,10 +545,10 @@ public class FriendsManager : Singleton<FriendsManager>
 
     public void FlyToFriendComfirm(ulong playerID, string name)
     {
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetTextConfirm();
-        UIEventListener.VoidDelegate action1 = obj =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetTextConfirm();
+        UIEventListener.VoidDelegate onConfirm = obj =>
         {
             PelroTo.ActionCmdController cmd = WorldState.activeScene.GetLocalPlayer().actionCmdController;
             cmd.Clear();
@@ -559,12 +559,12 @@ public class FriendsManager : Singleton<FriendsManager>
             Networker.Instance.SendMessage(msg);
             FriendsPanel.Close();
         };
-        buttonInformation1.buttonDelegate = action1;
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        confirmButton.buttonDelegate = onConfirm;
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
         // Confirming clears the local player's queued actions and stops a running one. It then
         // asks the server for the friend's position and closes the friends panel.
-        string strMsg1 = Locale.TextManager.GetText_S(Locale.TextDef.map_transfer_to_confirm) + "[" + name + "]?";
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1, buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        string message = Locale.TextManager.GetText_S(Locale.TextDef.map_transfer_to_confirm) + "[" + name + "]?";
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message, confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     
@@ -610,53 +610,53 @@ public class FriendsManager : Singleton<FriendsManager>
 
     public void DelFriendComfirm(UInt64 playerID, string name)
     {
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        UIEventListener.VoidDelegate action1 =
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        UIEventListener.VoidDelegate onConfirm =
             (GameObject buttonObj) =>
             {
             };
-        buttonInformation1.buttonDelegate = action1;
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.D_4);
+        confirmButton.buttonDelegate = onConfirm;
+        cancelButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.D_4);
 
-        string strMsg1 = Locale.TextManager.Instance.GetText(Locale.TextDef.G_6) + "[" + name + "] ?";
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        string message = Locale.TextManager.Instance.GetText(Locale.TextDef.G_6) + "[" + name + "] ?";
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     public void BlackFriendComfirm(UInt64 playerID, string name)
     {
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        UIEventListener.VoidDelegate action1 =
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        UIEventListener.VoidDelegate onConfirm =
             (GameObject buttonObj) =>
             {
             };
-        buttonInformation1.buttonDelegate = action1;
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.D_4);
+        confirmButton.buttonDelegate = onConfirm;
+        cancelButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.D_4);
 
-        string strMsg1 = string.Format(Locale.TextManager.Instance.GetText(Locale.TextDef.option_delete_friend_to_black_list), name);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        string message = string.Format(Locale.TextManager.Instance.GetText(Locale.TextDef.option_delete_friend_to_black_list), name);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     public void AddToBlackListComfirm(UInt64 playerID, string name)
     {
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetTextConfirm();
-        UIEventListener.VoidDelegate action1 =
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetTextConfirm();
+        UIEventListener.VoidDelegate onConfirm =
             (GameObject buttonObj) =>
             {
             };
-        buttonInformation1.buttonDelegate = action1;
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        confirmButton.buttonDelegate = onConfirm;
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
 
-        string strMsg1 = Locale.TextManager.Instance.GetText(Locale.TextDef.H_6) + "[" + name + "] ?";
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0,MsgPriority.Low, true, true);
+        string message = Locale.TextManager.Instance.GetText(Locale.TextDef.H_6) + "[" + name + "] ?";
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0,MsgPriority.Low, true, true);
     }
 
     #region 好友相关
@@ -690,23 +690,23 @@ public class FriendsManager : Singleton<FriendsManager>
                 friendTopPage = msg.m_page;
                 friendBottomPage = msg.m_page;
             }
-            NewFriendsPanel panel1 = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
-            if (panel1)
+            NewFriendsPanel friendsPanel = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
+            if (friendsPanel)
             {
                 if (updateType != FriendUpdateType.None)
                 {
-                    panel1.UpdateFriendList(msg);
+                    friendsPanel.UpdateFriendList(msg);
                 }
                 else
                 {
-                    panel1.InitFriendList(msg);
+                    friendsPanel.InitFriendList(msg);
                 }
             }
 
-            ArenaPreparePanel panel2 = UIManager.Instance.FindUISceneByType<ArenaPreparePanel>();
-            if (panel2)
+            ArenaPreparePanel arenaPanel = UIManager.Instance.FindUISceneByType<ArenaPreparePanel>();
+            if (arenaPanel)
             {
-                panel2.InitFriendsInfo();
+                arenaPanel.InitFriendsInfo();
             }
         }
 
@@ -875,10 +875,10 @@ public class FriendsManager : Singleton<FriendsManager>
         {
             panel.InitApplyFriendList(msg);
         }
-        NewFriendsPanel panel1 = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
-        if (panel1)
+        NewFriendsPanel friendsPanel = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
+        if (friendsPanel)
         {
-            panel1.UpdateApplyRedPoint();
+            friendsPanel.UpdateApplyRedPoint();
         }
         
         // The red point follows whether the latest non-cross apply list is empty. Cross-server
@@ -970,30 +970,30 @@ public class FriendsManager : Singleton<FriendsManager>
     /// </summary>
     public void RequestRemoveBlack(UInt64 id)
     {
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
-        UIEventListener.VoidDelegate action1 = o =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        UIEventListener.VoidDelegate onConfirm = o =>
         {
             U2GS_Friend2AddFromBlack_Reply msg = new U2GS_Friend2AddFromBlack_Reply();
             msg.m_id = id;
             msg.m_isAgreed = true;
             Network.Networker.Instance.SendMessage(msg);
         };
-        buttonInformation1.buttonDelegate = action1;
+        confirmButton.buttonDelegate = onConfirm;
 
-        UIEventListener.VoidDelegate action2 = o =>
+        UIEventListener.VoidDelegate onCancel = o =>
         {
             // 解除黑名单
             U2GS_Friend2Unban_Request msg = new U2GS_Friend2Unban_Request();
             msg.m_id = id;
             Network.Networker.Instance.SendMessage(msg);
         };
-        buttonInformation2.buttonDelegate = action2;
-        string strMsg1 = Locale.TextManager.GetText_S(Locale.TextDef.friend_24);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        cancelButton.buttonDelegate = onCancel;
+        string message = Locale.TextManager.GetText_S(Locale.TextDef.friend_24);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     private void OnNetMessage(GS2U_Friend2AddFromBlack_Ask msg)
@@ -1002,21 +1002,21 @@ public class FriendsManager : Singleton<FriendsManager>
         {
             return;
         }
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
-        UIEventListener.VoidDelegate action1 = o =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        UIEventListener.VoidDelegate onConfirm = o =>
         {
             U2GS_Friend2AddFromBlack_Reply missg = new U2GS_Friend2AddFromBlack_Reply();
             missg.m_id = msg.m_id;
             missg.m_isAgreed = true;
             Network.Networker.Instance.SendMessage(missg);
         };
-        buttonInformation1.buttonDelegate = action1;
-        string strMsg1 = Locale.TextManager.GetText_S(Locale.TextDef.friend_24);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        confirmButton.buttonDelegate = onConfirm;
+        string message = Locale.TextManager.GetText_S(Locale.TextDef.friend_24);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     /// <summary>
@@ -1058,11 +1058,11 @@ public class FriendsManager : Singleton<FriendsManager>
         {
             return;
         }
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
-        UIEventListener.VoidDelegate action1 = o =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        UIEventListener.VoidDelegate onConfirm = o =>
         {
             U2GS_Friend2BanWithUnban_Reply missg = new U2GS_Friend2BanWithUnban_Reply();
             missg.m_idUnban = msg.m_id;
@@ -1073,10 +1073,10 @@ public class FriendsManager : Singleton<FriendsManager>
             Network.Networker.Instance.SendMessage(missg);
             addBlackID = 0;
         };
-        buttonInformation1.buttonDelegate = action1;
-        string strMsg1 = Locale.TextManager.GetText_S(Locale.TextDef.friend_25);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        confirmButton.buttonDelegate = onConfirm;
+        string message = Locale.TextManager.GetText_S(Locale.TextDef.friend_25);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     private void OnNetMessage(GS2U_Friend2BanFromFormal_Ask msg)
@@ -1085,21 +1085,21 @@ public class FriendsManager : Singleton<FriendsManager>
         {
             return;
         }
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
-        UIEventListener.VoidDelegate action1 = o =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        UIEventListener.VoidDelegate onConfirm = o =>
         {
             U2GS_Friend2BanWithDel_Reply missg = new U2GS_Friend2BanWithDel_Reply();
             missg.m_id = msg.m_id;
             missg.m_isAgreed = true;
             Network.Networker.Instance.SendMessage(missg);
         };
-        buttonInformation1.buttonDelegate = action1;
-        string strMsg1 = string.Format(Locale.TextManager.Instance.GetText(Locale.TextDef.friend_26), msg.m_name);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        confirmButton.buttonDelegate = onConfirm;
+        string message = string.Format(Locale.TextManager.Instance.GetText(Locale.TextDef.friend_26), msg.m_name);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
 
     private void OnNetMessage(GS2U_Friend2BanWithUnbanAndDel_Ask msg)
@@ -1108,11 +1108,11 @@ public class FriendsManager : Singleton<FriendsManager>
         {
             return;
         }
-        ButtonInformation buttonInformation1 = new ButtonInformation();
-        ButtonInformation buttonInformation2 = new ButtonInformation();
-        buttonInformation1.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
-        buttonInformation2.buttonName = Locale.TextManager.Instance.GetTextCancel();
-        UIEventListener.VoidDelegate action1 = o =>
+        ButtonInformation confirmButton = new ButtonInformation();
+        ButtonInformation cancelButton = new ButtonInformation();
+        confirmButton.buttonName = Locale.TextManager.Instance.GetText(Locale.TextDef.C_4);
+        cancelButton.buttonName = Locale.TextManager.Instance.GetTextCancel();
+        UIEventListener.VoidDelegate onConfirm = o =>
         {
             U2GS_Friend2BanWithUnbanAndDel_Reply missg = new U2GS_Friend2BanWithUnbanAndDel_Reply();
             missg.m_idUnban = msg.m_idUnban;
@@ -1120,10 +1120,10 @@ public class FriendsManager : Singleton<FriendsManager>
             missg.m_isAgreed = true;
             Network.Networker.Instance.SendMessage(missg);
         };
-        buttonInformation1.buttonDelegate = action1;
-        string strMsg1 = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.friend_28), msg.m_nameDel);
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, strMsg1,
-            buttonInformation1, buttonInformation2, 0, MsgPriority.Low, true, true);
+        confirmButton.buttonDelegate = onConfirm;
+        string message = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.friend_28), msg.m_nameDel);
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsgNew, message,
+            confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
     }
     #endregion
 
@@ -1447,7 +1447,7 @@ public class FriendsManager : Singleton<FriendsManager>
         // give "12345" or "34512". Whichever order exists first is reused, so one conversation
         // keeps one cache entry.
         String key = msg.m_senderID.ToString() + msg.m_receiverID.ToString();
-        String key11 = msg.m_receiverID.ToString() + msg.m_senderID.ToString();
+        String reverseKey = msg.m_receiverID.ToString() + msg.m_senderID.ToString();
         NewChatInfo info = new NewChatInfo();
         info.strChat = msg;
         if (cashAllChats.ContainsKey(key))
@@ -1459,10 +1459,10 @@ public class FriendsManager : Singleton<FriendsManager>
         }
         else
         {
-            if (cashAllChats.ContainsKey(key11))
+            if (cashAllChats.ContainsKey(reverseKey))
             {
-                cashAllChats[key11].ChatInfo.Add(info);
-                cashAllChats[key11].isRead = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
+                cashAllChats[reverseKey].ChatInfo.Add(info);
+                cashAllChats[reverseKey].isRead = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
             }
             else
             {
@@ -1482,16 +1482,16 @@ public class FriendsManager : Singleton<FriendsManager>
     {
         // A conversation may be cached under either id order, so both keys are tried.
         string key = senderID.ToString() + receiverID;
-        string key11 = receiverID.ToString() + senderID;
+        string reverseKey = receiverID.ToString() + senderID;
         NewChatInfo chat = null;
         if (cashAllChats.ContainsKey(key))
         {
             // Each cached list gets an entry when it is created, so Count - 1 is a valid index
             // here.
             chat = cashAllChats[key].ChatInfo[cashAllChats[key].ChatInfo.Count - 1];
-        }else if(cashAllChats.ContainsKey(key11))
+        }else if(cashAllChats.ContainsKey(reverseKey))
         {
-            chat = cashAllChats[key11].ChatInfo[cashAllChats[key11].ChatInfo.Count - 1];
+            chat = cashAllChats[reverseKey].ChatInfo[cashAllChats[reverseKey].ChatInfo.Count - 1];
         }
         if (chat != null)
         {
@@ -1543,7 +1543,7 @@ public class FriendsManager : Singleton<FriendsManager>
         // when the chunks are reassembled in the AckR handler.
         string idMd5 = msg.m_senderID.ToString() + msg.m_receiverID + msg.m_time;
         String key = msg.m_senderID.ToString() + msg.m_receiverID;
-        String key11 = msg.m_receiverID.ToString() + msg.m_senderID;
+        String reverseKey = msg.m_receiverID.ToString() + msg.m_senderID;
         // 添加消息
         bool showTime = false;
         bool showMonth = false;
@@ -1551,7 +1551,7 @@ public class FriendsManager : Singleton<FriendsManager>
         NewFriendsPanel panel = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
         if (panel != null && panel.chat != null)
         {
-            panel.chat.CreatMyVoice(idMd5, key, key11, showTime, showMonth);
+            panel.chat.CreatMyVoice(idMd5, key, reverseKey, showTime, showMonth);
         }
     }
 
@@ -1568,7 +1568,7 @@ public class FriendsManager : Singleton<FriendsManager>
         chatRelationShip = msg.m_relation;
         NewFriendsPanel panel = UIManager.Instance.FindUISceneByType<NewFriendsPanel>();
         String key = msg.m_senderID.ToString() + msg.m_receiverID;
-        String key11 = msg.m_receiverID.ToString() + msg.m_senderID;
+        String reverseKey = msg.m_receiverID.ToString() + msg.m_senderID;
         string idMd5 = msg.m_senderID.ToString() + msg.m_receiverID + msg.m_time;
 
         // The buffer is created on the first chunk and removed once the message is complete, so a
@@ -1614,10 +1614,10 @@ public class FriendsManager : Singleton<FriendsManager>
             }
             else
             {
-                if (cashAllChats.ContainsKey(key11))
+                if (cashAllChats.ContainsKey(reverseKey))
                 {
-                    cashAllChats[key11].ChatInfo.Add(audio);
-                    cashAllChats[key11].isRead = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
+                    cashAllChats[reverseKey].ChatInfo.Add(audio);
+                    cashAllChats[reverseKey].isRead = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
                 }
                 else
                 {
@@ -2194,16 +2194,16 @@ public class FriendsManager : Singleton<FriendsManager>
                 textureUI.mainTexture = texture as Texture;
             }
             int count;
-            int num4;
+            int offset;
             if (data != null)
             {
                 // Rounds up so that a partial last chunk is still sent.
                 count = (int)Math.Ceiling((double)data.Count / (double)PersonalityPanelLogic.picEveryMaxLength);
-                num4 = 0;
+                offset = 0;
                 for (int i = 0; i < count; i++)
                 {
                     Network.Messages.U2GS_IdentityPicUploadData_Request msg = new Network.Messages.U2GS_IdentityPicUploadData_Request();
-                    if (data.Count - num4 <= 0)
+                    if (data.Count - offset <= 0)
                     {
                         break;
                     }
@@ -2211,20 +2211,20 @@ public class FriendsManager : Singleton<FriendsManager>
                     {
                         // The last chunk takes only the bytes that are left instead of a full
                         // chunk length.
-                        if (data.Count - num4 <= PersonalityPanelLogic.picEveryMaxLength)
+                        if (data.Count - offset <= PersonalityPanelLogic.picEveryMaxLength)
                         {
-                            msg.m_data = new List<byte>(data.GetRange(num4, data.Count - num4));
+                            msg.m_data = new List<byte>(data.GetRange(offset, data.Count - offset));
                         }
                         else
                         {
-                            msg.m_data = new List<byte>(data.GetRange(num4, PersonalityPanelLogic.picEveryMaxLength));
+                            msg.m_data = new List<byte>(data.GetRange(offset, PersonalityPanelLogic.picEveryMaxLength));
                         }
                         msg.m_md5 = md5;
                         // The count and the index travel as bytes, so they must stay below 256.
                         msg.m_count = (byte)count;
                         msg.m_index = (byte)i;
                         Network.Networker.Instance.SendMessage(msg);
-                        num4 += PersonalityPanelLogic.picEveryMaxLength;
+                        offset += PersonalityPanelLogic.picEveryMaxLength;
                     }
                 }
             }
@@ -2800,18 +2800,18 @@ public class FriendsManager : Singleton<FriendsManager>
     /// </summary>
     public int GetApply()
     {
-        int count1 = 0;
-        int count2 = 0;
+        int applyCount = 0;
+        int crossApplyCount = 0;
         if (applyListInfo != null && applyListInfo.m_listInfo != null)
         {
-            count1 = applyListInfo.m_listInfo.Count;
+            applyCount = applyListInfo.m_listInfo.Count;
         }
         if (m_crossApplylistInfo != null)
         {
-            count2 = m_crossApplylistInfo.Count;
+            crossApplyCount = m_crossApplylistInfo.Count;
         }
 
-        return count1 + count2;
+        return applyCount + crossApplyCount;
     }
     /// <summary>
     /// Recomputes HaveMessage: it is true if any cached conversation is unread.
