@@ -108,21 +108,21 @@ namespace Furniture
         public void Init()
         {
             m_mapIsHut = true;
-               GameObject g0 = new GameObject("[Cursor]");  
-            g0.transform.parent = myTrans;
-            m_cursor = g0.transform;
+               GameObject cursorObj = new GameObject("[Cursor]");  
+            cursorObj.transform.parent = myTrans;
+            m_cursor = cursorObj.transform;
 
-            GameObject g1 = new GameObject("[Furniture]");
-            g1.transform.parent = myTrans;
-            m_furniture = g1.transform;
+            GameObject furnitureObj = new GameObject("[Furniture]");
+            furnitureObj.transform.parent = myTrans;
+            m_furniture = furnitureObj.transform;
             
-            GameObject g2 = new GameObject("[Floor_Wall]");
-            g2.transform.parent = myTrans;
-            m_floor_wall = g2.transform;
+            GameObject floorWallObj = new GameObject("[Floor_Wall]");
+            floorWallObj.transform.parent = myTrans;
+            m_floor_wall = floorWallObj.transform;
 
-            GameObject g3 = new GameObject("[Barrier]");
-            g3.transform.parent = myTrans;
-            m_barrier = g3.transform; 
+            GameObject barrierObj = new GameObject("[Barrier]");
+            barrierObj.transform.parent = myTrans;
+            m_barrier = barrierObj.transform; 
             // Needs m_barrier to exist first, and the house size and height must be set already.
             CreaterBarrier(); 
 
@@ -136,44 +136,44 @@ namespace Furniture
         }
 
         /// <summary>
-        /// Two invisible walls along the far edges: b1 at z = houseSize, b2 at x = houseSize.
+        /// Two invisible walls along the far edges: Barrier1 at z = houseSize, Barrier2 at x = houseSize.
         /// </summary>
         private void CreaterBarrier()
         {
-            GameObject b1 = new GameObject("Barrier1");
-            GameObject b2 = new GameObject("Barrier2");
+            GameObject zEdgeBarrier = new GameObject("Barrier1");
+            GameObject xEdgeBarrier = new GameObject("Barrier2");
             float houseSize = m_dataManager.m_houseSize;
             float houseHeight = m_dataManager.m_houseHeight;
-            b1.transform.position = new Vector3(houseSize / 2, houseHeight / 2, houseSize);
-            b2.transform.position = new Vector3(houseSize, houseHeight / 2, houseSize / 2);
-            b1.transform.parent = m_barrier;
-            b2.transform.parent = m_barrier;
-            BoxCollider bc1 = b1.AddComponent<BoxCollider>(); 
-            BoxCollider bc2 = b2.AddComponent<BoxCollider>();
+            zEdgeBarrier.transform.position = new Vector3(houseSize / 2, houseHeight / 2, houseSize);
+            xEdgeBarrier.transform.position = new Vector3(houseSize, houseHeight / 2, houseSize / 2);
+            zEdgeBarrier.transform.parent = m_barrier;
+            xEdgeBarrier.transform.parent = m_barrier;
+            BoxCollider zEdgeCollider = zEdgeBarrier.AddComponent<BoxCollider>(); 
+            BoxCollider xEdgeCollider = xEdgeBarrier.AddComponent<BoxCollider>();
             // One unit thick, with the centre offset 0.5 outward, so the inner face sits on the
             // edge; the extra +1 length covers the corner.
-            bc1.size = new Vector3(houseSize + 1, houseHeight, 1);
-            bc1.center = new Vector3(0, 0, 0.5f); 
-            bc2.size = new Vector3(1, houseHeight, houseSize + 1);
-            bc2.center = new Vector3(0.5f, 0, 0);
-            b1.layer = LayerUtils.SceneObject;
-            b2.layer = LayerUtils.SceneObject;
+            zEdgeCollider.size = new Vector3(houseSize + 1, houseHeight, 1);
+            zEdgeCollider.center = new Vector3(0, 0, 0.5f); 
+            xEdgeCollider.size = new Vector3(1, houseHeight, houseSize + 1);
+            xEdgeCollider.center = new Vector3(0.5f, 0, 0);
+            zEdgeBarrier.layer = LayerUtils.SceneObject;
+            xEdgeBarrier.layer = LayerUtils.SceneObject;
         }
 
         public void UpdateBarrier()
         {
-            GameObject b1 = m_barrier.FindChild("Barrier1").gameObject;
-            GameObject b2 = m_barrier.FindChild("Barrier2").gameObject;
+            GameObject zEdgeBarrier = m_barrier.FindChild("Barrier1").gameObject;
+            GameObject xEdgeBarrier = m_barrier.FindChild("Barrier2").gameObject;
             float houseSize = m_dataManager.m_houseSize;
             float houseHeight = m_dataManager.m_houseHeight; 
-            b1.transform.position = new Vector3(houseSize / 2, houseHeight / 2, houseSize);
-            b2.transform.position = new Vector3(houseSize, houseHeight / 2, houseSize / 2);
-            BoxCollider bc1 = b1.GetComponent<BoxCollider>();
-            BoxCollider bc2 = b2.GetComponent<BoxCollider>();  
+            zEdgeBarrier.transform.position = new Vector3(houseSize / 2, houseHeight / 2, houseSize);
+            xEdgeBarrier.transform.position = new Vector3(houseSize, houseHeight / 2, houseSize / 2);
+            BoxCollider zEdgeCollider = zEdgeBarrier.GetComponent<BoxCollider>();
+            BoxCollider xEdgeCollider = xEdgeBarrier.GetComponent<BoxCollider>();  
             // Unlike creation, these walls are 0.1 thick and exactly houseSize long, while the
             // centre offsets set at creation stay.
-            bc1.size = new Vector3(houseSize , houseHeight, 0.1f);
-            bc2.size = new Vector3(0.1f, houseHeight, houseSize); 
+            zEdgeCollider.size = new Vector3(houseSize , houseHeight, 0.1f);
+            xEdgeCollider.size = new Vector3(0.1f, houseHeight, houseSize); 
         }
 
         public T NewFurnitureSkin<T>(int layer, FurnitureBase furn, Transform panrent = null) where T : FurnitureSkin, new()
@@ -181,8 +181,8 @@ namespace Furniture
             FurnitureSkin skin = new T();
             if (skin != null && skin.Root == null)
             {
-                GameObject g0 = new GameObject("Furniture_" + furn.m_id);
-                skin.Root = g0.transform;
+                GameObject furnitureObj = new GameObject("Furniture_" + furn.m_id);
+                skin.Root = furnitureObj.transform;
                 if (panrent == null)
                 {
                     // ShareType 1 and 2 go under the floor/wall root, all others under the
