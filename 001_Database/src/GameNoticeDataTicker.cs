@@ -51,14 +51,14 @@ public class GameNoticeDataTicker : MonoBehaviour
 
         //check once orderly
         float time = Time.time;
-        List<long> list1 = GameNoticeDataInstance.noticeIDList_once_LS;
-        Dictionary<long, GameNoticeData.PlayStruct> dic1 = GameNoticeDataInstance.notices_once_LS;
-        if (list1 != null)
+        List<long> onceIDs = GameNoticeDataInstance.noticeIDList_once_LS;
+        Dictionary<long, GameNoticeData.PlayStruct> onceNotices = GameNoticeDataInstance.notices_once_LS;
+        if (onceIDs != null)
         {
-            for (int i = 0;i < list1.Count;i++)
+            for (int i = 0;i < onceIDs.Count;i++)
             {
                 GameNoticeData.PlayStruct value = null;
-                if (dic1.TryGetValue(list1[i], out value))
+                if (onceNotices.TryGetValue(onceIDs[i], out value))
                 {
                     // Due once-notices are always removed. They are shown only if no more than
                     // duration plus 1 second has passed since their start, so a notice missed
@@ -79,14 +79,14 @@ public class GameNoticeDataTicker : MonoBehaviour
         }
 
         //check repeat orderly
-        List<long> list2 = GameNoticeDataInstance.noticeIDList_repeat_LS;
-        Dictionary<long, GameNoticeData.PlayStruct> dic2 = GameNoticeDataInstance.notices_repeat_LS;
-        if (list2 != null)
+        List<long> repeatIDs = GameNoticeDataInstance.noticeIDList_repeat_LS;
+        Dictionary<long, GameNoticeData.PlayStruct> repeatNotices = GameNoticeDataInstance.notices_repeat_LS;
+        if (repeatIDs != null)
         {
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < repeatIDs.Count; i++)
             {
                 GameNoticeData.PlayStruct value = null;
-                if (dic2.TryGetValue(list2[i], out value))
+                if (repeatNotices.TryGetValue(repeatIDs[i], out value))
                 {
                     float startTime = value.startTmie;
                     if (time >= startTime)
@@ -97,9 +97,9 @@ public class GameNoticeDataTicker : MonoBehaviour
                         float interval = value.noticeInfo.m_interval;
                         float boundary = startTime + (interval > 0f ? Mathf.Floor(different / interval) * interval : 0f);
                         float shownBoundary;
-                        if (!m_repeatShownAt.TryGetValue(list2[i], out shownBoundary) || shownBoundary < boundary)
+                        if (!m_repeatShownAt.TryGetValue(repeatIDs[i], out shownBoundary) || shownBoundary < boundary)
                         {
-                            m_repeatShownAt[list2[i]] = boundary;
+                            m_repeatShownAt[repeatIDs[i]] = boundary;
                             GameNoticeDataInstance.AnnounceNotice(value.noticeInfo);
                         }
                     }
@@ -108,8 +108,8 @@ public class GameNoticeDataTicker : MonoBehaviour
                     // the step back.
                     if (time >= (value.startTmie + value.noticeInfo.m_duration))
                     {
-                        m_repeatShownAt.Remove(list2[i]);
-                        GameNoticeDataInstance.RemoveData_Normal(list2[i]);
+                        m_repeatShownAt.Remove(repeatIDs[i]);
+                        GameNoticeDataInstance.RemoveData_Normal(repeatIDs[i]);
                         i--;
                     }
                 }
