@@ -372,9 +372,9 @@ public class LuckyWheelPanel : UIScene
         float yOffset = 121;
         int verticalCount = 5;
         Vector3 vecPos = Vector3.zero;
-        int count = 0;
-        int count1 = 0;
-        int count2 = 0;
+        int topRowEnd = 0;
+        int rightColumnEnd = 0;
+        int bottomRowEnd = 0;
         // Top row: cells 0 to 4, going right in 193-unit steps, ending at x = 772.
         for (int i = 0; i < verticalCount; i++)
         {
@@ -383,27 +383,27 @@ public class LuckyWheelPanel : UIScene
                 vecPos.x += xOffset;
             }
             CreatTran(i, vecPos, true);
-            count = i;
+            topRowEnd = i;
         }
-        count1 = 0;
+        rightColumnEnd = 0;
         // Right column: cells 5 to 8, going down in 121-unit steps, ending at y = -484.
-        for (int i = count + 1; i < verticalCount + count; i++)
+        for (int i = topRowEnd + 1; i < verticalCount + topRowEnd; i++)
         {
             vecPos.y -= yOffset;
             CreatTran(i, vecPos, true);
-            count1 = i;
+            rightColumnEnd = i;
         }
-        count2 = 0;
+        bottomRowEnd = 0;
         // Bottom row: cells 9 to 12, going left back to x = 0.
-        for (int i = count1 + 1; i < verticalCount + count1; i++)
+        for (int i = rightColumnEnd + 1; i < verticalCount + rightColumnEnd; i++)
         {
             vecPos.x -= xOffset;
             CreatTran(i, vecPos, true);
-            count2 = i;
+            bottomRowEnd = i;
         }
         // Left column: cells 13 to 15, going up. It runs one step shorter so it does not land on
         // cell 0 again.
-        for (int i = count2 + 1; i < verticalCount + count2 - 1; i++)
+        for (int i = bottomRowEnd + 1; i < verticalCount + bottomRowEnd - 1; i++)
         {
             vecPos.y += yOffset;
             CreatTran(i, vecPos, true);
