@@ -106,12 +106,12 @@ public class MateriaCopyPanel : UIScene
 			towerInfo tf = go.GetComponent<UIEventListener>().parameter as towerInfo;
 			if (tf != null)
 			{
-				ButtonInformation param = new ButtonInformation();
-				param.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+				ButtonInformation confirmButton = new ButtonInformation();
+				confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
 				// needVfx is set before the request so the reply in upgradeDefense plays the
 				// effect; the 2 second timer clears it so a late or unrelated tower update does
 				// not.
-				param.buttonFunc = delegate()
+				confirmButton.buttonFunc = delegate()
 				{
 					TimerUtil.RemoveTimeOut(this.autoTimer);
 					this.needVfx = true;
@@ -127,9 +127,9 @@ public class MateriaCopyPanel : UIScene
 					msg.m_type = tf.m_type;
 					Networker.Instance.SendMessage(msg);
 				};
-				ButtonInformation param2 = new ButtonInformation();
-				param2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-				param2.buttonFunc = null;
+				ButtonInformation cancelButton = new ButtonInformation();
+				cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+				cancelButton.buttonFunc = null;
 				int costNum = 0;
 				// Cost is column 1 of the row for the tower's current level; level 1 reads row 0,
 				// so a level above the table length throws.
@@ -156,7 +156,7 @@ public class MateriaCopyPanel : UIScene
 				}
 				string messge = TextManager.GetText_S(TextDef.specialinstancelevelup);
 				messge = string.Format(messge, costNum);
-				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, messge, param, param2, 0, MsgPriority.Low, true, true);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, messge, confirmButton, cancelButton, 0, MsgPriority.Low, true, true);
 			}
 			this.waitTime = Time.time + 0.5f;
 		}
@@ -206,8 +206,8 @@ public class MateriaCopyPanel : UIScene
 		}
 		// Reparses the material amount just written into m_Money, so that label must hold a plain
 		// integer.
-		int num = int.Parse(this.m_Money.text);
-		int num2 = 0;
+		int materialAmount = int.Parse(this.m_Money.text);
+		int levelUpCost = 0;
 		for (int i = 0; i < this.m_materialInfo.m_towerList.Count; i++)
 		{
 			towerInfo towerInfo = this.m_materialInfo.m_towerList[i];
@@ -219,7 +219,7 @@ public class MateriaCopyPanel : UIScene
 					{
 						if (m_spList[j].id == m_materialInfo.m_mapID)
 						{
-							num2 = m_spList[j].levelup_1[(int)towerInfo.m_level - 1][1];
+							levelUpCost = m_spList[j].levelup_1[(int)towerInfo.m_level - 1][1];
 							break;
 						}
 					}
@@ -227,7 +227,7 @@ public class MateriaCopyPanel : UIScene
 					this.m_Hurt.GetComponent<UIEventListener>().parameter = towerInfo;
 					// The Up marker shows only when current material covers the next level cost,
 					// for example 120 against a cost of 100.
-					this.m_Hurt.Find("Up").gameObject.SetActive(num >= num2);
+					this.m_Hurt.Find("Up").gameObject.SetActive(materialAmount >= levelUpCost);
 				}
 				else if (towerInfo.m_type == 2u)
 				{
@@ -235,13 +235,13 @@ public class MateriaCopyPanel : UIScene
 					{
 						if (m_spList[j].id == m_materialInfo.m_mapID)
 						{
-							num2 = m_spList[j].levelup_2[(int)towerInfo.m_level - 1][1];
+							levelUpCost = m_spList[j].levelup_2[(int)towerInfo.m_level - 1][1];
 							break;
 						}
 					}
 					this.m_Cure.Find("Level").GetComponent<UILabel>().text = "lv." + towerInfo.m_level.ToString();
 					this.m_Cure.GetComponent<UIEventListener>().parameter = towerInfo;
-					this.m_Cure.Find("Up").gameObject.SetActive(num >= num2);
+					this.m_Cure.Find("Up").gameObject.SetActive(materialAmount >= levelUpCost);
 				}
 				else if (towerInfo.m_type == 3u)
 				{
@@ -249,13 +249,13 @@ public class MateriaCopyPanel : UIScene
 					{
 						if (m_spList[j].id == m_materialInfo.m_mapID)
 						{
-							num2 = m_spList[j].levelup_3[(int)towerInfo.m_level - 1][1];
+							levelUpCost = m_spList[j].levelup_3[(int)towerInfo.m_level - 1][1];
 							break;
 						}
 					}
 					this.m_Gather.Find("Level").GetComponent<UILabel>().text = "lv." + towerInfo.m_level.ToString();
 					this.m_Gather.GetComponent<UIEventListener>().parameter = towerInfo;
-					this.m_Gather.Find("Up").gameObject.SetActive(num >= num2);
+					this.m_Gather.Find("Up").gameObject.SetActive(materialAmount >= levelUpCost);
 				}
 			}
 		}
