@@ -235,8 +235,8 @@ namespace MountAndPet
         {
             //领地列表
             UpdatePetCount();
-            Transform tmpTran = null;
-            Transform tmpTran1 = null;
+            Transform territoryTran = null;
+            Transform pointTran = null;
             resultList.Clear();
             for (int i = 0; i < mgr.territoryDataList.Count; i++)
             {
@@ -247,29 +247,29 @@ namespace MountAndPet
                 {
                     resultList.Add(mgr.territoryDataList[i]);
                 }
-                tmpTran = NGUITools.AddChild(territoryPanel.gameObject, territoryTmp).transform;
-                tmpTran.gameObject.SetActive(true);
+                territoryTran = NGUITools.AddChild(territoryPanel.gameObject, territoryTmp).transform;
+                territoryTran.gameObject.SetActive(true);
                 // Pages other than the current one stay active but are hidden with zero scale.
                 // Paging only swaps which page has scale one.
-                tmpTran.localScale = Vector3.zero;
+                territoryTran.localScale = Vector3.zero;
                 if (i == currentIndex)
                 {
-                    tmpTran.localScale = Vector3.one;
-                    currentTerritory = tmpTran;
+                    territoryTran.localScale = Vector3.one;
+                    currentTerritory = territoryTran;
                 }
-                Common.UICustomDataHolder.Get(tmpTran.gameObject).data = mgr.territoryDataList[i];
-                string text2 = Singleton<Locale.TextManager>.Instance.GetText(Locale.TextDef.orphans_strings_16);
-                tmpTran.Find("txt").GetComponent<UILabel>().text = text2 + mgr.territoryDataList[i].info.m_territoryID.ToString();
-                var t = UnityUtils.RequireComponent<PetTerritory>(tmpTran.gameObject);
+                Common.UICustomDataHolder.Get(territoryTran.gameObject).data = mgr.territoryDataList[i];
+                string namePrefix = Singleton<Locale.TextManager>.Instance.GetText(Locale.TextDef.orphans_strings_16);
+                territoryTran.Find("txt").GetComponent<UILabel>().text = namePrefix + mgr.territoryDataList[i].info.m_territoryID.ToString();
+                var t = UnityUtils.RequireComponent<PetTerritory>(territoryTran.gameObject);
                 t.ItemTmp = itemTmp;
                 t.TerritoryData = mgr.territoryDataList[i];
-                tmpTran1 = NGUITools.AddChild(pointGrid.gameObject, pointTmp).transform;
-                tmpTran1.gameObject.SetActive(true);
+                pointTran = NGUITools.AddChild(pointGrid.gameObject, pointTmp).transform;
+                pointTran.gameObject.SetActive(true);
                 // Dot 0 starts enlarged. UpdatePointSelectState below then moves the enlargement
                 // to currentIndex.
-                tmpTran1.localScale = new Vector3(1, 1, 1) * (i == 0 ? 1.5f : 1);
-                UIEventListener.Get(tmpTran1.gameObject).onClick = ClickPoint;
-                tmpTran.name = tmpTran1.name = i.ToString();
+                pointTran.localScale = new Vector3(1, 1, 1) * (i == 0 ? 1.5f : 1);
+                UIEventListener.Get(pointTran.gameObject).onClick = ClickPoint;
+                territoryTran.name = pointTran.name = i.ToString();
             }
             //立绘
             InitModel();
