@@ -1486,7 +1486,7 @@ namespace PelnoTra
             {//优先级
                 return false;
             }
-            float valuei1 = spc.m_baseData.AutoSkillCondition[1];
+            float conditionValue = spc.m_baseData.AutoSkillCondition[1];
 
             switch (type)
             {
@@ -1499,26 +1499,26 @@ namespace PelnoTra
                     {
                         return false;
                     }
-                    if (Vector2.Distance(owner.position2d, skillTarget.position2d) > valuei1)
+                    if (Vector2.Distance(owner.position2d, skillTarget.position2d) > conditionValue)
                     { 
                         return true;
                     }
                     break;
                 case 2:
-                    if (m_owner.buffCache.FindBuffByID((int)valuei1) == null)
+                    if (m_owner.buffCache.FindBuffByID((int)conditionValue) == null)
                     {
                         return true;
                     }
                     
                     break;
                 case 3:
-                    if (!m_owner.CheckPetExsitByID((int)valuei1))
+                    if (!m_owner.CheckPetExsitByID((int)conditionValue))
                     {
                         return true;
                     }
                     break;
                 case 4:
-                    if (m_owner.props.GetBaseProp<int>(RolebaseAttribute.HpPerecnt) < valuei1)
+                    if (m_owner.props.GetBaseProp<int>(RolebaseAttribute.HpPerecnt) < conditionValue)
                     {
                         return true;
                     }
@@ -1528,7 +1528,7 @@ namespace PelnoTra
                     {
                         return false;
                     }
-                    if (Vector2.Distance(owner.position2d, skillTarget.position2d) < valuei1)
+                    if (Vector2.Distance(owner.position2d, skillTarget.position2d) < conditionValue)
                     {
                         return true;
                     }
@@ -1718,11 +1718,11 @@ namespace PelnoTra
 
         private bool CheckSkillCondition(uint skillId, Character skillTarget = null)
         {
-            bool v1 = CombatUtil.CheckSkillValid(owner, skillId);
-            bool v2 = !IsSkillInWaitCD(skillId);
+            bool isSkillValid = CombatUtil.CheckSkillValid(owner, skillId);
+            bool isOffCooldown = !IsSkillInWaitCD(skillId);
             // With no target, target validity is not checked.
-            bool v3 = skillTarget == null || CombatUtil.IsMainTargetValid(owner, skillId, skillTarget);
-            return v1 && v2 && v3;
+            bool isTargetValid = skillTarget == null || CombatUtil.IsMainTargetValid(owner, skillId, skillTarget);
+            return isSkillValid && isOffCooldown && isTargetValid;
         }
 
         private bool CheckAutoSkillConf(uint skillId, Character skillTarget = null)
