@@ -95,8 +95,8 @@ public class RechargeActivityPanel : UIScene
             {
                 // Marks the claimed rule locally so the red dot and list reflect the claim without
                 // another request.
-                var p2 = p.m_info.m_ruleInfoList.Find(o => o.m_ruleID == msg.m_ruleID);
-                p2.m_hasTake = true;
+                var ruleInfo = p.m_info.m_ruleInfoList.Find(o => o.m_ruleID == msg.m_ruleID);
+                ruleInfo.m_hasTake = true;
             }
             Sig.OperatorActivity.emit_OnRecvGetRewardAck(msg.m_type, msg.m_ruleID);
         }
@@ -402,11 +402,11 @@ public class RechargeActivityPanel : UIScene
                 {
                     // Recorded in m_dynaUsedTextures so the texture's lifetime follows the panel.
                     rechargeActivityPanel.m_dynaUsedTextures.Add(texture2D);
-                    Transform transform = rechargeActivityPanel.rootTransform.FindChild("Anchor/Frame");
-                    UITexture uITexture = (transform == null) ? null : transform.GetComponent<UITexture>();
-                    if ((bool)uITexture)
+                    Transform frameTrans = rechargeActivityPanel.rootTransform.FindChild("Anchor/Frame");
+                    UITexture frameTexture = (frameTrans == null) ? null : frameTrans.GetComponent<UITexture>();
+                    if ((bool)frameTexture)
                     {
-                        uITexture.mainTexture = texture2D;
+                        frameTexture.mainTexture = texture2D;
                     }
                 }
                 else
@@ -421,15 +421,15 @@ public class RechargeActivityPanel : UIScene
             TextureLoader.AsyncLoadTexture("Textures/UI/QianDao_bak", delegate(UnityEngine.Object o)
             {
                 Texture2D texture2D = o as Texture2D;
-                RechargeActivityPanel rechargeActivityPanel2 = UIManager.Instance.FindUISceneByType<RechargeActivityPanel>();
-                if ((bool)rechargeActivityPanel2)
+                RechargeActivityPanel rechargeActivityPanel = UIManager.Instance.FindUISceneByType<RechargeActivityPanel>();
+                if ((bool)rechargeActivityPanel)
                 {
-                    rechargeActivityPanel2.m_dynaUsedTextures.Add(texture2D);
-                    Transform transform2 = rechargeActivityPanel2.rootTransform.FindChild("Anchor/Pages/MonthCard/Text");
-                    UITexture uITexture2 = (transform2 == null) ? null : transform2.GetComponent<UITexture>();
-                    if ((bool)uITexture2)
+                    rechargeActivityPanel.m_dynaUsedTextures.Add(texture2D);
+                    Transform textTrans = rechargeActivityPanel.rootTransform.FindChild("Anchor/Pages/MonthCard/Text");
+                    UITexture textTexture = (textTrans == null) ? null : textTrans.GetComponent<UITexture>();
+                    if ((bool)textTexture)
                     {
-                        uITexture2.mainTexture = texture2D;
+                        textTexture.mainTexture = texture2D;
                     }
                 }
                 else
