@@ -65,11 +65,11 @@ namespace Rune
             panel.flagID = _flagID;
             Database.CfgbattlePropInfo cfgOld = Database.CfgbattlePropInfo.Get(_oldprop.m_prop);
             // A calc type of 1 is passed as true to the formatter for each value.
-            string value1 = UIData.GetAttributrInfo(cfgOld.display, _oldprop.m_value, _oldprop.m_calcType == 1);
+            string oldValue = UIData.GetAttributrInfo(cfgOld.display, _oldprop.m_value, _oldprop.m_calcType == 1);
             Database.CfgbattlePropInfo cfgNew = Database.CfgbattlePropInfo.Get(_newprop.m_prop);
-            string value2 = UIData.GetAttributrInfo(cfgNew.display, _newprop.m_value, _newprop.m_calcType == 1);
-            panel.lblAtt1.text = cfgOld.desc + " " + value1;
-            panel.lblAtt2.text = cfgNew.desc + " " + value2;            
+            string newValue = UIData.GetAttributrInfo(cfgNew.display, _newprop.m_value, _newprop.m_calcType == 1);
+            panel.lblAtt1.text = cfgOld.desc + " " + oldValue;
+            panel.lblAtt2.text = cfgNew.desc + " " + newValue;            
             return panel;
         }
 
