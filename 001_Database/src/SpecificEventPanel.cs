@@ -202,7 +202,7 @@ public class SpecificEventPanel : UIScene
         }
         // The effect loads asynchronously, so the callback attaches it under the button and scales
         // it by 12 only once it arrives.
-        VFXManager.Instance.LoadVFX<VFXffect>("ui/vfx_25_93", true, (vfx, arg3) =>
+        VFXManager.Instance.LoadVFX<VFXffect>("ui/vfx_25_93", true, (vfx, arrObj) =>
         {
             if (vfx != null)
             {
