@@ -112,12 +112,12 @@ namespace Treasure
 		{
 			var mapset = Cfgmapsetting.Get(m_mapId);
 
-			int num;
-			int num2 = 0;
-			float num3 = 0f;
+			int settingX;
+			int settingY = 0;
+			float mapScale = 0f;
 			// When no config is found, the previous static sizes and centre stay in use.
 			bool configMapSize = WorldMap.GetConfigMapSize(WorldMap.GetMapResName(m_mapId), out map_x_size, out map_z_size,
-				out camera_domain_center, out num, out num2, out num3);
+				out camera_domain_center, out settingX, out settingY, out mapScale);
 			if (configMapSize)
 			{
 				camera_domain_curYaw = 0;
@@ -140,9 +140,9 @@ namespace Treasure
 		}
 
 
-		private int AddBorderWidth(int num)
+		private int AddBorderWidth(int size)
 		{
-			return num + borderMargin;
+			return size + borderMargin;
 		}
 
 		private void ResetByWidth(UITexture map)
