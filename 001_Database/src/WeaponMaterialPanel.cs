@@ -301,16 +301,16 @@ public class WeaponMaterialPanel : UIScene
             // first one.
             if (iconPath == -1 || quality == -1 || resType == ResourceType.Count)
                 continue;
-            Transform item1 = NGUITools.AddChild(grid.gameObject, itemTmp).transform;
-            item1.gameObject.SetActive(true);
-            UIResourPath.SetAllIcon(resType, item1.Find("Icon").GetComponent<UISprite>(), iconPath.ToString());
-            UIResourPath.SetQualityBgGrid(item1.Find("QualityBg").GetComponent<UISprite>(), quality);
-            item1.Find("Num").GetComponent<UILabel>().text = rewards[i][1].ToString();
+            Transform rewardTran = NGUITools.AddChild(grid.gameObject, itemTmp).transform;
+            rewardTran.gameObject.SetActive(true);
+            UIResourPath.SetAllIcon(resType, rewardTran.Find("Icon").GetComponent<UISprite>(), iconPath.ToString());
+            UIResourPath.SetQualityBgGrid(rewardTran.Find("QualityBg").GetComponent<UISprite>(), quality);
+            rewardTran.Find("Num").GetComponent<UILabel>().text = rewards[i][1].ToString();
             ItemInfo itemInfo = new ItemInfo();
             itemInfo.m_id = (uint)rewards[i][0];
             itemInfo.m_count = (uint)rewards[i][1];
-            Common.UICustomDataHolder.Get(item1.gameObject).data = itemInfo;
-            UIEventListener.Get(item1.gameObject).onClick = ClickItem;
+            Common.UICustomDataHolder.Get(rewardTran.gameObject).data = itemInfo;
+            UIEventListener.Get(rewardTran.gameObject).onClick = ClickItem;
         }
         grid.repositionNow = true;
     }
