@@ -296,12 +296,12 @@ namespace Welfare
                 // finds buttons by these names.
                 child.name = m_dailyInfo[index].type + (m_dailyInfo[index].param > 0 ? "" + m_dailyInfo[index].param : "");
                 child.SetActive(true);
-                UILabel label = child.transform.FindChild("Name").GetComponent<UILabel>();
-                UILabel label2 = child.transform.FindChild("Check/Name").GetComponent<UILabel>();
-                if (label && label2)
+                UILabel nameLabel = child.transform.FindChild("Name").GetComponent<UILabel>();
+                UILabel checkedNameLabel = child.transform.FindChild("Check/Name").GetComponent<UILabel>();
+                if (nameLabel && checkedNameLabel)
                 {
-                    label.text = m_dailyInfo[index].name;
-                    label2.text = m_dailyInfo[index].name;
+                    nameLabel.text = m_dailyInfo[index].name;
+                    checkedNameLabel.text = m_dailyInfo[index].name;
                 }
 
                 UIEventListener listener = UIEventListener.Get(child);
