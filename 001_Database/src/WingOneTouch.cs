@@ -51,17 +51,17 @@ public class WingOneTouch : UIScene
 		this.m_maxNum = 0;
 		// These stay empty when the item id has no config entry, which gives a blank icon and
 		// name.
-		string empty = string.Empty;
-		string empty2 = string.Empty;
+		string itemIconPath = string.Empty;
+		string itemName = string.Empty;
 		Database.Cfgitem fromDict = Database.Cfgitem.GetFromDict(this.ItemID);
 		if (fromDict != null)
 		{
-			empty = fromDict.iconPath.ToString();
-			empty2 = fromDict.name;
+			itemIconPath = fromDict.iconPath.ToString();
+			itemName = fromDict.name;
 			this.m_itemDieMax = fromDict.maxAmount;
 		}
-		UIResourPath.SetAllIcon(ResourceType.Item, this.m_itemIcon, empty);
-		this.m_itemName.text = empty2;
+		UIResourPath.SetAllIcon(ResourceType.Item, this.m_itemIcon, itemIconPath);
+		this.m_itemName.text = itemName;
 		this.OnMax(null);
 	}
 
@@ -118,23 +118,23 @@ public class WingOneTouch : UIScene
 
 	/// <summary>
 	/// Recomputes the cap from the bag count under the current bind filter and the item's max stack
-	/// (maxAmount), then selects the full amount. num is int.MaxValue, so it never limits; the gold
+	/// (maxAmount), then selects the full amount. limit is int.MaxValue, so it never limits; the gold
 	/// values read here are unused.
 	/// </summary>
 	private void OnMax(GameObject go)
 	{
 		int nowLevel = Singleton<WingPanelLogic>.Instance.nowLevel;
-		int num = 2147483647;
+		int limit = 2147483647;
 		Database.Cfgwing cfgwing = Database.Cfgwing.Get(nowLevel);
 		if (cfgwing != null)
 		{
-			int baseProp = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold, 0);
-			int baseProp2 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BindGold, 0);
+			int gold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold, 0);
+			int bindGold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.BindGold, 0);
 		}
 		// Filter 1 counts bound items only when the toggle is on, -1 otherwise.
 		int itemCountInBag = Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(this.ItemID, Goods.ContainerType.Item_Location_Bag, (short)((!this.m_bindFlag.gameObject.activeSelf) ? -1 : 1));
 		this.m_maxNum = Math.Min(this.m_itemDieMax, itemCountInBag);
-		this.m_maxNum = Math.Min(this.m_maxNum, num);
+		this.m_maxNum = Math.Min(this.m_maxNum, limit);
 		this.m_curNum = this.m_maxNum;
 		this.m_number.text = this.m_curNum.ToString();
 	}
@@ -153,14 +153,14 @@ public class WingOneTouch : UIScene
 		}
 	}
 
-	private void OnDragNum(GameObject go, Vector2 num)
+	private void OnDragNum(GameObject go, Vector2 dragDelta)
 	{
-		int num2 = this.m_curNum;
+		int newCount = this.m_curNum;
 		// Drag delta in pixels maps directly to count, clamped to 0..m_maxNum.
-		num2 += (int)num.x;
-		num2 = Math.Max(num2, 0);
-		num2 = Math.Min(num2, this.m_maxNum);
-		this.m_curNum = num2;
+		newCount += (int)dragDelta.x;
+		newCount = Math.Max(newCount, 0);
+		newCount = Math.Min(newCount, this.m_maxNum);
+		this.m_curNum = newCount;
 		this.m_number.text = this.m_curNum.ToString();
 	}
 
