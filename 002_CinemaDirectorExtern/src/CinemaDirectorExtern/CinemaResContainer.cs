@@ -195,11 +195,11 @@ namespace CinemaDirectorExtern
                         data.go = go;
                         go.SetActive(false);
 
-                        string target2 = data.path;
-                        if (!string.IsNullOrEmpty(target2))
+                        string resPath = data.path;
+                        if (!string.IsNullOrEmpty(resPath))
                         {
                             // Any path containing "monster" gets its shader reset once loaded.
-                            if (target2.Contains("monster"))
+                            if (resPath.Contains("monster"))
                             {
                                 ExMethodRegForCinema._SetNormalShader(trans);
                             }
@@ -546,10 +546,10 @@ namespace CinemaDirectorExtern
                 {
                     if (itemName == info.respath)
                     {
-                        sGameObjectInfo item2 = mResPathHeapInfo[mResPathHeapName.IndexOf(itemName)];
-                        if (item2 != null)
+                        sGameObjectInfo resInfo = mResPathHeapInfo[mResPathHeapName.IndexOf(itemName)];
+                        if (resInfo != null)
                         {
-                            enableGameObject.target = item2.go;
+                            enableGameObject.target = resInfo.go;
                         }
                     }
                 }
@@ -562,10 +562,10 @@ namespace CinemaDirectorExtern
                 {
                     if (itemName == info.respath)
                     {
-                        sGameObjectInfo item2 = mResPathHeapInfo[mResPathHeapName.IndexOf(itemName)];
-                        if (item2 != null)
+                        sGameObjectInfo resInfo = mResPathHeapInfo[mResPathHeapName.IndexOf(itemName)];
+                        if (resInfo != null)
                         {
-                            disableGameObject.target = item2.go;
+                            disableGameObject.target = resInfo.go;
                         }
                     }
                 }
