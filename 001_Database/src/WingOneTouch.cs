@@ -124,7 +124,7 @@ public class WingOneTouch : UIScene
 	private void OnMax(GameObject go)
 	{
 		int nowLevel = Singleton<WingPanelLogic>.Instance.nowLevel;
-		int limit = 2147483647;
+		int limit = int.MaxValue;
 		Database.Cfgwing cfgwing = Database.Cfgwing.Get(nowLevel);
 		if (cfgwing != null)
 		{
