@@ -2788,7 +2788,7 @@ public class FriendsManager : Singleton<FriendsManager>
             m_crossApplylistInfo.Clear();
             m_crossApplylistInfo.AddRange(tmpFriendList);
         }
-        bool flag = (m_crossApplylistInfo != null && m_crossApplylistInfo.Count > 0) ? true : false;
+        bool flag = m_crossApplylistInfo != null && m_crossApplylistInfo.Count > 0;
 
         Singleton<FriendsManager>.Instance.HaveApply = flag;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);

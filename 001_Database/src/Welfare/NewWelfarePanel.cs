@@ -373,7 +373,7 @@ namespace Welfare
                             // On the first build only the top shown button is selected; later
                             // refreshes keep the toggle state the player chose and only bring the
                             // highlight in line with it.
-                            daily.btnTrs.GetComponent<UIToggle>().value = showIndex == 0 ? true : false;
+                            daily.btnTrs.GetComponent<UIToggle>().value = showIndex == 0;
                             daily.highSpr.alpha = showIndex == 0 ? 1 : 0;
                         }
                         else
