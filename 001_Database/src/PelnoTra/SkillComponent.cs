@@ -2184,7 +2184,7 @@ namespace PelnoTra
         {   
             if (m_hangUpSkillSlot != null && m_initiativeInfo != null)
             {
-                for (int i = 1; i <= (int)m_lpSkillSlotMax; ++i)
+                for (int i = 1; i <= m_lpSkillSlotMax; ++i)
                 {
                     if (m_initiativeInfo.Contains(i, DataType.From))
                     {
@@ -2266,7 +2266,7 @@ namespace PelnoTra
         public bool IsActiveSlotContain(uint skillId)
         {
             bool flag = false;
-            for (int i = 1; i <= (int)m_lpSkillSlotMax; ++i)
+            for (int i = 1; i <= m_lpSkillSlotMax; ++i)
             {
                 if (m_initiativeInfo.Contains(i, DataType.From))
                 {
