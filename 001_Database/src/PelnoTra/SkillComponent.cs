@@ -1622,7 +1622,7 @@ namespace PelnoTra
             int sl = -1;
             if (m_initiativeInfo != null && m_initiativeInfo.GetArrayCount() != 0)
             {
-                for (int i = 1; i <= m_lpSkillSlotMax; i++)
+                for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; i++)
                 {
                     if (m_initiativeInfo.Contains(i, DataType.From) && m_initiativeInfo.Get<SkillSlotInfo>(i).m_skillID == skillID)
                     {
@@ -2184,7 +2184,7 @@ namespace PelnoTra
         {   
             if (m_hangUpSkillSlot != null && m_initiativeInfo != null)
             {
-                for (int i = 1; i <= m_lpSkillSlotMax; ++i)
+                for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; ++i)
                 {
                     if (m_initiativeInfo.Contains(i, DataType.From))
                     {
@@ -2266,7 +2266,7 @@ namespace PelnoTra
         public bool IsActiveSlotContain(uint skillId)
         {
             bool flag = false;
-            for (int i = 1; i <= m_lpSkillSlotMax; ++i)
+            for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; ++i)
             {
                 if (m_initiativeInfo.Contains(i, DataType.From))
                 {
