@@ -185,13 +185,13 @@ public class DatePoolParty : UIScene
 	{
 		m_isExpandPebble = !m_isExpandPebble;
 
-		Vector3 tempV3 = m_pebbleBar.transform.localPosition;
+		Vector3 targetPos = m_pebbleBar.transform.localPosition;
 		float maxWidth = m_pebbleBar.Find ("Back").GetComponent<UISprite> ().width;
 		// Slides the panel left by the width of its background to hide it, or back to 0 to show
 		// it.
-		tempV3.x = m_isExpandPebble ? 0 : -maxWidth;
+		targetPos.x = m_isExpandPebble ? 0 : -maxWidth;
 
-		TweenPosition.Begin (m_pebbleBar.gameObject, 0.8f, tempV3);
+		TweenPosition.Begin (m_pebbleBar.gameObject, 0.8f, targetPos);
 		// Flips the arrow's rotation about z between the expanded and collapsed states.
 		m_pebbleButton.localRotation = new Quaternion(0f, 0f, m_isExpandPebble ? -1 : 1, 1);
 	}
