@@ -310,8 +310,8 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
         {
             scene.entities.ForEach((c, e) =>
             {
-                // Entities in state 26 are never offered as targets.
-                if (e != null && !e.pfsm.IsExistState(26))
+                // Invisible entities are never offered as targets.
+                if (e != null && !e.pfsm.IsExistState((uint)RoleState.Invisible))
                 {
                     LocalPlayer lp = scene.GetLocalPlayer();
                     // Only entities within m_Distance (30 units) of the local player can be
@@ -2114,9 +2114,9 @@ public class ControlPadPanel : UIScene, GuideSys.IGuideActionLayer
         var lc = lp.actionCmdController as PelnoTra.PlayerController;
         var backboard = lc.blackboard;
 
-        // In state 21 the player is asked to confirm removal of the scale buff before auto-battle
+        // Under the scale buff the player is asked to confirm removal of the scale buff before auto-battle
         // can start.
-        if (lp.pfsm.IsExistState(21))
+        if (lp.pfsm.IsExistState((uint)RoleState.BuffScale))
         {
             //demon 状态打断非战斗挂机
             ButtonInformation btnClick = new ButtonInformation();

@@ -225,9 +225,9 @@ namespace HUDSys
 
 		protected void SysHide(bool isHide)
 		{
-			// While the host's state machine holds state 26, the overlay is hidden whatever the
+			// While the host's state machine holds the invisible state, the overlay is hidden whatever the
 			// caller asks.
-			if (Host != null && Host.pfsm.IsExistState(26u))
+			if (Host != null && Host.pfsm.IsExistState((uint)RoleState.Invisible))
 			{
 				isHide = true;
 			}

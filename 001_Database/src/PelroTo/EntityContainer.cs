@@ -120,10 +120,10 @@ public class EntityContainer
 		{
 			HUDSys.HUDManager.Add(entity as PelnoTra.RemotePlayer);
 			// Remote players arriving while fewer than the limit are visible take a visible slot.
-			// The slot is counted even when state 26 hides the model.
+			// The slot is counted even when the invisible state hides the model.
 			if (currRemotePlayerShowTransNum < maxRemotePlayerShowTransNum)
 			{
-                if (entity.pfsm != null && entity.pfsm.IsExistState(26u))
+                if (entity.pfsm != null && entity.pfsm.IsExistState((uint)RoleState.Invisible))
                 {
                     entity.skin.hideTransform = true;
                 }
@@ -351,7 +351,7 @@ public class EntityContainer
 							}
 							else if (currRemotePlayerShowTransNum < maxRemotePlayerShowTransNum && entity.skin.hideTransform)
 							{
-								entity.skin.hideTransform = (entity.pfsm.IsExistState(26u));
+								entity.skin.hideTransform = (entity.pfsm.IsExistState((uint)RoleState.Invisible));
 								currRemotePlayerShowTransNum += 1;
 							}
 
