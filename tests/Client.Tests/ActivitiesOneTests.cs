@@ -6,7 +6,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The activities of part one (jobs 53 to 63) from the program's start, over the
+    /// The activities of part one from the program's start, over the
     /// stand-in servers: the daily hub and the activities it leads to.
     /// </summary>
     [Collection("Play")]
@@ -75,7 +75,7 @@ namespace Client.Tests
             while ((panel = Play.Panel<T>()) != null) UIManager.Instance.CloseScene(panel);
         }
 
-        // Job 53: the daily panel lists the activities of the daily and limited tables with their
+        // The daily panel lists the activities of the daily and limited tables with their
         // counts and times; a reached activeness chest opens (the stand-in keeps it), one whose
         // points are not reached only shows its item; stamina is bought through the box at the
         // action_buy price of the day's buy (bound diamonds first) up to the day's limit, past
@@ -117,7 +117,7 @@ namespace Client.Tests
             Close<NewDailyPanel>();
         }
 
-        // Job 54: the gold copy's button opens CopyPanel with the copies of the map table; entering
+        // The gold copy's button opens CopyPanel with the copies of the map table; entering
         // one loads its map, the stand-in's progress and result show, with the copy's two drops
         // (their tips name them); the main panel leaves it.
         [Fact]
@@ -145,7 +145,7 @@ namespace Client.Tests
             BackToField();
         }
 
-        // Job 55: WildBossPanel lists the wild boss table's bosses with the stand-in's state (the
+        // WildBossPanel lists the wild boss table's bosses with the stand-in's state (the
         // killed one counts down to its return); its challenge walks to the stone giant, whose
         // owner the head shows; a skill on it hits.
         [Fact]
@@ -170,7 +170,7 @@ namespace Client.Tests
             Play.Do("drag 100 100 100 110 0.2", "wait 1");
         }
 
-        // Job 56: ArenaPanel shows the stand-in's ladder targets; a challenge asks first, then
+        // ArenaPanel shows the stand-in's ladder targets; a challenge asks first, then
         // takes the role to the arena map; the kings are listed for worship.
         [Fact]
         public void ArenaTargetsAreChallenged()
@@ -191,7 +191,7 @@ namespace Client.Tests
             BackToField();
         }
 
-        // Job 57: the stand-in's players stand on the start map; one is tapped and its head's menu
+        // The stand-in's players stand on the start map; one is tapped and its head's menu
         // invites it to a duel: Lina (a friend) accepts, the countdown runs and the duel is won;
         // Bran (no friend) refuses, and the client shows the server's error.
         [Fact]
@@ -230,7 +230,7 @@ namespace Client.Tests
             return Play.Do("click MainPanel/TopLeft/OtherHeadOffset/Head", "wait 1", "click RoleLookInfo/Offset/BtnInfo/InviteDuel", "wait 1");
         }
 
-        // Job 58: the cross-server arena's button opens ArenaPreparePanel; matching finds the
+        // The cross-server arena's button opens ArenaPreparePanel; matching finds the
         // stand-in's opponent, whose arena map and roles show; the result lists both fighters and
         // its button leaves.
         [Fact]
@@ -253,7 +253,7 @@ namespace Client.Tests
             Close<ArenaInfoPanel>();
         }
 
-        // Job 59: the king war joins from the limited tab into its temple, where the buff panel
+        // The king war joins from the limited tab into its temple, where the buff panel
         // opens; one stack is bought; buying all is more copper than the role has. The kill ranks
         // show, then the result (the new king, the ranks); its leave button brings the main panel
         // back in the field.
@@ -278,7 +278,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
-        // Job 59: the cross-server battle joins from the limited tab on a Monday at 21:05 by the
+        // The cross-server battle joins from the limited tab on a Monday at 21:05 by the
         // stand-in's clock (set here); in its field the stage panel shows the stand-in's phase and
         // the time left beside the tips, its button asks for the exploits; leaving closes both.
         [Fact]
@@ -307,7 +307,7 @@ namespace Client.Tests
             }
         }
 
-        // Job 60: the battle royale joins from the limited tab into its sign-up panel with the
+        // The battle royale joins from the limited tab into its sign-up panel with the
         // rank rewards and the stand-in's best power; a role without a weapon may not sign up.
         [Fact]
         public void BattleRoyaleWantsAWeapon()
@@ -320,7 +320,7 @@ namespace Client.Tests
             Close<BattleRoyaleEnterPanel>();
         }
 
-        // Job 61: the limited tab's Join walks to the race marshal on the start map, whose talk
+        // The limited tab's Join walks to the race marshal on the start map, whose talk
         // opens BikeRaceEnterPanel; signing up closes it with the client's note; on the race map
         // the riders' ranks, then the result (the role over the line in its time, the stand-in's
         // rider not) show; the result's button leaves.
@@ -345,7 +345,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => MapId() == 1001 && Play.inWorld, 30f), Host.Screen());
         }
 
-        // Job 62: the dark land's button asks for the camps (the role has none), choosing one asks
+        // The dark land's button asks for the camps (the role has none), choosing one asks
         // first; the stand-in keeps the camp and the panel shows the role in it.
         [Fact]
         public void DarkLandCampIsChosen()
@@ -363,7 +363,7 @@ namespace Client.Tests
             Close<NewDailyPanel>();
         }
 
-        // Job 63: the disordered world that the stand-in opens asks the role in; its map shows the
+        // The disordered world that the stand-in opens asks the role in; its map shows the
         // battlefield's scores and, at the end, the role's place and rewards.
         [Fact]
         public void DisorderedWorldShowsScores()

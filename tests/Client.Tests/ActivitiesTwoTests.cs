@@ -52,7 +52,7 @@ namespace Client.Tests
             return Play.Do("click MainMenuPanel/Anchor/Offset/Grid/" + function, "wait 2");
         }
 
-        // Job 70: the function menu's handbook lists the maps' monsters with the role's records;
+        // The function menu's handbook lists the maps' monsters with the role's records;
         // the snapped wolf is unlocked, its kills reach the target and its bonus comes (MHBTipPanel),
         // the Sky Woods' progress lists its steps.
         [Fact]
@@ -79,7 +79,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<MonsterHandbook.UI.MHBPanel>());
         }
 
-        // Job 72: the sky city's guard shows its time left from the timer message and closes when
+        // The sky city's guard shows its time left from the timer message and closes when
         // it runs out.
         [Fact]
         public void SkyCityGuardCountsDownAndCloses()
@@ -91,7 +91,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => SinglePanelMgr.Instance.TryGetGuardSkyCityPanel() == null, 10));
         }
 
-        // Job 73: a special event lends the goddess's strike; without a weapon its lock says why.
+        // A special event lends the goddess's strike; without a weapon its lock says why.
         [Fact]
         public void SpecialEventSkillIsLockedWithoutAWeapon()
         {
@@ -105,7 +105,7 @@ namespace Client.Tests
             SpecificEventPanel.Close();
         }
 
-        // Job 73: the event's settle message, with no panel open, opens the panel without a skill
+        // The event's settle message, with no panel open, opens the panel without a skill
         // to lend, and nothing throws.
         [Fact]
         public void SpecialEventSettleOpensThePanelCleanly()
@@ -125,7 +125,7 @@ namespace Client.Tests
             SpecificEventPanel.Close();
         }
 
-        // Job 64: the daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
+        // The daily list's trials tower shows the floors and the role's progress; a floor is begun in the tower
         // map (its countdown), won, and the next floors climbed to the last, which takes the role
         // back; the last floor's boss is above the role's power, so its challenge warns first; the
         // second floor's first-kill chest is claimed. The next day the floors count from the first
@@ -182,7 +182,7 @@ namespace Client.Tests
             if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }
 
-        // Job 71: a treasure map's use (the bag's use button) shows where the treasure lies; Go
+        // A treasure map's use (the bag's use button) shows where the treasure lies; Go
         // flies the player to that map (U2GS_DigTransferMap) and walks to the spot.
         [Fact]
         public void TreasureMapFliesToItsSpot()
@@ -202,7 +202,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 69: talking to the rift keeper on the start map asks for its rift: the entries left and the time it
+        // Talking to the rift keeper on the start map asks for its rift: the entries left and the time it
         // stays open; entering takes the role into the rift and uses an entry.
         [Fact]
         public void RiftKeeperOpensTheRift()
@@ -219,7 +219,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, 10));
         }
 
-        // Job 65: the agency master's (on the start map) escort panel shows the day's escorts and rewards; escorting
+        // The agency master's (on the start map) escort panel shows the day's escorts and rewards; escorting
         // alone takes the role onto the escort road, where the convoy may be strengthened with a
         // banner bought for diamonds (the gold one costs more than the role has), then the convoy
         // arrives with its goods.
@@ -244,7 +244,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<EscortOverPanel>());
         }
 
-        // Job 68: the main panel's stone button opens the stone book, turned to
+        // The main panel's stone button opens the stone book, turned to
         // the piece whose reward waits, with its clues; the reward is claimed; the catalog lists
         // both stones, and the one not found yet says so.
         [Fact]
@@ -267,7 +267,7 @@ namespace Client.Tests
             FloatingStonePanel.Close();
         }
 
-        // Job 66: the all-people quiz from the daily panel's limited list: joining shows the
+        // The all-people quiz from the daily panel's limited list: joining shows the
         // question of the moment and the ranking; an empty answer is refused by the client; a
         // wrong answer shows without its mark, a right one with its order and the score, and the
         // next question follows.
@@ -293,7 +293,7 @@ namespace Client.Tests
             if (Play.Panel<NewDailyPanel>() != null) UIManager.Instance.CloseScene(Play.Panel<NewDailyPanel>());
         }
 
-        // Job 68: the function menu's word collection lists the rewards with the words in the bag;
+        // The function menu's word collection lists the rewards with the words in the bag;
         // one is exchanged (its words go, the day's count rises, the reward shows); the other,
         // short of words, is refused.
         [Fact]
@@ -315,7 +315,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<CollectFontPanel>());
         }
 
-        // Job 67: the limited list's square dance leads to its host; her dialogue's "Square dance"
+        // The limited list's square dance leads to its host; her dialogue's "Square dance"
         // takes the role to the square (its dancers there) with the four dances; a wrong dance is not taken, the
         // called one is (the count to the next one runs); leaving the dance brings the role back.
         [Fact]
@@ -347,7 +347,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<TSDPanel>());
         }
 
-        // Job 65: the Chaos Chamber's master on the start map lists the convoys on the road with their robberies; a convoy
+        // The Chaos Chamber's master on the start map lists the convoys on the road with their robberies; a convoy
         // robbed as often as it may be is refused; robbing another takes the role onto the road.
         [Fact]
         public void ConvoyIsRobbed()

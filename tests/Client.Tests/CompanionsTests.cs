@@ -128,7 +128,7 @@ namespace Client.Tests
                 "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
         }
 
-        // Job 34: on &partnerinvite the role's first friend outside its circle invites it: the first
+        // On &partnerinvite the role's first friend outside its circle invites it: the first
         // invitation accepted, the next friend's refused; on &partnercall the partner calls, and the
         // role flies to it.
         [Fact]
@@ -184,7 +184,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 78: in its own home, the role puts a pet into the pet yard (BreedPanel, from HomePanel),
+        // In its own home, the role puts a pet into the pet yard (BreedPanel, from HomePanel),
         // finds no food to feed it with, and takes it back.
         [Fact]
         public void Homestead_PutsAPetInTheYardAndTakesItBack()
@@ -216,7 +216,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 78: a planter in the role's own home yard: a tap on it offers the seeds (SeedPanel); once
+        // A planter in the role's own home yard: a tap on it offers the seeds (SeedPanel); once
         // planted its menu (PlantOpMenuPanel) fertilises the plant and harvests it.
         [Fact]
         public void Homestead_PlantsFertilisesAndHarvests()
@@ -253,7 +253,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 31: riding: the fighting pet follows the role on its map; the main panel's mount button
+        // Riding: the fighting pet follows the role on its map; the main panel's mount button
         // rides it (U2GS_OnMountPet) and, pressed again, gets off (U2GS_OffMountPet).
         [Fact]
         public void Pets_RidesTheFightingPetAndGetsOff()
@@ -270,7 +270,7 @@ namespace Client.Tests
             Assert.False(player.mounted);
         }
 
-        // Job 31: the second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
+        // The second pet is sent to fight (PetSwitch); the stand-in's status changes reach the client's pet list.
         [Fact]
         public void Pets_SwitchesTheFightingPet()
         {
@@ -299,7 +299,7 @@ namespace Client.Tests
             return rowan;
         }
 
-        // Job 32: the pet territories (function menu): the role's two territories, their records
+        // The pet territories (function menu): the role's two territories, their records
         // (a plunder by another role), and a plunder search that finds that role's territory.
         [Fact]
         public void PetTerritory_ListsRecordsAndSearches()
@@ -343,7 +343,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 33: the servants' draw from the function menu (row 40 asks for the form): two gold draws
+        // The servants' draw from the function menu (row 40 asks for the form): two gold draws
         // give the gold pool's prizes in turn and fill its total; the reward panel closes back to the form.
         [Fact]
         public void Servants_DrawsTwiceAndGoesBackToTheForm()
@@ -368,7 +368,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 33's mistake: ten diamond draws cost more diamonds than the role has; the client says so
+        // A mistake in the draw: ten diamond draws cost more diamonds than the role has; the client says so
         // and nothing is drawn or paid.
         [Fact]
         public void Servants_RefusesADrawWithoutItsCost()
@@ -387,7 +387,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 32: a territory explored from the territory panel's Explore: two hours, easy, the two
+        // A territory explored from the territory panel's Explore: two hours, easy, the two
         // pets the pet editor fills in; the territory shows its countdown and rewards, no pet is free.
         [Fact]
         public void PetTerritory_ExploresWithTwoPets()
@@ -416,7 +416,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 32: a plunder search that finds no territory in exploration says so (error 3501).
+        // A plunder search that finds no territory in exploration says so (error 3501).
         [Fact]
         public void PetTerritory_SearchFindingNoTerritorySaysSo()
         {
@@ -436,7 +436,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 32: revenge from a defence record searches the raider's territory, not the first one
+        // Revenge from a defence record searches the raider's territory, not the first one
         // found: the search panel's first Open passes the raider's role on.
         [Fact]
         public void PetTerritory_RevengeSearchesTheRaider()

@@ -58,7 +58,7 @@ namespace Client.Tests
             Play.Do("wait 0.5");
         }
 
-        // Job 48: the mall lists its two shops' goods from the mall and mysterious_shop tables; two
+        // The mall lists its two shops' goods from the mall and mysterious_shop tables; two
         // goods are bought (diamonds, then bound diamonds for the limited one, whose count falls), the
         // mysterious shop refreshes, and a good dearer than the diamonds held opens the client's ways
         // to get diamonds instead of buying.
@@ -101,7 +101,7 @@ namespace Client.Tests
             Close(Play.Panel<NewShopPanel>());
         }
 
-        // Job 49: the peddler's goods (his dialogue's shop button) and the carry-store's (what the
+        // The peddler's goods (his dialogue's shop button) and the carry-store's (what the
         // bag's shop button asks for), from the npcstore table; two goods bought in bound gold; a
         // good dearer than the role's gold is refused with the client's text.
         [Fact]
@@ -133,7 +133,7 @@ namespace Client.Tests
             Close(Play.Panel<CarryStorePanel>());
         }
 
-        // Job 50: the market lists other players' goods of a kind (sorted by the server on request),
+        // The market lists other players' goods of a kind (sorted by the server on request),
         // buys one (its deal recorded), puts a good of the bag up for sale and takes it down; a
         // price of 0 gets the client's own text.
         [Fact]
@@ -165,7 +165,7 @@ namespace Client.Tests
             Close(Play.Panel<Bussiness.BussyPanel>());
         }
 
-        // Job 51: the top-up panel lists the platform's pay list; a payment the platform answers
+        // The top-up panel lists the platform's pay list; a payment the platform answers
         // unpaid adds no diamonds; one a test has the platform answer paid adds them (and the good's
         // first-charge bonus), and the charge-reward page then lets the reached tier be claimed.
         [Fact]
@@ -209,7 +209,7 @@ namespace Client.Tests
             Close(Play.Panel<RechargeActivityPanel>());
         }
 
-        // Job 52: lucky coins (the peddler's lucky draw) draw the Lottery table's prizes until none
+        // Lucky coins (the peddler's lucky draw) draw the Lottery table's prizes until none
         // is left, then the client's text; the treasure house's free draw shows its prize and a
         // draw dearer than the diamonds held gets the client's text; a star-moon box bought in the
         // mall opens with its key.

@@ -5,9 +5,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Character growth, part one, what was left of jobs 20 and 21, from the program's
-    /// start over the stand-in servers: the crafting panel's Runes page, the crystal merchant's
-    /// exchange, the weapon materials copy.
+    /// Character growth, part one, what was left of exchange and crafting and of the god
+    /// weapon, from the program's start over the stand-in servers: the crafting panel's Runes
+    /// page, the crystal merchant's exchange, the weapon materials copy.
     /// </summary>
     [Collection("Play")]
     public class GrowthOneMoreTests
@@ -26,7 +26,7 @@ namespace Client.Tests
             Assert.True(screen.Contains(text), "no \"" + text + "\" in:\n" + screen);
         }
 
-        // Job 20 (runes): the rune function of the function menu opens the crafting panel on its
+        // The rune function of the function menu opens the crafting panel on its
         // Runes page; the rune stones' group unfolds to the two recipes, and a recipe shows what it
         // needs from the bag. (MakeRunesPanel has no make action of its own.)
         [Fact]
@@ -54,7 +54,7 @@ namespace Client.Tests
             return "[Root]/[SceneRoot]/[EntityContainer]/[Npc]/[Npc_" + (0x50000000UL + (ulong)index + 1) + "]";
         }
 
-        // Job 20 (resources): the crystal merchant's talk offers the magic crystal exchange, the
+        // Resource exchange: the crystal merchant's talk offers the magic crystal exchange, the
         // shop's exchange page lists the merchant's goods; a Strengthen Stone is exchanged for ten
         // diamonds after the client's confirmation; the Hero Elixir's five Refine Essences are more
         // than the role has, and the client's text says there is no way to get them here.
@@ -80,7 +80,7 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
 
-        // Job 20 (resources): a negative count typed into the exchange's quantity field is not
+        // Resource exchange: a negative count typed into the exchange's quantity field is not
         // offered for confirmation, so nothing is exchanged.
         [Fact]
         public void TheCrystalMerchantTakesNoNegativeCount()
@@ -93,7 +93,7 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PublicUI/TopLeft/Close", "wait 0.5");
         }
 
-        // Job 21 (materials): the god weapon page tells where its shards come from: an inactive
+        // The god weapon's materials: the god weapon page tells where its shards come from: an inactive
         // weapon's material names the weapon materials copy, a level short of shards jumps ("Ways to
         // get": Daily) to the daily list. Its weapon materials copy takes the role into the spirit
         // area; WeaponMaterialPanel counts down to the wave, and at its end shows the cleared area

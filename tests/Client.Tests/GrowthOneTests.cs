@@ -72,7 +72,7 @@ namespace Client.Tests
             return output;
         }
 
-        // Job 13: the skill page (function menu, Skills) upgrades two skills for bound gold and a
+        // The skill page (function menu, Skills) upgrades two skills for bound gold and a
         // skill point each; the next level's cost is more than the role has, and the client's text
         // says so; a skill goes to slot 2; resetting brings the levels back.
         [Fact]
@@ -95,7 +95,7 @@ namespace Client.Tests
             Has(reset, "SkillPoint/LeftPoint: 10");
         }
 
-        // Job 14: the character sheet (function menu, Character) shows the role's name, level and
+        // The character sheet (function menu, Character) shows the role's name, level and
         // battle attributes; wearing the Leather Armor raises Physical Defence and the combat
         // power; the vitality value opens its recovery countdown.
         [Fact]
@@ -122,7 +122,7 @@ namespace Client.Tests
             Close("");
         }
 
-        // Job 15: the bag (main panel's bag button) lists the items the stand-in keeps; the tips
+        // The bag (main panel's bag button) lists the items the stand-in keeps; the tips
         // use a potion, refuse an item above the role's level with the client's text, sell a
         // scroll for gold; the sword is worn and taken off; sorting closes the gap; a new slot is
         // opened for bound gold; an equipment is locked.
@@ -170,7 +170,7 @@ namespace Client.Tests
             Close("");
         }
 
-        // Job 15: a Healing Potion drunk from the bag tips shows its message (the HUD, handed the
+        // A Healing Potion drunk from the bag tips shows its message (the HUD, handed the
         // heal with no hit index, leaves it rather than failing before the message).
         [Fact]
         public void DrinkingAPotionShowsItsMessage()
@@ -182,7 +182,7 @@ namespace Client.Tests
             Close("");
         }
 
-        // Job 16: the equipment page (character sheet, Equipment) strengthens the worn weapon
+        // The equipment page (character sheet, Equipment) strengthens the worn weapon
         // twice with Strengthen Stones (the stones' effects fly once loaded, with no exception) and
         // stars it up twice with Star Stones; the third star needs 50 stones, which the client
         // sends to where Star Stones come from.
@@ -208,7 +208,7 @@ namespace Client.Tests
             Sword(false);
         }
 
-        // Job 16: with no Strengthen Stone left, strengthening sends the player to where the stones
+        // With no Strengthen Stone left, strengthening sends the player to where the stones
         // come from and the level stays; the stones come back by the GM command.
         [Fact]
         public void StrengthenWithoutStonesShowsWhereTheyComeFrom()
@@ -230,7 +230,7 @@ namespace Client.Tests
             Sword(false);
         }
 
-        // Job 17: recasting raises the weapon's two recast attributes, the advanced recast one of
+        // Recasting raises the weapon's two recast attributes, the advanced recast one of
         // its three; washing rolls an extra attribute in its range, and the better value is kept.
         [Fact]
         public void RecastAndWashTheWornWeapon()
@@ -259,7 +259,7 @@ namespace Client.Tests
             Sword(false);
         }
 
-        // Job 18: a Ruby and a Sapphire are inlaid into the weapon's red and blue holes; the Ruby
+        // A Ruby and a Sapphire are inlaid into the weapon's red and blue holes; the Ruby
         // is upgraded (the upgrade panel counts it with the one in the bag) to a Ruby Lv2; the
         // weapon's tips show the gems.
         [Fact]
@@ -290,7 +290,7 @@ namespace Client.Tests
             Sword(false);
         }
 
-        // Job 19: the bag's resolve button opens the resolve panel; the settings' blue quality makes
+        // The bag's resolve button opens the resolve panel; the settings' blue quality makes
         // "select all" take the Bronze Sword, the Rusty Helmet is added by hand; both are broken
         // after the client's confirmation for the blue sword: purple essence from eq_charge and
         // Wash Stones for the sword's random attributes.
@@ -319,7 +319,7 @@ namespace Client.Tests
             Close("");
         }
 
-        // Job 20 (items): the crafting panel (function menu, Crafting) lists the item recipes;
+        // Item crafting: the crafting panel (function menu, Crafting) lists the item recipes;
         // crafting a Star Stone without its five Refine Essences gets the client's text; a
         // Strengthen Stone is crafted from a Recast Stone.
         [Fact]
@@ -340,7 +340,7 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
-        // Job 20 (items): the crafting panel closed right after Make; the craft's answer still
+        // Item crafting: the crafting panel closed right after Make; the craft's answer still
         // lands (the Strengthen Stone is in the bag) and the client logs no exception for the
         // panel that is gone.
         [Fact]
@@ -362,7 +362,7 @@ namespace Client.Tests
             Assert.Equal(stones + 1, Me.goods.First(g => g.itemId == 18011).count);
         }
 
-        // Job 20 (equipment): the equipment exchange (function menu) lists the level groups of the
+        // The equipment exchange (function menu) lists the level groups of the
         // role's career; a Steel Sword is exchanged, after the client's confirmation, for bound
         // gold and two Strengthen Stones; the level 10 group's boots are beyond the role's level.
         [Fact]
@@ -379,7 +379,7 @@ namespace Client.Tests
             Play.Do("click FixedEquipExchangePanel/Anchor/Offset/Close_Button");
         }
 
-        // Job 20 (equipment): the equipment crafting page (function menu) lists the level 1 gear;
+        // The equipment crafting page (function menu) lists the level 1 gear;
         // a Steel Sword is crafted from two Iron Ingots; the Cloth Boots' five are more than the
         // role has left, and the client's text says so.
         [Fact]
@@ -397,7 +397,7 @@ namespace Client.Tests
             Play.Do("click CompoundPanel/PublicUI/TopLeft/Close");
         }
 
-        // Job 21: the god weapon page (function menu, God weapon) activates the first weapon for a
+        // The god weapon page (function menu, God weapon) activates the first weapon for a
         // shard, after the client's confirmation, and levels it (its skill level goes with it) for
         // two shards and bound gold; the next level's fifty shards show short.
         [Fact]

@@ -8,7 +8,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// The rest of character growth, part two, from the program's start, over the stand-in servers:
-    /// fishing at the start map's fishing spot (job 29) and the worn title above the name (job 26).
+    /// fishing at the start map's fishing spot and the worn title above the name.
     /// </summary>
     [Collection("Play")]
     public class GrowthTwoMoreTests
@@ -36,7 +36,7 @@ namespace Client.Tests
             return Play.Do(new[] { "click MainMenuPanel/Anchor/Offset/Grid/" + menuId, "wait 1" }.Concat(then).ToArray());
         }
 
-        // Job 29, gathering: the fishing page's Go walks the role to the spot the map places (its
+        // Life-skill gathering: the fishing page's Go walks the role to the spot the map places (its
         // MapInfo stub, the stand-in's NPC) and the life-skill button shows; a use there
         // (U2GS_UseLifeSkill) puts the skill's buff on, the role fishes (LifeSkillGetPanel) and each
         // round's catch (U2GS_GiveReward) enters the bag; finishing (U2GS_FinishLifeSkill) ends it
@@ -66,7 +66,7 @@ namespace Client.Tests
             Play.Do("click LifeSkillResultPanel/Anchor/Offset/ButtonClose", "wait 0.5");
         }
 
-        // Job 26, the title over the name: a word title worn on the title page (U2GS_ChangeTitleState
+        // The title over the name: a word title worn on the title page (U2GS_ChangeTitleState
         // as the panel closes) shows above the role's name in the HUD.
         [Fact]
         public void TheWornTitleShowsAboveTheName()

@@ -47,7 +47,7 @@ namespace Client.Tests
             Play.Do("wait 0.5");
         }
 
-        // Job 22: the wing panel shows the level's exp from the tables; a chosen feather raises it
+        // The wing panel shows the level's exp from the tables; a chosen feather raises it
         // (U2GS_WingRise) by its exp, as the stand-in counts it; with no feathers of that kind left
         // the client shows that they can't be got now, and nothing is sent.
         [Fact]
@@ -73,7 +73,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 22: a feather pressed in the wing's item list (its tip shows) is the one chosen: the
+        // A feather pressed in the wing's item list (its tip shows) is the one chosen: the
         // wing is fed with it.
         [Fact]
         public void WingFeedsThePressedFeather()
@@ -117,7 +117,7 @@ namespace Client.Tests
             return exp;
         }
 
-        // Job 22: the wing shown: taking the worn wing off (U2GS_ChangeWingLevel 0) hides it, and
+        // The wing shown: taking the worn wing off (U2GS_ChangeWingLevel 0) hides it, and
         // wearing it again shows stage 1; a stage not reached can't be worn.
         [Fact]
         public void WingShownIsChanged()
@@ -137,7 +137,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 23: the rune panel (as the bag's rune pouch opens it) lists the role's runes; the
+        // The rune panel (as the bag's rune pouch opens it) lists the role's runes; the
         // recommended ones are embedded (RuneEmbedOn), one is taken off from its tips
         // (U2GS_RuneEmbedOff); from a rune's tips it is melted with another (U2GS_RuneMelt) and
         // cast with another (U2GS_RuneCast, RuneCastEndPanel, U2GS_RuneCastAffirm). The tips and
@@ -192,7 +192,7 @@ namespace Client.Tests
             return RuneManager.Instance.GetRuneInfoList(0).FindIndex(r => r.m_runeUID == uid) + 1;
         }
 
-        // Job 24: the goddess panel lists the two cards; the unlocked one is summoned
+        // The goddess panel lists the two cards; the unlocked one is summoned
         // (U2GS_CallGoddess: fighting, ready message) and levelled (U2GS_OnKeyUpWakeInfo) while the
         // liveness lasts; then the client says there is not enough.
         [Fact]
@@ -212,7 +212,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 25: with the class trial (task 1901) under way, TransferPanel shows the Warrior's next
+        // With the class trial (task 1901) under way, TransferPanel shows the Warrior's next
         // classes and their conditions; the Berserker needs level 20 (the stand-in refuses: the
         // client shows its message); the Knight is taken (U2GS_ChangeCarrer) and the panel shows it.
         // Nothing in the client opens TransferPanel, so the test opens it (its Open()).
@@ -250,7 +250,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 25 at the last class: a Knight has no next class, so TransferPanel says so and closes
+        // At the last class: a Knight has no next class, so TransferPanel says so and closes
         // before it builds anything, and it closes cleanly.
         [Fact]
         public void LastClassClosesTransfer()
@@ -275,7 +275,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 26: the title page lists the two word titles from the stand-in; a title worn fills
+        // The title page lists the two word titles from the stand-in; a title worn fills
         // the first slot, and when the panel closes U2GS_ChangeTitleState keeps it; the limited
         // title is worn with U2GS_ChangeLimiteTitleState.
         [Fact]
@@ -297,7 +297,7 @@ namespace Client.Tests
             Assert.Contains(2, Role.titleSlots);
         }
 
-        // Job 27: the achievement page lists the achievements with their progress; the finished
+        // The achievement page lists the achievements with their progress; the finished
         // one is claimed (U2GS_ReceiveAchieveValue: points, bound diamonds, a badge, which
         // NewBadgeItemPanel pops with its name and share done); the badge
         // page's collection opens BadgeObjectPanel; raising the wing a level finishes the other,
@@ -338,7 +338,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 27: the badge page's collection opened again, over the one still open, lists each
+        // The badge page's collection opened again, over the one still open, lists each
         // badge item once.
         [Fact]
         public void BadgeCollectionOpenedAgainListsItsItemsOnce()
@@ -351,7 +351,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 28: the advice page lists the rows of the tables for the role (level, wing,
+        // The advice page lists the rows of the tables for the role (level, wing,
         // goddess), the materials and the exp pages theirs; a row's button opens its panel.
         [Fact]
         public void AdviceJumpsToThePanel()
@@ -368,7 +368,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 29: the life skill page lists the skills; with no bait the client offers to buy
+        // The life skill page lists the skills; with no bait the client offers to buy
         // (U2GS_LifeSkillBuyCount adds uses); cooking a recipe (U2GS_UseLifeSkill) takes its
         // materials and spirit and shows what was made; spirit is bought (U2GS_BuySpirit), the
         // purchases left today shown from the first open.
@@ -407,7 +407,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 30: the VIP icon of the head opens the VIP panel: the level and what each level gives;
+        // The VIP icon of the head opens the VIP panel: the level and what each level gives;
         // a charge reward tier's VIP cell opens KnightRewardPanel with that level's privileges.
         [Fact]
         public void VipPanelShowsTheLevels()
@@ -429,7 +429,7 @@ namespace Client.Tests
             CloseAll();
         }
 
-        // Job 30: a VIP reward (U2GS_GetVipReward, as the top-up rewards page sends it) for a level
+        // A VIP reward (U2GS_GetVipReward, as the top-up rewards page sends it) for a level
         // not reached gives nothing; one reached gives its items and sets the level's bit.
         [Fact]
         public void VipRewardNeedsTheLevel()

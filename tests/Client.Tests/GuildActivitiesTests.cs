@@ -8,7 +8,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The guild's activities from the guild panel (job 42), from the program's start over
+    /// The guild's activities from the guild panel, from the program's start over
     /// the stand-in servers: the role starts in Moonlight (level 2, 300 funds, 30 liveness, its
     /// contribution 30, two Spirit Shards) with Lina and Bran, who wish for and ask their loop tasks
     /// for a Spirit Shard and a Moon Shard; Dawn Riders is signed up to the guild battle.

@@ -43,7 +43,7 @@ namespace Client.Tests
             if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");
         }
 
-        // Job 77: two pieces from the role's furniture placed and the layout saved
+        // Two pieces from the role's furniture placed and the layout saved
         // (U2GS_SaveFurniTrueScheme); in build mode again, one is selected and removed; the home
         // left, with no exception on the way.
         [Fact]
@@ -88,7 +88,7 @@ namespace Client.Tests
             clean();
         }
 
-        // Job 78 from the start: a planter of the role's own placed before the door, where the role
+        // Planting from the start: a planter of the role's own placed before the door, where the role
         // arrives (three cells right and three down from the middle), is tapped and planted.
         [Fact]
         public void Homestead_PlantsInAPlanterPlacedThroughTheClient()
@@ -113,7 +113,7 @@ namespace Client.Tests
             LeaveHome(role, created);
         }
 
-        // Job 77: the build panel's furniture list (its furniture button) shows what the home holds:
+        // The build panel's furniture list (its furniture button) shows what the home holds:
         // a planter placed and saved is listed when the build mode opens again.
         [Fact]
         public void Home_BuildPanelListsThePlacedFurniture()
@@ -135,7 +135,7 @@ namespace Client.Tests
             LeaveHome(role, created);
         }
 
-        // Job 77: the home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome):
+        // The home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome):
         // refused while its material (a Name Card) is missing; done once &additem gives one.
         [Fact]
         public void Home_UpgradeRefusedWithoutItsMaterialThenDone()
@@ -163,7 +163,7 @@ namespace Client.Tests
         }
     
 
-        // Job 77: a friend's furnished home, its owner not decorating, is visited from MyRoomPanel's
+        // A friend's furnished home, its owner not decorating, is visited from MyRoomPanel's
         // friends list (the row's decorating flag is the owner's build mode, not its furniture).
         [Fact]
         public void Home_VisitsAFurnishedHome()

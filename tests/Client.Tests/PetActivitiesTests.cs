@@ -1,4 +1,4 @@
-// Job 32's pet PvE and PvP from the start: the function menu's pet battles (PetActivityPanel),
+// Pet PvE and PvP from the start: the function menu's pet battles (PetActivityPanel),
 // run against the game server stand-in; each battle plays as the client's round battle
 // (PetRoundBattlePanel over the battlefield) before its result (PetRoundBattleResultPanel).
 using System.Text.RegularExpressions;

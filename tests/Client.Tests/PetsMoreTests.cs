@@ -1,4 +1,4 @@
-// The remaining pet parts (job 31) from the start: star-up, rebirth, feeding and the skill
+// The remaining pet parts from the start: star-up, rebirth, feeding and the skill
 // reroll of the pet MAndPPanel shows, opened from the main panel's function menu and run against the
 // game server stand-in (Companions.cs answers; the new role's goods from PetsMore.cs).
 using System.Text.RegularExpressions;
@@ -134,7 +134,7 @@ namespace Client.Tests
         }
     
 
-        // Job 31: the pets' page builds its list again over the same cells (on opening, on a tab's
+        // The pets' page builds its list again over the same cells (on opening, on a tab's
         // return); a tap on another pet only selects it, and a second tap opens its info.
         [Fact]
         public void Pets_OneTapOnAnotherPetOnlySelectsIt()
@@ -151,7 +151,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<RidePetPanel>());
         }
 
-        // Job 31: a pet state chosen from the pet head's list: resting puts the fighting pet away
+        // A pet state chosen from the pet head's list: resting puts the fighting pet away
         // (U2GS_HideMountPet), fighting calls it back (U2GS_ShowMountPet).
         [Fact]
         public void Pets_StateChosenFromTheHead()

@@ -1,4 +1,4 @@
-// Job 74's phone binding from the start: the welfare panel's page posts the number to the sign-in
+// The phone binding from the start: the welfare panel's page posts the number to the sign-in
 // service stand-in (EveData "auth"), the code it made binds the phone through the game server stand-in.
 using System.Linq;
 using Common;

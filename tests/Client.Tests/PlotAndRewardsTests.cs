@@ -5,13 +5,13 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The rest of jobs 9 and 10 from the program's start: the guild loop task's one-key
+    /// The rest of the NPC talks and tasks from the program's start: the guild loop task's one-key
     /// raise hands the tasks in and GetRewardPanel shows the rewards of the role's level.
     /// </summary>
     [Collection("Play")]
     public class PlotAndRewardsTests
     {
-        // Jobs 9/10: the guild page's "All five stars" button (after the client's box with its
+        // The guild page's "All five stars" button (after the client's box with its
         // cost) hands the loop task in at the stand-in; the one-key hand-in sync opens
         // GetRewardPanel with the Dailytask row of the role's level: diamonds, bound diamonds and
         // the iron ore.

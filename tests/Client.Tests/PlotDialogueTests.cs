@@ -6,7 +6,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Job 9's end from the program's start: a plot dialogue ends with U2GS_PlotDialogueEnd.
+    /// The NPC talks' end from the program's start: a plot dialogue ends with U2GS_PlotDialogueEnd.
     /// </summary>
     [Collection("Play")]
     public class PlotDialogueTests

@@ -14,7 +14,7 @@ namespace Client.Tests
     [Collection("Play")]
     public class QuizAndTasksTests
     {
-        // Job 66: the quiz panel joins the quiz room's voice channel (the YIM stand-in answers the
+        // The quiz panel joins the quiz room's voice channel (the YIM stand-in answers the
         // join); a held voice button records an answer, which goes to the room and shows as the
         // role's voice bubble; the bubble plays it back.
         [Fact]
@@ -46,7 +46,7 @@ namespace Client.Tests
             }
         }
 
-        // Job 10: the guild panel's task button takes on the guild's loop task (after the client's
+        // The guild panel's task button takes on the guild's loop task (after the client's
         // own box); the task panel opens on it, on the guild page; its give-up button (after the
         // box) drops it at the stand-in and the page shows it given up, without its buttons.
         [Fact]
@@ -79,7 +79,7 @@ namespace Client.Tests
             }
         }
 
-        // Job 69: the herald's daily enter (DailyType 8, the battle) takes the role into the chaos
+        // The herald's daily enter (DailyType 8, the battle) takes the role into the chaos
         // field, an all-field battle copy: BattlePanel opens on entering; its tap asks for the kill
         // ranking and BattleRankPanel lists it; leaving the copy brings the role back.
         [Fact]

@@ -14,7 +14,7 @@ namespace Client.Tests
     [Collection("Play")]
     public class SessionTests
     {
-        // Job 3: a new account gets character creation; an empty name gets the client's own
+        // A new account gets character creation; an empty name gets the client's own
         // warning and nothing is sent, a seeded player's name is refused; the created role enters the world and the main panel shows
         // its name and level 1, from what the game server keeps.
         [Fact]
@@ -45,7 +45,7 @@ namespace Client.Tests
             Assert.Equal(role.id, PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID));
         }
 
-        // Jobs 84 and 6: the system button opens the function menu with a button per open
+        // The system button opens the function menu with a button per open
         // function; closed by its own close button, one tap opens it again; its Quit goes back
         // to the start screen, whose sign-in leads to the server list.
         [Fact]
@@ -62,13 +62,13 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Play.Panel<ServerListPanel>() != null), Host.Screen());
             Assert.False(Play.inWorld);
             Assert.Contains("Offset/Server: Local", Host.Screen());
-            // Job 2: the login notice, from the platform's notice, on the server list's notice button.
+            // The login notice, from the platform's notice, on the server list's notice button.
             string notice = Play.Do("click ServerListPanel/TopLeft/Offset/Notice");
             Assert.Contains("NoticeLabel: Welcome. The servers of this build run on this machine.", notice);
             Play.Do("click StartGameNoticePanel/ToptRightAnchor/Close");
         }
 
-        // Job 6: the settings' Back to login asks first (its Cancel keeps the role in the world);
+        // The settings' Back to login asks first (its Cancel keeps the role in the world);
         // its OK goes back to the start screen, as the function menu's Quit does.
         [Fact]
         public void SettingsBackToLoginReturnsToTheServerList()
@@ -95,7 +95,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Play.Panel("SelectPlayerPanel") != null), Host.Screen());
         }
 
-        // Job 4: the role list lists the account's roles; a second role is created from it (and
+        // The role list lists the account's roles; a second role is created from it (and
         // enters the world), renamed and deleted, each change shown by the list, then the first
         // role enters the world again, with no exception (the main panel of the entry before is gone).
         [Fact]
@@ -135,7 +135,7 @@ namespace Client.Tests
             Assert.True(thrown.Count == 0, string.Join("\n", thrown));
         }
 
-        // Job 5: when the game server drops the connection the client offers to reconnect; its
+        // When the game server drops the connection the client offers to reconnect; its
         // reconnect logs in again and the role is back in the world, with no exception; a role of
         // the notice's level (8) gets the in-game notice (NoticePanel), which closes.
         [Fact]

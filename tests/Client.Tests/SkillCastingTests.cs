@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Job 8's skill casting from the program's start, over the stand-in servers: the
+    /// Skill casting from the program's start, over the stand-in servers: the
     /// main panel's skill buttons cast at the targeted wolf, the game server answers with the hits
     /// of the skill rows and the HUD shows them; a skill still cooling down is refused.
     /// </summary>
@@ -32,7 +32,7 @@ namespace Client.Tests
             });
         }
 
-        // Job 8: with the wolf targeted, Slash (slot 1) hits it for 12 and Whirlwind (slot 2) for
+        // With the wolf targeted, Slash (slot 1) hits it for 12 and Whirlwind (slot 2) for
         // 18, the HUD shows both figures; Slash pressed again within its 3 s is refused with the
         // client's text. A step on the pad ends the fight (the role keeps attacking its target).
         [Fact]

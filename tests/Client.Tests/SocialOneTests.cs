@@ -80,7 +80,7 @@ namespace Client.Tests
             return Play.Do("click NewTeamHallPanel/PanelOffset/NewTeamHallPanel/rightBottom/creatTeamBtn", "wait 2");
         }
 
-        // Job 35: a world message comes back from the stand-in into the world channel and the
+        // A world message comes back from the stand-in into the world channel and the
         // main panel's chat line; an emote goes out as the chat's image node; the team channel
         // carries a message to the team; the chat settings' filter hides the world channel.
         [Fact]
@@ -111,7 +111,7 @@ namespace Client.Tests
             Assert.True(Singleton<ChatManager>.Instance.setting[(int)ChatChannel.WORLD]);
         }
 
-        // Job 35's mistake: an empty message is refused by the client and nothing reaches the server.
+        // A mistake in chat: an empty message is refused by the client and nothing reaches the server.
         [Fact]
         public void EmptyChatIsNotSent()
         {
@@ -123,7 +123,7 @@ namespace Client.Tests
             Play.Do("click ChatPanel/Anchor/Button-Close", "wait 1");
         }
 
-        // Job 35: the emote board lays out the VIP emotes too (grayed); a locked one says so when
+        // The emote board lays out the VIP emotes too (grayed); a locked one says so when
         // tapped (the host's paths can't name "#01", so it is tapped as PlayVoiceOf does).
         [Fact]
         public void VipEmoteIsShownAndLocked()
@@ -137,7 +137,7 @@ namespace Client.Tests
             Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "click InsertPanel/Anchor/Close", "click ChatPanel/Anchor/Button-Close", "wait 1");
         }
 
-        // Job 36: holding the voice button (over two seconds, the shortest clip sent) records through the microphone (AudioRecordPanel);
+        // Holding the voice button (over two seconds, the shortest clip sent) records through the microphone (AudioRecordPanel);
         // released, the clip goes up in chunks and comes back as a voice message, which plays
         // (AudioPlayPanel) when clicked; another player's voice is fetched from the server to
         // play; the team's talk room is joined and left through the platform.
@@ -169,7 +169,7 @@ namespace Client.Tests
             LeaveTeam();
         }
 
-        // Job 37: the friends list from the stand-in; an application accepted (ApplyFriendPanel);
+        // The friends list from the stand-in; an application accepted (ApplyFriendPanel);
         // a player found by name and added; a friend's chat answered; a friend blacklisted and
         // taken back; the nearby players at the AMap position, nearest first.
         [Fact]
@@ -214,7 +214,7 @@ namespace Client.Tests
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
         }
 
-        // Job 39: the two mails the stand-in holds; one read, its attachment taken into the bag;
+        // The two mails the stand-in holds; one read, its attachment taken into the bag;
         // take all deletes the read ones (U2GS_GetDeleteMails); a mail sent to another role.
         [Fact]
         public void MailReadTakeDeleteAndSend()
@@ -237,7 +237,7 @@ namespace Client.Tests
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
         }
 
-        // Job 39: the mail page seen clears the social button's red point; a new mail (&mail)
+        // The mail page seen clears the social button's red point; a new mail (&mail)
         // shows it again.
         [Fact]
         public void NewMailShowsTheSocialRedPointAgain()
@@ -253,7 +253,7 @@ namespace Client.Tests
             Assert.Equal(UnityEngine.Vector3.one, redPoint.localScale);
         }
 
-        // Job 39's mistake: a mail with no receiver is refused by the client.
+        // A mistake in mail: a mail with no receiver is refused by the client.
         [Fact]
         public void MailWithNoReceiverIsRefused()
         {
@@ -267,7 +267,7 @@ namespace Client.Tests
             Play.Do("click NewFriendsPanel/PublicUI/TopLeft/Close", "wait 1");
         }
 
-        // Job 40: an invitation the stand-in sends (&teaminvite) answered from the main panel's
+        // An invitation the stand-in sends (&teaminvite) answered from the main panel's
         // invitation list, the team shown, the leader reminded, the team left.
         [Fact]
         public void TeamInvitationAnsweredLeaderRemindedAndLeft()
@@ -292,7 +292,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<NewTeamPanel>());
         }
 
-        // Job 40: a team created from the function menu's team hall; a friend and a nearby player
+        // A team created from the function menu's team hall; a friend and a nearby player
         // invited (NewTeamRecommendPanel); then the hall's nearby teams, one joined.
         [Fact]
         public void TeamCreatedInvitesAndHallJoin()
@@ -345,7 +345,7 @@ namespace Client.Tests
             return Menu(15);
         }
 
-        // Job 41: with no guild, the guild list; a guild created and shown; its applications
+        // With no guild, the guild list; a guild created and shown; its applications
         // (from the stand-in) accepted; a recruit notice; the notice and icon changed; a member
         // promoted up to the leadership, another kicked out; the guild left; a second guild disbanded.
         [Fact]
@@ -396,7 +396,7 @@ namespace Client.Tests
             BackToStartGuild();
         }
 
-        // Job 41's mistake: a guild with no name is refused by the client.
+        // A mistake in guild creation: a guild with no name is refused by the client.
         [Fact]
         public void GuildWithNoNameIsRefused()
         {
@@ -410,7 +410,7 @@ namespace Client.Tests
             BackToStartGuild();
         }
 
-        // Job 38: the ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in
+        // The ID card's edits (age, birthday, zodiac, home town, sign) go to the stand-in
         // and come back into the client's card, as RoleIDCard sends them; tags are added and deleted;
         // a head picture is uploaded.
         // (The card's page is the character panel's view.)

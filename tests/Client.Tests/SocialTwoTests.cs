@@ -46,8 +46,8 @@ namespace Client.Tests
             if (Play.Panel<DatePoolParty>() != null) UIManager.Instance.CloseScene(Play.Panel<DatePoolParty>());
         }
 
-        // Job 47: the function menu's Rank lists the stand-in's roles on two rankings; a second
-        // click on a ranked role opens its menu, whose View info inspects it (job 44).
+        // The function menu's Rank lists the stand-in's roles on two rankings; a second
+        // click on a ranked role opens its menu, whose View info inspects it.
         [Fact]
         public void RankingsShowTwoTypesAndTheirRoles()
         {
@@ -65,7 +65,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel("RankPanel"));
         }
 
-        // Job 44: View info on a ranked role shows its sheet, its two pieces of equipment and,
+        // View info on a ranked role shows its sheet, its two pieces of equipment and,
         // on the pet page, its fighting and assisting pets.
         [Fact]
         public void InspectingARankedRoleShowsItsSheetAndPets()
@@ -89,7 +89,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<CheckOtherPanel>());
         }
 
-        // Job 45: a friend's envelope waits on the main panel and is grabbed; a world envelope of
+        // A friend's envelope waits on the main panel and is grabbed; a world envelope of
         // more diamonds than the role has is refused by the panel, one it can pay is sent, and
         // the history lists both.
         [Fact]
@@ -122,7 +122,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<RedEnvelopePanel>());
         }
 
-        // Job 43: a proposal to a role that is not a friend is refused; the friend says yes, the
+        // A proposal to a role that is not a friend is refused; the friend says yes, the
         // marriage panel shows the couple, the ring and a couple skill rise with closeness, and
         // the couple parts again (the marriage NPC's request).
         [Fact]
@@ -160,7 +160,7 @@ namespace Client.Tests
             Play.Do("click NewMarriagePanel/Anchor/couplePanel/ButtonClose", "click MainMenuPanel/Anchor/Offset/CloseBtn");
         }
 
-        // Job 46: the underground city lists three dates; an entry is bought for diamonds; the
+        // The underground city lists three dates; an entry is bought for diamonds; the
         // push box's box beside the player is pushed onto its mark, the partner links a gem and
         // the pool party's shots hit, each ending in the reward panel.
         [Fact]
@@ -187,7 +187,7 @@ namespace Client.Tests
             CloseDates();
         }
 
-        // Job 42, the guild boss: its NPC's request opens the boss panel with the seeded roles'
+        // The guild boss: its NPC's request opens the boss panel with the seeded roles'
         // damage and the fastest guild; the challenge is confirmed and the ranking shows, and
         // the guild leader buys the fury for diamonds, raising its level.
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The start map's transfer point (job 7) from the program's start, over the stand-in
+    /// The start map's transfer point from the program's start, over the stand-in
     /// servers: its double-tap button on the main panel jumps the role to the far pad (the trigger's
     /// destination), the landing point goes to the game server (U2GS_Telesport), and the far pad's
     /// button jumps it back.
@@ -35,7 +35,7 @@ namespace Client.Tests
             return "player " + GameUtil.GetLocalPlayer().transform.position + ", role " + Role().x + "," + Role().y + "\n" + Host.Screen();
         }
 
-        // Job 7: two taps of the start pad's button (one tap within 0.3 s of the other) start the
+        // Two taps of the start pad's button (one tap within 0.3 s of the other) start the
         // jump under the transfer mask; the role lands past the far pad (44, 40), and the far pad's
         // button takes it back past the start pad (11, 10).
         [Fact]

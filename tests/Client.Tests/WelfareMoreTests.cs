@@ -28,7 +28,7 @@ namespace Client.Tests
             get { return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester"); }
         }
 
-        // Job 74: the growth gifts: a gift is refused before the fund is bought; the fund bought
+        // The growth gifts: a gift is refused before the fund is bought; the fund bought
         // (98 diamonds), the gift of a level reached is received once, the next waits for level 10.
         [Fact]
         public void GrowthGifts_BuyTheFundThenClaim()
@@ -50,7 +50,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 76: the cash gift packs list the stand-in's CashGiftBag tiers; buying one goes to the
+        // The cash gift packs list the stand-in's CashGiftBag tiers; buying one goes to the
         // platform, which answers unpaid, so nothing is bought.
         [Fact]
         public void CashGifts_ListedAndUnpaid()
@@ -67,7 +67,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 76: the group buy: goods bought at the tier's price give the items and the score;
+        // The group buy: goods bought at the tier's price give the items and the score;
         // a score reward reached is taken once, the next waits for its score.
         [Fact]
         public void GroupBuy_BuyGoodsThenScoreReward()
@@ -92,7 +92,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 76: a second good bought while the first one's award panel still shows: the panel
+        // A second good bought while the first one's award panel still shows: the panel
         // lists the second good's items in place of the first's.
         [Fact]
         public void GroupBuy_SecondGoodShowsItsOwnAwards()
@@ -117,7 +117,7 @@ namespace Client.Tests
             CloseMenu();
         }
 
-        // Job 81: a ranked role's ID card (its head picture downloaded) offers the report; the
+        // A ranked role's ID card (its head picture downloaded) offers the report; the
         // report confirmed reaches the stand-in.
         [Fact]
         public void ReportAPlayer_FromTheInspectedCard()

@@ -33,7 +33,7 @@ namespace Client.Tests
             get { return Play.host.gameServer.world.accounts.SelectMany(a => a.roles).First(r => r.name == "Tester"); }
         }
 
-        // Job 74: the welfare panel opens on the daily sign-in; signing in shows the day signed and
+        // The welfare panel opens on the daily sign-in; signing in shows the day signed and
         // the day's items; the stand-in refuses a second sign-in on the same day. Then the online rewards.
         [Fact]
         public void Welfare_SignsInOnceADay()
@@ -102,7 +102,7 @@ namespace Client.Tests
             Close("click NewWelfarePanel/PublicUI/TopLeft/Close");
         }
 
-        // Job 75: the thirty-day gifts: the first day's gift is claimed, the next ones wait for
+        // The thirty-day gifts: the first day's gift is claimed, the next ones wait for
         // their login days and level; the seven-day targets show the level reached against each.
         [Fact]
         public void ThirtyDays_ClaimsTodaysGift()
@@ -125,7 +125,7 @@ namespace Client.Tests
             Close("click SevenDayTagertPanel/Anchor/Offset/CloseButton");
         }
 
-        // Job 75: the seven-day targets and the welfare page's seven-day missions count the role's own
+        // The seven-day targets and the welfare page's seven-day missions count the role's own
         // level; one not reached is refused (as the panels would send it), and claimed once the level is reached.
         [Fact]
         public void SevenDays_ClaimedOnlyWhenReached()
@@ -174,7 +174,7 @@ namespace Client.Tests
             Play.Do("wait 0.5");
         }
 
-        // Job 80: the settings change the picture quality, power saving and mail from friends only;
+        // The settings change the picture quality, power saving and mail from friends only;
         // saving (after the client's confirmation) keeps them in PlayerPrefs and on the stand-in.
         [Fact]
         public void Settings_SavedLocallyAndOnTheServer()
@@ -193,7 +193,7 @@ namespace Client.Tests
             Close("click GameSettingPanel/PublicUI/TopLeft/Close");
         }
 
-        // Job 81: the settings panel's Help button opens its help group (PanelHelp), the first page
+        // The settings panel's Help button opens its help group (PanelHelp), the first page
         // shown; another page's button shows its text.
         [Fact]
         public void Help_ShowsThePanelsPages()
@@ -210,7 +210,7 @@ namespace Client.Tests
             Close("click GameSettingPanel/PublicUI/TopLeft/Close");
         }
 
-        // Job 82: photo mode from the main panel's camera button: a photo taken (the engine's blank
+        // Photo mode from the main panel's camera button: a photo taken (the engine's blank
         // picture of the screen) is saved to the game's photo folder and through the platform to the gallery.
         [Fact]
         public void Camera_SavesAPhotoToTheGallery()
@@ -226,7 +226,7 @@ namespace Client.Tests
             Assert.Null(Play.Panel<CameraPanel>());
         }
 
-        // Job 76: the operation activities the stand-in runs: the top-up total (nothing paid, so
+        // The operation activities the stand-in runs: the top-up total (nothing paid, so
         // not reached) and the spending rebate, whose first tier is claimed once; the first top-up page.
         [Fact]
         public void OperationActivities_RebateClaimedOnce()
@@ -288,7 +288,7 @@ namespace Client.Tests
             Assert.Single(Tester.activeCodes);
         }
 
-        // Job 83: a notice the server sends (its GM command "&notice", sent as world chat) scrolls across the marquee.
+        // A notice the server sends (its GM command "&notice", sent as world chat) scrolls across the marquee.
         [Fact]
         public void Marquee_ShowsTheServersNotice()
         {

@@ -33,7 +33,7 @@ namespace Client.Tests
             return null;
         }
 
-        // Job 7: a drag in the control pad's corner walks the role; the position it reports
+        // A drag in the control pad's corner walks the role; the position it reports
         // (U2GS_MoveTo, U2GS_StopMove) is the one the game server keeps.
         [Fact]
         public void ThePadWalksTheRole()
@@ -50,7 +50,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => role.x < far - 1f, 10f), "the role stayed at " + role.x);
         }
 
-        // Jobs 9 and 10: the tracker lists the main task; the ore tapped first is gathered before
+        // The tracker lists the main task; the ore tapped first is gathered before
         // its task (it stands again after a while); running the task talks to the Elder (the plot
         // lines of the show2 table), the stand-in counts the talk and the Elder hands out the side
         // task; handing the main task in brings the next one.
@@ -81,7 +81,7 @@ namespace Client.Tests
             Assert.Contains("Visit the smith", Host.Screen());
         }
 
-        // Job 12 and the main line's ore step: the gathering task runs the role to the ore the map
+        // Gathering and the main line's ore step: the gathering task runs the role to the ore the map
         // places (its MapInfo stub; gathered before, it stands again) and offers the collect button
         // with the item's text; the button starts the gathering bar, and a step with the pad while it
         // fills cancels it (the mistake). The task and its button again gather it: the step is done,
@@ -111,7 +111,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => TaskItem("Hunt a Forest Wolf") != null, 10f), Host.Screen());
         }
 
-        // Job 12, second part: tapping the dropped herb near the player (select, then act) fills
+        // Gathering, second part: tapping the dropped herb near the player (select, then act) fills
         // the progress bar with the object's text; U2GS_CollectObj reaches the stand-in, the herb
         // leaves the ground and enters the bag; moving first cancels it. The bag keeps the gathered
         // herb and ore after Quit to the role list and entering again.
@@ -147,7 +147,7 @@ namespace Client.Tests
                 && Singleton<Goods.BackpackInfoManager>.Instance.GetItemCountInBag(7001) == ore, 10f), Host.Screen());
         }
 
-        // Job 12, loot: the wolf the role kills (a tap selects it, a tap on the selected wolf attacks)
+        // Loot: the wolf the role kills (a tap selects it, a tap on the selected wolf attacks)
         // drops its fang, the row of its DropList: the bag takes it from the wolf and says so.
         [Fact]
         public void TheKilledWolfDropsItsFangIntoTheBag()
@@ -165,7 +165,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
         }
 
-        // Job 11: the stand-in's level-up to 10 (GM command "&level 10") starts the guide of that
+        // The stand-in's level-up to 10 (GM command "&level 10") starts the guide of that
         // level (guideAction 1701): its dialog and finger on the main panel's system button, a click there opens the function menu and the finger moves to its
         // close button, whose click ends the guide.
         [Fact]
@@ -186,7 +186,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) == level, 5f), Host.Screen());
         }
 
-        // Job 8, targeting: tapping the wolf the stand-in placed near the player selects it; the
+        // Targeting: tapping the wolf the stand-in placed near the player selects it; the
         // main panel's head of the other shows its name and level from the monster table.
         [Fact]
         public void TappingTheWolfTargetsIt()
@@ -198,7 +198,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Forest Wolf\n  Level: 3"), 5f), Host.Screen());
         }
 
-        // Job 8, PK mode: the head's mode button opens the modes; picking Slaughter (team mode)
+        // PK mode: the head's mode button opens the modes; picking Slaughter (team mode)
         // asks the stand-in, whose answer sets the role's mode, the button's label and the prompt;
         // back to Peace after.
         [Fact]
@@ -214,7 +214,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("mode_label: Peace"), 5f), Host.Screen());
         }
 
-        // Job 8: the monster near the player strikes it down (the stand-in's attack, on the GM
+        // The monster near the player strikes it down (the stand-in's attack, on the GM
         // command "&die" sent as world chat); the revival panel opens and reviving at the camp
         // brings the role back with its life.
         [Fact]
@@ -232,7 +232,7 @@ namespace Client.Tests
             Assert.False(PelnoTra.LPersistentData.localPlayer.IsDead());
         }
     
-        // Job 8, revive in place: the paid button (10 gold, the stand-in's revive cost) brings the
+        // Revive in place: the paid button (10 gold, the stand-in's revive cost) brings the
         // role back at once where it fell (away from the camp: a walk first).
         [Fact]
         public void RevivingInPlaceKeepsThePosition()
@@ -251,7 +251,7 @@ namespace Client.Tests
             Play.Do("drag 100 200 100 100 1", "wait 1");
         }
 
-        // Job 9: tapping an NPC of the start map (twice: select, then talk) sends the talk; the
+        // Tapping an NPC of the start map (twice: select, then talk) sends the talk; the
         // stand-in's answer opens the NPC's dialogue with its name and words from the npc table.
         [Fact]
         public void TappingTheSmithOpensHisDialogue()

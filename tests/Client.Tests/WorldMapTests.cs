@@ -5,7 +5,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The world map (job 7) and the map lines (job 5) from the program's start,
+    /// The world map and the map lines from the program's start,
     /// over the stand-in servers: the main panel's map opens WorldMap, its teleport takes the role
     /// to another map (and refuses a map above the role's level), its line list moves the role to
     /// another line of its map.
@@ -35,7 +35,7 @@ namespace Client.Tests
             return Play.inWorld && WorldState.activeScene.mapId == mapId && Role().mapId == mapId;
         }
 
-        // Job 7: Highlands needs level 30 (the client refuses); the teleport to Riverside goes
+        // Highlands needs level 30 (the client refuses); the teleport to Riverside goes
         // through the loading panel and the main panel names the new map; the way back waits out
         // the teleport's cool-down.
         [Fact]
@@ -57,7 +57,7 @@ namespace Client.Tests
             Assert.True(Play.Until(() => OnMap(1001), 20f), Host.Screen());
         }
 
-        // Job 5: the world map lists the map's two lines; the second one moves the role there
+        // The world map lists the map's two lines; the second one moves the role there
         // (U2GS_RequestEnterMapLine) and the main panel shows it; back to line 1 the same way.
         [Fact]
         public void TheLineListMovesTheRoleToAnotherLine()
