@@ -1,4 +1,4 @@
-// Game server stand-in: the activities of part one (jobs 53 to 63). The daily hub's open
+// Game server stand-in: the activities of part one. The daily hub's open
 // states, counters, activeness and action points; dungeons, bosses, the ladder arena, duels, the
 // cross-server arena, the king war, the battle royale, the bike race, the dark land and the
 // disordered world, each answered with the reply its panel binds, from the role's state and the

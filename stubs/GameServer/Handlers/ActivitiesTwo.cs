@@ -11,7 +11,7 @@ namespace GameServer
 {
     public sealed partial class Role
     {
-        /// <summary>The trials tower (job 64): best floor, the floor to fight next, first-kill rewards taken up to, clears today, coins; the day of the year they count for.</summary>
+        /// <summary>The trials tower: best floor, the floor to fight next, first-kill rewards taken up to, clears today, coins; the day of the year they count for.</summary>
         public ushort trialRecord;
         public ushort trialFloor = 1;
         public ushort trialReward;
@@ -20,26 +20,26 @@ namespace GameServer
         public int trialDay;
         /// <summary>The map the role left for the tower (0: not in the tower; leaving it is ActivitiesOne.cs's U2GS_LeaveCopyMap).</summary>
         public uint trialReturnMap;
-        /// <summary>Escorts done today, alone and as a team; the map left for the escort road (job 65).</summary>
+        /// <summary>Escorts done today, alone and as a team; the map left for the escort road.</summary>
         public uint escortsSolo;
         public uint escortsTeam;
         public uint escortReturnMap;
         public ushort escortType;
-        /// <summary>The floating stones (job 68): the clue followed now, the clues done, the pieces' rewards (piece → taken).</summary>
+        /// <summary>The floating stones: the clue followed now, the clues done, the pieces' rewards (piece → taken).</summary>
         public uint floatingClue = 201;
         public List<uint> floatingCluesDone = new List<uint> { 101, 102, 201 };
         public Dictionary<uint, bool> floatingRewards = new Dictionary<uint, bool> { { 1, false } };
-        /// <summary>The all-people quiz (job 66): the question now, the score, right answers.</summary>
+        /// <summary>The all-people quiz: the question now, the score, right answers.</summary>
         public uint quizQuestion;
         public uint quizScore;
-        /// <summary>The square dance (job 67): the dance called now (0: not dancing).</summary>
+        /// <summary>The square dance: the dance called now (0: not dancing).</summary>
         public uint dance;
-        /// <summary>The word collection (job 68): the words not yet put in the role's bag, by item id; each reward's exchanges today.</summary>
+        /// <summary>The word collection: the words not yet put in the role's bag, by item id; each reward's exchanges today.</summary>
         public Dictionary<uint, uint> words = new Dictionary<uint, uint>();
         public Dictionary<uint, uint> wordExchanges = new Dictionary<uint, uint>();
-        /// <summary>Entries into the rift left today (job 69).</summary>
+        /// <summary>Entries into the rift left today.</summary>
         public uint riftEntries = 3;
-        /// <summary>Monster handbook records by monster id (job 70).</summary>
+        /// <summary>Monster handbook records by monster id.</summary>
         public Dictionary<ushort, HandbookRecord> handbook = new Dictionary<ushort, HandbookRecord>();
     }
 
@@ -66,16 +66,16 @@ namespace GameServer.Handlers
             };
             server.enteredWorld += s =>
             {
-                // Job 72: the sky city's guard is under way when the role arrives (its time left).
+                // The sky city's guard is under way when the role arrives (its time left).
                 OpenSkyCity(s, SkyCitySeconds);
-                // Job 66: the all-people quiz is running.
+                // The all-people quiz is running.
                 s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.QuastionAndAnswer, m_phase = (short)Daily.ActivityState.underway });
-                // Job 67: the square dance is under way.
+                // The square dance is under way.
                 s.Send(new GS2U_ActivityState { m_activityID = (ushort)Daily.ActivityType.SquareDance, m_phase = (short)Daily.ActivityState.underway });
-                // Job 65: the escort agency is open; the escorts done today.
+                // The escort agency is open; the escorts done today.
                 s.Send(new Any_UpdateBitVariant { m_updateVariantList = new List<SwitchVariantInfo> { new SwitchVariantInfo { m_bitIndex = EscortOpen, m_bitValue = true } } });
                 SendEscortCounts(s);
-                // Once the role stands in the world (its main panel shows the map): jobs 68 and 73.
+                // Once the role stands in the world (its main panel shows the map): the floating stones, the word collection, a special event.
                 m_EventDue[s] = SpecificEventDelay;
             };
             server.Every(dt =>
@@ -85,7 +85,7 @@ namespace GameServer.Handlers
                     else if ((m_EventDue[s] -= dt) <= 0)
                     {
                         m_EventDue.Remove(s);
-                        // Job 68: the floating stones and the word collection are open (one switch word);
+                        // The floating stones and the word collection are open (one switch word);
                         // the clues of the piece followed and the pieces' rewards; the words, the rewards and the exchanges.
                         s.Send(new Any_UpdateBitVariant
                         {
@@ -97,7 +97,7 @@ namespace GameServer.Handlers
                         });
                         SendFloating(s, true);
                         SendWords(s);
-                        // Job 73: a special event of the start map's schedule.
+                        // A special event of the start map's schedule.
                         StartSpecificEvent(s);
                     }
             });
@@ -107,7 +107,7 @@ namespace GameServer.Handlers
             RegisterQuiz(server);
             RegisterDance(server);
             RegisterWords(server);
-            // Job 68: a piece's reward, once for a piece whose clues are done.
+            // The floating stones: a piece's reward, once for a piece whose clues are done.
             server.On<U2GS_RequestFloatingAward>((s, msg) =>
             {
                 bool taken;
@@ -115,7 +115,7 @@ namespace GameServer.Handlers
                 if (ok) s.role.floatingRewards[msg.m_pieceID] = true;
                 s.Send(new GS2U_ReceiveFloatingAward { m_isSuccss = ok, m_reward = new FloatingAward { m_pieceID = msg.m_pieceID, m_isGeted = ok || taken } });
             });
-            // Job 69: the rift keeper's rift (its entries left, the seconds it stays open) and entering it.
+            // The rift keeper's rift (its entries left, the seconds it stays open) and entering it.
             server.On<U2GS_RequestRiftNpcInfo>((s, msg) => s.Send(new GS2U_RequestRiftNpcInfo
             {
                 m_npcCode = msg.m_npcCode, m_npcID = RiftKeeper, m_surplusTimes = s.role.riftEntries, m_disappearTime = RiftSeconds,
@@ -127,7 +127,7 @@ namespace GameServer.Handlers
                 s.role.riftEntries--;
                 EnterMap(s, RiftMap);
             });
-            // Job 71 (and every fly to a map of the client's action sequences): the role is taken there.
+            // The treasure map's dig (and every fly to a map of the client's action sequences): the role is taken there.
             server.On<U2GS_DigTransferMap>((s, msg) =>
             {
                 if (Database.Cfgmapsetting.Get((int)msg.m_mapId) == null || msg.m_mapId == s.role.mapId) return;
@@ -179,7 +179,7 @@ namespace GameServer.Handlers
         const uint RiftMap = 2521;
         const uint RiftSeconds = 60;
 
-        #region Job 66: the all-people quiz
+        #region The all-people quiz
 
         /// <summary>The quiz's other players (their score), who answer before the role.</summary>
         static readonly string[] QuizOthers = { "Lina", "Oskar" };
@@ -244,7 +244,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 67: square dancing
+        #region Square dancing
 
         const uint DanceMap = 2;
         /// <summary>The four dances (BubbleExpression rows, TSDPanel's green, yellow, red and blue).</summary>
@@ -312,7 +312,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 68: the word collection
+        #region The word collection
 
         /// <summary>The server's switch of the word collection (the function menu's button).</summary>
         const uint WordsOpen = 1673672;
@@ -395,7 +395,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 68: floating-stone clues
+        #region Floating-stone clues
 
         /// <summary>The server's switch of the floating stones (the main panel's stone button and the stone book).</summary>
         const uint FloatingOpen = 1673670;
@@ -415,7 +415,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 65: the escort convoy
+        #region The escort convoy
 
         /// <summary>The server's switch of the escort agency (TaskManager opens EscortPanel with it on).</summary>
         const uint EscortOpen = 1673639;
@@ -501,7 +501,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 64: the trials tower
+        #region The trials tower
 
         const uint TowerMap = 2511;
         /// <summary>Seconds from entering a floor to its boss falling (the stand-in's word for the fight).</summary>
@@ -602,7 +602,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 70: the monster handbook
+        #region The monster handbook
 
         /// <summary>The maps whose monsters the handbook lists (the start map and the Sky Woods).</summary>
         static readonly ushort[] HandbookMaps = { 1001, 2501 };
@@ -655,7 +655,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 72: guard the sky city
+        #region Guard the sky city
 
         const int SkyCitySeconds = 20;
 
@@ -667,7 +667,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 73: special events
+        #region Special events
 
         /// <summary>The schedule of the start map whose event 2 (the goddess's strike) the role may use.</summary>
         const uint SpecificSchedule = 2501;

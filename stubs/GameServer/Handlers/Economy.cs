@@ -95,7 +95,7 @@ namespace GameServer.Handlers
             RegisterLotteries(server);
         }
 
-        #region Mall (job 48)
+        #region Mall
         void RegisterMall(Server server)
         {
             server.On<U2GS_MallInfo>((s, msg) => s.Send(new GS2U_MallInfoList { m_seed = 1, m_mallinfolist = Mall(s.role, false) }));
@@ -215,7 +215,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region NPC shops and the carry-store (job 49)
+        #region NPC shops and the carry-store
         void RegisterNpcShops(Server server)
         {
             // A shop NPC's goods: the npcstore rows of the store the NPC's code names (the NPC's
@@ -271,7 +271,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Market (job 50)
+        #region Market
         void RegisterMarket(Server server)
         {
             server.On<U2GS_QueryTrade>((s, msg) =>
@@ -359,7 +359,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Top up, monthly card, charge rewards (job 51)
+        #region Top up, monthly card, charge rewards
         void RegisterTopUp(Server server)
         {
             // The platform reports the order: only a paid one adds its diamonds, once.
@@ -487,7 +487,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Lotteries (job 52)
+        #region Lotteries
         void RegisterLotteries(Server server)
         {
             // A lucky-coin draw: one coin for one of the Lottery table's items (the stand-in's pick).

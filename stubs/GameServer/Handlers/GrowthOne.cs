@@ -96,7 +96,7 @@ namespace GameServer.Handlers
                     }
             });
 
-            // Job 13: skills.
+            // Skills.
             server.On<U2GS_UpSkill>(UpSkill);
             server.On<U2GS_ResetSkill>((s, msg) =>
             {
@@ -113,7 +113,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_ChangeSkillSlotResult { m_changeType = msg.m_changeType, m_skillType = msg.m_skillType, m_oldIndex = slot.m_index, m_newSkillInfo = slot });
             });
 
-            // Job 15: the bag.
+            // The bag.
             server.On<U2GS_UseItem>(UseItem);
             server.On<U2GS_SortItem>((s, msg) => SendContainer(s, msg.m_type));
             server.On<MoveGoods>(Move);
@@ -141,7 +141,7 @@ namespace GameServer.Handlers
                 s.Send(new GS2U_LockGoods { m_goodsUID = good.uid, m_bagType = good.bag, m_isLocked = good.locked });
             });
 
-            // Jobs 16 to 18: strengthen, star up, recast, wash, gems (the body places 0 to 7).
+            // Strengthen, star up, recast, wash, gems (the body places 0 to 7).
             server.On<U2GS_EquipRefine>(Refine);
             server.On<U2GS_EquipUpStar>(UpStar);
             server.On<U2GS_EquipRecast>((s, msg) => Recast(s, msg.m_equipPos, 0));
@@ -149,7 +149,7 @@ namespace GameServer.Handlers
             server.On<U2GS_WashEquip>(Wash);
             server.On<U2GS_GemOperate>(Gem);
 
-            // Jobs 19 to 21: resolve, exchange and craft, the god weapon.
+            // Resolve, exchange and craft, the god weapon.
             server.On<U2GS_EquipResolve>(Resolve);
             server.On<U2GS_RequestExchangeResource>((s, msg) => SendExchanges(s));
             server.On<U2GS_ResourceExchange>(Exchange);
@@ -409,7 +409,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 13: skills
+        #region Skills
 
         /// <summary>The next level's row of player_skills_upgrading (its currency, items and skill points), as RoleSkill checks it.</summary>
         static void UpSkill(Session s, U2GS_UpSkill msg)
@@ -440,7 +440,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Jobs 16 to 18: equipment growth
+        #region Equipment growth
 
         static byte Level(Dictionary<byte, byte> levels, byte part)
         {
@@ -619,7 +619,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Jobs 19 to 21: resolve, exchange and craft, the god weapon
+        #region Resolve, exchange and craft, the god weapon
 
         /// <summary>
         /// Breaks the chosen equipment of the equipment bag as PriceMath.CalculateResolveGet counts
@@ -741,7 +741,7 @@ namespace GameServer.Handlers
 
         #endregion
 
-        #region Job 15: the bag
+        #region The bag
 
         static void UseItem(Session s, U2GS_UseItem msg)
         {

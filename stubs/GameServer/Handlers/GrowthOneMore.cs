@@ -1,4 +1,4 @@
-// Game server stand-in, the rest of character growth, part one (jobs 20 and 21): the server switch of the rune function
+// Game server stand-in, the rest of character growth, part one: the server switch of the rune function
 // (GlobalBitVarReadOnly_PlayerRune), which opens the crafting panel's Runes page (its word holds other
 // switches the stand-in sends, so the client's default for it is hidden and it is sent here); the weapon
 // materials copy's course (GS2U_SpiritArea_Tick_Sync, which opens WeaponMaterialPanel): the start's

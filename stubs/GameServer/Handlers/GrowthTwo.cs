@@ -1,4 +1,4 @@
-// Game server stand-in: character growth, part two (jobs 22 to 30). Wings (raise with
+// Game server stand-in: character growth, part two. Wings (raise with
 // feathers, one touch, the wing shown), runes, the goddesses, the class change, titles, achievements
 // and badges, life skills and VIP rewards: each request gets the reply the client's handler binds,
 // with values from the request, the role's state below and the config tables. The goods these jobs

@@ -1,4 +1,4 @@
-// Game server stand-in, the leftovers of character growth, part two: life-skill gathering at a fishing spot (job 29). A use
+// Game server stand-in, the leftovers of character growth, part two: life-skill gathering at a fishing spot. A use
 // at the spot (U2GS_UseLifeSkill naming the spot's NPC, GrowthTwo.cs) puts the skill's buff on the
 // role, which holds the client in its gathering state; each round of it asks for a catch
 // (U2GS_GiveReward), made like a use while the day's uses last; finishing, or the last use, takes

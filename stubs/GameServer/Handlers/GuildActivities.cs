@@ -1,4 +1,4 @@
-// Game server stand-in: the guild's activities from the guild panel (job 42), a part of the
+// Game server stand-in: the guild's activities from the guild panel, a part of the
 // guild's own answers (SocialOne.cs): the guild battle's sign-up, paid from the guild's funds; the
 // members' wishes (prayers) and loop task requests (donations), given to from the bag for the giver's
 // contribution and the guild's funds; the goddess blessing (a few a day, paid in money, for

@@ -1,4 +1,4 @@
-// Game server stand-in, job 32: the pet PvE stages and the pet PvP cities (PetActivityPanel).
+// Game server stand-in: the pet PvE stages and the pet PvP cities (PetActivityPanel).
 // The role's stages won, stamina and the two formations, sent at world entry; a battle is
 // played round by round from the pets' and monsters' rows and sent as the client's round battle:
 // the fighters, then its reports as the client asks for them, then its result.

@@ -1,4 +1,4 @@
-// Game server stand-in, the remaining pet parts (job 31): the goods a new role needs for its
+// Game server stand-in, the remaining pet parts: the goods a new role needs for its
 // pets' star-up, rebirth, levelling and skill rerolls, from the settings' "petsMore" section. The
 // pet requests themselves are answered in Companions.cs.
 using System.Collections.Generic;

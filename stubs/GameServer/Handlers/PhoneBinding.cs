@@ -1,4 +1,4 @@
-// Game server stand-in, job 74: the welfare panel's phone binding. SmsService stands in for the
+// Game server stand-in: the welfare panel's phone binding. SmsService stands in for the
 // platform's sign-in service at the address the platform's EveData names ("auth"): MobileBind posts the
 // number to its "send", and it answers with a verify id; it sends no SMS, the code it made stays readable
 // here (SmsService.Sent). At world entry the switch that shows the page (1673603, Hide_MobileBind), and the

@@ -1,4 +1,4 @@
-// Game server stand-in, job 9's plot dialogue: the seer on the start map gives her vision
+// Game server stand-in, the NPC talks' plot dialogue: the seer on the start map gives her vision
 // task when talked to (WorldAndCombat's talk); with it the role is taken into the vision, a plane
 // of the start map (mapsetting type 2), where the client reloads in place and says the plot's end
 // with U2GS_PlotDialogueEnd. WorldAndCombat's answer to that hands the task in and calls Back.

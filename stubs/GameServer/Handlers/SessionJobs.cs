@@ -10,7 +10,7 @@ namespace GameServer
 {
     public sealed partial class Role
     {
-        /// <summary>The line of its map the role is on (a map's lines, job 5).</summary>
+        /// <summary>The line of its map the role is on (a map's lines).</summary>
         public uint mapLine = 1;
     }
 }
@@ -101,7 +101,7 @@ namespace GameServer.Handlers
                 s.server.EnterWorld(s);
                 s.Send(new GS2U_PlayerInitEnd());
             });
-            // Job 5: the lines of a map (two for every map), and moving to another.
+            // The lines of a map (two for every map), and moving to another.
             server.On<U2GS_RequestMapLineList>((s, msg) =>
             {
                 List<MapLineInfo> lines = new List<MapLineInfo>();

@@ -342,7 +342,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Chat (job 35)
+        #region Chat
         void RegisterChat(Server server)
         {
             server.On<U2GS_ChatInfo>((s, msg) =>
@@ -396,7 +396,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Voice messages (job 36)
+        #region Voice messages
         void RegisterVoice(Server server)
         {
             // The chunks of a recording are kept; once all arrived the sender is told it may post it.
@@ -436,7 +436,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Friends (job 37)
+        #region Friends
         void RegisterFriends(Server server)
         {
             server.On<U2GS_Friend2Formal_Request>((s, msg) => SendFriends(s));
@@ -697,7 +697,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region ID card and head picture (job 38)
+        #region ID card and head picture
         void RegisterCard(Server server)
         {
             server.On<U2GS_Identity_Request>((s, msg) =>
@@ -810,7 +810,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Mail (job 39)
+        #region Mail
         void RegisterMail(Server server)
         {
             server.On<U2GS_ReadMail>((s, msg) =>
@@ -958,7 +958,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Teams (job 40)
+        #region Teams
         void RegisterTeams(Server server)
         {
             // The team operations (CS_Team_OP and the panels' numbers): 1 create, 2 and 18 invite,
@@ -1154,7 +1154,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Guilds (job 41)
+        #region Guilds
         void RegisterGuilds(Server server)
         {
             server.On<U2GS_GuildList>((s, msg) =>

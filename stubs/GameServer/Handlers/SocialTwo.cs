@@ -221,7 +221,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Rankings (job 47)
+        #region Rankings
         void RegisterRanks(Server server)
         {
             server.On<U2GS_RequestRank>((s, msg) =>
@@ -260,7 +260,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Red envelopes (job 45)
+        #region Red envelopes
         RedEnvelope NewEnvelope(Role creator, byte targetType, ulong target, uint money, uint number, string luck)
         {
             RedEnvelope red = new RedEnvelope
@@ -402,7 +402,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Marriage (job 43)
+        #region Marriage
         GS2U_MarriageBaseInfo_Sync MarriageInfo(Role role)
         {
             Role spouse = role.spouse == 0 ? null : RoleById(role.spouse);
@@ -535,7 +535,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Inspect (job 44)
+        #region Inspect
         void RegisterInspect(Server server)
         {
             server.On<U2GS_LookRPInfo_Request>((s, msg) =>
@@ -581,7 +581,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Dating games (job 46)
+        #region Dating games
         const byte GemLink = 1, PushBox = 2, PoolParty = 3;
         const ulong BoxCode = 9220001, ShooterCode = 9221001;
         const uint BoxNpc = 22301;
@@ -699,7 +699,7 @@ namespace GameServer.Handlers
         }
         #endregion
 
-        #region Guild boss (job 42)
+        #region Guild boss
         /// <summary>The guild the role is seeded into, where no other handler file gives it one (setting "guild").</summary>
         void SendGuild(Session s)
         {

@@ -1,4 +1,4 @@
-// Game server stand-in, jobs 7 and 5: the world map. The switch that shows the
+// Game server stand-in: the world map. The switch that shows the
 // world map's teleport button (1673611, read by WorldMap's teleport button) is sent at world entry;
 // the teleport itself (U2GS_TransferMap) and the map lines are answered in WorldAndCombat and SessionJobs.
 using System.Collections.Generic;
