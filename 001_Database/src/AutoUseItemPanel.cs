@@ -183,17 +183,17 @@ public class AutoUseItemPanel : UIScene
         // no config entry are left out.
         for (int i = 0; i < itemsList.Count; i++)
         {
-            bool flag = false;
+            bool found = false;
             for (int j = 0; j < itemNum.Count; j++)
             {
                 if (itemNum[j].itemId == itemsList[i].m_id)
                 {
-                    flag = true;
+                    found = true;
                     itemNum[j].itemNum = itemNum[j].itemNum + itemsList[i].m_count;
                     break;
                 }
             }
-            if (flag)
+            if (found)
             {
                 continue;
             }
