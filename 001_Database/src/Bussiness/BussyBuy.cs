@@ -388,22 +388,22 @@ namespace Bussiness
                     }
                 };
 
-                UILabel num = child.Find("Price").GetComponent<UILabel>();
+                UILabel priceLabel = child.Find("Price").GetComponent<UILabel>();
                 if (item.m_pileCount > 0)
                 {
                     // The division runs in the listing's own numeric type before the cast to
                     // float. The per-unit price is then shown rounded, or "< 1" when under one
                     // diamond.
                     float price = (float)(item.m_diamond / item.m_pileCount);
-                    num.text = price < 1f ? "< 1" : price.ToString("0");
+                    priceLabel.text = price < 1f ? "< 1" : price.ToString("0");
                 }
                 else
                 {
-                    num.text = item.m_diamond + "";
+                    priceLabel.text = item.m_diamond + "";
                 }
 
-                num = child.Find("Total").GetComponent<UILabel>();
-                num.text = item.m_diamond + "";
+                priceLabel = child.Find("Total").GetComponent<UILabel>();
+                priceLabel.text = item.m_diamond + "";
             }
 
             UIGrid grid = m_goodsList.GetComponent<UIGrid>();
