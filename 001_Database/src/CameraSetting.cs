@@ -223,8 +223,8 @@ public class CameraSetting : UIScene
 	{
 		for (int i = 0; i < m_checks.Length; i++)
 		{
-			GameObject gameObject = go.transform.FindChild("Sprite").gameObject;
-			if (m_checks[i] == gameObject)
+			GameObject checkSprite = go.transform.FindChild("Sprite").gameObject;
+			if (m_checks[i] == checkSprite)
 			{
 				m_checks[i].SetActive(true);
 			}
@@ -269,25 +269,25 @@ public class CameraSetting : UIScene
 
 	private void ChangeCheckState(GameObject go, bool isCheck)
 	{
-		GameObject gameObject = go.transform.FindChild("Sprite").gameObject;
+		GameObject checkSprite = go.transform.FindChild("Sprite").gameObject;
 		if (isCheck)
 		{
-			gameObject.SetActive(true);
+			checkSprite.SetActive(true);
 		}
 		else
 		{
-			gameObject.SetActive(false);
+			checkSprite.SetActive(false);
 		}
 	}
 
 	private void InitPanel()
 	{
 		float activeScale = Common.CommonHelper.UIHelps.activeScale;
-		BoxCollider component = base.rootGameObject.transform.FindChild("Background").GetComponent<BoxCollider>();
-		if (component != null)
+		BoxCollider backgroundCollider = base.rootGameObject.transform.FindChild("Background").GetComponent<BoxCollider>();
+		if (backgroundCollider != null)
 		{
-			component.center = Vector3.zero;
-			component.size = new Vector3((float)ScreenTool.width * activeScale, (float)ScreenTool.height * activeScale, 0f);
+			backgroundCollider.center = Vector3.zero;
+			backgroundCollider.size = new Vector3((float)ScreenTool.width * activeScale, (float)ScreenTool.height * activeScale, 0f);
 		}
 		InitSlider();
 	}
@@ -434,9 +434,9 @@ public class CameraSetting : UIScene
 			{
 				m_touchScale = (m_cameraControl.maxFollowDistance - 0.5f) / followDistance;
 			}
-			float num = followDistance * m_touchScale;
-			m_scollBar.value = (num - m_cameraControl.minFollowDistance) / (m_cameraControl.maxFollowDistance - m_cameraControl.minFollowDistance);
-			WriteLabel(m_disLabel, $"dis:{(int)num}");
+			float scaledDistance = followDistance * m_touchScale;
+			m_scollBar.value = (scaledDistance - m_cameraControl.minFollowDistance) / (m_cameraControl.maxFollowDistance - m_cameraControl.minFollowDistance);
+			WriteLabel(m_disLabel, $"dis:{(int)scaledDistance}");
 		}
 	}
 
@@ -501,24 +501,24 @@ public class CameraSetting : UIScene
 
 	private void WriteLabel(GameObject go, string newMsg)
 	{
-		UILabel component = go.GetComponent<UILabel>();
-		if (!(component == null))
+		UILabel label = go.GetComponent<UILabel>();
+		if (!(label == null))
 		{
-			component.supportEncoding = true;
-			component.text = newMsg;
+			label.supportEncoding = true;
+			label.text = newMsg;
 		}
 	}
 
 	private void InitObject()
 	{
-		Transform transform = base.rootTransform;
-		m_CameraSettingPanel_TestNode_SubmitBtn_Transform = transform.FindChild("TestNode/SubmitBtn");
+		Transform root = base.rootTransform;
+		m_CameraSettingPanel_TestNode_SubmitBtn_Transform = root.FindChild("TestNode/SubmitBtn");
 		if (m_CameraSettingPanel_TestNode_SubmitBtn_Transform != null)
 		{
 			m_CameraSettingPanel_TestNode_SubmitBtn_GameObject = m_CameraSettingPanel_TestNode_SubmitBtn_Transform.gameObject;
 			m_CameraSettingPanel_TestNode_SubmitBtn_UISprite = m_CameraSettingPanel_TestNode_SubmitBtn_Transform.GetComponent<UISprite>();
 		}
-		m_CameraSettingPanel_TestNode_Input_InputField_Transform = transform.FindChild("TestNode/Input/InputField");
+		m_CameraSettingPanel_TestNode_Input_InputField_Transform = root.FindChild("TestNode/Input/InputField");
 		if (m_CameraSettingPanel_TestNode_Input_InputField_Transform != null)
 		{
 			m_CameraSettingPanel_TestNode_Input_InputField_GameObject = m_CameraSettingPanel_TestNode_Input_InputField_Transform.gameObject;
@@ -528,10 +528,10 @@ public class CameraSetting : UIScene
 		{
 			return;
 		}
-		UIEventListener uIEventListener = UIEventListener.Get(m_CameraSettingPanel_TestNode_SubmitBtn_Transform.gameObject);
+		UIEventListener submitListener = UIEventListener.Get(m_CameraSettingPanel_TestNode_SubmitBtn_Transform.gameObject);
 		// Submitting sends the typed number as the frame rate setting; text that is not a whole
 		// number is ignored.
-		uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, (UIEventListener.VoidDelegate)delegate(GameObject _go)
+		submitListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(submitListener.onClick, (UIEventListener.VoidDelegate)delegate(GameObject _go)
 		{
 			if (m_CameraSettingPanel_TestNode_Input_InputField_UILabel != null && int.TryParse(m_CameraSettingPanel_TestNode_Input_InputField_UILabel.text, out int result))
 			{
