@@ -49,15 +49,15 @@ public class ChatSettingPanel : UIScene
 		// panel closes.
 		m_setting = Singleton<ChatManager>.Instance.setting;
 
-		Transform transform = rootTransform.FindChild("Anchor/Offset/Close");
-		if (transform != null)
+		Transform node = rootTransform.FindChild("Anchor/Offset/Close");
+		if (node != null)
 		{
-			UIEventListener.Get(transform.gameObject).onClick += OnClose;
+			UIEventListener.Get(node.gameObject).onClick += OnClose;
 		}
-		transform = rootTransform.FindChild("Anchor/Offset/Background");
-		if (transform != null)
+		node = rootTransform.FindChild("Anchor/Offset/Background");
+		if (node != null)
 		{
-			UIEventListener.Get(transform.gameObject).onClick += OnClose;
+			UIEventListener.Get(node.gameObject).onClick += OnClose;
 		}
 		
 		InitSetting();
