@@ -52,11 +52,11 @@ namespace Closet.UI
 					EventSound.play(22);
 				}
 			};
-			UISprite component = GameUtil.GetComponent<UISprite>(node, "Mask");
-			if (component != null)
+			UISprite mask = GameUtil.GetComponent<UISprite>(node, "Mask");
+			if (mask != null)
 			{
-				component.width = GameUtil.GetUIScreenWidth();
-				component.height = GameUtil.GetUIScreenHeight();
+				mask.width = GameUtil.GetUIScreenWidth();
+				mask.height = GameUtil.GetUIScreenHeight();
 			}
 			// The model is hidden while the dialog is open, and the close button shows it again.
 			panelCenter.ShowPlayer(false);
@@ -140,10 +140,10 @@ namespace Closet.UI
 			int exp = (cfgfashionCollectionLevel != null) ? cfgfashionCollectionLevel.Exp : 0;
 			m_score = score;
 			m_exp = exp;
-			UILabel component = GameUtil.GetComponent<UILabel>(mRoot, "score/score");
-			if (component != null)
+			UILabel scoreLabel = GameUtil.GetComponent<UILabel>(mRoot, "score/score");
+			if (scoreLabel != null)
 			{
-				component.text = $"{score}/{exp}";
+				scoreLabel.text = $"{score}/{exp}";
 			}
 			if (mRoot != null)
 			{
