@@ -24,21 +24,21 @@ public class CountDownPanel : UIScene
 	public void ChangeCountDownShow()
 	{
 		m_numLabel.gameObject.SetActive(true);
-		int num = CountDownPanelLogic.Instance.CountDownNumShow;
+		int countdown = CountDownPanelLogic.Instance.CountDownNumShow;
         // Zero leaves the previous number on the label. The logic closes or hides the panel when
         // the countdown ends.
-        if (num != 0)
+        if (countdown != 0)
         {
-            m_numLabel.text = num.ToString();
+            m_numLabel.text = countdown.ToString();
         }
 		
 		HiddenResult();
 
         // Assumes CombatCountdown1 through CombatCountdown5 are consecutive in the enum. For
-        // example, num 3 plays CombatCountdown1 - 2.
-        if (num > 0 && num <= 5)
+        // example, countdown 3 plays CombatCountdown1 - 2.
+        if (countdown > 0 && countdown <= 5)
         {
-            EventSound.TEvent eventId = EventSound.TEvent.CombatCountdown1 - num + 1;
+            EventSound.TEvent eventId = EventSound.TEvent.CombatCountdown1 - countdown + 1;
             EventSound.play(eventId);
         }
 	}
