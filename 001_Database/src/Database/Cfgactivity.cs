@@ -329,7 +329,7 @@ namespace Database{
         /// </summary>
         public static bool IsOpenActivity(int id)
         {
-            bool flag = false;
+            bool isOpen = false;
 
             Cfgactivity t = Cfgactivity.Get(id);
             if (t != null)
@@ -342,14 +342,14 @@ namespace Database{
                     case 6:
                         break;
                     case 2:
-                        flag = IsDayActivity(t);
+                        isOpen = IsDayActivity(t);
                         break;
                     case 3:
-                        flag = IsWeakActivity(t);
+                        isOpen = IsWeakActivity(t);
                         break;
                 }
             }
-            return flag;
+            return isOpen;
         }
     }
 }
