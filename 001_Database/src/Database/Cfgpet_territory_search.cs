@@ -109,9 +109,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgpet_territory_search._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgpet_territory_search.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataSize;
 			// hasKeyColumn is set from the flag, but nothing shown reads it; the next int is read
 			// only to move past it.
 			Cfgpet_territory_search.hasKeyColumn = (ba.Read_int() == 1);
@@ -124,9 +124,9 @@ namespace Database
 				Cfgpet_territory_search.arrID[i] = ba.Read_int();
 				Cfgpet_territory_search.arrRowDataPosition[i] = ba.Read_int();
 			}
-			int num2 = ba.Read_int();
+			int tableDataSize = ba.Read_int();
 			Cfgpet_territory_search.tableDataOffset = ba.position;
-			ba.position += num2;
+			ba.position += tableDataSize;
 		}
 
 		private static void ReadRow(int rowIndex)
