@@ -141,10 +141,10 @@ namespace Database
         internal static void FillBinary(ByteArray ba)
         {
             _rowCount = ba.Read_int();
-            int num = ba.Read_int();
+            int stringDataSize = ba.Read_int();
             stringDataOffset = ba.position;
             ByteArray array2 = ba;
-            array2.position += num;
+            array2.position += stringDataSize;
             hasKeyColumn = ba.Read_int() == 1;
             ba.Read_int();
             arrID = new int[(_rowCount - 1) + 1];
@@ -155,10 +155,10 @@ namespace Database
                 arrID[index] = ba.Read_int();
                 arrRowDataPosition[index] = ba.Read_int();
             }
-            int num3 = ba.Read_int();
+            int tableDataSize = ba.Read_int();
             tableDataOffset = ba.position;
             ByteArray array1 = ba;
-            array1.position += num3;
+            array1.position += tableDataSize;
         }
 
         private static void ReadRow(int rowIndex)
