@@ -165,9 +165,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			_rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgshow1.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataSize;
 			Cfgshow1.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgshow1.arrID = new int[_rowCount];
@@ -178,9 +178,9 @@ namespace Database
 				Cfgshow1.arrID[i] = ba.Read_int();
 				Cfgshow1.arrRowDataPosition[i] = ba.Read_int();
 			}
-			int num2 = ba.Read_int();
+			int tableDataSize = ba.Read_int();
 			Cfgshow1.tableDataOffset = ba.position;
-			ba.position += num2;
+			ba.position += tableDataSize;
 		}
 		private static void ReadRow(int rowIndex)
 		{
