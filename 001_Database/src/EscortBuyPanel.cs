@@ -39,12 +39,12 @@ public class EscortBuyPanel : BuyAttribute {
 					int [] plunder=plunders[0];
 					if(plunder!=null)
 					{
-						int num=plunder[1];
+						int itemCount=plunder[1];
 						Database.Cfgitem item=Database.Cfgitem.GetFromDict(plunder[2]);
 						if(item!=null)
 						{
 							string content= Locale.TextManager.GetText_S(Locale.TextDef.plunder_Consume);
-							content=string.Format(content,num,item.name);
+							content=string.Format(content,itemCount,item.name);
 							m_text2.text=content;
 							if(m_isDie){
 								// With no revive item in the bag both buttons hide, leaving only
