@@ -632,8 +632,8 @@ namespace Furniture
             m_skin.Root.eulerAngles = m_rotation;
             // A call that keeps the skin (an empty path) adds another FurnitureComponent to its
             // root; it does not replace one.
-            FurnitureComponent component = m_skin.Root.gameObject.AddComponent<FurnitureComponent>();
-            component.SetFurniture(furniture);
+            FurnitureComponent furnitureComponent = m_skin.Root.gameObject.AddComponent<FurnitureComponent>();
+            furnitureComponent.SetFurniture(furniture);
         }
 
         /// <summary>
