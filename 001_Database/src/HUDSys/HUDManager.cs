@@ -316,26 +316,26 @@ namespace HUDSys
                 return;
             }
             string val = "";
-            bool flag = true;
+            bool onUserLeft = true;
             // Only freeze, slowdown, silence and dizzy produce text. Any other buff type leaves
             // val empty and returns below.
             switch (buffType)
             {
                 case BuffEffectType.BuffEffectFreeze:
                     val = HUDConstVariable.HUDCombatMsgTypeResLib[eHUDCombatMsgType.Frozen];
-                    flag = true;
+                    onUserLeft = true;
                     break;
                 case BuffEffectType.BuffEffectSlowdown:
                     val = HUDConstVariable.HUDCombatMsgTypeResLib[eHUDCombatMsgType.Slow];
-                    flag = true;
+                    onUserLeft = true;
                     break;
                 case BuffEffectType.BuffEffectSilence:
                     val = HUDConstVariable.HUDCombatMsgTypeResLib[eHUDCombatMsgType.NoMagic];
-                    flag = true;
+                    onUserLeft = true;
                     break;
                 case BuffEffectType.BuffEffectDizzy:
                     val = HUDConstVariable.HUDCombatMsgTypeResLib[eHUDCombatMsgType.Dizziness];
-                    flag = true;
+                    onUserLeft = true;
                     break;
             }
             if (string.IsNullOrEmpty(val))
@@ -343,9 +343,9 @@ namespace HUDSys
                 return;
             }
             eHUDCombatMsgType combatMsgType = eHUDCombatMsgType.BuffEffect;
-            // flag is true on every path that reaches here, so buff text is always marked
+            // onUserLeft is true on every path that reaches here, so buff text is always marked
             // OnUserLeft.
-            if (flag)
+            if (onUserLeft)
             {
                 combatMsgType |= eHUDCombatMsgType.OnUserLeft;
             }
@@ -575,8 +575,8 @@ namespace HUDSys
                     HUDData data = this.mHUDHeap[i];
                     if (data != null)
                     {
-                        bool flag = (data.Scheme != null) ? data.Scheme.Hide : true;
-                        data.ForceHide(flag);
+                        bool hide = (data.Scheme != null) ? data.Scheme.Hide : true;
+                        data.ForceHide(hide);
                     }
                 }
             }
