@@ -69,7 +69,7 @@ namespace HUDSys
 
             // OnUserLeft is read from the full mask before stripping, and sets the drift
             // direction.
-            bool flag = ( msgType & ( eHUDCombatMsgType.OnUserLeft ) ) == eHUDCombatMsgType.OnUserLeft;
+            bool isLeft = ( msgType & ( eHUDCombatMsgType.OnUserLeft ) ) == eHUDCombatMsgType.OnUserLeft;
 
             // The user's left or right flag is removed, as it only sets the drift direction; the
             // target's side flags are kept, because the names in the switch include a side.
@@ -88,24 +88,24 @@ namespace HUDSys
                 case eHUDCombatMsgType.SelfOrFriend_Recover:
                     // The second argument is the text scale: enemy-side numbers (1.0 to 1.4) are
                     // drawn larger than self-side ones (0.8 to 1.2).
-                    style = new HUDStreamerStyle_SelfOrFriend( flag, 0.8f, msgType );
+                    style = new HUDStreamerStyle_SelfOrFriend( isLeft, 0.8f, msgType );
                     style.SetNormalColor( col_DB3100 );
                     break;
                 case eHUDCombatMsgType.SelfOrFriend_Crit:
-                    style = new HUDStreamerStyle_SelfOrFriend( flag, 1.2f, msgType );
+                    style = new HUDStreamerStyle_SelfOrFriend( isLeft, 1.2f, msgType );
                     style.SetNormalColor( col_DB3100 );
                     break;
                 case eHUDCombatMsgType.SelfOrFriend_Hit:
-                    style = new HUDStreamerStyle_SelfOrFriend( flag, 1.0f, msgType );
+                    style = new HUDStreamerStyle_SelfOrFriend( isLeft, 1.0f, msgType );
                     style.SetNormalColor( col_FF5454 );
                     break;
                 case eHUDCombatMsgType.CombatOnSelfOrFriend | eHUDCombatMsgType.ContinuousCast:
-                    style = new HUDStreamerStyle_SelfOrFriend( flag, 0.8f, msgType );
+                    style = new HUDStreamerStyle_SelfOrFriend( isLeft, 0.8f, msgType );
                     style.SetNormalColor( col_EDFF58 );
                     break;
                 case eHUDCombatMsgType.SelfOrFriend_Dodge:
                 case eHUDCombatMsgType.SelfOrFriend_FrozenOrClean:
-                    style = new HUDStreamerStyle_SelfOrFriend( flag, 0.8f, msgType );
+                    style = new HUDStreamerStyle_SelfOrFriend( isLeft, 0.8f, msgType );
                     style.SetNormalColor( col_1BFF56 );
                     break;
                 #endregion
@@ -113,32 +113,32 @@ namespace HUDSys
                 #region 敌方飘字规范
 
                 case eHUDCombatMsgType.Enemy_Recover:
-                    style = new HUDStreamerStyle_Enemy( flag, 1.0f, msgType );
+                    style = new HUDStreamerStyle_Enemy( isLeft, 1.0f, msgType );
                     // RGB(255，255，255)
                     style.SetNormalColor( col_FFFFFF );
                     break;
                 case eHUDCombatMsgType.Enemy_Crit:
-                    style = new HUDStreamerStyle_Enemy( flag, 1.4f, msgType );
+                    style = new HUDStreamerStyle_Enemy( isLeft, 1.4f, msgType );
                     style.SetNormalColor( col_FFBE04 );
                     break;
                 case eHUDCombatMsgType.Enemy_Hit:
-                    style = new HUDStreamerStyle_Enemy( flag, 1.2f, msgType );
+                    style = new HUDStreamerStyle_Enemy( isLeft, 1.2f, msgType );
                     style.SetNormalColor( col_FF5454 );
                     break;
                 case eHUDCombatMsgType.CombatOnEnemy | eHUDCombatMsgType.ContinuousCast:
-                    style = new HUDStreamerStyle_Enemy( flag, 1.0f, msgType );
+                    style = new HUDStreamerStyle_Enemy( isLeft, 1.0f, msgType );
                     style.SetNormalColor( col_EDFF58 );
                     break;
                 case eHUDCombatMsgType.Enemy_Dodge:
                 case eHUDCombatMsgType.Enemy_FrozenOrClean:
-                    style = new HUDStreamerStyle_Enemy( flag, 1.0f, msgType );
+                    style = new HUDStreamerStyle_Enemy( isLeft, 1.0f, msgType );
                     style.SetNormalColor( col_1BFF56 );
                     break;
                 #endregion
 
                 #region BUFF飘字
                 case eHUDCombatMsgType.BuffEffect:
-                    style = new HUDStreamerStyle_BuffEffect( flag, msgType );
+                    style = new HUDStreamerStyle_BuffEffect( isLeft, msgType );
                     break;
                 #endregion
 
@@ -154,13 +154,13 @@ namespace HUDSys
 
                 if ((temp & eHUDCombatMsgType.CombatOnSelfOrFriend) == eHUDCombatMsgType.CombatOnSelfOrFriend)
                 {
-                    style = new HUDStreamerStyle_SelfOrFriend(flag, 0.8f, msgType);
+                    style = new HUDStreamerStyle_SelfOrFriend(isLeft, 0.8f, msgType);
                     style.SetNormalColor(col_DB3100);
                 }
 
                 if ((temp & eHUDCombatMsgType.CombatOnEnemy) == eHUDCombatMsgType.CombatOnEnemy)
                 {
-                    style = new HUDStreamerStyle_Enemy(flag, 1.0f, msgType);
+                    style = new HUDStreamerStyle_Enemy(isLeft, 1.0f, msgType);
                     style.SetNormalColor(col_FFFFFF);
                 }
     
