@@ -150,13 +150,13 @@ public class InlayGemUpPanel : UIScene
                 {
                     int cost = ecoGem.cost[0][1];
                     float localGold = WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Gold);
-                    string num = UIData.GetStrNum((ulong)localGold, 4);
+                    string goldText = UIData.GetStrNum((ulong)localGold, 4);
                     color = "[00ff00]";
                     if (cost > localGold)
                     {
                         color = "[ff0000]";
                     }
-                    m_cost.text = color + num + "[-]" + "/" + cost;
+                    m_cost.text = color + goldText + "[-]" + "/" + cost;
                 }
                 if (ecoGem == null)
                 {
