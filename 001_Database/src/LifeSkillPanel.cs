@@ -608,9 +608,9 @@ public class LifeSkillPanel : MaximizeBasePanel
             sprite = child.Find("BG").GetComponent<UISprite>();
             UIResourPath.SetQualityBgGrid(sprite, item.quality);
 
-            UILabel num = child.Find("Num").GetComponent<UILabel>();
+            UILabel countLabel = child.Find("Num").GetComponent<UILabel>();
             int curNum = Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(item.id);
-            num.text = curNum + "/" + m_selectInfo.stuff[i][1];
+            countLabel.text = curNum + "/" + m_selectInfo.stuff[i][1];
             // The craftable count is the smallest ratio over every material and over spirit. For
             // example, 7 owned with 3 needed gives 2, and 50 spirit at cost 10 gives 5, so the
             // maximum is 2.
