@@ -384,28 +384,28 @@ public class MaterialCopy : MonoBehaviour {
 			m_Desc.transform.Find("Purpose").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.specialinstancepurname) + cf.desc;
 			m_Desc.transform.Find("Name").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.specialinstancepurname) + cf.show_name;
 			m_Desc.transform.Find("Condition").GetComponent<UILabel>().text = string.Format(TextManager.GetText_S(TextDef.specialinstancecondition), cf.playerEnter_MinLevel);
-			int num = 0;
-			num = 0;
+			int index = 0;
+			index = 0;
 			// Destroy is deferred to the end of the frame, so childCount does not shrink during
 			// this loop and every old reward is removed.
-			while (num < m_RewordList.childCount)
+			while (index < m_RewordList.childCount)
 			{
-				GameObject.Destroy(m_RewordList.GetChild(num).gameObject);
-				num++;
+				GameObject.Destroy(m_RewordList.GetChild(index).gameObject);
+				index++;
 			}
-			int Num = 0;
-			num = 0;
-			// All reward groups are laid out as one row, with Num counting across groups to place
+			int iconIndex = 0;
+			index = 0;
+			// All reward groups are laid out as one row, with iconIndex counting across groups to place
 			// each icon 90 units apart.
-			while (num < cf.drop_show.Length)
+			while (index < cf.drop_show.Length)
 			{
-				for (int i = 0; i < cf.drop_show[num].Length; i++)
+				for (int i = 0; i < cf.drop_show[index].Length; i++)
 				{
-					int itemID = cf.drop_show[num][i];
-					this.showRewardItemList(this.m_RewordList, itemID, Num);
-					Num++;
+					int itemID = cf.drop_show[index][i];
+					this.showRewardItemList(this.m_RewordList, itemID, iconIndex);
+					iconIndex++;
 				}
-				num++;
+				index++;
 			}
 			// The purchase price tiers follow the selected map, so ClickAdd always prices the
 			// dungeon being shown.
@@ -414,20 +414,20 @@ public class MaterialCopy : MonoBehaviour {
 		m_curSelectItem = go;
 	}
 
-	private void showRewardItemList(Transform parent, int itemID, int index, int num = 1, bool isband = true)
+	private void showRewardItemList(Transform parent, int itemID, int index, int count = 1, bool isband = true)
 	{
 		Cfgitem cfgitem = null;
 		GoodGrid item = null;
 		// Only ids below 30000 are looked up as items; other ids get no icon and leave a gap at
 		// their index.
-		bool flag = itemID < 30000;
-		if (flag)
+		bool isItemId = itemID < 30000;
+		if (isItemId)
 		{
 			cfgitem = Cfgitem.GetFromDict(itemID);
 		}
-		if (flag && cfgitem != null)
+		if (isItemId && cfgitem != null)
 		{
-			item = GoodGrid.Create(cfgitem, num);
+			item = GoodGrid.Create(cfgitem, count);
 		}
 		if (cfgitem == null)
 		{
