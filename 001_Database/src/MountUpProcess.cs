@@ -76,17 +76,17 @@ class MountUpProcess : UIScene
     
     protected override void OnUIResLoaded()
     {
-        Transform transform = rootTransform.FindChild("Anchor/Process");
-        m_process = transform == null ? null : transform.GetComponent<UISprite>();
+        Transform node = rootTransform.FindChild("Anchor/Process");
+        m_process = node == null ? null : node.GetComponent<UISprite>();
         if (m_process != null)
         {
             m_oriLenght = m_process.width;
         }
 
-        transform = rootTransform.FindChild("Anchor/Bg");
-        if (transform != null)
+        node = rootTransform.FindChild("Anchor/Bg");
+        if (node != null)
         {
-            BoxCollider collider = transform.GetComponent<BoxCollider>();
+            BoxCollider collider = node.GetComponent<BoxCollider>();
             if (collider != null)
             {
                 // The background collider is disabled so the bar does not catch clicks meant for
