@@ -348,17 +348,17 @@ namespace Network.Messages
 		/// </summary>
 		public static List<AchieveSchedule> ReadList_AchieveSchedule(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// This check also covers prefixes that wrapped negative on the writing side. The
 			// records that followed such a prefix are not consumed here, so the rest of the stream
 			// is read out of alignment.
-			if (num <= 0)
+			if (count <= 0)
 			{
 				return null;
 			}
 			// The count is at most 32767, which bounds the up-front capacity allocation.
-			List<AchieveSchedule> list = new List<AchieveSchedule>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<AchieveSchedule> list = new List<AchieveSchedule>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_AchieveSchedule(s));
 			}
@@ -411,13 +411,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<BadgeInfo> ReadList_BadgeInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<BadgeInfo> list = new List<BadgeInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<BadgeInfo> list = new List<BadgeInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_BadgeInfo(s));
 			}
@@ -463,13 +463,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<TitleInfo> ReadList_TitleInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<TitleInfo> list = new List<TitleInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<TitleInfo> list = new List<TitleInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_TitleInfo(s));
 			}
@@ -514,13 +514,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<DailyActiveInfo> ReadList_DailyActiveInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<DailyActiveInfo> list = new List<DailyActiveInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<DailyActiveInfo> list = new List<DailyActiveInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_DailyActiveInfo(s));
 			}
@@ -561,13 +561,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<KillRank> ReadList_KillRank(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<KillRank> list = new List<KillRank>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<KillRank> list = new List<KillRank>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_KillRank(s));
 			}
@@ -608,13 +608,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<PlayerKingBattleEquip> ReadList_PlayerKingBattleEquip(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<PlayerKingBattleEquip> list = new List<PlayerKingBattleEquip>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<PlayerKingBattleEquip> list = new List<PlayerKingBattleEquip>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_PlayerKingBattleEquip(s));
 			}
@@ -651,13 +651,13 @@ namespace Network.Messages
 
 		public static List<PlayerKingBattleEquipLevel> ReadList_PlayerKingBattleEquipLevel(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<PlayerKingBattleEquipLevel> list = new List<PlayerKingBattleEquipLevel>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<PlayerKingBattleEquipLevel> list = new List<PlayerKingBattleEquipLevel>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_PlayerKingBattleEquipLevel(s));
 			}
@@ -697,13 +697,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<WildBossInfo> ReadList_WildBossInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<WildBossInfo> list = new List<WildBossInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<WildBossInfo> list = new List<WildBossInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_WildBossInfo(s));
 			}
@@ -740,13 +740,13 @@ namespace Network.Messages
 
 		public static List<OperateActExchangeRequire> ReadList_OperateActExchangeRequire(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<OperateActExchangeRequire> list = new List<OperateActExchangeRequire>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<OperateActExchangeRequire> list = new List<OperateActExchangeRequire>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_OperateActExchangeRequire(s));
 			}
@@ -787,13 +787,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<Question> ReadList_Question(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<Question> list = new List<Question>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<Question> list = new List<Question>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_Question(s));
 			}
@@ -830,13 +830,13 @@ namespace Network.Messages
 
 		public static List<RobitAnswer> ReadList_RobitAnswer(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<RobitAnswer> list = new List<RobitAnswer>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<RobitAnswer> list = new List<RobitAnswer>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_RobitAnswer(s));
 			}
@@ -877,13 +877,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<EscortTeam> ReadList_EscortTeam(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<EscortTeam> list = new List<EscortTeam>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<EscortTeam> list = new List<EscortTeam>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_EscortTeam(s));
 			}
@@ -920,13 +920,13 @@ namespace Network.Messages
 
 		public static List<EscortResultReward> ReadList_EscortResultReward(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<EscortResultReward> list = new List<EscortResultReward>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<EscortResultReward> list = new List<EscortResultReward>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_EscortResultReward(s));
 			}
@@ -963,13 +963,13 @@ namespace Network.Messages
 
 		public static List<EscortPlunderMoney> ReadList_EscortPlunderMoney(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<EscortPlunderMoney> list = new List<EscortPlunderMoney>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<EscortPlunderMoney> list = new List<EscortPlunderMoney>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_EscortPlunderMoney(s));
 			}
@@ -1009,13 +1009,13 @@ namespace Network.Messages
 
 		public static List<DarknessState> ReadList_DarknessState(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<DarknessState> list = new List<DarknessState>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<DarknessState> list = new List<DarknessState>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_DarknessState(s));
 			}
@@ -1052,13 +1052,13 @@ namespace Network.Messages
 
 		public static List<DarknessPlayerRank> ReadList_DarknessPlayerRank(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<DarknessPlayerRank> list = new List<DarknessPlayerRank>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<DarknessPlayerRank> list = new List<DarknessPlayerRank>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_DarknessPlayerRank(s));
 			}
@@ -1095,13 +1095,13 @@ namespace Network.Messages
 
 		public static List<ChargeOrUseRuleInfo> ReadList_ChargeOrUseRuleInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<ChargeOrUseRuleInfo> list = new List<ChargeOrUseRuleInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<ChargeOrUseRuleInfo> list = new List<ChargeOrUseRuleInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_ChargeOrUseRuleInfo(s));
 			}
@@ -1141,13 +1141,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<LotteryItem> ReadList_LotteryItem(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<LotteryItem> list = new List<LotteryItem>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<LotteryItem> list = new List<LotteryItem>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_LotteryItem(s));
 			}
@@ -1184,13 +1184,13 @@ namespace Network.Messages
 
 		public static List<LotteryNote> ReadList_LotteryNote(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<LotteryNote> list = new List<LotteryNote>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<LotteryNote> list = new List<LotteryNote>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_LotteryNote(s));
 			}
@@ -1227,13 +1227,13 @@ namespace Network.Messages
 
 		public static List<HDBattleExploit> ReadList_HDBattleExploit(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<HDBattleExploit> list = new List<HDBattleExploit>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<HDBattleExploit> list = new List<HDBattleExploit>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_HDBattleExploit(s));
 			}
@@ -1270,13 +1270,13 @@ namespace Network.Messages
 
 		public static List<CrosBattleExploit> ReadList_CrosBattleExploit(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<CrosBattleExploit> list = new List<CrosBattleExploit>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<CrosBattleExploit> list = new List<CrosBattleExploit>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_CrosBattleExploit(s));
 			}
@@ -1321,13 +1321,13 @@ namespace Network.Messages
 		/// </summary>
 		public static List<ArenaTeamMemberInfo> ReadList_ArenaTeamMemberInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
-			if (num <= 0)
+			short count = s.ReadInt16();
+			if (count <= 0)
 			{
 				return null;
 			}
-			List<ArenaTeamMemberInfo> list = new List<ArenaTeamMemberInfo>((int)num);
-			for (int i = 0; i < (int)num; i++)
+			List<ArenaTeamMemberInfo> list = new List<ArenaTeamMemberInfo>((int)count);
+			for (int i = 0; i < (int)count; i++)
 			{
 				list.Add(MessageSerializer.Read_ArenaTeamMemberInfo(s));
 			}
