@@ -338,22 +338,22 @@ public class NewFriendsListComponent : MonoBehaviour
     /// </summary>
     private void OnAPGive(GameObject go)
     {
-        UIEventListener component = go.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener)
         {
             // This unboxing requires the parameter to have been stored as a boxed ulong, which
             // SetupUI2 does. Any other type throws InvalidCastException.
-            ulong parameter = (ulong) component.parameter;
+            ulong parameter = (ulong) listener.parameter;
             FriendsManager.Instance.RequestFriendOpration(parameter, 1, null, null);
         }
     }
 
     private void OnGetPower(GameObject go)
     {
-        UIEventListener component = go.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener)
         {
-            ulong parameter = (ulong) component.parameter;
+            ulong parameter = (ulong) listener.parameter;
             FriendsManager.Instance.RequestFriendOpration(parameter, 2, null, null);
         }
     }
@@ -364,10 +364,10 @@ public class NewFriendsListComponent : MonoBehaviour
     /// </summary>
     private void OnChat(GameObject go)
     {
-        UIEventListener component = go.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener)
         {
-            ulong friendId = (ulong) component.parameter;
+            ulong friendId = (ulong) listener.parameter;
             FriendsPanel scene = UIManager.Instance.FindUISceneByType<FriendsPanel>(false);
             if (scene)
             {
@@ -378,10 +378,10 @@ public class NewFriendsListComponent : MonoBehaviour
 
 	private void OnInfo(GameObject go)
 	{
-		UIEventListener component = go.GetComponent<UIEventListener>();
-		if (component)
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener)
 		{
-			ulong friendId = (ulong)component.parameter;
+			ulong friendId = (ulong)listener.parameter;
 			// Opens the info panel from the row's stored data, not from the clicked id, so the row
 			// must have been set up with SetData(Friend2InfoFormal, ...).
 			NewFriendInfoPanel.Open(this.m_data, this.m_type, true);
@@ -390,30 +390,30 @@ public class NewFriendsListComponent : MonoBehaviour
 
 	private void OnCrossInfo(GameObject go)
 	{
-		UIEventListener component = go.GetComponent<UIEventListener>();
-		if (component)
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener)
 		{
-			ulong friendId = (ulong)component.parameter;
+			ulong friendId = (ulong)listener.parameter;
 			NewFriendInfoPanel.Open(this.m_dataCross, this.m_type, true);
 		}
 	}
 
     private void OnAdd(GameObject obj)
     {
-        UIEventListener component = obj.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = obj.GetComponent<UIEventListener>();
+        if (listener)
         {
-            ulong parameter = (ulong) component.parameter;
+            ulong parameter = (ulong) listener.parameter;
             FriendsManager.Instance.RequestAddFriend(parameter);
         }
     }
 
     private void OnDelete(GameObject obj)
     {
-        UIEventListener component = obj.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = obj.GetComponent<UIEventListener>();
+        if (listener)
         {
-            ulong parameter = (ulong) component.parameter;
+            ulong parameter = (ulong) listener.parameter;
             // The delete button appears only on blocked entries, so it removes the friend from the
             // block list.
             FriendsManager.Instance.RequestRemoveBlack(parameter);
@@ -427,12 +427,12 @@ public class NewFriendsListComponent : MonoBehaviour
     private void OnDeleteCross(GameObject obj)
     {
         Network.Messages.Friend2InfoCross info = new Network.Messages.Friend2InfoCross();
-        UIEventListener component = obj.GetComponent<UIEventListener>();
-        if (component)
+        UIEventListener listener = obj.GetComponent<UIEventListener>();
+        if (listener)
         {
             // If the parameter is not a Friend2InfoCross, the as-cast yields null, and info.m_name
             // then throws on the next lines.
-            info = component.parameter as Network.Messages.Friend2InfoCross;
+            info = listener.parameter as Network.Messages.Friend2InfoCross;
         }
         ButtonInformation confirmButton = new ButtonInformation();
         ButtonInformation cancelButton = new ButtonInformation();
@@ -492,17 +492,17 @@ public class NewFriendsListComponent : MonoBehaviour
         {
             if (this.m_data.m_base.m_simple.m_id == info.m_base.m_simple.m_id)
             {
-                UILabel component = base.transform.Find("detail/CharmLabel").GetComponent<UILabel>();
+                UILabel charmLabel = base.transform.Find("detail/CharmLabel").GetComponent<UILabel>();
                 if (this.m_type == TFriendType.EFriendType_Friend)
                 {
-                    component.gameObject.SetActive(true);
+                    charmLabel.gameObject.SetActive(true);
                     string str = "";
                     str = str + info.m_closeness;
-                    component.text = str;
+                    charmLabel.text = str;
                 }
                 else
                 {
-                    component.gameObject.SetActive(false);
+                    charmLabel.gameObject.SetActive(false);
                 }
             }
         }
