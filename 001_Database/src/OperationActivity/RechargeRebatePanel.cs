@@ -389,8 +389,8 @@ namespace OperationActivity
             Transform itemTran = node == null ? NGUITools.AddChild(list, m_itemNode.gameObject).transform : node;
             itemTran.gameObject.SetActive(true);
             UISprite icon = itemTran.Find("icon").GetComponent<UISprite>();
-            UILabel num = itemTran.Find("num").GetComponent<UILabel>();
-            num.text = itemNum.ToString();
+            UILabel numLabel = itemTran.Find("num").GetComponent<UILabel>();
+            numLabel.text = itemNum.ToString();
             UIResourPath.SetAllIcon(ResourceType.Item, icon, cfgItem.iconPath.ToString());
             UISprite iconBg = itemTran.Find("iconBg").GetComponent<UISprite>();
             UIResourPath.SetQualityBgGrid(iconBg, cfgItem.quality);
