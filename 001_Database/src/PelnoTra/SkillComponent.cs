@@ -2265,7 +2265,7 @@ namespace PelnoTra
         /// <returns></returns>
         public bool IsActiveSlotContain(uint skillId)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; ++i)
             {
                 if (m_initiativeInfo.Contains(i, DataType.From))
@@ -2273,12 +2273,12 @@ namespace PelnoTra
                     SkillSlotInfo slotInfo = m_initiativeInfo.Get<SkillSlotInfo>(i);
                     if (slotInfo != null && slotInfo.m_skillID == skillId)
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return found;
         }
         /// <summary>
         /// 是否已经存在相同变身技能
@@ -2287,7 +2287,7 @@ namespace PelnoTra
         /// <returns></returns>
         public bool IsTransformSlotContain(uint skillId)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < m_uniqueInfo.GetArrayCount(); i++)
             {
                 if (m_uniqueInfo.Contains(i, DataType.From))
@@ -2295,12 +2295,12 @@ namespace PelnoTra
                     SkillSlotInfo slotInfo = m_uniqueInfo.Get<SkillSlotInfo>(i);
                     if (slotInfo != null && slotInfo.m_skillID == skillId)
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return found;
         }
         /// <summary>
         /// 是否已经存在相同被动技能
@@ -2309,7 +2309,7 @@ namespace PelnoTra
         /// <returns></returns>
         public bool IsPassiveSlotContain(uint skillId)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < m_passiveInfo.GetArrayCount(); i++)
             {
                 if (m_passiveInfo.Contains(i, DataType.From))
@@ -2317,12 +2317,12 @@ namespace PelnoTra
                     SkillSlotInfo slotInfo = m_passiveInfo.Get<SkillSlotInfo>(i);
                     if (slotInfo != null && slotInfo.m_skillID == skillId)
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return found;
         }
         /// <summary>
         /// 定时更新
