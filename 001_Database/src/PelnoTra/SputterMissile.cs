@@ -28,12 +28,12 @@ namespace PelnoTra
         }
         protected override bool UninitializeReal()
         {
-            bool flag = base.UninitializeReal();
+            bool result = base.UninitializeReal();
 
             m_duration = 0.0f;
 
             m_isSpell = false;
-            return flag;
+            return result;
         }
         float m_duration = 0.0f;
         bool m_isSpell = false;
