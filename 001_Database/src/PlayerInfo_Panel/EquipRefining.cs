@@ -338,9 +338,9 @@ namespace PlayerInfo_Panel
             EquipRefineLevel info = Singleton<EquipRefiningManager>.Instance.GetInfoByType(m_selectPart);
             bool isMax = Singleton<EquipRefiningManager>.Instance.maxLevel == info.m_level;
 
-            RolePropertyComponent component = LPersistentData.props;
-            int career = component.GetBaseProp<int>(RolebaseAttribute.Career);
-            int level = component.GetBaseProp<int>(RolebaseAttribute.Level);
+            RolePropertyComponent props = LPersistentData.props;
+            int career = props.GetBaseProp<int>(RolebaseAttribute.Career);
+            int level = props.GetBaseProp<int>(RolebaseAttribute.Level);
 
             m_selectLevel = info.m_level;
 
@@ -431,8 +431,8 @@ namespace PlayerInfo_Panel
 
         private void SetAll()
         {
-            RolePropertyComponent component = LPersistentData.props;
-            int career = component != null ? component.GetBaseProp<int>(RolebaseAttribute.Career) : 0;
+            RolePropertyComponent props = LPersistentData.props;
+            int career = props != null ? props.GetBaseProp<int>(RolebaseAttribute.Career) : 0;
 
             // The set bonus follows the lowest slot level. GetShowSetProps gives the current and
             // next set tiers, and no next tier means the set is maxed.
@@ -632,7 +632,7 @@ namespace PlayerInfo_Panel
             levels.Sort(SortLevel);
             int lowestLevel = levels[0];
             int index = 0;
-            int num = 0;
+            int passCount = 0;
             for (int i = 0; i < 8; i++)
             {
                 var myLevel = Singleton<EquipRefiningManager>.Instance.GetLevelByType(i);
@@ -641,13 +641,13 @@ namespace PlayerInfo_Panel
                     index++;
                     if (level <= myLevel)
                     {
-                        num++;
+                        passCount++;
                     }
                 }
             }
             // True only when every slot at the lowest level has a role level no higher than that
-            // slot level. index counts those slots and num counts the ones that pass.
-            return index != 0 && index == num;
+            // slot level. index counts those slots and passCount counts the ones that pass.
+            return index != 0 && index == passCount;
         }
 
         /// <summary>
@@ -717,13 +717,13 @@ namespace PlayerInfo_Panel
         }
         private bool CheckHasLuckyCharm()
         {
-            int num = 0;
+            int charmCount = 0;
             for (int i = 0; i < 3; i++)
             {
                 // Sums all three charm types, so this is true if any kind of charm is owned.
-                num += BackpackInfoManager.GetItemNum(0, (int)m_curLuckyCharmInfo[i][0]);
+                charmCount += BackpackInfoManager.GetItemNum(0, (int)m_curLuckyCharmInfo[i][0]);
             }
-            return num > 0;
+            return charmCount > 0;
         }
 
         private void InitLuckyCharmPanel()
@@ -990,8 +990,8 @@ namespace PlayerInfo_Panel
         /// <param name="lowesLevel"></param>
         private void SuitSucceed(int lowesLevel)
         {
-            RolePropertyComponent component = LPersistentData.props;
-            int career = component != null ? component.GetBaseProp<int>(RolebaseAttribute.Career) : 0;
+            RolePropertyComponent props = LPersistentData.props;
+            int career = props != null ? props.GetBaseProp<int>(RolebaseAttribute.Career) : 0;
             CfgequipIntenLevel curData = null;
             CfgequipIntenLevel nextData = null;
             CfgequipIntenLevel intenData = CfgequipIntenLevel.GetDataByLevelAndPart(lowesLevel, m_selectPart);
