@@ -36,19 +36,19 @@ public static class PriceMath
 	/// </summary>
 	public static int GetNeedNum(DataTable table, int quality, int improLv)
 	{
-		int num = 0;
+		int needNum = 0;
 		if(table != null)
 		{
 			if (table.Get<int>((int)TableItemId.Id) == 1)
 			{
-				num = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.5 + 1) * Math.Pow(2, improLv -1));
+				needNum = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.5 + 1) * Math.Pow(2, improLv -1));
 			}
 			else if (table.Get<int>((int)TableItemId.Id) == 2)
 			{
-				num = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.255 + 1));
+				needNum = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.255 + 1));
 			}
 		}
-		return num;
+		return needNum;
 	}
 
     public static float CalculateResolvePrice(int quality, int id)	//计算分解费用
@@ -145,22 +145,22 @@ public static class PriceMath
 
 	public static int GetReplaceMaterial(DataTable table, int quality, uint replaceTimes)
 	{
-		int num = 0;
+		int materialNum = 0;
 		if(table != null)
 		{
 			if (table.Get<int>((int)TableItemId.Id) == 1)
 			{
 				// Each earlier replacement adds 12.5% before the 0.75 scale: cost 8, quality 0, 2
 				// times gives 8*1.25*0.75 = 7.
-				num = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.5 + 1) * (replaceTimes * 0.125 + 1) * 0.75);
+				materialNum = (int)(table.Get<int>((int)TableItemId.Cost) * (quality * 0.5 + 1) * (replaceTimes * 0.125 + 1) * 0.75);
 			}
 			else if (table.Get<int>((int)TableItemId.Id) == 2)
 			{
 				// Quality 0 makes this material cost 0.
-				num = (int)(table.Get<int>((int)TableItemId.Cost) * quality * 0.255);
+				materialNum = (int)(table.Get<int>((int)TableItemId.Cost) * quality * 0.255);
 			}
 		}
-		return num;
+		return materialNum;
 	}
 
 }
