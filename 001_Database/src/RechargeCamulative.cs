@@ -545,11 +545,11 @@ public class RechargeCamulative : MonoBehaviour
                 {
                     btn.color = geteable ? Color.white : Color.gray;
                 }
-                UILabel text = trans.FindChild("Text").GetComponent<UILabel>();
-                if (text)
+                UILabel textLabel = trans.FindChild("Text").GetComponent<UILabel>();
+                if (textLabel)
                 {
                     // The label text depends on whether the tier can be claimed now.
-                    text.text = Locale.TextManager.GetText_S((Locale.TextDef)(geteable ? Locale.TextDef.recharge_rewarded : Locale.TextDef.recharge_got));
+                    textLabel.text = Locale.TextManager.GetText_S((Locale.TextDef)(geteable ? Locale.TextDef.recharge_rewarded : Locale.TextDef.recharge_got));
                 }
             }
         }
