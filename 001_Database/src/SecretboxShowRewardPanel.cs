@@ -84,12 +84,12 @@ public class SecretboxShowRewardPanel : UIScene
         {
             return;
         }
-        int num;
+        int shownCount;
         Transform rewardShowTrans = rewardShow.Find("rewardShow");
         // At most 10 items per pool, in two rows of five; for example, index 7 goes to x = -155 +
         // 2*100 = 45, y = -93.
-        num = Mathf.Min(idlist.Count, 10);
-        for (int i = 0; i < num; i++)
+        shownCount = Mathf.Min(idlist.Count, 10);
+        for (int i = 0; i < shownCount; i++)
         {
             Vector3 pos = Vector3.zero;
             if (i < 5)
@@ -103,7 +103,7 @@ public class SecretboxShowRewardPanel : UIScene
             showRewardItemList(rewardShowTrans, idlist[i], 1, pos);
         }
     }
-    void showRewardItemList(Transform parent, int itemID, int num, Vector3 pos)
+    void showRewardItemList(Transform parent, int itemID, int count, Vector3 pos)
     {
         Database.Cfgitem cfgItem = null;
         Database.Cfgequipment cfgEquip = null;
@@ -112,7 +112,7 @@ public class SecretboxShowRewardPanel : UIScene
         Goods.GoodsInfoBase info = new Goods.ItemInfo();
         info.m_id = (uint)itemID;
         info.isBind = true;
-        info.m_count = (uint)num;
+        info.m_count = (uint)count;
 
         // IDs below 30000 are looked up as items and the rest as equipment; if neither exists, the
         // ID is tried as a rune.
@@ -124,7 +124,7 @@ public class SecretboxShowRewardPanel : UIScene
         }
         if (isItem && cfgItem != null)
         {
-            iTem = ItemSet.SetItem(parent.gameObject, cfgItem, (uint)num, true, false);
+            iTem = ItemSet.SetItem(parent.gameObject, cfgItem, (uint)count, true, false);
         }
 
         //EQUIP类型
