@@ -945,21 +945,21 @@ public class SevenDayTagertPanel : UIScene
                 {
                     if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == 101)
                     {
-                        string text = "";
+                        string targetText = "";
                         if (m_lplevel >= aim.args2[0])
                         {
                             // NGUI color tags: the target number is shown green when it is reached
                             // and red when it is not.
-                            text = "[00ff00]" + aim.args2[0] + "[-]";
+                            targetText = "[00ff00]" + aim.args2[0] + "[-]";
                             isok = true;
                         }
                         else
                         {
-                            text = "[ff0000]" + aim.args2[0] + "[-]";
+                            targetText = "[ff0000]" + aim.args2[0] + "[-]";
                             isok = false;
                         }
 
-                        textlabel.text = "(" + m_lplevel + "/" + text + ")";
+                        textlabel.text = "(" + m_lplevel + "/" + targetText + ")";
                     }
                     else if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == 102)
                     {
@@ -980,19 +980,19 @@ public class SevenDayTagertPanel : UIScene
                             }
                         }
 
-                        string text = "";
+                        string targetText = "";
                         if (count >= aim.args2[1])
                         {
-                            text = "[00ff00]" + aim.args2[1] + "[-]";
+                            targetText = "[00ff00]" + aim.args2[1] + "[-]";
                             isok = true;
                         }
                         else
                         {
-                            text = "[ff0000]" + aim.args2[1] + "[-]";
+                            targetText = "[ff0000]" + aim.args2[1] + "[-]";
                             isok = false;
                         }
 
-                        textlabel.text = "(" + count + "/" + text + ")";
+                        textlabel.text = "(" + count + "/" + targetText + ")";
                     }
                     else if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == 106)
                     {
@@ -1011,19 +1011,19 @@ public class SevenDayTagertPanel : UIScene
                             count = (int)Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_args[type];
                         }
 
-                        string text = "";
+                        string targetText = "";
                         if (count >= arg)
                         {
-                            text = "[00ff00]" + arg + "[-]";
+                            targetText = "[00ff00]" + arg + "[-]";
                             isok = true;
                         }
                         else
                         {
-                            text = "[ff0000]" + arg + "[-]";
+                            targetText = "[ff0000]" + arg + "[-]";
                             isok = false;
                         }
 
-                        textlabel.text = "(" + count + "/" + text + ")";
+                        textlabel.text = "(" + count + "/" + targetText + ")";
                     }
                     else if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == 105)
                     {
@@ -1042,19 +1042,19 @@ public class SevenDayTagertPanel : UIScene
                     }
                     else
                     {
-                        string text = "";
+                        string targetText = "";
                         if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_args[0] >= aim.args2[0])
                         {
-                            text = "[00ff00]" + aim.args2[0] + "[-]";
+                            targetText = "[00ff00]" + aim.args2[0] + "[-]";
                             isok = true;
                         }
                         else
                         {
-                            text = "[ff0000]" + aim.args2[0] + "[-]";
+                            targetText = "[ff0000]" + aim.args2[0] + "[-]";
                             isok = false;
                         }
 
-                        textlabel.text = "(" + Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_args[0] + "/" + text + ")";
+                        textlabel.text = "(" + Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_args[0] + "/" + targetText + ")";
                     }
                 }
                 else if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[j].m_type == aim.subType3)
@@ -1368,9 +1368,9 @@ public class SevenDayTagertPanel : UIScene
         }
     }
 
-    private void showRewardItemList(Transform parent, int itemID, uint num, int index)
+    private void showRewardItemList(Transform parent, int itemID, uint count, int index)
     {
-        GoodsInfoBase goodsinfo = new ItemInfo() { m_id = (uint)itemID, isBind = true, m_count = num };
+        GoodsInfoBase goodsinfo = new ItemInfo() { m_id = (uint)itemID, isBind = true, m_count = count };
         Cfgitem cfgItem = null;
         GameObject uit = null;
         // Only ids below 30000 are looked up as items. Other ids, and ids with no config entry,
@@ -1382,7 +1382,7 @@ public class SevenDayTagertPanel : UIScene
         }
         if (result && cfgItem != null)
         {
-            uit = ItemSet.SetItem(parent.gameObject, cfgItem, num);
+            uit = ItemSet.SetItem(parent.gameObject, cfgItem, count);
         }
 
         if (cfgItem == null)
