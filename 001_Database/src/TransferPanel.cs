@@ -508,8 +508,8 @@ public class TransferPanel : UIScene
 
         // Fills only as many slots as there are both skills and slots (9), so neither list is read
         // past its end.
-        int num = m_skillData.Count < m_skills.Count ? m_skillData.Count : m_skills.Count;
-        for (int i = 0; i < num; i++)
+        int fillCount = m_skillData.Count < m_skills.Count ? m_skillData.Count : m_skills.Count;
+        for (int i = 0; i < fillCount; i++)
         {
             UISprite sprite = m_skills[i].Find("Icon").GetComponent<UISprite>();
             UIResourPath.SetAllIcon(ResourceType.Skill, sprite, m_skillData[i].m_skillIcon.ToString());
@@ -767,18 +767,18 @@ public class TransferPanel : UIScene
     private void UpdateSkillData()
     {
         int dragState = 0;  //1:左  -1:右 0:不变
-        int num = 0;//拖动了几格
+        int stepCount = 0;//拖动了几格
         // m_skillDragDir builds up drag degrees. Whole 40° steps past -60 or past +40 are turned
-        // into extra steps in num. The remainder is kept in (-60,-20] or [0,40]. Example: -105
-        // gives (-85)/40, so num = 2, and (-85 % 40) - 20 = -25.
+        // into extra steps in stepCount. The remainder is kept in (-60,-20] or [0,40]. Example: -105
+        // gives (-85)/40, so stepCount = 2, and (-85 % 40) - 20 = -25.
         if (m_skillDragDir < -(Skill_Item_Angle+20))
         {
-            num = (int)-((m_skillDragDir + 20) / Skill_Item_Angle);
+            stepCount = (int)-((m_skillDragDir + 20) / Skill_Item_Angle);
             m_skillDragDir = ((m_skillDragDir + 20) % Skill_Item_Angle) - 20f;
         }
         else if (m_skillDragDir > Skill_Item_Angle)
         {
-            num = (int)((m_skillDragDir) / Skill_Item_Angle);
+            stepCount = (int)((m_skillDragDir) / Skill_Item_Angle);
             m_skillDragDir %= Skill_Item_Angle;
         }
         // Three zones split at -20° and 0°. The move is counted from how the zone differs from the
@@ -800,8 +800,8 @@ public class TransferPanel : UIScene
         // refilled.
         if (dragState < prestate|| dragState==-1 )
         {
-            num += prestate - dragState;
-            for (int i = 0; i < num; i++)
+            stepCount += prestate - dragState;
+            for (int i = 0; i < stepCount; i++)
             {
                 m_skillDataHeadIndex++;
                 if (m_skillDataHeadIndex >= m_skillData.Count)
@@ -831,9 +831,9 @@ public class TransferPanel : UIScene
         }
         else if (dragState > prestate|| dragState==1 )
         {
-            num += dragState-prestate;
+            stepCount += dragState-prestate;
             
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < stepCount; i++)
             {
                 m_skillDataHeadIndex--;
                 if (m_skillDataHeadIndex < 0)
