@@ -143,8 +143,7 @@ namespace Database
             _rowCount = ba.Read_int();
             int stringDataSize = ba.Read_int();
             stringDataOffset = ba.position;
-            ByteArray array2 = ba;
-            array2.position += stringDataSize;
+            ba.position += stringDataSize;
             hasKeyColumn = ba.Read_int() == 1;
             ba.Read_int();
             arrID = new int[(_rowCount - 1) + 1];
@@ -157,8 +156,7 @@ namespace Database
             }
             int tableDataSize = ba.Read_int();
             tableDataOffset = ba.position;
-            ByteArray array1 = ba;
-            array1.position += tableDataSize;
+            ba.position += tableDataSize;
         }
 
         private static void ReadRow(int rowIndex)
