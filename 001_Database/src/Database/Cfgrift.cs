@@ -135,8 +135,7 @@ namespace Database
             _rowCount = ba.Read_int();
             int num = ba.Read_int();
             stringDataOffset = ba.position;
-            ByteArray array2 = ba;
-            array2.position += num;
+            ba.position += num;
             hasKeyColumn = ba.Read_int() == 1;
             ba.Read_int();
             arrID = new int[_rowCount - 1 + 1];
@@ -149,8 +148,7 @@ namespace Database
             }
             int num3 = ba.Read_int();
             tableDataOffset = ba.position;
-            ByteArray array1 = ba;
-            array1.position += num3;
+            ba.position += num3;
         }
 
         private static void ReadRow(int rowIndex)
