@@ -256,7 +256,7 @@ public class AwardPanel : UIScene
         UISprite icon = null;
         UISprite iconBg = null;
         Database.Cfgitem data = null;
-        int num = 0;
+        int count = 0;
         // Items with no Cfgitem entry are skipped, but i still counts them, so the two effects go
         // to list positions 0 and 1, not to the first two shown.
         for (int i = 0; i < list.Count; i++)
@@ -283,9 +283,9 @@ public class AwardPanel : UIScene
                 UIResourPath.SetQualityBgGrid(iconBg, data.quality);
                 // The piece marker is shown only for item type 28.
                 itemItem.Find("piece").gameObject.SetActive(data.itemType == 28);
-                num = list[i].num;
+                count = list[i].num;
                 // A count of exactly 1 shows no number.
-                itemItem.Find("num").GetComponent<UILabel>().text = num == 1 ? "" : num.ToString();
+                itemItem.Find("num").GetComponent<UILabel>().text = count == 1 ? "" : count.ToString();
                 itemItem.Find("name").GetComponent<UILabel>().text = data.name;
 
                 GameObject clickItem = itemItem.Find("bg").gameObject;
