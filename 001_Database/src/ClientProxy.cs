@@ -293,8 +293,8 @@ public class ClientProxy : MonoBehaviour
 		UILabel.ResetDynamicFonts();
 		TimeSpan elapsed = _PauseTimeWatch.Elapsed;
 		// Converts milliseconds to seconds, e.g. 2500 ms becomes 2.5.
-		double num = elapsed.TotalMilliseconds / 1000.0;
-		UnityEngine.Debug.Log(string.Format("Application resume delta time: {0}", num));
+		double pausedSeconds = elapsed.TotalMilliseconds / 1000.0;
+		UnityEngine.Debug.Log(string.Format("Application resume delta time: {0}", pausedSeconds));
 		// Uses the unsafe accessor so that a scene manager which does not exist yet is skipped.
 		if (GameSceneManager.sharedInstanceUnsafe != null)
 		{
@@ -308,7 +308,7 @@ public class ClientProxy : MonoBehaviour
 					if (gameStateBase != null)
 					{
 						ULogFile.sharedInstance.Log("OnAppResume call");
-						gameStateBase.OnAppResume((float)num);
+						gameStateBase.OnAppResume((float)pausedSeconds);
 					}
 				}
 			}
