@@ -86,15 +86,15 @@ namespace Common
 				{
 					Entry entry = entries[i];
 					string fileName = string.Format("{0}_{1}_{2}.txt", DateTime.Now.ToString("yyyyMMdd_HHmmss"), ++s_count, entry.type);
-					StringBuilder text = new StringBuilder();
-					text.AppendLine("type: " + entry.type);
+					StringBuilder report = new StringBuilder();
+					report.AppendLine("type: " + entry.type);
 					if (!string.IsNullOrEmpty(entry.name))
 					{
-						text.AppendLine("name: " + entry.name);
+						report.AppendLine("name: " + entry.name);
 					}
-					text.AppendLine();
-					text.Append(entry.body);
-					File.WriteAllText(Path.Combine(folder, fileName), text.ToString(), Encoding.UTF8);
+					report.AppendLine();
+					report.Append(entry.body);
+					File.WriteAllText(Path.Combine(folder, fileName), report.ToString(), Encoding.UTF8);
 				}
 			}
 			catch (Exception e)
