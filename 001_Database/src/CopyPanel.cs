@@ -650,10 +650,10 @@ internal class CopyPanel : MaximizeBasePanel
     public void SetupSampleTeamState()
     {
        
-        UILabel text = m_panelOffset.FindChild("Copy/SampleTeam/text").GetComponent<UILabel>();
-        if (text != null)
+        UILabel sampleTeamLabel = m_panelOffset.FindChild("Copy/SampleTeam/text").GetComponent<UILabel>();
+        if (sampleTeamLabel != null)
         {
-            text.text = Singleton<NewTeamManager>.Instance.myTeamInfo == null ?
+            sampleTeamLabel.text = Singleton<NewTeamManager>.Instance.myTeamInfo == null ?
                 Locale.TextManager.GetText_S(TextDef.team_sample_team) :
                 Locale.TextManager.GetText_S(TextDef.team_string_32);
         }
@@ -745,8 +745,8 @@ internal class CopyPanel : MaximizeBasePanel
             {
                 // The preview texture name is the map name with its first three characters
                 // removed. Names shorter than 3 characters make Substring throw.
-                string text = m_selectCopy.m_map.name.Substring(3);
-                TextureLoader.AsyncLoadTexture("Textures/Image_instance/Image_instance_" + text, delegate(UnityEngine.Object texture)
+                string textureName = m_selectCopy.m_map.name.Substring(3);
+                TextureLoader.AsyncLoadTexture("Textures/Image_instance/Image_instance_" + textureName, delegate(UnityEngine.Object texture)
                 {
                     // The load callback can arrive after the panel has closed or the selection has
                     // cleared. In that case it returns without touching the UI.
