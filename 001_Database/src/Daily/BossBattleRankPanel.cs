@@ -89,8 +89,8 @@ namespace Daily
             {
                 // The rank label shows whichever static rank matches the current page. A rank of 0
                 // or below shows the not-ranked text.
-                int num = (bossBattleRankPanel.m_curPage == PageType.Personal) ? m_myRank : m_myFamilyRank;
-                bossBattleRankPanel.m_myRankLabel.text = ((num > 0) ? num.ToString() : TextManager.GetText_S(TextDef.rank_noTop));
+                int rank = (bossBattleRankPanel.m_curPage == PageType.Personal) ? m_myRank : m_myFamilyRank;
+                bossBattleRankPanel.m_myRankLabel.text = ((rank > 0) ? rank.ToString() : TextManager.GetText_S(TextDef.rank_noTop));
             }
         }
 
