@@ -137,10 +137,10 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgpet_territory_time._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataLength = ba.Read_int();
 			Cfgpet_territory_time.stringDataOffset = ba.position;
 			// Skips the string block; its start is kept in stringDataOffset.
-			ba.position += num;
+			ba.position += stringDataLength;
 			Cfgpet_territory_time.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgpet_territory_time.arrID = new int[Cfgpet_territory_time._rowCount];

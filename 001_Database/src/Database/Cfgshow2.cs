@@ -193,9 +193,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			_rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataLength = ba.Read_int();
 			Cfgshow2.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataLength;
 			Cfgshow2.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgshow2.arrID = new int[_rowCount];
