@@ -253,13 +253,13 @@ public class EquipExchangeItem : MonoBehaviour
 		}
 	}
 
-	private void OnDrag_Num(GameObject go, Vector2 num)
+	private void OnDrag_Num(GameObject go, Vector2 delta)
 	{
 		SetCurInfo(go);
 		if (curInfo != null)
 		{
 			// Drag moves the quantity by the horizontal pixel distance of each drag event.
-			curInfo.curNum += (int)num.x;
+			curInfo.curNum += (int)delta.x;
 			ShowNum();
 		}
 	}
