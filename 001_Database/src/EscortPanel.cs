@@ -111,7 +111,7 @@ public class EscortPanel : UIScene {
 	}
 	void SetItemData(int[][] plunders,GameObject parent,UILabel txtNum){
 		int[] plunder=plunders[0];
-		int num=plunder[1];
+		int needCount=plunder[1];
 		int itemId=plunder[0];
 		Database.Cfgitem cfgItem=null;
 		GoodGrid goodGrid=null;
@@ -124,7 +124,7 @@ public class EscortPanel : UIScene {
 		}
 		if(isexit&&cfgItem!=null)
 		{
-			goodGrid=GoodGrid.Create(cfgItem,num);
+			goodGrid=GoodGrid.Create(cfgItem,needCount);
 		}
 		if (goodGrid != null) {
 			goodGrid.gameObject.name = itemId.ToString ();
@@ -148,7 +148,7 @@ public class EscortPanel : UIScene {
 		}else{
 			tempStr=count.ToString();
 		}
-		txtNum.text = tempStr+"/"+num;
+		txtNum.text = tempStr+"/"+needCount;
 	}
 	void btnASureEscortHandler (GameObject go)
 	{
