@@ -305,7 +305,7 @@ public class FriendGiftPanel : UIScene
             Transform g = NGUITools.AddChild(m_flowerGrid.gameObject, m_flowerTmp).transform;
             UISprite sp = g.GetComponent<UISprite>();
             UIResourPath.SetAllSprite(ResourceType.Item, sp, "item_" + m_giftItemList[i].iconPath);
-            UILabel num = g.FindChild("num").GetComponent<UILabel>();
+            UILabel numLabel = g.FindChild("num").GetComponent<UILabel>();
             g.localPosition =  new Vector3(200 * i, 0, 0);
             int itemNum = 0;
             if (FriendsManager.Instance.m_gifthistory != null && FriendsManager.Instance.m_gifthistory.m_listItemID != null)
@@ -325,7 +325,7 @@ public class FriendGiftPanel : UIScene
                     }
                 }
             }
-            num.text = itemNum.ToString();
+            numLabel.text = itemNum.ToString();
         }
         if (FriendsManager.Instance.m_gifthistory != null && FriendsManager.Instance.m_gifthistory.m_listHistory != null)
         {
@@ -412,7 +412,7 @@ public class FriendGiftPanel : UIScene
         {
             Transform g = NGUITools.AddChild(m_rightGrid.gameObject, m_rightTmp).transform;
             g.localPosition = new Vector3(0, -89 * i, 0);
-            UILabel num = g.FindChild("num").GetComponent<UILabel>();
+            UILabel numLabel = g.FindChild("num").GetComponent<UILabel>();
             UILabel doclib = g.FindChild("doc/lab").GetComponent<UILabel>();
             UIInput doc = g.FindChild("doc").GetComponent<UIInput>();
             UILabel value = g.FindChild("value").GetComponent<UILabel>();
@@ -424,7 +424,7 @@ public class FriendGiftPanel : UIScene
             // count to send.
             UIEventListener.Get(sendBtn).parameter = m_giftNumLsit[i];
             g.FindChild("Bg").gameObject.SetActive((i % 2) == 0);
-            num.text = string.Format(TextManager.GetText_S(TextDef.giveGift_strings_1), m_giftNumLsit[i]);
+            numLabel.text = string.Format(TextManager.GetText_S(TextDef.giveGift_strings_1), m_giftNumLsit[i]);
             // Each amount row takes the preset message at the same index in m_docStringList.
             doclib.text = m_docStringList[i];
             // The value shown is the per-item value times the row's amount. For example, a value
