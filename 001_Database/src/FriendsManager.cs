@@ -381,12 +381,12 @@ public class FriendsManager : Singleton<FriendsManager>
 
         m_pushLastTime = GameTime.GetCurTime;
 
-        int num = Daily.DailyManager.Instance.GetDailyCounter(Daily.TDailyCounter.PushFriendCount,0);
-        if (time.Length > num)
+        int pushCount = Daily.DailyManager.Instance.GetDailyCounter(Daily.TDailyCounter.PushFriendCount,0);
+        if (time.Length > pushCount)
         {
             // With thresholds {600, 1800} and one push already made today, the next push waits for
             // 1800 of online time.
-            if (openTime >= time[num])
+            if (openTime >= time[pushCount])
             {
                 m_openTime = GameTime.GetCurTime;
                 // The first argument is the sex filter used by RequestRecommendFriendList.
@@ -883,8 +883,8 @@ public class FriendsManager : Singleton<FriendsManager>
         
         // The red point follows whether the latest non-cross apply list is empty. Cross-server
         // handlers overwrite the same HaveApply flag.
-        bool flag = msg.m_listInfo != null && msg.m_listInfo.Count > 0;
-        Singleton<FriendsManager>.Instance.HaveApply = flag;
+        bool hasApply = msg.m_listInfo != null && msg.m_listInfo.Count > 0;
+        Singleton<FriendsManager>.Instance.HaveApply = hasApply;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
     }
@@ -2533,8 +2533,8 @@ public class FriendsManager : Singleton<FriendsManager>
                 // Takes the message's own list instance, so later edits here also change the
                 // message's list.
                 m_crossApplylistInfo = msg.m_listAll;
-                bool flag = m_crossApplylistInfo.Count > 0;
-                Singleton<FriendsManager>.Instance.HaveApply = flag;
+                bool hasApply = m_crossApplylistInfo.Count > 0;
+                Singleton<FriendsManager>.Instance.HaveApply = hasApply;
                 Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
                 Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
             }
@@ -2606,8 +2606,8 @@ public class FriendsManager : Singleton<FriendsManager>
             m_crossApplylistInfo.AddRange(applyInfos);
         }
 
-        bool flag = m_crossApplylistInfo.Count > 0;
-        Singleton<FriendsManager>.Instance.HaveApply = flag;
+        bool hasApply = m_crossApplylistInfo.Count > 0;
+        Singleton<FriendsManager>.Instance.HaveApply = hasApply;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
     }
@@ -2632,8 +2632,8 @@ public class FriendsManager : Singleton<FriendsManager>
             m_crossApplylistInfo.Clear();
             m_crossApplylistInfo.AddRange(applyInfos);
         }
-        bool flag = m_crossApplylistInfo.Count > 0;
-        Singleton<FriendsManager>.Instance.HaveApply = flag;
+        bool hasApply = m_crossApplylistInfo.Count > 0;
+        Singleton<FriendsManager>.Instance.HaveApply = hasApply;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
 
@@ -2713,8 +2713,8 @@ public class FriendsManager : Singleton<FriendsManager>
 
         }
 
-        bool flag = m_crossApplylistInfo.Count > 0;
-        Singleton<FriendsManager>.Instance.HaveApply = flag;
+        bool hasApply = m_crossApplylistInfo.Count > 0;
+        Singleton<FriendsManager>.Instance.HaveApply = hasApply;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
     }
@@ -2788,9 +2788,9 @@ public class FriendsManager : Singleton<FriendsManager>
             m_crossApplylistInfo.Clear();
             m_crossApplylistInfo.AddRange(tmpFriendList);
         }
-        bool flag = m_crossApplylistInfo != null && m_crossApplylistInfo.Count > 0;
+        bool hasApply = m_crossApplylistInfo != null && m_crossApplylistInfo.Count > 0;
 
-        Singleton<FriendsManager>.Instance.HaveApply = flag;
+        Singleton<FriendsManager>.Instance.HaveApply = hasApply;
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.Friend);
         Singleton<RedPointManager>.Instance.MarkRedPointChange(RedPointType.ApplayFriend);
     }
@@ -2907,14 +2907,14 @@ public class FriendsManager : Singleton<FriendsManager>
     /// </summary>
     public bool IsMyFriendByRoleId(ulong roleId)
     {
-        bool flag = false;
+        bool isFriend = false;
         if (allFriends != null)
         {
             for (int i = 0; i < allFriends.Count; i++)
             {
                 if (allFriends[i].m_id == roleId)
                 {
-                    flag = true;
+                    isFriend = true;
                 }
             }
         }
@@ -2924,11 +2924,11 @@ public class FriendsManager : Singleton<FriendsManager>
             {
                 if (crossFriendListInfo[i].m_id == roleId)
                 {
-                    flag = true;
+                    isFriend = true;
                 }
             }
         }
-        return flag;
+        return isFriend;
     }
     /// <summary>
     /// Repacks a 64-bit id into a shorter one. Bits 0-30 of the input hold SN, bits 31-43 a 13-bit
