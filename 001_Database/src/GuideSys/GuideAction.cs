@@ -117,14 +117,14 @@ namespace GuideSys
                 for (int i = 0; i < hitArray.Length; i++)
                 {
                     GameObject go = hitArray[i].collider.gameObject;
-                    UIWidget component = NGUIMonoBehaviour.GetComponent<UIWidget>(go);
-                    if (component != null)
+                    UIWidget widget = NGUIMonoBehaviour.GetComponent<UIWidget>(go);
+                    if (widget != null)
                     {
-                        if (!component.isVisible)
+                        if (!widget.isVisible)
                         {
                             continue;
                         }
-                        if ((component.hitCheck != null) && !component.hitCheck(hitArray[i].point))
+                        if ((widget.hitCheck != null) && !widget.hitCheck(hitArray[i].point))
                         {
                             continue;
                         }
@@ -233,8 +233,8 @@ namespace GuideSys
             }
             int index = path.IndexOf('%');
             string name = path.Substring(0, index);
-            Transform transform = node.transform.FindChild(name);
-            if (transform == null)
+            Transform parent = node.transform.FindChild(name);
+            if (parent == null)
             {
                 return null;
             }
@@ -258,7 +258,7 @@ namespace GuideSys
             {
                 return null;
             }
-            Transform child = transform.GetChild(result - 1);
+            Transform child = parent.GetChild(result - 1);
             if (string.IsNullOrEmpty(restPath))
             {
                 return child;
