@@ -89,10 +89,10 @@ namespace Guild
             Database.Cfgguildsnowman snowInfo = Database.Cfgguildsnowman.Get(mgr.guildSnowMaterialProcess);
             if (snowInfo == null)
                 return;
-            uint num = 0;
+            uint heldCount = 0;
             if (Singleton<GuildManager>.Instance.guildSnowmanResorceOnPlayer != null)
-                num = Singleton<GuildManager>.Instance.guildSnowmanResorceOnPlayer[mgr.guildSnowMaterialProcess - 1]; 
-            if (num > 0)
+                heldCount = Singleton<GuildManager>.Instance.guildSnowmanResorceOnPlayer[mgr.guildSnowMaterialProcess - 1]; 
+            if (heldCount > 0)
             {
                 UIResourPath.SetAllIcon(ResourceType.Item, icon, snowInfo.icon.ToString());
                 int[][] rewardType = snowInfo.reward;
@@ -101,11 +101,11 @@ namespace Guild
                 {
                     // Each reward is its configured amount times the held count, e.g. an amount of
                     // 10 with 3 items shows 30.
-                    reward += RoleDefine.GetNameOfWealthyType(rewardType[i][0]) + rewardType[i][1] * num;
+                    reward += RoleDefine.GetNameOfWealthyType(rewardType[i][0]) + rewardType[i][1] * heldCount;
                     // Entries are separated by a comma and the last ends with an exclamation mark.
                     reward += (i == rewardType.Length - 1) ? "！" : "，";
                 }
-                desc.text = string.Format(TextManager.GetText_S(TextDef.guild_snowman1), num, reward);
+                desc.text = string.Format(TextManager.GetText_S(TextDef.guild_snowman1), heldCount, reward);
                 submitPanel.SetActive(true);
                 noMaterialPanel.SetActive(false);
             }
