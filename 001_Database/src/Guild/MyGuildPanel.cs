@@ -127,7 +127,7 @@ namespace Guild
 					Networker.Instance.SendMessage(new U2GS_ChangeDenoter { m_guildID = Singleton<GuildManager>.Instance.guildID, m_denoter = (byte)(index + 1) });
 				});
 			};
-			GameObject gameObject = base.rootTransform.Find("BtnEnter").gameObject;
+			GameObject enterButton = base.rootTransform.Find("BtnEnter").gameObject;
 			// The enter button is hidden when the current map is a guild facilities map. If there
 			// is no active scene, the button stays visible.
 			if (WorldState.activeScene != null)
@@ -135,13 +135,13 @@ namespace Guild
 				Cfgmapsetting cfgmapsetting = Cfgmapsetting.Get(WorldState.activeScene.mapId);
 				if (cfgmapsetting != null && Singleton<DailyManager>.Instance.IsGuildFacilitiesMap(cfgmapsetting))
 				{
-					gameObject.SetActive(false);
+					enterButton.SetActive(false);
 				}
 			}
 			// This handler reads WorldState.activeScene without a null check, so it relies on a
 			// scene being active when the button is clicked. On a map whose type is not 0, the
 			// player confirms before the request is sent. Type 0 maps enter straight away.
-			UIEventListener.Get(gameObject).onClick = delegate(GameObject _go)
+			UIEventListener.Get(enterButton).onClick = delegate(GameObject _go)
 			{
 				Cfgmapsetting cfgmapsetting2 = Cfgmapsetting.Get(WorldState.activeScene.mapId);
 				if (cfgmapsetting2 != null && cfgmapsetting2.type != 0)
@@ -177,10 +177,10 @@ namespace Guild
 			{
 				// The shop opens only at or above the configured guild_shop_limit level. With a
 				// limit of 3, a level 2 guild gets a prompt that names 3.
-				int @int = Cfgglobalsetup.GetInt("guild_shop_limit");
-				if (Singleton<GuildManager>.Instance.guildLevel < @int)
+				int shopMinLevel = Cfgglobalsetup.GetInt("guild_shop_limit");
+				if (Singleton<GuildManager>.Instance.guildLevel < shopMinLevel)
 				{
-					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.guild_shop_open), @int), null, null, 0, MsgPriority.Low, true, true);
+					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.guild_shop_open), shopMinLevel), null, null, 0, MsgPriority.Low, true, true);
 				}
 				else
 				{
@@ -378,9 +378,9 @@ namespace Guild
 			this.lblLiveness.text = this.mgr.liveness.ToString();
 			this.lblNum.text = this.mgr.memberNumber + "/" + this.mgr.maxMemberNumber;
 			this.lblDesc.text = (string.IsNullOrEmpty(this.mgr.notice) ? TextManager.GetText_S(TextDef.guild_taptochange) : this.mgr.notice);
-			UILabel uILabel = this.lblLv;
-			int num = this.mgr.guildLevel;
-			uILabel.text = num.ToString();
+			UILabel levelLabel = this.lblLv;
+			int level = this.mgr.guildLevel;
+			levelLabel.text = level.ToString();
 			// The upgrade button is shown only for guild titles 9 and 3.
 			this.goBtnJTSJ.SetActive(this.mgr.guildTitle == 9 || this.mgr.guildTitle == 3);
 		}
