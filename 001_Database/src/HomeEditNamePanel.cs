@@ -68,14 +68,14 @@ public class HomeEditNamePanel : UIScene
     /// </summary>
     bool CheckLabel()
     {
-        string text = inputName.text;
-        if (text.Length == 0)
+        string newName = inputName.text;
+        if (newName.Length == 0)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_inputName_Message));
             return false;
         }
 
-        if (Cfgoffstringingame.IsContainsSensitiveWord(text))
+        if (Cfgoffstringingame.IsContainsSensitiveWord(newName))
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.pet_rename_has_invalid_word));
             return false;
