@@ -286,10 +286,10 @@ public class KingAttributePanel : UIScene
             }
         }
         // Keeps the placeholder text from the prefab when the server sends no declaration.
-        string text = this.m_declaration.label.text;
+        string declaration = this.m_declaration.label.text;
         if (!string.IsNullOrEmpty(m_tmpMsg.m_declaration))
         {
-            text = m_tmpMsg.m_declaration;
+            declaration = m_tmpMsg.m_declaration;
         }
         m_changeButton.SetActive(m_isDefender);
         if (m_isDefender)
@@ -298,7 +298,7 @@ public class KingAttributePanel : UIScene
             // editing toggles.
             UIEventListener.Get(m_changeButton.gameObject).onClick = OnClick_SelectInput;
         }
-        this.m_declaration.value = text;
+        this.m_declaration.value = declaration;
         // Only the guardian can type into the declaration field.
         this.m_declaration.enabled = m_isDefender;
         int nWeaponId = 0;
