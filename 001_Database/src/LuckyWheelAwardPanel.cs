@@ -282,9 +282,9 @@ public class LuckyWheelAwardPanel : UIScene
                 UIResourPath.SetQualityBgGrid(bg, cfg.quality);
                 // The piece marker is shown for items with itemType 28.
                 tf.Find("piece").gameObject.SetActive(cfg.itemType == 28);
-                int num = (int)list[i].m_num;
+                int count = (int)list[i].m_num;
                 // A count of 1 is left blank, so only stacks show a number.
-                tf.Find("num").GetComponent<UILabel>().text = (num > 1) ? num.ToString() : "";
+                tf.Find("num").GetComponent<UILabel>().text = (count > 1) ? count.ToString() : "";
                 tf.Find("name").GetComponent<UILabel>().text = cfg.name;
                 GameObject select = tf.Find("bg").gameObject;
                 // The item id is stored as a string here. ClickItem parses it back with int.Parse.
