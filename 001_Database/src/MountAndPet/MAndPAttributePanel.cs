@@ -642,8 +642,8 @@ namespace MountAndPet
 
 			// At least one row is always kept, so the template survives even when no stat is
 			// shown.
-			int num = Mathf.Max(index, 1);
-			for (int i = m_list.childCount - 1; i >= num; --i)
+			int keptRows = Mathf.Max(index, 1);
+			for (int i = m_list.childCount - 1; i >= keptRows; --i)
 			{
 				Destroy(m_list.GetChild(i).gameObject);
 			}
@@ -656,9 +656,9 @@ namespace MountAndPet
 		/// other value). Both are reset to 0 first, so an id of 0 means none is needed and the slot
 		/// is hidden. groupID is used only for star-up and idTable only for rebirth.
 		/// </summary>
-		public static void GetStuffIDAndNumber(int groupID, int[][] idTable, int level, ref int num, ref int id,int stuffType = 1)
+		public static void GetStuffIDAndNumber(int groupID, int[][] idTable, int level, ref int count, ref int id,int stuffType = 1)
 		{
-			num = 0;
+			count = 0;
 			id = 0;
 			if (stuffType == 0)
 			{
@@ -674,7 +674,7 @@ namespace MountAndPet
 					if (_item.Length >= 2)
 					{
 						id = _item[0];
-						num = _item[1];
+						count = _item[1];
 					}
 				}
 			}
@@ -690,10 +690,10 @@ namespace MountAndPet
 	                {
 	                    id = _item[0];
 						int replaceId = _item[1];
-	                    num = _item[2];
+	                    count = _item[2];
 
-						if(Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(id) < num
-							&& Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(replaceId) >= num)
+						if(Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(id) < count
+							&& Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(replaceId) >= count)
 						{
 							id = replaceId;
 						}
@@ -701,7 +701,7 @@ namespace MountAndPet
 						else if(_item != null && _item.Length == 2 )
 						{
 								id = _item[0];
-								num = _item[1];
+								count = _item[1];
 						}
 				}
 			}
@@ -755,8 +755,8 @@ namespace MountAndPet
 				}
 			}
 
-			Transform transform = base.transform.Find("Up/Stuff_0/progressbar");
-			UISprite progressbar = transform.GetComponent<UISprite>();
+			Transform progressbarNode = base.transform.Find("Up/Stuff_0/progressbar");
+			UISprite progressbar = progressbarNode.GetComponent<UISprite>();
 			
 			// A needed count of 0 always takes the full branch, so the division never runs with a
 			// zero divisor. For example, 3 of 5 gives 0.6.
@@ -788,8 +788,8 @@ namespace MountAndPet
 			{
 				m_stuffValue.text = "";	
 			}
-			Transform transform = base.transform.Find("Up/Stuff/progressbar");
-			UISprite progressbar = transform.GetComponent<UISprite>();
+			Transform progressbarNode = base.transform.Find("Up/Stuff/progressbar");
+			UISprite progressbar = progressbarNode.GetComponent<UISprite>();
 			
 			progressbar.fillAmount = m_stuffNumberAll >= m_stuffNumber ? 1 : (float)m_stuffNumberAll / m_stuffNumber;
 			
