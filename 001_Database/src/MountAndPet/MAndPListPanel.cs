@@ -68,7 +68,7 @@ namespace MountAndPet
             float Ypos = 288;
             sbyte curQuality = -1;
             sbyte qNum = 0;
-            int num = 0;
+            int entryCount = 0;
             int nnum = 0;
             bool hasSpec = false;
             int MAPQIndex = 0;
@@ -116,7 +116,7 @@ namespace MountAndPet
                 //宝宝内容
                 Transform node = m_node;
                 // The first entry reuses the template node, which is named "0".
-                if(num != 0)
+                if(entryCount != 0)
                 {
                     node = GameObject.Instantiate(m_node.gameObject).transform;
                     node.name = k.ToString();
@@ -131,7 +131,7 @@ namespace MountAndPet
                     Ypos -= 128;
                 }
                 node.localPosition = new Vector3(-125 + (nnum % 4) * 125, Ypos, 0);
-                ++num;
+                ++entryCount;
                 ++nnum;
                 DisplayOne(info, node);
 
@@ -147,7 +147,7 @@ namespace MountAndPet
             }
             OnSelected(curDeployGo == null ? null : curDeployGo.gameObject);
             // The templates are hidden when the list is empty, since nothing else clears them.
-            m_node.gameObject.SetActive(num > 0);
+            m_node.gameObject.SetActive(entryCount > 0);
             m_quality.gameObject.SetActive(qNum > 0);
             UISprite tempSprite = m_back.GetComponent<UISprite>();
             // The background grows with the lowest row. For example, Ypos 108 gives 230 - 108 + 61
