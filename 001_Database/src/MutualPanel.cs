@@ -166,21 +166,21 @@ internal class MutualPanel : UIScene
 		// Init runs on every Open of a reused panel, so this adds OnClose to the button again each
 		// time.
 		EventDelegate.Add(m_close.GetComponent<UIButton>().onClick, OnClose);
-		UILabel component = rootTransform.FindChild("Anchor/Name").GetComponent<UILabel>();
-		if (component != null)
+		UILabel nameLabel = rootTransform.FindChild("Anchor/Name").GetComponent<UILabel>();
+		if (nameLabel != null)
 		{
-			component.text = m_selectName;
-			m_name = component.transform;
+			nameLabel.text = m_selectName;
+			m_name = nameLabel.transform;
 		}
-		GameObject gameObject = rootTransform.FindChild("Anchor/BackSprite").gameObject;
-		m_bg = ((gameObject == null) ? null : gameObject.GetComponent<UISprite>());
+		GameObject background = rootTransform.FindChild("Anchor/BackSprite").gameObject;
+		m_bg = ((background == null) ? null : background.GetComponent<UISprite>());
 		m_depth = ((m_bg == null) ? 110 : m_bg.depth);
-		BoxCollider boxCollider = UnityUtils.RequireComponent<BoxCollider>(gameObject);
+		BoxCollider boxCollider = UnityUtils.RequireComponent<BoxCollider>(background);
 		float pixelSizeAdjustment = UIRoot.GetPixelSizeAdjustment(rootGameObject);
 		// The collider spans twice the screen in UI units so a tap anywhere outside the buttons
 		// hits the background and closes the panel.
 		boxCollider.size = new Vector3((float)ScreenTool.width * pixelSizeAdjustment * 2f, (float)ScreenTool.height * pixelSizeAdjustment * 2f);
-		UIEventListener.Get(gameObject).onClick = OnClickBg;
+		UIEventListener.Get(background).onClick = OnClickBg;
 		m_ItemTem = rootTransform.FindChild("Anchor/ItemTem").gameObject;
 		InitOptions();
 		Reposition();
