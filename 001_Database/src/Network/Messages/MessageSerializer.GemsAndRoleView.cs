@@ -16,19 +16,19 @@ public partial class MessageSerializer
 	{
 		// BinaryReader.ReadInt16 takes two little-endian bytes and throws EndOfStreamException if
 		// fewer remain. Write_Int16 on the sending side must produce that same two-byte form.
-		short num = s.ReadInt16();
+		short count = s.ReadInt16();
 		// A count of zero and a negative count both give null, never an empty list. So an empty
 		// list sent by WriteList comes back as null, and callers must check for null before using
 		// the result.
-		if (num <= 0)
+		if (count <= 0)
 		{
 			// Nothing past the count is read on this path. For zero that is exact, because the
 			// writer put no elements after it.
 			return null;
 		}
 		// The capacity comes from the wire count, so it is at most 32767 and never negative here.
-		List<EquipStarLevel> list = new List<EquipStarLevel>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<EquipStarLevel> list = new List<EquipStarLevel>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			// Each element consumes exactly the bytes its own Deserialize reads. An element that
 			// reads too few or too many bytes misaligns every element after it.
@@ -88,13 +88,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<EquipUpStarInfo> ReadList_EquipUpStarInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<EquipUpStarInfo> list = new List<EquipUpStarInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<EquipUpStarInfo> list = new List<EquipUpStarInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_EquipUpStarInfo(s));
 		}
@@ -143,13 +143,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<starCostItem> ReadList_starCostItem(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<starCostItem> list = new List<starCostItem>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<starCostItem> list = new List<starCostItem>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_starCostItem(s));
 		}
@@ -196,13 +196,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<GemEmbedInfo> ReadList_GemEmbedInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<GemEmbedInfo> list = new List<GemEmbedInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<GemEmbedInfo> list = new List<GemEmbedInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_GemEmbedInfo(s));
 		}
@@ -245,13 +245,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<EquipGemInfo> ReadList_EquipGemInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<EquipGemInfo> list = new List<EquipGemInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<EquipGemInfo> list = new List<EquipGemInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_EquipGemInfo(s));
 		}
@@ -295,13 +295,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<PayItemOfExchange> ReadList_PayItemOfExchange(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<PayItemOfExchange> list = new List<PayItemOfExchange>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<PayItemOfExchange> list = new List<PayItemOfExchange>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_PayItemOfExchange(s));
 		}
@@ -345,13 +345,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<ExchangeResource> ReadList_ExchangeResource(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<ExchangeResource> list = new List<ExchangeResource>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<ExchangeResource> list = new List<ExchangeResource>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_ExchangeResource(s));
 		}
@@ -395,13 +395,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookWakeInfo> ReadList_LookWakeInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookWakeInfo> list = new List<LookWakeInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookWakeInfo> list = new List<LookWakeInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookWakeInfo(s));
 		}
@@ -444,13 +444,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookGemInfo> ReadList_LookGemInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookGemInfo> list = new List<LookGemInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookGemInfo> list = new List<LookGemInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookGemInfo(s));
 		}
@@ -490,13 +490,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookPetEquipInfo> ReadList_LookPetEquipInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookPetEquipInfo> list = new List<LookPetEquipInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookPetEquipInfo> list = new List<LookPetEquipInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookPetEquipInfo(s));
 		}
@@ -536,13 +536,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookPetSkill> ReadList_LookPetSkill(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookPetSkill> list = new List<LookPetSkill>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookPetSkill> list = new List<LookPetSkill>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookPetSkill(s));
 		}
@@ -582,13 +582,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookPetInfo> ReadList_LookPetInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookPetInfo> list = new List<LookPetInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookPetInfo> list = new List<LookPetInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookPetInfo(s));
 		}
@@ -628,13 +628,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<LookGodWeaponInfo> ReadList_LookGodWeaponInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<LookGodWeaponInfo> list = new List<LookGodWeaponInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<LookGodWeaponInfo> list = new List<LookGodWeaponInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_LookGodWeaponInfo(s));
 		}
@@ -674,13 +674,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<RPView_FashionInfo> ReadList_RPView_FashionInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<RPView_FashionInfo> list = new List<RPView_FashionInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<RPView_FashionInfo> list = new List<RPView_FashionInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_RPView_FashionInfo(s));
 		}
@@ -720,13 +720,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<RPView_AddProp> ReadList_RPView_AddProp(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<RPView_AddProp> list = new List<RPView_AddProp>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<RPView_AddProp> list = new List<RPView_AddProp>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_RPView_AddProp(s));
 		}
@@ -766,13 +766,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<RPView_PetBaseInfo> ReadList_RPView_PetBaseInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<RPView_PetBaseInfo> list = new List<RPView_PetBaseInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<RPView_PetBaseInfo> list = new List<RPView_PetBaseInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_RPView_PetBaseInfo(s));
 		}
@@ -812,13 +812,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<RPView_AssistBattleInfo> ReadList_RPView_AssistBattleInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<RPView_AssistBattleInfo> list = new List<RPView_AssistBattleInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<RPView_AssistBattleInfo> list = new List<RPView_AssistBattleInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_RPView_AssistBattleInfo(s));
 		}
@@ -858,13 +858,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<washReturnItemInfo> ReadList_washReturnItemInfo(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<washReturnItemInfo> list = new List<washReturnItemInfo>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<washReturnItemInfo> list = new List<washReturnItemInfo>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_washReturnItemInfo(s));
 		}
@@ -909,13 +909,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<AttackResultList> ReadList_AttackResultList(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<AttackResultList> list = new List<AttackResultList>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<AttackResultList> list = new List<AttackResultList>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_AttackResultList(s));
 		}
@@ -955,13 +955,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<TurnBattleInit> ReadList_TurnBattleInit(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<TurnBattleInit> list = new List<TurnBattleInit>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<TurnBattleInit> list = new List<TurnBattleInit>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_TurnBattleInit(s));
 		}
@@ -1001,13 +1001,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<BeAttack> ReadList_BeAttack(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<BeAttack> list = new List<BeAttack>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<BeAttack> list = new List<BeAttack>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_BeAttack(s));
 		}
@@ -1047,13 +1047,13 @@ public partial class MessageSerializer
 
 	public static List<TrunBattleResult> ReadList_TrunBattleResult(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<TrunBattleResult> list = new List<TrunBattleResult>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<TrunBattleResult> list = new List<TrunBattleResult>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_TrunBattleResult(s));
 		}
@@ -1093,13 +1093,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<Business> ReadList_Business(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<Business> list = new List<Business>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<Business> list = new List<Business>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_Business(s));
 		}
@@ -1139,13 +1139,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<CoinConsume> ReadList_CoinConsume(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<CoinConsume> list = new List<CoinConsume>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<CoinConsume> list = new List<CoinConsume>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_CoinConsume(s));
 		}
@@ -1185,13 +1185,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<ActivityNum> ReadList_ActivityNum(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<ActivityNum> list = new List<ActivityNum>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<ActivityNum> list = new List<ActivityNum>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_ActivityNum(s));
 		}
@@ -1231,13 +1231,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<ActivitySuccessItem> ReadList_ActivitySuccessItem(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<ActivitySuccessItem> list = new List<ActivitySuccessItem>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<ActivitySuccessItem> list = new List<ActivitySuccessItem>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_ActivitySuccessItem(s));
 		}
@@ -1277,13 +1277,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<DialItem> ReadList_DialItem(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<DialItem> list = new List<DialItem>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<DialItem> list = new List<DialItem>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_DialItem(s));
 		}
@@ -1323,13 +1323,13 @@ public partial class MessageSerializer
 	/// </summary>
 	public static List<DialCost> ReadList_DialCost(BinaryReader s)
 	{
-		short num = s.ReadInt16();
-		if (num <= 0)
+		short count = s.ReadInt16();
+		if (count <= 0)
 		{
 			return null;
 		}
-		List<DialCost> list = new List<DialCost>((int)num);
-		for (int i = 0; i < (int)num; i++)
+		List<DialCost> list = new List<DialCost>((int)count);
+		for (int i = 0; i < (int)count; i++)
 		{
 			list.Add(MessageSerializer.Read_DialCost(s));
 		}
