@@ -847,7 +847,7 @@ public class OtherHeadPanel : UIScene {
 
     private void updatebufLabel()
     {
-        var num = bufnumList.Count;
+        var buffCount = bufnumList.Count;
     }
 
     /// <summary>
