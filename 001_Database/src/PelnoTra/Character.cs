@@ -1711,9 +1711,9 @@ namespace PelnoTra
 
         public bool IsTransAble(EntityState src, EntityState dest)
         {
-            bool flag = true;
-            QueryTransAble((uint)src, (uint)dest, ref flag);
-            return flag;
+            bool transAble = true;
+            QueryTransAble((uint)src, (uint)dest, ref transAble);
+            return transAble;
         }
 
         public bool IsTransAble(EntityState id)
@@ -2504,13 +2504,13 @@ namespace PelnoTra
             {
                 case ActionCmdId.MoveNavTo:
                 {
-                    ActionCmdInstance current = actionCmdController.imp.GetCurrent();
+                    ActionCmdInstance currentCmd = actionCmdController.imp.GetCurrent();
                     List<Vector2> path = action.GetUserData() as List<Vector2>;
                     if (path != null && path.Count > 1)
                     {
                         int curPosInPath = 0;
                         Vector2 currentPosition = new Vector2(transform.position.x, transform.position.z);
-                        current.TryGetRegs(0, out curPosInPath);
+                        currentCmd.TryGetRegs(0, out curPosInPath);
                         using (DataWriter writer = cmd.CreateWriter())
                         {
                             Vector2 lastPosition = actionCmdController.imp.GetRegs(1, currentPosition);
@@ -2531,7 +2531,7 @@ namespace PelnoTra
                                     // 直接告诉客户端状态stop
                                     cmd.SetId(ActionCmdId.MoveStop);
                                     finished = true;
-                                    current.Continue();
+                                    currentCmd.Continue();
                                     arrived = true;
                                 }
                                 else
@@ -2565,7 +2565,7 @@ namespace PelnoTra
                                     FixMovingBlockError(ref start, ref end);
                                     finished = true;
                                     cmd.SetId(ActionCmdId.MoveStop);
-                                    current.Continue();
+                                    currentCmd.Continue();
                                 }
                             }
                         }
@@ -2579,17 +2579,17 @@ namespace PelnoTra
                     {
                         Vector2 start = reader.Read<Vector2>();
                         Vector2 end = reader.Read<Vector2>();
-                        ActionCmdInstance current = actionCmdController.imp.GetCurrent();
+                        ActionCmdInstance currentCmd = actionCmdController.imp.GetCurrent();
                         Vector2 lastPosition = Vector2.zero;
                         Vector2 currentPosition = MathLib.ToVector2_XOZ(transform.position);
-                        current.TryGetRegs(0, out lastPosition);
+                        currentCmd.TryGetRegs(0, out lastPosition);
                         int maxChangedPositionCount = actionCmdController.imp.GetRegs(1, 0);
                         Vector2 realPathDir = end - start;
                         Vector2 destPathDir = end - currentPosition;
                         if (Vector2.Dot(destPathDir, realPathDir) <= Epsilon_Move)
                         {
                             cmd.SetId(ActionCmdId.MoveStop);
-                            current.Continue();
+                            currentCmd.Continue();
                             finished = true;
                             break;
                         }
@@ -2612,7 +2612,7 @@ namespace PelnoTra
                             FixMovingBlockError(ref start, ref end);
                             finished = true;
                             cmd.SetId(ActionCmdId.MoveStop);
-                            current.Continue();
+                            currentCmd.Continue();
                         }
                     }
                     break;
@@ -2625,14 +2625,14 @@ namespace PelnoTra
                         Vector2 start = reader.Read<Vector2>();
                         Vector2 end = reader.Read<Vector2>();
                         uint resetflag = reader.Read<uint>();
-                        ActionCmdInstance current = actionCmdController.imp.GetCurrent();
+                        ActionCmdInstance currentCmd = actionCmdController.imp.GetCurrent();
                         Vector2 currentPosition = MathLib.ToVector2_XOZ(transform.position);
                         // The check uses the squared-distance epsilon instead of Epsilon_Move, so
                         // a simple move stops a little earlier.
                         if (Vector2.Dot(end - start, end - currentPosition) <= Epsilon_MoveToDisSq)
                         {
                             cmd.SetId(ActionCmdId.MoveStop);
-                            current.Continue();
+                            currentCmd.Continue();
                             finished = true;
                             break;
                         }
