@@ -26,10 +26,10 @@ namespace PelnoTra
 
         public override bool Uninitialize()
         {
-            bool flag = base.Uninitialize();
+            bool ret = base.Uninitialize();
 
             m_durationTime = 1.0f;
-            return flag;
+            return ret;
         }
         public override void Initial()
         {
