@@ -383,16 +383,16 @@ namespace PlayerInfo_Panel
 
                         CfgbattlePropInfo cfgbattlepropinfo = CfgbattlePropInfo.Get(curBonus[0].id);
 
-                        UILabel text = attr.Find("Name").GetComponent<UILabel>();
-                        text.text = GoodsValue.GetEquipTypeName(m_selectPart) + (i == 0 ? Locale.TextManager.GetText_S(Locale.TextDef.tips_baseAttribute) : Locale.TextManager.GetText_S(Locale.TextDef.randomattribute));
+                        UILabel label = attr.Find("Name").GetComponent<UILabel>();
+                        label.text = GoodsValue.GetEquipTypeName(m_selectPart) + (i == 0 ? Locale.TextManager.GetText_S(Locale.TextDef.tips_baseAttribute) : Locale.TextManager.GetText_S(Locale.TextDef.randomattribute));
 
-                        text = attr.Find("CurValue").GetComponent<UILabel>();
-                        text.text = "+" + (curBonus[0].value1 * 100).ToString("0.0") + "%";
+                        label = attr.Find("CurValue").GetComponent<UILabel>();
+                        label.text = "+" + (curBonus[0].value1 * 100).ToString("0.0") + "%";
 
-                        text = attr.Find("NextValue").GetComponent<UILabel>();
+                        label = attr.Find("NextValue").GetComponent<UILabel>();
                         if (isMaxLevel)
                         {
-                            text.text = Locale.TextManager.GetText_S(Locale.TextDef.common_reach_top_level);
+                            label.text = Locale.TextManager.GetText_S(Locale.TextDef.common_reach_top_level);
                         }
                         else
                         {
@@ -400,7 +400,7 @@ namespace PlayerInfo_Panel
                             // have at least as many entries as these rows.
                             if (nextBonus[i] != null)
                             {
-                                text.text = "+" + (nextBonus[0].value1 * 100).ToString("0.0") + "%";
+                                label.text = "+" + (nextBonus[0].value1 * 100).ToString("0.0") + "%";
                             }
                         }
                     }
@@ -494,26 +494,26 @@ namespace PlayerInfo_Panel
                         sprite.height = atlasSprite.height;
                     }
 
-                    UILabel text = null;
+                    UILabel label = null;
 
                     Transform _child = attr.Find("Name");
                     if (_child != null)
                     {
-                        text = _child.GetComponent<UILabel>();
+                        label = _child.GetComponent<UILabel>();
                     }
 
-                    if (text != null)
+                    if (label != null)
                     {
-                        text.text = cfgbattlepropinfo.desc;
+                        label.text = cfgbattlepropinfo.desc;
                     }
 
-                    text = attr.Find("CurValue").GetComponent<UILabel>();
-                    text.text = "+" + UIData.GetAttributrInfo(cfgbattlepropinfo.display, curArray[i].value);
+                    label = attr.Find("CurValue").GetComponent<UILabel>();
+                    label.text = "+" + UIData.GetAttributrInfo(cfgbattlepropinfo.display, curArray[i].value);
 
-                    text = attr.Find("NextValue").GetComponent<UILabel>();
+                    label = attr.Find("NextValue").GetComponent<UILabel>();
                     if (isMax)
                     {
-                        text.text = Locale.TextManager.GetText_S(Locale.TextDef.common_reach_top_level);
+                        label.text = Locale.TextManager.GetText_S(Locale.TextDef.common_reach_top_level);
                     }
                     else
                     {
@@ -521,7 +521,7 @@ namespace PlayerInfo_Panel
                         // as long whenever isMax is false.
                         if (nextArray[i] != null)
                         {
-                            text.text = "+" + UIData.GetAttributrInfo(cfgbattlepropinfo.display, nextArray[i].value);
+                            label.text = "+" + UIData.GetAttributrInfo(cfgbattlepropinfo.display, nextArray[i].value);
                         }
                     }
 
@@ -569,21 +569,21 @@ namespace PlayerInfo_Panel
             int type = (lv - 1) / 5 / 5 % 5;
 
             string color = "Gem_" + type + "_" + grade;
-            int num = 0;
+            int litStars = 0;
             // A multiple of five lights all five stars rather than none, so a full group stays
             // visible. Level 0 falls through to 0 % 5, so no stars are lit.
             if (lv % 5 == 0 && lv != 0)
             {
-                num = 5;
+                litStars = 5;
             }
             else
             {
-                num = lv % 5;
+                litStars = lv % 5;
             }
 
             for (int i = 0; i < Level.Length; i++)
             {
-                if (i < num)
+                if (i < litStars)
                 {
                     Level[i].spriteName = color;
                 }
