@@ -129,7 +129,7 @@ namespace PlayerInfo_Panel
             RolePropertyComponent props = LPersistentData.props;
             if (props != null)
             {
-                List<CfgbattlePropInfo> array = new List<CfgbattlePropInfo>();
+                List<CfgbattlePropInfo> shownProps = new List<CfgbattlePropInfo>();
                 int career = props.GetBaseProp<int>(RolebaseAttribute.Career);
 
                 CfgbattlePropInfo[] allPropInfo = CfgbattlePropInfo.GetAll();
@@ -140,21 +140,21 @@ namespace PlayerInfo_Panel
                         CfgbattlePropInfo info = allPropInfo[i];
                         if (IsBattleShow(info, career))
                         {
-                            array.Add(info);
+                            shownProps.Add(info);
                         }
                     }
                 }
 
                 // Items with equal sequence may appear in either order, as List.Sort is not
                 // stable.
-                array.Sort(SortBattlePropInfo);
+                shownProps.Sort(SortBattlePropInfo);
 
-                for (int i = 0; i < array.Count; i++)
+                for (int i = 0; i < shownProps.Count; i++)
                 {
-                    CfgbattlePropInfo info = array[i];
+                    CfgbattlePropInfo info = shownProps[i];
                     // Rows are reused by index, so a row past the current count keeps its old
                     // content and is not hidden here.
-                    LoadExtendAttributeItem(info, props, i, i == (array.Count - 1));
+                    LoadExtendAttributeItem(info, props, i, i == (shownProps.Count - 1));
                 }
                 m_attributList.GetComponent<UIGrid>().Reposition();
 
