@@ -203,11 +203,11 @@ public class RedEnvelopeManager : Singleton<RedEnvelopeManager>
     {
         if (msg.m_redEnvelopeList == null)
             return;
-        int num = msg.m_redEnvelopeList.Count;
+        int envelopeCount = msg.m_redEnvelopeList.Count;
         // Only the non-friend list is cleared; friend envelopes accumulate across queries until
         // RobFriendRedEnvelope takes them one at a time.
         m_otherRedList.Clear();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < envelopeCount; i++)
         {
             // Target type 5 marks friend envelopes; these are kept for a manual grab, while all
             // others are eligible for the automatic random grab.
@@ -279,9 +279,9 @@ public class RedEnvelopeManager : Singleton<RedEnvelopeManager>
             // Each record is read as 13 fields (12 base fields plus a taken-count), but the count
             // divides by 12, so with several records the computed number of records can exceed
             // what the fields hold.
-            int num = vals.Length / 12;
+            int recordCount = vals.Length / 12;
             int index = 0;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < recordCount; i++)
             {
                 baseInfo = new redEnvelopeBaseInfo();
                 ulong.TryParse(vals[index++], out baseInfo.m_redUID);
