@@ -16,22 +16,22 @@ namespace Selrifen.Core.Framework
 		public static IPAddress[] ResolveIOSAddress(string host, out AddressFamily af)
 		{
 			af = AddressFamily.InterNetwork;
-			string text = IOSIPV6.IOSGetAddressInfo(host);
-			UnityEngine.Debug.Log("IOSGetAddressInfo: " + text);
-			Common.ULogFile.sharedInstance.LogEx("SocketClient", "IOSGetAddressInfo  {0}  host{1}", text, host);
+			string addressInfo = IOSIPV6.IOSGetAddressInfo(host);
+			UnityEngine.Debug.Log("IOSGetAddressInfo: " + addressInfo);
+			Common.ULogFile.sharedInstance.LogEx("SocketClient", "IOSGetAddressInfo  {0}  host{1}", addressInfo, host);
 			// A result starting with "ERROR" returns null rather than an empty array.
-			if (text.StartsWith("ERROR"))
+			if (addressInfo.StartsWith("ERROR"))
 			{
 				return null;
 			}
-			string[] array = text.Split(new char[]
+			string[] tokens = addressInfo.Split(new char[]
 			{
 				'|'
 			});
 			List<IPAddress> list = new List<IPAddress>();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < tokens.Length; i++)
 			{
-				string token = array[i];
+				string token = tokens[i];
 				if (!string.IsNullOrEmpty(token.Trim()))
 				{
 					switch (token)
