@@ -322,7 +322,7 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
             UIEventListener.Get(getButton.gameObject).onClick = btn_CheckButtonHandler;
 
             Transform LabelText = slayItem.transform.Find("Icon");
-            int num = 0;
+            int iconCount = 0;
             // The old reward icons are destroyed at once, not deferred. This keeps childCount
             // accurate so the loop ends and the new icons don't mix with stale ones in the grid.
             while (LabelText.childCount > 0)
@@ -336,9 +336,9 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
                 int faction = m_Career / (int)CareerType.CareerTypeIntervalCount;
                 for (int j = 0; j < data.rewards.Length; j++)
                 {
-                    if (num >= m_itemListMaxCount)
+                    if (iconCount >= m_itemListMaxCount)
                         break;
-                    Transform item = LabelText.transform.FindChild(num.ToString());
+                    Transform item = LabelText.transform.FindChild(iconCount.ToString());
                     // Equipment rewards are matched by career group, not by exact career. For
                     // example, with an interval count of 10, careers 11 and 15 both fall in group
                     // 1.
@@ -346,7 +346,7 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
                     {
                         Database.Cfgequipment equip = Database.Cfgequipment.Get(data.rewards[j][1]);
                         UnityUtils.RequireComponent<UIDragScrollView>(ItemSet.SetEquip(LabelText.gameObject, equip.ID, true, false, equip.QualityType));
-                        num++;
+                        iconCount++;
                     }
                 }
             }
@@ -354,14 +354,14 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
             {
                 for (int j = 0; j < data.rewards.Length; j++)
                 {
-                    if (num >= m_itemListMaxCount)
+                    if (iconCount >= m_itemListMaxCount)
                         break;
-                    Transform item = LabelText.transform.FindChild(num.ToString());
+                    Transform item = LabelText.transform.FindChild(iconCount.ToString());
                     if (data.rewards[j][0] == m_sex)
                     {
 
                         showRewardItemList(LabelText, data.rewards[j][1], 1);
-                        num++;
+                        iconCount++;
                     }
                 }
             }
@@ -369,26 +369,26 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
             {
                 for (int j = 0; j < data.rewards.Length; j++)
                 {
-                    if (num >= m_itemListMaxCount)
+                    if (iconCount >= m_itemListMaxCount)
                         break;
-                    Transform item = LabelText.transform.FindChild(num.ToString());
+                    Transform item = LabelText.transform.FindChild(iconCount.ToString());
                     // Entries shorter than two values are skipped, because an item id and a count
                     // are both needed.
                     if (data.rewards[j].Length >= 2)
                     {
                         showRewardItemList(LabelText, data.rewards[j][0], data.rewards[j][1]);
-                        num++;
+                        iconCount++;
                     }
                 }
             }
             for (int j = 0; j < data.extra_rewards.Length; j++)
             {
-                if (num >= m_itemListMaxCount)
+                if (iconCount >= m_itemListMaxCount)
                     break;
-                Transform item = LabelText.transform.FindChild(num.ToString());
+                Transform item = LabelText.transform.FindChild(iconCount.ToString());
 
                 showRewardItemList(LabelText, data.extra_rewards[j][0], data.extra_rewards[j][1]);
-                num++;
+                iconCount++;
             }
             LabelText.GetComponent<UIGrid>().Reposition();
             UIEventListener lis = UIEventListener.Get(slayItem);
@@ -463,14 +463,14 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
         InitDailyList();
     }
 
-    private void showRewardItemList(Transform parent, int itemID, int num)
+    private void showRewardItemList(Transform parent, int itemID, int count)
     {
         Database.Cfgitem cittemData = null;
         GameObject itemGO = null;
         Goods.ItemInfo item = new Goods.ItemInfo();
         item.m_id = (uint)itemID;
         item.isBind = true;
-        item.m_count = (uint)num;
+        item.m_count = (uint)count;
         // Ids below 30000 are looked up in the item table. Other ids, or ids missing from the
         // table, leave cittemData null, and the method returns without showing an icon.
         bool isItem = itemID < 30000;
@@ -479,7 +479,7 @@ public class ThirtyDaysLandingPanel : MaximizeBasePanel
 
         if (isItem && cittemData != null)
         {
-            itemGO = ItemSet.SetTipsItem(parent.gameObject, cittemData.id, (uint)num);
+            itemGO = ItemSet.SetTipsItem(parent.gameObject, cittemData.id, (uint)count);
         }
 
         if (cittemData == null)
