@@ -761,8 +761,8 @@ public class WeaponImprovePanel : UIScene
             {
                 UIResourPath.SetAllIcon(ResourceType.Item, m_materialIcon, item.iconPath.ToString());
                 // Backpack count is shown against the required amount, e.g. "3/10".
-                int num = Goods.BackpackInfoManager.GetItemNum(0, db.NeedItem[0].id);
-                m_materialNum.text = num + "/" + db.NeedItem[0].needNum;
+                int ownedCount = Goods.BackpackInfoManager.GetItemNum(0, db.NeedItem[0].id);
+                m_materialNum.text = ownedCount + "/" + db.NeedItem[0].needNum;
                 UIResourPath.SetQualityBgGrid(m_materialBg, item.quality);
                 UIEventListener.Get(m_materialIcon.gameObject).onClick =
                  (GameObject _go) => { Singleton<BaseTips>.Instance.TipsPanelShow(item.id, _go, true); };
