@@ -153,7 +153,7 @@ namespace Welfare
         // display
         void DisplayList(Cfglevel_reward[] ary)
         {
-            int num = 0;
+            int rowIndex = 0;
 
             GameObject n = m_node.gameObject;
 
@@ -194,7 +194,7 @@ namespace Welfare
 
 
                     // resort
-                    node.localPosition = new Vector3(m_node.localPosition.x, firstY - (Y) * num, 0);
+                    node.localPosition = new Vector3(m_node.localPosition.x, firstY - (Y) * rowIndex, 0);
 
                     // set node visible
                     node.gameObject.SetActive(true);
@@ -243,7 +243,7 @@ namespace Welfare
 
                     DisplayGift(node, info);
 
-                    num += 1;
+                    rowIndex += 1;
                 }
             }
         }
@@ -458,7 +458,7 @@ namespace Welfare
 
             gifts.Add(item);
 
-            int num = 0;
+            int iconCount = 0;
             for (int i = 0; i < gifts.Count; i++)
             {
                 item = gifts[i];
@@ -477,7 +477,7 @@ namespace Welfare
                 itemInfo.m_id = (uint)item.m_id;
                 itemInfo.m_count = (uint)(item.m_num);
 
-                Transform go = list.Find(num.ToString());
+                Transform go = list.Find(iconCount.ToString());
                 if (go == null)
                 {
                     if (itemInfo.m_id < 30000)
@@ -488,7 +488,7 @@ namespace Welfare
                     {
                         go = ItemSet.SetItem(list.gameObject, itemInfo, false).transform;
                     }
-                    go.name = num.ToString();
+                    go.name = iconCount.ToString();
                     go.localScale = Vector3.one;
                 }
 
@@ -497,7 +497,7 @@ namespace Welfare
 
                 // Icons are spaced 90 units apart with an 85-unit hit box, which leaves a 5-unit
                 // gap between touch areas.
-                go.localPosition = new Vector3(num * 90, 0, 0);
+                go.localPosition = new Vector3(iconCount * 90, 0, 0);
                 var go_collider = UnityUtils.RequireComponent<BoxCollider>(go.gameObject);
                 go_collider.size = new Vector3(85f, 85f, 0);
 
@@ -505,11 +505,11 @@ namespace Welfare
                 UIEventListener.Get(go.gameObject).parameter = itemInfo;
                 UIEventListener.Get(go.gameObject).onClick = OnSelectedGift;
 
-                num++;
+                iconCount++;
             }
 
             // Removes leftover icons from an earlier fill that had more slots than are used now.
-            for (int i = list.childCount - 1; i >= Math.Max(num, 0); i--)
+            for (int i = list.childCount - 1; i >= Math.Max(iconCount, 0); i--)
             {
                 UnityEngine.Object.Destroy(list.GetChild(i).gameObject);
             }
