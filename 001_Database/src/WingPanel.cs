@@ -323,15 +323,15 @@ public class WingPanel : UIScene
             }
         }
 
-        uint num = (uint)BackpackInfoManager.Instance.GetItemCountInBag(m_selectItemId);
-        GameObject temp = ItemSet.SetItem(m_addItemPoint.gameObject, m_selectItemId, num);
+        uint bagCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(m_selectItemId);
+        GameObject temp = ItemSet.SetItem(m_addItemPoint.gameObject, m_selectItemId, bagCount);
         if (temp != null)
         {
             temp.AddComponent<BoxCollider>().size = new Vector3(100, 100, 0);
             UnityUtils.RequireComponent<UIDragScrollView>(temp);
             temp.transform.localPosition = Vector3.zero;
             temp.name = m_selectItemId.ToString();
-            VisualWhenItemZeroOrOne(num, temp.transform);
+            VisualWhenItemZeroOrOne(bagCount, temp.transform);
             UIEventListener.Get(temp).onClick = OnClick_AddItem;
         }
     }
@@ -345,18 +345,18 @@ public class WingPanel : UIScene
                 Transform temp = m_itemList.GetChild(i);
 
                 int itemId = (int)UICustomDataHolder.Get(NGUITools.FindChild(temp, "Item").gameObject).data;
-                uint num = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
+                uint bagCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
                 
-                VisualWhenItemZeroOrOne(num, temp);
-                NGUITools.FindChildComponent<UILabel>(temp, "Item/Num").text = num.ToString();
+                VisualWhenItemZeroOrOne(bagCount, temp);
+                NGUITools.FindChildComponent<UILabel>(temp, "Item/Num").text = bagCount.ToString();
 
                 if (itemId == m_selectItemId)
                 {
                     //selet
                     temp = m_itemSelect.Find("Point").GetChild(0);
-                    num = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
-                    VisualWhenItemZeroOrOne(num, temp);
-                    NGUITools.FindChildComponent<UILabel>(temp, "Item/Num").text = num.ToString();
+                    bagCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
+                    VisualWhenItemZeroOrOne(bagCount, temp);
+                    NGUITools.FindChildComponent<UILabel>(temp, "Item/Num").text = bagCount.ToString();
                 }
             }
         }
@@ -385,16 +385,16 @@ public class WingPanel : UIScene
 
                         GameObject itemBg = ItemSet.SetItemBg(parent, -1);
                         itemBg.name = itemId.ToString();
-                        uint num = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
+                        uint bagCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
 
                         // The order in use_itemID matches the batch buttons "0".."2", whose labels
                         // take the item names.
                         if(i < m_batchOp.Length && m_batchOp[i] != null) {
                             var item = Cfgitem.Get(itemId);
                             m_batchOp[i].Find("Label").GetComponent<UILabel>().text = item.name;
-                            wealthyNeedToCover += item.useParam1 * (int)num;
+                            wealthyNeedToCover += item.useParam1 * (int)bagCount;
                         }
-                        GameObject tempItem = ItemSet.SetItem(itemBg, itemId, num);
+                        GameObject tempItem = ItemSet.SetItem(itemBg, itemId, bagCount);
                         if (tempItem != null)
                         {
                             tempItem.AddComponent<BoxCollider>().size = new Vector3(100, 100, 0);
@@ -405,7 +405,7 @@ public class WingPanel : UIScene
                             {
                                 OnSelectState(tempItem);
                             }
-                            VisualWhenItemZeroOrOne(num, tempItem.transform);
+                            VisualWhenItemZeroOrOne(bagCount, tempItem.transform);
                             UIEventListener.Get(tempItem).onPress = delegate(GameObject _go, bool isPress)
                             {
                                 if (isPress)
@@ -483,24 +483,24 @@ public class WingPanel : UIScene
             GameObject bg = ItemSet.SetItemBg(point.gameObject, -1);
             bg.name = itemId.ToString();
 
-            uint num = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
-            GameObject temp1 = ItemSet.SetItem(bg, itemId, num);
+            uint bagCount = (uint)BackpackInfoManager.Instance.GetItemCountInBag(itemId);
+            GameObject temp1 = ItemSet.SetItem(bg, itemId, bagCount);
             if (temp1 != null){
                 temp1.AddComponent<BoxCollider>().size = new Vector3(80, 80, 0);
                 UnityUtils.RequireComponent<UIDragScrollView>(temp1);
                 temp1.name = "Item";
-                VisualWhenItemZeroOrOne(num, temp1.transform);
+                VisualWhenItemZeroOrOne(bagCount, temp1.transform);
             }
         }
     }
 
-    void VisualWhenItemZeroOrOne(uint num, Transform temp)
+    void VisualWhenItemZeroOrOne(uint count, Transform temp)
     {
         if (temp != null)
         {
             // A count of 0 or 1 forces the number label to show. The item widget may sit either
             // under "Item/Num" or directly under "Num", so both paths are tried.
-            if (num == 0 || num == 1)
+            if (count == 0 || count == 1)
             {
                 UILabel lab = null;
                 lab = NGUITools.FindChildComponent<UILabel>(temp.transform, "Item/Num");
@@ -509,7 +509,7 @@ public class WingPanel : UIScene
                     lab = NGUITools.FindChildComponent<UILabel>(temp.transform, "Num");
                 }
                 lab.enabled = true;
-                lab.text = num.ToString();
+                lab.text = count.ToString();
             }
         }
     }
@@ -555,7 +555,7 @@ public class WingPanel : UIScene
         }
 
     }
-    bool AddExp(int num)
+    bool AddExp(int itemCount)
     {
         bool ret = false;
         // m_isMax is only set by WingMaxDisplay and is never cleared, so once the top level has
@@ -609,7 +609,7 @@ public class WingPanel : UIScene
                     {
                         U2GS_WingRise msg = new U2GS_WingRise();
                         msg.m_itemID = (uint)m_selectItemId;
-                        msg.m_itemNum = (uint)num;
+                        msg.m_itemNum = (uint)itemCount;
                         msg.m_firstBind = 0;
                         Networker.Instance.SendMessage(msg);
                         ret = true;
@@ -622,21 +622,21 @@ public class WingPanel : UIScene
 
     bool CheckItem(int itemId, int needNum)
     {
-        uint num = 0;
+        uint ownedCount = 0;
         if (itemId > 0)
         {
-            num = (uint)BackpackInfoManager.GetItemNum(0, itemId);
+            ownedCount = (uint)BackpackInfoManager.GetItemNum(0, itemId);
         }
         else
         {
             // Negative ids stand for wealth kinds and are negated for the lookup. wealthType -2
             // reads wealth kind 2 from bag type 1.
-            num = (uint)BackpackInfoManager.GetItemNum(1, -itemId, true);
+            ownedCount = (uint)BackpackInfoManager.GetItemNum(1, -itemId, true);
             itemId = ItemSet.GetWealthyItemId((WealthType)(-itemId));
         }
-        // num is unsigned and needNum is signed, so the comparison runs as long; a negative
+        // ownedCount is unsigned and needNum is signed, so the comparison runs as long; a negative
         // needNum is never "short".
-        return (num < needNum);
+        return (ownedCount < needNum);
     }
 
     void OnClick_SkillTip(GameObject go)
