@@ -2027,14 +2027,14 @@ namespace UniLuax
 
         private static Int32 OpenLib(ILuaState lua)
         {
-            NameFuncPair[] array = new NameFuncPair[]
+            NameFuncPair[] libFuncs = new NameFuncPair[]
             {
                 new NameFuncPair("Load", _Load)
                 , new NameFuncPair("Unload", _Unload)
                 , new NameFuncPair("UnloadAll", _UnloadAll)
             };
 
-            lua.L_NewLib(array);
+            lua.L_NewLib(libFuncs);
             return 1;
         }
         #endregion
