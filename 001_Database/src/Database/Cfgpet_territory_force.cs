@@ -99,10 +99,10 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgpet_territory_force._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgpet_territory_force.stringDataOffset = ba.position;
 			// Skips the string block; rows are only indexed here and parsed later by ReadRow.
-			ba.position += num;
+			ba.position += stringDataSize;
 			Cfgpet_territory_force.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgpet_territory_force.arrID = new int[Cfgpet_territory_force._rowCount];

@@ -107,9 +107,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			_rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgsixwar_monster.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataSize;
 			Cfgsixwar_monster.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgsixwar_monster.arrID = new int[_rowCount];
