@@ -294,10 +294,10 @@ public class CameraMotion : MonoBehaviour
 		CameraControl cameraControl = PelnoTra.Scene.GetCameraControl();
 		if (cameraControl != null)
 		{
-			Camera componentInChildren = cameraControl.GetComponentInChildren<Camera>();
-			if (componentInChildren != null)
+			Camera sceneCamera = cameraControl.GetComponentInChildren<Camera>();
+			if (sceneCamera != null)
 			{
-				CameraMotion cameraMotion = UnityUtils.RequireComponent<CameraMotion>(componentInChildren.gameObject);
+				CameraMotion cameraMotion = UnityUtils.RequireComponent<CameraMotion>(sceneCamera.gameObject);
 				if (cameraMotion != null)
 				{
 					cameraMotion.DestroyMe();
@@ -315,13 +315,13 @@ public class CameraMotion : MonoBehaviour
 		CameraControl cameraControl = PelnoTra.Scene.GetCameraControl();
 		if (cameraControl != null)
 		{
-			Camera componentInChildren = cameraControl.GetComponentInChildren<Camera>();
-			if (componentInChildren != null)
+			Camera sceneCamera = cameraControl.GetComponentInChildren<Camera>();
+			if (sceneCamera != null)
 			{
-				CameraMotion cameraMotion = UnityUtils.RequireComponent<CameraMotion>(componentInChildren.gameObject);
+				CameraMotion cameraMotion = UnityUtils.RequireComponent<CameraMotion>(sceneCamera.gameObject);
 				if (cameraMotion != null)
 				{
-					MotionBlurd motionBlurd = UnityUtils.RequireComponent<MotionBlurd>(componentInChildren.gameObject);
+					MotionBlurd motionBlurd = UnityUtils.RequireComponent<MotionBlurd>(sceneCamera.gameObject);
 					if (motionBlurd != null)
 					{
 						motionBlurd.enabled = true;
