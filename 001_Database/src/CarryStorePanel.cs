@@ -482,8 +482,8 @@ public class CarryStorePanel : UIScene
         }
         // Buys as many as the balance allows, and the setter clamps that to the item maximum. A
         // price of 0 would divide by zero.
-        int num = money / m_price;
-        buyNum = num;
+        int affordableNum = money / m_price;
+        buyNum = affordableNum;
 	}
 
 	private void OnClick_AddCoin(GameObject go)
