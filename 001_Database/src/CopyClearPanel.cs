@@ -220,11 +220,11 @@ public class CopyClearPanel : UIScene
                     }
                     else
                     {
-                        int num;
+                        int msgType;
                         string msg;
                         // When the current point has reached the total, the prompt repeats on
                         // every remaining iteration without ending the loop.
-                        GameLogic.ErrorCode.GetCodeDesc(25102, out msg, out num);
+                        GameLogic.ErrorCode.GetCodeDesc(25102, out msg, out msgType);
                         SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, msg, null, null);
                     }
                 }
@@ -412,7 +412,7 @@ public class CopyClearPanel : UIScene
             go.SetActive(true);
             go.transform.localPosition = new Vector3(0, posY, 0);
 
-            int num = 0;
+            int placedCount = 0;
             GameObject Items = go.transform.FindChild("Items").gameObject;
             // With the exp label hidden, the item row is shifted left into the exp label's x
             // position.
@@ -431,11 +431,11 @@ public class CopyClearPanel : UIScene
                         if (goods != null)
                         {
                             // Lays items out in a grid of lineMaxNum columns spaced spaceIng
-                            // apart, rows going downward: item 8 (num = 8) lands at x = 1*95, y =
+                            // apart, rows going downward: item 8 (placedCount = 8) lands at x = 1*95, y =
                             // -1*95.
-                            goods.transform.localPosition = new Vector3(num % lineMaxNum * spaceIng, -num / lineMaxNum * spaceIng, 0);
+                            goods.transform.localPosition = new Vector3(placedCount % lineMaxNum * spaceIng, -placedCount / lineMaxNum * spaceIng, 0);
                             goods.AddComponent<UIDragScrollView>();
-                            num++;
+                            placedCount++;
                         }
                     }
                 }
@@ -468,8 +468,8 @@ public class CopyClearPanel : UIScene
                                 UICommon.BaseTips.Instance.TipsPanelShow(temp.m_itemUID, _go, null, null, null);
                             };
                             goods.AddComponent<UIDragScrollView>();
-                            goods.transform.localPosition = new Vector3(num % lineMaxNum * spaceIng, -num / lineMaxNum * spaceIng, 0);
-                            num++;
+                            goods.transform.localPosition = new Vector3(placedCount % lineMaxNum * spaceIng, -placedCount / lineMaxNum * spaceIng, 0);
+                            placedCount++;
                         }
                         
                     }
@@ -478,7 +478,7 @@ public class CopyClearPanel : UIScene
             // Each card grows by one item row per full line beyond the first: with 9 items,
             // (9-1)/7 = 1 extra row, so height = bgHeight + 95; with 0 items, (0-1)/7 is 0 in
             // integer division, so height stays bgHeight.
-            int height =(int)( bgHeight+(num - 1) / lineMaxNum * spaceIng);
+            int height =(int)( bgHeight+(placedCount - 1) / lineMaxNum * spaceIng);
             go.GetComponent<UISprite>().height = height;
             // posY only decreases, so each new result card is stacked below the previous one; it
             // is never reset within the lifetime of this panel.
@@ -576,9 +576,9 @@ public class CopyClearPanel : UIScene
                 }
                 else
                 {
-                    int num;
+                    int msgType;
                     string msg;
-                    GameLogic.ErrorCode.GetCodeDesc(25102, out msg, out num);
+                    GameLogic.ErrorCode.GetCodeDesc(25102, out msg, out msgType);
                     SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, msg, null, null);
                 }
             }
