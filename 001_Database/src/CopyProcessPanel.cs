@@ -170,9 +170,9 @@ public class CopyProcessPanel : UIScene
                         List<KeyValuePair<int, int>> tList = Database.Cfgmapsetting.Get(WorldState.activeScene.mapId).m_lstCopySubCondition;
                         // The map's sub-condition list is indexed by stage number minus one. A
                         // counter of 0, or one past the list, unlocks nothing.
-                        int num = m_process.m_curSchedule - 1;
+                        int scheduleIndex = m_process.m_curSchedule - 1;
 
-                        if (num >= 0 && num < tList.Count)
+                        if (scheduleIndex >= 0 && scheduleIndex < tList.Count)
                         {
 
                             KeyValuePair<int, int> scheduleState = tList[m_process.m_curSchedule - 1];
