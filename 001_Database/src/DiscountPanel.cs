@@ -420,11 +420,11 @@ public class DiscountPanel : UIScene
         };
     }
 
-    private void InitNoticePanel(int id, int price, ulong score, ulong num)
+    private void InitNoticePanel(int id, int price, ulong score, ulong totalBuyCount)
     {
         noticePrice.text = price.ToString();
         noticeScore.text = score.ToString();
-        noticeSellCount.text = num.ToString();
+        noticeSellCount.text = totalBuyCount.ToString();
         // The confirm button carries the id and the rounded price for ClickOkBtn. Count is always
         // 1, so each confirm buys a single unit.
         UICustomDataHolder.Get(noticeOkBtn).data = new ProductInfo(id, price, 1);
@@ -492,8 +492,8 @@ public class DiscountPanel : UIScene
                 UIResourPath.SetAllIcon(ResourceType.Item,clone.Find("icon").GetComponent<UISprite>(), item.iconPath.ToString());
                 clone.Find("name").GetComponent<UILabel>().text = item.name;
                 clone.Find("desc").GetComponent<UILabel>().text = item.desc;
-                int num = info.items[i].num;
-                clone.Find("num").GetComponent<UILabel>().text = (num > 0) ? num.ToString():"";
+                int itemNum = info.items[i].num;
+                clone.Find("num").GetComponent<UILabel>().text = (itemNum > 0) ? itemNum.ToString():"";
                 UISprite bg = clone.Find("bg").GetComponent<UISprite>();
                 UIResourPath.SetQualityBgGrid(bg, item.quality);
                 UICustomDataHolder.Get(bg.gameObject).data = item.id.ToString();
@@ -549,10 +549,10 @@ public class DiscountPanel : UIScene
             if (item != null)
             {
                 clone.Find("name").GetComponent<UILabel>().text = item.name;
-                int num = award.awards[0].num;
+                int itemNum = award.awards[0].num;
                 // Quantities of 1 are left blank. The bundle preview blanks only non-positive
                 // quantities.
-                clone.Find("num").GetComponent<UILabel>().text = (num > 1) ? num.ToString() : "";
+                clone.Find("num").GetComponent<UILabel>().text = (itemNum > 1) ? itemNum.ToString() : "";
                 UIResourPath.SetAllIcon(ResourceType.Item,clone.Find("icon").GetComponent<UISprite>(), item.iconPath.ToString());
                 GameObject bg = clone.Find("qulityBg").gameObject;
                 UIResourPath.SetQualityBgGrid(bg.GetComponent<UISprite>(), item.quality);
@@ -581,10 +581,10 @@ public class DiscountPanel : UIScene
         DiscountManager.Instance.RequestGetAward(id);
     }
 
-    private void OpenNoticePanel(int id, int price, ulong score, ulong num)
+    private void OpenNoticePanel(int id, int price, ulong score, ulong totalBuyCount)
     {
         noticePanel.SetActive(true);
-        InitNoticePanel(id, price, score, num);
+        InitNoticePanel(id, price, score, totalBuyCount);
     }
 
     public void CloseNoticePanel()
