@@ -694,13 +694,13 @@ public class FloatingStonePanel : UIScene{
                 if (dd != null)
                 {
                     float progress = 0f;
-                    float num = 0f;
+                    float clampedProgress = 0f;
                     // When the reward id is behind the complete id, a later stage is already
                     // reached, so progress counts as full.
                     if (dd.m_scheduleRewardID < dd.m_scheduleCompleteID)
                     {
                         progress = 1f;
-                        num = 1f;
+                        clampedProgress = 1f;
                     }
                     else
                     {
@@ -709,18 +709,18 @@ public class FloatingStonePanel : UIScene{
                         // negative ratio is treated as complete.
                         progress = (float)dd.m_scheduleCompleteNum / (float)accomplishment.GetTargetNum(dd.m_scheduleRewardID);
                         progress = ((progress >= 0f) ? progress : 1f);
-                        num = Mathf.Clamp01(progress);
+                        clampedProgress = Mathf.Clamp01(progress);
                     }
-                    if (num <= 0f)
+                    if (clampedProgress <= 0f)
                     {
                         colorstr = "[808080]{0}[-]";
                     }
-                    else if (num > 0f && num < 1f)
+                    else if (clampedProgress > 0f && clampedProgress < 1f)
                     {
                         tt.GetComponent<TweenAlpha>().from = 0.5f;
                         colorstr = "[312725]{0}[-]";
                     }
-                    else if (num == 1f)
+                    else if (clampedProgress == 1f)
                     {
                         colorstr = "[312725]{0}[-]";
                     }
