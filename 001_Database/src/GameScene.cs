@@ -380,8 +380,8 @@ public class GameScene : Common.GameManager.IGameScene
         {
             for (int i = 0; i < msg.m_noticeList.Count; i++)
             {
-                string text = Database.Cfgserverstrings.ParseNotice(msg.m_noticeList[i].m_content);
-                msg.m_noticeList[i].m_content = Database.Cfgserverstrings.Localize(text);
+                string parsedNotice = Database.Cfgserverstrings.ParseNotice(msg.m_noticeList[i].m_content);
+                msg.m_noticeList[i].m_content = Database.Cfgserverstrings.Localize(parsedNotice);
             }
             Singleton<GameNoticeData>.Instance.SetNoticeData(msg.m_noticeList);
         }
@@ -393,8 +393,8 @@ public class GameScene : Common.GameManager.IGameScene
         {
 			for (int i = 0; i < msg.m_notice.Count; i++)
 			{
-				string text = Database.Cfgserverstrings.ParseNotice(msg.m_notice[i].m_content);
-				msg.m_notice[i].m_content = Database.Cfgserverstrings.Localize(text);
+				string parsedNotice = Database.Cfgserverstrings.ParseNotice(msg.m_notice[i].m_content);
+				msg.m_notice[i].m_content = Database.Cfgserverstrings.Localize(parsedNotice);
 			}
             Singleton<GameNoticeData>.Instance.SetNoticeData(msg.m_notice);
         }
