@@ -125,32 +125,32 @@ public class GoddessRefindRespanel : UIScene
 
 		int gridI = 0;
 
-		int num = 0;
+		int rewardExp = 0;
 		// Activity 12 shows a count of 1 and derives its experience from the server number:
 		// m_number 10 gives 5.
 		if (d.ac_id == 12)
 		{
 			count.text = info.m_number > 0 ? string.Format(Locale.TextManager.GetText_S(Locale.TextDef.refindResPanelCount), 1) : "";
-			num = info.m_number / 2;
-			if (num > 0)
+			rewardExp = info.m_number / 2;
+			if (rewardExp > 0)
 			{
 				// Caches the last positive value so later redraws, where m_number has dropped to
 				// 0, still show the same experience reward.
-				Singleton<DailyActiveManager>.Instance.NeverShopExp = num;
+				Singleton<DailyActiveManager>.Instance.NeverShopExp = rewardExp;
 			}
 			else
 			{
-				num = Singleton<DailyActiveManager>.Instance.NeverShopExp;
+				rewardExp = Singleton<DailyActiveManager>.Instance.NeverShopExp;
 			}
 		}
 		else
 		{
 			count.text = info.m_number > 0 ? string.Format(Locale.TextManager.GetText_S(Locale.TextDef.refindResPanelCount), info.m_number) : "";
-			num = d.reward_exp;
+			rewardExp = d.reward_exp;
 		}
 
 
-		if (num != 0)
+		if (rewardExp != 0)
 		{
 			Cfgitem cfgitem = Cfgitem.GetFromDict(1);
 			var temp = gridNode.Find(gridI.ToString());
@@ -158,7 +158,7 @@ public class GoddessRefindRespanel : UIScene
 			{
 				// Reward cells are looked up by index name so a redraw reuses the existing cell
 				// instead of stacking new ones.
-				temp = GoodGrid.Create(cfgitem, num).transform;
+				temp = GoodGrid.Create(cfgitem, rewardExp).transform;
 			}
 			temp.name = gridI.ToString();
 
