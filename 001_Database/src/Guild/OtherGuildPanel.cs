@@ -133,9 +133,9 @@ namespace Guild
 			for (int i = 0; i < instance.listGuildInfo.Count; i++)
 			{
 				Transform listChild = this.GetListChild(i);
-				UIEventListener uIEventListener = UIEventListener.Get(listChild.gameObject);
-				uIEventListener.onClick = new UIEventListener.VoidDelegate(this.OnClickItem);
-				uIEventListener.parameter = instance.listGuildInfo[i];
+				UIEventListener rowListener = UIEventListener.Get(listChild.gameObject);
+				rowListener.onClick = new UIEventListener.VoidDelegate(this.OnClickItem);
+				rowListener.parameter = instance.listGuildInfo[i];
 				listChild.gameObject.SetActive(true);
 				listChild.Find("Lbl1").GetComponent<UILabel>().text = instance.listGuildInfo[i].m_guildName;
 				listChild.Find("Lbl2").GetComponent<UILabel>().text = instance.listGuildInfo[i].m_leaderName;
@@ -253,17 +253,17 @@ namespace Guild
 			{
 				return this.transListRoot.GetChild(index);
 			}
-			Transform transform = UnityEngine.Object.Instantiate<Transform>(this.transListRoot.GetChild(0));
-			transform.parent = this.transListRoot;
-			transform.localScale = Vector3.one;
-			transform.localPosition = new Vector3(0f, (float)(-index * this.bgSprite.height), 0f);
-			transform.Find("bg").gameObject.SetActive(index % 2 != 0);
-			transform.Find("Lbl1").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
-			transform.Find("Lbl2").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
-			transform.Find("Lbl3").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
-			transform.Find("Lbl4").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
-			transform.Find("Lbl5").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
-			return transform;
+			Transform newRow = UnityEngine.Object.Instantiate<Transform>(this.transListRoot.GetChild(0));
+			newRow.parent = this.transListRoot;
+			newRow.localScale = Vector3.one;
+			newRow.localPosition = new Vector3(0f, (float)(-index * this.bgSprite.height), 0f);
+			newRow.Find("bg").gameObject.SetActive(index % 2 != 0);
+			newRow.Find("Lbl1").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
+			newRow.Find("Lbl2").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
+			newRow.Find("Lbl3").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
+			newRow.Find("Lbl4").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
+			newRow.Find("Lbl5").GetComponent<UILabel>().color = ((index % 2 != 0) ? Color.white : new Color(0.65f, 0.65f, 0.65f));
+			return newRow;
 		}
 
 		/// <summary>
