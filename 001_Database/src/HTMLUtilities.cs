@@ -1131,10 +1131,10 @@ public class HTMLUtilities
                         case TNodeType.Text:
                         case TNodeType.MapInfo:
                         case TNodeType.TextEx:
-                            string text = curNode.m_param1.Replace("&nbsp;", " ").Replace("&gt;", ">").Replace("&lt;", "<").Replace("<br>", "\n").Replace("\r", "\n");
+                            string nodeText = curNode.m_param1.Replace("&nbsp;", " ").Replace("&gt;", ">").Replace("&lt;", "<").Replace("<br>", "\n").Replace("\r", "\n");
                             // A text node that holds only line breaks moves down by the node's own
                             // height and starts a new line.
-                            if (text.Replace("\n", "").Length == 0)
+                            if (nodeText.Replace("\n", "").Length == 0)
                             {
                                 keepWidth = 0f;
                                 trunk = null;
@@ -1149,9 +1149,9 @@ public class HTMLUtilities
                             // nodes.
                             if (!string.IsNullOrEmpty(textColor) && curNode.m_type != 13)
                             {
-                                text = string.Format("[{0}]{1}[-]", textColor, text);
+                                nodeText = string.Format("[{0}]{1}[-]", textColor, nodeText);
                             }
-                            List<UILableColorRange> cache = ParseColor(ref text);
+                            List<UILableColorRange> cache = ParseColor(ref nodeText);
                             int start = 0;
                             int end = 1;
                             int remove = 0;
@@ -1159,7 +1159,7 @@ public class HTMLUtilities
 
                             // Cuts the text into labels that each fit the remaining width. Every
                             // pass makes one label, and it closes the line when more text is left.
-                            while (start < text.Length)
+                            while (start < nodeText.Length)
                             {
                                 width = 0f;
                                 trunk = new GameObject(((TNodeType)curNode.m_type).ToString(), typeof(UILabel));
@@ -1179,9 +1179,9 @@ public class HTMLUtilities
                                 // end grows one character at a time while the label width, plus
                                 // one font size of margin, still fits. A newline ends the piece.
                                 // On an empty line, the newline is skipped instead.
-                                while (end <= text.Length)
+                                while (end <= nodeText.Length)
                                 {
-                                    right = text.Substring(start, end - start);
+                                    right = nodeText.Substring(start, end - start);
                                     last = right.Length - 1;
                                     if (right[last] == '\n')
                                     {
@@ -1212,7 +1212,7 @@ public class HTMLUtilities
                                         {
                                             start = end++;
                                         }
-                                        else if (right.Length != text.Length)
+                                        else if (right.Length != nodeText.Length)
                                         {
                                             break;
                                         }
@@ -1289,7 +1289,7 @@ public class HTMLUtilities
 
                                 // Text still left, or text that ended on a swallowed newline,
                                 // starts a new line. remove becomes the start of the next piece.
-                                if (start < text.Length || start == text.Length && start > remove + right.Length)
+                                if (start < nodeText.Length || start == nodeText.Length && start > remove + right.Length)
                                 {
                                     trunk = null;
                                     keepWidth = 0f;
