@@ -123,12 +123,12 @@ public class HomesteadPanel : UIScene
         LayerMask findWorldLayer = Common.UnityUtils.GetLayerMask("Terrain", "TerrainMesh", "MissionObj");
         // Every hit within 100 units is checked, not just the nearest, so furniture behind terrain
         // can still be selected.
-        RaycastHit[] array = Physics.RaycastAll(ray, 100f, findWorldLayer);
-        if (array.Length > 0)
+        RaycastHit[] hits = Physics.RaycastAll(ray, 100f, findWorldLayer);
+        if (hits.Length > 0)
         {
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < hits.Length; i++)
             {
-                RaycastHit hit = array[i];
+                RaycastHit hit = hits[i];
                 GameObject t = hit.collider.gameObject;
                 Transform parent = t.transform.parent;
                 // A collider's furniture component may sit on its parent or grandparent, so both
@@ -163,7 +163,7 @@ public class HomesteadPanel : UIScene
 
             // Only the first hit's world x and z are passed on, as a ground position rather than a
             // screen position.
-            pos = new Vector2(array[0].point.x, array[0].point.z);
+            pos = new Vector2(hits[0].point.x, hits[0].point.z);
 
             if (breed.PreRoleMove(pos))
             {
