@@ -451,19 +451,19 @@ public class ItemSet
         //编号
         var name = "Gem_" + quality + "_" + color;
         //亮星的数量
-        var num = 0;
+        var litStarCount = 0;
         // Full multiples of five light all five stars instead of zero. Stars that are not lit use
         // the quality's _Bg sprite.
         if (lv % 5 == 0 && lv != 0)
         { 
-            num = 5;
+            litStarCount = 5;
         }else
         {
-            num = lv % 5;
+            litStarCount = lv % 5;
         }
         for (int i = 0; i < stars.Length; ++i)
         {
-            if (i < num)
+            if (i < litStarCount)
             {
                 stars[i].spriteName = name;
 
