@@ -203,11 +203,11 @@ public class LuckyCoinPanel : UIScene
         NGUITools.FindChildComponent<UILabel>(rootTransform, "Anchor/Offset/Btn/GoButton/24_g_1").text = TextManager.GetText_S(TextDef.luckDraw_start);
     }
 
-    public void SetCoinNum(int num)
+    public void SetCoinNum(int coinCount)
     {
         if (m_coinNum != null)
         {
-            m_coinNum.text = string.Format(TextManager.GetText_S(TextDef.luckDraw_own), num);
+            m_coinNum.text = string.Format(TextManager.GetText_S(TextDef.luckDraw_own), coinCount);
         }
     }
 
@@ -229,14 +229,14 @@ public class LuckyCoinPanel : UIScene
         }
         else
         {
-            int num = UnityEngine.Random.Range(1, cfgNum);
+            int rowId = UnityEngine.Random.Range(1, cfgNum);
             for (int i = 0; i < m_itemNum; i++)
             {
-                m_itemItemiconPath.Add(Cfgitem.GetFromDict(CfgLottery.Get(num).Item_id).iconPath.ToString());
-                num++;
-                if (num > cfgNum)
+                m_itemItemiconPath.Add(Cfgitem.GetFromDict(CfgLottery.Get(rowId).Item_id).iconPath.ToString());
+                rowId++;
+                if (rowId > cfgNum)
                 {
-                    num = 1;
+                    rowId = 1;
                 }
             }
             
@@ -249,11 +249,11 @@ public class LuckyCoinPanel : UIScene
 
     void DisruptOrder()
     {
-        int num = m_itemItemiconPath.Count;
-        for (int i = 0; i < num; i++)
+        int iconCount = m_itemItemiconPath.Count;
+        for (int i = 0; i < iconCount; i++)
         {
             // The exclusive int max means the last index is never the swap target.
-            int  randomIndex = UnityEngine.Random.Range(0, num - 1);
+            int  randomIndex = UnityEngine.Random.Range(0, iconCount - 1);
             string  temp = m_itemItemiconPath[randomIndex];
             m_itemItemiconPath[randomIndex] = m_itemItemiconPath[i];
             m_itemItemiconPath[i] = temp;
@@ -266,16 +266,16 @@ public class LuckyCoinPanel : UIScene
         ChooseShowIcon();
         // All three reels start on the same five icons. Afterwards every reel's cursor points at
         // the icon after the fifth.
-        int num = UnityEngine.Random.Range(0, m_itemItemiconPath.Count - 1);
+        int iconIndex = UnityEngine.Random.Range(0, m_itemItemiconPath.Count - 1);
         for (int i = 0; i < m_oneLineSprite.Count; i++)
         {
-            UIResourPath.SetAllIcon(ResourceType.Item, m_oneLineSprite[i], m_itemItemiconPath[num]);
-            UIResourPath.SetAllIcon(ResourceType.Item, m_twoLineSprite[i], m_itemItemiconPath[num]);
-            UIResourPath.SetAllIcon(ResourceType.Item, m_threeLineSprite[i], m_itemItemiconPath[num]);
-            num++;
-            if (num >= m_itemItemiconPath.Count)
+            UIResourPath.SetAllIcon(ResourceType.Item, m_oneLineSprite[i], m_itemItemiconPath[iconIndex]);
+            UIResourPath.SetAllIcon(ResourceType.Item, m_twoLineSprite[i], m_itemItemiconPath[iconIndex]);
+            UIResourPath.SetAllIcon(ResourceType.Item, m_threeLineSprite[i], m_itemItemiconPath[iconIndex]);
+            iconIndex++;
+            if (iconIndex >= m_itemItemiconPath.Count)
             {
-                num = 0;
+                iconIndex = 0;
             }
         }
 
@@ -283,7 +283,7 @@ public class LuckyCoinPanel : UIScene
         // entries.
         for (int i = 0; i < 3;i++ )
         {
-            m_picMark.Add(num);
+            m_picMark.Add(iconIndex);
         }
         m_picMark.TrimExcess();
     }
