@@ -528,7 +528,7 @@ public class MakeEquipsPanel : UIScene
         }
         else
         { m_equimentState.gameObject.SetActive(false); }
-        int num = 0;
+        int slotIndex = 0;
         for (int i = 0; i < item.payItem.Length; i++)
         {
             // A negative material id marks a cost shown as a number in the expend label, not as a
@@ -545,13 +545,13 @@ public class MakeEquipsPanel : UIScene
                 // index moves forward only when a slot is filled, so slots stay packed.
                 if (item.NeedItem[i].id < 30000)
                 {
-                    if (SetItemInfo(m_materialList.GetChild(num), item.NeedItem[i]))
-                    { num++; }
+                    if (SetItemInfo(m_materialList.GetChild(slotIndex), item.NeedItem[i]))
+                    { slotIndex++; }
                 }
                 else
                 {
-                    if (SetEquipInfo(m_materialList.GetChild(num), item.NeedItem[i], null))
-                    { num++; }
+                    if (SetEquipInfo(m_materialList.GetChild(slotIndex), item.NeedItem[i], null))
+                    { slotIndex++; }
                 }
             }
         }
