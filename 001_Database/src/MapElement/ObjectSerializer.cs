@@ -427,7 +427,7 @@ namespace MapElement
                     return parsed;
             }
 
-            float num = 0;
+            float result = 0;
             float point = 0;
             // Set by a '-' anywhere in the string, and the whole value is negated at the end.
             bool isReserve = false; // false --- positive, true --- reserve .
@@ -454,13 +454,13 @@ namespace MapElement
                         {
                             // Before the point each digit shifts left, e.g. "12.5" gives 1, then
                             // 12.
-                            num = num * 10 + tmp;
+                            result = result * 10 + tmp;
                         }
                         else
                         {
                             // After the point each digit is scaled by a shrinking tenth: "12.5"
                             // adds 5 * 0.1 for 12.5.
-                            num += tmp * point;
+                            result += tmp * point;
                             point *= 0.1f;
                         }
                     }
@@ -468,9 +468,9 @@ namespace MapElement
             }
 
             if (isReserve)
-                num *= -1;
+                result *= -1;
 
-            return num;
+            return result;
         }
 
 
