@@ -99,11 +99,11 @@ namespace MountAndPet
                     if (m_dynaUsedTextures != null && this != null && rootTransform != null)
                     {
                         m_dynaUsedTextures.Add(texture);
-                        var transform = rootTransform.FindChild("Texture");
+                        var textureNode = rootTransform.FindChild("Texture");
 
-                        if (transform != null)
+                        if (textureNode != null)
                         {
-                            var tex = transform.GetComponent<UITexture>();
+                            var tex = textureNode.GetComponent<UITexture>();
                             if (tex != null)
                             {
                                 tex.mainTexture = texture;
@@ -497,8 +497,8 @@ namespace MountAndPet
             var preNum = m_myTeamlist.childCount;
             // At least one slot is always kept, because slot "0" is the template cloned for both
             // team lists. An empty team still leaves that template, inactive, in place.
-            var num = Math.Max(index, 1);
-            for (int i = preNum - 1; i >= num; i--)
+            var keepCount = Math.Max(index, 1);
+            for (int i = preNum - 1; i >= keepCount; i--)
             {
                 UnityEngine.Object.Destroy(m_myTeamlist.GetChild(i).gameObject);
             }
@@ -543,8 +543,8 @@ namespace MountAndPet
             }
 
             var preNum = m_otherTeamlist.childCount;
-            var num = Math.Max(index, 0);
-            for (int i = preNum - 1; i >= num; i--)
+            var keepCount = Math.Max(index, 0);
+            for (int i = preNum - 1; i >= keepCount; i--)
             {
                 UnityEngine.Object.Destroy(m_otherTeamlist.GetChild(i).gameObject);
             }
@@ -591,8 +591,8 @@ namespace MountAndPet
 
 
             var preNum = m_giftlist.childCount;
-            var num = Math.Max(index, 0);
-            for (int i = preNum - 1; i >= num; i--)
+            var keepCount = Math.Max(index, 0);
+            for (int i = preNum - 1; i >= keepCount; i--)
             {
                 UnityEngine.Object.Destroy(m_giftlist.GetChild(i).gameObject);
             }
