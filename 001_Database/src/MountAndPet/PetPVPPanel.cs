@@ -170,20 +170,20 @@ namespace MountAndPet
             // The template stays hidden; only clones and reused nodes are shown.
             m_cityNode.gameObject.SetActive(false);
 
-            int num = 0;
+            int cityIndex = 0;
             for (int i = 0; i < ary.Count; ++i)
             {
                 CityInfo info = ary[i];
-                Transform cityNode = m_cityList.Find(num.ToString());
+                Transform cityNode = m_cityList.Find(cityIndex.ToString());
                 if (cityNode == null)
                 {
                     cityNode = Instantiate(m_cityNode.gameObject).transform;
-                    cityNode.name = num.ToString();
+                    cityNode.name = cityIndex.ToString();
                     cityNode.parent = m_cityList;
                     cityNode.localScale = Vector3.one;
                 }
                 cityNode.localPosition = info.Postion;
-                info.Index = num;
+                info.Index = cityIndex;
                 cityNode.gameObject.SetActive(true);
                 DisplayCityOne(info, cityNode);
                 UICustomDataHolder.Get(cityNode.gameObject).data = info;
@@ -194,7 +194,7 @@ namespace MountAndPet
                 m_captureNum.text = Singleton<PetActivityManager>.Instance.CaptureCityCount.ToString();
                 m_point.text = Singleton<PetActivityManager>.Instance.Point.ToString();
 
-                ++num;
+                ++cityIndex;
             }
 
             DisplayIncomeTime();
@@ -213,9 +213,9 @@ namespace MountAndPet
             if (info.RoleID > 0)
             {
                 ulong roleID = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
-                var flag = node.Find("Other/Flag");
-                flag.gameObject.SetActive(roleID == info.RoleID);
-                flag.GetComponent<Animation>().Stop();
+                var flagNode = node.Find("Other/Flag");
+                flagNode.gameObject.SetActive(roleID == info.RoleID);
+                flagNode.GetComponent<Animation>().Stop();
                 // Protection shows while less than petpvp_pro seconds have passed since CityTime.
                 // For example, with 600 and a capture 200 s ago, 200 < 600 and the shield is
                 // shown.
@@ -268,9 +268,9 @@ namespace MountAndPet
         {
         }
 
-        private void DisplaySack(int num)
+        private void DisplaySack(int sackNum)
         {
-            m_sack.text = string.Format(m_sackStrText, num);
+            m_sack.text = string.Format(m_sackStrText, sackNum);
         }
 
 
@@ -321,7 +321,7 @@ namespace MountAndPet
             float curY = m_reportFirstY;
             m_reportNode.gameObject.SetActive(false);
 
-            int num = 0;
+            int reportIndex = 0;
             for (int i = 0; i < ary.Count; ++i)
             {
                 PvpBattleReportInfo info = ary[i];
@@ -330,11 +330,11 @@ namespace MountAndPet
                 // stay contiguous.
                 if (cityInfo != null)
                 {
-                    Transform node = m_reportList.Find(num.ToString());
+                    Transform node = m_reportList.Find(reportIndex.ToString());
                     if (node == null)
                     {
                         node = Instantiate(m_reportNode.gameObject).transform;
-                        node.name = num.ToString();
+                        node.name = reportIndex.ToString();
                         node.parent = m_reportList;
                         node.localScale = Vector3.one;
                     }
@@ -344,11 +344,11 @@ namespace MountAndPet
                     System.DateTime time = GameTime.GetYouWantTime(info.m_time);
                     string timeStr = string.Format(TextManager.GetText_S(TextDef.petPVPTimeFormat), time.Month, time.Day, time.Hour, time.Minute);
 
-                    UILabel text = node.GetComponent<UILabel>();
+                    UILabel reportLabel = node.GetComponent<UILabel>();
                     switch(info.m_type)
                     {
                         case 1:
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport1), timeStr, cityInfo.Name, cityInfo.Level);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport1), timeStr, cityInfo.Name, cityInfo.Level);
                             break;
                         case 2:
                             string rewardStr = string.Empty;
@@ -370,35 +370,35 @@ namespace MountAndPet
                                     }
                                 }
                             }
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport2), timeStr, cityInfo.Name, cityInfo.Level, rewardStr);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport2), timeStr, cityInfo.Name, cityInfo.Level, rewardStr);
                             break;
                         case 3:
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport3), timeStr, info.m_roleName, cityInfo.Name, cityInfo.Level);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport3), timeStr, info.m_roleName, cityInfo.Name, cityInfo.Level);
                             break;
                         case 4:
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport4), timeStr, cityInfo.Name, cityInfo.Level);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport4), timeStr, cityInfo.Name, cityInfo.Level);
                             break;
                         case 5:
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport5), timeStr, info.m_roleName, cityInfo.Name, cityInfo.Level);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport5), timeStr, info.m_roleName, cityInfo.Name, cityInfo.Level);
                             break;
                         case 6:
-                            text.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport1), timeStr, cityInfo.Name, cityInfo.Level);
+                            reportLabel.text = string.Format(TextManager.GetText_S(TextDef.petPVPReport1), timeStr, cityInfo.Name, cityInfo.Level);
                             break;
                         default :
-                            text.text = string.Empty;
+                            reportLabel.text = string.Empty;
                             break;
                     }
                     // Adds 10 units of gap before the next entry is placed.
-                    text.height += 10;
+                    reportLabel.height += 10;
 
-                    curY -= text.height;
+                    curY -= reportLabel.height;
 
-                    ++num;
+                    ++reportIndex;
                 }
             }
 
             // Removes clones left over from a longer earlier log, but never index 0, the template.
-            for (int i = m_reportList.childCount - 1, iMax = System.Math.Max(num, 1); i >= iMax; --i)
+            for (int i = m_reportList.childCount - 1, iMax = System.Math.Max(reportIndex, 1); i >= iMax; --i)
             {
                 Destroy(m_reportList.GetChild(i).gameObject);
             }
@@ -412,22 +412,22 @@ namespace MountAndPet
                 return;
             m_rankNode.gameObject.SetActive(false);
 
-            int num = 0;
+            int rankIndex = 0;
             BoxCollider col = m_rankNode.GetComponent<BoxCollider>();
             // Shows at most petpvp_rank rows, each placed one template collider height below the
             // previous.
             for (int i = 0; i < ary.Count && i < m_rankMaxCount; ++i)
             {
                 Network.Messages.RankInfo info = ary[i];
-                Transform node = m_rankList.Find(num.ToString());
+                Transform node = m_rankList.Find(rankIndex.ToString());
                 if (node == null)
                 {
                     node = Instantiate(m_rankNode.gameObject).transform;
-                    node.name = num.ToString();
+                    node.name = rankIndex.ToString();
                     node.parent = m_rankList;
                     node.localScale = Vector3.one;
                 }
-                node.localPosition = new Vector3(0f, m_rankFirstY - (num * col.size.y), 0f);
+                node.localPosition = new Vector3(0f, m_rankFirstY - (rankIndex * col.size.y), 0f);
                 node.gameObject.SetActive(true);
                 UILabel rank = node.Find("Rank").GetComponent<UILabel>();
                 UILabel roleName = node.Find("Name").GetComponent<UILabel>();
@@ -437,10 +437,10 @@ namespace MountAndPet
                 roleName.text = info.m_name;
                 value.text = info.m_rankValue1.ToString();
 
-                ++num;
+                ++rankIndex;
             }
 
-            for (int i = m_rankList.childCount - 1, iMax = System.Math.Max(num, 1); i >= iMax; --i)
+            for (int i = m_rankList.childCount - 1, iMax = System.Math.Max(rankIndex, 1); i >= iMax; --i)
             {
                 Destroy(m_rankList.GetChild(i).gameObject);
             }
