@@ -144,14 +144,14 @@ public class NewFriendChatPanel : UIScene
 		UIEventListener.Get(sendBtn).onClick = ClickSend;
 		insertBtn = mTran.Find("Input/Button-Insert").gameObject;
 		voiceBtn = mTran.Find("Input/Voice").gameObject;
-		UIEventListener uIEventListener = UIEventListener.Get(voiceBtn);
+		UIEventListener voiceListener = UIEventListener.Get(voiceBtn);
 		// Combined rather than assigned, so handlers already on the voice button are kept.
-		uIEventListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(uIEventListener.onPress, new UIEventListener.BoolDelegate(OnPressVoice));
-		uIEventListener.onDrag = (UIEventListener.VectorDelegate)Delegate.Combine(uIEventListener.onDrag, new UIEventListener.VectorDelegate(OnMove));
-		UISprite component = voiceBtn.GetComponent<UISprite>();
+		voiceListener.onPress = (UIEventListener.BoolDelegate)Delegate.Combine(voiceListener.onPress, new UIEventListener.BoolDelegate(OnPressVoice));
+		voiceListener.onDrag = (UIEventListener.VectorDelegate)Delegate.Combine(voiceListener.onDrag, new UIEventListener.VectorDelegate(OnMove));
+		UISprite voiceSprite = voiceBtn.GetComponent<UISprite>();
 		// The cancel distance is 80 % of the voice button sprite's width, so a 100 px button gives
 		// 80. Without the sprite it stays at 50.
-		m_voiceIconWidth = ((component == null) ? m_voiceIconWidth : ((float)component.width * 0.8f));
+		m_voiceIconWidth = ((voiceSprite == null) ? m_voiceIconWidth : ((float)voiceSprite.width * 0.8f));
 		uiInput = mTran.Find("Input/Input").GetComponent<UIInput>();
 		m_input = uiInput;
 		scrollView = mTran.Find("panel").GetComponent<UIScrollView>();
@@ -183,17 +183,17 @@ public class NewFriendChatPanel : UIScene
 		{
 			return;
 		}
-		Transform transform = scrollView.transform.Find(currentChatID.ToString());
-		if ((bool)transform)
+		Transform chatGrid = scrollView.transform.Find(currentChatID.ToString());
+		if ((bool)chatGrid)
 		{
-			transform.gameObject.SetActive(value: true);
+			chatGrid.gameObject.SetActive(value: true);
 		}
 		else
 		{
-			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
-			transform.gameObject.SetActive(value: true);
-			transform.localPosition = gridTmp.transform.localPosition;
-			transform.name = currentChatID.ToString();
+			chatGrid = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			chatGrid.gameObject.SetActive(value: true);
+			chatGrid.localPosition = gridTmp.transform.localPosition;
+			chatGrid.name = currentChatID.ToString();
 		}
 		// Only the formal friend variant requests charm data.
 		Singleton<FriendsManager>.Instance.ReqestFriendForCharm(currentChatID);
@@ -214,17 +214,17 @@ public class NewFriendChatPanel : UIScene
 		{
 			return;
 		}
-		Transform transform = scrollView.transform.Find(currentChatID.ToString());
-		if ((bool)transform)
+		Transform chatGrid = scrollView.transform.Find(currentChatID.ToString());
+		if ((bool)chatGrid)
 		{
-			transform.gameObject.SetActive(value: true);
+			chatGrid.gameObject.SetActive(value: true);
 		}
 		else
 		{
-			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
-			transform.gameObject.SetActive(value: true);
-			transform.localPosition = gridTmp.transform.localPosition;
-			transform.name = currentChatID.ToString();
+			chatGrid = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			chatGrid.gameObject.SetActive(value: true);
+			chatGrid.localPosition = gridTmp.transform.localPosition;
+			chatGrid.name = currentChatID.ToString();
 		}
 	}
 
@@ -273,7 +273,7 @@ public class NewFriendChatPanel : UIScene
 
 	public void InitChatGrid2(Friend2InfoFormal chat, bool isShow)
 	{
-		Transform transform = scrollView.transform.Find(chat.m_base.m_simple.m_id.ToString());
+		Transform chatGrid = scrollView.transform.Find(chat.m_base.m_simple.m_id.ToString());
 		if (isShow)
 		{
 			for (int i = 0; i < scrollView.transform.childCount; i++)
@@ -287,19 +287,19 @@ public class NewFriendChatPanel : UIScene
 		}
 		// A grid that already exists is only shown or hidden. History is replayed into a grid only
 		// when it is first created.
-		if (transform != null)
+		if (chatGrid != null)
 		{
-			transform.gameObject.SetActive(isShow);
+			chatGrid.gameObject.SetActive(isShow);
 			return;
 		}
 		scrollView.ResetPosition();
-		if (transform == null)
+		if (chatGrid == null)
 		{
-			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
-			transform.gameObject.SetActive(isShow);
-			transform.localPosition = gridTmp.transform.localPosition;
-			transform.name = chat.m_base.m_simple.m_id.ToString();
-			transform.gameObject.SetActive(isShow);
+			chatGrid = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			chatGrid.gameObject.SetActive(isShow);
+			chatGrid.localPosition = gridTmp.transform.localPosition;
+			chatGrid.name = chat.m_base.m_simple.m_id.ToString();
+			chatGrid.gameObject.SetActive(isShow);
 		}
 		// A conversation may be cached under either id order, so both keys are tried and key wins
 		// when both exist. Opening it marks it read.
@@ -395,7 +395,7 @@ public class NewFriendChatPanel : UIScene
 
 	public void InitChatGrid2(Friend2InfoCross chat, bool isShow)
 	{
-		Transform transform = scrollView.transform.Find(chat.m_id.ToString());
+		Transform chatGrid = scrollView.transform.Find(chat.m_id.ToString());
 		if (isShow)
 		{
 			for (int i = 0; i < scrollView.transform.childCount; i++)
@@ -407,19 +407,19 @@ public class NewFriendChatPanel : UIScene
 				currentChatID = chat.m_id;
 			}
 		}
-		if (transform != null)
+		if (chatGrid != null)
 		{
-			transform.gameObject.SetActive(isShow);
+			chatGrid.gameObject.SetActive(isShow);
 			return;
 		}
 		scrollView.ResetPosition();
-		if (transform == null)
+		if (chatGrid == null)
 		{
-			transform = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
-			transform.gameObject.SetActive(isShow);
-			transform.localPosition = gridTmp.transform.localPosition;
-			transform.name = chat.m_id.ToString();
-			transform.gameObject.SetActive(isShow);
+			chatGrid = NGUITools.AddChild(scrollView.gameObject, gridTmp).transform;
+			chatGrid.gameObject.SetActive(isShow);
+			chatGrid.localPosition = gridTmp.transform.localPosition;
+			chatGrid.name = chat.m_id.ToString();
+			chatGrid.gameObject.SetActive(isShow);
 		}
 		string key = PelnoTra.LPersistentData.lpRoleId.ToString() + chat.m_id;
 		string reversedKey = chat.m_id.ToString() + PelnoTra.LPersistentData.lpRoleId;
@@ -757,13 +757,13 @@ public class NewFriendChatPanel : UIScene
 
 	public bool ValidInputLenght(int add)
 	{
-		int num = KMaxMsg;
+		int maxLength = KMaxMsg;
 		// The current input length plus the text about to be added must not exceed KMaxMsg. With a
 		// limit of 50, 48 plus 3 is rejected. ClickSend passes 0, so it only rejects input already
 		// over the limit.
-		if (m_input.value.Length + add > num)
+		if (m_input.value.Length + add > maxLength)
 		{
-			InputMoreThanValidChar(num);
+			InputMoreThanValidChar(maxLength);
 			return false;
 		}
 		return true;
@@ -821,7 +821,7 @@ public class NewFriendChatPanel : UIScene
 	{
 		try
 		{
-			bool flag = false;
+			bool nodesChanged = false;
 			if (m_chatContent.Count == 0)
 			{
 				if (m_input.value.Length > 0)
@@ -838,7 +838,7 @@ public class NewFriendChatPanel : UIScene
 			{
 				// Re-splits the edited input into nodes. offset is where the current node should
 				// start. Link nodes must keep their exact display text, so a partial edit
-				// of a link removes the whole link. Any structural change sets flag, and the input
+				// of a link removes the whole link. Any structural change sets nodesChanged, and the input
 				// is then rebuilt from the nodes.
 				string value = m_input.value;
 				int offset = 0;
@@ -865,7 +865,7 @@ public class NewFriendChatPanel : UIScene
 									m_chatContent.Remove(chatNode);
 								}
 								offset = nodeEnd;
-								flag = true;
+								nodesChanged = true;
 								break;
 							}
 							// The link's text was found elsewhere in the input. Text typed before
@@ -875,7 +875,7 @@ public class NewFriendChatPanel : UIScene
 							if (linkStart < 0)
 							{
 								m_chatContent.Remove(chatNode);
-								flag = true;
+								nodesChanged = true;
 								break;
 							}
 							ChatNode textNode = Singleton<ChatManager>.Instance.GetTextNode("");
@@ -889,7 +889,7 @@ public class NewFriendChatPanel : UIScene
 								textNode.m_param1 = value.Substring(linkStart + displayText.Length, nodeEnd - linkStart - displayText.Length);
 								m_chatContent.Insert(i + 1, textNode);
 							}
-							flag = true;
+							nodesChanged = true;
 							break;
 						}
 						if (chatNode.m_type == 0)
@@ -901,7 +901,7 @@ public class NewFriendChatPanel : UIScene
 				}
 				// Text typed after a trailing link becomes a new text node. A trailing text node
 				// was already widened in the loop.
-				if (!flag && offset < value.Length)
+				if (!nodesChanged && offset < value.Length)
 				{
 					int lastIndex = m_chatContent.Count - 1;
 					if (m_chatContent[lastIndex].m_type != 0)
@@ -911,7 +911,7 @@ public class NewFriendChatPanel : UIScene
 					}
 				}
 			}
-			if (flag)
+			if (nodesChanged)
 			{
 				ResetInputValue();
 			}
@@ -1001,30 +1001,30 @@ public class NewFriendChatPanel : UIScene
 
 	public void CreatVoice(NewChatAudio audio, bool showTime = false, bool showMonth = false)
 	{
-		bool flag = audio.senderID == PelnoTra.LPersistentData.lpRoleId;
-		GameObject original = (flag ? meTmp : otherTmp);
+		bool isMine = audio.senderID == PelnoTra.LPersistentData.lpRoleId;
+		GameObject original = (isMine ? meTmp : otherTmp);
 		// Found by receiver id first, then sender id, as in CreatChat2. Without a grid the clip is
 		// not shown.
-		Transform transform = scrollView.transform.Find(audio.receiverID.ToString());
-		if (transform == null)
+		Transform chatGrid = scrollView.transform.Find(audio.receiverID.ToString());
+		if (chatGrid == null)
 		{
-			transform = scrollView.transform.Find(audio.senderID.ToString());
+			chatGrid = scrollView.transform.Find(audio.senderID.ToString());
 		}
-		if (transform == null)
+		if (chatGrid == null)
 		{
 			return;
 		}
-		GameObject gameObject = NGUITools.AddChild(transform.gameObject, original);
-		gameObject.SetActive(value: true);
+		GameObject bubble = NGUITools.AddChild(chatGrid.gameObject, original);
+		bubble.SetActive(value: true);
 		if (showTime)
 		{
 			ChatNodeHeight -= 20f;
 		}
-		gameObject.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
+		bubble.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
 		ChatNodeHeight -= 100f;
-		SetHeadAndLV(gameObject.transform, audio.senderID, flag);
-		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, audio.m_time);
-		GameObject voiceButton = gameObject.transform.Find("voiceTmp").gameObject;
+		SetHeadAndLV(bubble.transform, audio.senderID, isMine);
+		SetTime(bubble.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, audio.m_time);
+		GameObject voiceButton = bubble.transform.Find("voiceTmp").gameObject;
 		voiceButton.SetActive(value: true);
 		UIEventListener.Get(voiceButton).onClick = PlayVoice;
 		UICustomDataHolder.Get(voiceButton).data = audio;
@@ -1110,36 +1110,36 @@ public class NewFriendChatPanel : UIScene
 		{
 			colorName = Singleton<ChatManager>.Instance.curColor;
 		}
-		bool flag = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
-		CheckHistory(flag, list);
-		GameObject original = (flag ? meTmp : otherTmp);
+		bool isMine = msg.m_senderID == PelnoTra.LPersistentData.lpRoleId;
+		CheckHistory(isMine, list);
+		GameObject original = (isMine ? meTmp : otherTmp);
 		// The grid is found by receiver id first, then sender id, so both sent and received
 		// messages reach the friend's grid. With neither grid present nothing is drawn.
-		Transform transform = scrollView.transform.Find(msg.m_receiverID.ToString());
-		if (transform == null)
+		Transform chatGrid = scrollView.transform.Find(msg.m_receiverID.ToString());
+		if (chatGrid == null)
 		{
-			transform = scrollView.transform.Find(msg.m_senderID.ToString());
+			chatGrid = scrollView.transform.Find(msg.m_senderID.ToString());
 		}
-		if (transform == null)
+		if (chatGrid == null)
 		{
 			return;
 		}
-		GameObject gameObject = NGUITools.AddChild(transform.gameObject, original);
-		gameObject.SetActive(value: true);
-		SetHeadAndLV(gameObject.transform, msg.m_senderID, flag);
-		SetTime(gameObject.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, msg.m_time);
-		Transform content = gameObject.transform.Find("content").transform;
-		GameObject imageTmp = gameObject.transform.Find("imageTmp").gameObject;
-		GameObject wordTmp = gameObject.transform.Find("wordTmp").gameObject;
-		GameObject clickWordTmp = gameObject.transform.Find("clickWordTmp").gameObject;
-		UISprite component = gameObject.transform.Find("chatBg").GetComponent<UISprite>();
+		GameObject bubble = NGUITools.AddChild(chatGrid.gameObject, original);
+		bubble.SetActive(value: true);
+		SetHeadAndLV(bubble.transform, msg.m_senderID, isMine);
+		SetTime(bubble.transform.Find("time").GetComponent<UILabel>(), showTime, showMonth, msg.m_time);
+		Transform content = bubble.transform.Find("content").transform;
+		GameObject imageTmp = bubble.transform.Find("imageTmp").gameObject;
+		GameObject wordTmp = bubble.transform.Find("wordTmp").gameObject;
+		GameObject clickWordTmp = bubble.transform.Find("clickWordTmp").gameObject;
+		UISprite chatBg = bubble.transform.Find("chatBg").GetComponent<UISprite>();
 		// Layout state: lineY is the y of the current line, lineHeight its height, cursorX the x
 		// cursor and totalHeight the running total height. The last three grow negative downward.
 		float lineY = 0f;
 		float lineHeight = 0f;
 		float cursorX = 0f;
 		// The "chat" label of the template supplies the wrap width for every node.
-		int width = gameObject.transform.Find("chat").GetComponent<UILabel>().width;
+		int width = bubble.transform.Find("chat").GetComponent<UILabel>().width;
 		float totalHeight = 0f;
 		List<GameObject> objlist = new List<GameObject>();
 		for (int i = 0; i < list.Count; i++)
@@ -1214,49 +1214,49 @@ public class NewFriendChatPanel : UIScene
 					labelWidth = 0f;
 					nodeObject = new GameObject(((TNodeType)chatNode.m_type).ToString(), typeof(UILabel));
 					nodeObject.SetActive(value: true);
-					UILabel uILabel = nodeObject.GetComponent<UILabel>();
-					uILabel.bitmapFont = UIResourPath.GetNormalFont();
-					uILabel.overflowMethod = UILabel.Overflow.ResizeFreely;
-					uILabel.keepCrispWhenShrunk = UILabel.Crispness.Never;
+					UILabel lineLabel = nodeObject.GetComponent<UILabel>();
+					lineLabel.bitmapFont = UIResourPath.GetNormalFont();
+					lineLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
+					lineLabel.keepCrispWhenShrunk = UILabel.Crispness.Never;
 					nodeObject.layer = content.gameObject.layer;
 					nodeObject.transform.parent = content;
-					uILabel.depth = 40;
-					uILabel.transform.localScale = Vector3.one;
-					uILabel.transform.localRotation = Quaternion.identity;
+					lineLabel.depth = 40;
+					lineLabel.transform.localScale = Vector3.one;
+					lineLabel.transform.localRotation = Quaternion.identity;
 					objlist.Add(nodeObject);
-					string text = "";
+					string lineText = "";
 					int lastIndex = 0;
 					while (end <= chatNode.m_param1.Length)
 					{
-						text = chatNode.m_param1.Substring(start, end - start);
-						lastIndex = text.Length - 1;
-						if (text[lastIndex] == '\n')
+						lineText = chatNode.m_param1.Substring(start, end - start);
+						lastIndex = lineText.Length - 1;
+						if (lineText[lastIndex] == '\n')
 						{
-							text = text.Replace("\n", "");
-							if (cursorX > 0f || text.Length > 0)
+							lineText = lineText.Replace("\n", "");
+							if (cursorX > 0f || lineText.Length > 0)
 							{
-								uILabel.text = text;
-								labelWidth = ((text.Length == 0) ? 0 : uILabel.width);
+								lineLabel.text = lineText;
+								labelWidth = ((lineText.Length == 0) ? 0 : lineLabel.width);
 								break;
 							}
 							end++;
 						}
 						else
 						{
-							text = text.Replace("\n", "");
-							uILabel.text = text;
-							labelWidth = uILabel.width;
-							if (cursorX + labelWidth + (float)uILabel.fontSize <= (float)width)
+							lineText = lineText.Replace("\n", "");
+							lineLabel.text = lineText;
+							labelWidth = lineLabel.width;
+							if (cursorX + labelWidth + (float)lineLabel.fontSize <= (float)width)
 							{
 								end++;
 								continue;
 							}
-							if (text.Length == 0)
+							if (lineText.Length == 0)
 							{
 								start = end++;
 								continue;
 							}
-							if (text.Length != chatNode.m_param1.Length)
+							if (lineText.Length != chatNode.m_param1.Length)
 							{
 								break;
 							}
@@ -1268,7 +1268,7 @@ public class NewFriendChatPanel : UIScene
 							break;
 						}
 					}
-					uILabel.color = Color.white;
+					lineLabel.color = Color.white;
 					nodeObject.transform.localPosition = new Vector3(cursorX + labelWidth / 2f, lineY - chatNode.displayHeight / 2f, -1f);
 					UpdatePos(ref objlist);
 					start = end++;
@@ -1279,7 +1279,7 @@ public class NewFriendChatPanel : UIScene
 					cursorX += labelWidth;
 					// More text remains, or the text ended on a newline, so the next label starts
 					// a new line.
-					if (start < chatNode.m_param1.Length || (start == chatNode.m_param1.Length && start > lineStart + text.Length))
+					if (start < chatNode.m_param1.Length || (start == chatNode.m_param1.Length && start > lineStart + lineText.Length))
 					{
 						nodeObject = null;
 						cursorX = 0f;
@@ -1397,11 +1397,11 @@ public class NewFriendChatPanel : UIScene
 			UpdatePos(ref objlist);
 		}
 		totalHeight -= lineHeight;
-		component.gameObject.SetActive(value: true);
+		chatBg.gameObject.SetActive(value: true);
 		// Background grows to the content height plus 8 but never shrinks below the template. Two
 		// 30-high lines give totalHeight = -60 and a height of 68.
-		component.height = ((-(int)totalHeight > component.height) ? (-(int)totalHeight + 8) : component.height);
-		component.width = 390;
+		chatBg.height = ((-(int)totalHeight > chatBg.height) ? (-(int)totalHeight + 8) : chatBg.height);
+		chatBg.width = 390;
 		if (showTime)
 		{
 			ChatNodeHeight -= 20f;
@@ -1409,8 +1409,8 @@ public class NewFriendChatPanel : UIScene
 		// ChatNodeHeight is one running y offset for the panel. Each bubble is placed there and
 		// moves it down by its height plus 20, or by 100 for voice, with 20 more when a time label
 		// shows.
-		gameObject.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
-		ChatNodeHeight -= (float)component.height + 20f;
+		bubble.transform.localPosition = new Vector3(0f, ChatNodeHeight, 0f);
+		ChatNodeHeight -= (float)chatBg.height + 20f;
 		StartCoroutine(SetScrollAmount(scrollView));
 	}
 
@@ -1421,21 +1421,21 @@ public class NewFriendChatPanel : UIScene
 	/// </summary>
 	private static void UpdatePos(ref List<GameObject> objlist)
 	{
-		float num = 0f;
-		Transform transform = null;
+		float maxHeight = 0f;
+		Transform tallest = null;
 		for (int i = 0; i < objlist.Count; i++)
 		{
-			if (num < (float)objlist[i].GetComponent<UIWidget>().height)
+			if (maxHeight < (float)objlist[i].GetComponent<UIWidget>().height)
 			{
-				transform = objlist[i].transform;
-				num = objlist[i].GetComponent<UIWidget>().height;
+				tallest = objlist[i].transform;
+				maxHeight = objlist[i].GetComponent<UIWidget>().height;
 			}
 		}
 		for (int j = 0; j < objlist.Count; j++)
 		{
 			if (!(objlist[j].name == "Image") && !(objlist[j].name == "ImageEx"))
 			{
-				objlist[j].transform.localPosition = new Vector3(objlist[j].transform.localPosition.x, transform.transform.localPosition.y - (num - (float)objlist[j].GetComponent<UIWidget>().height) / 2f, objlist[j].transform.localPosition.z);
+				objlist[j].transform.localPosition = new Vector3(objlist[j].transform.localPosition.x, tallest.transform.localPosition.y - (maxHeight - (float)objlist[j].GetComponent<UIWidget>().height) / 2f, objlist[j].transform.localPosition.z);
 			}
 		}
 	}
@@ -1444,16 +1444,16 @@ public class NewFriendChatPanel : UIScene
 	{
 		// Children are named "0", "1", ... in order. A single label is set top-left, clamped at
 		// 380 by 80.
-		Transform transform = contentParent.Find("0");
-		UILabel label = transform.GetComponent<UILabel>();
-		UISprite sprite = transform.GetComponent<UISprite>();
+		Transform firstChild = contentParent.Find("0");
+		UILabel label = firstChild.GetComponent<UILabel>();
+		UISprite sprite = firstChild.GetComponent<UISprite>();
 		float rowStartX = 0f;
 		if ((bool)label)
 		{
 			if (contentParent.childCount == 1)
 			{
 				label.pivot = UIWidget.Pivot.TopLeft;
-				transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
+				firstChild.localPosition = new Vector3(0f - labelStartX, firstChild.localPosition.y, firstChild.localPosition.z);
 				label.overflowMethod = UILabel.Overflow.ClampContent;
 				label.width = 380;
 				label.height = 80;
@@ -1461,12 +1461,12 @@ public class NewFriendChatPanel : UIScene
 				return;
 			}
 			label.pivot = UIWidget.Pivot.Left;
-			transform.localPosition = new Vector3(0f - labelStartX, transform.localPosition.y, transform.localPosition.z);
+			firstChild.localPosition = new Vector3(0f - labelStartX, firstChild.localPosition.y, firstChild.localPosition.z);
 			rowStartX = 0f - labelStartX;
 		}
 		else
 		{
-			transform.localPosition = new Vector3(0f - spriteStartX, transform.localPosition.y, transform.localPosition.z);
+			firstChild.localPosition = new Vector3(0f - spriteStartX, firstChild.localPosition.y, firstChild.localPosition.z);
 			rowStartX = 0f - spriteStartX;
 		}
 		int rowWidth = 0;
@@ -1562,16 +1562,16 @@ public class NewFriendChatPanel : UIScene
 	private void CheckHistory(bool isMe, List<ChatNode> content)
 	{
 		// Messages are compared by the concatenated m_param1 of their nodes.
-		string text = "";
+		string contentText = "";
 		for (int i = 0; i < content.Count; i++)
 		{
-			text += content[i].m_param1;
+			contentText += content[i].m_param1;
 		}
 		if (!isMe)
 		{
 			return;
 		}
-		bool flag = true;
+		bool isNew = true;
 		for (int j = 0; j < Singleton<FriendsManager>.Instance.historyChat.Count; j++)
 		{
 			string historyText = "";
@@ -1580,13 +1580,13 @@ public class NewFriendChatPanel : UIScene
 			{
 				historyText += list[k].m_param1;
 			}
-			if (text == historyText)
+			if (contentText == historyText)
 			{
-				flag = false;
+				isNew = false;
 				break;
 			}
 		}
-		if (flag)
+		if (isNew)
 		{
 			// Only the player's own messages are kept, and only new ones. At most 5 are kept,
 			// dropping the oldest. The content list itself is stored.
@@ -1615,19 +1615,19 @@ public class NewFriendChatPanel : UIScene
 				continue;
 			}
 			Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(m_ChatInfoList[i].sendId);
-			UITexture component = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
-			GameObject gameObject = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
+			UITexture headTexture = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
+			GameObject headIcon = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
 			// A downloaded picture replaces the sprite icon; otherwise the sprite icon shows.
-			if (roleHeadPic != null && component != null)
+			if (roleHeadPic != null && headTexture != null)
 			{
-				gameObject.SetActive(value: false);
-				component.gameObject.SetActive(value: true);
-				component.mainTexture = roleHeadPic;
+				headIcon.SetActive(value: false);
+				headTexture.gameObject.SetActive(value: true);
+				headTexture.mainTexture = roleHeadPic;
 			}
 			else
 			{
-				gameObject.SetActive(value: true);
-				component.gameObject.SetActive(value: false);
+				headIcon.SetActive(value: true);
+				headTexture.gameObject.SetActive(value: false);
 			}
 		}
 	}
@@ -1641,18 +1641,18 @@ public class NewFriendChatPanel : UIScene
 		for (int i = 0; i < m_ChatInfoList.Count; i++)
 		{
 			Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(m_ChatInfoList[i].sendId);
-			UITexture component = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
-			GameObject gameObject = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
-			if (roleHeadPic != null && component != null)
+			UITexture headTexture = m_ChatInfoList[i].trans.FindChild("headBg/HeadTexture").GetComponent<UITexture>();
+			GameObject headIcon = m_ChatInfoList[i].trans.FindChild("headBg/headIcon").gameObject;
+			if (roleHeadPic != null && headTexture != null)
 			{
-				gameObject.SetActive(value: false);
-				component.gameObject.SetActive(value: true);
-				component.mainTexture = roleHeadPic;
+				headIcon.SetActive(value: false);
+				headTexture.gameObject.SetActive(value: true);
+				headTexture.mainTexture = roleHeadPic;
 			}
 			else
 			{
-				gameObject.SetActive(value: true);
-				component.gameObject.SetActive(value: false);
+				headIcon.SetActive(value: true);
+				headTexture.gameObject.SetActive(value: false);
 			}
 		}
 	}
