@@ -901,10 +901,10 @@ namespace PelnoTra
 
         void OnNetMessage( GS2U_PlayerPhys msg )
         {
-            LocalPlayer current = GetLocalPlayer();
-            if ( current != null && current.props != null )
+            LocalPlayer player = GetLocalPlayer();
+            if ( player != null && player.props != null )
             {
-                current.props.SetBaseProp( RolebaseAttribute.CurEnergy, ( int )msg.m_phys );
+                player.props.SetBaseProp( RolebaseAttribute.CurEnergy, ( int )msg.m_phys );
             }
         }
 
