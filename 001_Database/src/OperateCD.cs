@@ -16,14 +16,14 @@ public class OperateCD
     /// </summary>
     public static bool OpCdHandle(byte op, bool isTip = true, float cd = 5f)
     {
-        float num;
-        if (!m_lastTimeDic.TryGetValue(op, out num))
+        float elapsed;
+        if (!m_lastTimeDic.TryGetValue(op, out elapsed))
         {
             m_lastTimeDic[op] = Time.time;
             return true;
         }
-        num = Time.time - m_lastTimeDic[op];
-        if (num > cd)
+        elapsed = Time.time - m_lastTimeDic[op];
+        if (elapsed > cd)
         {
             // The timestamp is refreshed only on a pass, so refused calls don't extend the wait.
             m_lastTimeDic[op] = Time.time;
