@@ -288,16 +288,16 @@ namespace Res
 		/// </summary>
 		private string GetClipPath(string animationName, int weaponType, int sex)
 		{
-			bool flag = false;
+			bool found = false;
 			for (int i = 0; i < this.arrPublicClipNames.Length; i++)
 			{
 				if (this.arrPublicClipNames[i] == animationName)
 				{
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (flag)
+			if (found)
 			{
 				return string.Format("{0}/{1}", "public", animationName);
 			}
@@ -305,11 +305,11 @@ namespace Res
 			{
 				if (this.arrWeaponClipNames[j] == animationName)
 				{
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (flag)
+			if (found)
 			{
 				return string.Format("{0}/{1}", this.arrWeaponName[weaponType], animationName);
 			}
@@ -317,11 +317,11 @@ namespace Res
 			{
 				if (this.arrSexClipNames[k] == animationName)
 				{
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (flag)
+			if (found)
 			{
 				// sex 0 selects "female"; any nonzero value selects "male".
 				return string.Format("{0}/{1}/{2}", this.arrWeaponName[weaponType], (sex != 0) ? "male" : "female", animationName);
