@@ -458,13 +458,13 @@ public class RPBaseInfo : UIScene
 			vipIcon.MakePixelPerfect();
 			content.FindChild("Vip/Desc").GetComponent<UILabel>().text = cfgknighted_level.txt;
 		}
-		string text = Locale.TextManager.GetText_S(Locale.TextDef.A_4);
+		string guildDesc = Locale.TextManager.GetText_S(Locale.TextDef.A_4);
 		if (!string.IsNullOrEmpty(guildName))
 		{
 			// Example: a guild named "Alpha" at level 3 shows as "Alpha(3)".
-			text = $"{guildName}({guildLv})";
+			guildDesc = $"{guildName}({guildLv})";
 		}
-		content.FindChild("Guild/Desc").GetComponent<UILabel>().text = text;
+		content.FindChild("Guild/Desc").GetComponent<UILabel>().text = guildDesc;
 		content.FindChild("Arena/Desc").GetComponent<UILabel>().text = CrossServerArenaManager.GetArenaDesc(arenaValue);
 	}
 
