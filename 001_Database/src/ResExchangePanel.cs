@@ -219,10 +219,10 @@ public class ResExchangePanel : UIScene
     void ReadItem()
     {
         // Group ids run from 0 to GetMaxGroup - 1; empty groups and groups of another panel type
-        // are skipped, so num (visible tab index) can lag behind i (group id).
+        // are skipped, so tabIndex (visible tab index) can lag behind i (group id).
         int curGroupNum = EquipResolveManager.Instance.GetMaxGroup;
         Dictionary<int, List<ExchangeResource>> allDic = EquipResolveManager.Instance.GetExchangeResource;
-        int num = 0;
+        int tabIndex = 0;
         for (int i = 0; i < curGroupNum; i++)
         {
             List<ExchangeResource> list = null;
@@ -237,7 +237,7 @@ public class ResExchangePanel : UIScene
                 container.transform.localPosition = m_changeItem.transform.localPosition;
                 ResExchangeItem exchangeItem = container.GetComponent<ResExchangeItem>();
                 exchangeItem.SetNPCShopPanel = this;
-                go.transform.localPosition = new Vector3(btmHeight * num, 0, 0);
+                go.transform.localPosition = new Vector3(btmHeight * tabIndex, 0, 0);
                 go.transform.FindChild("Name").GetComponent<UILabel>().text = gName;
                 go.transform.FindChild("Checkmark/Name").GetComponent<UILabel>().text = gName;
                 go.GetComponent<UIToggledObjects>().activate.Add(container);
@@ -252,10 +252,10 @@ public class ResExchangePanel : UIScene
                     switch (m_normalChildType)
                     {
                         case ResExchangeNormalChildType.Normal:
-                            go.transform.GetComponent<UIToggle>().startsActive = num == 0;
+                            go.transform.GetComponent<UIToggle>().startsActive = tabIndex == 0;
                             break;
                         case ResExchangeNormalChildType.Coin:
-                            go.transform.GetComponent<UIToggle>().startsActive = num == 1;
+                            go.transform.GetComponent<UIToggle>().startsActive = tabIndex == 1;
                             break;
                         default:
                             break;
@@ -263,23 +263,23 @@ public class ResExchangePanel : UIScene
                 }
                 else
                 {
-                    go.transform.GetComponent<UIToggle>().startsActive = num == 0;
+                    go.transform.GetComponent<UIToggle>().startsActive = tabIndex == 0;
                 }
                 // Only the first visible group shows its current item, even when Coin makes the
                 // second tab active.
-                if (num == 0)
+                if (tabIndex == 0)
                 {
                     exchangeItem.ShowCurrentItem();
                 }
                 // Group id 2 is shown only when the ResExchange menu entry is active; it still
-                // takes a tab slot and a num index while hidden.
+                // takes a tab slot and a tabIndex value while hidden.
                 if (i == 2)
                 {
                     bool isActive = MainMenuPanel.IsMenuActive(TMenuType.ResExchange);
                     go.transform.gameObject.SetActive(isActive);
                     equipExchangeItem[i].gameObject.SetActive(isActive);
                 }
-                num++;
+                tabIndex++;
             }
         }
         // The child type only applies to one build; reset it so later rebuilds default to the
@@ -465,14 +465,14 @@ public class ResExchangePanel : UIScene
             #region 兑换窗口确认窗口
             ButtonInformation sureBtn = new ButtonInformation();
             sureBtn.buttonName = TextManager.GetText_S(TextDef.C_4);
-            int num = 0;
-            // num is only set when a second payment exists; a zero second cost leaves it out of
+            int secondCost = 0;
+            // secondCost is only set when a second payment exists; a zero second cost leaves it out of
             // the confirmation text.
             for (int i = 0; i < payList.Count; i++)
             {
                 if (i == 1)
                 {
-                    num = Convert.ToInt32(m_paymentCostCount2.text);
+                    secondCost = Convert.ToInt32(m_paymentCostCount2.text);
                 }
             }
             sureBtn.buttonFunc = SureButton;
@@ -482,7 +482,7 @@ public class ResExchangePanel : UIScene
             string part = TextManager.GetText_S(TextDef.part);
             // The totals shown are the per-unit cost times the count, e.g. 5 per unit * 3 = 15.
             finalMes = Common.StringUtils.CombineString(finalMes, string.Format("[99ff00]{0} * {1}[-]" + part + " ", GetNameByID(payList[0].id), (payList[0].num * m_curNum).ToString()));
-            if (num != 0)
+            if (secondCost != 0)
             {
                 finalMes = Common.StringUtils.CombineString(finalMes, string.Format("[99ff00]{0} * {1}[-]" + part, GetNameByID(payList[1].id), (payList[1].num * m_curNum).ToString()));
             }
@@ -503,13 +503,13 @@ public class ResExchangePanel : UIScene
         msg.m_id = (uint)m_curItem.id;
         Networker.Instance.SendMessage(msg);
     }
-    private void OnDrag_BuyNum(GameObject go, Vector2 num)
+    private void OnDrag_BuyNum(GameObject go, Vector2 delta)
     {
         if (m_curItem != null)
         {
             // Horizontal drag moves the count by the pixel delta, truncated toward zero; the
             // minimum is 1.
-            m_curNum += (int)num.x;
+            m_curNum += (int)delta.x;
             m_curNum = m_curNum < 1 ? 1 : m_curNum;
             CheckResEnough();
             ShowPayment();
@@ -623,11 +623,11 @@ public class ResExchangePanel : UIScene
                 int payNum = payList[i].num;
                 if (payNum != 0)
                 {
-                    int num = GetItemCountById(id);
+                    int ownedCount = GetItemCountById(id);
                     // Integer division gives the affordable count, e.g. holding 250 with cost 30
                     // allows 8. The result is the smallest of these counts and the remaining
                     // exchange limit, and never less than 1.
-                    int  curNum = num / payNum;
+                    int  curNum = ownedCount / payNum;
                     isRemainCount = isRemainCount > curNum ? curNum : isRemainCount;
                 }
             }
