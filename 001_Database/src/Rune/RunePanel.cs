@@ -678,7 +678,7 @@ namespace Rune
 					}
 				}
 
-				int num = 0;
+				int rowCount = 0;
 				for (int i = 0; i < listAtt.Count; ++i)
 				{
 					// Extra rows are cloned from the first child, so the list needs at least one
@@ -691,14 +691,14 @@ namespace Rune
 					}
 
 					melt_list.GetChild(i).gameObject.SetActive(true);
-					// num always equals i in this loop, so the row that was activated is the same
+					// rowCount always equals i in this loop, so the row that was activated is the same
 					// row that gets filled.
-					SetAtt(melt_list.GetChild(num), listAtt[i][0], listAtt[i][1]);
+					SetAtt(melt_list.GetChild(rowCount), listAtt[i][0], listAtt[i][1]);
 
-					++num;
+					++rowCount;
 				}
 
-				for (int i = num; i < melt_list.childCount; ++i)
+				for (int i = rowCount; i < melt_list.childCount; ++i)
 				{
 					melt_list.GetChild(i).gameObject.SetActive(false);
 				}
@@ -2121,7 +2121,7 @@ namespace Rune
 				}
 			}
 
-			int num = 0;
+			int petIndex = 0;
 			for (int i = 0; i < trans.childCount; ++i)
 			{
 				Transform item = trans.GetChild(i);
@@ -2131,9 +2131,9 @@ namespace Rune
 					continue;
 				}
 
-				while (num < list.Count && (!list[num].IsLight || list[num].IsSpecial)) ++num;
+				while (petIndex < list.Count && (!list[petIndex].IsLight || list[petIndex].IsSpecial)) ++petIndex;
 
-				if (num >= list.Count || !list[num].IsLight || list[num].IsSpecial)
+				if (petIndex >= list.Count || !list[petIndex].IsLight || list[petIndex].IsSpecial)
 				{
 					break;
 				}
@@ -2141,30 +2141,30 @@ namespace Rune
 				// With no pet chosen yet, the first eligible pet becomes the selection.
 				if (pet_currSelectedPetId == 0)
 				{
-					pet_currSelectedPetId = list[num].ID;
+					pet_currSelectedPetId = list[petIndex].ID;
 				}
 
 				item.gameObject.SetActive(true);
 
 				UISprite spIcon = item.FindChild("SpIcon").GetComponent<UISprite>();
-				UIResourPath.SetAllIcon(ResourceType.Item, spIcon, list[num].Icon.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Item, spIcon, list[petIndex].Icon.ToString());
 				UISprite spQuality = item.GetComponent<UISprite>();
-				UIResourPath.SetQualityBgGrid(spQuality, list[num].Quality);
-				if (list[num].Quality >= 1)
+				UIResourPath.SetQualityBgGrid(spQuality, list[petIndex].Quality);
+				if (list[petIndex].Quality >= 1)
 				{
-					UIResourPath.SetQualityBgGrid(spQuality, list[num].Quality);
+					UIResourPath.SetQualityBgGrid(spQuality, list[petIndex].Quality);
 				}
 				else
 				{
 					spQuality.spriteName = "Grid";
 				}
-				item.FindChild("SpSelected").gameObject.SetActive(list[num].ID == pet_currSelectedPetId);
+				item.FindChild("SpSelected").gameObject.SetActive(list[petIndex].ID == pet_currSelectedPetId);
 
 				UIEventListener listener = UIEventListener.Get(item.gameObject);
-				listener.parameter = list[num].ID;
+				listener.parameter = list[petIndex].ID;
 				listener.onClick = OnClickPetItem;
 
-				++num;
+				++petIndex;
 			}
 		}
 
@@ -2258,28 +2258,28 @@ namespace Rune
 			}
 
 			Dictionary<string, string> dict = RuneManager.GetStrBaseProps(listProp, listAdditional);
-			int num = 0;
+			int rowCount = 0;
 			foreach (string desc in dict.Keys)
 			{
-				if (num >= pet_listTransAtt.Count)
+				if (rowCount >= pet_listTransAtt.Count)
 				{
 					GameObject go =
 						(GameObject)
 						GameObject.Instantiate(pet_listTransAtt[0].gameObject);
 					go.transform.parent = pet_listTransAtt[0].parent;
 					go.transform.localScale = Vector3.one;
-					go.transform.localPosition = Vector3.down * 40 * num;
+					go.transform.localPosition = Vector3.down * 40 * rowCount;
 
 					pet_listTransAtt.Add(go.transform);
 				}
-				pet_listTransAtt[num].gameObject.SetActive(true);
-				SetAtt(pet_listTransAtt[num], desc, dict[desc]);
-				++num;
+				pet_listTransAtt[rowCount].gameObject.SetActive(true);
+				SetAtt(pet_listTransAtt[rowCount], desc, dict[desc]);
+				++rowCount;
 			}
 
-			pet_goNoRuneTips.SetActive(num == 0);
+			pet_goNoRuneTips.SetActive(rowCount == 0);
 
-			for (int i = num; i < pet_listTransAtt.Count; ++i)
+			for (int i = rowCount; i < pet_listTransAtt.Count; ++i)
 			{
 				pet_listTransAtt[i].gameObject.SetActive(false);
 			}
@@ -2582,28 +2582,28 @@ namespace Rune
 			}
 
 			Dictionary<string, string> dict = RuneManager.GetStrBaseProps(listProp, listAdditional);
-			int num = 0;
+			int rowCount = 0;
 			foreach (string desc in dict.Keys)
 			{
-				if (num >= player_listTransAtt.Count)
+				if (rowCount >= player_listTransAtt.Count)
 				{
 					GameObject go =
 						(GameObject)
 						GameObject.Instantiate(player_listTransAtt[0].gameObject);
 					go.transform.parent = player_listTransAtt[0].parent;
 					go.transform.localScale = Vector3.one;
-					go.transform.localPosition = Vector3.down * 40 * num;
+					go.transform.localPosition = Vector3.down * 40 * rowCount;
 
 					player_listTransAtt.Add(go.transform);
 				}
-				player_listTransAtt[num].gameObject.SetActive(true);
-				SetAtt(player_listTransAtt[num], desc, dict[desc]);
-				++num;
+				player_listTransAtt[rowCount].gameObject.SetActive(true);
+				SetAtt(player_listTransAtt[rowCount], desc, dict[desc]);
+				++rowCount;
 			}
 
-			player_goNoRuneTips.SetActive(num == 0);
+			player_goNoRuneTips.SetActive(rowCount == 0);
 
-			for (int i = num; i < player_listTransAtt.Count; ++i)
+			for (int i = rowCount; i < player_listTransAtt.Count; ++i)
 			{
 				player_listTransAtt[i].gameObject.SetActive(false);
 			}
