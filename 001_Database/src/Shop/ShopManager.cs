@@ -34,20 +34,20 @@ namespace Shop
         public LookInfoItemListRecv OnItemListRecv;
 
         /// <summary>
-        /// A request is sent only when num is positive, info is not null and info.m_mainmenu is 6
-        /// or 7. The callback is registered whenever info is not null and num is positive, whatever
+        /// A request is sent only when buyCount is positive, info is not null and info.m_mainmenu is 6
+        /// or 7. The callback is registered whenever info is not null and buyCount is positive, whatever
         /// the menu.
         /// </summary>
-        public void BuyRequest(MallInfo info, int num, WealthType costType, OnBuyMallResponce responce)
+        public void BuyRequest(MallInfo info, int buyCount, WealthType costType, OnBuyMallResponce responce)
         {
-            if ((info != null) && (num > 0))
+            if ((info != null) && (buyCount > 0))
             {
                 if ((info.m_mainmenu == 6) || (info.m_mainmenu == 7))
                 {
                     U2GS_ItemBuyRequest2 request = new U2GS_ItemBuyRequest2();
                     request.m_db_id = info.m_db_id;
                     request.m_itemid = info.m_itemid;
-                    request.m_itemnum = num;
+                    request.m_itemnum = buyCount;
                     request.m_moneytype = (sbyte) costType;
                     Networker.Instance.SendMessage(request);
                 }
@@ -55,9 +55,9 @@ namespace Shop
                 // delegate, so a single result invokes all of them.
                 if (this.m_buyResps.ContainsKey(info.m_db_id))
                 {
-                    Dictionary<uint, OnBuyMallResponce> dictionary;
+                    Dictionary<uint, OnBuyMallResponce> buyResps;
                     uint dbId;
-                    (dictionary = this.m_buyResps)[dbId = info.m_db_id] = (OnBuyMallResponce) Delegate.Combine(dictionary[dbId], responce);
+                    (buyResps = this.m_buyResps)[dbId = info.m_db_id] = (OnBuyMallResponce) Delegate.Combine(buyResps[dbId], responce);
                 }
                 else
                 {
@@ -223,10 +223,10 @@ namespace Shop
             this.m_goodsList = list;
             if (this.m_goodsList != null)
             {
-                int num = 0;
-                while (num < this.m_goodsList.Count)
+                int index = 0;
+                while (index < this.m_goodsList.Count)
                 {
-                    MallInfo info = this.m_goodsList[num];
+                    MallInfo info = this.m_goodsList[index];
                     // m_lefttime turns from seconds remaining into an absolute Time.unscaledTime
                     // deadline. For example, unscaledTime 100.7 and lefttime 30 give 130. Zero or
                     // negative values stay as they are.
@@ -234,7 +234,7 @@ namespace Shop
                     {
                         info.m_lefttime = ((int) Time.unscaledTime) + info.m_lefttime;
                     }
-                    num++;
+                    index++;
                 }
                 this.m_goodsList.Sort(this.m_com);
             }
@@ -352,8 +352,8 @@ namespace Shop
             // chained and fire together on the next list.
             if (this.m_callbacks.ContainsKey(type))
             {
-                Dictionary<TMallType, OnGetMallDataCallback> dictionary;
-                (dictionary = this.m_callbacks)[type] = (OnGetMallDataCallback) Delegate.Combine(dictionary[type], callback);
+                Dictionary<TMallType, OnGetMallDataCallback> callbacks;
+                (callbacks = this.m_callbacks)[type] = (OnGetMallDataCallback) Delegate.Combine(callbacks[type], callback);
             }
             else
             {
