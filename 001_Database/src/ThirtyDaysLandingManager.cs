@@ -341,15 +341,15 @@ public class ThirtyDaysLandingManager : Singleton<ThirtyDaysLandingManager>
             List<Goods.ShowItemInfo> infolist = new List<Goods.ShowItemInfo>();
             Goods.ShowItemInfo itemInfo = new Goods.ShowItemInfo();
             int coinid = 0;
-            int num = 0;
+            int rewardNum = 0;
             // Only the first coin row and the first item row of the config are shown. The coin
             // type is mapped to its item id through getCoinItemId.
             if (day.rewardCoin.Length != 0)
             {
                 coinid = (int)day.rewardCoin[0][0];
-                num = (int)day.rewardCoin[0][1];
+                rewardNum = (int)day.rewardCoin[0][1];
                 itemInfo.id = (uint)getCoinItemId(coinid);
-                itemInfo.num = (uint)num;
+                itemInfo.num = (uint)rewardNum;
                 itemInfo.quality = 0;
                 infolist.Add(itemInfo);               
             }
@@ -357,9 +357,9 @@ public class ThirtyDaysLandingManager : Singleton<ThirtyDaysLandingManager>
             {
                 itemInfo = new Goods.ShowItemInfo();
                 coinid = (int)day.rewardItem[0][0];
-                num = (int)day.rewardItem[0][1];
+                rewardNum = (int)day.rewardItem[0][1];
                 itemInfo.id = (uint)coinid;
-                itemInfo.num = (uint)num;
+                itemInfo.num = (uint)rewardNum;
                 itemInfo.quality = 0;
                 infolist.Add(itemInfo);
                 Db.Cfgitem item = Db.Cfgitem.Get(day.rewardItem[0][0]);
@@ -478,7 +478,7 @@ public class ThirtyDaysLandingManager : Singleton<ThirtyDaysLandingManager>
                         else if (Singleton<ThirtyDaysLandingManager>.Instance.m_conditions[i].m_type == (int)SevenDayType.totalPet)
                         {                         
                             int star = seven.args2[0];
-                            int num = seven.args2[1];
+                            int requiredCount = seven.args2[1];
                             int total = 0;
                             for (int j = 0; j < MountAndPet.MAndPManager.Instance.MAPetList.Count; ++j)
                             {
