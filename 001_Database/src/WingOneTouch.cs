@@ -73,11 +73,11 @@ public class WingOneTouch : UIScene
 		UIEventListener.Get(base.rootTransform.Find("Anchor/Offset/numberInfo/MinusButton").gameObject).onPress += new UIEventListener.BoolDelegate(this.OnClickAddOrMinus);
 		UIEventListener.Get(base.rootTransform.Find("Anchor/Offset/numberInfo/MaxButton").gameObject).onClick += new UIEventListener.VoidDelegate(this.OnMax);
 		UIEventListener.Get(base.rootTransform.Find("Anchor/Offset/numberInfo/Num/Bg").gameObject).onDrag += new UIEventListener.VectorDelegate(this.OnDragNum);
-		Transform transform = base.rootTransform.Find("Anchor/Offset/BindFlag");
-		this.m_bindFlag = transform.Find("select");
+		Transform bindToggle = base.rootTransform.Find("Anchor/Offset/BindFlag");
+		this.m_bindFlag = bindToggle.Find("select");
 		// The bind filter starts on, and the toggle's visibility is the state.
 		this.m_bindFlag.gameObject.SetActive(true);
-		UIEventListener.Get(transform.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnToggle);
+		UIEventListener.Get(bindToggle.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnToggle);
 		UIEventListener.Get(base.rootTransform.Find("Anchor/Offset/Use").gameObject).onClick += new UIEventListener.VoidDelegate(this.OnUse);
 		this.m_number = base.rootTransform.Find("Anchor/Offset/numberInfo/Num").GetComponent<UILabel>();
 		this.m_itemName = base.rootTransform.Find("Anchor/Offset/Item/Label").GetComponent<UILabel>();
