@@ -238,14 +238,14 @@ public class BikeRacePanel : UIScene
 		// this point.
 		if (this.playerTran != null && this.arrowObjTmp != null && this.playerTran.parent.Find("arrow") == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.arrowObjTmp);
-			gameObject.SetActive(true);
-			gameObject.transform.name = "arrow";
-			gameObject.transform.parent = this.playerTran.parent;
-			gameObject.transform.localPosition = new Vector3(this.playerTran.localPosition.x, this.playerTran.localPosition.y + 8f, this.playerTran.localPosition.z - 10f);
-			gameObject.transform.localScale = Vector3.one * 3f;
-			gameObject.transform.localRotation = Quaternion.Euler(new Vector3(-20f, 0f, 0f));
-			this.arrowTran = gameObject.transform;
+			GameObject arrow = UnityEngine.Object.Instantiate<GameObject>(this.arrowObjTmp);
+			arrow.SetActive(true);
+			arrow.transform.name = "arrow";
+			arrow.transform.parent = this.playerTran.parent;
+			arrow.transform.localPosition = new Vector3(this.playerTran.localPosition.x, this.playerTran.localPosition.y + 8f, this.playerTran.localPosition.z - 10f);
+			arrow.transform.localScale = Vector3.one * 3f;
+			arrow.transform.localRotation = Quaternion.Euler(new Vector3(-20f, 0f, 0f));
+			this.arrowTran = arrow.transform;
 			if (this.arrowObjTmp != null)
 			{
 				// Once the arrow has been instantiated, the pooled template is handed back to the
@@ -394,7 +394,7 @@ public class BikeRacePanel : UIScene
 
 	public void UpdateRank()
 	{
-		int num = 1;
+		int rank = 1;
 		if (BikeRaceManager.Instance.rankInfo == null)
 		{
 			return;
@@ -406,8 +406,8 @@ public class BikeRacePanel : UIScene
 		}
 		List<RaceTeamEx> rankInfo = BikeRaceManager.Instance.rankInfo;
 		RaceTeamEx raceTeamEx = null;
-		UnityEngine.Transform transform = null;
-		string text = "";
+		UnityEngine.Transform row = null;
+		string rowName = "";
 		for (int i = 1; i <= rankInfo.Count; i++)
 		{
 			raceTeamEx = rankInfo[i - 1];
@@ -421,17 +421,17 @@ public class BikeRacePanel : UIScene
 					// 2 member 0 becomes "20", so existing rows are found by name and reused on
 					// each refresh instead of being recreated. With ten or more members the names
 					// of different teams could coincide.
-					text = num.ToString() + j;
-					transform = this.infoGrid.transform.Find(text);
-					if (transform == null)
+					rowName = rank.ToString() + j;
+					row = this.infoGrid.transform.Find(rowName);
+					if (row == null)
 					{
-						transform = NGUITools.AddChild(this.infoGrid.gameObject, this.infoTmp).transform;
-						transform.name = text;
+						row = NGUITools.AddChild(this.infoGrid.gameObject, this.infoTmp).transform;
+						row.name = rowName;
 					}
-					transform.gameObject.SetActive(true);
-					transform.Find("rank").GetComponent<UILabel>().text = num.ToString();
-					transform.Find("name").GetComponent<UILabel>().text = raceTeamEx.m_base.m_members[j].m_name;
-					transform.Find("process").GetComponent<UILabel>().text = ((raceTeamEx.m_sort.m_laps != this.tottalLap) ? string.Concat(new object[]
+					row.gameObject.SetActive(true);
+					row.Find("rank").GetComponent<UILabel>().text = rank.ToString();
+					row.Find("name").GetComponent<UILabel>().text = raceTeamEx.m_base.m_members[j].m_name;
+					row.Find("process").GetComponent<UILabel>().text = ((raceTeamEx.m_sort.m_laps != this.tottalLap) ? string.Concat(new object[]
 					{
 						raceTeamEx.m_sort.m_laps,
 						"/",
@@ -446,18 +446,18 @@ public class BikeRacePanel : UIScene
 							"/",
 							this.tottalLap
 						}) : this.arriveStr);
-						this.infoMyRank.text = num.ToString();
+						this.infoMyRank.text = rank.ToString();
 					}
 				}
 				// Hides the row just past this team's last member, e.g. "23" for a three-member
 				// team, so a row left from an earlier, larger roster is not shown.
-				text = num + raceTeamEx.m_base.m_members.Count.ToString();
-				transform = this.infoGrid.transform.Find(text);
-				if (transform != null)
+				rowName = rank + raceTeamEx.m_base.m_members.Count.ToString();
+				row = this.infoGrid.transform.Find(rowName);
+				if (row != null)
 				{
-					transform.gameObject.SetActive(false);
+					row.gameObject.SetActive(false);
 				}
-				num++;
+				rank++;
 			}
 		}
 		this.infoGrid.Reposition();
@@ -511,7 +511,7 @@ public class BikeRacePanel : UIScene
 		}
 		List<RaceTeamEx> rankInfo = BikeRaceManager.Instance.rankInfo;
 		RaceTeamEx raceTeamEx = null;
-		UnityEngine.Transform transform = null;
+		UnityEngine.Transform row = null;
 		CrossRoleBase crossRoleBase = null;
 		for (int i = 1; i <= rankInfo.Count; i++)
 		{
@@ -521,15 +521,15 @@ public class BikeRacePanel : UIScene
 				crossRoleBase = raceTeamEx.m_base.m_members[j];
 				// Rows are added with AddChild and are not reused, so every call appends a full
 				// set of rows to the results grid.
-				transform = NGUITools.AddChild(this.resultRankGrid.gameObject, this.resultRankTmp).transform;
-				transform.gameObject.SetActive(true);
+				row = NGUITools.AddChild(this.resultRankGrid.gameObject, this.resultRankTmp).transform;
+				row.gameObject.SetActive(true);
 				// The member's role ID is stored on the row's listener so OnPicDownloadHandler can
 				// match a downloaded portrait back to its row.
-				UIEventListener.Get(transform.gameObject).parameter = crossRoleBase.m_id;
-				UISprite rankIcon = transform.Find("icon").GetComponent<UISprite>();
-				GameObject rankObj = transform.Find("rank").gameObject;
-				UILabel rankLabel = transform.Find("rank/value").GetComponent<UILabel>();
-				transform.Find("noRank").gameObject.SetActive(raceTeamEx.m_giveUpID != 0uL);
+				UIEventListener.Get(row.gameObject).parameter = crossRoleBase.m_id;
+				UISprite rankIcon = row.Find("icon").GetComponent<UISprite>();
+				GameObject rankObj = row.Find("rank").gameObject;
+				UILabel rankLabel = row.Find("rank/value").GetComponent<UILabel>();
+				row.Find("noRank").gameObject.SetActive(raceTeamEx.m_giveUpID != 0uL);
 				// Only the top three ranks use a medal sprite ("Rank_0_0" to "Rank_0_2"); from
 				// rank 4 on, the numeric label is shown instead. A team that gave up shows neither
 				// and gets the no-rank marker.
@@ -537,10 +537,10 @@ public class BikeRacePanel : UIScene
 				rankObj.SetActive(raceTeamEx.m_giveUpID == 0uL && i > 3);
 				rankIcon.spriteName = "Rank_0_" + (i - 1);
 				rankLabel.text = i.ToString();
-				transform.Find("name").GetComponent<UILabel>().text = crossRoleBase.m_name;
+				row.Find("name").GetComponent<UILabel>().text = crossRoleBase.m_name;
 				if (raceTeamEx.m_giveUpID > 0uL)
 				{
-					transform.Find("time").GetComponent<UILabel>().text = this.noCompleteStr;
+					row.Find("time").GetComponent<UILabel>().text = this.noCompleteStr;
 				}
 				else
 				{
@@ -550,9 +550,9 @@ public class BikeRacePanel : UIScene
 					// The subtraction is unsigned, so it assumes the finish time is not earlier
 					// than the begin time.
 					int time = (int)((raceTeamEx.m_sort.m_time - msg.m_timeBegin * 1000uL) / 1000uL);
-					transform.Find("time").GetComponent<UILabel>().text = ((raceTeamEx.m_sort.m_laps < this.tottalLap) ? this.noCompleteStr : this.GetTimeFormat2(time, false));
+					row.Find("time").GetComponent<UILabel>().text = ((raceTeamEx.m_sort.m_laps < this.tottalLap) ? this.noCompleteStr : this.GetTimeFormat2(time, false));
 				}
-				this.InitHead((int)crossRoleBase.m_race, (int)crossRoleBase.m_sex, (int)crossRoleBase.m_career, (int)crossRoleBase.m_head, crossRoleBase.m_id, transform.Find("Head/Sprite").GetComponent<UISprite>(), transform.Find("Head/HeadTexture").GetComponent<UITexture>());
+				this.InitHead((int)crossRoleBase.m_race, (int)crossRoleBase.m_sex, (int)crossRoleBase.m_career, (int)crossRoleBase.m_head, crossRoleBase.m_id, row.Find("Head/Sprite").GetComponent<UISprite>(), row.Find("Head/HeadTexture").GetComponent<UITexture>());
 				if (crossRoleBase.m_id == this.mRoleID)
 				{
 					this.resultMyName.text = crossRoleBase.m_name;
@@ -787,32 +787,32 @@ public class BikeRacePanel : UIScene
 
 	private void OnPicDownloadHandler(ulong id)
 	{
-		UnityEngine.Transform transform = null;
+		UnityEngine.Transform row = null;
 		for (int i = 0; i < this.resultRankGrid.transform.childCount; i++)
 		{
-			transform = this.resultRankGrid.transform.GetChild(i);
-			if (!(transform == null))
+			row = this.resultRankGrid.transform.GetChild(i);
+			if (!(row == null))
 			{
 				// Reads back the role ID stored on the row in UpdateResultInfo. Only the first
 				// matching row is updated, then the loop stops.
-				ulong num = (ulong)UIEventListener.Get(transform.gameObject).parameter;
-				if (id == num)
+				ulong roleId = (ulong)UIEventListener.Get(row.gameObject).parameter;
+				if (id == roleId)
 				{
 					Texture2D roleHeadPic = RoleHeadPicManager.Instance.GetRoleHeadPic(id, true, true);
-					UITexture component = transform.Find("Head/HeadTexture").GetComponent<UITexture>();
-					GameObject gameObject = transform.FindChild("Head/Sprite").gameObject;
-					if (roleHeadPic != null && component != null)
+					UITexture headTexture = row.Find("Head/HeadTexture").GetComponent<UITexture>();
+					GameObject headIcon = row.FindChild("Head/Sprite").gameObject;
+					if (roleHeadPic != null && headTexture != null)
 					{
-						gameObject.SetActive(false);
-						component.gameObject.SetActive(true);
-						component.mainTexture = roleHeadPic;
+						headIcon.SetActive(false);
+						headTexture.gameObject.SetActive(true);
+						headTexture.mainTexture = roleHeadPic;
 					}
 					else
 					{
-						// This branch also runs when component is null, in which case the next
+						// This branch also runs when headTexture is null, in which case the next
 						// line would throw.
-						gameObject.SetActive(true);
-						component.gameObject.SetActive(false);
+						headIcon.SetActive(true);
+						headTexture.gameObject.SetActive(false);
 					}
 					break;
 				}
