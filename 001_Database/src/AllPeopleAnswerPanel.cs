@@ -194,10 +194,10 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		this.m_cfgGlobalTiem = Cfgglobalsetup.GetFloatArray_2d("allplayerquestion_ratio");
 		this.m_cfgGlobalAward = Cfgglobalsetup.GetIntArray_2d("allplayerquestion_reward");
 		this.m_localPlayer = WorldState.activeScene.GetLocalPlayer();
-		Transform transform = this.m_panelOffset.FindChild("top/bg/bg3").transform;
-		if (null != transform)
+		Transform scrollBg = this.m_panelOffset.FindChild("top/bg/bg3").transform;
+		if (null != scrollBg)
 		{
-			this.m_dragScrollView = transform.GetComponent<UIDragScrollView>();
+			this.m_dragScrollView = scrollBg.GetComponent<UIDragScrollView>();
 			UIScrollView scrollView = this.m_dragScrollView.scrollView;
 			scrollView.onMomentumMove = (UIScrollView.OnDragNotification)Delegate.Combine(scrollView.onMomentumMove, new UIScrollView.OnDragNotification(this.OnDrag));
 		}
@@ -337,28 +337,28 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		this.m_input.value = "";
 	}
 
-	private void CheckMsg(string text, bool isVoice)
+	private void CheckMsg(string answer, bool isVoice)
 	{
-		bool flag = false;
+		bool isRight = false;
 		this.m_cfgQuestion = Cfgallplayerquestion.Get((int)Singleton<PeopleAnswerManager>.Instance.m_questionID);
 		if (this.m_cfgQuestion != null)
 		{
-			if ((!string.IsNullOrEmpty(this.m_cfgQuestion.answer1) && text.Contains(this.m_cfgQuestion.answer1)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer2) && text.Contains(this.m_cfgQuestion.answer2)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer3) && text.Contains(this.m_cfgQuestion.answer3)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer4) && text.Contains(this.m_cfgQuestion.answer4)))
+			if ((!string.IsNullOrEmpty(this.m_cfgQuestion.answer1) && answer.Contains(this.m_cfgQuestion.answer1)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer2) && answer.Contains(this.m_cfgQuestion.answer2)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer3) && answer.Contains(this.m_cfgQuestion.answer3)) || (!string.IsNullOrEmpty(this.m_cfgQuestion.answer4) && answer.Contains(this.m_cfgQuestion.answer4)))
 			{
-				flag = true;
+				isRight = true;
 			}
 		}
 		else
 		{
-			flag = false;
+			isRight = false;
 		}
 		U2GS_PlayerAnswer u2GS_PlayerAnswer = new U2GS_PlayerAnswer();
-		u2GS_PlayerAnswer.m_answers = text;
-		u2GS_PlayerAnswer.m_isright = flag;
+		u2GS_PlayerAnswer.m_answers = answer;
+		u2GS_PlayerAnswer.m_isright = isRight;
 		u2GS_PlayerAnswer.m_isVoice = isVoice;
 		u2GS_PlayerAnswer.m_questionID = Singleton<PeopleAnswerManager>.Instance.m_questionID;
 		Networker.Instance.SendMessage(u2GS_PlayerAnswer);
-		AllPeopleAnswerPanel.Log("发给本地服务器的数据！" + text);
+		AllPeopleAnswerPanel.Log("发给本地服务器的数据！" + answer);
 	}
 
 	private void OnDrag()
@@ -398,19 +398,19 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		}
 		else
 		{
-			string[] array = mark.Split(new char[]
+			string[] parts = mark.Split(new char[]
 			{
 				'/'
 			}, StringSplitOptions.RemoveEmptyEntries);
-			if (array == null)
+			if (parts == null)
 			{
 				return;
 			}
-			if (array.Length != 2)
+			if (parts.Length != 2)
 			{
 				return;
 			}
-			string a = array[1];
+			string a = parts[1];
 			if (a == "true")
 			{
 				VoicePlugin.Interface.StartSpeak_ChatChannel(Singleton<PeopleAnswerManager>.Instance.m_roomID.ToString());
@@ -479,12 +479,12 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 
 	private void PauseSound(bool pause)
 	{
-		bool flag = false;
+		bool soundOn = false;
 		if (pause)
 		{
-			flag = Singleton<GameSettingData>.Instance.GetSoundSwitchData();
+			soundOn = Singleton<GameSettingData>.Instance.GetSoundSwitchData();
 		}
-		int play = (pause ? 0 : (flag ? 1 : 0));
+		int play = (pause ? 0 : (soundOn ? 1 : 0));
 		Singleton<GameSettingData>.Instance.SetSoundPlay(play);
 		if (pause)
 		{
@@ -531,13 +531,13 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		}
 		for (int j = 0; j < list.Count; j++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.m_rewardListGrid.gameObject, this.m_rewardTmp);
-			gameObject.gameObject.SetActive(true);
-			UILabel rankLabel = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
-			UISprite rankSprite = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
-			UILabel nameLabel = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
-			UILabel scoreLabel = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
-			UILabel itemLabel = gameObject.transform.FindChild("Item").GetComponent<UILabel>();
+			GameObject rewardItem = NGUITools.AddChild(this.m_rewardListGrid.gameObject, this.m_rewardTmp);
+			rewardItem.gameObject.SetActive(true);
+			UILabel rankLabel = rewardItem.transform.FindChild("Rank").GetComponent<UILabel>();
+			UISprite rankSprite = rewardItem.transform.FindChild("RankSprite").GetComponent<UISprite>();
+			UILabel nameLabel = rewardItem.transform.FindChild("Name").GetComponent<UILabel>();
+			UILabel scoreLabel = rewardItem.transform.FindChild("Score").GetComponent<UILabel>();
+			UILabel itemLabel = rewardItem.transform.FindChild("Item").GetComponent<UILabel>();
 			nameLabel.text = list[j].m_name.ToString();
 			scoreLabel.text = list[j].m_value.ToString();
 			if (j < 3)
@@ -651,26 +651,26 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 			voiceAnswer.isRead = true;
 			answer.isRead = true;
 		}
-		Transform transform = null;
+		Transform talkItem = null;
 		int height = this.m_talkGrid.gameObject.GetComponent<UIWidget>().height;
 		int width = this.m_talkGrid.gameObject.GetComponent<UIWidget>().width;
 		bool isme = answer.m_answer.m_roleID == this.m_localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
 		if (isme)
 		{
-			transform = NGUITools.AddChild(this.m_talkGrid.gameObject, this.m_meTmp).transform;
+			talkItem = NGUITools.AddChild(this.m_talkGrid.gameObject, this.m_meTmp).transform;
 		}
 		else
 		{
-			transform = NGUITools.AddChild(this.m_talkGrid.gameObject, this.m_otherTmp).transform;
+			talkItem = NGUITools.AddChild(this.m_talkGrid.gameObject, this.m_otherTmp).transform;
 		}
-		PlayerCareer.SetHeadIcon(answer.m_answer.m_race, answer.m_answer.m_sex, (int)answer.m_answer.m_career, answer.m_answer.m_head, transform.Find("headIcon").GetComponent<UISprite>());
-		transform.Find("lv").GetComponent<UILabel>().text = answer.m_answer.m_level.ToString();
-		UILabel chatLabel = transform.Find("chat").GetComponent<UILabel>();
-		GameObject awardObj = transform.Find("Award").gameObject;
-		UILabel nameLabel = transform.Find("name").GetComponent<UILabel>();
-		GameObject headBgObj = transform.Find("headBg").gameObject;
-		UILabel timeLabel = transform.Find("time").GetComponent<UILabel>();
-		GameObject voiceObj = transform.Find("Voice").gameObject;
+		PlayerCareer.SetHeadIcon(answer.m_answer.m_race, answer.m_answer.m_sex, (int)answer.m_answer.m_career, answer.m_answer.m_head, talkItem.Find("headIcon").GetComponent<UISprite>());
+		talkItem.Find("lv").GetComponent<UILabel>().text = answer.m_answer.m_level.ToString();
+		UILabel chatLabel = talkItem.Find("chat").GetComponent<UILabel>();
+		GameObject awardObj = talkItem.Find("Award").gameObject;
+		UILabel nameLabel = talkItem.Find("name").GetComponent<UILabel>();
+		GameObject headBgObj = talkItem.Find("headBg").gameObject;
+		UILabel timeLabel = talkItem.Find("time").GetComponent<UILabel>();
+		GameObject voiceObj = talkItem.Find("Voice").gameObject;
 		UIEventListener.Get(headBgObj).onClick += delegate(GameObject go)
 		{
 			if (isme)
@@ -698,34 +698,34 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		awardObj.SetActive(answer.m_answer.m_isright);
 		if (answer.m_answer.m_isright)
 		{
-			UILabel answerRankLabel = transform.Find("Award/Answer").GetComponent<UILabel>();
-			UILabel awardLabel = transform.Find("Award/Award").GetComponent<UILabel>();
-			UISprite answerBg = transform.Find("Award/AnswerBg").GetComponent<UISprite>();
+			UILabel answerRankLabel = talkItem.Find("Award/Answer").GetComponent<UILabel>();
+			UILabel awardLabel = talkItem.Find("Award/Award").GetComponent<UILabel>();
+			UISprite answerBg = talkItem.Find("Award/AnswerBg").GetComponent<UISprite>();
 			answerRankLabel.text = string.Format(TextManager.GetText_S(TextDef.common_Arena_RankShow), answer.m_answer.m_isFirstAnser);
-			float num = 0f;
+			float rewardRatio = 0f;
 			if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[0][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[0][1])
 			{
-				num = this.m_cfgGlobalTiem[0][2];
+				rewardRatio = this.m_cfgGlobalTiem[0][2];
 				answerBg.spriteName = "Bg_Answer_0";
 			}
 			else if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[1][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[1][1])
 			{
-				num = this.m_cfgGlobalTiem[1][2];
+				rewardRatio = this.m_cfgGlobalTiem[1][2];
 				answerBg.spriteName = "Bg_Answer_1";
 			}
 			else if (answer.m_answer.m_isFirstAnser >= this.m_cfgGlobalTiem[2][0] && answer.m_answer.m_isFirstAnser < this.m_cfgGlobalTiem[2][1])
 			{
-				num = this.m_cfgGlobalTiem[2][2];
+				rewardRatio = this.m_cfgGlobalTiem[2][2];
 				answerBg.spriteName = "Bg_Answer_2";
 			}
 			Cfgallplayerquestion cfgallplayerquestion = Cfgallplayerquestion.Get((int)Singleton<PeopleAnswerManager>.Instance.m_questionID);
-			awardLabel.text = string.Format("{0}倍:{1}", num, cfgallplayerquestion.reward_client[0][1] * num);
+			awardLabel.text = string.Format("{0}倍:{1}", rewardRatio, cfgallplayerquestion.reward_client[0][1] * rewardRatio);
 		}
 		if (isme && answer.m_answer.m_isright)
 		{
 			this.m_questionSpr.gameObject.SetActive(true);
 		}
-		NewFriendChatPanel.ChatInfoTrans chatInfoTrans = new NewFriendChatPanel.ChatInfoTrans(answer.m_answer.m_roleID, transform);
+		NewFriendChatPanel.ChatInfoTrans chatInfoTrans = new NewFriendChatPanel.ChatInfoTrans(answer.m_answer.m_roleID, talkItem);
 		if (!this.m_addFriendsList.Contains(chatInfoTrans))
 		{
 			this.m_addFriendsList.Add(chatInfoTrans);
@@ -740,8 +740,8 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		for (int i = 0; i < this.m_addFriendsList.Count; i++)
 		{
 			NewFriendChatPanel.ChatInfoTrans chatTrans = this.m_addFriendsList[i];
-			bool flag = chatTrans.sendId == this.m_localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
-			chatTrans.trans.localPosition = new Vector3(((!flag) ? -((float)width) : ((float)width)) / 2f, (float)(-i * 120), 0f);
+			bool sentByMe = chatTrans.sendId == this.m_localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
+			chatTrans.trans.localPosition = new Vector3(((!sentByMe) ? -((float)width) : ((float)width)) / 2f, (float)(-i * 120), 0f);
 		}
 		this.m_needUpdateScroll = true;
 		base.StartCoroutine(this.SetScrollAmount(this.m_dragScrollView.scrollView));
@@ -807,21 +807,21 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 		this.m_rankTransList.Clear();
 		for (int j = 0; j < list.Count; j++)
 		{
-			GameObject gameObject;
+			GameObject rankItem;
 			if (list[j].m_name == this.m_localPlayer.props.GetBaseProp<string>(RolebaseAttribute.Name))
 			{
-				gameObject = NGUITools.AddChild(this.m_rankGrid.gameObject, this.m_rankmyTmp);
+				rankItem = NGUITools.AddChild(this.m_rankGrid.gameObject, this.m_rankmyTmp);
 			}
 			else
 			{
-				gameObject = NGUITools.AddChild(this.m_rankGrid.gameObject, this.m_rankTmp);
+				rankItem = NGUITools.AddChild(this.m_rankGrid.gameObject, this.m_rankTmp);
 			}
-			gameObject.gameObject.SetActive(true);
-			this.m_rankTransList.Add(gameObject);
-			UILabel rankLabel = gameObject.transform.FindChild("Rank").GetComponent<UILabel>();
-			UISprite rankSprite = gameObject.transform.FindChild("RankSprite").GetComponent<UISprite>();
-			UILabel nameLabel = gameObject.transform.FindChild("Name").GetComponent<UILabel>();
-			UILabel scoreLabel = gameObject.transform.FindChild("Score").GetComponent<UILabel>();
+			rankItem.gameObject.SetActive(true);
+			this.m_rankTransList.Add(rankItem);
+			UILabel rankLabel = rankItem.transform.FindChild("Rank").GetComponent<UILabel>();
+			UISprite rankSprite = rankItem.transform.FindChild("RankSprite").GetComponent<UISprite>();
+			UILabel nameLabel = rankItem.transform.FindChild("Name").GetComponent<UILabel>();
+			UILabel scoreLabel = rankItem.transform.FindChild("Score").GetComponent<UILabel>();
 			if (j < 3)
 			{
 				rankSprite.gameObject.SetActive(true);
@@ -836,7 +836,7 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 			}
 			nameLabel.text = list[j].m_name.ToString();
 			scoreLabel.text = list[j].m_value.ToString();
-			gameObject.transform.localPosition = new Vector3(0f, (float)(-70 * j), 0f);
+			rankItem.transform.localPosition = new Vector3(0f, (float)(-70 * j), 0f);
 		}
 	}
 
@@ -888,10 +888,10 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 					this.m_dynaUsedTextures.Add(texture2D);
 					if (trans != null)
 					{
-						UITexture component = trans.GetComponent<UITexture>();
-						if (component != null)
+						UITexture uiTexture = trans.GetComponent<UITexture>();
+						if (uiTexture != null)
 						{
-							component.mainTexture = texture2D;
+							uiTexture.mainTexture = texture2D;
 						}
 					}
 				}
@@ -916,18 +916,18 @@ public class AllPeopleAnswerPanel : MaximizeBasePanel
 						continue;
 					}
 					Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(this.m_addFriendsList[i].sendId, true, true);
-					UITexture component = this.m_addFriendsList[i].trans.FindChild("HeadTexture").GetComponent<UITexture>();
-					GameObject gameObject = this.m_addFriendsList[i].trans.FindChild("headIcon").gameObject;
-					if (roleHeadPic != null && component != null)
+					UITexture headTexture = this.m_addFriendsList[i].trans.FindChild("HeadTexture").GetComponent<UITexture>();
+					GameObject headIcon = this.m_addFriendsList[i].trans.FindChild("headIcon").gameObject;
+					if (roleHeadPic != null && headTexture != null)
 					{
-						gameObject.SetActive(false);
-						component.gameObject.SetActive(true);
-						component.mainTexture = roleHeadPic;
+						headIcon.SetActive(false);
+						headTexture.gameObject.SetActive(true);
+						headTexture.mainTexture = roleHeadPic;
 					}
 					else
 					{
-						gameObject.SetActive(true);
-						component.gameObject.SetActive(false);
+						headIcon.SetActive(true);
+						headTexture.gameObject.SetActive(false);
 					}
 				}
 			}
