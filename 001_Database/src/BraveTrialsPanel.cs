@@ -136,7 +136,7 @@ public class BraveTrialsPanel : MaximizeBasePanel
             for (int i = 0; i < cfg.arrFirstkillaward.Length; i++)
             {
                 int itemid = cfg.arrFirstkillaward[i].m_id;
-                int num = cfg.arrFirstkillaward[i].m_num;
+                int count = cfg.arrFirstkillaward[i].m_num;
                 GoodGrid good = null;
                 Cfgitem ia = null;
                 Cfgequipment ie = null;
@@ -152,9 +152,9 @@ public class BraveTrialsPanel : MaximizeBasePanel
                     ie = Database.Cfgequipment.GetFromDict(itemid);
                 }
                 if (isItem)
-                    good = GoodGrid.Create(ia, num);
+                    good = GoodGrid.Create(ia, count);
                 else
-                    good = GoodGrid.Create(ie, num);
+                    good = GoodGrid.Create(ie, count);
 
                 // These depths (109 to 120) keep the icons above the popup's own widgets. The
                 // in-panel rewards in CreateReward use 9 to 10.
@@ -365,7 +365,7 @@ public class BraveTrialsPanel : MaximizeBasePanel
 		PreviewModel();
     }
     int curawardid = 0;
-    GameObject CreateReward(int itemid, int num)
+    GameObject CreateReward(int itemid, int count)
     {
         GoodGrid good = null;
         Cfgitem ia = null; Cfgequipment ie = null;
@@ -379,9 +379,9 @@ public class BraveTrialsPanel : MaximizeBasePanel
             ie = Cfgequipment.GetFromDict(itemid);
         }
         if (isItem)
-            good = GoodGrid.Create(ia, num);
+            good = GoodGrid.Create(ia, count);
         else
-            good = GoodGrid.Create(ie, num);
+            good = GoodGrid.Create(ie, count);
 
         good.transform.Find("Icon").GetComponent<UISprite>().depth = 10;
         good.transform.Find("BG").GetComponent<UISprite>().depth = 9;
