@@ -216,17 +216,17 @@ public class BuildRoomPanel : UIScene
 		this.m_moveBtnRight = this._rootTransform.FindChild("Anchor/BottomLeft/ControlPanel/RBtn");
 		this.m_moveBtnTop = this._rootTransform.FindChild("Anchor/BottomLeft/ControlPanel/TBtn");
 		this.m_moveBtnDown = this._rootTransform.FindChild("Anchor/BottomLeft/ControlPanel/BBtn");
-		Transform transform = this._rootTransform.FindChild("Anchor/BottomRight/FurnPanel");
-		this.m_Allbtn = transform.FindChild("BuildClass/ClassBtn");
-		this.m_ALlClassClone = transform.FindChild("BuildClass/ClassPanel/Clone");
-		this.m_AllClassPanel = transform.FindChild("BuildClass/ClassPanel/Panel").GetComponent<UIPanel>();
-		this.m_AllClassTrans = transform.FindChild("BuildClass/ClassPanel");
-		this.m_ClassClone = transform.FindChild("Class/ClassClone");
-		this.m_ClassPanel = transform.FindChild("Class/ClassPanel").GetComponent<UIPanel>();
-		this.m_FurClone = transform.FindChild("Class/FurClone");
-		this.m_ClassRightBtn = transform.FindChild("Class/RightBtn");
-		this.m_ClassLeftBtn = transform.FindChild("Class/LeftBtn");
-		this.m_FurPanel = transform.FindChild("Class/FurnPanel").GetComponent<UIPanel>();
+		Transform furnPanel = this._rootTransform.FindChild("Anchor/BottomRight/FurnPanel");
+		this.m_Allbtn = furnPanel.FindChild("BuildClass/ClassBtn");
+		this.m_ALlClassClone = furnPanel.FindChild("BuildClass/ClassPanel/Clone");
+		this.m_AllClassPanel = furnPanel.FindChild("BuildClass/ClassPanel/Panel").GetComponent<UIPanel>();
+		this.m_AllClassTrans = furnPanel.FindChild("BuildClass/ClassPanel");
+		this.m_ClassClone = furnPanel.FindChild("Class/ClassClone");
+		this.m_ClassPanel = furnPanel.FindChild("Class/ClassPanel").GetComponent<UIPanel>();
+		this.m_FurClone = furnPanel.FindChild("Class/FurClone");
+		this.m_ClassRightBtn = furnPanel.FindChild("Class/RightBtn");
+		this.m_ClassLeftBtn = furnPanel.FindChild("Class/LeftBtn");
+		this.m_FurPanel = furnPanel.FindChild("Class/FurnPanel").GetComponent<UIPanel>();
 		this.m_FurInfoPanel = this._rootTransform.FindChild("Anchor/BottomRight/InfoPanel");
 		this.m_EidtorPanel = this._rootTransform.FindChild("Anchor/BottomRight/EditorPanel");
 		this.m_SureBtn = this.m_EidtorPanel.FindChild("1");
@@ -420,27 +420,27 @@ public class BuildRoomPanel : UIScene
 	/// </summary>
 	private void UptateAllClassPanel()
 	{
-		int num = 0;
+		int reusedCount = 0;
 		// 2 is the number of TitleClass values.
 		for (int i = 0; i < 2; i++)
 		{
 			if (i != (int)this.m_CurtileClass)
 			{
-				Transform transform = null;
-				if (num < this.m_AllClassPanel.transform.childCount)
+				Transform classItem = null;
+				if (reusedCount < this.m_AllClassPanel.transform.childCount)
 				{
-					transform = this.m_AllClassPanel.transform.GetChild(num);
-					num++;
+					classItem = this.m_AllClassPanel.transform.GetChild(reusedCount);
+					reusedCount++;
 				}
 				else
 				{
-					transform = NGUITools.AddChild(this.m_AllClassPanel.gameObject, this.m_ALlClassClone.gameObject).transform;
+					classItem = NGUITools.AddChild(this.m_AllClassPanel.gameObject, this.m_ALlClassClone.gameObject).transform;
 				}
-				string text = "";
-				this.m_TitleStringDic.TryGetValue((BuildRoomPanel.TitleClass)i, out text);
-				transform.GetComponent<UILabel>().text = text;
-				UIEventListener.Get(transform.gameObject).parameter = i;
-				UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickCheckClass);
+				string className = "";
+				this.m_TitleStringDic.TryGetValue((BuildRoomPanel.TitleClass)i, out className);
+				classItem.GetComponent<UILabel>().text = className;
+				UIEventListener.Get(classItem.gameObject).parameter = i;
+				UIEventListener.Get(classItem.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickCheckClass);
 			}
 		}
 	}
@@ -474,34 +474,34 @@ public class BuildRoomPanel : UIScene
 		{
 			this.m_ClassPanel.transform.GetChild(j).gameObject.SetActive(false);
 		}
-		GameObject gameObject = null;
-		foreach (KeyValuePair<int, List<int>> current in this.m_FurnitureClassDic)
+		GameObject firstTab = null;
+		foreach (KeyValuePair<int, List<int>> subTypeEntry in this.m_FurnitureClassDic)
 		{
-			Transform transform = null;
-			transform = this.m_ClassPanel.transform.FindChild(current.Key.ToString());
-			if (transform == null)
+			Transform classTab = null;
+			classTab = this.m_ClassPanel.transform.FindChild(subTypeEntry.Key.ToString());
+			if (classTab == null)
 			{
-				transform = NGUITools.AddChild(this.m_ClassPanel.gameObject, this.m_ClassClone.gameObject).transform;
+				classTab = NGUITools.AddChild(this.m_ClassPanel.gameObject, this.m_ClassClone.gameObject).transform;
 			}
-			transform.gameObject.SetActive(true);
-			string arg = "furniture_type_" + current.Key;
-			transform.name = current.Key.ToString();
+			classTab.gameObject.SetActive(true);
+			string arg = "furniture_type_" + subTypeEntry.Key;
+			classTab.name = subTypeEntry.Key.ToString();
 			// The label key is built as "furniture_type_" plus the sub type. Enum.Parse throws if
 			// TextDef has no such member, so each listed sub type needs a matching entry.
-			transform.transform.FindChild("Label").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)Enum.Parse(typeof(TextDef), arg));
-			transform.transform.FindChild("Clone/Label").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)Enum.Parse(typeof(TextDef), arg));
-			transform.GetComponent<UIToggle>().value = false;
-			UIEventListener.Get(transform.gameObject).parameter = current.Key;
-			UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickFurClass);
-			if (gameObject == null)
+			classTab.transform.FindChild("Label").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)Enum.Parse(typeof(TextDef), arg));
+			classTab.transform.FindChild("Clone/Label").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)Enum.Parse(typeof(TextDef), arg));
+			classTab.GetComponent<UIToggle>().value = false;
+			UIEventListener.Get(classTab.gameObject).parameter = subTypeEntry.Key;
+			UIEventListener.Get(classTab.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickFurClass);
+			if (firstTab == null)
 			{
-				gameObject = transform.gameObject;
+				firstTab = classTab.gameObject;
 			}
 		}
-		if (gameObject != null)
+		if (firstTab != null)
 		{
-			this.OnClickFurClass(gameObject);
-			gameObject.transform.GetComponent<UIToggle>().SetValue(true);
+			this.OnClickFurClass(firstTab);
+			firstTab.transform.GetComponent<UIToggle>().SetValue(true);
 		}
 		else
 		{
@@ -537,17 +537,17 @@ public class BuildRoomPanel : UIScene
 		for (int k = 0; k < furnitureIds.Count; k++)
 		{
 			Cfgitem cfgitem = Cfgitem.Get(furnitureIds[k]);
-			Transform transform = null;
-			transform = this.m_FurPanel.transform.FindChild(furnitureIds[k].ToString());
-			if (transform == null)
+			Transform furItem = null;
+			furItem = this.m_FurPanel.transform.FindChild(furnitureIds[k].ToString());
+			if (furItem == null)
 			{
-				transform = NGUITools.AddChild(this.m_FurPanel.gameObject, this.m_FurClone.gameObject).transform;
-				transform.name = furnitureIds[k].ToString();
+				furItem = NGUITools.AddChild(this.m_FurPanel.gameObject, this.m_FurClone.gameObject).transform;
+				furItem.name = furnitureIds[k].ToString();
 			}
-			transform.gameObject.SetActive(true);
-			UISprite iconSprite = transform.transform.FindChild("Icon").GetComponent<UISprite>();
+			furItem.gameObject.SetActive(true);
+			UISprite iconSprite = furItem.transform.FindChild("Icon").GetComponent<UISprite>();
 			UIResourPath.SetAllIcon(ResourceType.Item, iconSprite, cfgitem.iconPath.ToString());
-			UILabel countLabel = transform.transform.FindChild("Count").GetComponent<UILabel>();
+			UILabel countLabel = furItem.transform.FindChild("Count").GetComponent<UILabel>();
 			int bagCount = BackpackInfoManager.GetItemNum(0, cfgitem.id, false);
 			int usedCount = 0;
 			for (int l = 0; l < this.m_dataManager.m_tmpAddList.Count; l++)
@@ -580,8 +580,8 @@ public class BuildRoomPanel : UIScene
 				countLabel.gameObject.SetActive(true);
 				countLabel.text = (bagCount - usedCount).ToString();
 			}
-			UIEventListener.Get(transform.gameObject).parameter = furnitureIds[k];
-			UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickFur);
+			UIEventListener.Get(furItem.gameObject).parameter = furnitureIds[k];
+			UIEventListener.Get(furItem.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickFur);
 		}
 		if (needUpdate)
 		{
@@ -879,9 +879,9 @@ public class BuildRoomPanel : UIScene
 	{
 		this.m_AllClassTrans.gameObject.SetActive(false);
 		this.m_CurtileClass = (BuildRoomPanel.TitleClass)((int)UIEventListener.Get(go).parameter);
-		string text = "";
-		this.m_TitleStringDic.TryGetValue(this.m_CurtileClass, out text);
-		this.m_Allbtn.FindChild("Label").GetComponent<UILabel>().text = text;
+		string className = "";
+		this.m_TitleStringDic.TryGetValue(this.m_CurtileClass, out className);
+		this.m_Allbtn.FindChild("Label").GetComponent<UILabel>().text = className;
 		this.UpdateClassPanel();
 	}
 
@@ -1114,14 +1114,14 @@ public class BuildRoomPanel : UIScene
 		}
 		// Starts true and is cleared by any blocked cell of any pending piece; the loops do not
 		// stop early, so one bad cell anywhere blocks the whole save.
-		bool flag = true;
+		bool allCellsFree = true;
 		for (int i = 0; i < this.m_dataManager.m_tmpAddList.Count; i++)
 		{
 			for (int j = 0; j < this.m_dataManager.m_tmpAddList[i].m_cellList.Count; j++)
 			{
 				if (!this.m_dataManager.m_tmpAddList[i].m_cellList[j].CheckCanPutInCurCell(this.m_dataManager.m_tmpAddList[i]))
 				{
-					flag = false;
+					allCellsFree = false;
 				}
 			}
 		}
@@ -1131,11 +1131,11 @@ public class BuildRoomPanel : UIScene
 			{
 				if (!this.m_dataManager.m_tmpChangeList[k].m_cellList[l].CheckCanPutInCurCell(this.m_dataManager.m_tmpChangeList[k]))
 				{
-					flag = false;
+					allCellsFree = false;
 				}
 			}
 		}
-		if (flag)
+		if (allCellsFree)
 		{
 			this.CloseEvent(true);
 		}
@@ -1299,16 +1299,16 @@ public class BuildRoomPanel : UIScene
 				}
 			}
 			CellData cellData = null;
-			bool flag = true;
+			bool cellAccepts = true;
 			cellData = this.m_cursor.m_mainCell;
 			// If the cursor's cell does not accept this put type, the cursor is reset and no piece
 			// is created.
 			if (this.m_cursor != null && !this.m_dataManager.CanPutFurnitureIntoCurCell(this.m_cursor.m_mainCell, (FurniturePutType)cfghome_furniture.type))
 			{
 				this.m_cursor.ResetCursorToCell(cellData, null);
-				flag = false;
+				cellAccepts = false;
 			}
-			if (cellData != null && flag)
+			if (cellData != null && cellAccepts)
 			{
 				this.m_controlFurn = this.m_dataManager.CreateFurniture(cfghome_furniture.id, LPersistentData.lpRoleId, 0UL, 0, cellData, false);
 				if (this.m_controlFurn != null)
