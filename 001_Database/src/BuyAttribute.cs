@@ -127,19 +127,19 @@ public class BuyAttribute : UIScene
 		{
             // A non-zero globalindex picks row 0 and zero picks row 1; InitPanel always passes 0,
             // so row 1 is used.
-            int[] array = (globalindex != 0) ? itemList[0] : itemList[1];
-			for (int i = 0; i < array.Length; i++)
+            int[] costIds = (globalindex != 0) ? itemList[0] : itemList[1];
+			for (int i = 0; i < costIds.Length; i++)
 			{
                 // Array entries index m_itemList directly, so a row with more than four ids would
                 // run past the four slots.
-                Cfgcost cfgcost = Cfgcost.Get(array[i]);
+                Cfgcost cfgcost = Cfgcost.Get(costIds[i]);
 				if (cfgcost != null)
 				{
 					m_itemList[i].SetActive(true);
 					m_CostList[m_itemList[i]] = cfgcost.id;
 					m_itemList[i].SetActive(true);
-					Transform transform = m_itemList[i].transform.Find("Detail");
-					UILabel componentInChildren = m_itemList[i].transform.Find("text").GetComponent<UILabel>();
+					Transform detail = m_itemList[i].transform.Find("Detail");
+					UILabel textLabel = m_itemList[i].transform.Find("text").GetComponent<UILabel>();
 					Cfgitem cfgitem = null;
 					GoodGrid goodGrid = null;
 					// Only cost items with itemid under 30000 are looked up as items and get a
@@ -162,18 +162,18 @@ public class BuyAttribute : UIScene
 					}
 					goodGrid.gameObject.name = cfgcost.itemid.ToString();
 					goodGrid.transform.Find("Icon").GetComponent<UISprite>().depth = 3;
-					Component component = goodGrid.transform.Find("BG");
-					component.GetComponent<UISprite>().depth = 2;
+					Component gridBg = goodGrid.transform.Find("BG");
+					gridBg.GetComponent<UISprite>().depth = 2;
 					// The grid background click is cleared so tapping an icon does not open its
 					// own tip over the toggle.
-					component.GetComponent<UIEventListener>().onClick =null;
-					componentInChildren.text = cfgitem.txt;
+					gridBg.GetComponent<UIEventListener>().onClick =null;
+					textLabel.text = cfgitem.txt;
 					Transform gridTransform = goodGrid.transform;
-					gridTransform.parent = transform;
+					gridTransform.parent = detail;
 					gridTransform.localPosition = Vector3.zero;
 					gridTransform.localRotation = Quaternion.identity;
 					gridTransform.localScale = Vector3.one;
-					goodGrid.gameObject.layer = transform.gameObject.layer;
+					goodGrid.gameObject.layer = detail.gameObject.layer;
 				}
 			}
 		}
