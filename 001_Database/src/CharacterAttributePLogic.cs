@@ -126,7 +126,7 @@ class CharacterAttributePLogic : Singleton<CharacterAttributePLogic>
             PelnoTra.Player player = character as PelnoTra.Player;
             if (player != null && player.props != null)
             {
-                PKFlag flag = (PKFlag)player.props.GetBaseProp<int>(RolebaseAttribute.PKMode);
+                PKFlag pkMode = (PKFlag)player.props.GetBaseProp<int>(RolebaseAttribute.PKMode);
                 if (player is LocalPlayer)
                 {
                     LocalPlayer localplayer = player as LocalPlayer;
@@ -137,22 +137,22 @@ class CharacterAttributePLogic : Singleton<CharacterAttributePLogic>
                         {
                             // Team and Guild modes favour attacking players; leaving either turns
                             // that off. Other transitions leave the flag as it was.
-                            if (flag == PKFlag.TeamMode || flag == PKFlag.GuildMode)
+                            if (pkMode == PKFlag.TeamMode || pkMode == PKFlag.GuildMode)
                             {
                                 controller.blackboard.Write_AttackPlayerPriority(true);
                             }
-                            else if ((m_prePK == PKFlag.TeamMode && flag != PKFlag.TeamMode)
-                                || (m_prePK == PKFlag.GuildMode && flag != PKFlag.GuildMode))
+                            else if ((m_prePK == PKFlag.TeamMode && pkMode != PKFlag.TeamMode)
+                                || (m_prePK == PKFlag.GuildMode && pkMode != PKFlag.GuildMode))
                             {
                                 controller.blackboard.Write_AttackPlayerPriority(false);
                             }
                         }
                     }
                     // Stored after the priority check, which needs the previous mode.
-                    m_prePK = flag;
+                    m_prePK = pkMode;
                     if (m_showPKModeChangedMsg == true)
                     {
-                        string msg = string.Format(TextManager.GetText_S(TextDef.skill_pkTransTip), Common.CommonHelper.EntityHelps.FlagStrToCN(flag));
+                        string msg = string.Format(TextManager.GetText_S(TextDef.skill_pkTransTip), Common.CommonHelper.EntityHelps.FlagStrToCN(pkMode));
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, msg);
                         // Cleared so one request shows one prompt.
                         m_showPKModeChangedMsg = false;
