@@ -129,11 +129,11 @@ namespace Closet.UI
 			// page titles swap.
 			System.Action<bool> switchAction = delegate(bool isSwitch)
 			{
-				bool flag = !isSwitch;
-				GameUtil.GetComponent<UILabel>(m_publicUI, "TopLeft/PageName").text = (flag ? ClostName : ClostPreviewName);
+				bool showSides = !isSwitch;
+				GameUtil.GetComponent<UILabel>(m_publicUI, "TopLeft/PageName").text = (showSides ? ClostName : ClostPreviewName);
 				GameUtil.GetComponent<UILabel>(m_publicUI, "TopLeft/PageNameSmall").text = (isSwitch ? ClostName : ClostPreviewName);
-				mClosetPanelRight.Show(flag);
-				mClosetPanelLeft.Show(flag);
+				mClosetPanelRight.Show(showSides);
+				mClosetPanelLeft.Show(showSides);
 			};
 			UIEventListener.Get(m_publicUI.FindChild("TopLeft/Switch").gameObject).onClick = delegate
 			{
@@ -163,8 +163,8 @@ namespace Closet.UI
 			{
 				NewShopPanel.Open(NewShopPanel.ShopPanelType.ShopPanel, needOpenCashGiftPanel: false);
 			};
-			UITexture component = m_publicUI.Find("BG/BGTexture").GetComponent<UITexture>();
-			_LoadTexture(component, "Textures/UI/Base_Bg_10");
+			UITexture bgTexture = m_publicUI.Find("BG/BGTexture").GetComponent<UITexture>();
+			_LoadTexture(bgTexture, "Textures/UI/Base_Bg_10");
 			// This applies a selection that Open stored before the views existed.
 			if (m_openItem != 0 && m_openType != eFashionType.None)
 			{
