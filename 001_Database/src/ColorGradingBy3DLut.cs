@@ -49,14 +49,14 @@ public class ColorGradingBy3DLut : MonoBehaviour
 	/// </summary>
 	void SetIdentityLookupTable() {
 		int lutSize = 16;
-        Color[] array = new Color[lutSize * lutSize * lutSize];
+        Color[] colors = new Color[lutSize * lutSize * lutSize];
         float invertSize = 1.0f / (1.0f * lutSize - 1.0f);
 
         for (int i = 0; i < lutSize; i++)
             for (int j = 0; j < lutSize; j++)
                 for (int k = 0; k < lutSize; k++)
                 {
-                    array[i + j * lutSize + k * lutSize * lutSize] = new Color((i * 1.0f) * invertSize, (j * 1.0f) * invertSize, (k * 1.0f) * invertSize, 1.0f);
+                    colors[i + j * lutSize + k * lutSize * lutSize] = new Color((i * 1.0f) * invertSize, (j * 1.0f) * invertSize, (k * 1.0f) * invertSize, 1.0f);
                 }
      
         if ( m_lookupTable != null)
@@ -64,7 +64,7 @@ public class ColorGradingBy3DLut : MonoBehaviour
 
 		m_lookupTable = new Texture3D(lutSize, lutSize, lutSize, TextureFormat.ARGB32, false);
         
-        m_lookupTable.SetPixels(array);
+        m_lookupTable.SetPixels(colors);
         m_lookupTable.Apply();
 	}
 
