@@ -667,17 +667,17 @@ public class CopyResultPanel : UIScene
         Transform exp = rootTransform.FindChild("Anchor/Offset/Past/Exp");
         Transform gold = rootTransform.FindChild("Anchor/Offset/Past/Gold");
         Transform score = rootTransform.FindChild("Anchor/Offset/Past/ScoreRoot/Score");
-        Transform[] array = new Transform[] { total, items, title, time, exp, gold };
+        Transform[] slidingParts = new Transform[] { total, items, title, time, exp, gold };
         float[] addPosX = new float[] { -addX, addX, addX, addX, addX, addX };
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < slidingParts.Length; i++)
         {
-            Vector3 endPos = array[i].localPosition;
+            Vector3 endPos = slidingParts[i].localPosition;
             Vector3 startPos = endPos;
             startPos.x += addPosX[i];
-            array[i].localPosition = startPos;
+            slidingParts[i].localPosition = startPos;
 
-            TweenPosition tpl = TweenPosition.Begin(array[i].gameObject, timeCtrl, endPos);
+            TweenPosition tpl = TweenPosition.Begin(slidingParts[i].gameObject, timeCtrl, endPos);
             tpl.PlayForward();
 
             if (i == 0 && score != null)
