@@ -99,9 +99,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgpet_territory_reward._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgpet_territory_reward.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataSize;
 			Cfgpet_territory_reward.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgpet_territory_reward.arrID = new int[Cfgpet_territory_reward._rowCount];
@@ -112,10 +112,10 @@ namespace Database
 				Cfgpet_territory_reward.arrID[i] = ba.Read_int();
 				Cfgpet_territory_reward.arrRowDataPosition[i] = ba.Read_int();
 			}
-			int num2 = ba.Read_int();
+			int tableDataSize = ba.Read_int();
 			Cfgpet_territory_reward.tableDataOffset = ba.position;
 			// Skips the row data so the next table's header can be read from the same buffer.
-			ba.position += num2;
+			ba.position += tableDataSize;
 		}
 
 		private static void ReadRow(int rowIndex)

@@ -188,9 +188,9 @@ namespace Database
         internal static void FillBinary(ByteArray ba)
         {
             _rowCount = ba.Read_int();
-            int num = ba.Read_int();
+            int stringDataSize = ba.Read_int();
             stringDataOffset = ba.position;
-            ba.position += num;
+            ba.position += stringDataSize;
             hasKeyColumn = ba.Read_int() == 1;
             ba.Read_int();
             arrID = new int[(_rowCount - 1) + 1];
@@ -201,9 +201,9 @@ namespace Database
                 arrID[index] = ba.Read_int();
                 arrRowDataPosition[index] = ba.Read_int();
             }
-            int num3 = ba.Read_int();
+            int tableDataSize = ba.Read_int();
             tableDataOffset = ba.position;
-            ba.position += num3;
+            ba.position += tableDataSize;
         }
 
         private static void ReadRow(int rowIndex)

@@ -120,9 +120,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			_rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataSize = ba.Read_int();
 			Cfgshop_deal.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataSize;
 			Cfgshop_deal.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgshop_deal.arrID = new int[_rowCount];
@@ -133,9 +133,9 @@ namespace Database
 				Cfgshop_deal.arrID[i] = ba.Read_int();
 				Cfgshop_deal.arrRowDataPosition[i] = ba.Read_int();
 			}
-			int num2 = ba.Read_int();
+			int tableDataSize = ba.Read_int();
 			Cfgshop_deal.tableDataOffset = ba.position;
-			ba.position += num2;
+			ba.position += tableDataSize;
 		}
 		private static void ReadRow(int rowIndex)
 		{
