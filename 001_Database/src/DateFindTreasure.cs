@@ -466,14 +466,14 @@ public class DateFindTreasure : UIScene
 
         // Only ids below 30000 are looked up as items; any other id leaves the slot without an
         // icon.
-        bool flag = itemID < 30000;
+        bool isItem = itemID < 30000;
 
-        if (flag)
+        if (isItem)
         {
             item = Cfgitem.GetFromDict(itemID);
         }
 
-        if (flag && item != null)
+        if (isItem && item != null)
         {
             grid = GoodGrid.Create(item,0);
         }
