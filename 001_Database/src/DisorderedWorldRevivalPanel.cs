@@ -253,10 +253,10 @@ public class DisorderedWorldRevivalPanel : UIScene
 			// Seconds shown to the player before automatic revival; the number is always counted
 			// from 30, even in battle mode, where the real timer is 3 s. With 12.4 s elapsed it
 			// shows 18.
-			int num = 30 - (int)m_autoReviveCounter.Interval;
-			if (num < 0)
+			int secondsLeft = 30 - (int)m_autoReviveCounter.Interval;
+			if (secondsLeft < 0)
 			{
-				num = 0;
+				secondsLeft = 0;
 			}
 			if (m_deadInfo == null)
 			{
@@ -266,7 +266,7 @@ public class DisorderedWorldRevivalPanel : UIScene
 			m_autoReviveText.text = "";
 			if (m_deadInfo != null)
 			{
-				string text = string.Format(TextManager.GetText_S(TextDef.oneking_skill_alive), Common.CommonHelper.UIHelps.GetUILabelColorStr(Cfgserverstrings.Localize(m_deadInfo.m_killerName), Color.red), num);
+				string text = string.Format(TextManager.GetText_S(TextDef.oneking_skill_alive), Common.CommonHelper.UIHelps.GetUILabelColorStr(Cfgserverstrings.Localize(m_deadInfo.m_killerName), Color.red), secondsLeft);
 				SetLabel(m_staticLabel, text, Color.white);
 			}
 		}
@@ -300,7 +300,7 @@ public class DisorderedWorldRevivalPanel : UIScene
 	private void OnClickTips(GameObject go)
 	{
 		int result = -1;
-		bool flag = true;
+		bool menuInactive = true;
 		if (int.TryParse(go.name, out result))
 		{
 			switch (result)
@@ -308,32 +308,32 @@ public class DisorderedWorldRevivalPanel : UIScene
 			case 1:
 				if (MainMenuPanel.IsMenuActive(TMenuType.EquipRefining))
 				{
-					flag = false;
+					menuInactive = false;
 					PlayerInfo_Panel.PlayerInfoPanel.Open(PlayerInfo_Panel.PlayerInfoPanel.PageType.Intensify, PlayerInfo_Panel.RoleIntensify.IntensifyPage.Refining);
 				}
 				break;
 			case 2:
 				if (MainMenuPanel.IsMenuActive(TMenuType.Mount))
 				{
-					flag = false;
+					menuInactive = false;
 					MountAndPet.RidePetPanel.Open();
 				}
 				break;
 			case 3:
 				if (MainMenuPanel.IsMenuActive(TMenuType.TransformP))
 				{
-					flag = false;
+					menuInactive = false;
 				}
 				break;
 			case 4:
 				if (MainMenuPanel.IsMenuActive(TMenuType.EquipInlayGem))
 				{
-					flag = false;
+					menuInactive = false;
 					PlayerInfo_Panel.PlayerInfoPanel.Open(PlayerInfo_Panel.PlayerInfoPanel.PageType.Intensify, PlayerInfo_Panel.RoleIntensify.IntensifyPage.InlayGem);
 				}
 				break;
 			}
-			if (flag)
+			if (menuInactive)
 			{
 				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.system_is_inactive));
 			}
@@ -380,7 +380,7 @@ public class DisorderedWorldRevivalPanel : UIScene
 		{
 			SetLabel(m_staticLabel, TextManager.GetText_S(TextDef.F_4), Color.white);
 		}
-		bool flag = false;
+		bool hasPaidRevive = false;
 		GameSettingData.PlayerDeadAndReviveData playerReviveData = Singleton<GameSettingData>.Instance.playerReviveData;
 		if (playerReviveData != null)
 		{
@@ -401,12 +401,12 @@ public class DisorderedWorldRevivalPanel : UIScene
 			uint value = playerReviveData.m_value;
 			if (value > 0)
 			{
-				flag = true;
+				hasPaidRevive = true;
 				SetCoinIcon(type, m_sureButton2_Sprite);
 				SetLabel(m_sureButton2_CostText, value.ToString(), Color.white);
 			}
 		}
-		if (!flag)
+		if (!hasPaidRevive)
 		{
 			ShowAutoReviveBtnOnly();
 		}
@@ -482,10 +482,10 @@ public class DisorderedWorldRevivalPanel : UIScene
 	{
 		if (null != m_sureButton)
 		{
-			BoxCollider component = m_sureButton.GetComponent<BoxCollider>();
-			if (null != component)
+			BoxCollider boxCollider = m_sureButton.GetComponent<BoxCollider>();
+			if (null != boxCollider)
 			{
-				component.enabled = click;
+				boxCollider.enabled = click;
 			}
 		}
 	}
