@@ -280,17 +280,17 @@ public class EquipUpStarManager : Singleton<EquipUpStarManager>
                             if (nextStar != null)
                             {
                                 //身上碎片数+身上打造石*碎片可转换数量
-                                int num = Goods.BackpackInfoManager.GetItemNum(0, star.transform_item);
+                                int fragmentNum = Goods.BackpackInfoManager.GetItemNum(0, star.transform_item);
                                 int tranformNum = star.transform_num;
                                 // Fragments count in whole upgrade stones: for example, 7
                                 // fragments at transform_num 3 count as 2. A non-positive rate
                                 // counts them one for one.
-                                num = tranformNum > 0 ? num / tranformNum : num;
+                                fragmentNum = tranformNum > 0 ? fragmentNum / tranformNum : fragmentNum;
                                 //升星石
                                 int upNum = Goods.BackpackInfoManager.GetItemNum(0, star.cost_item);
                                 //升星所需金币
                                 long gold = (uint)Goods.BackpackInfoManager.GetItemNum(1, (int)ProtoType.Money.Gold);
-                                if (upNum + num >= star.cost_num && gold >= star.cost_coin)
+                                if (upNum + fragmentNum >= star.cost_num && gold >= star.cost_coin)
                                 {
                                     return true;
                                 }
