@@ -55,12 +55,12 @@ public class FixedEquipExchangeLogic : Singleton<FixedEquipExchangeLogic>
     /// <param name="id">表id</param>
     public bool EquipHaveExChangeTimes(int id)
     {
-        bool flag = false;
+        bool canExchange = false;
         // The list is created at field initialisation and never set to null, so this branch is
         // always taken.
         if (m_remainTimesList != null)
         {
-            flag = true;
+            canExchange = true;
             // Items with no record yet count as having remaining exchanges.
             for (int i = 0; i < m_remainTimesList.Count; i++)
             {
@@ -69,21 +69,21 @@ public class FixedEquipExchangeLogic : Singleton<FixedEquipExchangeLogic>
                 {
                     if (temp.roleRemainTimes > 0)
                     {
-                        flag = true;
+                        canExchange = true;
                     }
                     else
                     {
-                        flag = false;
+                        canExchange = false;
                     }
                 }
             }
         }
         else
         {
-            flag = true;
+            canExchange = true;
         }
 
-        if (flag)
+        if (canExchange)
         {
             int resourceCounter = Daily.DailyManager.Instance.GetDailyCounter(Daily.TDailyCounter.ResourceExchange, id);
             Database.Cfgsourceshop cfgshop = Database.Cfgsourceshop.Get(id);
@@ -91,20 +91,20 @@ public class FixedEquipExchangeLogic : Singleton<FixedEquipExchangeLogic>
             {
                 if (cfgshop.maxchange_day > resourceCounter)
                 {
-                    flag = true;
+                    canExchange = true;
                 }
                 else
                 {
-                    flag = false;
+                    canExchange = false;
                 }
             }
             else
             {
-                flag = false;
+                canExchange = false;
             }
         }
 
-        return flag;
+        return canExchange;
     }
 
     /// <summary>
@@ -219,14 +219,14 @@ public class FixedEquipExchangeLogic : Singleton<FixedEquipExchangeLogic>
     /// </summary>
     public int GetGroupExChangeNum(int groupId, int subGroupId)
     {
-        int num = 0;
+        int exchangedCount = 0;
         EquipGroupExChangeNum item = GetGroupExChangeNumItem(groupId, subGroupId);
         if (item != null)
         {
-            num = item.exChangeNum;
+            exchangedCount = item.exChangeNum;
         }
 
-        return num;
+        return exchangedCount;
     }
     /// <summary>
     /// 获取玩家再此剩余次数
