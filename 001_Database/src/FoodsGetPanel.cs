@@ -74,24 +74,24 @@ public class FoodsGetPanel : UIScene
     public void CheckBtn(bool isGeted=false)
     {
         DateTime dt=GameTime.GetCurDateTime;
-        int current=dt.Hour*60+dt.Minute;
-        if (current < Cfgglobalsetup.GetInt("everyday_noon_start")||current>=Cfgglobalsetup.GetInt("everyday_noon_end") || Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_EveryDay_Get_PowerNoon, 0) == 1)
+        int nowMinutes=dt.Hour*60+dt.Minute;
+        if (nowMinutes < Cfgglobalsetup.GetInt("everyday_noon_start")||nowMinutes>=Cfgglobalsetup.GetInt("everyday_noon_end") || Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_EveryDay_Get_PowerNoon, 0) == 1)
         {
             Noon.FindChild("submit").GetComponent<BoxCollider>().enabled = false;
             Noon.FindChild("submit").GetComponent<UISprite>().color = Color.gray;
         }
-        if (current < Cfgglobalsetup.GetInt("everyday_night_start") || current >= Cfgglobalsetup.GetInt("everyday_night_end") || Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_EveryDay_Get_PowerNight, 0) == 1)
+        if (nowMinutes < Cfgglobalsetup.GetInt("everyday_night_start") || nowMinutes >= Cfgglobalsetup.GetInt("everyday_night_end") || Singleton<DailyManager>.Instance.GetDailyCounter(TDailyCounter.DailyType_EveryDay_Get_PowerNight, 0) == 1)
         {
             Night.FindChild("submit").GetComponent<BoxCollider>().enabled = false;
             Night.FindChild("submit").GetComponent<UISprite>().color = Color.gray;
         }
         // After the window closes, the label shows the missed text. The claimed text set further
         // down overwrites it when the counter is 1.
-        if (current >= Cfgglobalsetup.GetInt("everyday_noon_end"))
+        if (nowMinutes >= Cfgglobalsetup.GetInt("everyday_noon_end"))
         {
             Noon.FindChild("submit/label").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.everydaypower_not_get);
         }
-        if (current >= Cfgglobalsetup.GetInt("everyday_night_end"))
+        if (nowMinutes >= Cfgglobalsetup.GetInt("everyday_night_end"))
         {
             Night.FindChild("submit/label").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.everydaypower_not_get);
         }
