@@ -485,8 +485,8 @@ class GoodGrid : MonoBehaviour
                 // 123456 gives "12.3W". Exactly 10000 is still printed as "10000".
                 if (m_param > 10000)
                 {
-                    float num = m_param / 10000.0f;
-                    m_lbNum.text = num.ToString("0.0") + "W";
+                    float tenThousands = m_param / 10000.0f;
+                    m_lbNum.text = tenThousands.ToString("0.0") + "W";
                 }
                 else
                 {
