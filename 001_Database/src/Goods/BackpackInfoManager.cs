@@ -1884,19 +1884,19 @@ namespace Goods
         /// </summary>
         private void GoodsLaveNumber(byte type)
         {
-            int num = 0;
+            int freeSlots = 0;
             switch((ContainerType)type)
             {
                 case ContainerType.Item_Location_Bag:
 
-                    num = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Bag);
+                    freeSlots = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Bag);
                     // A warning with the count shows for 1 to 5 free slots; at 0 the full message
                     // and sound play instead.
-                    if(num>0 && num<=5)
+                    if(freeSlots>0 && freeSlots<=5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemBagNum), num));
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemBagNum), freeSlots));
                     }
-                    if(num == 0)
+                    if(freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.prompt_itemBagFull));
                         EventSound.play(EventSound.TEvent.BagFill);
@@ -1904,12 +1904,12 @@ namespace Goods
                     break;
                 case ContainerType.Item_Location_Equip_Bag:
 
-                    num = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Equip_Bag);
-                    if (num > 0 && num <= 5)
+                    freeSlots = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Equip_Bag);
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemEquipNum), num));
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemEquipNum), freeSlots));
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.prompt_itemEquipFull));
                         EventSound.play(EventSound.TEvent.BagFill);
@@ -1917,12 +1917,12 @@ namespace Goods
                     break;
                 case ContainerType.Item_Location_Material_Bag:
 
-                    num = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Material_Bag);
-                    if (num > 0 && num <= 5)
+                    freeSlots = GetBackpackLaveNumByType((ContainerType)ContainerType.Item_Location_Material_Bag);
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemGemNum), num));
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itemGemNum), freeSlots));
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.prompt_itemGemFull));
                         EventSound.play(EventSound.TEvent.BagFill);
@@ -1930,12 +1930,12 @@ namespace Goods
                     break;
                 case ContainerType.Item_Location_Pet_Bag:
 
-                    num = GetBackpackLaveNumByType(ContainerType.Item_Location_Pet_Bag);
-                    if (num > 0 && num <= 5)
+                    freeSlots = GetBackpackLaveNumByType(ContainerType.Item_Location_Pet_Bag);
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itempetNum), num));
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.prompt_itempetNum), freeSlots));
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.prompt_itempetFull));
                         EventSound.play(EventSound.TEvent.BagFill);
