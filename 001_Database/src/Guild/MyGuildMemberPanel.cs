@@ -685,20 +685,20 @@ namespace Guild
                     if (roleID is ulong && id == (ulong)roleID)
                     {
                         Texture2D roleHeadPic = Singleton<RoleHeadPicManager>.Instance.GetRoleHeadPic(id, true, true);
-                        UITexture component = child.Find("Head/HeadTexture").GetComponent<UITexture>();
+                        UITexture headTexture = child.Find("Head/HeadTexture").GetComponent<UITexture>();
                         // The sprite is the fallback when there is no downloaded picture. Exactly
                         // one of the sprite and the texture is active.
-                        GameObject gameObject = child.FindChild("Head/Sprite").gameObject;
-                        if (roleHeadPic != null && component != null)
+                        GameObject headSprite = child.FindChild("Head/Sprite").gameObject;
+                        if (roleHeadPic != null && headTexture != null)
                         {
-                            gameObject.SetActive(false);
-                            component.gameObject.SetActive(true);
-                            component.mainTexture = roleHeadPic;
+                            headSprite.SetActive(false);
+                            headTexture.gameObject.SetActive(true);
+                            headTexture.mainTexture = roleHeadPic;
                         }
                         else
                         {
-                            gameObject.SetActive(true);
-                            component.gameObject.SetActive(false);
+                            headSprite.SetActive(true);
+                            headTexture.gameObject.SetActive(false);
                         }
                         break;
                     }
