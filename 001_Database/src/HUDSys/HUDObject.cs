@@ -89,14 +89,14 @@ namespace HUDSys
                 {
                     while (enumerator.MoveNext())
                     {
-                        HUDUnit current = enumerator.Current;
-                        if (!current.ContainElement(element))
+                        HUDUnit hudUnit = enumerator.Current;
+                        if (!hudUnit.ContainElement(element))
                         {
-                            current.HideSpecial(true);
+                            hudUnit.HideSpecial(true);
                         }
                         else
                         {
-                            current.HideSpecial(false);
+                            hudUnit.HideSpecial(false);
                         }
                     }
                 }
@@ -155,16 +155,16 @@ namespace HUDSys
                         // no element list.
                         break;
                     }
-                    bool flag = false;
+                    bool hasElement = false;
                     for (int j = 0; j < list.Count; j++)
                     {
                         if (list[j] == element)
                         {
-                            flag = true;
+                            hasElement = true;
                             break;
                         }
                     }
-                    if (flag)
+                    if (hasElement)
                     {
                         unit = this.CreateUnit(scheme);
                         if (scheme == null)
