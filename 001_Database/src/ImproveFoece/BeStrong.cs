@@ -243,24 +243,24 @@ namespace ImproveFoece
         private void SetEquipCompound(CfgImprovePower dbInfo)
         {
             int improLv = dbInfo.allParameter[0];
-            int num = dbInfo.allParameter[0];
+            int nextLv = dbInfo.allParameter[0];
             int curNum = 0;
             int allNum = 3;
             List<Network.Messages.EquipRefineLevel> equipRefines = Singleton<EquipRefiningManager>.Instance.equipRefines;
             if (equipRefines != null && equipRefines.Count > 0)
             {
-                num = dbInfo.allParameter[0];
-                num = Mathf.Clamp(num, dbInfo.allParameter[0], dbInfo.allParameter[2]);
+                nextLv = dbInfo.allParameter[0];
+                nextLv = Mathf.Clamp(nextLv, dbInfo.allParameter[0], dbInfo.allParameter[2]);
                 bool isAllFinish = false;
                 while (!isAllFinish)
                 {
                     curNum = equipRefines.FindAll(a => a.m_level >= improLv).Count;
                     isAllFinish = curNum < 3;
-                    improLv = num;
-                    if (num >= dbInfo.allParameter[2])
+                    improLv = nextLv;
+                    if (nextLv >= dbInfo.allParameter[2])
                         isAllFinish = true;
-                    num += dbInfo.allParameter[1];
-                    num = Mathf.Clamp(num, dbInfo.allParameter[0], dbInfo.allParameter[2]);
+                    nextLv += dbInfo.allParameter[1];
+                    nextLv = Mathf.Clamp(nextLv, dbInfo.allParameter[0], dbInfo.allParameter[2]);
                 }
             }
             SetPageInfo(dbInfo, string.Format(dbInfo.Description, improLv), curNum, allNum);
@@ -278,7 +278,7 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int allNum = wingLv;
             Cfgwing cfg = Cfgwing.Get(wingLv);
             if (cfg == null)
@@ -287,7 +287,7 @@ namespace ImproveFoece
             // 25%12+1 = 2, and the bar reads 1/12.
             wingLv = wingLv - 1;
             allNum = wingLv;
-            ComputeNext(ref num, allNum, startLv, interval, targetLv);
+            ComputeNext(ref nextValue, allNum, startLv, interval, targetLv);
             // A negative exp in the config shows the stage as full, with 12 stars and one lower
             // level.
             int curLv = cfg.exp < 0 ? wingLv - 1 : wingLv;
@@ -303,11 +303,11 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             // The bar shows total gem level against the next milestone from ComputeNext.
             int allNum = Singleton<InlayGemManager>.Instance.TotalLevel;
-            ComputeNext(ref num, allNum, startLv, interval, targetLv);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), allNum, num);
+            ComputeNext(ref nextValue, allNum, startLv, interval, targetLv);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), allNum, nextValue);
         }
         #endregion
         #region ªÒµ√◊®œÓªª∑˛ ˝¡ø∑Ω∑®(µ⁄¡˘∏ˆΩ‚æˆ)
@@ -317,11 +317,11 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int allNum = 0;
             allNum = ClosetManager.GetInterface().GetMyFashionCount();
-            ComputeNext(ref num, allNum, startLv, interval, targetLv);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), allNum, num);
+            ComputeNext(ref nextValue, allNum, startLv, interval, targetLv);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), allNum, nextValue);
         }
         #endregion
         #region ª√ ﬁº˚œÈ ˝¡ø(µ⁄ŒÂΩ‚æˆ)
@@ -332,7 +332,7 @@ namespace ImproveFoece
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
             int curNum = 0;
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             curNum += startLv;
             if (MAPetList != null && MAPetList.Count > 0)
             {
@@ -340,14 +340,14 @@ namespace ImproveFoece
                 bool isAllFinish = false;
                 while (!isAllFinish)
                 {
-                    curNum = num;
+                    curNum = nextValue;
                     isAllFinish = MAPetList.Find(item => item.Quality == curNum) == null;
-                    ComputeNext(ref num, curNum, startLv, interval, targetLv);
+                    ComputeNext(ref nextValue, curNum, startLv, interval, targetLv);
                     if (curNum == dbInfo.allParameter[2])
                         isAllFinish = true;
                 }
             }
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), curNum, num);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), curNum, nextValue);
         }
         #endregion
         #region —¯ ±÷˜ÃÂ(µ⁄¡˘∏ˆΩ‚æˆ)
@@ -356,7 +356,7 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int curNum = startLv;
             string str = "";
             int showStarNum = 0;
@@ -370,16 +370,16 @@ namespace ImproveFoece
                 {
                     tmp.Sort((a, b) => { return b.Star.CompareTo(a.Star); });
                     curNum = tmp[0].Star;
-                    num = curNum + interval;
+                    nextValue = curNum + interval;
                     // The target is current stars plus interval, limited to targetLv.
-                    num = num >= targetLv ? targetLv : num;
-                    str = GetColorLabel(num);
+                    nextValue = nextValue >= targetLv ? targetLv : nextValue;
+                    str = GetColorLabel(nextValue);
                     // Stars are shown five per colour band, with five stars once targetLv is
                     // reached. Example: target 13 gives 3 stars, target 10 a full band of 5.
-                    showStarNum = curNum == targetLv ? 5 : ((num - 1) % 5 + 1);
+                    showStarNum = curNum == targetLv ? 5 : ((nextValue - 1) % 5 + 1);
                 }
             }
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, str, showStarNum), curNum, num);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, str, showStarNum), curNum, nextValue);
         }
         /// <summary>
         /// Each 5-star band maps to one colour text. Values of 0 or below, or above 25, give an
@@ -403,7 +403,7 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int curNum = startLv;
             MAPNode curNode = Singleton<MAndPManager>.Instance.CurBattleInfo;
             List<MAPNode> MAPetList = Singleton<MAndPManager>.Instance.MAPetList;
@@ -413,9 +413,9 @@ namespace ImproveFoece
                 // pet.
                 MAPetList.Sort((a, b) => { return b.reBorn.CompareTo(a.reBorn); });
                 curNum = MAPetList[0].reBorn;
-                ComputeNext(ref num, curNum, startLv, interval, targetLv);
+                ComputeNext(ref nextValue, curNum, startLv, interval, targetLv);
             }
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), curNum, num);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), curNum, nextValue);
         }
         #endregion
         #region ª√ ÁÕÏº˚(µ⁄ŒÂΩ‚æˆ)
@@ -425,7 +425,7 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int curNum = 0;
             if (list != null && list.Count > 0)
             {
@@ -435,9 +435,9 @@ namespace ImproveFoece
                     if (a.m_activeProgress == 10000)
                         curNum += a.m_level;
                 });
-                ComputeNext(ref num, curNum, startLv, interval, targetLv);
+                ComputeNext(ref nextValue, curNum, startLv, interval, targetLv);
             }
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), curNum, num);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), curNum, nextValue);
         }
         #endregion
         #region ªÒµ√◊‘º∫µ»º∂µƒ≤ŒºÏ(µ⁄ŒÂΩ‚æˆ)
@@ -446,14 +446,14 @@ namespace ImproveFoece
             int startLv = dbInfo.allParameter[0];
             int interval = dbInfo.allParameter[1];
             int targetLv = dbInfo.allParameter[2];
-            int num = dbInfo.allParameter[0];
+            int nextValue = dbInfo.allParameter[0];
             int curNum = 0;
             // With no active scene the level stays 0, and ComputeNext then returns the start
             // value.
             if (WorldState.activeScene != null)
                 curNum = WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Level);
-            ComputeNext(ref num, curNum, startLv, interval, targetLv);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, num), curNum, num);
+            ComputeNext(ref nextValue, curNum, startLv, interval, targetLv);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, nextValue), curNum, nextValue);
         }
         #endregion
         #region …Ò∆˜ Ù≤ŒºÏ(µ⁄¡˘∏ˆΩ‚æˆ)
@@ -524,17 +524,17 @@ namespace ImproveFoece
                 return;
             int allNum = info.m_openedCount;
             int curValue = 0;
-            int num = 0;
+            int haveCount = 0;
             foreach (var item in info.m_goodsOfUid.Values)
             {
                 EquipInfo equipInfo = item as EquipInfo;
                 if (equipInfo != null)
                 {
-                    SetHaveInfo(ref num, ref curValue, equipInfo.m_quality);
+                    SetHaveInfo(ref haveCount, ref curValue, equipInfo.m_quality);
                 }
             }
-            SetIsAllFinish(ref num, ref curValue, allNum, dbInfo);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, new object[] { GoodsValue.GetRGBColor(curValue), GoodsValue.GetQualityColorName(curValue) }), num, allNum);
+            SetIsAllFinish(ref haveCount, ref curValue, allNum, dbInfo);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, new object[] { GoodsValue.GetRGBColor(curValue), GoodsValue.GetQualityColorName(curValue) }), haveCount, allNum);
         }
         #endregion
         #region ◊∞±∏æ´¡¶
@@ -546,16 +546,16 @@ namespace ImproveFoece
         private void SetPetQuality(CfgImprovePower dbInfo)
         {
             int curValue = 0;
-            int num = 0;
+            int haveCount = 0;
             int allNum = 1;
             MAPNode item = Singleton<MAndPManager>.Instance.CurBattleInfo;
             if (item != null)
             {
                 curValue = item.Quality;
-                num = 1;
+                haveCount = 1;
             }
-            SetIsAllFinish(ref num, ref curValue, allNum, dbInfo);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, new object[] { GoodsValue.GetRGBColor(curValue), GoodsValue.GetQualityColorName(curValue) }), num, allNum);
+            SetIsAllFinish(ref haveCount, ref curValue, allNum, dbInfo);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, new object[] { GoodsValue.GetRGBColor(curValue), GoodsValue.GetQualityColorName(curValue) }), haveCount, allNum);
         }
         #endregion
         #region —¯ ±÷˜ÃÂ∞Ω≈‰ ˝¡ø
@@ -579,7 +579,7 @@ namespace ImproveFoece
         private void SetSuperWeaponLv(CfgImprovePower dbInfo)
         {
             int curValue = 1;
-            int num = 0;
+            int haveCount = 0;
             int allNum = WeaponImproveManager.weaponCount;
             Dictionary<int, WeaponImproveManager.WeaponInfo> weaponInfo = Singleton<WeaponImproveManager>.Instance.m_weaponInfo;
             if (weaponInfo != null)
@@ -588,19 +588,19 @@ namespace ImproveFoece
                 {
                     if (item != null)
                     {
-                        SetHaveInfo(ref num, ref curValue, item.weaponLv);
+                        SetHaveInfo(ref haveCount, ref curValue, item.weaponLv);
                     }
                 }
             }
-            SetIsAllFinish(ref num, ref curValue, allNum, dbInfo);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, curValue), num, allNum);
+            SetIsAllFinish(ref haveCount, ref curValue, allNum, dbInfo);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, curValue), haveCount, allNum);
         }
         #endregion
         #region …Ò∆˜Ã·…˝µ»º∂
         private void SetSuperWeaponSkillLv(CfgImprovePower dbInfo)
         {
             int curValue = 1;
-            int num = 0;
+            int haveCount = 0;
             int allNum = WeaponImproveManager.weaponCount;
             Dictionary<int, WeaponImproveManager.WeaponInfo> weaponInfo = Singleton<WeaponImproveManager>.Instance.m_weaponInfo;
             if (weaponInfo != null)
@@ -609,29 +609,29 @@ namespace ImproveFoece
                 {
                     if (item != null)
                     {
-                        SetHaveInfo(ref num, ref curValue, item.skillLv);
+                        SetHaveInfo(ref haveCount, ref curValue, item.skillLv);
 
                     }
                 }
             }
-            SetIsAllFinish(ref num, ref curValue, allNum, dbInfo);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, curValue), num, allNum);
+            SetIsAllFinish(ref haveCount, ref curValue, allNum, dbInfo);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, curValue), haveCount, allNum);
         }
         #endregion
         #endregion
         /// <summary>
         /// Tracks the highest value seen and how many items share it. Example: 3, 5, 5, 2 gives
-        /// curValue 5 and num 2.
+        /// curValue 5 and haveCount 2.
         /// </summary>
-        private void SetHaveInfo(ref int num, ref int curValue, int nextValue)
+        private void SetHaveInfo(ref int haveCount, ref int curValue, int nextValue)
         {
             if (nextValue > curValue)
             {
                 curValue = nextValue;
-                num = 1;
+                haveCount = 1;
             }
             else if (nextValue == curValue)
-                num++;
+                haveCount++;
         }
         /// <summary>
         /// Below the start value, the row shows the start value with zero done. Once every slot has
