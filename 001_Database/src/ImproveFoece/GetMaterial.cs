@@ -89,8 +89,8 @@ namespace ImproveFoece
             // stay as first built.
             if (addClone.TryGetValue(dbInfo.ID, out clone))
             {
-                string num = dbInfo.Type_id == 84 ? Goods.BackpackInfoManager.Instance.GetContainerTypeItemNum(Goods.ContainerType.Item_Location_Pet_Bag).ToString() : UIData.GetStrNum((uint)Goods.BackpackInfoManager.GetItemNum(dbInfo.Type, dbInfo.Type_id), 4);
-                clone.FindChild("Info/Value").GetComponent<UILabel>().text = dbInfo.Number_display == 1 ? num : "-";
+                string countText = dbInfo.Type_id == 84 ? Goods.BackpackInfoManager.Instance.GetContainerTypeItemNum(Goods.ContainerType.Item_Location_Pet_Bag).ToString() : UIData.GetStrNum((uint)Goods.BackpackInfoManager.GetItemNum(dbInfo.Type, dbInfo.Type_id), 4);
+                clone.FindChild("Info/Value").GetComponent<UILabel>().text = dbInfo.Number_display == 1 ? countText : "-";
                 return;
             }
             // Type_id 84 shows the number of items in the pet bag instead of a single item's
