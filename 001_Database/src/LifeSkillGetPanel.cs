@@ -146,10 +146,10 @@ public class LifeSkillGetPanel : UIScene {
         ClearAllVfx();
         // At least GridNum cells, otherwise rounded to full rows of five with always one more row:
         // 7 items give 7/5*5+5 = 10 cells, 12 items give 15.
-        int num = Mathf.Max(GridNum, m_getListData.Count / 5 * 5 + 5);
-        CloneItemsForList(m_list, num, (child, index) =>
+        int cellCount = Mathf.Max(GridNum, m_getListData.Count / 5 * 5 + 5);
+        CloneItemsForList(m_list, cellCount, (child, index) =>
         {
-            //num代表背景个数 data.Count对应加载图标的个数
+            //cellCount代表背景个数 data.Count对应加载图标的个数
             Database.Cfgitem info = index < m_getListData.Count ? Database.Cfgitem.GetFromDict(m_getListData[index].m_itemID) : null;
             if (info != null)
             {
