@@ -265,8 +265,8 @@ namespace MountAndPet
             }
             // The row's tick is the only record of whether this pet is chosen, so the toggle
             // direction comes from it.
-            bool flag = obj.transform.Find("select").gameObject.activeSelf;
-            if(flag)
+            bool isSelected = obj.transform.Find("select").gameObject.activeSelf;
+            if(isSelected)
             {
                 UpdatePetCount(-1);
                 UpdatePetInBattle(info, false);
@@ -283,7 +283,7 @@ namespace MountAndPet
                 UpdatePetCount(1);
                 UpdatePetInBattle(info, true);
             }
-            obj.transform.Find("select").gameObject.SetActive(!flag);
+            obj.transform.Find("select").gameObject.SetActive(!isSelected);
             UpdateFight();
         }
 
