@@ -389,21 +389,21 @@ namespace MountAndPet
                     nextDesc.text = "";
                     // Unlocking checks the requirements of the current-level row, while upgrading
                     // checks the next-level row.
-                    bool flag = CheckConditionLimit(skill, cfgBaseSkill);
+                    bool conditionMet = CheckConditionLimit(skill, cfgBaseSkill);
                     bool flagCost = CheckCost(cfgBaseSkill);
                     // The requirements block is shown only while they are unmet, and the cost
                     // block only once they are met.
-                    conditions.SetActive(!flag);
-                    cost.SetActive(flag);
-                    if (flag && flagCost)
+                    conditions.SetActive(!conditionMet);
+                    cost.SetActive(conditionMet);
+                    if (conditionMet && flagCost)
                     {
                         // SetBtnState runs after CheckCost, so it overrides the colour and
                         // collider that CheckCost already set on both buttons. Keep this order.
-                        SetBtnState(unlockBtn, true, flag);
+                        SetBtnState(unlockBtn, true, conditionMet);
                     }
                     else
                     {
-                        SetBtnState(unlockBtn, false, flag);
+                        SetBtnState(unlockBtn, false, conditionMet);
                     }
 
                 }
@@ -429,11 +429,11 @@ namespace MountAndPet
                         nextDesc.text = cfgNextSkill.des;
                         if (cfgNextSkill != null)
                         {
-                            bool flag = CheckConditionLimit(skill, cfgNextSkill);
+                            bool conditionMet = CheckConditionLimit(skill, cfgNextSkill);
                             bool flagCost = CheckCost(cfgNextSkill);
-                            conditions.SetActive(!flag);
-                            cost.SetActive(flag);
-                            SetBtnState(upgradeBtn, flag & flagCost, flag);
+                            conditions.SetActive(!conditionMet);
+                            cost.SetActive(conditionMet);
+                            SetBtnState(upgradeBtn, conditionMet & flagCost, conditionMet);
                         }
 
                     }
@@ -590,13 +590,13 @@ namespace MountAndPet
         /// button is hidden, and when only the cost is unmet it stays visible but grey and
         /// unclickable.
         /// </summary>
-        void SetBtnState(GameObject btn, bool flag, bool condition)
+        void SetBtnState(GameObject btn, bool canClick, bool condition)
         {
             if (condition)
             {
                 btn.SetActive(true);
-                btn.GetComponent<UISprite>().color = flag ? Color.white : Color.grey;
-                btn.GetComponent<BoxCollider>().enabled = flag ? true : false;
+                btn.GetComponent<UISprite>().color = canClick ? Color.white : Color.grey;
+                btn.GetComponent<BoxCollider>().enabled = canClick ? true : false;
             }
             else
             {
