@@ -442,7 +442,7 @@ namespace MountAndPet
             float y = 136;
 			// Counts how many pets have been laid out; the first pet always reuses the template
 			// node m_node, and later pets use clones.
-			int num = 0;		//temp value;used to judge wether need clone a new one
+			int laidOutCount = 0;		//temp value;used to judge wether need clone a new one
             int col = 0;
 			List<MAPNode> petDatas = Singleton<MAndPManager>.Instance.GetSortPet();
 			GameObject selectorGo = null;
@@ -455,10 +455,10 @@ namespace MountAndPet
                     item.IsLight = GameTime.GetCurServeTime <= item.Time;
 				Transform node = m_node;
 
-                if (num != 0)
+                if (laidOutCount != 0)
                 {
 
-                    // When num != 0, i >= 1, so Count >= i means slot i already has a clone at
+                    // When laidOutCount != 0, i >= 1, so Count >= i means slot i already has a clone at
                     // listTransNode[i - 1]; otherwise one clone is appended, keeping listTransNode
                     // one entry shorter than the pet count because m_node itself serves pet 0.
                     if (listTransNode.Count >= i)
@@ -487,7 +487,7 @@ namespace MountAndPet
                     y -= 229;
                 }
                 node.localPosition = new Vector3(173 * (col - 1), y);
-				num++;
+				laidOutCount++;
                 col ++;
 				DisplayOne(item, node);
 
@@ -498,7 +498,7 @@ namespace MountAndPet
 			}
 			// With no pets the template node is hidden; clones from an earlier, longer list are
 			// neither hidden nor removed here.
-			m_node.gameObject.SetActive(num > 0);
+			m_node.gameObject.SetActive(laidOutCount > 0);
             m_list.GetComponent<UIScrollView>().ResetPosition();
 			if(selectorGo != null)
 			{
