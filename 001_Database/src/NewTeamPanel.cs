@@ -121,18 +121,18 @@ public class NewTeamPanel : MaximizeBasePanel
     {
           mRoleID = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
         base.OnUIResLoaded();
-        Transform transform = m_panelOffset.FindChild("NewTeamPanel");
+        Transform panelRoot = m_panelOffset.FindChild("NewTeamPanel");
 
         levelStr = TextManager.GetText_S(TextDef.level);
         mgr = Singleton<NewTeamManager>.Instance;
-        countLabel = transform.Find("rightTop/count/value").GetComponent<UILabel>();
-        powerLabel = transform.Find("rightTop/power/value").GetComponent<UILabel>();
-        addPower = transform.Find("rightTop/power/add").gameObject;
-        addCount = transform.Find("rightTop/count/add").gameObject;
+        countLabel = panelRoot.Find("rightTop/count/value").GetComponent<UILabel>();
+        powerLabel = panelRoot.Find("rightTop/power/value").GetComponent<UILabel>();
+        addPower = panelRoot.Find("rightTop/power/add").gameObject;
+        addCount = panelRoot.Find("rightTop/count/add").gameObject;
         UIEventListener.Get(addCount).onClick = BuyCopyEnterTimes;
         UIEventListener.Get(addPower).onClick = AddActionPoint;
-        copyTittleBtn = transform.Find("leftTop/copyTittleBtn").gameObject;
-        copyMask = transform.Find("leftTop/copy/mask").gameObject;
+        copyTittleBtn = panelRoot.Find("leftTop/copyTittleBtn").gameObject;
+        copyMask = panelRoot.Find("leftTop/copy/mask").gameObject;
         UIEventListener.Get(copyTittleBtn).onClick = (s) =>
         {
             if (!mgr.IsLeader())
@@ -146,69 +146,69 @@ public class NewTeamPanel : MaximizeBasePanel
         {
             copyPanel.SetActive(!copyPanel.activeSelf);
         };
-        copyTmp = transform.Find("leftTop/copy/copyTmp").gameObject;
-        copyTittleTmp = transform.Find("leftTop/copy/tittleTmp").gameObject;
-        copyGrid = transform.Find("leftTop/copy/panel/grid").GetComponent<UIGrid>();
-        copyRightGrid = transform.Find("leftTop/copy/rightpanel/grid").GetComponent<UIGrid>();
-        copyPanel = transform.Find("leftTop/copy").gameObject;
-        currentSelectCopyLabel = transform.Find("leftTop/copyTittleBtn/currentCopy").GetComponent<UILabel>();
-        currentSelectpointLabel = transform.Find("leftTop/copyTittleBtn/point").GetComponent<UILabel>();
+        copyTmp = panelRoot.Find("leftTop/copy/copyTmp").gameObject;
+        copyTittleTmp = panelRoot.Find("leftTop/copy/tittleTmp").gameObject;
+        copyGrid = panelRoot.Find("leftTop/copy/panel/grid").GetComponent<UIGrid>();
+        copyRightGrid = panelRoot.Find("leftTop/copy/rightpanel/grid").GetComponent<UIGrid>();
+        copyPanel = panelRoot.Find("leftTop/copy").gameObject;
+        currentSelectCopyLabel = panelRoot.Find("leftTop/copyTittleBtn/currentCopy").GetComponent<UILabel>();
+        currentSelectpointLabel = panelRoot.Find("leftTop/copyTittleBtn/point").GetComponent<UILabel>();
 
-        recruitPanel = transform.Find("bottom/recruitPanel").gameObject;
+        recruitPanel = panelRoot.Find("bottom/recruitPanel").gameObject;
         recruitToGuild = recruitPanel.transform.Find("guildBtn").gameObject;
         recruitToSys = recruitPanel.transform.Find("worldBtn").gameObject;
         //如果不是队长则屏蔽按钮、
         recruitToGuild.SetActive(mgr.IsLeader());
         recruitToSys.SetActive(mgr.IsLeader());
         UIEventListener.Get(recruitToSys).onClick = UIEventListener.Get(recruitToGuild).onClick = ClickRecruit;
-        matchBtn = transform.Find("rightBottom/btnGrid/matchBtn").gameObject;
-        noticeLeaderBtn = transform.Find("rightBottom/btnGrid/noticeLeaderBtn").gameObject;
+        matchBtn = panelRoot.Find("rightBottom/btnGrid/matchBtn").gameObject;
+        noticeLeaderBtn = panelRoot.Find("rightBottom/btnGrid/noticeLeaderBtn").gameObject;
         matchBtnSprit = matchBtn.GetComponent<UISprite>();
-        matchSelect = transform.Find("rightBottom/btnGrid/matchBtn/select").gameObject;
-        matchHelpPanel = transform.Find("rightBottom/btnGrid/matchBtn/helpPanel").gameObject;
-        matchHelpMask = transform.Find("rightBottom/btnGrid/matchBtn/helpPanel/mask").gameObject;
-        matchHelpBtn = transform.Find("rightBottom/btnGrid/matchBtn/help").gameObject;
-        matchTips = transform.Find("leftTop/matchTips").gameObject;
-        matchTipsLabel = transform.Find("leftTop/matchTips/label").GetComponent<UILabel>();
+        matchSelect = panelRoot.Find("rightBottom/btnGrid/matchBtn/select").gameObject;
+        matchHelpPanel = panelRoot.Find("rightBottom/btnGrid/matchBtn/helpPanel").gameObject;
+        matchHelpMask = panelRoot.Find("rightBottom/btnGrid/matchBtn/helpPanel/mask").gameObject;
+        matchHelpBtn = panelRoot.Find("rightBottom/btnGrid/matchBtn/help").gameObject;
+        matchTips = panelRoot.Find("leftTop/matchTips").gameObject;
+        matchTipsLabel = panelRoot.Find("leftTop/matchTips/label").GetComponent<UILabel>();
         UIEventListener.Get(matchHelpMask).onClick = (s) => { matchHelpPanel.SetActive(false); };
         UIEventListener.Get(matchHelpBtn).onClick = (s) => { matchHelpPanel.SetActive(true); };
-        btnGrid = transform.Find("rightBottom/btnGrid").GetComponent<UIGrid>();
+        btnGrid = panelRoot.Find("rightBottom/btnGrid").GetComponent<UIGrid>();
         UIEventListener.Get(noticeLeaderBtn).onClick = NoticeLeader;
         UIEventListener.Get(matchBtn).onClick = ClickMatch;
-        quickStartBtn = transform.Find("rightBottom/btnGrid/quickStartBtn").gameObject;
+        quickStartBtn = panelRoot.Find("rightBottom/btnGrid/quickStartBtn").gameObject;
         quickStartBtn.SetActive( mgr.IsLeader() );
         UIEventListener.Get(quickStartBtn).onClick = ClickQuickStart;
-        leaveBtn = transform.Find("rightBottom/btnGrid/leaveBtn").gameObject;
+        leaveBtn = panelRoot.Find("rightBottom/btnGrid/leaveBtn").gameObject;
         UIEventListener.Get(leaveBtn).onClick = ClickLeave;
 
         for (int i = 0; i < players.Length; ++i)
         {
-            players[i] = transform.Find("center/members/" + i);
+            players[i] = panelRoot.Find("center/members/" + i);
         }
 
-        BgAre = transform.Find("center/Bg2").GetComponent<UITexture>();
-        friendBuffLabel = transform.Find("rightTop/friendBuff/value").GetComponent<UILabel>();
+        BgAre = panelRoot.Find("center/Bg2").GetComponent<UITexture>();
+        friendBuffLabel = panelRoot.Find("rightTop/friendBuff/value").GetComponent<UILabel>();
         friendBuffLabel.text = TextManager.GetText_S(TextDef.team_bonus_friends);
 
         // The outer labels are set first and then the fields are pointed at the nested labels, so
         // both get the text and only the nested ones stay referenced.
-        friendBuffLabel = transform.Find("rightTop/friendBuff/friendBuff/value").GetComponent<UILabel>();
+        friendBuffLabel = panelRoot.Find("rightTop/friendBuff/friendBuff/value").GetComponent<UILabel>();
         friendBuffLabel.text = TextManager.GetText_S(TextDef.team_bonus_friends);
-        friendBuffIcon = transform.Find("rightTop/friendBuff/friendBuff").gameObject;
+        friendBuffIcon = panelRoot.Find("rightTop/friendBuff/friendBuff").gameObject;
 
-        guildBuffLabel = transform.Find("rightTop/guildBuff/value").GetComponent<UILabel>();
+        guildBuffLabel = panelRoot.Find("rightTop/guildBuff/value").GetComponent<UILabel>();
         guildBuffLabel.text = TextManager.GetText_S(TextDef.team_bonus_familys);
 
-        guildBuffLabel = transform.Find("rightTop/guildBuff/guildBuff/value").GetComponent<UILabel>();
+        guildBuffLabel = panelRoot.Find("rightTop/guildBuff/guildBuff/value").GetComponent<UILabel>();
         guildBuffLabel.text = TextManager.GetText_S(TextDef.team_bonus_familys);
-        guildBuffIcon = transform.Find("rightTop/guildBuff/guildBuff").gameObject;
-        chatPanel = transform.Find("bottom/chat").gameObject.AddComponent<NewteamChatPanel>();
-        assitSwitch = transform.Find("leftTop/assistSwitch").gameObject;
-        assitHelp = transform.Find("leftTop/assistSwitch/help").gameObject;
-        assitSelect = transform.Find("leftTop/assistSwitch/select").gameObject;
-        assitHelpPanel = transform.Find("leftTop/assistSwitch/helpPanel").gameObject;
-        assitCloseHelp = transform.Find("leftTop/assistSwitch/helpPanel/mask").gameObject;
-        assitTips = transform.Find("leftTop/assitTips").gameObject;
+        guildBuffIcon = panelRoot.Find("rightTop/guildBuff/guildBuff").gameObject;
+        chatPanel = panelRoot.Find("bottom/chat").gameObject.AddComponent<NewteamChatPanel>();
+        assitSwitch = panelRoot.Find("leftTop/assistSwitch").gameObject;
+        assitHelp = panelRoot.Find("leftTop/assistSwitch/help").gameObject;
+        assitSelect = panelRoot.Find("leftTop/assistSwitch/select").gameObject;
+        assitHelpPanel = panelRoot.Find("leftTop/assistSwitch/helpPanel").gameObject;
+        assitCloseHelp = panelRoot.Find("leftTop/assistSwitch/helpPanel/mask").gameObject;
+        assitTips = panelRoot.Find("leftTop/assitTips").gameObject;
         UIEventListener.Get(assitSwitch).onClick = ClickAssitSwitch;
         UIEventListener.Get(assitHelp).onClick = (s) => { assitHelpPanel.SetActive(true); };
         UIEventListener.Get(assitCloseHelp).onClick = (s) => { assitHelpPanel.SetActive(false); };
@@ -365,14 +365,14 @@ public class NewTeamPanel : MaximizeBasePanel
     {
         TextureLoader.AsyncLoadTexture(path, (_texture) =>
         {
-            Texture2D text = _texture as Texture2D;
+            Texture2D loadedTexture = _texture as Texture2D;
             if (texture != null)
             {
-                texture.mainTexture = text;
+                texture.mainTexture = loadedTexture;
             }
             else
             {
-                TextureLoader.UnloadTexture(ref text);
+                TextureLoader.UnloadTexture(ref loadedTexture);
             }
         }
         );
@@ -1074,11 +1074,11 @@ public class NewTeamPanel : MaximizeBasePanel
         return obj;
     }
 
-    private void SetCopyName(UILabel label,string text,GameObject obj)
+    private void SetCopyName(UILabel label,string copyName,GameObject obj)
     {
         // This estimates overflow as character count times font size, which treats each glyph as
         // one font-size wide.
-        if (label.width < text.ToCharArray().Length * label.fontSize)
+        if (label.width < copyName.ToCharArray().Length * label.fontSize)
         {
             obj.SetActive(true);
         }
@@ -1233,21 +1233,21 @@ public class NewTeamPanel : MaximizeBasePanel
             DateUndergroundManager.AppointmentDataInfo appointmentInfo = Singleton<DateUndergroundManager>.Instance.GetAppointmentDataInfoByMap(tci.mapID);
             if (appointmentInfo != null && appointmentInfo.valid == 0)
             {
-                string text = "";
+                string paramText = "";
                 int[] paramter = appointmentInfo.cfg.param;
                 for (int i = 0; i < paramter.Length; ++i)
                 {
                     if (i == paramter.Length - 1)
                     {
-                        text += paramter[i];
+                        paramText += paramter[i];
                     }
                     else
                     {
-                        text += paramter[i] + "、";
+                        paramText += paramter[i] + "、";
                     }
                 }
 
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.team_string_53), text));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(TextManager.GetText_S(TextDef.team_string_53), paramText));
                 return;
             }
         }
