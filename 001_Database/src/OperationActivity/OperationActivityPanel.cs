@@ -413,19 +413,19 @@ namespace OperationActivity
             UIEventListener.Get(toggle.gameObject).parameter  = type;
             toggle.transform.Find("Name").GetComponent<UILabel>().text       = toggleName;
 
-            UILabel text = toggle.transform.Find("Check/Name").GetComponent<UILabel>();
-            text.text        = toggleName;
-            text.effectStyle = UILabel.Effect.None;
+            UILabel checkedNameLabel = toggle.transform.Find("Check/Name").GetComponent<UILabel>();
+            checkedNameLabel.text        = toggleName;
+            checkedNameLabel.effectStyle = UILabel.Effect.None;
             // Default label colour is RGB (49,39,37)/255. Tabs with an effect below get an outline
             // and a light colour instead.
-            text.color       = new Color(49.0f / 255.0f, 39.0f / 255.0f, 37.0f / 255.0f);
+            checkedNameLabel.color       = new Color(49.0f / 255.0f, 39.0f / 255.0f, 37.0f / 255.0f);
 
             if (OperationActivityManager.Instance.ToggoleListWithVFX.Contains(type))
             {
                 AddVfx(toggle.transform, "VFX/ui/vfx_25_203", Vector3.zero, 60, true, toggle.transform.FindChild("Check"));
-                text.effectStyle = UILabel.Effect.Outline;
-                text.effectColor = new Color(219.0f / 255.0f, 77.0f / 255.0f, 0.0f);
-                text.color       = new Color(1.0f, 251.0f / 255.0f, 226.0f / 255.0f);
+                checkedNameLabel.effectStyle = UILabel.Effect.Outline;
+                checkedNameLabel.effectColor = new Color(219.0f / 255.0f, 77.0f / 255.0f, 0.0f);
+                checkedNameLabel.color       = new Color(1.0f, 251.0f / 255.0f, 226.0f / 255.0f);
             }
 
             // The first tab added becomes the default page when no type was requested.
