@@ -29,7 +29,7 @@ namespace PelnoTra
         }
         public override bool Uninitialize()
         {
-            bool flag = base.Uninitialize();
+            bool result = base.Uninitialize();
 
             m_sprintVfxId = 0;
             m_durationTime = 1.0f;
@@ -44,7 +44,7 @@ namespace PelnoTra
             m_excuted = false;
             m_playSprintSoundDistance = 0.5f;
 
-            return flag;
+            return result;
         }
         uint m_sprintVfxId;
         float m_durationTime = 1.0f;
