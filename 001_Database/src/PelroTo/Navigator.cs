@@ -77,11 +77,11 @@ namespace PelroTo
         {
             m_owner = owner;
 
-            GameObject gameObject = new GameObject("[Navigator]");
-            gameObject.transform.parent = Root.root;
+            GameObject navigatorObject = new GameObject("[Navigator]");
+            navigatorObject.transform.parent = Root.root;
 
-            m_pathGridComponent = gameObject.AddComponent<PathGridComponent>();
-            m_debugger = gameObject.AddComponent<PathBlockDebuger>();
+            m_pathGridComponent = navigatorObject.AddComponent<PathGridComponent>();
+            m_debugger = navigatorObject.AddComponent<PathBlockDebuger>();
             m_debugger.SetOwner(this);
 
             m_pathPoints2d = new List<Vector2>(32);
