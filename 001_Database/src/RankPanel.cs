@@ -687,7 +687,7 @@ class RankPanel : MaximizeBasePanel
         }
     }
 
-    void SetupEffect(Cfgtitlesystem effect, GameObject go, string text, int depth, int w, int h, Color clr)
+    void SetupEffect(Cfgtitlesystem effect, GameObject go, string titleText, int depth, int w, int h, Color clr)
     {
         if (effect == null || go == null) return;
         var st = (TitleSystemPanel.TSubType)effect.type2;
@@ -709,9 +709,9 @@ class RankPanel : MaximizeBasePanel
                     lb.depth = depth + 20;
                     lb.overflowMethod = UILabel.Overflow.ResizeFreely;//强制显示，不会换行
 
-                    // NGUI colour markup, so "[ff0000]" + text + "[-]" renders the text in that
+                    // NGUI colour markup, so "[ff0000]" + titleText + "[-]" renders the text in that
                     // colour and then restores the previous colour.
-                    lb.text = "[" + effect.param + "]" + text + "[-]";
+                    lb.text = "[" + effect.param + "]" + titleText + "[-]";
                 }
                 break;
             case TitleSystemPanel.TSubType.Edge:
@@ -1441,21 +1441,21 @@ class RankPanel : MaximizeBasePanel
 
         Texture2D roleHeadTex01 = (Texture2D)roleTex;
 
-        var text = item.Find("head/Texture").GetComponent<UITexture>();
+        var headTexture = item.Find("head/Texture").GetComponent<UITexture>();
 		var go = item.FindChild("head/icon").gameObject;
 
         // The downloaded head picture replaces the career icon when it is available. Otherwise the
         // icon is shown.
-        if (roleHeadTex01 != null && text != null)
+        if (roleHeadTex01 != null && headTexture != null)
         {
             go.SetActive(false);
-            text.gameObject.SetActive(true);            
-            text.mainTexture = (Texture)roleHeadTex01;
+            headTexture.gameObject.SetActive(true);            
+            headTexture.mainTexture = (Texture)roleHeadTex01;
         }
         else
         {
 			go.SetActive(true);
-            text.gameObject.SetActive(false);
+            headTexture.gameObject.SetActive(false);
         }     
     }
 
