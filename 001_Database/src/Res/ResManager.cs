@@ -20,11 +20,11 @@ namespace Res
 				// Created lazily on first access; it survives scene loads only in play mode.
 				if (ResManager._inst == null)
 				{
-					GameObject gameObject = new GameObject("[ResManager]");
-					ResManager._inst = gameObject.AddComponent<ResManager>();
+					GameObject managerObject = new GameObject("[ResManager]");
+					ResManager._inst = managerObject.AddComponent<ResManager>();
 					if (Application.isPlaying)
 					{
-						UnityEngine.Object.DontDestroyOnLoad(gameObject);
+						UnityEngine.Object.DontDestroyOnLoad(managerObject);
 					}
 				}
 				return ResManager._inst;
@@ -180,7 +180,7 @@ namespace Res
 			ResUnit resUnit = this.GetResUnit(path.ToLower());
 			// Only the request that creates the unit starts the download; later requests for the
 			// same path just add their callbacks.
-			bool flag = resUnit == null;
+			bool isNewUnit = resUnit == null;
 			if (resUnit == null)
 			{
 				resUnit = this.GetNewResUnit();
@@ -193,7 +193,7 @@ namespace Res
 				resUnit.listCallback.Add(callback);
 				resUnit.listCallbackParams.Add(arr);
 			}
-			if (flag)
+			if (isNewUnit)
 			{
 				this.LoadFromUpdateSystem(resUnit);
 			}
@@ -242,11 +242,11 @@ namespace Res
 				UpdateSystem.Instance.DownloadRes(bundleDownloadPath, null, null);
 				return null;
 			}
-			UnityEngine.Object[] array = assetBundle.LoadAllAssets();
+			UnityEngine.Object[] assets = assetBundle.LoadAllAssets();
 			assetBundle.Unload(false);
-			if (array.Length > 0)
+			if (assets.Length > 0)
 			{
-				return array[0];
+				return assets[0];
 			}
 			return null;
 		}
@@ -257,7 +257,7 @@ namespace Res
 				return;
 			}
 			ResUnit resUnit = this.GetResUnit(path.ToLower());
-			bool flag = resUnit == null;
+			bool isNewUnit = resUnit == null;
 			if (resUnit == null)
 			{
 				resUnit = this.GetNewResUnit();
@@ -270,7 +270,7 @@ namespace Res
 				resUnit.listCallback.Add(callback);
 				resUnit.listCallbackParams.Add(arr);
 			}
-			if (flag)
+			if (isNewUnit)
 			{
 				this.LoadFromUpdateSystem(resUnit);
 			}
@@ -285,50 +285,50 @@ namespace Res
 			{
 				return null;
 			}
-			Transform transform = null;
-			if (pool.prefabs.TryGetValue(path, out transform))
+			Transform spawned = null;
+			if (pool.prefabs.TryGetValue(path, out spawned))
 			{
 				PrefabPool prefabPool = null;
-				transform = pool.Spawn(transform, ref prefabPool);
+				spawned = pool.Spawn(spawned, ref prefabPool);
 			}
-			if (transform == null && path.Contains("/PlaceHolder/"))
+			if (spawned == null && path.Contains("/PlaceHolder/"))
 			{
 				UnityEngine.Object @object = Resources.Load(path);
 				if (@object != null)
 				{
-					transform = PelroTo.AssetsLoader.PoolInstantiate(path, (@object as GameObject).transform, pool, AssetLoadOption.InstantiatePrefab);
+					spawned = PelroTo.AssetsLoader.PoolInstantiate(path, (@object as GameObject).transform, pool, AssetLoadOption.InstantiatePrefab);
 				}
 			}
-			if (transform != null)
+			if (spawned != null)
 			{
 				if (callback != null)
 				{
-					callback(transform, path, arr);
+					callback(spawned, path, arr);
 				}
-				return transform;
+				return spawned;
 			}
 			this.LoadAsset(path, delegate(UnityEngine.Object obj, string retPath, object[] _arr)
 			{
-				if (pool.prefabs.TryGetValue(retPath, out transform))
+				if (pool.prefabs.TryGetValue(retPath, out spawned))
 				{
 					if (callback == null)
 					{
 						return;
 					}
 					PrefabPool prefabPool2 = null;
-					transform = pool.Spawn(transform, ref prefabPool2);
-					callback(transform, retPath, _arr);
+					spawned = pool.Spawn(spawned, ref prefabPool2);
+					callback(spawned, retPath, _arr);
 					return;
 				}
 				else
 				{
-					GameObject gameObject = (obj != null) ? (obj as GameObject) : null;
-					if (gameObject != null)
+					GameObject prefabObject = (obj != null) ? (obj as GameObject) : null;
+					if (prefabObject != null)
 					{
-						transform = PelroTo.AssetsLoader.PoolInstantiate(retPath, gameObject.transform, pool, AssetLoadOption.InstantiatePrefab);
+						spawned = PelroTo.AssetsLoader.PoolInstantiate(retPath, prefabObject.transform, pool, AssetLoadOption.InstantiatePrefab);
 						if (callback != null)
 						{
-							callback(transform, retPath, _arr);
+							callback(spawned, retPath, _arr);
 							return;
 						}
 					}
@@ -341,7 +341,7 @@ namespace Res
 			}, priority, arr);
 			// On the asynchronous path this is normally null; the spawned instance reaches the
 			// caller through the callback.
-			return transform;
+			return spawned;
 		}
 		public T SyncLoadUIAsset<T>(string path, string extension = null) where T : UnityEngine.Object
 		{
@@ -377,14 +377,14 @@ namespace Res
 					AssetBundle assetBundle = AssetBundle.LoadFromFile(this.GetBundleLoadPath(path.ToLower()));
 					if (assetBundle != null)
 					{
-						UnityEngine.Object[] array = assetBundle.LoadAllAssets();
+						UnityEngine.Object[] assets = assetBundle.LoadAllAssets();
 						assetBundle.Unload(false);
-						if (array.Length > 0)
+						if (assets.Length > 0)
 						{
-							result = (array[0] as T);
-							if (result == null && array[0] is GameObject)
+							result = (assets[0] as T);
+							if (result == null && assets[0] is GameObject)
 							{
-								result = (array[0] as GameObject).GetComponent<T>();
+								result = (assets[0] as GameObject).GetComponent<T>();
 							}
 							return result;
 						}
@@ -504,10 +504,10 @@ namespace Res
 		{
 			this.sbPath.Length = 0;
 			this.sbPath.Append(downloadPath);
-			int num = downloadPath.IndexOf(".upg");
-			if (num > 0)
+			int upgIndex = downloadPath.IndexOf(".upg");
+			if (upgIndex > 0)
 			{
-				this.sbPath.Remove(num, 4);
+				this.sbPath.Remove(upgIndex, 4);
 			}
 			this.sbPath.Remove(0, this.assetRootPathLen);
 			if (downloadPath.Contains("/ab/scenes/output/") || downloadPath.Contains("/ab/lightmaps/"))
