@@ -108,7 +108,7 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
     public static bool GetNoEnoughMaterialId(Materialcost[] cost, out List<int> noEnoughId)
     {
         bool ret = true;
-        long num = 0;
+        long ownedCount = 0;
         noEnoughId = new List<int>();
         var needEquipCostList = new List<Materialcost>();
         if (cost != null)
@@ -120,11 +120,11 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
                     //item
                     if (cost[i].id < 0)
                     {
-                        num = Goods.BackpackInfoManager.GetItemNum(1, -cost[i].id, true);
+                        ownedCount = Goods.BackpackInfoManager.GetItemNum(1, -cost[i].id, true);
                     }
                     else if (cost[i].id < 30000)
                     {
-                        num = Goods.BackpackInfoManager.GetItemNum(0, cost[i].id, false);
+                        ownedCount = Goods.BackpackInfoManager.GetItemNum(0, cost[i].id, false);
                     }
                     else
                     {
@@ -144,7 +144,7 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
                         continue;
                     }
 
-                    if (num < cost[i].needNum)
+                    if (ownedCount < cost[i].needNum)
                     {
                         noEnoughId.Add(cost[i].id);
                         ret = false;
@@ -157,8 +157,8 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
         for (int i = 0; i < needEquipCostList.Count; ++i)
         {
             // The owned count is the number of equipment instances with this id, not a stack size.
-            num = Singleton<BackpackInfoManager>.Instance.GetEquipListById(needEquipCostList[i].id).Count;
-            if (num < needEquipCostList[i].needNum)
+            ownedCount = Singleton<BackpackInfoManager>.Instance.GetEquipListById(needEquipCostList[i].id).Count;
+            if (ownedCount < needEquipCostList[i].needNum)
             {
                 noEnoughId.Add(needEquipCostList[i].id);
                 ret = false;
