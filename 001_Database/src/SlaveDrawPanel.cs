@@ -323,15 +323,15 @@ public class SlaveDrawPanel : UIScene
     }
 
     //更新物件格子数据
-    private void UpdateItemGroodData(Transform transform, LotteryItem lotteryItem, bool isReward = false)
+    private void UpdateItemGroodData(Transform slot, LotteryItem lotteryItem, bool isReward = false)
     {
         // Clears the slot first so a repeated update never stacks two grids.
         if (lotteryItem == null)
             return;
 
-        for (int i = 0; i < transform.childCount; i++)
+        for (int i = 0; i < slot.childCount; i++)
         {
-            UnityEngine.Object.Destroy(transform.GetChild(i).gameObject);
+            UnityEngine.Object.Destroy(slot.GetChild(i).gameObject);
         }
 
         Database.Cfgitem cfgItem = null;
@@ -363,12 +363,12 @@ public class SlaveDrawPanel : UIScene
 
         Transform _goodTran = _goodGrid.transform;
         //设置父节点
-        _goodTran.parent = transform;
+        _goodTran.parent = slot;
         _goodTran.localPosition = Vector3.zero;
         _goodTran.localRotation = Quaternion.identity;
         _goodTran.localScale = Vector3.one;
         //设置layer
-        _goodGrid.gameObject.layer = transform.gameObject.layer;
+        _goodGrid.gameObject.layer = slot.gameObject.layer;
 
         Cfgdivine cfgdivine = Cfgdivine.GetEx((int)lotteryItem.m_pondID, (int)lotteryItem.m_onlyID);
 
@@ -382,10 +382,10 @@ public class SlaveDrawPanel : UIScene
             obj.transform.localRotation = Quaternion.identity;
             obj.transform.localPosition = new Vector3(32, 0, 0);
             obj.transform.localScale = Vector3.one;
-            UILabel num = obj.transform.GetComponent<UILabel>();
-            if(num != null)
+            UILabel gotLabel = obj.transform.GetComponent<UILabel>();
+            if(gotLabel != null)
             {
-                num.text = TextManager.GetText_S(TextDef.checkIn_sevenGot);
+                gotLabel.text = TextManager.GetText_S(TextDef.checkIn_sevenGot);
             }
             _goodGrid.transform.Find("Icon").GetComponent<UISprite>().color = Color.gray;
         }
