@@ -629,7 +629,7 @@ public class UIResourPath
             {
                 if (atlasName[j] != null)
                 {
-                    bool flag = true;
+                    bool loadNext = true;
                     int i = 0;
                     string[] strs = atlasName[j].Split('_');
                     if (strs.Length >= 2)
@@ -649,7 +649,7 @@ public class UIResourPath
                             // When the numbered atlas is missing, this falls back to the plain
                             // name and ends the series; names with no suffix start by trying "_0".
                             atlas = (UIAtlas)Res.ResManager.Instance.SyncLoadUIAsset<UIAtlas>(loadPath + strs[0]);
-                            flag = false;
+                            loadNext = false;
                         }
                         if (atlas)
                         {
@@ -676,9 +676,9 @@ public class UIResourPath
                         }
                         else
                         {
-                            flag = false;
+                            loadNext = false;
                         }
-                    } while (flag);
+                    } while (loadNext);
 
                 }
             }
