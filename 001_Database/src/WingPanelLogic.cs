@@ -167,15 +167,15 @@ public class WingPanelLogic : Singleton<WingPanelLogic>
     /// <summary>
     /// 经验变化文字显示
     /// </summary>
-    /// <param name="num"></param>
-    public void WingExpChangeShow(int num)
+    /// <param name="expChange"></param>
+    public void WingExpChangeShow(int expChange)
     {
         WingPanel temp = Singleton<SinglePanelMgr>.Instance.TryGetWingPanel();
         if (temp != null)
         {
             Singleton<RedPointManager>.Instance.MarkRedPointChange(new RedPointType[] { RedPointType.Wing });
             temp.UpdateSelectItemNum();
-            temp.ShowExpChange(num);
+            temp.ShowExpChange(expChange);
         }
     }
     /// <summary>
@@ -244,14 +244,14 @@ public class WingPanelLogic : Singleton<WingPanelLogic>
             Database.Cfgwing data = Database.Cfgwing.Get(level);
             if (data != null)
             {
-                var array = data.Property;
+                var properties = data.Property;
                 int id = 0;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < properties.Length; i++)
                 {
-                    id = array[i][0];
+                    id = properties[i][0];
                     // Each Property entry is an id and amount pair; the amount is weighted by the
                     // career's factor for that id and the sum is truncated to int.
-                    props += array[i][1] * forceData.GetAddProps(id);
+                    props += properties[i][1] * forceData.GetAddProps(id);
                 }
             }
         }
