@@ -212,10 +212,10 @@ public class UICanvas : MonoBehaviour
         {
             // GetComponent(string) matches by type name. The first matching child is returned; a
             // non-UIScene match gives null.
-            Component component = this.transform.GetChild(i).GetComponent(type);
-            if (component != null)
+            Component match = this.transform.GetChild(i).GetComponent(type);
+            if (match != null)
             {
-                return component as UIScene;
+                return match as UIScene;
             }
         }
         return null;

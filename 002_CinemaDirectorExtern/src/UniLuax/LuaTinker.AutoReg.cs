@@ -934,7 +934,7 @@ namespace UniLuax
 
                 string[] ns = Common.TypeHelper.GetNamespaceList(type);
 
-                bool flag = true;
+                bool namespaceMatches = true;
                 // When both lists have the same length they must match element by element. A
                 // qualified name for a type in the global namespace is rejected.
                 if (namespaceList != null && ns != null && namespaceList.Count == ns.Length)
@@ -943,17 +943,17 @@ namespace UniLuax
                     {
                         if (ns[i] != namespaceList[i])
                         {
-                            flag = false;
+                            namespaceMatches = false;
                             break;
                         }
                     }
                 }
                 else if (namespaceList != null && ns == null)
                 {
-                    flag = false;
+                    namespaceMatches = false;
                 }
 
-                if (flag)
+                if (namespaceMatches)
                 {
                     int nsTable = 0;
                     if (TryPushNamespaceTable(L, ns!=null? ns.ToList(): null, out nsTable))
@@ -1548,14 +1548,14 @@ namespace UniLuax
         static int _CacheCSharpType(ILuaState L)
         {
             int count = L.GetTop();
-            int num = 0;
+            int cachedCount = 0;
             for (int i = 1; i <= count; i++)
             {
-                string text = L.ToString(i);
-                num += ((!TypeHelper.CatchType(text)) ? 0 : 1);
+                string typeName = L.ToString(i);
+                cachedCount += ((!TypeHelper.CatchType(typeName)) ? 0 : 1);
             }
 
-            L.PushInteger(num);
+            L.PushInteger(cachedCount);
             return 1;
         }
 
