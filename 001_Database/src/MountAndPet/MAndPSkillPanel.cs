@@ -578,9 +578,9 @@ namespace MountAndPet
             // Both buttons are greyed and their colliders disabled here whenever the item or the
             // currency falls short, whichever button is currently shown.
             unlockBtn.GetComponent<UISprite>().color = isItemCountFulFill && isMoneyCountFulfill ? Color.white : Color.grey;
-            unlockBtn.GetComponent<BoxCollider>().enabled = isItemCountFulFill && isMoneyCountFulfill ? true : false;
+            unlockBtn.GetComponent<BoxCollider>().enabled = isItemCountFulFill && isMoneyCountFulfill;
             upgradeBtn.GetComponent<UISprite>().color = isItemCountFulFill && isMoneyCountFulfill ? Color.white : Color.grey;
-            upgradeBtn.GetComponent<BoxCollider>().enabled = isItemCountFulFill && isMoneyCountFulfill ? true : false;
+            upgradeBtn.GetComponent<BoxCollider>().enabled = isItemCountFulFill && isMoneyCountFulfill;
 
             return myItemCount >= needItemCount && playerMoneyCount >= needMoneyCount;
         }
@@ -596,7 +596,7 @@ namespace MountAndPet
             {
                 btn.SetActive(true);
                 btn.GetComponent<UISprite>().color = canClick ? Color.white : Color.grey;
-                btn.GetComponent<BoxCollider>().enabled = canClick ? true : false;
+                btn.GetComponent<BoxCollider>().enabled = canClick;
             }
             else
             {
