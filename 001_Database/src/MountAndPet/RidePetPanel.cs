@@ -672,7 +672,7 @@ namespace MountAndPet
             if (pet == null)
                 return;
             Cfgpetreborn cfgreborn = Singleton<MAndPManager>.Instance.GetCfgPetReborn(pet.EnhCost, info.reBorn + 1);
-            bool canReborn = (cfgreborn != null && info.level >= cfgreborn.limit_reborn ? true : false);
+            bool canReborn = (cfgreborn != null && info.level >= cfgreborn.limit_reborn);
             int stuffNum = 0;
             int haveNum = 0;
             bool isRedpoint = false;
