@@ -398,7 +398,7 @@ public class SlaveDrawPanel : UIScene
             } else
             {
                 // On the board, only prizes whose config sets Need_onboard are visible.
-                bool active = cfgdivine.Need_onboard > 0 ? true : false;
+                bool active = cfgdivine.Need_onboard > 0;
                 _goodGrid.gameObject.SetActive(active);
             }
 
@@ -613,7 +613,7 @@ public class SlaveDrawPanel : UIScene
 
         // Once progress reaches divine_thenine, the mask is hidden and the ninth-card effect is
         // shown.
-        bool active = (m_Lottery_MainProcess < m_divine_thenine) ? true : false;
+        bool active = (m_Lottery_MainProcess < m_divine_thenine);
         m_ItemMask.transform.parent.gameObject.SetActive(active);
         m_ItemEffect.SetActive(!active);
     }
