@@ -11,15 +11,15 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildWarInfoIntegral> ReadList_GuildWarInfoIntegral(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// A count of zero or less returns null rather than an empty list, and no element bytes
 			// are read. The writer sends zero for both a null and an empty list, so either one
 			// comes back as null and callers must check for null.
-			if(num <= 0) return null;
+			if(count <= 0) return null;
 			// Capacity is taken from the count, so a count of 3 allocates room for exactly three
 			// entries. The count is already known to be positive here.
-			var list = new List<GuildWarInfoIntegral>(num);
-			for(int i=0; i<num; i++)
+			var list = new List<GuildWarInfoIntegral>(count);
+			for(int i=0; i<count; i++)
 			{
 				// Elements are read back to back in the order the writer sent them. A short or
 				// misaligned element shifts every later read in the same message.
@@ -68,12 +68,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildWarInfo> ReadList_GuildWarInfo(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// As with the other list readers, zero or a negative count yields null and consumes
 			// only the two count bytes.
-			if(num <= 0) return null;
-			var list = new List<GuildWarInfo>(num);
-			for(int i=0; i<num; i++)
+			if(count <= 0) return null;
+			var list = new List<GuildWarInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildWarInfo(s));
 			}
@@ -111,12 +111,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildWarReward_item> ReadList_GuildWarReward_item(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// The caller gets null for an empty reward item list and must handle it before
 			// iterating.
-			if(num <= 0) return null;
-			var list = new List<GuildWarReward_item>(num);
-			for(int i=0; i<num; i++)
+			if(count <= 0) return null;
+			var list = new List<GuildWarReward_item>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildWarReward_item(s));
 			}
@@ -154,12 +154,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildWarReward_coin> ReadList_GuildWarReward_coin(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// Null is returned for an empty coin list, the same as for every other list reader in
 			// this class.
-			if(num <= 0) return null;
-			var list = new List<GuildWarReward_coin>(num);
-			for(int i=0; i<num; i++)
+			if(count <= 0) return null;
+			var list = new List<GuildWarReward_coin>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildWarReward_coin(s));
 			}
@@ -198,12 +198,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildSkill> ReadList_GuildSkill(BinaryReader s)
 		{
-			short num = s.ReadInt16();
+			short count = s.ReadInt16();
 			// The count is one signed 16-bit value, so at most 32767 skills can be read in one
 			// list.
-			if(num <= 0) return null;
-			var list = new List<GuildSkill>(num);
-			for(int i=0; i<num; i++)
+			if(count <= 0) return null;
+			var list = new List<GuildSkill>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildSkill(s));
 			}
@@ -243,10 +243,10 @@ namespace Network.Messages
 		{
 			// A non-positive count stops the read at once and returns null without touching the
 			// bytes after it.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildBuff>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildBuff>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildBuff(s));
 			}
@@ -286,10 +286,10 @@ namespace Network.Messages
 		{
 			// Zero or negative yields null, so "no roles" arrives as null rather than as an empty
 			// list.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildBuffRole>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildBuffRole>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildBuffRole(s));
 			}
@@ -328,10 +328,10 @@ namespace Network.Messages
 		{
 			// The reader and writer for tasks share the same frame: a 16-bit count, then the
 			// records with nothing in between.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildTask>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildTask>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildTask(s));
 			}
@@ -370,10 +370,10 @@ namespace Network.Messages
 		{
 			// Null comes back for an empty map list, and the stream position then sits just past
 			// the two count bytes.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<ExpeditionMapInfo>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<ExpeditionMapInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_ExpeditionMapInfo(s));
 			}
@@ -413,10 +413,10 @@ namespace Network.Messages
 		{
 			// The records are read one after another, and each Read_ExpeditionGlobalMapInfo builds
 			// a new instance.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<ExpeditionGlobalMapInfo>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<ExpeditionGlobalMapInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_ExpeditionGlobalMapInfo(s));
 			}
@@ -453,12 +453,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<ExpeditionGuildBattleInfo> ReadList_ExpeditionGuildBattleInfo(BinaryReader s)
 		{
-			// Returns null for a zero or negative count, and otherwise reads exactly num battle
+			// Returns null for a zero or negative count, and otherwise reads exactly count battle
 			// records.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<ExpeditionGuildBattleInfo>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<ExpeditionGuildBattleInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_ExpeditionGuildBattleInfo(s));
 			}
@@ -497,10 +497,10 @@ namespace Network.Messages
 		public static List<ExpeditionPointInfo> ReadList_ExpeditionPointInfo(BinaryReader s)
 		{
 			// An empty point list is read back as null.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<ExpeditionPointInfo>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<ExpeditionPointInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_ExpeditionPointInfo(s));
 			}
@@ -538,10 +538,10 @@ namespace Network.Messages
 		public static List<ExpeditionFinalInfo> ReadList_ExpeditionFinalInfo(BinaryReader s)
 		{
 			// Null is returned when the count is not positive.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<ExpeditionFinalInfo>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<ExpeditionFinalInfo>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_ExpeditionFinalInfo(s));
 			}
@@ -580,10 +580,10 @@ namespace Network.Messages
 		{
 			// An empty mount list is read back as null, so callers should test for null before
 			// using Count.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<Ride>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<Ride>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_Ride(s));
 			}
@@ -620,11 +620,11 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<RideRole> ReadList_RideRole(BinaryReader s)
 		{
-			// Reads num role records in sequence after the count.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<RideRole>(num);
-			for(int i=0; i<num; i++)
+			// Reads count role records in sequence after the count.
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<RideRole>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_RideRole(s));
 			}
@@ -662,10 +662,10 @@ namespace Network.Messages
 		public static List<Supplication> ReadList_Supplication(BinaryReader s)
 		{
 			// A zero count returns null and reads no further.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<Supplication>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<Supplication>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_Supplication(s));
 			}
@@ -703,10 +703,10 @@ namespace Network.Messages
 		public static List<SuppHistory> ReadList_SuppHistory(BinaryReader s)
 		{
 			// Null is returned for an empty history list.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<SuppHistory>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<SuppHistory>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_SuppHistory(s));
 			}
@@ -745,10 +745,10 @@ namespace Network.Messages
 		{
 			// SuppHistory2 lists follow the same framing as SuppHistory lists, with their own
 			// element layout.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<SuppHistory2>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<SuppHistory2>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_SuppHistory2(s));
 			}
@@ -786,10 +786,10 @@ namespace Network.Messages
 		public static List<NameTable2> ReadList_NameTable2(BinaryReader s)
 		{
 			// Null is returned for zero or a negative count.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<NameTable2>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<NameTable2>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_NameTable2(s));
 			}
@@ -827,10 +827,10 @@ namespace Network.Messages
 		public static List<GuildHurtList> ReadList_GuildHurtList(BinaryReader s)
 		{
 			// Each ranking record is read in order, and an empty list comes back as null.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildHurtList>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildHurtList>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildHurtList(s));
 			}
@@ -868,10 +868,10 @@ namespace Network.Messages
 		public static List<GuildFastrecord> ReadList_GuildFastrecord(BinaryReader s)
 		{
 			// Null is returned when no records follow.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildFastrecord>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildFastrecord>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildFastrecord(s));
 			}
@@ -908,11 +908,11 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<GuildLoopTask_Get> ReadList_GuildLoopTask_Get(BinaryReader s)
 		{
-			// Reads num loop task records, or returns null when the count is not positive.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildLoopTask_Get>(num);
-			for(int i=0; i<num; i++)
+			// Reads count loop task records, or returns null when the count is not positive.
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildLoopTask_Get>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildLoopTask_Get(s));
 			}
@@ -950,10 +950,10 @@ namespace Network.Messages
 		public static List<GuildLoopTaskGiveHistory> ReadList_GuildLoopTaskGiveHistory(BinaryReader s)
 		{
 			// Null is returned for an empty give history list.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildLoopTaskGiveHistory>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildLoopTaskGiveHistory>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildLoopTaskGiveHistory(s));
 			}
@@ -992,10 +992,10 @@ namespace Network.Messages
 		{
 			// The framing is the same as for GuildLoopTaskGiveHistory, and only the element layout
 			// differs.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<GuildLoopTaskGiveHistory2>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<GuildLoopTaskGiveHistory2>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_GuildLoopTaskGiveHistory2(s));
 			}
@@ -1033,10 +1033,10 @@ namespace Network.Messages
 		public static List<HomeArea> ReadList_HomeArea(BinaryReader s)
 		{
 			// An empty area list comes back as null.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<HomeArea>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<HomeArea>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_HomeArea(s));
 			}
@@ -1073,11 +1073,11 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<UpgradeHomeData> ReadList_UpgradeHomeData(BinaryReader s)
 		{
-			// Returns null for zero or a negative count, and otherwise reads num records.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<UpgradeHomeData>(num);
-			for(int i=0; i<num; i++)
+			// Returns null for zero or a negative count, and otherwise reads count records.
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<UpgradeHomeData>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_UpgradeHomeData(s));
 			}
@@ -1115,10 +1115,10 @@ namespace Network.Messages
 		public static List<HomeVisit> ReadList_HomeVisit(BinaryReader s)
 		{
 			// An empty visit list is read back as null.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<HomeVisit>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<HomeVisit>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_HomeVisit(s));
 			}
@@ -1155,12 +1155,12 @@ namespace Network.Messages
 		//---------------------List<T> Deserializer-------------------------
 		public static List<VisitRecord> ReadList_VisitRecord(BinaryReader s)
 		{
-			// Null is returned for a non-positive count. Otherwise exactly num visit records are
+			// Null is returned for a non-positive count. Otherwise exactly count visit records are
 			// read.
-			short num = s.ReadInt16();
-			if(num <= 0) return null;
-			var list = new List<VisitRecord>(num);
-			for(int i=0; i<num; i++)
+			short count = s.ReadInt16();
+			if(count <= 0) return null;
+			var list = new List<VisitRecord>(count);
+			for(int i=0; i<count; i++)
 			{
 				list.Add(Read_VisitRecord(s));
 			}
