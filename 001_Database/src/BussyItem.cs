@@ -25,12 +25,12 @@ public class BussyItem : MonoBehaviour
         DealRecord dealLog = UIEventListener.Get(gameObject).parameter as DealRecord;
         ReferenceItem comItem = UIEventListener.Get(gameObject).parameter as ReferenceItem;
         
-        int num = 0;
+        int count = 0;
         uint itemId = 0;
         int quality = 0;
         if(info != null)
         {
-            num = (int)info.m_pileCount;
+            count = (int)info.m_pileCount;
             itemId = info.m_itemID;
             quality = info.m_quality;
         }
@@ -38,13 +38,13 @@ public class BussyItem : MonoBehaviour
         {
             // Deal records and reference items carry no stack count or quality, so they show as a
             // single item on a quality-0 background.
-            num = 1;
+            count = 1;
             itemId = dealLog.m_itemID;
             quality = 0;
         }
         else if(comItem != null)
         {
-            num = 1;
+            count = 1;
             itemId = comItem.m_itemID;
             quality = 0;
         }
@@ -61,8 +61,8 @@ public class BussyItem : MonoBehaviour
         UILabel selected_name_lbl = transform.Find("Selected/Name") == null ? null : transform.Find("Selected/Name").GetComponent<UILabel>();
 
         // Counts of 0 or 1 show no number; only stacks of 2 or more show the count label.
-        num_lbl.text = num <= 1 ? "" : num.ToString();
-        num_lbl.gameObject.SetActive(num > 1);
+        num_lbl.text = count <= 1 ? "" : count.ToString();
+        num_lbl.gameObject.SetActive(count > 1);
         // Sets a quality background from the message first; a config entry found below replaces it
         // with the configured quality.
         UIResourPath.SetQualityBgGrid(quality_icon, quality);
