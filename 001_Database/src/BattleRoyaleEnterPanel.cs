@@ -138,17 +138,17 @@ public class BattleRoyaleEnterPanel : UIScene
 
     /// <summary>
     /// Builds one row per rank from 1 up to the activity's limitGroup[1]; ranks with no reward
-    /// entry are skipped, so row count can be below num.
+    /// entry are skipped, so row count can be below rankCount.
     /// </summary>
     void InitAward()
     {
-        int num = Cfgactivity.Get(25).limitGroup[1];
+        int rankCount = Cfgactivity.Get(25).limitGroup[1];
         Cfgalive_reward tempReward = null;
         UIGrid tempGrid = null;
         UISprite tempIcon=null;
 
         Cfgitem fItem = null;
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= rankCount; i++)
         {
             tempReward = Cfgalive_reward.GetCfgalive_reward(i);
             if (tempReward != null)
