@@ -79,14 +79,14 @@ namespace Bussiness
 
         void OnClick_Number(GameObject go)
         {
-            int num = (int)UIEventListener.Get(go).parameter;
+            int digit = (int)UIEventListener.Get(go).parameter;
             // A leading zero is ignored, so the entered price never starts with 0.
-            if (m_inputNum.text.Length == 0 && num == 0)
+            if (m_inputNum.text.Length == 0 && digit == 0)
                 return;
             // Input is capped at m_maxLength digits. Once the cap is reached, any further digit
             // sets the field to 999999 and shows a limit message.
             if (m_inputNum.text.Length < m_maxLength)
-                m_inputNum.text += num;
+                m_inputNum.text += digit;
             else
             {
                 m_inputNum.text = "999999";
@@ -104,11 +104,11 @@ namespace Bussiness
         void OnClick_OK(GameObject go)
         {
             this.gameObject.SetActive(false);
-            int num = 0;
+            int price = 0;
             // An empty field fails to parse and sends a price of 0, the same as closing the
             // keypad.
-            int.TryParse(m_inputNum.text, out num);
-            m_parentPanel.SetSellPrice(num);
+            int.TryParse(m_inputNum.text, out price);
+            m_parentPanel.SetSellPrice(price);
         }
     }
 }
