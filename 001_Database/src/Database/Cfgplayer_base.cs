@@ -249,9 +249,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgplayer_base._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataLength = ba.Read_int();
 			Cfgplayer_base.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataLength;
 			Cfgplayer_base.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgplayer_base.arrID = new int[Cfgplayer_base._rowCount];
