@@ -114,9 +114,9 @@ namespace Database
         internal static void FillBinary(ByteArray ba)
         {
             _rowCount = ba.Read_int();
-            int num = ba.Read_int();
+            int stringDataLength = ba.Read_int();
             stringDataOffset = ba.position;
-            ba.position += num;
+            ba.position += stringDataLength;
             hasKeyColumn = ba.Read_int() == 1;
             ba.Read_int();
             arrID = new int[(_rowCount - 1) + 1];
