@@ -163,9 +163,9 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			_rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataLength = ba.Read_int();
 			Cfgsigninaward.stringDataOffset = ba.position;
-			ba.position += num;
+			ba.position += stringDataLength;
 			Cfgsigninaward.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgsigninaward.arrID = new int[_rowCount];
