@@ -227,10 +227,10 @@ namespace Database
 		internal static void FillBinary(ByteArray ba)
 		{
 			Cfgpet_stronger._rowCount = ba.Read_int();
-			int num = ba.Read_int();
+			int stringDataLength = ba.Read_int();
 			Cfgpet_stronger.stringDataOffset = ba.position;
 			// The string block is only skipped here; its start is kept in stringDataOffset.
-			ba.position += num;
+			ba.position += stringDataLength;
 			Cfgpet_stronger.hasKeyColumn = (ba.Read_int() == 1);
 			ba.Read_int();
 			Cfgpet_stronger.arrID = new int[Cfgpet_stronger._rowCount];
