@@ -424,19 +424,19 @@ namespace Database
         {
             if (dt != null)
             {
-                int num = dt.Length;
-                TProperty[] array = new TProperty[num];
-                for (int i = 0; i < num; i++)
+                int count = dt.Length;
+                TProperty[] properties = new TProperty[count];
+                for (int i = 0; i < count; i++)
                 {
                     if (dt[i].Length >= 3)
                     {
-                        array[i] = new TProperty();
-                        array[i].id = (int)dt[i][0];
-                        array[i].value = dt[i][1];
-                        array[i].calcType = (dt[i][2] != 0f);
+                        properties[i] = new TProperty();
+                        properties[i].id = (int)dt[i][0];
+                        properties[i].value = dt[i][1];
+                        properties[i].calcType = (dt[i][2] != 0f);
                     }
                 }
-                return array;
+                return properties;
             }
             return null;
         }
