@@ -241,8 +241,8 @@ namespace Closet.UI
                 {
                     if (numC[0][2] == 0)
                     {
-                        var num = ((int)numC[0][1]).ToString();
-                        mCContent.text = string.Format(STR_SpecialATTGOT, desc1.desc, num);
+                        var valueText = ((int)numC[0][1]).ToString();
+                        mCContent.text = string.Format(STR_SpecialATTGOT, desc1.desc, valueText);
                     }
                     else
                     {
@@ -366,15 +366,15 @@ namespace Closet.UI
         /// </summary>
         float GetAttadd(CfgfashionCollection set)
         {
-            float[][] num = null;
+            float[][] careerBonus = null;
             switch (mCareer)
             {
-                case Career.Warrior: num = set.Paladin; break;
-                case Career.Magician: num = set.Wizard; break;
-                case Career.Bravo: num = set.Assassin; break;
+                case Career.Warrior: careerBonus = set.Paladin; break;
+                case Career.Magician: careerBonus = set.Wizard; break;
+                case Career.Bravo: careerBonus = set.Assassin; break;
             }
-            if (num == null) { return 0; }
-            return num[0][1] * 100;
+            if (careerBonus == null) { return 0; }
+            return careerBonus[0][1] * 100;
         }
     }
 }
