@@ -428,9 +428,9 @@ public class DailyListPanel : UIScene
             // The enter button stays usable while entries remain, purchases remain, or
             // daily_entercount is 0 or 9999; otherwise it is greyed and its collider disabled so
             // clicks are ignored.
-            bool flag = canEnterCount > 0 || countLeftBuyTimes > 0 || mapConfig.daily_entercount == 0 || mapConfig.daily_entercount == 9999;
-            btn.GetComponent<UISprite>().color = flag ? Color.white : Color.grey;
-            btn.GetComponent<BoxCollider>().enabled = flag;
+            bool canEnter = canEnterCount > 0 || countLeftBuyTimes > 0 || mapConfig.daily_entercount == 0 || mapConfig.daily_entercount == 9999;
+            btn.GetComponent<UISprite>().color = canEnter ? Color.white : Color.grey;
+            btn.GetComponent<BoxCollider>().enabled = canEnter;
         }
     }
 
