@@ -145,17 +145,17 @@ public class EquipRecast : MonoBehaviour
     {
         TextureLoader.AsyncLoadTexture(path, delegate(UnityEngine.Object retObject)
         {
-            Texture2D text = retObject as Texture2D;
+            Texture2D texture = retObject as Texture2D;
 
-            if (bgTexture != null && text != null)
+            if (bgTexture != null && texture != null)
             {
-                bgTexture.mainTexture = text;
+                bgTexture.mainTexture = texture;
             }
             else
             {
                 // If the widget is gone or the load yields no texture, the loaded object is
                 // unloaded instead of being kept.
-                TextureLoader.UnloadTexture(ref text);
+                TextureLoader.UnloadTexture(ref texture);
             }
         }, 0);
     }
