@@ -870,16 +870,16 @@ public class EquipTips : UIScene
         {
             stars[i].spriteName = "PetStar_Base";
         }
-        int num;
+        int litStarCount;
         if (lv % 5 == 0 && lv != 0)
         {
-            num = 5;
+            litStarCount = 5;
         }
         else
         {
-            num = lv % 5;
+            litStarCount = lv % 5;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < litStarCount; i++)
         {
             stars[i].spriteName = smallStarSpName;
         }
@@ -1029,8 +1029,8 @@ public class EquipTips : UIScene
         }
         for (int i = 0; i < propertyCount[0]; i++)
         {
-            string text = TextManager.GetText_S(TextDef.common_random_prompt);
-            SetInfoValue(string.Format(text, (i + 1)), string.Empty, Color.green, false);
+            string promptFormat = TextManager.GetText_S(TextDef.common_random_prompt);
+            SetInfoValue(string.Format(promptFormat, (i + 1)), string.Empty, Color.green, false);
         }
 
     }
