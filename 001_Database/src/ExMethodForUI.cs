@@ -37,10 +37,10 @@ public class ExMethodForUI
 	{
 		if (sync)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>(path, AssetsUtils.m_extPrefab));
+			GameObject instance = (GameObject)Object.Instantiate(Res.ResManager.Instance.SyncLoadUIAsset<UnityEngine.Object>(path, AssetsUtils.m_extPrefab));
 			// On the sync path callback must not be null, or this throws after the object is
 			// created.
-			callback(gameObject.transform, path, arr);
+			callback(instance.transform, path, arr);
 		}
 		else
 		{
