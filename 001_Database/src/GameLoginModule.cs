@@ -361,7 +361,7 @@ public class GameLoginModule : LoginModule
 				}
 				else
 				{
-					bool flag = true;
+					bool useFallback = true;
 					string defaultServerId = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
 					if (Singleton<LoginLogic>.Instance.loginInfo.autoLogin && Singleton<LoginLogic>.Instance.loginInfo.isSelRole)
 					{
@@ -381,13 +381,13 @@ public class GameLoginModule : LoginModule
 									}
 									Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo = lsinfo;
 									Singleton<LoginLogic>.Instance.LoginLS();
-									flag = false;
+									useFallback = false;
 									break;
 								}
 							}
 						}
 					}
-					if (flag)
+					if (useFallback)
 					{
 						GameLauncher.ServerListLauncher.LSInfo targetLSInfo = null;
 						if (Singleton<LoginLogic>.Instance.loginInfo.useDefaultServer && !string.IsNullOrEmpty(defaultServerId))
@@ -509,7 +509,7 @@ public class GameLoginModule : LoginModule
 	/// </summary>
 	private static void ChangeToTargetLoginState(GameLoginModule.LoginStates targetState)
 	{
-		bool flag = false;
+		bool changed = false;
 		var scene = GameSceneManager.sharedInstance.GetCurrentTickScene ();
 		if ( scene != null )
 		{
@@ -522,13 +522,13 @@ public class GameLoginModule : LoginModule
 					var loginModule = module as GameLoginModule;
 					if ( loginModule != null )
 					{
-						flag = true;
+						changed = true;
 						loginModule.ChangeState( targetState );
 					}
 				}
 			}
 		}
-		if (!flag)
+		if (!changed)
 		{
 			GameLoginModule.LogWarningToFile(string.Format("Change To Target State [{0}] Failed!", targetState.ToString()));
 		}
