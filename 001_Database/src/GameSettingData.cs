@@ -1732,14 +1732,14 @@ public class GameSettingData : Singleton<GameSettingData>
         {
             // Turns the packed key back into its first flag index. For example, key 52302 * 32 =
             // 1673664, and the loop below then covers flags 1673664 to 1673695.
-            uint flag = ((uint)(key * Setting_Switch_BitSize));
+            uint firstFlagIndex = ((uint)(key * Setting_Switch_BitSize));
             //解析单个标
-            if (flag >= (uint)GameSettingType.GlobalBitVarReadOnly_StartBit)
+            if (firstFlagIndex >= (uint)GameSettingType.GlobalBitVarReadOnly_StartBit)
             {
                 for (int i = 0; i < 32; ++i)
                 {
-                    uint t = (uint)(flag + i);
-                    GameSettingType settingType = (GameSettingType)(flag + i);
+                    uint t = (uint)(firstFlagIndex + i);
+                    GameSettingType settingType = (GameSettingType)(firstFlagIndex + i);
                     uint enumModify = (serverData >> i) & 1;
 
                     // Each of the 32 bits is dispatched on its own, so a single server word can
