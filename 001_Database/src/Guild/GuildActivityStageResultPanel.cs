@@ -161,9 +161,9 @@ namespace Guild
                 UIResourPath.SetMoneyIcon((WealthType)coinType, icon);
 
                 obj.Find("name").GetComponent<UILabel>().text = RoleDefine.GetNameOfWealthyType(coinType);
-                UILabel num = obj.Find("num").GetComponent<UILabel>();
-                num.gameObject.SetActive(true);
-                num.text = coinNum.ToString();
+                UILabel countLabel = obj.Find("num").GetComponent<UILabel>();
+                countLabel.gameObject.SetActive(true);
+                countLabel.text = coinNum.ToString();
             }
 
             if (itemID != 0 && itemNum > 0)
