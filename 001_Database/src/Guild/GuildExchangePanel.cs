@@ -182,17 +182,17 @@ namespace Guild
                 for (int i = 0; i < p2.Length; i++)
                 {
                     int type = p2[i][1];
-                    int num = p2[i][2];
+                    int increase = p2[i][2];
                     string name = CfgbattlePropInfo.Get(type).desc;
                     for (int j = 0; j < p1.Length; j++)
                     {
                         if (type == p1[j][1])
                         {
-                            num = num - p1[j][2];
+                            increase = increase - p1[j][2];
                             break;
                         }
                     }
-                    tips += name + " +" + num + " ";
+                    tips += name + " +" + increase + " ";
                 }
                 descNextSkill.text = tips;
 
