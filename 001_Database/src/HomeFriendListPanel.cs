@@ -46,9 +46,9 @@ public class HomeFriendListPanel : MonoBehaviour
 
 	void DragToBottom()
 	{
-		int num = mgr.allFriendVisitCount;
+		int friendCount = mgr.allFriendVisitCount;
 		// Rounds the page count up: 23 friends gives 3 pages, and 20 gives 2.
-		int max = num % 10 ==0 ? num/10 : num/10+1;
+		int max = friendCount % 10 ==0 ? friendCount/10 : friendCount/10+1;
 		int curr = mgr.currFriendVisitReqPage +1;
 		if(curr <= max)
 			mgr.RequestHomeVist((byte)curr);
