@@ -114,7 +114,7 @@ public class ItemCheck
 
     public static uint GetUseNum()
     {
-        uint num = 0;
+        uint total = 0;
         // Adds up the counts of one-key fast-use items, with the player's level passed to the
         // backpack query.
         var oneKeyItems = BackpackInfoManager.Instance.GetItemList((int)EM_Backpack_Type.BACKPACK_TYPE_FASTUSE, (int)Goods.FastUseType.OneKey, GetLevel);
@@ -122,10 +122,10 @@ public class ItemCheck
         {
             for (int i = 0; i < oneKeyItems.Count; ++i)
             {
-                num += oneKeyItems[i].m_count;
+                total += oneKeyItems[i].m_count;
             }
         }
-        return num;
+        return total;
     }
 
     private static void Initialize()
