@@ -1068,8 +1068,8 @@ public class LuckyWheelPanel : UIScene
                 UIResourPath.SetAllIcon(ResourceType.Item, sprite, tmpCfgitem.iconPath.ToString());
                 tran.Find("name").GetComponent<UILabel>().text = tmpCfgitem.name;
                 // Shows the minimum quantity of the drop row. A quantity of 1 or less stays blank.
-                int num = list[i].min;
-                tran.Find("num").GetComponent<UILabel>().text = num > 1 ? num.ToString() : "";
+                int minCount = list[i].min;
+                tran.Find("num").GetComponent<UILabel>().text = minCount > 1 ? minCount.ToString() : "";
                 GameObject obj = tran.Find("bg").gameObject;
                 UIResourPath.SetQualityBgGrid(obj.GetComponent<UISprite>(), tmpCfgitem.quality);
                 UICustomDataHolder.Get(obj).data = (tmpCfgitem.id).ToString();
