@@ -236,8 +236,8 @@ public class MailInsertPanel : MonoBehaviour
                         postion.y -= (itemsize.y + lb.height) / 2;
                         if (vip > 0)
                         {
-                            string text = TextManager.GetText_S(TextDef.chat_insert_expression_for_vip);
-                            lb.text = string.Format(text, vip);
+                            string vipFormat = TextManager.GetText_S(TextDef.chat_insert_expression_for_vip);
+                            lb.text = string.Format(vipFormat, vip);
                         }
                         else
                         {
@@ -245,7 +245,7 @@ public class MailInsertPanel : MonoBehaviour
                         }
                     }
                 }
-                int num = 1;
+                int rowCount = 1;
                 for (int j = 0; j < listFaces.Count; j++)
                 {
                     TFace f = listFaces[j];
@@ -259,7 +259,7 @@ public class MailInsertPanel : MonoBehaviour
                             _curIndex = 0;
                             postion.x = 0;
                             postion.y -= (itemsize.y + 28);
-                            num++;
+                            rowCount++;
 
                             GameObject dec = NGUITools.AddChild(gridFaces.gameObject, spSprite);
                             dec.SetActive(true);
@@ -276,7 +276,7 @@ public class MailInsertPanel : MonoBehaviour
 
                 gridFaces.repositionNow = true;
 
-                int width = num * (selh + 28);
+                int width = rowCount * (selh + 28);
                 for (int k = 0; k < goBgs.childCount; k++)
                 {
                     goBgs.GetChild(k).GetComponent<UISprite>().width = width;
