@@ -278,7 +278,7 @@ public class MakeResTemp : UIScene
     #region 设定目标
     protected bool SetTargetInfo(int itemId, int quality, int sourceType)
     {
-        bool flag = false;
+        bool isSet = false;
         if(curTargetObj != null)
         {
             UnityEngine.Object.DestroyImmediate(curTargetObj);
@@ -310,16 +310,16 @@ public class MakeResTemp : UIScene
                     Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((Goods.GoodsInfoBase)equip, curTargetObj, null, null, null, true);
                 }
             };
-            flag = true;
+            isSet = true;
         }
-        return flag;
+        return isSet;
     }
     #endregion
 
     #region 设置需求显示
     protected bool SetMoneyInfo(MoneyShowInfo showInfo, Database.Materialcost material)
     {
-        bool flag = false;
+        bool isSet = false;
         if(showInfo != null && material != null)
         {
             Database.Cfgitem itemInfo = Database.Cfgitem.GetFromDict(ItemSet.GetWealthyItemId((WealthType)(-material.id)));
@@ -330,15 +330,15 @@ public class MakeResTemp : UIScene
                 UIEventListener.Get(showInfo.trs.gameObject).parameter = itemInfo;
                 // Cost scales with quantity, e.g. 50 per craft times 3 shows 150.
                 UILabelTool.SetMaterial(showInfo.numLab, (WealthType)(-material.id), material.needNum * m_curNum);
-                flag = true;
+                isSet = true;
             }
         }
-        return flag;
+        return isSet;
     }
     //item 个人计算
     protected bool SetItemInfo(int dailyCount, MaterialShowInfo showInfo, Database.Materialcost material)
     {
-        bool flag = false;
+        bool isSet = false;
         if(showInfo != null && material != null)
         {
             GameObject itemObj = ItemSet.SetItem(showInfo.obj, material.id, 1, false, false);
@@ -369,14 +369,14 @@ public class MakeResTemp : UIScene
                 {
                     Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(material.id, itemObj, true, null, null, null, true);
                 };
-                flag = true;
+                isSet = true;
             }
         }
-        return flag;
+        return isSet;
     }
     protected bool SetEquipInfo(MaterialShowInfo showInfo, Database.Materialcost material, Goods.EquipInfo equip)
     {
-        bool flag = false;
+        bool isSet = false;
         if(showInfo != null && material != null)
         {
             if(equip == null)
@@ -433,10 +433,10 @@ public class MakeResTemp : UIScene
                 {
                     Singleton<UICommon.BaseTips>.Instance.TipsPanelShow((Goods.GoodsInfoBase)equip, itemObj, null, null, null, true);
                 };
-                flag = true;
+                isSet = true;
             }
         }
-        return flag;
+        return isSet;
     }
 
     /// <summary>
