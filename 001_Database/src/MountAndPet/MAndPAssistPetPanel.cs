@@ -79,8 +79,8 @@ namespace MountAndPet
 				// AssistPet node must have at least six children.
 				for (int i = 0; i < this.m_maxAssist + 1; i++)
 				{
-					GameObject gameObject = this.assistListRoot.GetChild(i).gameObject;
-					this.assistList.Add(gameObject);
+					GameObject slotObject = this.assistListRoot.GetChild(i).gameObject;
+					this.assistList.Add(slotObject);
 				}
 			}
 			this.oneKeyBtn = base.transform.Find("Offset/Assist/AssistPetList/OneKeyButton").gameObject;
@@ -130,9 +130,9 @@ namespace MountAndPet
 				});
 				// Fills at most the slots unlocked at the current level. Example: 3 slots open and
 				// 5 candidates gives slots 1, 2 and 3.
-				int num = (this.m_curMaxAssist < list.Count) ? this.m_curMaxAssist : list.Count;
+				int fillCount = (this.m_curMaxAssist < list.Count) ? this.m_curMaxAssist : list.Count;
 				// Slots are numbered from 1 because index 0 of assistList is the battle pet.
-				for (int k = 1; k <= num; k++)
+				for (int k = 1; k <= fillCount; k++)
 				{
 					this.SendPetAssistMsg(list[k - 1].ID, (byte)k, 1);
 					if (this.assistList[k] != null)
@@ -272,10 +272,10 @@ namespace MountAndPet
 					Transform child = this.petListRoot.GetChild(i);
 					if (child)
 					{
-						UIEventListener component = child.GetComponent<UIEventListener>();
-						if (component != null)
+						UIEventListener listener = child.GetComponent<UIEventListener>();
+						if (listener != null)
 						{
-							MAPNode infoByID = Singleton<MAndPManager>.Instance.GetInfoByID((ushort)component.parameter);
+							MAPNode infoByID = Singleton<MAndPManager>.Instance.GetInfoByID((ushort)listener.parameter);
 							this.SetupPet(child, infoByID);
 						}
 					}
@@ -289,11 +289,11 @@ namespace MountAndPet
 			this.assistOpenMap.Clear();
 			// Each row of petMaxAssist is a pair of level and number of slots open from that
 			// level.
-			int[][] array = Cfgglobalsetup.GetIntArray_2d("petMaxAssist");
-			for (int i = 0; i < array.Length; i++)
+			int[][] levelSlots = Cfgglobalsetup.GetIntArray_2d("petMaxAssist");
+			for (int i = 0; i < levelSlots.Length; i++)
 			{
 				// Add throws if the config repeats a level.
-				this.assistOpenMap.Add(array[i][0], array[i][1]);
+				this.assistOpenMap.Add(levelSlots[i][0], levelSlots[i][1]);
 			}
 			this.m_curMaxAssist = this.GetAssistOpenNum();
 			// Empty entries (pet ID 0) are seeded for each unlocked slot, so UpdateAssistPetList
@@ -314,12 +314,12 @@ namespace MountAndPet
 		/// </summary>
 		public int GetAssistOpenNum()
 		{
-			int num = 0;
-			int result = 0;
+			int openLevel = 0;
+			int playerLevel = 0;
 			LocalPlayer localPlayer = WorldState.activeScene.GetLocalPlayer();
 			if (localPlayer != null)
 			{
-				result = localPlayer.props.GetBaseProp<int>(RolebaseAttribute.Level);
+				playerLevel = localPlayer.props.GetBaseProp<int>(RolebaseAttribute.Level);
 			}
 			else
 			{
@@ -327,35 +327,35 @@ namespace MountAndPet
 			}
 			// This keeps the last matching key in enumeration order, which is the highest only if
 			// the config rows are in ascending level order.
-			foreach (KeyValuePair<int, int> current in this.assistOpenMap)
+			foreach (KeyValuePair<int, int> row in this.assistOpenMap)
 			{
-				if (current.Key <= result)
+				if (row.Key <= playerLevel)
 				{
-					num = current.Key;
+					openLevel = row.Key;
 				}
 			}
-			if (this.assistOpenMap.ContainsKey(num))
+			if (this.assistOpenMap.ContainsKey(openLevel))
 			{
-				return this.assistOpenMap[num];
+				return this.assistOpenMap[openLevel];
 			}
 			return 0;
 		}
 
 		/// <summary>
-		/// Returns the first level, in enumeration order, whose slot count is at least num, and 0
+		/// Returns the first level, in enumeration order, whose slot count is at least slotCount, and 0
 		/// if none does. It is used for the "opens at level" text.
 		/// </summary>
-		private int GetAssistOpenLevelByNum(int num)
+		private int GetAssistOpenLevelByNum(int slotCount)
 		{
 			int result = 0;
 			using (Dictionary<int, int>.Enumerator enumerator = this.assistOpenMap.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<int, int> current = enumerator.Current;
-					if (current.Value >= num)
+					KeyValuePair<int, int> row = enumerator.Current;
+					if (row.Value >= slotCount)
 					{
-						result = current.Key;
+						result = row.Key;
 						break;
 					}
 				}
@@ -373,11 +373,11 @@ namespace MountAndPet
 		private void UpdatePetList()
 		{
 			List<MAPNode> list = new List<MAPNode>();
-			foreach (MAPNode current in Singleton<MAndPManager>.Instance.MAPetList)
+			foreach (MAPNode pet in Singleton<MAndPManager>.Instance.MAPetList)
 			{
-				if (current.IsLight)
+				if (pet.IsLight)
 				{
-					list.Add(current);
+					list.Add(pet);
 				}
 			}
 			list.Sort(delegate(MAPNode a, MAPNode b)
@@ -389,21 +389,21 @@ namespace MountAndPet
 			this.curHeight = 113f;
 			for (int i = 0; i < list.Count; i++)
 			{
-				GameObject gameObject;
+				GameObject cell;
 				// Existing cells are reused by position and new ones are cloned from the hidden
 				// template only when needed; leftover cells are hidden below.
 				if (this.index < this.petListRoot.childCount)
 				{
-					gameObject = this.petListRoot.GetChild(this.index).gameObject;
+					cell = this.petListRoot.GetChild(this.index).gameObject;
 				}
 				else
 				{
-					gameObject = NGUITools.AddChild(this.petListRoot.gameObject, this.petListPrefab);
-					gameObject.name = this.index.ToString();
-					gameObject.transform.parent = this.petListRoot;
+					cell = NGUITools.AddChild(this.petListRoot.gameObject, this.petListPrefab);
+					cell.name = this.index.ToString();
+					cell.transform.parent = this.petListRoot;
 				}
-				gameObject.SetActive(true);
-				this.SetupPet(gameObject.transform, list[i]);
+				cell.SetActive(true);
+				this.SetupPet(cell.transform, list[i]);
 				this.index++;
 				// indexX and curHeight track a four-column layout, but the final placement is done
 				// by UIGrid.Reposition.
@@ -463,7 +463,7 @@ namespace MountAndPet
 				return;
 			}
 			MAPNode mAPNode = UICustomDataHolder.Get(go).data as MAPNode;
-			ushort num = (ushort)go.GetComponent<UIEventListener>().parameter;
+			ushort petId = (ushort)go.GetComponent<UIEventListener>().parameter;
 			// mAPNode is read before its null check, so a cell with no data throws here.
 			if (mAPNode.Status == TState.Assist)
 			{
@@ -527,10 +527,10 @@ namespace MountAndPet
 			}
 			for (int j = 0; j <= this.m_maxAssist; j++)
 			{
-				GameObject gameObject = this.assistList[j];
+				GameObject slotObject = this.assistList[j];
 				if (j == 0)
 				{
-					this.SetupAssistPet(gameObject.transform, this.battlePet, j);
+					this.SetupAssistPet(slotObject.transform, this.battlePet, j);
 				}
 				else if (j <= this.m_curMaxAssist)
 				{
@@ -541,21 +541,21 @@ namespace MountAndPet
 						MAPNode infoByID = Singleton<MAndPManager>.Instance.GetInfoByID((ushort)Singleton<MAndPManager>.Instance.petAssistInfoMap[j]);
 						if (infoByID != null)
 						{
-							this.SetupAssistPet(gameObject.transform, infoByID, j);
+							this.SetupAssistPet(slotObject.transform, infoByID, j);
 						}
 						else
 						{
-							this.SetupAssistPet(gameObject.transform, null, j);
+							this.SetupAssistPet(slotObject.transform, null, j);
 						}
 					}
 					else
 					{
-						this.SetupAssistPet(gameObject.transform, null, j);
+						this.SetupAssistPet(slotObject.transform, null, j);
 					}
 				}
 				else
 				{
-					this.SetupAssistPet(gameObject.transform, null, j);
+					this.SetupAssistPet(slotObject.transform, null, j);
 				}
 			}
 		}
@@ -633,10 +633,10 @@ namespace MountAndPet
 				return;
 			}
 			MAPNode mAPNode = UICustomDataHolder.Get(go).data as MAPNode;
-			UIEventListener component = go.GetComponent<UIEventListener>();
-			if (component)
+			UIEventListener listener = go.GetComponent<UIEventListener>();
+			if (listener)
 			{
-				ushort index = (ushort)component.parameter;
+				ushort index = (ushort)listener.parameter;
 				if (index <= this.m_curMaxAssist && mAPNode == null)
 				{
 					EventSound.play(14);
