@@ -151,7 +151,7 @@ namespace MountAndPet
             
             m_petName.text = string.Format(TextManager.GetText_S(TextDef.petskillReplaceName), info.Name);
 
-            int num = 0;
+            int row = 0;
             float height = m_node.GetComponent<BoxCollider>().size.y;
             float firstY = (m_list.GetComponent<UIPanel>().baseClipRegion.w - height) / 2f - 1;
             for (int i = 0; info != null && i < info.SkillList.Count; ++i)
@@ -159,15 +159,15 @@ namespace MountAndPet
                 PetSkillBaseInfo skill = info.SkillList[i];
                 if (skill.m_petSkillIsUnlock != 0)
                 {
-                    Transform node = m_list.Find(num.ToString());
+                    Transform node = m_list.Find(row.ToString());
                     if (node == null)
                     {
                         node = Instantiate(m_node.gameObject).transform;
-                        node.name = num.ToString();
+                        node.name = row.ToString();
                         node.parent = m_list;
                         node.localScale = Vector3.one;
                     }
-                    node.localPosition = new Vector3(m_node.localPosition.x, firstY - height * num, 0f);
+                    node.localPosition = new Vector3(m_node.localPosition.x, firstY - height * row, 0f);
                     node.gameObject.SetActive(true);
 
                     int quality = 0;
@@ -193,7 +193,7 @@ namespace MountAndPet
 
                     UICustomDataHolder.Get(node.gameObject).data = skill;
 
-                    ++num;
+                    ++row;
                 }
             }
         }
