@@ -244,13 +244,13 @@ public class NPCShopPanel : UIScene
         }
     }
 
-    protected void OnDrag_BuyNum(GameObject go, Vector2 num)
+    protected void OnDrag_BuyNum(GameObject go, Vector2 dragDelta)
     {
         if (m_curItem != null)
         {
             // The horizontal drag delta is added directly, so a 5-pixel drag changes the count by
             // 5, clamped to 1..m_maxNum.
-            m_curNum += (int)num.x;
+            m_curNum += (int)dragDelta.x;
             m_curNum = m_curNum > m_maxNum ? m_maxNum : m_curNum;
             m_curNum = m_curNum < 1 ? 1 : m_curNum;
             m_buyNuminput.value = Convert.ToString(m_curNum);
@@ -402,18 +402,18 @@ public class NPCShopPanel : UIScene
             sureButton.buttonName = TextManager.GetText_S(TextDef.fashion_buy);
             sureButton.buttonFunc = SureButton;
             cancelButton.buttonName = TextManager.Instance.GetTextCancel();
-            string text = TextManager.GetText_S(TextDef.shop_buyTip);
+            string tipFormat = TextManager.GetText_S(TextDef.shop_buyTip);
             // Types 103 and 105 use their own confirm text; all three texts take count, name and
             // total as arguments 0, 1 and 2.
             if (m_curItem.m_type == 103)
             {
-                text = TextManager.GetText_S(TextDef.needforspeedtext7);
+                tipFormat = TextManager.GetText_S(TextDef.needforspeedtext7);
             }
             else if (m_curItem.m_type == 105)
             {
-                text = TextManager.GetText_S(TextDef.needforspeedtext8);
+                tipFormat = TextManager.GetText_S(TextDef.needforspeedtext8);
             }
-            string newText = string.Format(text, m_curNum, m_itemName.text, m_curNum * m_price);
+            string newText = string.Format(tipFormat, m_curNum, m_itemName.text, m_curNum * m_price);
             SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, newText, sureButton, cancelButton);
         }
     }
