@@ -511,12 +511,12 @@ namespace Shop
             {
                 // m_lefttime is compared against Time.unscaledTime, so it is treated as an end
                 // point on that clock, not a duration. Once past it the label stays at zero.
-                int num = m_info.m_lefttime - (int)Time.unscaledTime;
-                if (num <= 0)
+                int secondsLeft = m_info.m_lefttime - (int)Time.unscaledTime;
+                if (secondsLeft <= 0)
                 {
-                    num = 0;
+                    secondsLeft = 0;
                 }
-                m_conditionTime.text = string.Format(m_conditionTimeStr, GameTime.GetTimeDescrip((uint)num));
+                m_conditionTime.text = string.Format(m_conditionTimeStr, GameTime.GetTimeDescrip((uint)secondsLeft));
             }
         }
 
@@ -702,16 +702,16 @@ namespace Shop
             UpdatePriceAndNumber();
         }
 
-        private void OnDragNum(GameObject go, Vector2 num)
+        private void OnDragNum(GameObject go, Vector2 dragDelta)
         {
             int curNumber = m_curNumber;
-            curNumber += (int)num.x;
+            curNumber += (int)dragDelta.x;
             // A drag moves the count by its horizontal pixel delta, kept between 1 and the cap.
             // Only upward drags can reach the cap, so only they show the limit message.
             curNumber = Math.Max(curNumber, 1);
             curNumber = Math.Min(curNumber, m_maxNum);
             m_curNumber = curNumber;
-            if (num.x > 0)
+            if (dragDelta.x > 0)
             {
                 CheckMsgShow();
             }
