@@ -742,14 +742,14 @@ namespace PelnoTra
             if (target != null && target.model != null && target.IsDeadOrSleep() == false && target.fsm != null)
             {
                 // A faded-out target is rejected and reports the blur message.
-                bool flag = target.pfsm.IsExistState(FSMStateDef.FadeOut_8);
+                bool fadedOut = target.pfsm.IsExistState(FSMStateDef.FadeOut_8);
 
-                if (flag)
+                if (fadedOut)
                 {
                     m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_blur);
                 }
 
-                return target.pfsm.IsExistState(FSMStateDef.CantSelected_26) == false  && flag == false && !(target is Npc) && !target.IsLocal();
+                return target.pfsm.IsExistState(FSMStateDef.CantSelected_26) == false  && fadedOut == false && !(target is Npc) && !target.IsLocal();
             }
             return false;
         }
@@ -847,7 +847,7 @@ namespace PelnoTra
                         if (IsMapCanKill())
                         {
 
-                            PKFlag flag = (PKFlag)owner.props.GetBaseProp<int>(RolebaseAttribute.PKMode);
+                            PKFlag pkMode = (PKFlag)owner.props.GetBaseProp<int>(RolebaseAttribute.PKMode);
 
                             //对方是否反击我
                             if (IsInCounterAttack(owner, target))
@@ -859,7 +859,7 @@ namespace PelnoTra
                             {
                                 // Red-named targets can be hit unless both sides are in guild mode
                                 // and share a guild.
-                                if (flag != PKFlag.GuildMode || !IsInAssociation(owner, target))
+                                if (pkMode != PKFlag.GuildMode || !IsInAssociation(owner, target))
                                 {
                                     return true;
                                 }
@@ -867,12 +867,12 @@ namespace PelnoTra
 
                             // Team mode allows any non-teammate. Guild mode allows only non-guild
                             // members.
-                            if (flag == PKFlag.TeamMode)
+                            if (pkMode == PKFlag.TeamMode)
                             {
                                 return true;
                             }
 
-                            if (flag == PKFlag.GuildMode)
+                            if (pkMode == PKFlag.GuildMode)
                             {
                                 if (!IsInAssociation(owner, target))
                                 {
