@@ -34,12 +34,12 @@ namespace PelnoTra
         }
         public override bool Uninitialize()
         {
-            bool flag = base.Uninitialize();
+            bool ret = base.Uninitialize();
 
             m_beAtkVfxIds.Clear();
             m_beAtcCodes.Clear();
             m_vfxId = 0;
-            return flag;
+            return ret;
         }
         public override void OnTick(float dt)
         {
