@@ -703,19 +703,19 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
     {
         // This returns true when there is no animation player, so callers do not try to start a
         // clip on a missing player.
-        bool flag = true;
+        bool playing = true;
         if (skin.mainAnimationPlayer != null)
-            flag &= skin.mainAnimationPlayer.IsPlaying();
-        return flag;
+            playing &= skin.mainAnimationPlayer.IsPlaying();
+        return playing;
     }
 
     public bool IsPlaying(string animName)
     {
         // As above, a missing animation player counts as playing the given clip.
-        bool flag = true;
+        bool playing = true;
         if (skin.mainAnimationPlayer != null)
-            flag &= skin.mainAnimationPlayer.IsPlaying(animName);
-        return flag;
+            playing &= skin.mainAnimationPlayer.IsPlaying(animName);
+        return playing;
     }
 
     /// <summary>
@@ -749,7 +749,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
         // slots at once, but only once per slot.
         string saveName = name + slot;
 
-        bool flag = true;
+        bool canPlay = true;
 
         // Unloaded IDs are collected first and removed after the loop, because a Dictionary cannot
         // be changed while it is being enumerated.
@@ -766,7 +766,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
                 // from being played.
                 if (vfxName[vfxID] == saveName)//表示特效已经已经播放了，并且是使用相同位置播放的
                 {
-                    flag = false;
+                    canPlay = false;
                     break;
                 }
             }
@@ -775,7 +775,7 @@ public class PlayerSkinUI : IAnimEventInterface, ICinemaLocalPlayer
         {
             vfxName.Remove(invalids[i]);
         }
-        if (flag)
+        if (canPlay)
         {
             // The instance returned by the load is released right away; the visible effect is the
             // one started through vfxPlayer below.
