@@ -95,16 +95,16 @@ public class PopupListEx : MonoBehaviour
 		goPanel.transform.localPosition = new Vector3(0, localPos, 0);
 
 		Transform trans = goPanel.transform.Find("List/Node");
-		UILabel text = trans.Find("Text").GetComponent<UILabel>();
-		text.font = m_Text.font;
+		UILabel templateLabel = trans.Find("Text").GetComponent<UILabel>();
+		templateLabel.font = m_Text.font;
 
 		width = 0;
 		// The template label is used with the button font only to measure each name; the widest
 		// result sets the row width.
 		for (int i = 0; i < items.Count; i++)
 		{
-			text.text = items[i]._name;
-            text.UpdateNGUIText();
+			templateLabel.text = items[i]._name;
+            templateLabel.UpdateNGUIText();
 			len = (int)NGUIText.CalculatePrintedSize(items[i]._name).x;
 			if (width < len)
 			{
@@ -155,7 +155,7 @@ public class PopupListEx : MonoBehaviour
 		slotT.GetComponent<UISprite>().width = slotLen;
 		slotT.GetComponent<UISprite>().height = slotLen;
 		slotT.localPosition = pos;
-		text.transform.localPosition = new Vector3(slotT.localPosition.x + slotLen, 0, 0);
+		templateLabel.transform.localPosition = new Vector3(slotT.localPosition.x + slotLen, 0, 0);
 
 		if (items.Count == 0)
 		{
@@ -190,8 +190,8 @@ public class PopupListEx : MonoBehaviour
             bgLabel.UpdateNGUIText();
 			label.width = (int)NGUIText.CalculatePrintedSize(label.text).x;
 			bgLabel.width = (int)NGUIText.CalculatePrintedSize(bgLabel.text).x;
-			label.transform.localPosition = text.transform.localPosition;
-			bgLabel.transform.localPosition = text.transform.localPosition;
+			label.transform.localPosition = templateLabel.transform.localPosition;
+			bgLabel.transform.localPosition = templateLabel.transform.localPosition;
 			bgLabel.depth = 15;
 			UIEventListener listener = UIEventListener.Get(go);
 			listener.onClick += OnSelected;
