@@ -131,17 +131,17 @@ public class RedEnvelopeDetailHistoryPanel : UIScene
 			return;
 		}
 
-        int num = takeList == null ? 0 : takeList.Count;
+        int takerCount = takeList == null ? 0 : takeList.Count;
         Transform item = null;
         takeHistory take = null;
 
         // Takers whose amount beats the current first entry move to the front, so the largest
         // share ends up at index 0. The rest keep their arrival order.
         List<takeHistory> list = new List<takeHistory>();
-        if (num > 0) {
+        if (takerCount > 0) {
             list.Add (takeList [0]);
         }
-        for (int i = 1; i < num; i++)
+        for (int i = 1; i < takerCount; i++)
         {
             take = takeList[i];
             if (take.m_takeMoney > list[0].m_takeMoney) {
@@ -152,7 +152,7 @@ public class RedEnvelopeDetailHistoryPanel : UIScene
         }
         takeList = list;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < takerCount; i++)
         {
             take = takeList[i];
             if (i < m_takeList.transform.childCount)
@@ -182,7 +182,7 @@ public class RedEnvelopeDetailHistoryPanel : UIScene
         }
         // Rows left over from a longer list are hidden instead of destroyed, so they can be
         // reused.
-        for (int i = num; i < m_takeList.transform.childCount; i++)
+        for (int i = takerCount; i < m_takeList.transform.childCount; i++)
         {
             m_takeList.transform.GetChild(i).gameObject.SetActive(false);
         }
