@@ -53,9 +53,9 @@ public class RoleDefine
         {
             
             // A configured value of 0 falls back to 14 characters.
-            int num = Database.Cfgglobalsetup.GetInt("english_randomname");
-            if (num == 0) num = 14;//角色昵称最大位数
-            return num;//角色昵称最大位数
+            int maxLength = Database.Cfgglobalsetup.GetInt("english_randomname");
+            if (maxLength == 0) maxLength = 14;//角色昵称最大位数
+            return maxLength;//角色昵称最大位数
         }
     }
     /// <summary>
@@ -184,7 +184,7 @@ public class RoleDefine
     static public int GetCoinNumByWealthyUseType(int type)
     {
         // The result is 0 for any spending code not listed.
-        int num = 0;
+        int amount = 0;
         PelnoTra.RolePropertyComponent prop = PelnoTra.LPersistentData.props;
         switch (type)
         {
@@ -192,20 +192,20 @@ public class RoleDefine
                 {
                     // Code 100 counts bound and unbound gold together. The int sum can overflow if
                     // both balances are large.
-                    num = prop.GetBaseProp<int>(RolebaseAttribute.Gold) + prop.GetBaseProp<int>(RolebaseAttribute.BindGold);
+                    amount = prop.GetBaseProp<int>(RolebaseAttribute.Gold) + prop.GetBaseProp<int>(RolebaseAttribute.BindGold);
                     
                 }break;
             case 103:
                 {
                     // Code 103 counts unbound and bound diamonds together. Code 105 below counts
                     // only unbound diamonds.
-                    num= prop.GetBaseProp<int>(RolebaseAttribute.Diamond) + prop.GetBaseProp<int>(RolebaseAttribute.BindDiamond);
+                    amount= prop.GetBaseProp<int>(RolebaseAttribute.Diamond) + prop.GetBaseProp<int>(RolebaseAttribute.BindDiamond);
                 }break;
             case 105:
                 {
-                    num  = prop.GetBaseProp<int>(RolebaseAttribute.Diamond);
+                    amount  = prop.GetBaseProp<int>(RolebaseAttribute.Diamond);
                 }break;
         }
-        return num;
+        return amount;
     }
 }
