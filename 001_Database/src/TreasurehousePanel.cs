@@ -805,11 +805,11 @@ public class TreasurehousePanel : MaximizeBasePanel
         }
 
         int temp = 0;
-        bool flag = WelfareManager.Instance.CheckVipOpen(2, out temp);
+        bool vipOpen = WelfareManager.Instance.CheckVipOpen(2, out temp);
 
         // When the VIP check passes, the card stays hidden and no click handler or animation is
         // set.
-        if (flag)
+        if (vipOpen)
         {
             m_Card.gameObject.SetActive(false);
             return;
