@@ -74,8 +74,8 @@ namespace Welfare
 				delegate(GameObject _go) {
 					// Entering the cooldown before the request goes out disables the button at
 					// once, so a second click during the request cannot send another code.
-					ulong num = 0;
-					if(MobileNumCheck(ref num)){
+					ulong phoneNumber = 0;
+					if(MobileNumCheck(ref phoneNumber)){
 						getNumIsCd = true;
 						// The old verify id is cleared so the verify button cannot submit a code
 						// from a previous request.
@@ -123,7 +123,7 @@ namespace Welfare
 								ULogFile.sharedInstance.LogErrorEx("RunningLog", "Get WWW Msg Is Null");
 							}
 						};
-						StartCoroutine(WWWMobileBind(num, wwwDelegate));
+						StartCoroutine(WWWMobileBind(phoneNumber, wwwDelegate));
 					}else{
 						SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt
 						                                     , Locale.TextManager.GetText_S(Locale.TextDef.mobilebind_inputcorrecttelnum)
@@ -138,8 +138,8 @@ namespace Welfare
 					// server together with the verify id and the typed code.
 					string strVerify = m_verifyLab.text;
 					if(strVerify != null){
-						ulong num = 0;
-						if(MobileNumCheck(ref num)){
+						ulong phoneNumber = 0;
+						if(MobileNumCheck(ref phoneNumber)){
 							SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt
 						                                     , Locale.TextManager.GetText_S(Locale.TextDef.mobilebind_msgissend)
 						                                     , null, null, 0
@@ -148,7 +148,7 @@ namespace Welfare
 							var msg = new Network.Messages.U2GS_BindPhone();
 							msg.m_selrifenCilentID = PlatformInterface.GetClientId();
 							msg.m_accessToken = token;
-							msg.m_phoneNum = num;
+							msg.m_phoneNum = phoneNumber;
 							msg.m_verifyid = verifyid;
 							msg.m_content = strVerify;
 							Network.Networker.Instance.SendMessage(msg);
@@ -211,12 +211,12 @@ namespace Welfare
 						SetAllBtnState((CheckState)info.m_signState);
 						// Only items that SetGoods actually creates advance the slot index, so a
 						// missing item leaves no gap in the row.
-						int num = 0;
+						int slotIndex = 0;
 						for (int i = 0; i < info.m_itemList.Count; ++i)
 						{
-							if(SetGoods(info.m_itemList[i].m_itemID,info.m_itemList[i].m_itemNumber,num))
+							if(SetGoods(info.m_itemList[i].m_itemID,info.m_itemList[i].m_itemNumber,slotIndex))
 							{
-								++num;
+								++slotIndex;
 							}
 						}
 					}
@@ -235,10 +235,10 @@ namespace Welfare
 				UIEventListener.Get(item).onClick = 
 					delegate(GameObject _go) {
 						if(_go != null){
-							int num = -1;
-							if(int.TryParse(_go.name,out num))
+							int clickedItemId = -1;
+							if(int.TryParse(_go.name,out clickedItemId))
 							{
-								BaseTips.Instance.TipsPanelShow(num, _go);
+								BaseTips.Instance.TipsPanelShow(clickedItemId, _go);
 							}
 						}
 					};
@@ -311,12 +311,12 @@ namespace Welfare
 			}
 		}
 		//检测电话号码是否有效
-		private bool MobileNumCheck(ref ulong num)
+		private bool MobileNumCheck(ref ulong phoneNumber)
 		{
 			string temp = m_mobileNumLab.text;
 			// The text must be exactly 11 characters and parse as an unsigned number; its first
 			// three digits are then looked up in mobileNum.
-			if(temp != null && temp.Length == 11 && ulong.TryParse(temp,out num))
+			if(temp != null && temp.Length == 11 && ulong.TryParse(temp,out phoneNumber))
 			{
 				int pre = Convert.ToInt32(temp.Substring(0,3));
 				if(Array.IndexOf<int>(mobileNum,pre) != -1)
@@ -337,7 +337,7 @@ namespace Welfare
 			return null;
 		}
 		
-		private IEnumerator WWWMobileBind(ulong num, LoginModule.WWWDelegate wwwDelegate){
+		private IEnumerator WWWMobileBind(ulong phoneNumber, LoginModule.WWWDelegate wwwDelegate){
 			WWW www = null;
 			try
 			{
@@ -358,9 +358,9 @@ namespace Welfare
 					var form = new WWWForm();
 					form.AddField("access_token", token);
 					form.AddField("type", "bindphone");
-					form.AddField("tell",num.ToString());
+					form.AddField("tell",phoneNumber.ToString());
 					ULogFile.sharedInstance.LogErrorEx("RunningLog", "WWW Dress : " + address);
-					ULogFile.sharedInstance.LogErrorEx("RunningLog", "tell : " + num);
+					ULogFile.sharedInstance.LogErrorEx("RunningLog", "tell : " + phoneNumber);
 					www = new WWW(address,form);
 					yield return www;
 					if(www.error != null)
