@@ -386,8 +386,8 @@ namespace Welfare
                         daily.vfxObj.SetActive(info.showType == WelfareShowType.ShowAndVfx && info.needVfx);
                         if (info.type == WelfareType.LeavedExp)
                         {
-                            bool flag = Singleton<WelfareManager>.Instance.IsLeaveExpHalfFull();
-                            daily.vfxObj.SetActive(flag);
+                            bool halfFull = Singleton<WelfareManager>.Instance.IsLeaveExpHalfFull();
+                            daily.vfxObj.SetActive(halfFull);
                         }
                         if (info.type == WelfareType.GoddessRefindRes)
                         {
