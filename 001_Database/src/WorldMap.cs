@@ -1947,7 +1947,7 @@ void DrawCurrentMap_SyncComponent()
 					currlineGO.SetActive(true);
 					UISprite chatState = currlineGO.transform.FindChild("Chatstate").GetComponent<UISprite>();
 					GameObject select = currlineGO.transform.FindChild("Select").gameObject;
-					UILabel text = currlineGO.transform.FindChild("Chatlabel").GetComponent<UILabel>();
+					UILabel lineLabel = currlineGO.transform.FindChild("Chatlabel").GetComponent<UILabel>();
 					int currCount = lineInfo.m_number;
 					// Thresholds come from maxnum of the map being shown. For example, with maxnum
 					// 100: fewer than 80 players shows Fluent, 80 to 99 shows Crow, and 100 or
@@ -1968,7 +1968,7 @@ void DrawCurrentMap_SyncComponent()
 					}
 
 					select.SetActive(lineInfo.m_inStates == 1);
-					text.text = string.Format(TextManager.GetText_S(TextDef.map_changeChannel), lineInfo.m_lineID.ToString());
+					lineLabel.text = string.Format(TextManager.GetText_S(TextDef.map_changeChannel), lineInfo.m_lineID.ToString());
 					// The lambda captures this iteration's lineInfo, which is declared inside the
 					// loop, so each row requests its own line. It uses m_currentMapID as it is at
 					// click time, not when the row was built.
@@ -2462,7 +2462,7 @@ void DrawCurrentMap_SyncComponent()
     }
     bool UpdateAutoPathWayPoint()
     {
-        bool flag = false;
+        bool hasPath = false;
         PelnoTra.LocalPlayer curPlayer = GameUtil.GetLocalPlayer();
         if (curPlayer != null)
         {
@@ -2479,7 +2479,7 @@ void DrawCurrentMap_SyncComponent()
                         l_wayList = PelnoTra.NetCmd.GetPathFromMoveToAction(aci.m_cmd, out innerTemp);
                         if(l_wayList != null)
                         {
-                            flag = true;
+                            hasPath = true;
                         }
                     }
                     finally
@@ -2490,7 +2490,7 @@ void DrawCurrentMap_SyncComponent()
                 }
             }
         }
-        return flag;
+        return hasPath;
     }
 
     void SetAutoPathInfoDeadTimer()
