@@ -593,16 +593,16 @@ namespace PelnoTra
                                         resLoadArg.wayPointName = wayPointName;
                                         bool isSameResScene = curMapInfo.res1 == mapInfo.res1;
                                         bool isSwitchScenesSuccess = false;
-                                        // Loading-state choice as it stands: a shared resource
-                                        // goes to SceneLoading, a different one to
-                                        // SameResSceneLoading.
+                                        // As the online change of map: a shared resource goes
+                                        // to SameResSceneLoading, a different one to
+                                        // SceneLoading.
                                         if (isSameResScene)
                                         {
-                                            isSwitchScenesSuccess = GameSceneManager.sharedInstance.GetCurrentTickScene().ChangeToState<GameStateId>(GameStateId.SceneLoading, resLoadArg);
+                                            isSwitchScenesSuccess = GameSceneManager.sharedInstance.GetCurrentTickScene().ChangeToState<GameStateId>(GameStateId.SameResSceneLoading, resLoadArg);
                                         }
                                         else
                                         {
-                                            isSwitchScenesSuccess = GameSceneManager.sharedInstance.GetCurrentTickScene().ChangeToState<GameStateId>(GameStateId.SameResSceneLoading, resLoadArg);
+                                            isSwitchScenesSuccess = GameSceneManager.sharedInstance.GetCurrentTickScene().ChangeToState<GameStateId>(GameStateId.SceneLoading, resLoadArg);
                                         }
                                         // Net handlers are closed only when the state change was
                                         // accepted, so a failed switch keeps the current scene
