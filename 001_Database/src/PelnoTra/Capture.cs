@@ -94,11 +94,10 @@ namespace PelnoTra
                     owner.transform != null)
                 {
                     m_vfxTraction.SetTarget(owner.transBodyInfoCacheRoot, skill.target.transBodyInfoCacheRoot);
+                    // The line length is the current distance, capped at the skill range.
+                    float maxlength = Mathf.Min((owner.transform.position - skill.target.transform.position).magnitude, skillDef.m_baseData.Ranger);
+                    m_vfxTraction.SetMaxLineLength(maxlength);
                 }
-                // Uses skill.target and owner without the null checks above. The line length is
-                // the current distance, capped at the skill range.
-                float maxlength = Mathf.Min((owner.transform.position - skill.target.transform.position).magnitude, skillDef.m_baseData.Ranger);
-                m_vfxTraction.SetMaxLineLength(maxlength);
                 skill.m_vfxIds.Add(vfxId);
             }
         }
