@@ -51,9 +51,9 @@ namespace PelnoTra
                 (m_player as LocalPlayer).RequestMountDownImediately();
             }
             // A local player uses the blackboard's NPC; a remote player uses the nearest
-            // life-skill NPC. A null result fails on the next line.
+            // life-skill NPC. Without one the code is 0 and the player keeps its facing.
             Npc seletNpc = m_player.IsLocalPlayer()?((PlayerController)m_player.actionCmdController).blackboard.lifeSkillNpc : GetRemotePlayerNearestNPC(m_player);
-            m_seletNpcCode = seletNpc.code;
+            m_seletNpcCode = seletNpc != null ? seletNpc.code : 0;
             //重置状态
             m_outState = false;
             //根据不同的生活技能来实现不同的动作
@@ -63,7 +63,7 @@ namespace PelnoTra
                     m_beginActionName = "fishing_1";
                     m_loopActionName = "fishing_2";
                     m_endActionName = "fishing_3";
-                    m_player.SetDirection2d(seletNpc.position2d - m_player.position2d);
+                    if (seletNpc != null) m_player.SetDirection2d(seletNpc.position2d - m_player.position2d);
 
                     // The tool model replaces the right hand and the left hand is emptied; the
                     // weapon is restored on exit.
@@ -89,7 +89,7 @@ namespace PelnoTra
                     m_beginActionName = "dig_1";
                     m_loopActionName = "dig_2";
                     m_endActionName = "dig_3";
-                    m_player.SetDirection2d(seletNpc.position2d - m_player.position2d);
+                    if (seletNpc != null) m_player.SetDirection2d(seletNpc.position2d - m_player.position2d);
                     m_player.skin.SetSkinPath(SkinComponentsType.RightHand, m_modelRoot + "w_chutou");
                     m_player.skin.SetSkinPath(SkinComponentsType.LeftHand, "");
                     m_player.Play(m_beginActionName, WrapMode.ClampForever, true, 0.2f);
