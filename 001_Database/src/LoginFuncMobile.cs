@@ -60,7 +60,7 @@ public class LoginFuncMobile : LoginFunc
 
             string m_signStr = user.m_token + loginMessage.m_time + loginMessage.m_deviceId;
             byte[] m_signBytes = System.Text.Encoding.Default.GetBytes(m_signStr == null ? String.Empty : m_signStr);
-            loginMessage.m_sign = md5.ComputeHash(m_signBytes).ToString();
+            loginMessage.m_sign = BitConverter.ToString(md5.ComputeHash(m_signBytes)).Replace("-", String.Empty).ToLower();
             
 			Networker.Instance.SendMessage(loginMessage);
 			isOk = true;

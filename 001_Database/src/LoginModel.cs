@@ -297,7 +297,7 @@ public class LoginModel
             string strTmp = info.m_token + ticks + deviceId;
             byte[] dataTmp = System.Text.Encoding.Default.GetBytes(strTmp);
 		    var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            msg.m_sign = md5.ComputeHash(dataTmp).ToString();
+            msg.m_sign = BitConverter.ToString(md5.ComputeHash(dataTmp)).Replace("-", string.Empty).ToLower();
 			bool sendmsg = Networker.Instance.SendMessage(msg);
 			Log(string.Format("SendLoginLSRequest =>{0}, {1}, {2}", info.m_userID, info.m_userName, sendmsg));
 		}

@@ -84,6 +84,49 @@ namespace Client.Tests
             Assert.True(done());
         }
 
+        // The login request signs the platform token, its time and the device ID: the MD5
+        // hash's bytes as hex text, which a login server can compare with its own.
+        [Fact]
+        public void LoginRequestIsSignedWithTheHashInHex()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            U2LS_Login_Normal got = null;
+            Task server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    byte[] header = ReadFull(stream, 6);
+                    byte[] body = ReadFull(stream, (int)BitConverter.ToUInt32(header, 0) - 6);
+                    got = (U2LS_Login_Normal)GameServer.Codec.Read((MessageType)BitConverter.ToUInt16(header, 4), new BinaryReader(new MemoryStream(body)));
+                }
+            });
+
+            Networker net = Networker.Instance;
+            net.Initialize();
+            // The one Networker may still be paused by the client the Play tests ran.
+            net.ClearSkipFrame();
+            net.m_ip = "127.0.0.1";
+            net.m_port = port;
+            net.AsyncConnect(5000);
+            Pump(net, () => net.isConnected);
+            // (Run without the Play tests, no start has read the local version file.)
+            LocalVersion version = Common.Singleton<LocalVersion>.Instance;
+            if (version.appVersion == null) version.appVersion = version.resVersion = "1.0.0";
+            new LoginFuncMobile().PlatformLogin();
+            Pump(net, () => got != null);
+            Common.Singleton<LoginLogic>.Instance.UnIntiPlatformLoginPanelInvolveFuncs();
+            net.Disconnect();
+            server.Wait(5000);
+            listener.Stop();
+
+            string signed = Common.Singleton<LoginLogic>.Instance.platformUserInfo.m_token + got.m_time + got.m_deviceId;
+            byte[] hash = System.Security.Cryptography.MD5.Create().ComputeHash(Encoding.Default.GetBytes(signed));
+            Assert.Equal(BitConverter.ToString(hash).Replace("-", "").ToLower(), got.m_sign);
+        }
+
         // The listener reads one packet (4-byte length with the header counted, 2-byte id, body)
         // and sends it back unchanged; the message comes back through MessageFactory to the
         // handler bound with NetMessageReg.
