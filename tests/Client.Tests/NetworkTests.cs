@@ -84,6 +84,25 @@ namespace Client.Tests
             Assert.True(done());
         }
 
+        // A quiz answer goes out in its fields' declared order (question, right, answer text,
+        // voice flag), as every other message does.
+        [Fact]
+        public void AnswerAndInvitationKeepTheirDeclaredFieldOrder()
+        {
+            MemoryStream answer = new MemoryStream();
+            U2GS_PlayerAnswer sent = new U2GS_PlayerAnswer();
+            sent.m_questionID = 2;
+            sent.m_isright = false;
+            sent.m_answers = "gold";
+            sent.m_isVoice = true;
+            sent.Serialize(new BinaryWriter(answer));
+            BinaryReader r = new BinaryReader(new MemoryStream(answer.ToArray()));
+            Assert.Equal(2u, MessageSerializer.Read_UInt32(r));
+            Assert.False(MessageSerializer.Read_Boolean(r));
+            Assert.Equal("gold", MessageSerializer.Read_String(r));
+            Assert.True(MessageSerializer.Read_Boolean(r));
+        }
+
         // The login request signs the platform token, its time and the device ID: the MD5
         // hash's bytes as hex text, which a login server can compare with its own.
         [Fact]

@@ -430,19 +430,13 @@ namespace Network.Messages
 			return MessageType.MSG_U2GS_PlayerAnswer;
 		}
 
-		/// <summary>
-		/// The wire order here differs from the declaration order: m_isVoice goes out before
-		/// m_answers. A reader on the other end must follow this order, not the field list.
-		/// </summary>
 		public override int Serialize(BinaryWriter writer)
 		{
 			long write_message_caches_start_pos = writer.BaseStream.Position;
 			MessageSerializer.Write_UInt32(writer, m_questionID);
 			MessageSerializer.Write_Boolean(writer, m_isright);
-			MessageSerializer.Write_Boolean(writer, m_isVoice);
-			// The answer text comes last, so a variable-length string does not shift the
-			// fixed-size fields before it.
 			MessageSerializer.Write_String(writer, m_answers);
+			MessageSerializer.Write_Boolean(writer, m_isVoice);
 			return (int)(writer.BaseStream.Position - write_message_caches_start_pos);
 		}
 	}
@@ -476,7 +470,7 @@ namespace Network.Messages
 
 		/// <summary>
 		/// The field order here is the contract with the server. m_isVoice is read last, after the
-		/// head value, which is not the order U2GS_PlayerAnswer writes it in.
+		/// head value.
 		/// </summary>
 		public override int Deserialize(BinaryReader reader)
 		{
