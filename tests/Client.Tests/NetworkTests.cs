@@ -85,7 +85,8 @@ namespace Client.Tests
         }
 
         // A quiz answer goes out in its fields' declared order (question, right, answer text,
-        // voice flag), as every other message does.
+        // voice flag), and a partner invitation is read in its own (companion ID, then name), as
+        // every other message is.
         [Fact]
         public void AnswerAndInvitationKeepTheirDeclaredFieldOrder()
         {
@@ -101,6 +102,14 @@ namespace Client.Tests
             Assert.False(MessageSerializer.Read_Boolean(r));
             Assert.Equal("gold", MessageSerializer.Read_String(r));
             Assert.True(MessageSerializer.Read_Boolean(r));
+
+            MemoryStream invite = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(invite);
+            MessageSerializer.Write_UInt64(w, 1170UL);
+            MessageSerializer.Write_String(w, "Aria");
+            GS2U_RecvInviteFriend got = (GS2U_RecvInviteFriend)GS2U_RecvInviteFriend.Create(new BinaryReader(new MemoryStream(invite.ToArray())));
+            Assert.Equal(1170UL, got.m_companionID);
+            Assert.Equal("Aria", got.m_name);
         }
 
         // The login request signs the platform token, its time and the device ID: the MD5

@@ -596,11 +596,8 @@ namespace Network.Messages
         public override Int32 Deserialize(System.IO.BinaryReader reader)
         {
             Int64 intbegin = reader.BaseStream.Position;
-            // The name is read before the companion ID, which is the reverse of the field
-            // declarations. The wire order follows these reads, not the declarations; do not
-            // reorder them to match the fields.
-            m_name = MessageSerializer.Read_String(reader);
             m_companionID = MessageSerializer.Read_UInt64(reader);
+            m_name = MessageSerializer.Read_String(reader);
             return (int)(reader.BaseStream.Position - intbegin);
         }
     }
