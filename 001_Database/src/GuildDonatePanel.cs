@@ -155,24 +155,12 @@ public class GuildDonatePanel : UIScene
 
             GameObject contributeBtn = t.Find("contributeBtn").gameObject;
             UILabel tips = t.Find("tips").GetComponent<UILabel>();
-            // Both branches show the button only when the viewer holds at least one of the item.
-            // They differ only in the hint text shown at zero.
+            // A request the viewer has already given to shows only the hint; another shows the
+            // button only when the viewer holds at least one of the item.
             if (info.m_isGive)
             {
-                if (haveCount > 0)
-                {
-                    contributeBtn.SetActive(true);
-                    tips.text = "";
-                    // The request is stored on the button because the shared click handler reads
-                    // it back from there.
-                    UICustomDataHolder.Get(contributeBtn).data = info;
-                    UIEventListener.Get(contributeBtn).onClick = ClickContribute;
-                }
-                else
-                {
-                    contributeBtn.SetActive(false);
-                    tips.text = TextManager.GetText_S(TextDef.guild_wishstrings_7);
-                }
+                contributeBtn.SetActive(false);
+                tips.text = TextManager.GetText_S(TextDef.guild_wishstrings_7);
             }
             else
             {
@@ -185,6 +173,8 @@ public class GuildDonatePanel : UIScene
                 {
                     contributeBtn.SetActive(true);
                     tips.text = "";
+                    // The request is stored on the button because the shared click handler reads
+                    // it back from there.
                     UICustomDataHolder.Get(contributeBtn).data = info;
                     UIEventListener.Get(contributeBtn).onClick = ClickContribute;
                 }

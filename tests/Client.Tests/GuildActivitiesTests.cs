@@ -187,10 +187,14 @@ namespace Client.Tests
         }
 
         // Donations: the members' requests for their loop tasks' items; one Spirit Shard given to
-        // Lina's raises her request's count, the guild's funds and the role's contribution.
+        // Lina's raises her request's count, the guild's funds and the role's contribution; her
+        // request, given to once, offers no second gift though shards are left (two more by &additem).
         [Fact]
         public void DonationsListTheLoopTasksAndTakeAGift()
         {
+            Play.InWorld();
+            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input &additem 13601 2",
+                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
             GuildPanel();
             uint funds = Guilds.resource, contribution = Guilds.selfContribute;
             int shards = InBag(13601);
@@ -202,7 +206,10 @@ namespace Client.Tests
                 Assert.Contains("grid/" + Row(asks, "Bran") + "/process/num: 0/2", asks);
                 Play.Do("click " + Donations + lina + "/contributeBtn", "wait 0.5");
                 string given = Play.Do(Confirm, "wait 2");
-                Assert.Contains("grid/" + Row(given, "Lina") + "/process/num: 1/2", given);
+                lina = Row(given, "Lina");
+                Assert.Contains("grid/" + lina + "/process/num: 1/2", given);
+                Assert.Contains("grid/" + lina + "/tips: You have given.", given);
+                Assert.DoesNotContain("grid/" + lina + "/contributeBtn", given);
                 Assert.Contains("MyGuildMemberPanel/Top/LblMoney: " + (funds + 10), given);
                 Assert.Equal(contribution + 5, Guilds.selfContribute);
                 Assert.Equal(shards - 1, InBag(13601));
