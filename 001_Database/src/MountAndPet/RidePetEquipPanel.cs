@@ -381,8 +381,8 @@ namespace MountAndPet
             }
         }
         /// <summary>
-        /// True while a one-key chain is running. The first eligible item asks for confirmation,
-        /// and later items are sent directly.
+        /// True while a one-key chain is running, from the confirmation of its first eligible item
+        /// on; later items are sent directly.
         /// </summary>
         private bool isOnekeyUpdate;
         public bool IsOnekeyUpdate
@@ -444,7 +444,6 @@ namespace MountAndPet
                             }
                             else
                             {
-                                isOnekeyUpdate = true;
                                 ButtonInformation bi1 = new ButtonInformation();
                                 bi1.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
                                 bi1.buttonFunc = null;
@@ -456,6 +455,7 @@ namespace MountAndPet
                                     {
                                         return;
                                     }
+                                    isOnekeyUpdate = true;
                                     U2GS_PetStr ackInfo2 = new U2GS_PetStr();
                                     ackInfo2.m_equipID = (byte)infoID;
                                     ackInfo2.m_type = (byte)0;
