@@ -169,12 +169,10 @@ class MountDatas
     {
         // 弹出变身成功提示
         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.mount_choose_succ), null, null, 0, MsgPriority.Low, true, true);
-        // 更新坐骑信息
-        m_info.m_shape_id = msg.m_new_shape_id;
         if (m_info != null)
         {
-            // This check runs after m_info has already been written, so it guards only the signal,
-            // not the assignment.
+            // 更新坐骑信息
+            m_info.m_shape_id = msg.m_new_shape_id;
             Game.Sig.Mount.emit_ModelChanged(m_info.m_shape_id);
         }
     }
