@@ -166,6 +166,10 @@ namespace Client.Tests
             GameServer.RuneState flame = Role.runes.First(r => r.runeId == 1901);
             Play.DoClean("click RunePanel/BgBag/Grid/RuneItem(Clone)#" + BagSlot(flame.uid), "wait 0.5", "click RuneTipsPanel/BtnMelt", "wait 0.5",
                 "click RunePanel/BgBag/Grid/RuneItem(Clone)#" + BagSlot(stone.uid), "wait 0.5");
+            // The material's cell, pressed twice, shows the stone rune and no other rune.
+            runes = Play.DoClean("click RunePanel/Pages/Melt/Items/LeftRuneItem0", "wait 0.5", "click RunePanel/Pages/Melt/Items/LeftRuneItem0", "wait 0.5");
+            Assert.Contains("RuneTipsPanel/Top/Name: Stone rune", runes);
+            Assert.Contains("InfoBg/Label: LV.2  [39d34a]Stone rune", runes);
             runes = Play.DoClean("click RunePanel/Pages/Melt/BtnDo", "wait 1");
             Assert.DoesNotContain(Role.runes, r => r.uid == stone.uid);
             Assert.Equal(2, flame.level);

@@ -496,28 +496,6 @@ namespace Rune
 
 				UpdateBag();
 			}
-
-			RuneInfo r = RuneManager.Instance.GetRuneInfo((uint) pet_currSelectedPetId, (int)listener.parameter);
-			if (r != null && r.m_runeUID != pet_currSelectedRuneUID)
-			{
-				RuneBagItem item = GetRuneBagItem(pet_currSelectedRuneUID);
-				if (item != null)
-				{
-					item.SetSelected(false);
-				}
-
-				pet_currSelectedRuneUID = r.m_runeUID;
-
-				UpdateBagBtn();
-
-				UpdatePetRuneUI();
-
-				ShowRuneInfo(pet_currSelectedRuneUID);
-			}
-			else if (r != null && r.m_runeUID == pet_currSelectedRuneUID)
-			{
-				Singleton<BaseTips>.Instance.RuneTipsShow(go, r);
-			}
 		}
 
 		#endregion
