@@ -376,6 +376,8 @@ namespace Client.Tests
             Assert.Equal(8000u, MapId());
             Assert.Contains("rank/first/desc: Galahad: 120", Host.Screen());
             Assert.True(Play.Until(() => Host.Screen().Contains("result/desc: You placed 2."), 30f), Host.Screen());
+            // The award item's goods node shows its count.
+            Assert.Contains("result/awardPanel/grid/24004/Num: 2", Host.Screen());
             Close<DisorderedWorldPanel>();
             BackToField();
         }
