@@ -395,13 +395,15 @@ public class CheckOtherAttributePanel : UIScene
         const int lifeNaturalRecoveryIndex = 20;  //人物根据等级对应的恢复速度:ATTR_RT_NAT_REGEN
         const int lifeRecoveryIndex = 135;  //生命上限:ATTR_RT_HP_MAX
         string result = string.Empty;
-        if (props == null || !props.ContainsKey(lifeRecoveryPerIndex) || !props.ContainsKey(lifeNaturalRecoveryIndex) || !props.ContainsKey(lifeRecoveryIndex))
+        if (props == null || !props.ContainsKey(lifeRecoveryPerIndex) || !props.ContainsKey(lifeRecoveryIndex))
         {
             return result;
         }
-        // Life recovery shown is the sum of IDs 147, 20 and 135. It shows as empty unless all
-        // three are present.
-        result = UIData.GetAttributrInfo(0, props[lifeRecoveryPerIndex] + props[lifeNaturalRecoveryIndex] + props[lifeRecoveryIndex]);
+        // Life recovery shown is ID 147 plus ID 20 times ID 135, as on the player's own sheet.
+        // ID 20 is not among the viewed values (they start at 135), so it counts as 0 when absent.
+        float naturalRecovery;
+        props.TryGetValue(lifeNaturalRecoveryIndex, out naturalRecovery);
+        result = UIData.GetAttributrInfo(0, props[lifeRecoveryPerIndex] + naturalRecovery * props[lifeRecoveryIndex]);
         return result;
     }
 
