@@ -258,9 +258,14 @@ public class CycleMissionPanel : UIScene
                         //item
                         for (int i = 0; i < task_config.reward_item.Length; ++i)
                         {
-                            if (task_config.reward_item[i].Length != 0 && task_config.reward_item[i][0] != 0)
+                            // Each reward_item entry is read as [item id, count].
+                            if (task_config.reward_item[i].Length > 1 && task_config.reward_item[i][0] != 0)
                             {
-                                final_string += ", " + names[i] + "+" + task_config.reward_item[i][0];
+                                Cfgitem reward_cfg = Cfgitem.GetFromDict(task_config.reward_item[i][0]);
+                                if (reward_cfg != null)
+                                {
+                                    final_string += ", " + reward_cfg.name + "+" + task_config.reward_item[i][1];
+                                }
                             }
                         }
 
