@@ -150,9 +150,10 @@ public class DailySuperGift : UIScene
             if (activityFrame == null)
             {
                 activityFrame = NGUITools.AddChild(grid.gameObject, tmp).transform;
-                activityFrame.gameObject.SetActive(true);
                 activityFrame.name = i.ToString();
             }
+            // A reused row may have been hidden by an earlier, shorter list.
+            activityFrame.gameObject.SetActive(true);
 
             activityFrame.Find("name").GetComponent<UILabel>().text = info.business.m_name;
             activityFrame.Find("desc").GetComponent<UILabel>().text = info.business.m_des;
