@@ -198,8 +198,6 @@ public class DisorderedWorldPanel :UIScene
         // OnSelected reads this data back to show the item's tip.
         UICustomDataHolder.Get(pItem).data = info;
         UIEventListener.Get(pItem).onClick = OnSelected;
-        // GoodsNodeInfo.UpdateData draws the icon and count from the listener's parameter.
-        UIEventListener.Get(pItem).parameter = info;
         var drag = pItem.GetComponent<UIDragScrollView>();
         if (drag == null)
         {

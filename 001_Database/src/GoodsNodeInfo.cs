@@ -25,7 +25,7 @@ public class GoodsNodeInfo : MonoBehaviour
         m_buttonOne = buttonOne;
         m_buttonTwo = buttonTwo;
         //获取挂在节点上的 Goods
-        Goods.GoodsInfoBase info = UIEventListener.Get(gameObject).parameter as Goods.GoodsInfoBase;
+        Goods.GoodsInfoBase info = Common.UICustomDataHolder.Get(gameObject).data as Goods.GoodsInfoBase;
         var goodsIcon = transform.Find("Icon").GetComponent<UISprite>();
         var goodsNum = transform.Find("Num").GetComponent<UILabel>();
         var goodsQuality = transform.Find("Quality").GetComponent<UISprite>();

@@ -179,6 +179,7 @@ namespace Bussiness
 				listener.onClick -= OnClick_CanSellGoods;
 				listener.onClick += OnClick_CanSellGoods;
 				listener.parameter = null;
+				UICustomDataHolder.Get(tf.gameObject).data = null;
 				
 				nd.UpdateData(null);
 			}
@@ -256,6 +257,7 @@ namespace Bussiness
 				GoodsNodeInfo nd = tf.GetComponent<GoodsNodeInfo>();
 				UIEventListener listener = UIEventListener.Get(nd.gameObject);
 				listener.parameter = goods;
+				UICustomDataHolder.Get(nd.gameObject).data = goods;
 				listener.onClick -= OnClick_CanSellGoods;
 				listener.onClick += OnClick_CanSellGoods;
 				
