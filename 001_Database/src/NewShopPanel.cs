@@ -56,9 +56,8 @@ public class NewShopPanel : MaximizeBasePanel
 
         _needOpenCashGiftPanel = needOpenCashGiftPanel;
         OpenFrist = paneltype;
-        // Reuses an existing instance and only reactivates it. OnUIResLoaded then presumably does
-        // not run again, so the tab choice and gift flag set here may not take effect for a reused
-        // panel.
+        // Reuses an existing instance: OnUIResLoaded does not run again, so the tab choice and
+        // gift flag are applied here once it is active again.
         NewShopPanel panel = Common.UIManager.Instance.FindUISceneByType<NewShopPanel>(true);
         if (null == panel)
         {
@@ -67,6 +66,12 @@ public class NewShopPanel : MaximizeBasePanel
         else
         {
             panel.gameObject.SetActive(true);
+            panel.FristOpenPanel();
+            _needOpenCashGiftPanel = false;
+            if (needOpenCashGiftPanel && Singleton<OperationActivity.OperationActivityManager>.Instance.GetDataByType(OperationActivity.OperationActivityType.CashGiftBag) != null)
+            {
+                OperationActivity.CashGiftPanel.OpenCashPanel();
+            }
         }
         return panel;
     }
@@ -146,23 +151,23 @@ public class NewShopPanel : MaximizeBasePanel
         {
             case ShopPanelType.ShopPanel:
                 {
-                    m_Shoptog.startsActive = true;
-                    m_Secretshoptog.startsActive = false;
-                    m_ResExChangetog.startsActive = false;
+                    m_Shoptog.value = true;
+                    m_Secretshoptog.value = false;
+                    m_ResExChangetog.value = false;
                 }
                 break;
             case ShopPanelType.SecretShop:
                 {
-                    m_Shoptog.startsActive = false;
-                    m_Secretshoptog.startsActive = true;
-                    m_ResExChangetog.startsActive = false;
+                    m_Shoptog.value = false;
+                    m_Secretshoptog.value = true;
+                    m_ResExChangetog.value = false;
                 }
                 break;
             case ShopPanelType.ResExchangePanel:
                 {
-                    m_Shoptog.startsActive = false;
-                    m_Secretshoptog.startsActive = false;
-                    m_ResExChangetog.startsActive = true;
+                    m_Shoptog.value = false;
+                    m_Secretshoptog.value = false;
+                    m_ResExChangetog.value = true;
                 }
                 break;
         }

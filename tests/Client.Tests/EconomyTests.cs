@@ -98,6 +98,8 @@ namespace Client.Tests
             Play.Do("click NewShopPanel/PanelOffset/SecretShop/RefreshButton");
             Assert.True(Play.Until(() => !Host.Screen().Contains(first)), Host.Screen());
             Assert.Equal(diamonds, Money(RolebaseAttribute.Diamond));
+            // The menu's mall, chosen while the mall is still up on the mysterious shop, shows the mall's page again.
+            Assert.Contains("/NewShopPanel/PanelOffset/ShopPanel\n  List2/0/Name: Healing Potion", Menu(24));
             Close(Play.Panel<NewShopPanel>());
         }
 
