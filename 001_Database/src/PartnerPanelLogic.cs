@@ -339,12 +339,14 @@ public class PartnerPanelLogic : Singleton<PartnerPanelLogic>
             }
 
             //装备强化等级、装备精炼等级
+            info.m_equipLevelList = new List<PlayerEquipLevel>();
             for (RolebaseAttribute att = RolebaseAttribute.__EquipRefiningBegin; att < RolebaseAttribute.__EquipRefiningEnd; att++)
             {
                 PlayerEquipLevel level = new PlayerEquipLevel();
             
                 level.m_level = (byte)PelnoTra.LPersistentData.props.GetBaseProp<int>(att);
                 level.m_type =(byte)( att - RolebaseAttribute.__EquipRefiningBegin);
+                info.m_equipLevelList.Add(level);
             }
         }
     }

@@ -145,6 +145,10 @@ namespace Client.Tests
             Assert.Contains(aria.name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
             Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            // The circle's refresh builds the role's own look from its properties, a level for each refining place.
+            Assert.True(Play.Until(() => PartnerPanelLogic.Instance.GetMemberInfo(me.id) != null), Host.Screen());
+            Assert.Equal(Enumerable.Range(0, RolebaseAttribute.__EquipRefiningEnd - RolebaseAttribute.__EquipRefiningBegin),
+                PartnerPanelLogic.Instance.GetMemberInfo(me.id).m_equipLevelList.Select(l => (int)l.m_type));
             Chat("&partnerinvite");
             Assert.Contains(inviter().name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
