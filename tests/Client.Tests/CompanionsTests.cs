@@ -199,6 +199,10 @@ namespace Client.Tests
             string screen = Play.Do("click HomePanel/btns/levelBtn", "wait 1");
             Assert.Contains("Item(Clone)/LblName: Snow Wolf", screen);
             Assert.Contains("Item(Clone)/LblName: Fire Fox", screen);
+            // The yard's bounds (left, right, down, up) from its outline, whose first corner is 26,30;
+            // its middle lies inside, where the pets' random points are taken.
+            Assert.Equal(new UnityEngine.Vector4(26, 46, 30, 46), Database.Cfghome_area.breedAreaBorder);
+            Assert.True(Database.Cfghome_area.IsInBreedArea(Database.Cfghome_area.breedAreaCenter));
             screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 1");
             Assert.Contains("Btns/Btn2/Label: Feed", screen);
             Assert.Single(role.home.farming);

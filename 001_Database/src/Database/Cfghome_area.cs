@@ -286,8 +286,8 @@ namespace Database
 						{
 							_breedAreaBorder = new Vector4(
 								_listBreedAreaVctr[i*2].x,
-								_listBreedAreaVctr[i*2].y,
 								_listBreedAreaVctr[i*2].x,
+								_listBreedAreaVctr[i*2].y,
 								_listBreedAreaVctr[i*2].y);
 						}
 						else
