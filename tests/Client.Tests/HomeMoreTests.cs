@@ -135,6 +135,28 @@ namespace Client.Tests
             LeaveHome(role, created);
         }
 
+        // A saved wall skin (5) turned back to the default wall (1, which saves as 0) and saved:
+        // the save is sent (U2GS_SaveFurniTrueScheme), not taken as unchanged.
+        [Fact]
+        public void Home_SavesTheDefaultWallOverASavedSkin()
+        {
+            Play.InWorld();
+            GameServer.Role role = Play.host.gameServer.world.RoleByName("Tester");
+            bool created = EnterHome(role);
+            Furniture.FurnitureDataManager data = Common.Singleton<Furniture.FurnitureDataManager>.Instance;
+            bool? noChange = null;
+            Furniture.FurnitureDataManager.SaveResult seen = (ok, none) => noChange = none;
+            data.GetSaveResult += seen;
+            data.m_houseWall = 5;
+            data.m_curWall = 1;
+            data.ReqSaveFurnitureInfo();
+            Play.Do("wait 1");
+            data.GetSaveResult -= seen;
+            Assert.False(noChange);
+            Assert.Equal(0, data.m_houseWall);
+            LeaveHome(role, created);
+        }
+
         // The home's level raised from MyRoomPanel's level button (LevelHomePanel, U2GS_UpgradeHome):
         // refused while its material (a Name Card) is missing; done once &additem gives one.
         [Fact]

@@ -327,10 +327,10 @@ namespace Furniture
         public void ReqSaveFurnitureInfo()
         {
             // Nothing is sent when there are no pending adds or moves and the skins match the
-            // saved ones. A wall of 1 counts as unchanged, because it is the default that saves as
-            // 0. The callback still fires, with noChange set to true.
+            // saved ones. A wall of 1 counts as unchanged over a saved 0, because it is the default
+            // that saves as 0. The callback still fires, with noChange set to true.
             if (m_tmpAddList.Count == 0 && m_tmpChangeList.Count == 0 
-                && m_curFloor == m_houseFloor && (m_curWall == m_houseWall || m_curWall == 1))
+                && m_curFloor == m_houseFloor && (m_curWall == m_houseWall || (m_curWall == 1 && m_houseWall == 0)))
             {
                 if (GetSaveResult != null)
                     GetSaveResult(true, true);
