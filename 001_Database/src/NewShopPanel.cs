@@ -98,8 +98,7 @@ public class NewShopPanel : MaximizeBasePanel
         m_ResExchange = m_ResExchangeObj.RequireComponent<ResExchangePanel>();
         EventSound.play(EventSound.TEvent.OpenShop);  //打开商城panel音效
 
-        // startsActive must be set before NGUI starts the toggles, so this has to run during
-        // resource load, not later.
+        // Before NGUI starts the toggles, setting their value sets startsActive.
         FristOpenPanel();
 
         // One-shot: the flag is cleared first, and the gift panel opens only when a CashGiftBag
