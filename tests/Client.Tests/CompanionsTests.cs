@@ -145,6 +145,10 @@ namespace Client.Tests
             Assert.Contains(aria.name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/SureButton", "wait 0.5");
             Assert.Equal(new[] { aria.id, me.id }, me.partners);
+            // The circle's refresh builds the role's own look from its properties, a level for each refining place.
+            Assert.True(Play.Until(() => PartnerPanelLogic.Instance.GetMemberInfo(me.id) != null), Host.Screen());
+            Assert.Equal(Enumerable.Range(0, RolebaseAttribute.__EquipRefiningEnd - RolebaseAttribute.__EquipRefiningBegin),
+                PartnerPanelLogic.Instance.GetMemberInfo(me.id).m_equipLevelList.Select(l => (int)l.m_type));
             Chat("&partnerinvite");
             Assert.Contains(inviter().name + " invites you into a partner circle", Host.Screen());
             Play.Do("click UIMessagePanel/Anchor/Offset/CancelButton", "wait 0.5");
@@ -199,6 +203,10 @@ namespace Client.Tests
             string screen = Play.Do("click HomePanel/btns/levelBtn", "wait 1");
             Assert.Contains("Item(Clone)/LblName: Snow Wolf", screen);
             Assert.Contains("Item(Clone)/LblName: Fire Fox", screen);
+            // The yard's bounds (left, right, down, up) from its outline, whose first corner is 26,30;
+            // its middle lies inside, where the pets' random points are taken.
+            Assert.Equal(new UnityEngine.Vector4(26, 46, 30, 46), Database.Cfghome_area.breedAreaBorder);
+            Assert.True(Database.Cfghome_area.IsInBreedArea(Database.Cfghome_area.breedAreaCenter));
             screen = Play.Do("click BreedPanel/Anchor/Info/List/Btns/Btn1", "wait 1");
             Assert.Contains("Btns/Btn2/Label: Feed", screen);
             Assert.Single(role.home.farming);

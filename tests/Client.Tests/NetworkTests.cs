@@ -84,6 +84,77 @@ namespace Client.Tests
             Assert.True(done());
         }
 
+        // A quiz answer goes out in its fields' declared order (question, right, answer text,
+        // voice flag), and a partner invitation is read in its own (companion ID, then name), as
+        // every other message is.
+        [Fact]
+        public void AnswerAndInvitationKeepTheirDeclaredFieldOrder()
+        {
+            MemoryStream answer = new MemoryStream();
+            U2GS_PlayerAnswer sent = new U2GS_PlayerAnswer();
+            sent.m_questionID = 2;
+            sent.m_isright = false;
+            sent.m_answers = "gold";
+            sent.m_isVoice = true;
+            sent.Serialize(new BinaryWriter(answer));
+            BinaryReader r = new BinaryReader(new MemoryStream(answer.ToArray()));
+            Assert.Equal(2u, MessageSerializer.Read_UInt32(r));
+            Assert.False(MessageSerializer.Read_Boolean(r));
+            Assert.Equal("gold", MessageSerializer.Read_String(r));
+            Assert.True(MessageSerializer.Read_Boolean(r));
+
+            MemoryStream invite = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(invite);
+            MessageSerializer.Write_UInt64(w, 1170UL);
+            MessageSerializer.Write_String(w, "Aria");
+            GS2U_RecvInviteFriend got = (GS2U_RecvInviteFriend)GS2U_RecvInviteFriend.Create(new BinaryReader(new MemoryStream(invite.ToArray())));
+            Assert.Equal(1170UL, got.m_companionID);
+            Assert.Equal("Aria", got.m_name);
+        }
+
+        // The login request signs the platform token, its time and the device ID: the MD5
+        // hash's bytes as hex text, which a login server can compare with its own.
+        [Fact]
+        public void LoginRequestIsSignedWithTheHashInHex()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            U2LS_Login_Normal got = null;
+            Task server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    byte[] header = ReadFull(stream, 6);
+                    byte[] body = ReadFull(stream, (int)BitConverter.ToUInt32(header, 0) - 6);
+                    got = (U2LS_Login_Normal)GameServer.Codec.Read((MessageType)BitConverter.ToUInt16(header, 4), new BinaryReader(new MemoryStream(body)));
+                }
+            });
+
+            Networker net = Networker.Instance;
+            net.Initialize();
+            // The one Networker may still be paused by the client the Play tests ran.
+            net.ClearSkipFrame();
+            net.m_ip = "127.0.0.1";
+            net.m_port = port;
+            net.AsyncConnect(5000);
+            Pump(net, () => net.isConnected);
+            // (Run without the Play tests, no start has read the local version file.)
+            LocalVersion version = Common.Singleton<LocalVersion>.Instance;
+            if (version.appVersion == null) version.appVersion = version.resVersion = "1.0.0";
+            new LoginFuncMobile().PlatformLogin();
+            Pump(net, () => got != null);
+            Common.Singleton<LoginLogic>.Instance.UnIntiPlatformLoginPanelInvolveFuncs();
+            net.Disconnect();
+            server.Wait(5000);
+            listener.Stop();
+
+            string signed = Common.Singleton<LoginLogic>.Instance.platformUserInfo.m_token + got.m_time + got.m_deviceId;
+            byte[] hash = System.Security.Cryptography.MD5.Create().ComputeHash(Encoding.Default.GetBytes(signed));
+            Assert.Equal(BitConverter.ToString(hash).Replace("-", "").ToLower(), got.m_sign);
+        }
+
         // The listener reads one packet (4-byte length with the header counted, 2-byte id, body)
         // and sends it back unchanged; the message comes back through MessageFactory to the
         // handler bound with NetMessageReg.
