@@ -122,7 +122,7 @@ namespace Client.Tests
         }
 
         /// <summary>A world chat line typed in the chat panel (a GM command, as GMPanel sends them), the panel closed again.</summary>
-        static void Chat(string text)
+        internal static void Chat(string text)
         {
             Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input " + text,
                 "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");

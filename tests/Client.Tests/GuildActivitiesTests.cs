@@ -193,8 +193,7 @@ namespace Client.Tests
         public void DonationsListTheLoopTasksAndTakeAGift()
         {
             Play.InWorld();
-            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input &additem 13601 2",
-                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
+            CompanionsTests.Chat("&additem 13601 2");
             GuildPanel();
             uint funds = Guilds.resource, contribution = Guilds.selfContribute;
             int shards = InBag(13601);

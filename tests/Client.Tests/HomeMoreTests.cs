@@ -173,8 +173,7 @@ namespace Client.Tests
             screen = Play.Do("click LevelRoomPanel/Anchor/LevelLine/Clone(Clone)/Btn", "wait 1");
             Assert.Contains("Not enough materials", screen);
             Assert.Equal(level, role.home.level);
-            Play.Do("click MainPanel/Bottom/BottomNode/Chat/ChatNode/Ex/Button-Close", "wait 1", "type ChatPanel/Anchor/Input-Panel/BtnNode/Input &additem 9102 1",
-                "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Send", "wait 0.5", "click ChatPanel/Anchor/Button-Close", "wait 1");
+            CompanionsTests.Chat("&additem 9102 1");
             screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/LevelBtn", "wait 1");
             Assert.Contains("LevelLine/Clone(Clone)/Num: [54cf60](1/1)[-]", screen);
             screen = Play.Do("click LevelRoomPanel/Anchor/LevelLine/Clone(Clone)/Btn", "wait 1");
