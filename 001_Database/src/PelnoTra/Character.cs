@@ -562,7 +562,7 @@ namespace PelnoTra
                 {							
 					// Both code and life index must match, so a cached death from a previous life
 					// never marks the respawned character as dead.
-					if (it.Value.m_msg.m_deadActorCode == code && it.Value.m_lifeIndex == m_lifeIndex)
+					if (it.Value.m_msg != null && it.Value.m_msg.m_deadActorCode == code && it.Value.m_lifeIndex == m_lifeIndex)
 						return true;
 					it = it.Next;
 				}

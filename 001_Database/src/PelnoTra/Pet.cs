@@ -165,7 +165,7 @@ namespace PelnoTra
                         // cancels cached sleep records.
                         for (var node = dieCacheList.First; null != node; node = node.Next)
                         {
-                            if (node.Value.m_msg.m_deadActorCode == code
+                            if (node.Value.m_msg != null && node.Value.m_msg.m_deadActorCode == code
                                 && node.Value.m_isSleep
                                 && node.Value.m_lifeIndex == m_lifeIndex
                                 )
@@ -1298,7 +1298,7 @@ namespace PelnoTra
             {
                 for (var node = dieCacheList.First; null != node; node = node.Next)
                 {
-                    if (node.Value.m_msg.m_deadActorCode == code
+                    if (node.Value.m_msg != null && node.Value.m_msg.m_deadActorCode == code
                         && !node.Value.m_isSleep
                         && node.Value.m_lifeIndex == m_lifeIndex
                         )

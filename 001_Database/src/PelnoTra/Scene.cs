@@ -487,9 +487,9 @@ namespace PelnoTra
                         {
                             duelTarget.props.EmitHpMesg(int.MaxValue);
                             duelTarget.props.EmitHpPerMesg(200);
-
-                            localPlayer.props.CanelDuelCode();
                         }
+
+                        localPlayer.props.CanelDuelCode();
                     }
 
 
@@ -909,7 +909,7 @@ namespace PelnoTra
             while (node != null)
             {
                 next = node.Next;
-                if (node.Value.m_msg.m_deadActorCode == code && !node.Value.deleted)
+                if (node.Value.m_msg != null && node.Value.m_msg.m_deadActorCode == code && !node.Value.deleted)
                 {
                     node.Value.deleted = true;
                     if (node.Value.m_lifeIndex == lifeIndex)
@@ -1112,7 +1112,7 @@ namespace PelnoTra
                     LinkedListNode<CacheDeadMsg> node = msgs.First;
                     while (node != null)
                     {
-                        if (!node.Value.deleted && node.Value != null && node.Value.m_msg.m_deadActorCode == code)
+                        if (node.Value != null && !node.Value.deleted && node.Value.m_msg != null && node.Value.m_msg.m_deadActorCode == code)
                         {
                             tempdead = node.Value.m_msg;
                             node.Value.MakeDelete();
@@ -1148,7 +1148,7 @@ namespace PelnoTra
             LinkedListNode<CacheDeadMsg> node = deadCaches.First;
             while (node != null)
             {
-                if (node.Value.m_msg.m_deadActorCode == deadCode && !node.Value.deleted && node.Value.m_lifeIndex == lifeIndex)
+                if (node.Value.m_msg != null && node.Value.m_msg.m_deadActorCode == deadCode && !node.Value.deleted && node.Value.m_lifeIndex == lifeIndex)
                     return true;
                 node = node.Next;
             }
