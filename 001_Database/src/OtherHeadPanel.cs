@@ -391,8 +391,10 @@ public class OtherHeadPanel : UIScene {
         var name = "";
         int level = 1;
         int performancehppercent = 100;
-        // Reset here so a previous boss's bar count never carries over to the next target.
+        // Reset here so a previous boss's bar count never carries over to the next target, nor a
+        // previous player's portrait download.
         m_bloodCount = 0;
+        m_roleId = 0;
 
         curRole = TargetDefine.Undefine;
 
@@ -454,8 +456,8 @@ public class OtherHeadPanel : UIScene {
                 // The career ID doubles as the TargetDefine value, so the two numbering schemes
                 // must stay aligned.
                 curRole = (TargetDefine)careerID;
-                // Called before m_roleId is updated, so it compares against the previous target's
-                // ID. SetHeadMes calls it again once the ID is set.
+                // Called before m_roleId is updated, while it is still zero, so it changes nothing.
+                // SetHeadMes calls it again once the ID is set.
                 OnPicDownloadHandler(character.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID));
                 m_roleId = character.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
             }
@@ -525,9 +527,11 @@ public class OtherHeadPanel : UIScene {
     /// </summary>
     private void ResetComponentPosition()
     {
-        // Covers a target being set before the 4-second delayed init has run.
+        // Covers a target being set before the 4-second delayed init has run; its pending timeout
+        // is cancelled so DelayInit runs only once.
         if (m_headbg == null)
         {
+            TimerUtil.RemoveTimeOut(m_timeindex);
             DelayInit();
         }
 

@@ -647,6 +647,7 @@ public class PetRoundBattlePanel : UIScene {
     #region Func_PVP
     public void SetPlayerHeadShow(Career career, string name) {
         if (Career.Undefine == career) career = Career.Warrior;
+        UIResourPath.GetHeadByCareer(m_opponentlayerHeadPicture, (int) career);
         WriteLabel(m_opponentlayerNameLabel, name, Color.white);
     }
     public void SetPlayerHp() {

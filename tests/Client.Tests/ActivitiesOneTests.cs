@@ -205,6 +205,24 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("Bran declined your duel."), 5f), Host.Screen());
         }
 
+        // Bran (who has just put up a new portrait) is tapped, then at once the wolf: Bran's
+        // portrait, downloaded after that, stays off the wolf's head.
+        [Fact]
+        public void APlayersPortraitComingAfterTheWolfIsTappedStaysOffItsHead()
+        {
+            Play.InWorld();
+            BackToField();
+            GameServer.Role bran = Play.host.gameServer.world.RoleByName("Bran");
+            WalkTo(new Vector3(bran.x, 0f, bran.y));
+            bran.card.picture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGM4IScHAAK2AQU0pnWqAAAAAElFTkSuQmCC";
+            bran.card.face = System.Security.Cryptography.MD5.HashData(System.Convert.FromBase64String(bran.card.picture)).ToList();
+            Play.host.Command("tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + bran.id + "]");
+            Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Bran"), 1f), Host.Screen());
+            string wolf = "tap [Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
+            Assert.Contains("OtherHeadOffset\n  Name: Forest Wolf", Play.Do(wolf, "wait 3").Replace("\r", ""));
+            Assert.False(Play.Panel<MainPanel>().M_OtherHead.transform.Find("HeadTexture").gameObject.activeSelf);
+        }
+
         /// <summary>Walks the role with the control pad to near the world point (strokes toward where the camera shows it).</summary>
         static void WalkTo(Vector3 target)
         {

@@ -118,6 +118,8 @@ namespace Rune
         {
             if (roleSkin != null)
                 roleSkin.Destroy();
+            if (petSkin != null)
+                PelroTo.EntitySkinManager.Instance.UnLoad(petSkin);
             UIManager u = UIManager.Instance;
             if (u != null)
             {
@@ -264,6 +266,11 @@ namespace Rune
             //create
             if (this.roleSkin != null)
                 this.roleSkin.Destroy();
+            if (this.petSkin != null)
+            {
+                PelroTo.EntitySkinManager.Instance.UnLoad(this.petSkin);
+                this.petSkin = null;
+            }
             this.roleSkin = new PlayerSkinUI(race, sex, (int)career, head,
                                                             wing_embed_tip_id[0],//武器
                                                             wing_embed_tip_id[3],//护腿
@@ -289,6 +296,8 @@ namespace Rune
                 this.roleSkin.Destroy();
                 this.roleSkin = null;
             }
+            if (this.petSkin != null)
+                PelroTo.EntitySkinManager.Instance.UnLoad(this.petSkin);
 
             //取得petSkin
             this.petSkin = PelroTo.EntitySkinManager.Instance.NewEntitySkin<PelroTo.EntitySkin>(

@@ -2072,9 +2072,9 @@ namespace Rune
 		{
 			List<MAPNode> list = new List<MAPNode>();
 			list.AddRange(MAndPManager.Instance.MAPetList);
-			// Pets in battle sort first. The rest sort by BattleValue, highest
+			// Pets in battle sort first. Within each group they sort by BattleValue, highest
 			// first.
-			list.Sort((x, y) => { return x.Status >= TState.BattleIn ? -1 : (y.Status >= TState.BattleIn ? 1 : y.BattleValue - x.BattleValue); });
+			list.Sort((x, y) => { return (x.Status >= TState.BattleIn) != (y.Status >= TState.BattleIn) ? (x.Status >= TState.BattleIn ? -1 : 1) : y.BattleValue - x.BattleValue; });
 
 			int petCount = 0;
 			for (int i = 0; i < list.Count; ++i)
