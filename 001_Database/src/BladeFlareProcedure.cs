@@ -25,10 +25,20 @@ public class BladeFlareProcedure : MonoBehaviour
     private bool m_emit;
     public bool Emit
     {
-        set { m_emit = value; }
+        set
+        {
+            // Emitting again after the countdown ran out starts a new countdown.
+            if (value && m_emitTime < 0)
+            {
+                m_emitTime = m_emitDuration;
+            }
+            m_emit = value;
+        }
     }
     [SerializeField]
     private float m_emitTime;
+
+    private float m_emitDuration;
 
     [SerializeField]
     private float m_minVertexDistance = 0.1f;
@@ -85,6 +95,7 @@ public class BladeFlareProcedure : MonoBehaviour
 
     private void Awake()
     {
+        m_emitDuration = m_emitTime;
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ using UnityEngine;
 public class TipsSet
 {
     /// <summary>
-    /// Places a tip panel beside posObj in screen space, then overwrites its local position with
-    /// fixed offsets; returns without moving anything when the top UI camera is missing.
+    /// Places a tip panel beside posObj in screen space; with changePosObj both tips move to fixed
+    /// offsets instead. Returns without moving anything when the top UI camera is missing.
     /// </summary>
     public static void SetPos(GameObject posObj, Transform setTrs, UIWidget widget, GameObject changePosObj = null)
     {
@@ -65,9 +65,8 @@ public class TipsSet
 
         float heightOffset = widget.height / 2;
         setTrs.position = currUISceneCamera.ScreenToWorldPoint(screenPoint);
-        // The local position assignment replaces the x and y just computed; only the parent's
-        // placement keeps the screen result.
-        setTrs.localPosition = new Vector3(15.0f, heightOffset, -800);
+        // Only the local depth is set here, so the x and y just computed stay.
+        setTrs.localPosition = new Vector3(setTrs.localPosition.x, setTrs.localPosition.y, -800);
         if (changePosObj != null)
         {
             // With a second panel the tip moves left so the equipment tip can sit at x 150 beside

@@ -84,8 +84,7 @@ public class UISpriteAnimationGens : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets every matching entry; Dispose nulls its sprite, so a later call stops at that entry
-    /// and returns false.
+    /// Stops every matching entry; the entry keeps its sprite, so it can be started again.
     /// </summary>
     public bool UnableSpriteAnimation(string name)
     {
@@ -98,8 +97,8 @@ public class UISpriteAnimationGens : MonoBehaviour
             }
             if (string.Compare(sprite.m_sprite.name, name) == 0)
             {
-                // The UISprite keeps its last frame and stays enabled; only the entry is cleared.
-                sprite.Dispose();
+                // The UISprite keeps its last frame and stays enabled; only the entry is stopped.
+                sprite.m_active = false;
             }
         }
         return true;

@@ -182,6 +182,28 @@ namespace Client.Tests
             Close("");
         }
 
+        // The item tips sit beside the item clicked: a slot in another column moves the tip
+        // across by as much as the slot lies apart.
+        [Fact]
+        public void ItemTipsSitBesideTheClickedItem()
+        {
+            Play.InWorld();
+            Play.Do("click MainPanel/Bottom/BottomNode/BeibaoButton", "wait 1", "click " + Package + "Toggles/Item", "wait 1");
+            float[] item = new float[2], tip = new float[2];
+            uint[] ids = { 18001, 18002 };
+            for (int i = 0; i < 2; i++)
+            {
+                string slot = Package + "ItemPackage/Panel/Sprite/" + SlotOf(ContainerType.Item_Location_Bag, ids[i]);
+                Play.Do("click " + slot, "wait 1");
+                item[i] = Host.Find(slot).transform.position.x;
+                tip[i] = Host.Find("ItemTipsPanel/Anchor/Offset").transform.position.x;
+                Play.Do("click ItemTipsPanel/Anchor/Offset/ButtonClose", "wait 0.5");
+            }
+            Assert.NotEqual(item[0], item[1]);
+            Assert.InRange(tip[1] - tip[0] - (item[1] - item[0]), -0.01f, 0.01f);
+            Close("");
+        }
+
         // The equipment page (character sheet, Equipment) strengthens the worn weapon
         // twice with Strengthen Stones (the stones' effects fly once loaded, with no exception) and
         // stars it up twice with Star Stones; the third star needs 50 stones, which the client

@@ -145,9 +145,8 @@ internal static class VFXHelper {
             total = slots.Length;
             for (int i = 0; i < slots.Length; i++) {
                 uint vfxId = 0;
-                // direction is not forwarded in this overload. Failed slots still append id 0, so
-                // vfxIds keeps one entry per slot.
-                count += PlayEntitySlotVFX(entity, prefabPath, slots[i], out vfxId, bind, null, speedScale, scaleSize, lodOverride) ? 1 : 0;
+                // Failed slots still append id 0, so vfxIds keeps one entry per slot.
+                count += PlayEntitySlotVFX(entity, prefabPath, slots[i], out vfxId, bind, direction, speedScale, scaleSize, lodOverride) ? 1 : 0;
                 vfxIds.Add(vfxId);
             }
         }
