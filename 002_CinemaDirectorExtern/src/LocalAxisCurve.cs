@@ -100,19 +100,10 @@ public class LocalAxisCurve : ConstCurve
     }
 
     /// <summary>
-    /// A finalizer runs off the main thread, where Unity object calls are not allowed. Clear is the
-    /// path that runs on the main thread.
+    /// A finalizer runs off the main thread, where Unity object calls are not allowed, so it
+    /// destroys nothing: Clear, on the main thread, destroys the axis objects.
     /// </summary>
     ~LocalAxisCurve()
     {
-        if(m_localAxis != null)
-        {
-            UnityEngine.Object.Destroy(m_localAxis);
-        }
-
-		if(m_localPos != null)
-		{
-			UnityEngine.Object.Destroy(m_localPos);
-		}        
     }
 }

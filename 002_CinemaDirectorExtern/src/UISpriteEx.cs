@@ -41,6 +41,10 @@ public class UISpriteEx : UISprite
         {
             Destroy(ownGrayMaterial);
         }
+        if (divideSprite != null)
+        {
+            Destroy(divideSprite);
+        }
     }
 
     /// <summary>
@@ -225,8 +229,11 @@ public class UISpriteEx : UISprite
         {
             UISpriteData sd = GetAtlasSprite();
             // The render texture is sized to the sprite in pixels. It is kept and reused until
-            // isRefrash is passed, and a refresh makes a new texture without releasing the
-            // previous one.
+            // isRefrash is passed, and a refresh destroys the previous one and makes a new one.
+            if (divideSprite != null)
+            {
+                Destroy(divideSprite);
+            }
             divideSprite = new RenderTexture(sd.width, sd.height, 0);
             divideSprite.filterMode = FilterMode.Point;
             divideSprite.name = sd.name + " divideSprite";

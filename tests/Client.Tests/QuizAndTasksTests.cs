@@ -48,13 +48,16 @@ namespace Client.Tests
 
         // The guild panel's task button takes on the guild's loop task (after the client's
         // own box); the task panel opens on it, on the guild page; its give-up button (after the
-        // box) drops it at the stand-in and the page shows it given up, without its buttons.
+        // box) drops it at the stand-in and the page shows it given up, without its buttons, and
+        // the dropped task's map routes no longer listen for scene changes.
         [Fact]
         public void GuildLoopTaskIsTakenAndGivenUp()
         {
             Play.InWorld();
             GameServer.Role role = Play.host.gameServer.Players.First().role;
             const string Page = "TaskPanel/PanelOffset/Switch/Guild/";
+            System.Func<List<object>> routes = () => Game.Sig.scene.emit_EnterScene.GetInvocationList().Select(d => d.Target).Where(t => t != null && t.GetType().Name == "GotoTargetMapAction").ToList();
+            List<object> routesBefore = routes();
             Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             if (Play.Panel<MainMenuPanel>() == null) Play.Do("click MainPanel/BottomLeft/System", "wait 1.6");
             Play.Do("click MainMenuPanel/Anchor/Offset/Grid/15", "wait 2");
@@ -66,11 +69,14 @@ namespace Client.Tests
                 Assert.Contains("TogglesOffset/Toggles/3/Name: Daily", page);
                 Assert.Contains(Page + "RightBottom/TaskContent/Target: Hunt a Forest Wolf for the guild(0/1)", page);
                 Assert.Equal(2501, role.loopTask);
+                List<object> taken = routes().Except(routesBefore).ToList();
+                Assert.NotEmpty(taken);
                 Assert.Contains("InformationText/Text: Give up this guild task?", Play.Do("click " + Page + "Below/giveUpbtn", "wait 1"));
                 string after = Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 2");
                 Assert.True(role.loopTaskGivenUp);
                 Assert.DoesNotContain(role.tasks, t => t.id == 2501);
                 Assert.DoesNotContain(Page + "Below/giveUpbtn/Label", after);
+                Assert.Empty(taken.Intersect(routes()));
             }
             finally
             {

@@ -207,6 +207,10 @@ namespace TaskSys
             Game.Sig.scene.slot_RequestChangeMap -= Scene_slot_RequestChangeMap;
             Game.Sig.scene.slot_EnterScene -= Scene_slot_EnterScene;
             Game.Sig.scene.slot_ChangeMap -= Scene_slot_ChangeMap;
+            if (mTaskExecuter != null)
+            {
+                mTaskExecuter.Release();
+            }
 
             UnloadModelAndVfx();
 

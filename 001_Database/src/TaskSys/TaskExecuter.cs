@@ -557,6 +557,12 @@ namespace TaskSys
             return false;
         }
 
+        public void Release()
+        {
+            mGotoTaregtMap.Release();
+            mGotoSubmitNpcMap.Release();
+        }
+
         //清除本次运行的相关数据
         public virtual void ClearRunningData()
         {

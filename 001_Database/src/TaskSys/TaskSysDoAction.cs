@@ -55,13 +55,12 @@ namespace TaskSys
     {
         public GotoTargetMapAction()
         {
-            // The handlers are removed only in the finalizer, so the events keep this object
-            // reachable and it stays subscribed.
+            // The handlers are removed in Release, when the task that owns this is released.
             Game.Sig.scene.slot_EnterScene += Scene_slot_EnterScene;
             Game.Sig.scene.slot_RequestChangeMap += Scene_slot_RequestChangeMap;
         }
 
-        ~GotoTargetMapAction()
+        public void Release()
         {
             Game.Sig.scene.slot_EnterScene -= Scene_slot_EnterScene;
             Game.Sig.scene.slot_RequestChangeMap -= Scene_slot_RequestChangeMap;
