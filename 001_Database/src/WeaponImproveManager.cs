@@ -210,6 +210,8 @@ public class WeaponImproveManager : Singleton<WeaponImproveManager>
 
     private void AddSkill(WeaponInfo info, bool isNew)
     {
+        Cfgshenqi data = Cfgshenqi.GetByIdAndLevel(info.id, info.weaponLv);
+        if (data != null) info.skillId = (uint)getSkillIDFromSkillIDs(data.skill);
         //使用硬编码阻断武器1以外的武器技能加载
         if (info.skillId != 0 && info.id == 1 && info.skillLv > 0)
         {

@@ -408,6 +408,7 @@ namespace Client.Tests
             Has(Menu(34, "wait 1"), "BaseDesc/Material/Desc: 3/1");
             Play.Do("click " + weapon + "BaseDesc/ActiveBtn", "wait 1", "click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1");
             Assert.Equal(1, Me.weaponLevels[1]);
+            Assert.Equal(18201u, Singleton<WeaponImproveManager>.Instance.GetWeaponInfoById(1).skillId);
             string up = Play.Do("click " + weapon + "BaseInfo/LvUp/Buttons/WeaponImpro", "wait 1");
             Has(up, "BaseInfo/Level: Level 2");
             Has(up, "LvUp/Cost2: 0/[ff0000]50[-]");

@@ -185,7 +185,8 @@ namespace Client.Tests
     
 
         // A friend's furnished home, its owner not decorating, is visited from MyRoomPanel's
-        // friends list (the row's decorating flag is the owner's build mode, not its furniture).
+        // friends list (the row's decorating flag is the owner's build mode, not its furniture);
+        // a saved piece with no home_furniture row is passed over, and the pieces after it stand.
         [Fact]
         public void Home_VisitsAFurnishedHome()
         {
@@ -195,15 +196,21 @@ namespace Client.Tests
             GameServer.Role rowan = server.world.RoleByName("Rowan") ?? server.world.NewRole(server.world.AccountOf("partner-stand-in"), "Rowan");
             rowan.home = rowan.home ?? new GameServer.Home { id = (2UL << 28) | (rowan.id & 0xFFFF), name = "Rowan's Rest" };
             Network.Messages.HomeLayoutInfo piece = new Network.Messages.HomeLayoutInfo { m_uid = server.world.NewId(), m_roleID = rowan.id, m_itemID = 3002, m_gridID = 141 };
+            Network.Messages.HomeLayoutInfo unknown = new Network.Messages.HomeLayoutInfo { m_uid = server.world.NewId(), m_roleID = rowan.id, m_itemID = 3099, m_gridID = 142 };
+            rowan.home.furniture.Add(unknown);
             rowan.home.furniture.Add(piece);
             bool created = EnterHome(role);
+            System.Action clean = NoExceptions();
             string screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/FriendsBtn", "wait 1");
             Assert.Contains("FriendsPanel/Panel/grid/0/Name: Rowan", screen);
             screen = Play.Do("click MyRoomPanel/Anchor/TopLeft/RoomInfo/Toggle/Trans/FriendsPanel/Panel/grid/0/VisitBtn", "wait 5");
             Assert.Contains("OtherRoomPanel/Anchor/TopLeft/RoomInfo/Name: Rowan", screen);
+            Assert.NotNull(Host.Find("[FurnitureManager]/[Furniture]/Furniture_3002"));
             Play.Do("click OtherRoomPanel/Anchor/TopRight/ReturnBtn", "click OtherRoomPanel/Anchor/leavePanel/back", "wait 5");
             Assert.True(Play.inWorld);
             rowan.home.furniture.Remove(piece);
+            rowan.home.furniture.Remove(unknown);
+            clean();
             if (created) role.home = null;
             Play.Do("click HomeInfoPanel/Close_Button", "click HomePanel/Static/ButtonClose", "wait 1.6", "click MainPanel/BottomLeft/System");
             if (Play.Panel<MainMenuPanel>() != null) Play.Do("click MainMenuPanel/Anchor/Offset/CloseBtn");

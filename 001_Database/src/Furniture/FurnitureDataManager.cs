@@ -758,7 +758,11 @@ namespace Furniture
                     HomeLayoutInfo curFurniture = m_houseData[i];
                     CellData curCell = GetCellById(curFurniture.m_gridID);
                     if (curCell != null)
-                        CreateFurniture(curFurniture.m_itemID, curFurniture.m_roleID, curFurniture.m_uid, (int)curFurniture.m_rotationY, curCell, true).OnFurniturePut();
+                    {
+                        FurnitureBase curFurn = CreateFurniture(curFurniture.m_itemID, curFurniture.m_roleID, curFurniture.m_uid, (int)curFurniture.m_rotationY, curCell, true);
+                        if (curFurn != null)
+                            curFurn.OnFurniturePut();
+                    }
                 }
             }
 
@@ -825,7 +829,7 @@ namespace Furniture
             {
                 FurnitureInfo furInfo = new FurnitureInfo(config.id, ownerId, uId, dir, cell, m_unitLength);
                 FurnitureBase createResult = FurnitureFactory.Create((FurnitureFunctionType)config.function, furInfo);
-                if (createResult.m_furnitureCreateSuccess)
+                if (createResult != null && createResult.m_furnitureCreateSuccess)
                 {
                     createResult.Available = true;
                     createResult.SetFurnitureSkin(createResult);
