@@ -510,7 +510,7 @@ public class ChatPanel : UIScene
                             node.m_param1 = content.Substring(idxStart, replaceIndex - idxStart);
                         }
                     }
-                    idxStart += hypertext.Length;
+                    idxStart = Math.Min(idxStart + hypertext.Length, content.Length);
                 }
 
                 // Characters typed after a trailing hyperlink become a new text node. Text typed

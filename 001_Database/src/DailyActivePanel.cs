@@ -556,8 +556,8 @@ public class DailyActivePanel : UIScene
         base.OnPreDestroy();
         if (UIManager.Instance != null)
         {
-            // Reopens the UIOther camera on teardown, as the load step did.
-            UIManager.Instance.OpenCamera(Common.CameraType.UIOther);
+            // Closes the UIOther camera that the load step opened.
+            UIManager.Instance.CloseCamera(Common.CameraType.UIOther);
         }
     }
 }

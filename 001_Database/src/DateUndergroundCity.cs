@@ -209,7 +209,7 @@ public class DateUndergroundCity : MaximizeBasePanel
 				UILabel dailycount = copy.transform.Find("dailycount").GetComponent<UILabel>();
 				uint systemcount = Singleton<DailyManager>.Instance.GetValue((DailyType)(info.daily_type));
                 int buyCount = Singleton<DailyManager>.Instance.GetBuyMapEnterTimesCount(info.mapid, 106);
-                string remainingTimes = (info.daily_count - systemcount) <= 0 ? "[ff0000]" + 0 + "[-]" : "[6cd9d0]" + (int)(info.daily_count + buyCount - systemcount) + "[-]";
+                string remainingTimes = (info.daily_count + buyCount - systemcount) <= 0 ? "[ff0000]" + 0 + "[-]" : "[6cd9d0]" + (int)(info.daily_count + buyCount - systemcount) + "[-]";
 				dailycount.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.date_link_dailycount), remainingTimes, "[6cd9d0]" + info.daily_count);
 
 				UILabel name = copy.transform.Find("name").GetComponent<UILabel>();

@@ -196,9 +196,9 @@ class RechargePanel : MaximizeBasePanel
                 for (int i = 0; i < listData.Count; i++)
                 {
                     string[] tmp = listData[i].business.m_platformItemID.Split('/');
-                    // The third slash-separated part of the platform item id is compared using a
-                    // substring check, so a short item name can match a longer id.
-                    if (tmp[2].Contains(data.item))
+                    // The third slash-separated part of the platform item id must equal the item
+                    // name.
+                    if (tmp[2] == data.item)
                     {
                         m_BuinessInfo = listData[i];
                         RechargePanel.Log("商城数据中找到了" + m_BuinessInfo);

@@ -117,6 +117,18 @@ namespace Client.Tests
             Close<NewDailyPanel>();
         }
 
+        // The activeness page opens the UIOther camera; the panel's close button closes it again.
+        [Fact]
+        public void DailyPanelClosedClosesItsCamera()
+        {
+            OpenDaily();
+            Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/3", "wait 0.5");
+            Assert.NotNull(GameObject.Find("UIOther"));
+            Play.Do("click DailyPanel/PublicUI/TopLeft/Close", "wait 1");
+            Assert.Null(Play.Panel<NewDailyPanel>());
+            Assert.Null(GameObject.Find("UIOther"));
+        }
+
         // The gold copy's button opens CopyPanel with the copies of the map table; entering
         // one loads its map, the stand-in's progress and result show, with the copy's two drops
         // (their tips name them); the main panel leaves it.

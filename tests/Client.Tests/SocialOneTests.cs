@@ -94,6 +94,13 @@ namespace Client.Tests
             Play.Do("click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Insert", "wait 1", "click InsertPanel/Anchor/FacePanel/Mask/Child/&03",
                 "click InsertPanel/Anchor/Close", "click " + Send, "wait 1");
             Assert.EndsWith(",&03</t>", Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content);
+            // Text and the emote after it deleted at once ("hello" and &03 cut to "he"): the emote goes
+            // and the input shows again what is sent.
+            Play.Do("type " + Input + " hello", "click ChatPanel/Anchor/Input-Panel/BtnNode/Button-Insert", "wait 1", "click InsertPanel/Anchor/FacePanel/Mask/Child/&03",
+                "click InsertPanel/Anchor/Close");
+            Assert.Contains(Input + "/Label: hello\n", Play.Do("type " + Input + " he"));
+            Play.Do("click " + Send, "wait 1");
+            Assert.DoesNotContain("&03", Singleton<ChatManager>.Instance.GetChatMsgsByChannel(ChatChannel.WORLD, 0, 1, 0).Last()._info.m_content);
 
             CreateTeam();
             Assert.NotNull(Singleton<NewTeamManager>.Instance.myTeamInfo);

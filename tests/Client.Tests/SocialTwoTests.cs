@@ -174,6 +174,11 @@ namespace Client.Tests
             Play.Do("click SysTemMessagePanel/Anchor/Offset/ButtonOne", "wait 1", "click DateUndergroundCity/PanelOffset/Anchor/Offset/CloseButton", "wait 0.5");
             Assert.Equal(diamonds - 10, Me().money[2]);
             Assert.Contains("DragPanel/2/dailycount: Today [6cd9d0]4[-]", Play.Do("click MainMenuPanel/Anchor/Offset/Grid/54", "wait 2"));
+            // The day's three dates used (the dates' daily type, 0, counted by the server): the bought entry is left.
+            Play.host.gameServer.Players.First().Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = new System.Collections.Generic.List<PlayerDailyCount> { new PlayerDailyCount { m_dailyType = 0, m_dailyValue = 3 } } });
+            Play.Do("wait 0.5", "click DateUndergroundCity/PanelOffset/Anchor/Offset/CloseButton", "wait 0.5");
+            Assert.Contains("DragPanel/2/dailycount: Today [6cd9d0]1[-]", Play.Do("click MainMenuPanel/Anchor/Offset/Grid/54", "wait 2"));
+            Play.host.gameServer.Players.First().Send(new GS2U_SendPlayerDailyCountList { m_playerDailyCountList = new System.Collections.Generic.List<PlayerDailyCount> { new PlayerDailyCount { m_dailyType = 0, m_dailyValue = 0 } } });
             Play.Do("click DateUndergroundCity/PanelOffset/Anchor/Offset/CloseButton", "click MainMenuPanel/Anchor/Offset/CloseBtn");
 
             foreach (byte date in new byte[] { 2, 1, 3 })

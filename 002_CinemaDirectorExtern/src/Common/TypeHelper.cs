@@ -755,9 +755,9 @@ namespace Common
                     }
                 }
             }
-            // Both indices are -1 when there is no '(', and "()" gives end equal to start, so in
-            // both cases argName stays null.
-            if (funcArgEnd > funcArgStart)
+            // Both indices are -1 when there is no '(', so argName stays null; "()" gives end
+            // equal to start and an empty argName.
+            if (funcArgEnd != -1)
             {
                 if (funcArgList.Count > 0)
                 {
@@ -1041,7 +1041,7 @@ namespace Common
                 returnType = returnTypeHolder.type;
             }
             Type[] argsType = null;
-            if (argName != null && argName.Count > 0)
+            if (argName != null)
             {
                 argsType = new Type[argName.Count];
                 for (int i = 0, max = argName.Count; i < max; ++i)
