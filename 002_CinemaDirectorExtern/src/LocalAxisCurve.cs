@@ -100,10 +100,23 @@ public class LocalAxisCurve : ConstCurve
     }
 
     /// <summary>
-    /// A finalizer runs off the main thread, where Unity object calls are not allowed, so it
-    /// destroys nothing: Clear, on the main thread, destroys the axis objects.
+    /// A finalizer runs off the main thread, where Unity object calls are not allowed, so the
+    /// objects are destroyed through the Unity dispatcher on the main thread. Clear is the path
+    /// that runs on the main thread.
     /// </summary>
     ~LocalAxisCurve()
     {
+        UnityThreadHelper.Dispatcher.Dispatch(() =>
+        {
+        if(m_localAxis != null)
+        {
+            UnityEngine.Object.Destroy(m_localAxis);
+        }
+
+		if(m_localPos != null)
+		{
+			UnityEngine.Object.Destroy(m_localPos);
+		}        
+        });
     }
 }
