@@ -100,11 +100,14 @@ public class LocalAxisCurve : ConstCurve
     }
 
     /// <summary>
-    /// A finalizer runs off the main thread, where Unity object calls are not allowed. Clear is the
-    /// path that runs on the main thread.
+    /// A finalizer runs off the main thread, where Unity object calls are not allowed, so the
+    /// objects are destroyed through the Unity dispatcher on the main thread. Clear is the path
+    /// that runs on the main thread.
     /// </summary>
     ~LocalAxisCurve()
     {
+        UnityThreadHelper.Dispatcher.Dispatch(() =>
+        {
         if(m_localAxis != null)
         {
             UnityEngine.Object.Destroy(m_localAxis);
@@ -114,5 +117,6 @@ public class LocalAxisCurve : ConstCurve
 		{
 			UnityEngine.Object.Destroy(m_localPos);
 		}        
+        });
     }
 }

@@ -117,6 +117,18 @@ namespace Client.Tests
             Close<NewDailyPanel>();
         }
 
+        // The activeness page opens the UIOther camera; the panel's close button closes it again.
+        [Fact]
+        public void DailyPanelClosedClosesItsCamera()
+        {
+            OpenDaily();
+            Play.Do("click DailyPanel/PublicUI/TogglesOffset/Toggles/3", "wait 0.5");
+            Assert.NotNull(GameObject.Find("UIOther"));
+            Play.Do("click DailyPanel/PublicUI/TopLeft/Close", "wait 1");
+            Assert.Null(Play.Panel<NewDailyPanel>());
+            Assert.Null(GameObject.Find("UIOther"));
+        }
+
         // The gold copy's button opens CopyPanel with the copies of the map table; entering
         // one loads its map, the stand-in's progress and result show, with the copy's two drops
         // (their tips name them); the main panel leaves it.
@@ -203,6 +215,27 @@ namespace Client.Tests
             Assert.True(Play.Until(() => Host.Screen().Contains("DuelPanel/Anchor/Offset/Result: You won the duel!"), 15f), Host.Screen());
             Duel("Bran");
             Assert.True(Play.Until(() => Host.Screen().Contains("Bran declined your duel."), 5f), Host.Screen());
+        }
+
+        // Bran (who has just put up a new portrait) is tapped, then at once the wolf: Bran's
+        // portrait, downloaded after that, stays off the wolf's head.
+        [Fact]
+        public void APlayersPortraitComingAfterTheWolfIsTappedStaysOffItsHead()
+        {
+            Play.InWorld();
+            BackToField();
+            string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
+            // The wolf placed again if another job killed it.
+            if (!Play.Until(() => Host.Find(wolf) != null, 5f)) Play.host.gameServer.EnterMap(Play.host.gameServer.Players.First());
+            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
+            GameServer.Role bran = Play.host.gameServer.world.RoleByName("Bran");
+            WalkTo(new Vector3(bran.x, 0f, bran.y));
+            bran.card.picture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGM4IScHAAK2AQU0pnWqAAAAAElFTkSuQmCC";
+            bran.card.face = System.Security.Cryptography.MD5.HashData(System.Convert.FromBase64String(bran.card.picture)).ToList();
+            Play.host.Command("tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + bran.id + "]");
+            Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Bran"), 1f), Host.Screen());
+            Assert.Contains("OtherHeadOffset\n  Name: Forest Wolf", Play.Do("tap " + wolf, "wait 3").Replace("\r", ""));
+            Assert.False(Play.Panel<MainPanel>().M_OtherHead.transform.Find("HeadTexture").gameObject.activeSelf);
         }
 
         /// <summary>Walks the role with the control pad to near the world point (strokes toward where the camera shows it).</summary>
