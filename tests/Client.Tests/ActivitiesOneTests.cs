@@ -225,16 +225,17 @@ namespace Client.Tests
             Play.InWorld();
             BackToField();
             string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
-            // The wolf placed again if another job killed it.
+            // The wolf placed again if another job killed it; tapped once its model (and so its body) has loaded.
             if (!Play.Until(() => Host.Find(wolf) != null, 5f)) Play.host.gameServer.EnterMap(Play.host.gameServer.Players.First());
-            Assert.True(Play.Until(() => Host.Find(wolf) != null, 10f), Host.Screen());
+            Assert.True(Play.Until(() => Host.Find(wolf)?.GetComponentInChildren<Collider>() != null, 10f), Host.Screen());
             GameServer.Role bran = Play.host.gameServer.world.RoleByName("Bran");
             WalkTo(new Vector3(bran.x, 0f, bran.y));
             bran.card.picture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGM4IScHAAK2AQU0pnWqAAAAAElFTkSuQmCC";
             bran.card.face = System.Security.Cryptography.MD5.HashData(System.Convert.FromBase64String(bran.card.picture)).ToList();
             Play.host.Command("tap [Root]/[SceneRoot]/[EntityContainer]/[RemotePlayer]/[RemotePlayer_" + bran.id + "]");
             Assert.True(Play.Until(() => Host.Screen().Replace("\r", "").Contains("OtherHeadOffset\n  Name: Bran"), 1f), Host.Screen());
-            Assert.Contains("OtherHeadOffset\n  Name: Forest Wolf", Play.Do("tap " + wolf, "wait 3").Replace("\r", ""));
+            string head = Play.Do("tap " + wolf, "wait 3").Replace("\r", "");
+            Assert.True(head.Contains("OtherHeadOffset\n  Name: Forest Wolf"), head);
             Assert.False(Play.Panel<MainPanel>().M_OtherHead.transform.Find("HeadTexture").gameObject.activeSelf);
         }
 
