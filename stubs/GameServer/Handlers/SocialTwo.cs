@@ -186,7 +186,7 @@ namespace GameServer.Handlers
                     s.Send(new GS2U_LookInfoPlayer
                     {
                         m_code = o.id, m_roleID = o.id, m_name = o.name, m_x = o.x, m_y = o.y, m_race = o.race, m_career = o.career, m_sex = o.sex,
-                        m_camp = o.camp, m_head = o.head, m_move_speed = 5, m_level = o.level, m_hp_per = 100, m_otherCode = o.id,
+                        m_camp = o.camp, m_head = o.head, m_move_speed = 5, m_level = o.level, m_hp_per = 100,
                         m_servername = s.line.name, m_myServerName = s.line.name,
                     });
         }
