@@ -225,8 +225,14 @@ namespace Client.Tests
             Play.InWorld();
             BackToField();
             string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
-            // The wolf placed again if another job killed it; tapped once its model (and so its body) has loaded.
-            if (!Play.Until(() => Host.Find(wolf) != null, 5f)) Play.host.gameServer.EnterMap(Play.host.gameServer.Players.First());
+            // The map's monsters placed again where they first stood (the role at the map's entry point in
+            // GameServer.json), as another job may have killed the wolf or placed it beside an NPC, which a tap
+            // on it would reach first; the wolf is tapped once its model (and so its body) has loaded.
+            GameServer.Session me = Play.host.gameServer.Players.First();
+            (float x, float y) = (me.role.x, me.role.y);
+            (me.role.x, me.role.y) = (10f, 10f);
+            Play.host.gameServer.EnterMap(me);
+            (me.role.x, me.role.y) = (x, y);
             Assert.True(Play.Until(() => Host.Find(wolf)?.GetComponentInChildren<Collider>() != null, 10f), Host.Screen());
             GameServer.Role bran = Play.host.gameServer.world.RoleByName("Bran");
             WalkTo(new Vector3(bran.x, 0f, bran.y));
