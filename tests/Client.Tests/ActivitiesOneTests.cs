@@ -225,12 +225,13 @@ namespace Client.Tests
             Play.InWorld();
             BackToField();
             string wolf = "[Root]/[SceneRoot]/[EntityContainer]/[Monster]/[Monster_" + (0x40000000UL + 1) + "]";
-            // The map's monsters placed again where they first stood (the role at the map's entry point in
-            // GameServer.json), as another job may have killed the wolf or placed it beside an NPC, which a tap
+            // The map's monsters placed again where they first stood (the role at the map's entry point in the
+            // stand-in's settings), as another job may have killed the wolf or placed it beside an NPC, which a tap
             // on it would reach first; the wolf is tapped once its model (and so its body) has loaded.
             GameServer.Session me = Play.host.gameServer.Players.First();
+            System.Text.Json.Nodes.JsonNode entry = Play.host.gameServer.settings["worldJobs"]["maps"]["1001"];
             (float x, float y) = (me.role.x, me.role.y);
-            (me.role.x, me.role.y) = (10f, 10f);
+            (me.role.x, me.role.y) = ((float)entry["x"], (float)entry["y"]);
             Play.host.gameServer.EnterMap(me);
             (me.role.x, me.role.y) = (x, y);
             Assert.True(Play.Until(() => Host.Find(wolf)?.GetComponentInChildren<Collider>() != null, 10f), Host.Screen());
